@@ -1,0 +1,9 @@
+namespace MelbeTro.Domain.DTO
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class Cep
+    {
+    }
+}

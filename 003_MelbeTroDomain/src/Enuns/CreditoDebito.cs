@@ -1,0 +1,20 @@
+using System.ComponentModel;
+namespace MelbeTro.Domain.Enuns
+{
+    /// <summary>
+    /// Crédito ou Débito
+    /// </summary>
+    public enum CreditoDebito
+    {
+        /// <summary>
+        /// Crédito
+        /// </summary>
+        [Description("Crédito")]
+        Credito = 1,
+        /// <summary>
+        /// Debito
+        /// </summary>
+        [Description("Debito")]
+        Debito = 2,
+    }
+}

@@ -1,0 +1,25 @@
+using System.ComponentModel;
+
+namespace MelbeTro.Domain.Enuns
+{
+    /// <summary>
+    /// EmDigitacao is 0, so an unset status reads as EmDigitacao. The other values run from 1 to 6.
+    /// </summary>
+    public enum StatusNFe
+    {
+        [Description("Em Digitação")]
+        EmDigitacao = 0,
+        [Description("Autorizada")]
+        Autorizada = 1,
+        [Description("Cancelada")]
+        Cancelada = 2,
+        [Description("Denegada")]
+        Denegada = 3,
+        [Description("Rejeitada")]
+        Rejeitada = 4,
+        [Description("Contingência")]
+        Contingencia = 5,
+        [Description("Inutilizada")]
+        Inutilizado = 6
+    }
+}

@@ -1,0 +1,34 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+
+namespace MelbeTro.Domain.Enuns
+{
+    /// <summary>
+    /// Tipo de ente governamental.
+    /// </summary>
+    public enum TpEnteGov
+    {
+        /// <summary>
+        /// The XmlEnum text, not the member name, is what the XML serializer writes and reads.
+        /// </summary>
+        [XmlEnum("1")]
+        [Description("União")]
+        uniao = 1,
+
+        [XmlEnum("2")]
+        [Description("Estado")]
+        estado = 2,
+
+        [XmlEnum("3")]
+        [Description("Distrito Federal")]
+        distritoFederal = 3,
+
+        /// <summary>
+        /// This member serializes as "04", not "4" like its siblings. XML holding "4" will not map
+        /// back to municipal.
+        /// </summary>
+        [Description("Municipal")]
+        [XmlEnum("04")]
+        municipal = 4
+    }
+}

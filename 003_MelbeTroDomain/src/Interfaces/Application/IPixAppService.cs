@@ -1,0 +1,17 @@
+using System.Threading.Tasks;
+using MelbeTro.Domain.DTO.API;
+using MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Domain.Interfaces.Application
+{
+    /// <summary>
+    /// Instant payment charges, always scoped by company; ConsultarPix and CancelarPix locate a
+    /// charge by pxcId.
+    /// </summary>
+    public interface IPixAppService
+    {
+        Task<PixCobranca> GerarPix(int codigoEmpresa, long codigoLocal, CobrancaPixCommand cob);
+        Task<PixCobranca> ConsultarPix(int codigoEmpresa, long pxcId);
+        Task<PixCobranca> CancelarPix(int codigoEmpresa, long pxcId);
+    }
+}

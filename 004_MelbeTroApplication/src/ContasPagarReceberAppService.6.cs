@@ -1,0 +1,173 @@
+using System;
+using System.Linq.Expressions;
+
+using MelbeTro.Data.UoW;
+using MelbeTro.Domain.Interfaces.Repositories;
+using MelbeTro.Domain.Interfaces.Application;
+using MelbeTro.Domain.Entities;
+using MelbeTro.Domain.ValueObjects;
+using MelbeTro.Data.Repositories;
+using MelbeTro.Helpers;
+using MelbeTro.Domain.Constants;
+using MelbeTro.Domain.Helpers;
+using MelbeTro.Domain.Enuns;
+using MelbeTro.Domain.Resources;
+using PagedList;
+using MelbeTro.Domain.Managers;
+using System.Net.Http;
+using Boleto.Net;
+using Boleto.Net.DI;
+using System.Transactions;
+
+using CNAB;
+using CNAB.Bradesco.CNAB240;
+using MelbeTro.Domain.Interfaces;
+using System.Web.Mvc;
+using MelbeTro.Domain.Interfaces.Utils;
+using MelbeTro.Agents;
+using MelbeTro.Domain.Utils.Impress;
+using Microsoft.SqlServer.Server;
+
+namespace MelbeTro.Application
+{
+    public partial class ContasPagarReceberAppService : EntidadeDownloadAppService, IContasPagarReceberAppService
+    {
+        #region [RECEBIMENTO DE CONTAS POR PARCELAS VIA PDV]
+        /// <summary>
+        /// Records one till payment. The MCC insert and the status change share uow.contexto and
+        /// are committed together. Returns null when no entry is posted.
+        /// </summary>
+        public MovimentoContaCorrente RecebimentoParcelasPDV(long codigoLocal, dynamic parcela)
+        {
+            using (UnitOfWork uow = new UnitOfWork())
+            {
+
+                try
+                {
+                    ParcelaRepository parcelasRepository = new ParcelaRepository(uow.contexto);
+                    FormaPagamentoRepository FormaPagamentoRepository = new FormaPagamentoRepository(uow.contexto);
+                    ContaPagarReceberRepository ContaPagarReceberRepository = new ContaPagarReceberRepository(uow.contexto);
+                    MovimentoContaCorrenteRepository mccRepository = new MovimentoContaCorrenteRepository(uow.contexto);
+                    var datapag = DataHelpers.RetornaDataComHoraAtual(Convert.ToString(parcela.dataPagamentoRecebimento));
+                    long? cod = parcela.prc_id;
+                    long? fpg = parcela.fpg_id;
+                    long? ctc = parcela.cpg_id;
+                    long? ntf = parcela.ntf_id;
+                    if (fpg != null)
+                    {
+                        FormaPagamento formapag = FormaPagamentoRepository.BuscarPorId((long)fpg);
+                        if (formapag != null)
+                        {
+                            // For these four payment types the current account comes from the
+                            // payment form, replacing any ctc_id the caller sent. That value later
+                            // becomes the entry's account.
+                            if ((formapag.fpg_tipopagamento == 20) || (formapag.fpg_tipopagamento == 17) || (formapag.fpg_tipopagamento == 16) || (formapag.fpg_tipopagamento == 18))
+                            {
+                                parcela.ctc_id = formapag.ctc_id;
+                            }
+                        }
+                    }
+                    string codigoBarras = null;
+                    // Both null and an empty barcode leave codigoBarras null.
+                    if ((string)parcela.prc_codigobarras != null)
+                    {
+                        if ((string)parcela.prc_codigobarras != "")
+                        {
+                            codigoBarras = (string)parcela.prc_codigobarras;
+                        }
+                    }
+
+                    // An id of 0 counts as absent, the same as null. The instalment is then looked
+                    // up by barcode instead.
+                    if ((cod == 0) || (cod == null))
+                    {
+                        Parcela par = parcelasRepository.Buscar(p => p.prc_codigobarras.Equals(codigoBarras));
+                        if (par != null)
+                        {
+                            cod = par.prc_id;
+                            // On a barcode match, ntf is taken from the receivable that owns the
+                            // instalment, not from the request.
+                            ntf = ContaPagarReceberRepository.Buscar(c => c.cpr_id == par.cpr_id).ntf_id;
+                        }
+                        else
+                        {
+                            // Thrown inside the try, so the rollback below runs before the caller
+                            // sees it.
+                            throw new Exception("Parcela não encontrada");
+                        }
+                    }
+
+
+                    MovimentoContaCorrente novoMCC = null;
+                    // The cast needs gerarEntrada present and non-null on the dynamic object, or
+                    // it throws and everything rolls back.
+                    if ((bool)parcela.gerarEntrada)
+                    {
+                        var contac = (long?)parcela.ctc_id;
+                        var local = codigoLocal;
+                        var formapag = (long?)parcela.ctg_id;
+                        int? usuario = null;
+                        // The cast to long means pes_id must not be null when an entry is posted.
+                        long? pessoa = (long)parcela.pes_id;
+                        var tecn = cod;
+                        // The date is cast directly here. datapag above is built from the same
+                        // field's string form.
+                        var mes = (DateTime)parcela.dataPagamentoRecebimento;
+                        var valor = (decimal)parcela.mcc_valor;
+                        var juros = (decimal?)parcela.mcc_valorjuros;
+                        decimal? valorAdicional = null;
+                        var desconto = (decimal?)parcela.mcc_valordesconto;
+                        var hist = "Recebimento de Parcelas via PDV";
+                        TipoMovimentacaoFinanceira tipoTrans = TipoMovimentacaoFinanceira.Entrada;
+                        bool trans = false;
+                        var prcdoc = (string)parcela.cpr_numerodocumento;
+                        var produto = ntf;
+                        var moeda = (long?)null;
+                        var Lote = (long?)null;
+                        bool? trava = false;
+                        var otimizacao = (long?)null;
+                        var surcursal = (long?)null;
+                        var formapagT = fpg;
+                        var contacT = ctc;
+                        var AREA = (long?)null;
+                        var SETOR = (long?)null;
+                        var REV = (long?)null;
+                        var manual = false;
+                        var valorarredondamaneto = (long?)null;
+                        novoMCC = new MovimentoContaCorrente(contac, local, formapag, usuario, pessoa, tecn, mes, valor, juros, valorAdicional, desconto, hist, tipoTrans, trans, prcdoc, produto, moeda,
+                        Lote, trava, otimizacao, surcursal, formapagT, contacT, AREA, SETOR, REV, manual, valorarredondamaneto);
+
+                        // Saved before the status update, but on the same context. A later failure
+                        // still reaches the rollback below.
+                        mccRepository.Inserir(novoMCC);
+                        mccRepository.Salvar();
+
+                    }
+
+
+                    if (cod != null)
+                    {
+                        ParcelaAppService Parcelaapp = new ParcelaAppService(uow.contexto);
+                        // prc_status is cast to StatusParcela, so it must hold a value of that
+                        // enum's underlying type.
+                        Parcelaapp.EditarStatusParcela((long)cod, (StatusParcela)parcela.prc_status);
+                    }
+
+                    // Commits only after the optional entry and the status change both succeed.
+                    uow.Commit();
+                    return novoMCC;
+                }
+                catch (Exception e)
+                {
+                    // Undoes both the entry and the status change, then passes the exception on to
+                    // the caller.
+                    uow.Rollback();
+                    throw e;
+                }
+            };
+        }
+
+        #endregion
+
+    }
+}

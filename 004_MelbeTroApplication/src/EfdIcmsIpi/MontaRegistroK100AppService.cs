@@ -1,0 +1,40 @@
+using MelbeTro.Data.Repositories;
+using MelbeTro.Data.UoW;
+using MelbeTro.Domain.DTO.SPED;
+using MelbeTro.Domain.Entities.SPED.SpedFiscal.Bloco0;
+using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoE;
+using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoK;
+using MelbeTro.Domain.Enums.SPED;
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+
+namespace MelbeTro.Application.EfdIcmsIpi
+{
+    public class MontaRegistroK100AppService
+    {
+        /// <summary>
+        /// Appends one K100 with the period dates to the given list and returns that same list.
+        /// </summary>
+        public static List<RegistroK100DTO> MontaRegistroK100(List<RegistroK100DTO> listaRegistroK100, DateTime dataInicial
+                                                            , DateTime dataFinal, long codigoLocal)
+        {
+            var dadosBlocoK100 = new RegistroK100DTO();
+            var listaRegistrosK200 = new List<RegistroK200>();
+            var registro = new RegistroK100();
+
+            registro.DtIni = dataInicial;
+            registro.DtFin = dataFinal;
+
+            dadosBlocoK100.regK100 = registro;
+
+            // The K200 list built here is not attached to the returned DTO; only the K100 dates
+            // reach the caller.
+            listaRegistrosK200 = MontaRegistroK200AppService.MontaRegistroK200(listaRegistrosK200, dataFinal, codigoLocal);
+
+            listaRegistroK100.Add(dadosBlocoK100);
+
+            return listaRegistroK100;
+        }
+    }
+}

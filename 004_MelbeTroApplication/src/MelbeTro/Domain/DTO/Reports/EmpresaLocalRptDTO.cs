@@ -1,0 +1,5 @@
+using MelbeTro.Domain.DTO.Validations;
+
+namespace MelbeTro.Domain.DTO.Reports
+{
+}

@@ -1,0 +1,3 @@
+namespace MelbeTro.Domain.DTO.Reports
+{
+}

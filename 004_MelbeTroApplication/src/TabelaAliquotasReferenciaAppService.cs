@@ -1,0 +1,29 @@
+using MelbeTro.Data.Context;
+using MelbeTro.Data.Repositories;
+using MelbeTro.Domain.DTO.PdvSincro;
+using MelbeTro.Domain.Entities;
+using MelbeTro.Domain.Interfaces.Application;
+using MelbeTro.Domain.ValueObjects;
+using System;
+
+namespace MelbeTro.Application
+{
+    public class TabelaAliquotasReferenciaAppService : EntidadeDownloadAppService, ITabelaAliquotasReferenciaAppService
+    {
+        public override RetornoSincroDTO DownloadDados(int codigoEmpresa, long codigoLocal, DateTime? dataSincro = null, int pagina = 0, int nroRegistros = 0)
+        {
+            var retSincro = new RetornoSincroDTO();
+            var repository = new TabelaAliquotasReferenciaRepository(new MelbeTroContext());
+            // The table is not filtered by company or local; only data_sincro limits a delta
+            // download. total stays 1.
+            if (dataSincro == null)
+                retSincro.dados = repository.ListarTodos();
+            else
+                retSincro.dados = repository.Consultar(c => c.data_sincro > dataSincro);
+            
+            retSincro.total = 1;
+
+            return retSincro;
+        }
+    }
+}

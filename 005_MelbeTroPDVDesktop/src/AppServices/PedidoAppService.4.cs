@@ -1,0 +1,50 @@
+using CIDBio;
+using Grapevine.Server;
+using MelbeTro.Data.Local;
+using MelbeTro.Data.Local.Entidades;
+using MelbeTro.Data.Local.Repositorios;
+using MelbeTro.PDV.Desktop.DTO;
+using MelbeTro.PDV.Desktop.Forms;
+using System.Linq;
+
+namespace MelbeTro.PDV.Desktop.AppServices
+{
+    public partial class PedidoAppService
+    {
+        private RepositorioBase<Pedido> _repositorioPedido = new RepositorioBase<Pedido>(new BancoDados());
+        private RepositorioBase<PedidoItem> _repositorioPedidoItem = new RepositorioBase<PedidoItem>(new BancoDados());
+        private RepositorioBase<PedidoFormaPgto> _repositorioFormaPgto = new RepositorioBase<PedidoFormaPgto>(new BancoDados());
+        private RepositorioBase<ListaPedidoPdvDTO> _repositorioPedidoDto = new RepositorioBase<ListaPedidoPdvDTO>(new BancoDados());
+
+        private RepositorioBase<Pdv> _repositorioPdv = new RepositorioBase<Pdv>(new BancoDados());
+        private RepositorioBase<StatusPedido> _repositorioStatusPedido = new RepositorioBase<StatusPedido>(new BancoDados());
+
+        /// <summary>
+        /// The query runs through the repository's own connection, while UpdateAll writes through a
+        /// separate connection opened here; only those writes fall inside this transaction.
+        /// </summary>
+        public void AtualizarIdCliente()
+        {
+            using (SQLite.SQLiteConnection sqLiteAtt = new SQLite.SQLiteConnection(new BancoDados().arquivoBancoDados, false))
+            {
+                sqLiteAtt.BeginTransaction();
+
+                // The inner join keeps only orders whose cli_id matches a stored customer; orders
+                // without a match are neither read nor updated. Cliente.Id is returned as
+                // ClienteId, so each row carries the local customer key.
+                var identificao = _repositorioPedido.ComandoSql(@"select Pedido.ped_id,Pedido.loc_id,Pedido.ped_numero,Pedido.cli_id,Cliente.Id as ClienteId, Pedido.ven_id,Pedido.ped_datainclusao,Pedido.ped_dataprevisaoentrega,Pedido.ped_observacao,
+                                                                            Pedido.ped_responsavelpedido,Pedido.pes_cep,Pedido.pes_cidade,Pedido.pes_uf,Pedido.pes_bairro,Pedido.pes_nroestabelecimento,Pedido.pes_endereco,Pedido.pes_telefone,Pedido.stp_id,Pedido.ped_ativo,Pedido.Id from Pedido
+                                                                            inner join Cliente on (Cliente.cli_id = Pedido.cli_id)");
+
+                // UpdateAll writes every joined row, copying back each selected column, not just
+                // the customer link.
+                sqLiteAtt.UpdateAll(identificao);
+
+                // Without this commit, disposing the connection leaves none of the updates stored.
+                sqLiteAtt.Commit();
+
+                sqLiteAtt.Close();
+            }
+        }
+    }
+}
