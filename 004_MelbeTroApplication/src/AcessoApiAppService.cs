@@ -5,7 +5,6 @@ using MelbeTro.Domain.Interfaces.Application;
 using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Domain.Services;
-using MelbeTro.Domain.Exceptions;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using RestSharp;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,15 +7,11 @@ using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.API;
-using MelbeTro.Domain.DTO.BackOffice;
 using MelbeTro.Domain.DTO.PdvSincro;
-using MelbeTro.Domain.DTO.Product;
-using MelbeTro.Domain.DTO.Util;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.Services;
 using MelbeTro.Helpers;
 

@@ -58,5 +58,15 @@ namespace MelbeTro.Application
         {
             return ListarDados(codigoEmpresa, filiais, dataBase, "p_inadimplenciacrediario");
         }
+
+        public IQueryable<AnaliseInadimplenciaClientesDTO> ListarCartoes(int codigoEmpresa, string filiais, string dataBase)
+        {
+            return ListarDados(codigoEmpresa, filiais, dataBase, "p_inadimplenciacartao");
+        }
+
+        public IQueryable<AnaliseInadimplenciaClientesDTO> ListarTodos(int codigoEmpresa, string filiais, string dataBase)
+        {
+            return ListarDados(codigoEmpresa, filiais, dataBase, "p_inadimplenciatodos");
+        }
     }
 }

@@ -20,7 +20,7 @@ namespace MelbeTro.Application
         AntecipacaoMovimentoRepository repositorioAntecipacaoMovimento = new AntecipacaoMovimentoRepository(new MelbeTroContext());
         private iTextSharp.text.Document DocumentoPdf;
 
-        private Font.FontFamily FonteVale = iTextSharp.text.Font.FontFamily.HELVETICA;
+        private int FonteVale = iTextSharp.text.Font.HELVETICA;
         private int TextoNegrito = iTextSharp.text.Font.BOLD;
         private int TextoRegular = iTextSharp.text.Font.NORMAL;
         private MelbeTroContext _contexto;
@@ -559,7 +559,7 @@ namespace MelbeTro.Application
                                         itemp.prc_datavencimento.ToLocalTime(),
                                         null,
                                         nrParcela,
-                                        StatusParcela.Aberta);
+                                        StatusParcela.ParcelaAberta);
 
                     repParcela.Inserir(p);
                     repParcela.Salvar();
@@ -746,7 +746,7 @@ namespace MelbeTro.Application
                                             itemp.prc_datavencimento.ToLocalTime(),
                                             null,
                                             nrParcela,
-                                            StatusParcela.Aberta);
+                                            StatusParcela.ParcelaAberta);
 
                         repParcela.Inserir(p);
                         repParcela.Salvar();

@@ -3,7 +3,6 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO.SPED;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Helpers.Uteis;
 using System;
 using System.Collections.Generic;
 using System.Linq;

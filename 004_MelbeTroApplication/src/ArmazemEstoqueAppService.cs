@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Data.Interface;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Interfaces.Application;

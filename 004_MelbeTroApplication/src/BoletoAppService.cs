@@ -607,7 +607,7 @@ namespace MelbeTro.Application
 
             DateTime baseData;
 
-            baseData = DateTime.Parse(strBaseData);
+            baseData = DateTime.Parse(strBaseData, new System.Globalization.CultureInfo("pt-BR"));
 
             DateTime vencDt = DateTime.Parse(dataVencimento.ToString());
 

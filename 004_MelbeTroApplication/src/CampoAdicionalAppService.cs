@@ -105,7 +105,7 @@ namespace MelbeTro.Application
                         if (!string.IsNullOrEmpty(filtro))
                             return campoAdicionalRepository.Consultar(c => c.emp_id == codigoEmpresa && (c.cac_descricao.ToLower().Contains(filtro.ToLower()) || c.cac_nome.ToLower().Contains(filtro.ToLower()) || c.cac_titulo.ToLower().Contains(filtro.ToLower())) && c.CampoAdicionalFornecedor.Where(ca => ca.cac_id == c.cac_id).FirstOrDefault() != null);
                         return campoAdicionalRepository.Consultar(c => c.emp_id == codigoEmpresa && c.CampoAdicionalFornecedor.Where(ca => ca.cac_id == c.cac_id).FirstOrDefault() != null);
-                    case TelaCampoAdicional.Transportadora:
+                    case TelaCampoAdicional.Transportador:
                         if (!string.IsNullOrEmpty(filtro))
                             return campoAdicionalRepository.Consultar(c => c.emp_id == codigoEmpresa && (c.cac_descricao.ToLower().Contains(filtro.ToLower()) || c.cac_nome.ToLower().Contains(filtro.ToLower()) || c.cac_titulo.ToLower().Contains(filtro.ToLower())) && c.CampoAdicionalTransportador.Where(ca => ca.cac_id == c.cac_id).FirstOrDefault() != null);
                         return campoAdicionalRepository.Consultar(c => c.emp_id == codigoEmpresa && c.CampoAdicionalTransportador.Where(ca => ca.cac_id == c.cac_id).FirstOrDefault() != null);

@@ -7,6 +7,7 @@ using MelbeTro.Data.Context;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.DTO.API;
+using Local = MelbeTro.Domain.Entities.Local;
 namespace MelbeTro.Application
 {
     public class CentroDistribuicaoAppService : ICentroDistribuicaoAppService

@@ -136,49 +136,49 @@ namespace MelbeTro.Application
             // an empty query.
             switch (tipoCfop)
             {
-                case TipoCfop.CFOPVenda:
+                case TipoCfop.Venda:
                     if (!string.IsNullOrEmpty(filtro))
                         listaCfop = cfopRepository.Consultar(c => c.cfo_venda == true && c.cfo_cfop == filtro);
                     else
                         listaCfop = cfopRepository.Consultar(c => c.cfo_venda == true);
                     break;
 
-                case TipoCfop.CFOPCompra:
+                case TipoCfop.Compra:
                     if (!string.IsNullOrEmpty(filtro))
                         listaCfop = cfopRepository.Consultar(c => c.cfo_compra == true && c.cfo_cfop == filtro);
                     else
                         listaCfop = cfopRepository.Consultar(c => c.cfo_compra == true);
                     break;
 
-                case TipoCfop.CFOPDevolucaoVenda:
+                case TipoCfop.DevolucaoVenda:
                     if (!string.IsNullOrEmpty(filtro))
                         listaCfop = cfopRepository.Consultar(c => c.cfo_devolucaovenda == true && c.cfo_cfop == filtro);
                     else
                         listaCfop = cfopRepository.Consultar(c => c.cfo_devolucaovenda == true);
                     break;
 
-                case TipoCfop.CFOPDevolucaoCompra:
+                case TipoCfop.DevolucaoCompra:
                     if (!string.IsNullOrEmpty(filtro))
                         listaCfop = cfopRepository.Consultar(c => c.cfo_devolucaocompra == true && c.cfo_cfop == filtro);
                     else
                         listaCfop = cfopRepository.Consultar(c => c.cfo_devolucaocompra == true);
                     break;
 
-                case TipoCfop.CFOPTransferenciaSaida:
+                case TipoCfop.TransferenciaSaida:
                     if (!string.IsNullOrEmpty(filtro))
                         listaCfop = cfopRepository.Consultar(c => c.cfo_transferenciasaida == true && c.cfo_cfop == filtro);
                     else
                         listaCfop = cfopRepository.Consultar(c => c.cfo_transferenciasaida == true);
                     break;
 
-                case TipoCfop.CFOPTransferenciaEntrada:
+                case TipoCfop.TransferenciaEntrada:
                     if (!string.IsNullOrEmpty(filtro))
                         listaCfop = cfopRepository.Consultar(c => c.cfo_transferenciaentrada == true && c.cfo_cfop == filtro);
                     else
                         listaCfop = cfopRepository.Consultar(c => c.cfo_transferenciaentrada == true);
                     break;
 
-                case TipoCfop.CFOPOutros:
+                case TipoCfop.Outros:
                     if (!string.IsNullOrEmpty(filtro))
                         listaCfop = cfopRepository.Consultar(c => c.cfo_outros == true && c.cfo_cfop == filtro);
                     else

@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Cheque = MelbeTro.Domain.Entities.Cheque;
 
 namespace MelbeTro.Application
 {
@@ -166,7 +167,7 @@ namespace MelbeTro.Application
                     if (contaCorrente.tcc_id == 2)
                         dados.SetChq_Status(StatusCheque.AguardandoDeposito);
 
-                    var movimentoContaCorrente = new MovimentoContaCorrente(ctc_id.Value, dados.loc_id, null, null, (long?)dados.pes_id, null, DateTime.Now, dados.chq_valor, null, null, null, "", TipoMovimentacaoFinanceira.Credito, false, "", null, null, null, null, null, null, null, null, null, null, null, false, null);
+                    var movimentoContaCorrente = new MovimentoContaCorrente(ctc_id.Value, dados.loc_id, null, null, (long?)dados.pes_id, null, DateTime.Now, dados.chq_valor, null, null, null, "", TipoMovimentacaoFinanceira.Entrada, false, "", null, null, null, null, null, null, null, null, null, null, null, false, null);
                     repositorioMovimentoContaCorrente.Inserir(movimentoContaCorrente);
                     // The movement is saved first so its generated mcc_id exists before it is
                     // linked to the cheque.
@@ -377,14 +378,14 @@ namespace MelbeTro.Application
             {
                 var statusChequeAntes = EnumHelper.retornaDescricao((StatusCheque)cheque.chq_status);
 
-                cheque.SetChq_Status(StatusCheque.DEVOLVIDO_PELO_BANCO);
+                cheque.SetChq_Status(StatusCheque.Devolvido);
 
                 repositoryCheque.Editar(cheque);
                 repositoryCheque.Commit();
 
                 var statusChequeDepois = EnumHelper.retornaDescricao((StatusCheque)cheque.chq_status);
 
-                var ocorrenciaCheque = new OcorrenciaCheque(cheque.chq_id, null, null, cheque.loc_id, DateTime.Now, "Modificado o status de " + statusChequeAntes + " para " + statusChequeDepois, StatusCheque.DEVOLVIDO_PELO_BANCO, cheque.mcc_id, 0);
+                var ocorrenciaCheque = new OcorrenciaCheque(cheque.chq_id, null, null, cheque.loc_id, DateTime.Now, "Modificado o status de " + statusChequeAntes + " para " + statusChequeDepois, StatusCheque.Devolvido, cheque.mcc_id, 0);
                 var ocorrenciaChequeAppService = new OcorrenciaChequeAppService();
                 ocorrenciaChequeAppService.Incluir(cheque.loc_id, ocorrenciaCheque);
             }

@@ -1,6 +1,5 @@
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Constants.PDV;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.DTO.ClienteCRM;
@@ -16,10 +15,10 @@ using System.Linq;
 using System.Web;
 using System.Net.Http;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Domain.ValueObjects.PdvSincro;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
+using PessoaEnderecoDTO = MelbeTro.Domain.DTO.PessoaEnderecoDTO;
 
 namespace MelbeTro.Application
 {
@@ -930,13 +929,13 @@ namespace MelbeTro.Application
                     case TipoCampoAdicional.Link:
                         valor = String.IsNullOrEmpty((string)item["filtro"]) ? String.Empty : "'" + ((string)item["filtro"]).Replace("'", "''") + "'";
                         break;
-                    case TipoCampoAdicional.Inteiro:
-                    case TipoCampoAdicional.Decimal:
+                    case TipoCampoAdicional.Numero:
+                    case TipoCampoAdicional.ValorMonetario:
                         valor = String.IsNullOrEmpty((string)item["filtro"]) ? null : (string)item["filtro"];
                         if (valor != null && !Regex.IsMatch(valor, @"^-?\d+([\.,]\d+)?$"))
                             valor = null;
                         break;
-                    case TipoCampoAdicional.Booleano:
+                    case TipoCampoAdicional.Marcador:
                         if (!String.IsNullOrEmpty((string)item["filtro"]))
                         {
                             string btt = TextoHelper.RetornaLetras(((string)item["filtro"]).RemoverAcentos()).ToUpper();
@@ -962,30 +961,30 @@ namespace MelbeTro.Application
                             condicao = " = ";
                         }
                         break;
-                    case CondicaoFiltroCampoAdicional.Maior:
+                    case CondicaoFiltroCampoAdicional.MaiorQue:
                         condicao = " > ";
                         break;
-                    case CondicaoFiltroCampoAdicional.Menor:
+                    case CondicaoFiltroCampoAdicional.MenorQue:
                         condicao = " < ";
                         break;
-                    case CondicaoFiltroCampoAdicional.MaiorIgual:
+                    case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                         condicao = " >= ";
                         break;
-                    case CondicaoFiltroCampoAdicional.MenorIgual:
+                    case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                         condicao = " <= ";
                         break;
-                    case CondicaoFiltroCampoAdicional.Diferente:
+                    case CondicaoFiltroCampoAdicional.DiferenteDe:
                         condicao = " <> ";
                         break;
-                    case CondicaoFiltroCampoAdicional.StartsWith:
+                    case CondicaoFiltroCampoAdicional.IniciaCom:
                         condicao = " ilike ";
                         valor = "'" + valor.Replace("'", "") + "%'";
                         break;
-                    case CondicaoFiltroCampoAdicional.EndsWith:
+                    case CondicaoFiltroCampoAdicional.TerminaCom:
                         condicao = " ilike ";
                         valor = "'%" + valor.Replace("'", "") + "'";
                         break;
-                    case CondicaoFiltroCampoAdicional.Contem:
+                    case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                         condicao = " ilike ";
                         valor = "'%" + valor.Replace("'", "") + "%'";
                         break;
@@ -1003,7 +1002,7 @@ namespace MelbeTro.Application
                     condicaoCampo = String.Format(filtroAdicionalRetornoData, (long)item["cac_id"], condicao, valor);
                 }
 
-                if ((TipoCampoAdicional)item["cac_tipocampo"] == TipoCampoAdicional.Inteiro || (TipoCampoAdicional)item["cac_tipocampo"] == TipoCampoAdicional.Decimal)
+                if ((TipoCampoAdicional)item["cac_tipocampo"] == TipoCampoAdicional.Numero || (TipoCampoAdicional)item["cac_tipocampo"] == TipoCampoAdicional.ValorMonetario)
                 {
                     String filtroAdicionalRetornoNumerico = @" and campoadicional.cac_id = {0}  and cast(clientecampoadicional.cca_valor as float) {1} {2} ";
 

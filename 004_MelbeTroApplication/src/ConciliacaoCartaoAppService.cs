@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Domain.DTO.API;
-using MelbeTro.Domain.DTO.Enum;
 
 namespace MelbeTro.Application
 {

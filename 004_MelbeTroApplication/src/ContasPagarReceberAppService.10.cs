@@ -5,24 +5,9 @@ using System.Net.Http.Headers;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.ValueObjects.Enums;
-using MelbeTro.Domain.Interfaces.TW.Services;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
 using MelbeTro.Helpers;
-using MelbeTro.Data.ORM.Stored;
-using MelbeTro.DocumentosCRM.Boletos;
-using MelbeTro.DocumentosCRM.Produtos.Assinatura;
-using MelbeTro.NossoNumeroGerador;
-using MelbeTro.EnvioArquivoRemessa.Boletos;
-using MelbeTro.PagamentosIntegracao;
-using MelbeTro.PagamentosIntegracao.Helpers;
-using MelbeTro.PagamentosIntegracao.Shared;
-using MelbeTro.PagamentosIntegracao.Shared.Exceptions;
-using MelbeTro.PagamentosIntegracao.PhysicalPlan.Boleto;
-using MelbeTro.PagamentosIntegracao.PhysicalPlan.CartaoCredito;
-using MelbeTro.PagamentosIntegracao.PhysicalPlan.GooglePay;
-using MelbeTro.PagamentosIntegracao.VirtualPlan.Pix;
 using MelbeTro.Application;
 
 namespace MelbeTro.Application
@@ -94,6 +79,11 @@ namespace MelbeTro.Application
                     throw ex;
                 }
             }
+        }
+
+        public Recibo BuscarReciboPorGuid(long codigoLocal, Guid guid)
+        {
+            return new ReciboRepository(new Data.Context.MelbeTroContext()).Buscar(r => r.loc_id == codigoLocal && r.rec_guid == guid);
         }
     }
 }

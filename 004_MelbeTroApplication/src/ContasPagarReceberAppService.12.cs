@@ -3,9 +3,6 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Helpers.Brasil;
-using MelbeTro.Helpers.Brasil.Classes;
-using MelbeTro.Helpers.Brasil.Utilities;
 using Newtonsoft.Json;
 using System;
 using System.Linq;
@@ -130,7 +127,7 @@ namespace MelbeTro.Application
                                 // Editar is not followed by a Commit here. Any later Commit on the
                                 // shared context, from the card or bank movement insert, also
                                 // saves this status change.
-                                parcelaSql.SetPrc_Status(StatusParcela.Pago);
+                                parcelaSql.SetPrc_Status(StatusParcela.Liquidada);
                                 parcelaRepository.Editar(parcelaSql);
                                 long? idFormaPagamento = null;
                                 long? idCondicaoPagamento = null;
@@ -223,7 +220,7 @@ namespace MelbeTro.Application
                                         }
                                         
                                         MovimentoContaCorrenteRepository movitmentoContaCorrenteRepository = new MovimentoContaCorrenteRepository(context);
-                                        MovimentoContaCorrente movimentoContaCorrente = new MovimentoContaCorrente((long)parcelas.contaCorrente.ctc_id, codigoLocal, (long?)parcelas.contaGerencial.ctg_id, null, (long?)parcelas.pessoa.pes_id, parcela.prc_id, dataMovimentacao.ToLocalTime(), parcela.prc_valor, null, null, null, "", TipoMovimentacaoFinanceira.Creditar, false, (string)parcelas.cpr_numerodocumento, (long?)parcelas.ntf_id, null, null, null, null, null, idFormaPagamento, idCondicaoPagamento, null, null, null, false, null);
+                                        MovimentoContaCorrente movimentoContaCorrente = new MovimentoContaCorrente((long)parcelas.contaCorrente.ctc_id, codigoLocal, (long?)parcelas.contaGerencial.ctg_id, null, (long?)parcelas.pessoa.pes_id, parcela.prc_id, dataMovimentacao.ToLocalTime(), parcela.prc_valor, null, null, null, "", TipoMovimentacaoFinanceira.Entrada, false, (string)parcelas.cpr_numerodocumento, (long?)parcelas.ntf_id, null, null, null, null, null, idFormaPagamento, idCondicaoPagamento, null, null, null, false, null);
                                         movitmentoContaCorrenteRepository.Inserir(movimentoContaCorrente);
                                         movitmentoContaCorrenteRepository.Commit();
                                     }

@@ -1,4 +1,3 @@
-using Boleto.Net;
 using MelbeTro;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain;
@@ -8,13 +7,7 @@ using System.Collections.Generic;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Helpers;
 using MelbeTro.Data;
-using MelbeTro.Domain.Interfaces.Data;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Agents;
-using MundiAPI.PCL.Models;
-using MelbeTro.Domain.Redeondas;
-using System.Web.Mvc;
-using MundiAPI.PCL.Controllers;
 
 namespace MelbeTro.Application
 {

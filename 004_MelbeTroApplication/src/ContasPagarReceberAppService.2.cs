@@ -84,7 +84,7 @@ namespace MelbeTro.Application
                 }
 
                 // Instalments are open unless the caller sends a status.
-                var statusPar = StatusParcela.EmAberto;
+                var statusPar = StatusParcela.ParcelaAberta;
                 if (itemParc.statusParcela != null)
                     statusPar = (StatusParcela)itemParc.statusParcela;
 
@@ -116,7 +116,7 @@ namespace MelbeTro.Application
                             // If no branch runs, it is persisted by the Salvar of a later
                             // instalment, if there is one.
                             var prc = _repositorioParcela.BuscarPorId(parcela.prc_id);
-                            prc.SetPrc_Status(StatusParcela.Quitada);
+                            prc.SetPrc_Status(StatusParcela.Liquidada);
                             _repositorioParcela.Editar(prc);
 
                             long? formaPagamentoId = null;
@@ -231,7 +231,7 @@ namespace MelbeTro.Application
                                         parcela.prc_valor,
                                         null, null, null,
                                         "",
-                                        TipoMovimentacaoFinanceira.Pagar,
+                                        TipoMovimentacaoFinanceira.Saida,
                                         false,
                                         (string)parcelas.cpr_numerodocumento,
                                         (long?)parcelas.ntf_id,
@@ -274,7 +274,7 @@ namespace MelbeTro.Application
                                     parcela.prc_valor,
                                     null, null, null,
                                     "",
-                                    TipoMovimentacaoFinanceira.Pagar,
+                                    TipoMovimentacaoFinanceira.Saida,
                                     false,
                                     (string)parcelas.cpr_numerodocumento,
                                     (long?)parcelas.ntf_id,

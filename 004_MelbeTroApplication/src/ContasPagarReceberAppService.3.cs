@@ -2,10 +2,8 @@ using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Filters;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.QueryResult;
 using System;
 using System.Data.SqlClient;
 using System.Linq;
@@ -91,9 +89,9 @@ namespace MelbeTro.Application
                         // Requires an exact match: both underpayment and overpayment leave the
                         // installment released, not finished.
                         if (valorPagamentoRecebimento == parcelaBase.prc_valor)
-                            _parcela.EditarStatusParcela((long)codigoParcela, StatusParcela.Finalizada);
+                            _parcela.EditarStatusParcela((long)codigoParcela, StatusParcela.Liquidada);
                         else
-                            _parcela.EditarStatusParcela((long)codigoParcela, StatusParcela.Liberada);
+                            _parcela.EditarStatusParcela((long)codigoParcela, StatusParcela.ParcelaAberta);
                     }
 
                     // Runs once per item, clearing the stored balance of that account from the

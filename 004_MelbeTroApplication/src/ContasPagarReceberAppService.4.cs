@@ -11,9 +11,7 @@ using System.Net.NetworkInformation;
 using System.Runtime.Remoting.Messaging;
 using Newtonsoft.Json;
 using MelbeTro.Helpers;
-using MundiAPI.PCL.Http;
 using Newtonsoft.Json.Linq;
-using MundiAPI.PCL;
 using MelbeTro.Domain.DTO;
 
 namespace MelbeTro.Application
@@ -309,11 +307,11 @@ namespace MelbeTro.Application
                     // negative one from overpayment or a null, marks it as partially closed.
                     if (ValorTotalCalculo == 0)
                     {
-                        _parcela.EditarStatusParcela(par.prc_id, StatusParcela.Fechada);
+                        _parcela.EditarStatusParcela(par.prc_id, StatusParcela.Liquidada);
                     }
                     else
                     {
-                        _parcela.EditarStatusParcela(par.prc_id, StatusParcela.ParcialmenteFechada);
+                        _parcela.EditarStatusParcela(par.prc_id, StatusParcela.PagamentoParcial);
                     }
                 }
 

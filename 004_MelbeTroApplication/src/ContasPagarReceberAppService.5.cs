@@ -40,11 +40,11 @@ namespace MelbeTro.Application
 
                 if (parcela.prc_valor == movimentoContaCorrente.mcc_valor)
                 {
-                    _parcela.EditarStatusParcela(movimentoContaCorrente.prc_id.Value, StatusParcela.ABERTO);
+                    _parcela.EditarStatusParcela(movimentoContaCorrente.prc_id.Value, StatusParcela.ParcelaAberta);
                 }
                 else
                 {
-                    _parcela.EditarStatusParcela(movimentoContaCorrente.prc_id.Value, StatusParcela.PAGOPARCIAL);
+                    _parcela.EditarStatusParcela(movimentoContaCorrente.prc_id.Value, StatusParcela.PagamentoParcial);
                 }
             }
 
@@ -83,11 +83,11 @@ namespace MelbeTro.Application
 
             if (movimentoCC != null)
             {
-                TipoMovimentacaoFinanceira tipoMovimentacao = TipoMovimentacaoFinanceira.Credito;
+                TipoMovimentacaoFinanceira tipoMovimentacao = TipoMovimentacaoFinanceira.Entrada;
 
-                if (movimentoCC.mcc_entradasaida == (int)TipoMovimentacaoFinanceira.Credito)
+                if (movimentoCC.mcc_entradasaida == (int)TipoMovimentacaoFinanceira.Entrada)
                 {
-                    tipoMovimentacao = TipoMovimentacaoFinanceira.Debito;
+                    tipoMovimentacao = TipoMovimentacaoFinanceira.Saida;
                 }
 
                 MovimentoContaCorrente _movimentoContaCorrente = new MovimentoContaCorrente(
@@ -290,7 +290,7 @@ namespace MelbeTro.Application
                                 FROM ContaPagarReceber 
                                 INNER JOIN Pessoa ON (Pessoa.pes_id = ContaPagarReceber.pes_id) 
                                 INNER JOIN Local ON (Local.loc_id = ContaPagarReceber.loc_id AND Local.emp_id = {0})
-                                where ContaPagarReceber.cpr_estornado =false and ContaPagarReceber.cpr_pagarreceber = " + ((int)TipoMovimentacaoFinanceira.Credito).ToString();
+                                where ContaPagarReceber.cpr_estornado =false and ContaPagarReceber.cpr_pagarreceber = " + ((int)TipoMovimentacaoFinanceira.Entrada).ToString();
 
             if (dataSincro != null)
             {
@@ -327,7 +327,7 @@ namespace MelbeTro.Application
                                 INNER JOIN Pessoa ON (Pessoa.pes_id = ContaPagarReceber.pes_id) 
                                 INNER JOIN Local ON (Local.loc_id = ContaPagarReceber.loc_id AND Local.emp_id = {0})
                                 WHERE ContaPagarReceber.pes_id = {1}
-                                and ContaPagarReceber.cpr_estornado =false and ContaPagarReceber.cpr_pagarreceber = " + ((int)TipoMovimentacaoFinanceira.Credito).ToString();
+                                and ContaPagarReceber.cpr_estornado =false and ContaPagarReceber.cpr_pagarreceber = " + ((int)TipoMovimentacaoFinanceira.Entrada).ToString();
 
             return repository.ComandoSql(comandoSql, parametros);
         }
@@ -378,7 +378,7 @@ namespace MelbeTro.Application
                 {
                     foreach (Parcela item in listaParcelas)
                     {
-                        if (item.prc_status == (int)StatusParcela.PAGO || item.prc_status == (int)StatusParcela.PAGOPARCIAL)
+                        if (item.prc_status == (int)StatusParcela.Liquidada || item.prc_status == (int)StatusParcela.PagamentoParcial)
                         {
                             throw new Exception("Uma parcela ou mais já foi paga dessa conta, não é possivel estornar");
                         }

@@ -8,24 +8,12 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Helpers;
-using MelbeTro.Domain.Constants;
-using MelbeTro.Domain.Helpers;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Resources;
-using PagedList;
-using MelbeTro.Domain.Managers;
 using System.Net.Http;
-using Boleto.Net;
-using Boleto.Net.DI;
 using System.Transactions;
 
-using CNAB;
-using CNAB.Bradesco.CNAB240;
 using MelbeTro.Domain.Interfaces;
-using System.Web.Mvc;
-using MelbeTro.Domain.Interfaces.Utils;
 using MelbeTro.Agents;
-using MelbeTro.Domain.Utils.Impress;
 using Microsoft.SqlServer.Server;
 
 namespace MelbeTro.Application

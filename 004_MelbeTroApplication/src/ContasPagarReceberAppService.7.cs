@@ -1,15 +1,12 @@
-using MelbeTro.Application.Interfaces;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using System.Collections.Generic;
 using System;
-using MelbeTro.Domain.dn;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Data.UoW;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.ObjIntegration;
 
 
 namespace MelbeTro.Application

@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelbeTro.Application.Interfaces;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.Interfaces.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Interfaces.Nonclients;
 using MelbeTro.Domain.DTO.ClienteCRM;
 using System.Linq.Expressions;
 using MelbeTro.Data.Context;

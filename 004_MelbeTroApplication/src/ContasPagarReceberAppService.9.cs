@@ -212,11 +212,11 @@ namespace MelbeTro.Application
 
                         if (VT == 0)
                         {
-                            _parcela.EditarStatusParcela(prc_id, StatusParcela.Baixado);
+                            _parcela.EditarStatusParcela(prc_id, StatusParcela.Liquidada);
                         }
                         else
                         {
-                            _parcela.EditarStatusParcela(prc_id, StatusParcela.Vencida);
+                            _parcela.EditarStatusParcela(prc_id, StatusParcela.ParcelaAberta);
                         }
                     }
 

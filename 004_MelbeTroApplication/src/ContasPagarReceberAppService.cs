@@ -1,5 +1,4 @@
 using MelbeTro.Domain.DTO.API;
-using MelbeTro.Domain.DTO.API.NotaFiscalEntradaXML;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
@@ -10,11 +9,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Application.Enuns;
+using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
 
 namespace MelbeTro.Application
 {
-    public class ContasPagarReceberAppService : EntidadeDownloadAppService, IContasPagarReceberAppService
+    public partial class ContasPagarReceberAppService : EntidadeDownloadAppService, IContasPagarReceberAppService
     {
 
         private MelbeTroContext _contexto;
@@ -64,7 +63,7 @@ namespace MelbeTro.Application
                         // Installments whose status is already PagoRecebido are skipped, both
                         // those sent that way and those taken by an earlier payment form in this
                         // call.
-                        foreach (ParcelasQuitadas pq in dadosPgtoRec.parcelasQuitadas.Where(p => p.prc_status != (int)StatusParcela.PagoRecebido))
+                        foreach (ParcelasQuitadas pq in dadosPgtoRec.parcelasQuitadas.Where(p => p.prc_status != (int)StatusParcela.Liquidada))
                         {
 
                             string txtTipoII = "";
@@ -93,7 +92,7 @@ namespace MelbeTro.Application
                                 // taking it again, since the filter above skips installments
                                 // already marked PagoRecebido. This is only the in-memory DTO; the
                                 // stored status is set in the final loop.
-                                pq.prc_status = (int)StatusParcela.PagoRecebido;
+                                pq.prc_status = (int)StatusParcela.Liquidada;
 
                                 somaValorPgRec = somaValorPgRec + valorPagoR;
 
@@ -232,11 +231,11 @@ namespace MelbeTro.Application
 
                         if (valorTotal == 0)
                         {
-                            parcelaAppService.EditarStatusParcela(parcela.prc_id, StatusParcela.PagoRecebido);
+                            parcelaAppService.EditarStatusParcela(parcela.prc_id, StatusParcela.Liquidada);
                         }
                         else
                         {
-                            parcelaAppService.EditarStatusParcela(parcela.prc_id, StatusParcela.PagoRecebidoParcialmente);
+                            parcelaAppService.EditarStatusParcela(parcela.prc_id, StatusParcela.PagamentoParcial);
                         }
 
                     }
@@ -286,7 +285,7 @@ namespace MelbeTro.Application
             // numbers supplied by the caller.
             foreach (var item in dadosContaPagar.parcelas.OrderBy(c => c.prc_datavencimento))
             {
-                Parcela parcelaContaPagar = new Parcela(contaPagarReceber.cpr_id, null, item.prc_numeroparcela, item.prc_valor, item.prc_datavencimento.ToLocalTime(), item.prc_datavencimento.ToLocalTime(), null, "", StatusParcela.ContaGerada);
+                Parcela parcelaContaPagar = new Parcela(contaPagarReceber.cpr_id, null, item.prc_numeroparcela, item.prc_valor, item.prc_datavencimento.ToLocalTime(), item.prc_datavencimento.ToLocalTime(), null, "", StatusParcela.ParcelaAberta);
 
 
 
@@ -333,7 +332,7 @@ namespace MelbeTro.Application
             foreach (var item in notaFiscalFaturamento.parcelas.OrderBy(c => c.prc_datavencimento))
             {
 
-                Parcela parcela = new Parcela(contaPagarReceber.cpr_id, null, iParcela, item.prc_valor, item.prc_datavencimento.ToLocalTime(), item.prc_datavencimento.ToLocalTime(), null, "", StatusParcela.ContaGerada);
+                Parcela parcela = new Parcela(contaPagarReceber.cpr_id, null, iParcela, item.prc_valor, item.prc_datavencimento.ToLocalTime(), item.prc_datavencimento.ToLocalTime(), null, "", StatusParcela.ParcelaAberta);
 
                 parcelaRepository.Inserir(parcela);
                 parcelaRepository.Salvar();
@@ -408,7 +407,7 @@ namespace MelbeTro.Application
                 // installment 1000 on, the suffix grows to 4 digits.
                 var nossoNumeroParcela = nossoNumero + iParcela.ToString().PadLeft(3, '0');
 
-                Parcela parcela = new Parcela(contaReceber.cpr_id, null, iParcela, item.prc_valor, item.prc_datavencimento.ToLocalTime(), item.prc_datavencimento.ToLocalTime(), null, nossoNumeroParcela, StatusParcela.ContaGerada);
+                Parcela parcela = new Parcela(contaReceber.cpr_id, null, iParcela, item.prc_valor, item.prc_datavencimento.ToLocalTime(), item.prc_datavencimento.ToLocalTime(), null, nossoNumeroParcela, StatusParcela.ParcelaAberta);
 
                 parcelaRepository.Inserir(parcela);
                 parcelaRepository.Salvar();

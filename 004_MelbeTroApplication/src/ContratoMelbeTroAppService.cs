@@ -6,9 +6,7 @@ using System.IO;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Util.Criptografia;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Util.Configuracoes;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.Context;
 
@@ -446,7 +444,7 @@ namespace MelbeTro.Application
             // The acceptance code is printed upper-cased, in a 16pt bold Times font created just
             // for this chunk, so it stands out from the 12pt body text. A null codigoAceitacao
             // throws here, after all the clauses have been built.
-            aceitacao.Add(new Chunk(codigoAceitacao.ToUpper(), new Font(Font.FontFamily.TIMES_ROMAN, 16, Font.BOLD)));
+            aceitacao.Add(new Chunk(codigoAceitacao.ToUpper(), new Font(Font.TIMES_ROMAN, 16, Font.BOLD)));
 
             aceitacao.Alignment = Element.ALIGN_CENTER;
             DocumentoPdf.Add(aceitacao);
@@ -468,12 +466,12 @@ namespace MelbeTro.Application
         #region FORMATAÇÃO PDF
 
         //Variavel para o estilo da fonte
-        private Font TextoNormal = new Font(Font.FontFamily.TIMES_ROMAN, 12);
+        private Font TextoNormal = new Font(Font.TIMES_ROMAN, 12);
         /// <summary>
         /// Both fonts are instance fields initialised when the object is constructed. They are
         /// ready before GerarPdfContrato runs, even though they are declared below it.
         /// </summary>
-        private Font TextoNegrito = new Font(Font.FontFamily.TIMES_ROMAN, 12, Font.BOLD);
+        private Font TextoNegrito = new Font(Font.TIMES_ROMAN, 12, Font.BOLD);
 
         #endregion
 

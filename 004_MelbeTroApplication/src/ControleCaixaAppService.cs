@@ -1,4 +1,3 @@
-using Boleto.Net;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using MelbeTro.Agents;

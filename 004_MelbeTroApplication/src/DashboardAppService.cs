@@ -5,10 +5,8 @@ using System.Globalization;
 using System.Linq;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.DTO.Contabilidades;
 using MelbeTro.Domain.DTO.Dashboard;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Enums;
 using MelbeTro.Domain.Interfaces.Application;
 
 namespace MelbeTro.Application

@@ -5,7 +5,6 @@ using MelbeTro.Domain.DTO.PdvSincro;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Services.API;
 using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Data;
-using MelbeTro.Domain.Interfaces.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.DTO.PdvSincro;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Exceptions;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Data.Context;
@@ -12,6 +11,8 @@ using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ParametrosEmpresa = MelbeTro.Domain.Entities.ParametrosEmpresa;
+using Local = MelbeTro.Domain.Entities.Local;
 
 namespace MelbeTro.Application {
     public class EmpresaAppService : EntidadeDownloadAppService, IEmpresaAppService {
@@ -118,11 +119,11 @@ namespace MelbeTro.Application {
                         regt = "Indústria";
                         break;
                     }
-                case TipoContribuinte.EquiparadoIndústria: {
+                case TipoContribuinte.EquiparadoIndustria: {
                         regt = "Equiparado Indústria";
                         break;
                     }
-                case TipoContribuinte.Serviço: {
+                case TipoContribuinte.Servico: {
                         regt = "Serviço";
                         break;
                     }

@@ -7,8 +7,6 @@ using MelbeTro.Data.Context;
 using System.Collections.Generic;
 using MelbeTro.Domain.Interfaces.Repositories;
 using MelbeTro.Data.UoW;
-using MelbeTro.Domain.Interfaces.BoletoBancario;
-using Boleto.Net;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;

@@ -283,20 +283,20 @@ namespace MelbeTro.Application
             List<FiltersDTO> listaDTO = new List<FiltersDTO>();
             switch (type)
             {
-                case TypeFilters.Cliente:
+                case TypeFilters.listagemClientes:
                     listaDTO.AddRange(getPropertiesDto<ClienteDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaEmailDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaEnderecoDTO>());
                     break;
-                case TypeFilters.Produto:
+                case TypeFilters.listagemProdutos:
                     listaDTO.AddRange(getPropertiesDto<ProdutoDTO>());
                     break;
-                case TypeFilters.Fornecedor:
+                case TypeFilters.listagemFornecedores:
                     listaDTO.AddRange(getPropertiesDto<FornecedorDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaTelefoneDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaEnderecoDTO>());
                     break;
-                case TypeFilters.Transportadora:
+                case TypeFilters.listagemTransportadores:
                     listaDTO.AddRange(getPropertiesDto<TransportadorDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaTelefoneDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaEnderecoDTO>());
@@ -305,19 +305,19 @@ namespace MelbeTro.Application
                     listaDTO.AddRange(getPropertiesDto<PedidoDTO>());
                     listaDTO.AddRange(getPropertiesDto<ClienteDTO>());
                     break;
-                case TypeFilters.Funcionario:
+                case TypeFilters.listagemFuncionarios:
                     listaDTO.AddRange(getPropertiesDto<FuncionarioDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaTelefoneDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaEnderecoDTO>());
                     break;
-                case TypeFilters.NotaFiscal:
+                case TypeFilters.listagemNotas:
                     listaDTO.AddRange(getPropertiesDto<NotaFiscalDTO>());
                     break;
-                case TypeFilters.VendaCondicional:
+                case TypeFilters.listagemCondicionais:
                     listaDTO.AddRange(getPropertiesDto<VendaCondicionalDTO>());
                     listaDTO.AddRange(getPropertiesDto<ClienteDTO>());
                     break;
-                case TypeFilters.Vendedor:
+                case TypeFilters.listagemVendedores:
                     listaDTO.AddRange(getPropertiesDto<VendedorDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaTelefoneDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaEnderecoDTO>());

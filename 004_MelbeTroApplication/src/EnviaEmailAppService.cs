@@ -43,7 +43,7 @@ namespace MelbeTro.Application
             // account.
             switch (finalidadeEnvio)
             {
-                case FinalidadeEnvioEmail.Nota:
+                case FinalidadeEnvioEmail.Nfe:
                     conta = rep.Buscar(c => c.loc_id == localId && c.cel_nfe == true && c.cel_ativo == true);
                     break;
 
@@ -59,7 +59,7 @@ namespace MelbeTro.Application
                     conta = rep.Buscar(c => c.loc_id == localId && c.cel_promocao == true && c.cel_ativo == true);
                     break;
 
-                case FinalidadeEnvioEmail.Vencimento:
+                case FinalidadeEnvioEmail.VctoParcela:
                     conta = rep.Buscar(c => c.loc_id == localId && c.cel_vencimentoparcela == true && c.cel_ativo == true);
                     break;
             }

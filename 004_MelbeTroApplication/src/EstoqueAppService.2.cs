@@ -1,17 +1,13 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using MelbeTro.Agents.Correios;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Consultas;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using System;
 using System.Linq;
-using MelbeTro.Helpers.Extensions;
-using MelbeTro.Domain.Fachada;
 
 namespace MelbeTro.Application
 {
@@ -110,6 +106,14 @@ namespace MelbeTro.Application
                 produtoEstoqueRepository.Deletar(reg);
                 produtoEstoqueRepository.Commit();
             }
+        }
+
+        /// <summary>
+        /// The stock conversion of a product (its base product and factor), or null when it has none.
+        /// </summary>
+        public ProdutoConversaoEstoque BuscaProdutoConversaoEstoque(long produtoId)
+        {
+            return new RepositoryBase<ProdutoConversaoEstoque>(new MelbeTroContext()).Buscar(p => p.pro_id == produtoId);
         }
     }
 }

@@ -12,7 +12,7 @@ using MelbeTro.Helpers;
 
 namespace MelbeTro.Application
 {
-    public class EstoqueAppService : IEstoqueAppService
+    public partial class EstoqueAppService : IEstoqueAppService
     {
         private MelbeTroContext _contexto;
 
@@ -293,7 +293,7 @@ namespace MelbeTro.Application
             RepositoryBase<ProdutoEstoque> prodEstoqueRep = new RepositoryBase<ProdutoEstoque>(new MelbeTroContext());
 
             var estoqueLocal = prodEstoqueRep.Consultar(i => i.loc_id == codigoLocal && i.pro_id == codigoProduto
-                && (i.pre_tiporegistro == (int)TipoRegistroEstoque.InventarioGeral || i.pre_tiporegistro == (int)TipoRegistroEstoque.EstoqueInicial))
+                && (i.pre_tiporegistro == (int)TipoRegistroEstoque.Inventario || i.pre_tiporegistro == (int)TipoRegistroEstoque.EstoqueInicial))
                 .OrderByDescending(i => i.pre_dataposicao)
                 .ToList();
 

@@ -4,7 +4,6 @@ using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.Interfaces.Repository;
-using MelbeTro.Domain.ObjetoValor;
 using System.Linq;
 
 namespace MelbeTro.Application

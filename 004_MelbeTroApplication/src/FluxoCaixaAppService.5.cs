@@ -1,10 +1,7 @@
 using Newtonsoft.Json;
 using MelbeTro.Data.Migrations;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Services;
-using MelbeTro.Domain.Models;
 using MelbeTro.Domain.Services;
-using MelbeTro.Domain.ViewModels;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Dynamic;

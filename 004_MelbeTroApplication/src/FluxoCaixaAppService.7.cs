@@ -2,16 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.Interfaces.Services.GuidModule;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Domain.Helpers;
-using MelbeTro.Domain.Entities.FinanceiroModule;
-using MelbeTro.Application.Services.FinanceiroModule;
 using System.Collections;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Helpers.Filters;
-using MelbeTro.Domain.Entities.CoreModule;
 
 namespace MelbeTro.Application
 {
@@ -163,7 +157,7 @@ namespace MelbeTro.Application
             // This combination runs one query over the whole span instead of one per year. Every
             // value row it creates therefore covers dtInicial..dtFinal and leaves Mes unset. The
             // per-year zero filling further down does not run for this combination.
-            if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.CategoriaFinanceira && fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.SinteticaDoacao) {
+            if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.SinteticaDoacao) {
 
                 paramNew = new List<object>();
                 paramNew.Add(dtInicial);
@@ -445,7 +439,7 @@ namespace MelbeTro.Application
                         }
 
                     }
-                    else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.CategoriaFinanceira && fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.MensalGerencial)
+                    else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.MensalGerencial)
                     {
 
                         sql = FluxoCaixaGerencialMensal(paramNew);
@@ -700,7 +694,7 @@ namespace MelbeTro.Application
 
                 }
             }
-            else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.CategoriaFinanceira && fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.MensalGerencial)
+            else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.MensalGerencial)
             {
                 foreach (DateTime item in listaMesesAno)
                 {

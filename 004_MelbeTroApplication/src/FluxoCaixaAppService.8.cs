@@ -1,6 +1,4 @@
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.Entity;
-using MelbeTro.Domain.Enum;
 using MelbeTro.Domain.Interfaces.Repository;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Data;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.ValueObjects;
@@ -512,17 +511,17 @@ namespace MelbeTro.Application
                     {
                         case TipoCampoAdicional.Texto:
                         case TipoCampoAdicional.Data:
-                        case TipoCampoAdicional.Opcao:
+                        case TipoCampoAdicional.Selecionar:
                             var valor = String.IsNullOrEmpty((string)filtro.First.filtro) ? String.Empty : "'" + ((string)filtro.First.filtro).Replace("'", "''") + "'";
                             condicao = valor;
                             break;
 
-                        case TipoCampoAdicional.NumericoDecimal:
-                        case TipoCampoAdicional.NumericoInteiro:
+                        case TipoCampoAdicional.ValorMonetario:
+                        case TipoCampoAdicional.Numero:
                             var numerico = String.IsNullOrEmpty((string)filtro.First.filtro) ? null : "'" + ((string)filtro.First.filtro).Replace("'", "''") + "'";
                             condicao = numerico;
                             break;
-                        case TipoCampoAdicional.SimNao:
+                        case TipoCampoAdicional.Marcador:
 
                             if (!String.IsNullOrEmpty((string)filtro.First.filtro))
                             {
@@ -558,24 +557,24 @@ namespace MelbeTro.Application
                         case CondicaoFiltroCampoAdicional.MenorQue:
                             operador = " < ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MaiorIgualQue:
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                             operador = " >= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MenorIgualQue:
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                             operador = " <= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Diferente:
+                        case CondicaoFiltroCampoAdicional.DiferenteDe:
                             operador = " <> ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Inicia:
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             operador = " ilike ";
                             condicao = "'" + condicao.Replace("'", "") + "%'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Termina:
+                        case CondicaoFiltroCampoAdicional.TerminaCom:
                             operador = " ilike ";
                             condicao = "'%" + condicao.Replace("'", "") + "'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Contem:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             operador = " ilike ";
                             condicao = "'%" + condicao.Replace("'", "") + "%'";
                             break;
@@ -592,8 +591,8 @@ namespace MelbeTro.Application
                         campoFiltroAdicional = String.Format(campoFiltroAdicional, (long)filtro.First.cac_id, operador, condicao);
                     }
 
-                    if ((TipoCampoAdicional)campoAdicional.cac_tipocampo == TipoCampoAdicional.NumericoDecimal ||
-                        (TipoCampoAdicional)campoAdicional.cac_tipocampo == TipoCampoAdicional.NumericoInteiro)
+                    if ((TipoCampoAdicional)campoAdicional.cac_tipocampo == TipoCampoAdicional.ValorMonetario ||
+                        (TipoCampoAdicional)campoAdicional.cac_tipocampo == TipoCampoAdicional.Numero)
                     {
                         campoFiltroAdicional = " and campoadicional.cac_id = {0}  and cast(fornecedorcampoadicional.fca_valor as float) {1} {2} ";
 

@@ -4,12 +4,10 @@ using System.Linq;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.Context;
 using MelbeTro.Domain.Interfaces;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.Enums;
 
 namespace MelbeTro.Application
 {

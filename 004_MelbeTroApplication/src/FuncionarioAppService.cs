@@ -11,7 +11,6 @@ using MelbeTro.Helpers;
 using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Interfaces.ValueProvider;
 using MelbeTro.Domain.Services;
 
 namespace MelbeTro.Application
@@ -517,19 +516,19 @@ namespace MelbeTro.Application
                     string valorCondicao = string.Empty;
                     switch ((TipoCampoAdicional)objFiltro["cac_tipocampo"])
                     {
-                        case TipoCampoAdicional.AlfaNum:
+                        case TipoCampoAdicional.Texto:
                         case TipoCampoAdicional.Data:
                         // Text, date and identification values are quoted for SQL, with each
                         // embedded quote doubled. An empty filter leaves the value empty.
                         case TipoCampoAdicional.Identificacao: valorCondicao = (string.IsNullOrEmpty((string)objFiltro["filtro"]) ? "" : "'" + ((string)objFiltro["filtro"]).Replace("'", "''") + "'"); break;
-                        case TipoCampoAdicional.Decimal:
-                        case TipoCampoAdicional.Numerico:
+                        case TipoCampoAdicional.ValorMonetario:
+                        case TipoCampoAdicional.Numero:
                             decimal valorNumerico;
                             // A numeric value is kept only when it parses with the invariant
                             // culture, so "1.5" passes and "1,5" does not. Otherwise the value
                             // becomes null and no value is written into the SQL.
                             valorCondicao = (string.IsNullOrEmpty((string)objFiltro["filtro"]) || !decimal.TryParse((string)objFiltro["filtro"], System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out valorNumerico) ? null : (string)objFiltro["filtro"]); break;
-                        case TipoCampoAdicional.Booleano:
+                        case TipoCampoAdicional.Marcador:
                             if (!string.IsNullOrEmpty((string)objFiltro["filtro"]))
                             {
                                 // Accents and non-letters are stripped before comparing, so "Sim",
@@ -563,12 +562,12 @@ namespace MelbeTro.Application
                                 condicaoSQL = " = ";
                             }
                             break;
-                        case CondicaoFiltroCampoAdicional.Maior: condicaoSQL = " > "; break;
-                        case CondicaoFiltroCampoAdicional.Menor: condicaoSQL = " < "; break;
-                        case CondicaoFiltroCampoAdicional.MaiorIgual: condicaoSQL = " >= "; break;
-                        case CondicaoFiltroCampoAdicional.MenorIgual: condicaoSQL = " <= "; break;
-                        case CondicaoFiltroCampoAdicional.Diferente: condicaoSQL = " <> "; break;
-                        case CondicaoFiltroCampoAdicional.CommecaCom:
+                        case CondicaoFiltroCampoAdicional.MaiorQue: condicaoSQL = " > "; break;
+                        case CondicaoFiltroCampoAdicional.MenorQue: condicaoSQL = " < "; break;
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA: condicaoSQL = " >= "; break;
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA: condicaoSQL = " <= "; break;
+                        case CondicaoFiltroCampoAdicional.DiferenteDe: condicaoSQL = " <> "; break;
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             condicaoSQL = " ilike ";
                             // For the ilike conditions the quotes added above are removed, and the
                             // text is wrapped with % as prefix, suffix or both. For example,
@@ -579,7 +578,7 @@ namespace MelbeTro.Application
                             condicaoSQL = " ilike ";
                             valorCondicao = "'%" + valorCondicao.Replace("'", "") + "'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Contem:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             condicaoSQL = " ilike ";
                             valorCondicao = "'%" + valorCondicao.Replace("'", "") + "%'";
                             break;
@@ -591,7 +590,7 @@ namespace MelbeTro.Application
                         // That text sorts in the same order as the dates, so > and < work.
                         wherePart = $@" and campoadicional.cac_id = {(long)objFiltro["cac_id"]} and to_char(cast(funcionariocampoadicional.fca_valor as date), 'YYYY-MM-DD') {condicaoSQL} to_char(cast({valorCondicao} as date), 'YYYY-MM-DD') ";
                     }
-                    if (((TipoCampoAdicional)objFiltro["cac_tipocampo"] == TipoCampoAdicional.Decimal || (TipoCampoAdicional)objFiltro["cac_tipocampo"] == TipoCampoAdicional.Numerico))
+                    if (((TipoCampoAdicional)objFiltro["cac_tipocampo"] == TipoCampoAdicional.ValorMonetario || (TipoCampoAdicional)objFiltro["cac_tipocampo"] == TipoCampoAdicional.Numero))
                     {
                         // Numeric fields are cast to float, so the stored text value has to be
                         // numeric for the cast to succeed.

@@ -5,7 +5,6 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Services;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Exceptions;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;

@@ -45,33 +45,33 @@ namespace MelbeTro.Application
                 var valorfiltro = filtro.tipo.ToLower() == "datetime" ? " cast('" + EscaparTexto(filtro.filtro) + "' as date)" : "'" + EscaparTexto(filtro.filtro) + "'";
                 switch (filtro.condicao)
                 {
-                    case CondicaoFiltroCampoAdicional.igual:
+                    case CondicaoFiltroCampoAdicional.Igual:
                         sqlfiltro = campo + " = " + valorfiltro;
                         break;
-                    case CondicaoFiltroCampoAdicional.menorQue:
+                    case CondicaoFiltroCampoAdicional.MenorQue:
                         sqlfiltro = campo + " < " + valorfiltro;
                         break;
-                    case CondicaoFiltroCampoAdicional.maiorQue:
+                    case CondicaoFiltroCampoAdicional.MaiorQue:
                         sqlfiltro = campo + " > " + valorfiltro;
                         break;
-                    case CondicaoFiltroCampoAdicional.diferente:
+                    case CondicaoFiltroCampoAdicional.DiferenteDe:
                         sqlfiltro = campo + " <> " + valorfiltro;
                         break;
-                    case CondicaoFiltroCampoAdicional.maiorIgualQue:
+                    case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                         sqlfiltro = campo + " >= " + valorfiltro;
                         break;
-                    case CondicaoFiltroCampoAdicional.menorIgualQue:
+                    case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                         sqlfiltro = campo + " <= " + valorfiltro;
                         break;
-                    case CondicaoFiltroCampoAdicional.possuiInicio:
+                    case CondicaoFiltroCampoAdicional.IniciaCom:
                         // The starts-with, ends-with and contains forms use ilike and ignore tipo,
                         // so they never cast to date.
                         sqlfiltro = nomeCampo + " ilike '" + EscaparTexto(filtro.filtro.ToLower()) + "%'";
                         break;
-                    case CondicaoFiltroCampoAdicional.possuiFim:
+                    case CondicaoFiltroCampoAdicional.TerminaCom:
                         sqlfiltro = nomeCampo + " ilike '%" + EscaparTexto(filtro.filtro.ToLower()) + "'";
                         break;
-                    case CondicaoFiltroCampoAdicional.possui:
+                    case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                         sqlfiltro = nomeCampo.ToLower() + " ilike '%" + EscaparTexto(filtro.filtro.ToLower()) + "%'";
                         break;
                     // An unknown condition yields an empty string, which still gets " AND " in

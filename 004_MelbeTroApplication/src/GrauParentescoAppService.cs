@@ -5,7 +5,6 @@ using MelbeTro.Domain.DTO.PdvSincro;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repository;
-using MelbeTro.Domain.Interfaces.Services;
 using System;
 using System.Linq;
 

@@ -3,7 +3,6 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repository;
-using MelbeTro.Domain.Interfaces.Services;
 using System.Linq;
 
 namespace MelbeTro.Application

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using MelbeTro.Domain.Validation;
 using Newtonsoft.Json;
 using System.Collections;
 using MelbeTro.Domain.Entities;

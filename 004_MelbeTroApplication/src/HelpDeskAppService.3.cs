@@ -9,7 +9,6 @@ using System;
 using System.Collections;
 using System.Dynamic;
 using System.Web;
-using System.Web.Mvc;
 
 namespace MelbeTro.Application
 {
@@ -43,7 +42,7 @@ namespace MelbeTro.Application
             
             // The dynamic casts throw at runtime if a member holds an incompatible value, so the
             // payload shape is a precondition here.
-            var p_chamadoHelpDesk = new HelpDesk((string)dadosHelpDesk.Id, codigoLocal, (long)dadosHelpDesk.Number, (string)dadosHelpDesk.TopicName, (string)dadosHelpDesk.ChannelName, 
+            var p_chamadoHelpDesk = new Domain.Entities.HelpDesk((string)dadosHelpDesk.Id, codigoLocal, (long)dadosHelpDesk.Number, (string)dadosHelpDesk.TopicName, (string)dadosHelpDesk.ChannelName, 
                 (string)dadosHelpDesk.CustomField.origem_ticket, (string)dadosHelpDesk.TopicGroupName, (string)dadosHelpDesk.TopicGroupName, (string)dadosHelpDesk.OrganizationName, 
                 (string)dadosHelpDesk.Interactions[0].PropertiesChanges.Empresa, (string)dadosHelpDesk.RequesterName, (string)dadosHelpDesk.RequesterMail, (string)dadosHelpDesk.CustomField.url, 
                 (string)dadosHelpDesk.CustomField.ambiente, 

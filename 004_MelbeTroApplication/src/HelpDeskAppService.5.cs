@@ -3,7 +3,6 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Validation;
 using System;
 using System.ComponentModel;
 
@@ -11,7 +10,6 @@ using MelbeTro.Helpers;
 
 using MelbeTro.Domain.Interfaces.Application;
 
-using MelbeTro.Domain.Validation;
 
 using System.Collections;
 using Newtonsoft.Json;

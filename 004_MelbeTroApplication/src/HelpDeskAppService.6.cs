@@ -8,7 +8,6 @@ namespace MelbeTro.Application
 {
     public partial class HelpDeskAppService : IHelpDeskAppService
     {
-        private List<HelpDesk> _helpDesk;
 
         /// <summary>
         /// dadosComentario is dynamic, so a missing member or a value that can't be cast throws a

@@ -126,7 +126,7 @@ namespace MelbeTro.Application
 
         public override bool SistemaHelpDesk(SistemaHelpDesk sistema)
         {
-            return (sistema == MelbeTro.Domain.Enuns.SistemaHelpDesk.Octadesk);
+            return (sistema == MelbeTro.Domain.Enuns.SistemaHelpDesk.OctaDesk);
         }
 
         private bool VerificaPessoaCadastrada(Usuario usuario, Empresa empresa)

@@ -15,6 +15,8 @@ using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
+using Usuario = MelbeTro.Domain.Entities.Usuario;
+using Local = MelbeTro.Domain.Entities.Local;
 
 namespace MelbeTro.Application
 {

@@ -4,7 +4,6 @@ using MelbeTro.Data.UoW;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Extensions;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.ValueObjects;
 using System;

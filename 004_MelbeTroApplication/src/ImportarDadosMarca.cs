@@ -1,4 +1,3 @@
-using MundiAPI.PCL.Exceptions;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.ValueObjects;

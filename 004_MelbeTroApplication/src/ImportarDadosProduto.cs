@@ -1,4 +1,3 @@
-using MundiAPI.PCL.Exceptions;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
@@ -303,7 +302,7 @@ namespace MelbeTro.Application
                             produto.pro_id,
                             null,
                             null,
-                            TipoRegistroEstoque.INICIALIZACAO,
+                            TipoRegistroEstoque.EstoqueInicial,
                             custoMedio,
                             custoRepos,
                             custoRepos,

@@ -5,7 +5,6 @@ using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Extensions;
 using MelbeTro.Domain.Interfaces.Application;
 
 namespace MelbeTro.Application

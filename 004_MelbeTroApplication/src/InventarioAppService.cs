@@ -64,7 +64,7 @@ namespace MelbeTro.Application
             // every sum in the query.
             List<object> listaComandos = new List<object>()
             {
-                (int)TipoRegistroEstoque.CompraProduto,
+                (int)TipoRegistroEstoque.Entrada,
                 (int)TipoRegistroEstoque.Inventario,
                 (int)TipoRegistroEstoque.ControleEstoque,
                 (int)TipoRegistroEstoque.EstoqueInicial
@@ -844,20 +844,20 @@ SELECT " + inventarioId + @" AS inv_id, Produto.pro_id, null AS prg_id, coalesce
                 string sql2 = string.Format(@"SELECT Produto.pro_id, ProdutoGrade.prg_id FROM Produto LEFT OUTER JOIN ProdutoGrade ON(ProdutoGrade.pro_id = Produto.pro_id) WHERE Produto.emp_id = {0}", codigoEmpresa);
                 switch ((TipoCodigoProdutoUtilizar)item.TipoCodigoProduto)
                 {
-                    case TipoCodigoProdutoUtilizar.CODIGOEAN:
+                    case TipoCodigoProdutoUtilizar.GTIN_EAN:
                         parametros.Add(item.CodigoProduto ?? string.Empty);
                         sql2 = sql2 + @" AND (ProdutoGrade.prg_ean = {0} OR Produto.pro_ean = {0})";
                         break;
-                    case TipoCodigoProdutoUtilizar.CODIGOETIQUETA:
+                    case TipoCodigoProdutoUtilizar.CodigoEtiqueta:
                         parametros.Add(item.CodigoProduto ?? string.Empty);
                         sql2 = sql2 + @" AND (ProdutoGrade.prg_codigoetiqueta = {0} OR Produto.pro_codigoetiqueta = {0})";
                         break;
-                    case TipoCodigoProdutoUtilizar.CODIGOPRODUTO:
+                    case TipoCodigoProdutoUtilizar.CodigoProduto:
                         // The code is built straight into the SQL text. Input with no digits
                         // leaves the comparison empty and the query fails.
                         sql2 = sql2 + @" AND Produto.pro_codigo = " + TextoHelper.RetornaNumeros(item.CodigoProduto) + @"";
                         break;
-                    case TipoCodigoProdutoUtilizar.REFERENCIA:
+                    case TipoCodigoProdutoUtilizar.Referencia:
                         parametros.Add(item.CodigoProduto ?? string.Empty);
                         sql2 = sql2 + @" AND Produto.pro_referencia = {0}";
                         break;

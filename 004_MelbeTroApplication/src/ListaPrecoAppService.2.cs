@@ -5,17 +5,13 @@ using MelbeTro.Data.Context;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Interfaces.Data;
 using MelbeTro.Domain.Enuns;
 using Newtonsoft.Json;
-using MelbeTro.Domain.Classes;
-using MelbeTro.Domain.Entities.Custom;
 using MelbeTro.Helpers;
-using MelbeTro.Domain.Entities.Downloads;
 
 namespace MelbeTro.Application
 {
-    public class ListaPrecoAppService : EntidadeDownloadAppService, IListaPrecoAppService
+    public partial class ListaPrecoAppService : EntidadeDownloadAppService, IListaPrecoAppService
     {
         /// <summary>
         /// Copies items from the source list to the target list for the given company, skipping
@@ -75,19 +71,19 @@ namespace MelbeTro.Application
                     switch ((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"])
                     {
                         case TipoCampoAdicional.Texto:
-                        case TipoCampoAdicional.Lista:
-                        case TipoCampoAdicional.DataHora:
+                        case TipoCampoAdicional.Selecionar:
+                        case TipoCampoAdicional.Data:
                             // An empty filter leaves the value empty rather than quoting an empty
                             // string.
                             valorcampoAdicional = string.IsNullOrEmpty((string)filtrocampoAdicional["filtro"]) ? string.Empty : "'" + (string)filtrocampoAdicional["filtro"] + "'";
                             break;
-                        case TipoCampoAdicional.Decimais:
-                        case TipoCampoAdicional.Inteiro:
+                        case TipoCampoAdicional.ValorMonetario:
+                        case TipoCampoAdicional.Numero:
                             // Numbers are not quoted. An empty filter gives null, which the check
                             // below treats as no value.
                             valorcampoAdicional = string.IsNullOrEmpty((string)filtrocampoAdicional["filtro"]) ? null : (string)filtrocampoAdicional["filtro"];
                             break;
-                        case TipoCampoAdicional.Boolean:
+                        case TipoCampoAdicional.Marcador:
                             if (!string.IsNullOrEmpty((string)filtrocampoAdicional["filtro"]))
                             {
                                 // The text is compared after removing accents and keeping only
@@ -112,32 +108,32 @@ namespace MelbeTro.Application
                             // the other conditions the value stays empty.
                             condicao = (string.IsNullOrEmpty((string)filtrocampoAdicional["filtro"]) ? "is null" : " = ");
                             break;
-                        case CondicaoFiltroCampoAdicional.Maior:
+                        case CondicaoFiltroCampoAdicional.MaiorQue:
                             condicao = " > ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Menor:
+                        case CondicaoFiltroCampoAdicional.MenorQue:
                             condicao = " < ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MaiorIgual:
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                             condicao = " >= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MenorIgual:
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                             condicao = " <= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Diferente:
+                        case CondicaoFiltroCampoAdicional.DiferenteDe:
                             condicao = " <> ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Inicia:
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             condicao = " ilike ";
                             // Any quotes are removed before the pattern is wrapped, so text abc
                             // becomes the pattern abc%.
                             valorcampoAdicional = "'" + valorcampoAdicional.Replace("'", "") + "%'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Termina:
+                        case CondicaoFiltroCampoAdicional.TerminaCom:
                             condicao = " ilike ";
                             valorcampoAdicional = "'%" + valorcampoAdicional.Replace("'", "") + "'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Contem:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             condicao = " ilike ";
                             valorcampoAdicional = "'%" + valorcampoAdicional.Replace("'", "") + "%'";
                             break;
@@ -145,7 +141,7 @@ namespace MelbeTro.Application
                     // Boolean values stay inline as the literals 'true' or 'false'. Other
                     // non-empty values become parameters and are replaced in the SQL by their
                     // placeholder.
-                    if (!string.IsNullOrEmpty(valorcampoAdicional) && (TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"] != TipoCampoAdicional.Boolean)
+                    if (!string.IsNullOrEmpty(valorcampoAdicional) && (TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"] != TipoCampoAdicional.Marcador)
                     {
                         // Surrounding quotes only mark text values. They are stripped before the
                         // value is passed as a parameter, so 'abc' becomes abc and '%abc%' becomes
@@ -165,7 +161,7 @@ namespace MelbeTro.Application
                                                                 {0}
                                                               )
                                                             )",
-                                                                           (((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.DataHora ? string.Format(@" and campoadicional.cac_id = {0}  and convert(date, ProdutoCampoAdicional.pca_valor, 105) {1} convert(date, {2}, 105) ", (long)filtrocampoAdicional["cac_id"], condicao, valorcampoAdicional) : (((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.Decimais || ((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.Inteiro) ? string.Format(@" and campoadicional.cac_id = {0}  and cast(ProdutoCampoAdicional.pca_valor as float) {1} {2} ", (long)filtrocampoAdicional["cac_id"], condicao, valorcampoAdicional) :
+                                                                           (((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.Data ? string.Format(@" and campoadicional.cac_id = {0}  and convert(date, ProdutoCampoAdicional.pca_valor, 105) {1} convert(date, {2}, 105) ", (long)filtrocampoAdicional["cac_id"], condicao, valorcampoAdicional) : (((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.ValorMonetario || ((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.Numero) ? string.Format(@" and campoadicional.cac_id = {0}  and cast(ProdutoCampoAdicional.pca_valor as float) {1} {2} ", (long)filtrocampoAdicional["cac_id"], condicao, valorcampoAdicional) :
                                                                            string.Format(@" and campoadicional.cac_id = {0}  and ProdutoCampoAdicional.pca_valor {1} {2} {3} ",
                                                                                                                 (long)filtrocampoAdicional["cac_id"],
                                                                                                                 condicao,

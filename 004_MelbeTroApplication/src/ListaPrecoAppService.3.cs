@@ -4,7 +4,6 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 using System;
@@ -94,8 +93,8 @@ namespace MelbeTro.Application
                             valorFiltro = string.IsNullOrEmpty((string)item.First["filtro"]) ? string.Empty : $"'{((string)item.First["filtro"]).Replace("'", "''")}'";
                             break;
 
-                        case TipoCampoAdicional.Decimal:
-                        case TipoCampoAdicional.Inteiro:
+                        case TipoCampoAdicional.ValorMonetario:
+                        case TipoCampoAdicional.Numero:
                             double valorNumerico;
                             // Only values that parse as invariant-culture numbers are written
                             // unquoted into the SQL. A value like 1,5 or abc becomes null, and the
@@ -103,7 +102,7 @@ namespace MelbeTro.Application
                             valorFiltro = string.IsNullOrEmpty((string)item.First["filtro"]) || double.TryParse((string)item.First["filtro"], NumberStyles.Float, CultureInfo.InvariantCulture, out valorNumerico) == false ? null : (string)item.First["filtro"];
                             break;
 
-                        case TipoCampoAdicional.Checkbox:
+                        case TipoCampoAdicional.Marcador:
 
                             if (string.IsNullOrEmpty((string)item.First["filtro"]) == false)
                             {
@@ -136,33 +135,33 @@ namespace MelbeTro.Application
                             CondicaoDoCampoAdicional = string.IsNullOrEmpty((string)item.First["filtro"]) == false ? " = "
                                     : "is null";
                             break;
-                        case CondicaoFiltroCampoAdicional.Maior:
+                        case CondicaoFiltroCampoAdicional.MaiorQue:
                             CondicaoDoCampoAdicional = " > ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Menor:
+                        case CondicaoFiltroCampoAdicional.MenorQue:
                             CondicaoDoCampoAdicional = " < ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MaiorOuIgual:
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                             CondicaoDoCampoAdicional = " >= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MenorOuIgual:
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                             CondicaoDoCampoAdicional = " <= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Diferente:
+                        case CondicaoFiltroCampoAdicional.DiferenteDe:
                             CondicaoDoCampoAdicional = " <> ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Inicia:
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             CondicaoDoCampoAdicional = " ilike ";
                             // For prefix, suffix and contains, quotes from the earlier step are
                             // removed and the value is rewrapped with % wildcards. For example,
                             // 'abc' becomes 'abc%'.
                             valorFiltro = $"'{((string)valorFiltro).Replace("'", "")}" + "%'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Termina:
+                        case CondicaoFiltroCampoAdicional.TerminaCom:
                             CondicaoDoCampoAdicional = " ilike ";
                             valorFiltro = $"'%{((string)valorFiltro).Replace("'", "")}" + "'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Contem:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             CondicaoDoCampoAdicional = " ilike ";                            
                             valorFiltro = $"'%{((string)valorFiltro).Replace("'", "")}" + "%'";
                             break;
@@ -184,7 +183,7 @@ namespace MelbeTro.Application
                     }
 
                     //Se for campo tipo intiero ou decimal tem que converter, caso contrario não funciona
-                    if ((TipoCampoAdicional)item.First["cac_tipocampo"] == TipoCampoAdicional.Inteiro || (TipoCampoAdicional)item.First["cac_tipocampo"] == TipoCampoAdicional.Decimal)
+                    if ((TipoCampoAdicional)item.First["cac_tipocampo"] == TipoCampoAdicional.Numero || (TipoCampoAdicional)item.First["cac_tipocampo"] == TipoCampoAdicional.ValorMonetario)
                     {
                         // The stored value is cast to float so that comparisons are numeric. For
                         // example, 10 > 9 holds here, where it would fail as text.

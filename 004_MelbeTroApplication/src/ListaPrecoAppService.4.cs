@@ -3,21 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Models;
-using MelbeTro.Domain.Models.ControleDTO;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.Context;
-using MelbeTro.Domain.Validation;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.Interfaces.Data;
-using MelbeTro.Domain.Queries;
 using Newtonsoft.Json;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.Enuns;
 
 namespace MelbeTro.Application
 {
-    public class ListaPrecoAppService : EntidadeDownloadAppService, IListaPrecoAppService
+    public partial class ListaPrecoAppService : EntidadeDownloadAppService, IListaPrecoAppService
     {
         /// <summary>
         /// Counts source price list items of the company that pass the optional filters; each null
@@ -85,21 +80,21 @@ namespace MelbeTro.Application
 
                     switch ((TipoCampoAdicional)itemFiltro["cac_tipocampo"])
                     {
-                        case TipoCampoAdicional.TextoCurto:
+                        case TipoCampoAdicional.Texto:
                         case TipoCampoAdicional.Data:
-                        case TipoCampoAdicional.Lista:
+                        case TipoCampoAdicional.Selecionar:
                             // Text, date and list values are quoted here only so the quote
                             // stripping below can recognise them; for example "abc" becomes
                             // "'abc'".
                             filtroValor = string.IsNullOrEmpty((string)itemFiltro["filtro"]) ? "" : "'" + (string)itemFiltro["filtro"] + "'";
                             break;
-                        case TipoCampoAdicional.Inteiro:
-                        case TipoCampoAdicional.Decimal:
+                        case TipoCampoAdicional.Numero:
+                        case TipoCampoAdicional.ValorMonetario:
                             // For numbers an empty filter yields null, which later leaves the
                             // value position blank.
                             filtroValor = string.IsNullOrEmpty((string)itemFiltro["filtro"]) ? null : (string)itemFiltro["filtro"];
                             break;
-                        case TipoCampoAdicional.VerdadeiroFalso:
+                        case TipoCampoAdicional.Marcador:
                             if (!string.IsNullOrEmpty((string)itemFiltro["filtro"]))
                             {
                                 // Only text reading SIM once accents and non-letters are removed
@@ -131,27 +126,27 @@ namespace MelbeTro.Application
                         case CondicaoFiltroCampoAdicional.MenorQue:
                             condicao = " < ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MaiorQueIgual:
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                             condicao = " >= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MenorQueIgual:
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                             condicao = " <= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Diferente:
+                        case CondicaoFiltroCampoAdicional.DiferenteDe:
                             condicao = " <> ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Comeca:
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             condicao = " ilike ";
                             // For the ilike cases existing quotes are removed before adding the
                             // wildcards; with an empty filter this still yields '%' or '%%' and so
                             // matches any value.
                             filtroValor = "'" + filtroValor.Replace("'","") + "%'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Termina:
+                        case CondicaoFiltroCampoAdicional.TerminaCom:
                             condicao = " ilike ";
                             filtroValor = "'%" + filtroValor.Replace("'", "") + "'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Contem:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             condicao = " ilike ";
                             filtroValor = "'%" + filtroValor.Replace("'", "") + "%'";
                             break;
@@ -190,8 +185,8 @@ namespace MelbeTro.Application
 
                     // Types other than integer and decimal use the text or date condition built
                     // above and move on to the next filter.
-                    if ((TipoCampoAdicional)itemFiltro["cac_tipocampo"] != TipoCampoAdicional.Inteiro
-                        && (TipoCampoAdicional)itemFiltro["cac_tipocampo"] != TipoCampoAdicional.Decimal)
+                    if ((TipoCampoAdicional)itemFiltro["cac_tipocampo"] != TipoCampoAdicional.Numero
+                        && (TipoCampoAdicional)itemFiltro["cac_tipocampo"] != TipoCampoAdicional.ValorMonetario)
                     {
                         filtro += string.Format(sqlFiltro, sqlFiltroRetorno);
                         continue;

@@ -7,7 +7,6 @@ using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Domain.Entities;
 using System.Data.SqlTypes;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Application.Cupom;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
 using MelbeTro.Helpers;

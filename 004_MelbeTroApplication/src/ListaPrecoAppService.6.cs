@@ -4,11 +4,7 @@ using MelbeTro.Data.UoW;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Notification;
-using MelbeTro.Domain.Models.Result;
-using MelbeTro.Domain.Exceptions;
 using MelbeTro.Data.Context;
-using MelbeTro.Data.Interfaces;
 
 namespace MelbeTro.Application
 {

@@ -6,8 +6,6 @@ using MelbeTro.Domain.Interfaces.Application;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelbeTro.Domain.Enuns.Pdv;
-using MelbeTro.Data.DynamicsContext;
 using Microsoft.CSharp.RuntimeBinder;
 using MelbeTro.Domain.Enuns;
 using System.ComponentModel.DataAnnotations;

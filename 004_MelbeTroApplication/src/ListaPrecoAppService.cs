@@ -14,7 +14,7 @@ using System.Globalization;
 
 namespace MelbeTro.Application
 {
-    public class ListaPrecoAppService : EntidadeDownloadAppService, IListaPrecoAppService
+    public partial class ListaPrecoAppService : EntidadeDownloadAppService, IListaPrecoAppService
     {
         /// <summary>
         /// Bulk-adjusts lpi_valorvenda for every item of list listaPrecoId owned by company
@@ -44,23 +44,23 @@ namespace MelbeTro.Application
 
             switch (tipoAtualizacaoPreco)
             {
-                case TipoAtualizacaoPreco.Substituir:
+                case TipoAtualizacaoPreco.FixarPreco:
                     // Invariant culture keeps the decimal point as "." in the SQL text, whatever
                     // the server culture.
                     valorParaAtualizar = reajustarValor.ToString(CultureInfo.InvariantCulture);
                     break;
-                case TipoAtualizacaoPreco.AcrescentarValor:
+                case TipoAtualizacaoPreco.AumentarPrecoEmValor:
                     valorParaAtualizar = string.Format("lpi_valorvenda + "+reajustarValor.ToString(CultureInfo.InvariantCulture));
                     break;
-                case TipoAtualizacaoPreco.AcrescentarPercentual:
+                case TipoAtualizacaoPreco.AumentarPrecoEmPercentual:
                     // The amount is a fraction, not a whole percent: 0.1 on a price of 50 gives 50
                     // + 50 * 0.1 = 55.
                     valorParaAtualizar = string.Format("lpi_valorvenda + (lpi_valorvenda * "+ reajustarValor.ToString(CultureInfo.InvariantCulture) + ")");
                     break;
-                case TipoAtualizacaoPreco.SubtrairValor:
+                case TipoAtualizacaoPreco.DiminuirPrecoEmValor:
                     valorParaAtualizar = String.Format("lpi_valorvenda - "+ reajustarValor.ToString(CultureInfo.InvariantCulture));
                     break;
-                case TipoAtualizacaoPreco.SubtrairPercentual:
+                case TipoAtualizacaoPreco.DiminuirPrecoEmPercentual:
                     // With a fraction of 1 or more the price becomes zero or negative, e.g. 40 -
                     // 40 * 1.5 = -20.
                     valorParaAtualizar = String.Format("lpi_valorvenda - (lpi_valorvenda * "+ reajustarValor.ToString(CultureInfo.InvariantCulture) + ")");
@@ -106,20 +106,20 @@ namespace MelbeTro.Application
 
                     switch ((TipoCampoAdicional)filtroPrincipal["cac_tipocampo"])
                     {
-                        case TipoCampoAdicional.Alfanumerico:
+                        case TipoCampoAdicional.Texto:
                         case TipoCampoAdicional.Data:
                         case TipoCampoAdicional.Conteudo:
                             // Text, date and content fields compare against an empty string when
                             // no filter is given.
                             valorFiltroAdicional = String.IsNullOrEmpty((string)filtroPrincipal["filtro"]) ? string.Empty : (string)filtroPrincipal["filtro"];
                             break;
-                        case TipoCampoAdicional.Numerico:
-                        case TipoCampoAdicional.Lista:
+                        case TipoCampoAdicional.Numero:
+                        case TipoCampoAdicional.Selecionar:
                             // Numeric and list fields map an empty filter to null, which skips
                             // adding a parameter below.
                             valorFiltroAdicional = String.IsNullOrEmpty((string)filtroPrincipal["filtro"]) ? null : (string)filtroPrincipal["filtro"];
                             break;
-                        case TipoCampoAdicional.Logico:
+                        case TipoCampoAdicional.Marcador:
                                 if (!String.IsNullOrEmpty((string)filtroPrincipal["filtro"]))
                                 {
                                     // Accents and non-letters are stripped before the comparison,
@@ -138,7 +138,7 @@ namespace MelbeTro.Application
 
                     switch ((CondicaoFiltroCampoAdicional)filtroPrincipal["condicao"])
                     {
-                        case CondicaoFiltroCampoAdicional.IgualA:
+                        case CondicaoFiltroCampoAdicional.Igual:
                                 // An empty filter on equality is tested with "is null" and
                                 // receives no parameter.
                                 if (String.IsNullOrEmpty((string)filtroPrincipal["filtro"]))
@@ -152,26 +152,26 @@ namespace MelbeTro.Application
                         case CondicaoFiltroCampoAdicional.MenorQue:
                             condicao = " < ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MaiorIgualQue:
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                             condicao = " >= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MenorIgualQue:
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                             condicao = " <= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Diferente:
+                        case CondicaoFiltroCampoAdicional.DiferenteDe:
                             condicao = " <> ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Comeca:
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             condicao = " ilike ";
                             // Quotes are removed and the wildcard appended here, so the pattern
                             // itself goes in as the parameter value.
                             valorFiltroAdicional = valorFiltroAdicional.Replace("'", "") + "%";
                             break;
-                        case CondicaoFiltroCampoAdicional.Termina:
+                        case CondicaoFiltroCampoAdicional.TerminaCom:
                             condicao = " ilike ";
                             valorFiltroAdicional = "%" + valorFiltroAdicional.Replace("'", "");
                             break;
-                        case CondicaoFiltroCampoAdicional.Semelhante:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             condicao = " ilike ";
                             valorFiltroAdicional = "%" + valorFiltroAdicional.Replace("'", "") + "%";
                             break;
@@ -207,7 +207,7 @@ namespace MelbeTro.Application
 
                     // Numeric and list fields replace the generic clause, casting the stored text
                     // to float so comparisons are numeric.
-                    if((TipoCampoAdicional)filtroPrincipal["cac_tipocampo"] == TipoCampoAdicional.Numerico || (TipoCampoAdicional)filtroPrincipal["cac_tipocampo"] == TipoCampoAdicional.Lista)
+                    if((TipoCampoAdicional)filtroPrincipal["cac_tipocampo"] == TipoCampoAdicional.Numero || (TipoCampoAdicional)filtroPrincipal["cac_tipocampo"] == TipoCampoAdicional.Selecionar)
                     {
                         filtroCampo = String.Format(@" and campoadicional.cac_id = {0}  and cast(ProdutoCampoAdicional.pca_valor as float) {1} {2} "
                                         , (long)filtroPrincipal["cac_id"]

@@ -4,7 +4,6 @@ using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.PdvSincro;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;

@@ -118,7 +118,7 @@ namespace MelbeTro.Application
                     var parcela = parcelaRepository.BuscarPorId(movimento.prc_id.Value);
                     if (total == 0)
                     {
-                        parcela.SetPrc_Status(StatusParcela.Aberta);
+                        parcela.SetPrc_Status(StatusParcela.ParcelaAberta);
                         parcelaRepository.Editar(parcela);
                         parcelaRepository.Commit();
                     }

@@ -3,10 +3,7 @@ using MelbeTro.Domain.Interfaces.Repositories;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Entities.ViewModel;
-using System.Web.Mvc;
 
 namespace MelbeTro.Application
 {

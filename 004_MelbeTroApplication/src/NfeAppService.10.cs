@@ -1,8 +1,6 @@
-using MundiAPI.PCL.Exceptions;
 using MelbeTro.Agents.NFe;
 using MelbeTro.Data;
 using MelbeTro.Data.Context;
-using MelbeTro.Data.Extensions;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
@@ -13,28 +11,14 @@ using MelbeTro.Domain.Entities.NFe.Informacoes.Destinatario;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Emitente;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Observacoes;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Produtos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Produtos.Icms;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Produtos.Icms.Grupos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Suplementar;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Total;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Transporte;
-using MelbeTro.Domain.Entities.NFe.InutilizacaoDados;
 using MelbeTro.Domain.Entities.NFe.Servicos;
 using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
-using MelbeTro.Domain.Entities.NFe.Servicos.ConsultaCadastro;
-using MelbeTro.Domain.Entities.NFe.Servicos.ConsultaProtocolo;
-using MelbeTro.Domain.Entities.NFe.Servicos.ConsultaSituacao;
-using MelbeTro.Domain.Entities.NFe.Servicos.ConsultaStatus;
 using MelbeTro.Domain.Entities.NFe.Servicos.Inutilizacao;
-using MelbeTro.Domain.Entities.NFe.Servicos.Recepcao;
-using MelbeTro.Domain.Entities.NFe.Servicos.RetornoAutorizacao;
-using MelbeTro.Domain.Entities.Resultados;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Extensions;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repository;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.Services.NFe;
 using MelbeTro.Helpers;
 using System;
@@ -89,7 +73,7 @@ namespace MelbeTro.Application
             // these two points is lost.
             _ide = new ide();
 
-            var configuracaoServico = ConfiguracaoServicoNFe(notaFiscal.loc_id, ModeloDocumentoNFe.nfce, false);
+            var configuracaoServico = ConfiguracaoServicoNFe(notaFiscal.loc_id, (int)ModeloDocumentoNFe.NFCe, false);
             var servicosNFe = new ServicosNFe(configuracaoServico);
 
             var listaNFe = new List<MelbeTro.Domain.Entities.NFe.NFe>();
@@ -138,7 +122,7 @@ namespace MelbeTro.Application
             }
             _ide.cNF = (BitConverter.ToUInt32(codigoNumerico, 0) % 100000000).ToString("D8");
             _ide.natOp = "VENDA";
-            _ide.mod = ModeloDocumentoNFe.nfce;
+            _ide.mod = ModeloDocumentoNFe.NFCe;
             _ide.serie = serieFiscal.ser_numero;
             _ide.nNF = notaFiscal.ntf_numero;
             // The "zzz" specifier writes the UTC offset with a colon, such as -03:00, which is the
@@ -148,19 +132,19 @@ namespace MelbeTro.Application
             _ide.idDest = DestinoOperacao.doInterna;
             _ide.cMunFG = (long)cidade.cid_ibge;
             _ide.tpImp = TipoImpressao.tiNFCe;
-            _ide.tpEmis = TipoEmissao.teNormal;
+            _ide.tpEmis = TipoEmissao.Normal;
             // This is only a placeholder. The check digit is worked out when the document is
             // signed and the key is built.
             _ide.cDV = 0;
-            _ide.finNFe = FinalidadeNfe.fnNormal;
+            _ide.finNFe = FinalidadeNfe.NFeNormal;
             _ide.indFinal = ConsumidorFinal.cfConsumidorFinal;
-            _ide.indPres = PresencaComprador.pcPresencial;
+            _ide.indPres = PresencaComprador.Presencial;
             _ide.procEmi = 0;
             _ide.verProc = "NewPDVWeb";
 
             // In layout versions before 4.00, the payment indicator sits in ide. In 4.00 it moves
             // to the pag group, which is filled further down only for that version.
-            if (_versaoServico != VersaoServico.Ver400)
+            if (_versaoServico != VersaoServico.ve400)
             {
                 _ide.indPag = IndicadorPagamento.ipVista;
             }
@@ -220,7 +204,7 @@ namespace MelbeTro.Application
 
             infoNFe.emit = emit;
 
-            if (_versaoServico == VersaoServico.Ver400)
+            if (_versaoServico == VersaoServico.ve400)
             {
                 infoNFe.pag = GetPagamentoNfe(formaPagamentoNF);
             }
@@ -295,7 +279,7 @@ namespace MelbeTro.Application
                 infoNFe.dest = dest;
                 // A consumer receipt buyer is always marked as a non-contributor for state tax,
                 // whatever registration the person may have.
-                infoNFe.dest.indIEDest = indIEDest.icNaoContribuinte;
+                infoNFe.dest.indIEDest = indIEDest.NaoContribuinte;
             }
             else if (pessoa != null && pessoa.pes_idestrangeiro != null)
             {
@@ -331,7 +315,7 @@ namespace MelbeTro.Application
                     }
 
                     infoNFe.dest = destEstrangeiro;
-                    destEstrangeiro.indIEDest = indIEDest.icNaoContribuinte;
+                    destEstrangeiro.indIEDest = indIEDest.NaoContribuinte;
                 }
             }
 
@@ -354,7 +338,7 @@ namespace MelbeTro.Application
                 && notaFiscal.ntf_identificadordestino == 2
                 && notaFiscal.ntf_tipooperacao == 1
                 && string.IsNullOrEmpty(notaFiscal.ntf_iedest.NumeroInscricaoEstadual)
-                && (infoNFe.ide.indPres == PresencaComprador.pcInternet || infoNFe.ide.indPres == PresencaComprador.pcTeleatendimento))
+                && (infoNFe.ide.indPres == PresencaComprador.NaoPresencialInternet || infoNFe.ide.indPres == PresencaComprador.NaoPresencialTeleatendimento))
             {
                 if (infoNFe.total.ICMSTot.vFCPUFDest > 0)
                 {
@@ -517,11 +501,11 @@ namespace MelbeTro.Application
 
             var infosuplementar = new infNFeSupl();
 
-            infosuplementar._qrCode = MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares.ExtinfNFeSupl.ObterUrlQrCode(infosuplementar, nfe, VersaoQrCode.Versao3, null, null, configuracaoServico);
+            infosuplementar._qrCode = MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares.ExtinfNFeSupl.ObterUrlQrCode(infosuplementar, nfe, VersaoQrCode.QrCodeVersao3, null, null, configuracaoServico);
 
-            if (_versaoServico == VersaoServico.Ver400)
+            if (_versaoServico == VersaoServico.ve400)
             {
-                infosuplementar.urlChave = MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares.ExtinfNFeSupl.ObterUrl(infosuplementar, configuracaoServico.tpAmb, configuracaoServico.cUF, TipoUrlConsultaPublica.UrlConsultaPublica, VersaoServico.Ver400, VersaoQrCode.Versao2);
+                infosuplementar.urlChave = MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares.ExtinfNFeSupl.ObterUrl(infosuplementar, configuracaoServico.tpAmb, configuracaoServico.cUF, TipoUrlConsultaPublica.UrlConsulta, VersaoServico.ve400, VersaoQrCode.QrCodeVersao2);
             }
 
             nfe.infNFeSupl = infosuplementar;

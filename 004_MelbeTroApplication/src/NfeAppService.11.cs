@@ -9,33 +9,9 @@ using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.JsonDataModel.Comum;
-using MelbeTro.Domain.JsonDataModel.zenvito.pdv;
-using MelbeTro.Domain.JsonDataModel.zenvito.Saida;
-using MelbeTro.Domain.JsonDataModel.Troca;
-using MelbeTro.Domain.JsonDataModel.WebApi;
-using MelbeTro.Domain.Resources.Validacoes.Tabelas;
 using MelbeTro.Domain.Services;
-using MelbeTro.Domain.Services.Financeiro;
 using MelbeTro.Domain.Services.NFe;
-using MelbeTro.Domain.Services.PreVendaApp;
-using MelbeTro.Domain.Validations.Entity.Helpers;
-using MelbeTro.Domain.ViewModel.LoginSenha;
-using MelbeTro.Domain.ViewModel.ManutencaoCaixa;
-using MelbeTro.Domain.ViewModel.POS;
-using MelbeTro.Domain.ViewModel.POSWeb;
-using MelbeTro.Domain.ViewModel.Troca;
-using MelbeTro.Domain.ViewModel.TrocaAppMobile;
-using MelbeTro.Domain.ViewModel.TrocaLocal;
-using MelbeTro.Domain.XmlValidator;
-using MelbeTro.Enums;
 using MelbeTro.Helpers;
-using MelbeTro.Helpers.HttpWebRequest;
-using MelbeTro.Helpers.PDF;
-using MelbeTro.Helpers.PDF.iTextSharpHelper;
-using MelbeTro.Helpers.Settings;
-using MelbeTro.Repositories;
-using MelbeTro.Services.NFe;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -144,7 +120,7 @@ namespace MelbeTro.Application
                 };
             }
 
-            var statusEmissao = StatusNFe.Rejeitado;
+            var statusEmissao = StatusNFe.Rejeitada;
 
             // The status is read from the first protocol when one came back, otherwise from the
             // batch reply's own cStat, so a protocol found by the later query never sets the
@@ -155,10 +131,10 @@ namespace MelbeTro.Application
                 // code stays rejected.
                 case 150:
                 case 100:
-                    statusEmissao = StatusNFe.Autorizado;
+                    statusEmissao = StatusNFe.Autorizada;
                     break;
                 case 110:
-                    statusEmissao = StatusNFe.Denegado;
+                    statusEmissao = StatusNFe.Denegada;
                     break;
 
                 default:
@@ -168,7 +144,7 @@ namespace MelbeTro.Application
 
             // Only authorised notes are stored, keyed by the access key from the protocol, holding
             // the note together with its protocol as the distributed XML.
-            if (statusEmissao == StatusNFe.Autorizado)
+            if (statusEmissao == StatusNFe.Autorizada)
             {
                 var xmlString = FuncoesXml.ClasseParaXmlString(nfeProc);
 

@@ -16,9 +16,7 @@ using MelbeTro.Domain.Services.NFe;
 using MelbeTro.Domain.Services;
 using MelbeTro.Agents.NFe;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Entities.NFe.Nfe;
 using MelbeTro.Domain.Entities.NFe.Servicos.Evento;
-using MelbeTro.Domain.ExtensionMethods;
 using Consts = MelbeTro.Domain.Enuns;
 using NFeeEntities = MelbeTro.Domain.Entities.NFe;
 using cte = MelbeTro.Domain.Entities.CTe;
@@ -108,7 +106,7 @@ namespace MelbeTro.Application
 
                 // Commission and card receipt reversal applies only to model 55; a model 65
                 // invoice keeps those records.
-                if (Convert.ToInt32(notaFiscal.ntf_modelo) == Convert.ToInt32(ModeloDocumentoNFe.ModeloDocumentoNFe_55))
+                if (Convert.ToInt32(notaFiscal.ntf_modelo) == Convert.ToInt32(ModeloDocumentoNFe.NFe))
                 {
                     var appComissao = new ComissaoAppService(null);
                     appComissao.cancelarComissao(notaFiscal.ntf_id);
@@ -128,7 +126,7 @@ namespace MelbeTro.Application
 
                 // The archived XML combines the request event, rebuilt with the protocol returned
                 // by the authority, and the authority's response, under the response version.
-                var xmlString = FuncoesXml.ClasseParaXmlString(new NFeeEntities.procEventoNfe()
+                var xmlString = FuncoesXml.ClasseParaXmlString(new NFeeEntities.Servicos.Evento.procEventoNFe()
                 {
                     versao = retorno.versao,
                     evento = GeraObjetoEventoCancelamentoNfe(configuracaoServico, 1, retorno.retEvento[0].infEvento.nProt, notaFiscal.ntf_chavenfe, justificativaCancelamento, local.loc_cnpj.Numero, dhCancelamento),
@@ -221,7 +219,7 @@ namespace MelbeTro.Application
                 eventosNfeRepository.Inserir(eventosNfe);
                 eventosNfeRepository.Commit();
 
-                var xmlString = FuncoesXml.ClasseParaXmlString(new NFeeEntities.procEventoNfe()
+                var xmlString = FuncoesXml.ClasseParaXmlString(new NFeeEntities.Servicos.Evento.procEventoNFe()
                 {
                     versao = retorno.versao,
                     evento = GeraObjetoEventoCceNfe(configuracaoServico, sequenciaEvento, notaFiscal.ntf_chavenfe, textoCorrecao, local.loc_cnpj.Numero, dhCarta),

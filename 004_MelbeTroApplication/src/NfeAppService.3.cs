@@ -83,16 +83,16 @@ namespace MelbeTro.Application
             identificacao.idDest = (DestinoOperacao)notaFiscal.ntf_identificadordestino;
             identificacao.cMunFG = (long)buscaLogradouroCidade.cid_ibge;
 
-            identificacao.tpImp = TipoImpressao.RetratoNormal;
+            identificacao.tpImp = TipoImpressao.tiRetrato;
             identificacao.tpAmb = configuracaoServico.tpAmb;
-            identificacao.finNFe = FinalidadeNfe.NotaComplementar;
-            identificacao.indFinal = ConsumidorFinal.Normal;
+            identificacao.finNFe = FinalidadeNfe.NFeComplementar;
+            identificacao.indFinal = ConsumidorFinal.cfNao;
             identificacao.indPres = PresencaComprador.NaoSeAplica;
             identificacao.procEmi = ProcessoEmissao.AplicativoContribuinte;
             identificacao.verProc = "Gestor web";
-            identificacao.tpEmis = TipoEmissao.EmissaoNormal;
+            identificacao.tpEmis = TipoEmissao.Normal;
 
-            if (identificacao.tpEmis != TipoEmissao.EmissaoNormal)
+            if (identificacao.tpEmis != TipoEmissao.Normal)
             {
                 identificacao.dhCont = ((DateTime)localConfigNFe.lcn_datahoracontingencia).ToString("yyyy-MM-ddTHH:mm:ss");
                 identificacao.xJust = localConfigNFe.lcn_motivocontingencia;
@@ -145,12 +145,12 @@ namespace MelbeTro.Application
 
             // In the test environment the recipient name is replaced by the mandatory
             // no-fiscal-value text. Production restores the recipient's real name.
-            if (ConfigCertificado.tpAmb == TipoAmbiente.Homologacao)
+            if (ConfigCertificado.tpAmb == TipoAmbiente.taHomologacao)
             {
                 nInfNFe.dest.xNome = "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
             }
 
-            if (ConfigCertificado.tpAmb == TipoAmbiente.Producao)
+            if (ConfigCertificado.tpAmb == TipoAmbiente.taProducao)
             {
                 nInfNFe.dest.xNome = notaFiscal.ntf_nomedest;
             }
@@ -200,7 +200,7 @@ namespace MelbeTro.Application
             // The product code is the debit/credit operation id, and its description is the
             // operation description, so every note of the same operation shares one code.
             prod.cProd = Convert.ToString(sequencialNota);
-            prod.indTot = itensNota.nfi_compoevalornota ? true : false;
+            prod.indTot = itensNota.nfi_compoevalornota ? IndicadorTotal.ValorItemCompoeTotalNota : IndicadorTotal.ValorItemNaoCompoeTotalNota;
             prod.qCom = itensNota.nfi_qtde;
             prod.qTrib = itensNota.nfi_qtde;
             prod.uCom = itensNota.nfi_unidademedida;
@@ -326,7 +326,7 @@ namespace MelbeTro.Application
                 var icmsSTSN = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSN900
                 {
                     orig = Domain.Enuns.OrigemMercadoria.Nacional, //Nacional
-                    CSOSN = Domain.Enuns.Csosnicms.Cson900,
+                    CSOSN = Domain.Enuns.Csosnicms.Csosn900,
                     modBC = Domain.Enuns.ModalidadeBaseCalculo.ValorOperacao,
                     vBC = valoricms,
                     pRedBC = 0,
@@ -373,7 +373,7 @@ namespace MelbeTro.Application
             Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.PISBasico _pisBasico = null;
             _pisBasico = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.PISOutr
             {
-                CST = Domain.Enuns.CSTPIS.Outras,
+                CST = Domain.Enuns.CSTPIS.pis49,
                 pPIS = 0,
                 vBC = 0,
                 vPIS = 0
@@ -384,7 +384,7 @@ namespace MelbeTro.Application
 
             _cofinsBasico = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.COFINSOutr
             {
-                CST = Domain.Enuns.CSTCOFINS.Outras,
+                CST = Domain.Enuns.CSTCOFINS.cofins49,
                 pCOFINS = 0,
                 vBC = 0,
                 vCOFINS = 0
@@ -419,7 +419,7 @@ namespace MelbeTro.Application
             nInfNFe.infAdic = infAdic;
 
             // The payment group is included only for service version 4.00.
-            if (_versaoServico == VersaoServico.Ve400)
+            if (_versaoServico == VersaoServico.ve400)
             {
                 nInfNFe.pag = GetPagamentoNfe(null);
             }

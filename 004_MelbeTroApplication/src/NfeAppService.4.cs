@@ -4,26 +4,14 @@ using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Xml;
-using MelbeTro.Aplicacao.v3;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Entities.NFe;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.Outras;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.PartilhaIcms;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.COFINS;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.COFINSST;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.IPI;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.ISSQN;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.PIS;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.PISST;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Regimes;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Observacoes;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Total;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Total.Retencao;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Transporte;
-using MelbeTro.Domain.Entities.NFe.InterfaceGrupoIPIDevolvido;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Services.NFe;
@@ -35,13 +23,8 @@ using System.Security.Claims;
 using System.Text;
 using System.Web;
 using System.Data.Entity;
-using MundiAPI.PCL.Models.Requests;
 using MelbeTro.Agents.NFe;
 using ProdIBPT = MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.det;
-using Boleto.Net.Exceptions;
-using MelbeTro.Application.Core;
-using MelbeTro.Data.Core.SqlServer.Repositories;
-using MelbeTro.Domain.Core;
 
 
 namespace MelbeTro.Application
@@ -110,7 +93,7 @@ namespace MelbeTro.Application
             /*
                 PAGAMENTO
             */
-            if (_versaoServico == VersaoServico.Versao400)
+            if (_versaoServico == VersaoServico.ve400)
             {
                 infNFe.pag = GetPagamentoNfe(formaPagamentoNF);
             }
@@ -123,7 +106,7 @@ namespace MelbeTro.Application
 
                 // In the test environment the recipient name is replaced with the fixed "no fiscal
                 // value" text, whatever name the invoice holds.
-                if (configuracaoServico.tpAmb == TipoAmbiente.Homologacao)
+                if (configuracaoServico.tpAmb == TipoAmbiente.taHomologacao)
                 {
                     infNFe.dest.xNome = "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
                 }
@@ -372,7 +355,7 @@ namespace MelbeTro.Application
                 {
                     foreach (var dI in detRegMais)
                     {
-                        if (infNFe.ide.indFinal == ConsumidorFinal.Normal)
+                        if (infNFe.ide.indFinal == ConsumidorFinal.cfNao)
                         {
                             valorBcRetorno +=
                                 CheckValue.CheckDecimal(((ICMS60)dI.imposto.ICMS.TipoICMS).vBCSTRet, 0);
@@ -403,7 +386,7 @@ namespace MelbeTro.Application
                 {
                     foreach (var dI in detRegMenor)
                     {
-                        if (infNFe.ide.indFinal == ConsumidorFinal.Normal)
+                        if (infNFe.ide.indFinal == ConsumidorFinal.cfNao)
                         {
                             valorBcRetorno +=
                                 CheckValue.CheckDecimal(((ICMSSN500)dI.imposto.ICMS.TipoICMS).vBCSTRet, 0);
@@ -479,7 +462,7 @@ namespace MelbeTro.Application
                 }
             }
 
-            if (infNFe.ide.indIntermed == MelbeTro.Domain.Enuns.IndicadorIntermediador.OperacaoComIntermediador)
+            if (infNFe.ide.indIntermed == MelbeTro.Domain.Enuns.IndicadorIntermediador.indComIntermediador)
             {
                 infNFe.infIntermed = this.GetInfIntermed();
             }

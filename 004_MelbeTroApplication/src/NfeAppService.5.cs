@@ -1,16 +1,11 @@
 using MelbeTro.Agents;
-using MelbeTro.Agents.Financeiro.NexxeraBoleto;
 using MelbeTro.Agents.NFe;
 using MelbeTro.Agents.NFe.Retorno;
-using MelbeTro.Agents.NFe.Retorno.Xml;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.API;
-using MelbeTro.Domain.DTO.Nfe;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Entities.Cte;
-using MelbeTro.Domain.Entities.Financa;
 using MelbeTro.Domain.Entities.NFe;
 using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
 using MelbeTro.Domain.Enuns;
@@ -20,33 +15,24 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Web.Script.Serialization;
-using Extension;
 using MelbeTro.Domain.Services;
 using MelbeTro.Domain.Services.NFe;
 using Newtonsoft.Json;
 using MelbeTro.Domain.Entities.NFe.Informacoes;
-using MelbeTro.Domain.Entities.NFe.Informacoes.EnvioRetorno;
 using System.Xml.Serialization;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Item.ICMS;
-using MelbeTro.Domain.DTO.Nfkey;
 using System.Text;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Item;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Cobranca;
 using System.Net.Mail;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Cobranca.Fatura;
-using MelbeTro.Domain.Configs;
-using MelbeTro.Domain.Entities.NFe.Informacoes.DetalheExportacao;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Item.IPI;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Pagamento;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Transporte;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe;
+using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
 
 
 namespace MelbeTro.Application
 {
-    public class NfeAppService : INfeAppService
+    public partial class NfeAppService : INfeAppService
     {
-        private MelbeTroContext _contexto;
 
         /// <summary>
         /// Builds one text from every non-empty crn_motivo in the first category's list, each
@@ -127,7 +113,7 @@ namespace MelbeTro.Application
             // of the DANFE endpoint. That element must be present in the XML, or this line throws.
             if (dadosNfe.ntf_modelo == "65")
             {
-                urlLink = nfeProc.NFe.infNFeSupl.qrCode.Value;
+                urlLink = nfeProc.NFe.infNFeSupl._qrCode;
             }            
 
             // CSS braces are doubled because string.Format treats single braces as placeholders.
@@ -367,12 +353,12 @@ namespace MelbeTro.Application
                     detPag _formaPagamento = new detPag();
                     _formaPagamento.tPag = (Domain.Enuns.FormaPagamento)itemPagameno.FormaPagamento.fpg_tipopagamento;
                     _formaPagamento.vPag = itemPagameno.nfp_valor;
-                    _formaPagamento.indPag = IndicadorPagamento.pagVista;
+                    _formaPagamento.indPag = IndicadorPagamento.ipVista;
                     // Only fpg_tipoavistaaprazo == 1 marks a payment as deferred. Every other
                     // value, including 0, keeps the cash indicator set just above.
                     if (itemPagameno.FormaPagamento.fpg_tipoavistaaprazo == 1)
                     {
-                        _formaPagamento.indPag = IndicadorPagamento.pagAPrazo;
+                        _formaPagamento.indPag = IndicadorPagamento.ipPrazo;
                     }
                     _pag.detPag.Add(_formaPagamento);
                 }
@@ -403,7 +389,7 @@ namespace MelbeTro.Application
 
             var xmlNfceObj = FuncoesXml.XmlStringParaClasse<NFe>(xmlString);
             // Only model 55 is rejected here. Any other model value goes through as an NFC-e.
-            if (xmlNfceObj.infNFe.ide.mod == ModeloDocumentoNFe.ModeloNFe)
+            if (xmlNfceObj.infNFe.ide.mod == ModeloDocumentoNFe.NFe)
                 throw new Exception("Para emissão de uma NFC-e, o modelo do documento fiscal deve ser 65.");
             LISTANFCE.Add(xmlNfceObj);
 
@@ -486,7 +472,7 @@ namespace MelbeTro.Application
 
             var xmlNfceObj = FuncoesXml.XmlStringParaClasse<NFe>(xmlString);
             // Only model 65 is rejected. Any other model value goes through as an NF-e.
-            if (xmlNfceObj.infNFe.ide.mod == ModeloDocumentoNFe.ModeloNFCe)
+            if (xmlNfceObj.infNFe.ide.mod == ModeloDocumentoNFe.NFCe)
                 throw new Exception("Para emissão de uma NF-e, o modelo do documento fiscal deve ser 55.");
             LISTANFCE.Add(xmlNfceObj);
 

@@ -11,7 +11,6 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities.NFe;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Interfaces.UoW;
 using MelbeTro.Domain.Interfaces.Repositories;
 using MelbeTro.Data.Context;
 using MelbeTro.Domain.DTO;
@@ -41,7 +40,7 @@ namespace MelbeTro.Application
 
             // The service configuration is always built for the consumer invoice model, whatever
             // model the stored note has.
-            var configuracaoServico = ConfiguracaoServicoNFe(localId, (int)ModeloDocumentoNFe.NFce, false);
+            var configuracaoServico = ConfiguracaoServicoNFe(localId, (int)ModeloDocumentoNFe.NFCe, false);
             var local = repositoryLocal.BuscarPorId(localId);
             var servicoNfe = new ServicosNFe(configuracaoServico);
 
@@ -71,7 +70,7 @@ namespace MelbeTro.Application
                 // The event is saved and committed before the XML is archived and before the note
                 // is touched, so a failure further down still leaves the sequence number used and
                 // the next attempt moves to the following number.
-                var evento = new EventosNfe(chave, TipoRecepcaoEvento.CANCELAMENTO, dataCancelamento, nSequencial, justificativaCancelamento, Convert.ToDateTime(retornoCancelamentoSefaz.retEvento[0].infEvento.dhRegEvento), retornoCancelamentoSefaz.retEvento[0].infEvento.nProt);
+                var evento = new EventosNfe(chave, TipoRecepcaoEvento.Cancelamento, dataCancelamento, nSequencial, justificativaCancelamento, Convert.ToDateTime(retornoCancelamentoSefaz.retEvento[0].infEvento.dhRegEvento), retornoCancelamentoSefaz.retEvento[0].infEvento.nProt);
                 repositoryEvento.Inserir(evento);
                 repositoryEvento.Commit();
 
@@ -113,7 +112,7 @@ namespace MelbeTro.Application
 
                     // Commissions and card receipts are reversed only for the consumer model;
                     // payables, cheques, stock and advances are reversed for any model.
-                    if(Convert.ToInt32(nota.ntf_modelo) == Convert.ToInt32(ModeloDocumentoNFe.NFce))
+                    if(Convert.ToInt32(nota.ntf_modelo) == Convert.ToInt32(ModeloDocumentoNFe.NFCe))
                     {
                         var comissaoAppService = new ComissaoAppService(null);
                         comissaoAppService.cancelarComissao(nota.ntf_id);
@@ -191,8 +190,8 @@ namespace MelbeTro.Application
 
 
             var naturezaOperacao = "";
-            var indicadorPresenca = (int)PresencaComprador.nao_se_aplica;
-            var finalidadeNfe = (FinalidadeNfe)Convert.ToInt32(FinalidadeNfe.normal);
+            var indicadorPresenca = (int)PresencaComprador.NaoSeAplica;
+            var finalidadeNfe = (FinalidadeNfe)Convert.ToInt32(FinalidadeNfe.NFeNormal);
             OperacaoFiscal auxOperacaoFiscal = null;
 
             if (notaFiscal.ope_id.HasValue)
@@ -207,16 +206,16 @@ namespace MelbeTro.Application
             // with a different purpose here.
             switch ((FinalidadeNfe)notaFiscal.ntf_finalidade.Value)
             {
-                case FinalidadeNfe.normal:
-                case FinalidadeNfe.complementar:
+                case FinalidadeNfe.NFeNormal:
+                case FinalidadeNfe.NFeComplementar:
                     {
                         // A note with no fiscal operation is treated as a transfer and keeps the
                         // defaults of not-applicable presence and normal purpose.
                         if (!notaFiscal.ope_id.HasValue)
                         {
                             naturezaOperacao = "TRANSFERÊNCIA";
-                            indicadorPresenca = (int)PresencaComprador.nao_se_aplica;
-                            finalidadeNfe = FinalidadeNfe.normal;
+                            indicadorPresenca = (int)PresencaComprador.NaoSeAplica;
+                            finalidadeNfe = FinalidadeNfe.NFeNormal;
                         }
                         else
                         {
@@ -230,19 +229,19 @@ namespace MelbeTro.Application
 
                         break;
                     }
-                case FinalidadeNfe.ajuste:
+                case FinalidadeNfe.NFeAjuste:
                     {
                         naturezaOperacao = "NOTA FISCAL DE AJUSTE";
-                        finalidadeNfe = FinalidadeNfe.ajuste;
-                        indicadorPresenca = (int)PresencaComprador.nao_se_aplica;
+                        finalidadeNfe = FinalidadeNfe.NFeAjuste;
+                        indicadorPresenca = (int)PresencaComprador.NaoSeAplica;
 
                         break;
                     }
-                case FinalidadeNfe.devolucao:
+                case FinalidadeNfe.DevolucaoMercadoria:
                     {
                         naturezaOperacao = notaFiscal.ntf_tiponota == (int)NotaFiscalTipo.EstornodeNotasCanceladas ? "999 - Estorno de NF-e não cancelada no prazo legal" : "DEVOLUÇÃO DE MERCADORIAS"; 
-                        finalidadeNfe = FinalidadeNfe.devolucao;
-                        indicadorPresenca = (int)PresencaComprador.nao_se_aplica;
+                        finalidadeNfe = FinalidadeNfe.DevolucaoMercadoria;
+                        indicadorPresenca = (int)PresencaComprador.NaoSeAplica;
 
                         break;
                     }
@@ -262,9 +261,9 @@ namespace MelbeTro.Application
             // The payment indicator is set only for service versions other than 3.00. Any payment
             // form whose condition has at least one instalment switches the note to deferred
             // payment, and that result cannot be reverted by a later form.
-            if(this._versaoServico != VersaoServico.Versao300)
+            if(this._versaoServico != VersaoServico.ve310)
             {
-                ide.indPag = IndicadorPagamento.AVista;
+                ide.indPag = IndicadorPagamento.ipVista;
                 foreach (var forma in formaPagamentoNF)
                 {
                     if (forma.cpg_id != null)
@@ -274,7 +273,7 @@ namespace MelbeTro.Application
 
                         if (condicaoPagamento.Parcelamentos.Count > 0)
                         {
-                            ide.indPag = IndicadorPagamento.APrazo;
+                            ide.indPag = IndicadorPagamento.ipPrazo;
                         }
                     }
                 }
@@ -283,7 +282,7 @@ namespace MelbeTro.Application
                 // the loop.
                 if(formaPagamentoNF.Count() == 0)
                 {
-                    ide.indPag = IndicadorPagamento.AVista; 
+                    ide.indPag = IndicadorPagamento.ipVista; 
                 }
             }
 
@@ -302,11 +301,11 @@ namespace MelbeTro.Application
                 if (notaFiscal.ntf_identificadordestino == 2 && indicadorPresencaDb == (int)PresencaComprador.Presencial) {
                     if(string.IsNullOrEmpty(notaFiscal.ntf_iedest.NumeroInscricaoEstadual))
                     {
-                        ide.idDest = DestinoOperacao.OperacaoInterna;
+                        ide.idDest = DestinoOperacao.doInterna;
                     }
                     else
                     {
-                        ide.idDest = DestinoOperacao.OperacaoInterestadual;
+                        ide.idDest = DestinoOperacao.doInterestadual;
                     }
                 }
                 else {
@@ -325,7 +324,7 @@ namespace MelbeTro.Application
                 }
             }
 
-            ide.tpImp = TipoImpressao.Danfe;
+            ide.tpImp = TipoImpressao.tiRetrato;
             ide.cMunFG = (long)logradouroCidade.cid_ibge.Value;
             ide.tpEmis = configuracaoServico.tpEmis;
             ide.tpAmb = configuracaoServico.tpAmb;
@@ -339,7 +338,7 @@ namespace MelbeTro.Application
             // field is left unset.
             if (indicadorPresenca == (int)PresencaComprador.NaoPresencialInternet ||
                indicadorPresenca == (int)PresencaComprador.NaoPresencialTeleatendimento ||
-               indicadorPresenca == (int)PresencaComprador.NaoPresencialEntrega ||
+               indicadorPresenca == (int)PresencaComprador.EntregaADomicilio ||
                indicadorPresenca == (int)PresencaComprador.NaoPresencialOutros) {
 
                 var normaTecnicaSefaz = _normaTecnicaService.Buscar("NT2020.006", null, null);
@@ -349,12 +348,12 @@ namespace MelbeTro.Application
                     {
                         if (normaTecnicaSefaz.nts_datainiciohomologacao <= DateTime.Now.ToLocalTime())
                         {
-                            ide.indIntermed = IndicadorIntermediador.OperacaoSemIntermediador;
+                            ide.indIntermed = IndicadorIntermediador.indSemIntermediador;
                         }
                     }
                     else if (normaTecnicaSefaz.nts_datainicioproducao <= DateTime.Now.ToLocalTime())
                     {
-                        ide.indIntermed = IndicadorIntermediador.OperacaoSemIntermediador;
+                        ide.indIntermed = IndicadorIntermediador.indSemIntermediador;
                     }
                 }
             }
@@ -413,22 +412,22 @@ namespace MelbeTro.Application
             ide.nNF = notaFiscal.ntf_numero;
             ide.dhEmi = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz");
             ide.tpNF = (TipoNFe)notaFiscal.ntf_tipooperacao;
-            ide.idDest = DestinoOperacao.OperacaoInterna;
+            ide.idDest = DestinoOperacao.doInterna;
             ide.cMunFG = (long)logradouroCidade.cid_ibge.Value;
-            ide.tpImp = TipoImpressao.NFCe;
+            ide.tpImp = TipoImpressao.tiNFCe;
             ide.tpEmis = configuracaoServico.tpEmis;
             ide.cDV = 0;
             ide.tpAmb = configuracaoServico.tpAmb;
-            ide.finNFe = FinalidadeNfe.normal;
-            ide.indFinal = ConsumidorFinal.Normal;
+            ide.finNFe = FinalidadeNfe.NFeNormal;
+            ide.indFinal = ConsumidorFinal.cfNao;
             ide.indPres = PresencaComprador.Presencial;
-            ide.indIntermed = IndicadorIntermediador.OperacaoSemIntermediador;
+            ide.indIntermed = IndicadorIntermediador.indSemIntermediador;
             ide.procEmi = global::MelbeTro.Domain.Enuns.ProcessoEmissao.AplicativoContribuinte;
             ide.verProc = "Gestor web";
 
-            if (this._versaoServico != VersaoServico.Versao300)
+            if (this._versaoServico != VersaoServico.ve310)
             {
-                ide.indPag = IndicadorPagamento.AVista;
+                ide.indPag = IndicadorPagamento.ipVista;
                 foreach (var forma in formaPagamentoNF)
                 {
                     if (forma.cpg_id != null)
@@ -438,14 +437,14 @@ namespace MelbeTro.Application
 
                         if (condicaoPagamento.Parcelamentos.Count > 0)
                         {
-                            ide.indPag = IndicadorPagamento.APrazo;
+                            ide.indPag = IndicadorPagamento.ipPrazo;
                         }
                     }
                 }
 
                 if (formaPagamentoNF.Count() == 0)
                 {
-                    ide.indPag = IndicadorPagamento.AVista;
+                    ide.indPag = IndicadorPagamento.ipVista;
                 }
             }
 

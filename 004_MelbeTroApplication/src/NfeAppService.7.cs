@@ -2,29 +2,15 @@ using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Entities.LogEventos;
-using MelbeTro.Domain.Entities.LogEventos.PagHiper;
 using MelbeTro.Domain.Entities.NFe;
 using MelbeTro.Domain.Entities.NFe.Informacoes;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Cobranca;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Cobranca.Fatura;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Cobranca.Parcelas;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Det.Imposto.TributosFederais;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Det.Imposto.TributosMunicipais;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Det.Imposto.TributosStaduais;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Destinatario;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Exportacao;
-using MelbeTro.Domain.Entities.NFe.Informacoes.IntermediadorTransacao;
-using MelbeTro.Domain.Entities.NFe.Informacoes.ProdutoServico;
-using MelbeTro.Domain.Entities.NFe.Informacoes.ProdutoServico.Combustiveis;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Transporte;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Enuns.PagHiper;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Service;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
-using RestSharp;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity;
@@ -70,13 +56,13 @@ namespace MelbeTro.Application
                                 var inscrEstadual = repositoryPFInscEst.Buscar(iep => iep.pef_id == pessoaFisica.pef_id);
                                 if (inscrEstadual != null && inscrEstadual.pie_inscricaoestadual != null)
                                 {
-                                    destinatario.indIEDest = indIEDest.Contribuinte;
+                                    destinatario.indIEDest = indIEDest.ContribuinteICMS;
                                     destinatario.IE = inscrEstadual.pie_inscricaoestadual.NumeroInscricaoEstadual;
                                 }
                             }
                             else
                             {
-                                destinatario.indIEDest = indIEDest.Contribuinte;
+                                destinatario.indIEDest = indIEDest.ContribuinteICMS;
                                 destinatario.IE = notaFiscal.ntf_iedest.NumeroInscricaoEstadual;
                             }
 
@@ -138,7 +124,7 @@ namespace MelbeTro.Application
                             }
                             else
                             {
-                                destinatario.indIEDest = indIEDest.Contribuinte;
+                                destinatario.indIEDest = indIEDest.ContribuinteICMS;
                             }
                         }
                         else if (pessoaJuridica != null && !String.IsNullOrEmpty(pessoaJuridica.pej_inscricaoestadual.NumeroInscricaoEstadual) && pessoaJuridica.pej_inscricaoestadual.NumeroInscricaoEstadual.ToUpper() == "ISENTO")
@@ -151,7 +137,7 @@ namespace MelbeTro.Application
                         }
                         else
                         {
-                            destinatario.indIEDest = indIEDest.Contribuinte;
+                            destinatario.indIEDest = indIEDest.ContribuinteICMS;
                         }
                     }
                     else

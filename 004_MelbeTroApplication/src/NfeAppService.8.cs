@@ -1,21 +1,14 @@
 using MelbeTro.Agents;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Data.SQL;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Entities.NFe.Enderecos;
-using MelbeTro.Domain.Entities.NFe.Identificacao;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.PisEspecificos;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Municipal;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Exportacao;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Total;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Transporte;
-using MelbeTro.Domain.Entities.NFe.Saidas;
-using MelbeTro.Domain.Entities.NFe.ServicosTerceiros;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Helpers;
@@ -102,7 +95,7 @@ namespace MelbeTro.Application
                 // the database id stands in as the product code.
                 _prod.cProd = produto.pro_codigo > 0 ? produto.pro_codigo.ToString() : item.pro_id.Value.ToString();
                 _prod.pro_id = item.pro_id.Value;
-                _prod.indTot = item.nfi_compoevalornota ? true : false;
+                _prod.indTot = item.nfi_compoevalornota ? IndicadorTotal.ValorItemCompoeTotalNota : IndicadorTotal.ValorItemNaoCompoeTotalNota;
                 if (!string.IsNullOrEmpty(item.nfi_fci))
                 {
                     _prod.nFCI = item.nfi_fci;
@@ -309,7 +302,7 @@ namespace MelbeTro.Application
                         case "00":
                             ICMS00 ICMS00 = new ICMS00()
                             {
-                                CST = Csticms.CST00
+                                CST = Csticms.Cst00
                             };
                             // Optional source values are copied only when they are present, so the
                             // group property keeps its default instead of receiving a converted
@@ -332,7 +325,7 @@ namespace MelbeTro.Application
                         case "10":
                             ICMS10 ICMS10 = new ICMS10()
                             {
-                                CST = Csticms.CST10
+                                CST = Csticms.Cst10
                             };
 
                             if (ICMSItem.nig_modalidadebc != null)
@@ -378,7 +371,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS20 ICMS20 = new ICMS20()
                                 {
-                                    CST = Csticms.CST20
+                                    CST = Csticms.Cst20
                                 };
 
                                 if (ICMSItem.nig_modalidadebc != null)
@@ -402,7 +395,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS20 ICMS20 = new ICMS20()
                                 {
-                                    CST = Csticms.CST20
+                                    CST = Csticms.Cst20
                                 };
                                 if (ICMSItem.nig_modalidadebc != null)
                                     ICMS20.modBC = (ModalidadeBaseCalculo?)ICMSItem.nig_modalidadebc;
@@ -432,7 +425,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS30 ICMS30 = new ICMS30()
                                 {
-                                    CST = Csticms.CST30
+                                    CST = Csticms.Cst30
                                 };
                                 if (ICMSItem.nig_modalidadebcst != null)
                                     ICMS30.modBCST = (ModalidadeBaseCalculoST?)ICMSItem.nig_modalidadebcst;
@@ -457,7 +450,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS30 ICMS30 = new ICMS30()
                                 {
-                                    CST = Csticms.CST30
+                                    CST = Csticms.Cst30
                                 };
                                 if (ICMSItem.nig_modalidadebcst != null)
                                     ICMS30.modBCST = (ModalidadeBaseCalculoST?)ICMSItem.nig_modalidadebcst;
@@ -492,14 +485,14 @@ namespace MelbeTro.Application
                             // CSTs 40, 41 and 50 share the ICMS40 group. Only the CST value
                             // differs. Any CST other than 41 or 50 that reaches this point stays
                             // as 40.
-                            Csticms CST = Csticms.CST40;
+                            Csticms CST = Csticms.Cst40;
                             if (ICMSItem.nig_cst == "41")
                             {
-                                CST = Csticms.CST41;
+                                CST = Csticms.Cst41;
                             }
                             if (ICMSItem.nig_cst == "50")
                             {
-                                CST = Csticms.CST50;
+                                CST = Csticms.Cst50;
                             }
                             ICMS40 ICMS40 = new ICMS40()
                             {
@@ -529,7 +522,7 @@ namespace MelbeTro.Application
                             // deferral; for example, 180 − 60 = 120.
                             ICMS51 ICMS51 = new ICMS51()
                             {
-                                CST = Csticms.CST51,
+                                CST = Csticms.Cst51,
                                 modBC = (ModalidadeBaseCalculo?)ICMSItem.nig_modalidadebc,
                                 orig = (OrigemMercadoria)ICMSItem.nig_origemmercadoria,
                                 pDif = (decimal?)ICMSItem.nig_percicmsdiferimento,
@@ -558,7 +551,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS60 ICMS60 = new ICMS60()
                                 {
-                                    CST = Csticms.CST60
+                                    CST = Csticms.Cst60
                                 };
                                 ICMS60.orig = (OrigemMercadoria)ICMSItem.nig_origemmercadoria;
                                 ICMS60.vBCSTRet = Convert.ToDecimal(ICMSItem.nig_valorbcicmsstretido);
@@ -576,7 +569,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS60 ICMS60 = new ICMS60()
                                 {
-                                    CST = Csticms.CST60
+                                    CST = Csticms.Cst60
                                 };
                                 ICMS60.orig = (OrigemMercadoria)ICMSItem.nig_origemmercadoria;
                                 ICMS60.vBCSTRet = Decimal.Zero;
@@ -603,7 +596,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS70 ICMS70 = new ICMS70()
                                 {
-                                    CST = Csticms.CST70
+                                    CST = Csticms.Cst70
                                 };
                                 if (ICMSItem.nig_modalidadebc != null)
                                     ICMS70.modBC = (ModalidadeBaseCalculo?)ICMSItem.nig_modalidadebc;
@@ -641,7 +634,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS70 ICMS70 = new ICMS70()
                                 {
-                                    CST = Csticms.CST70
+                                    CST = Csticms.Cst70
                                 };
                                 if (ICMSItem.nig_modalidadebc != null)
                                     ICMS70.modBC = (ModalidadeBaseCalculo?)ICMSItem.nig_modalidadebc;
@@ -687,7 +680,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS90 ICMS90 = new ICMS90()
                                 {
-                                    CST = Csticms.CST90
+                                    CST = Csticms.Cst90
                                 };
                                 if (ICMSItem.nig_modalidadebc != null)
                                     ICMS90.modBC = (ModalidadeBaseCalculo?)ICMSItem.nig_modalidadebc;
@@ -725,7 +718,7 @@ namespace MelbeTro.Application
                             {
                                 ICMS90 ICMS90 = new ICMS90()
                                 {
-                                    CST = Csticms.CST90
+                                    CST = Csticms.Cst90
                                 };
                                 if (ICMSItem.nig_modalidadebc != null)
                                     ICMS90.modBC = (ModalidadeBaseCalculo?)ICMSItem.nig_modalidadebc;
@@ -772,9 +765,9 @@ namespace MelbeTro.Application
                             // every ST base and value at zero. It takes no values from ICMSItem.
                             tiposICMS = new ICMSST()
                             {
-                                CST = Csticms.CST00,
+                                CST = Csticms.Cst00,
 
-                                orig = OrigemMercadoria.Nacional00,
+                                orig = OrigemMercadoria.Nacional,
 
                                 vBCSTDest = Decimal.Zero,
                                 vBCSTRet = Decimal.Zero,
@@ -816,7 +809,7 @@ namespace MelbeTro.Application
                         case "101":
                             ICMSSN101 ICMSSN101 = new ICMSSN101()
                             {
-                                CSOSN = Csosnicms.CSOSN101,
+                                CSOSN = Csosnicms.Csosn101,
                                 orig = (OrigemMercadoria)ICMSItemSimples.nis_origemmercadoria,
                                 pCredSN = ICMSItemSimples.nis_perccreditosn != null ? ICMSItemSimples.nis_perccreditosn.Value : decimal.Zero,
                                 vCredICMSSN = ICMSItemSimples.nis_valorcreditoicmssn != null ? ICMSItemSimples.nis_valorcreditoicmssn.Value : decimal.Zero
@@ -845,7 +838,7 @@ namespace MelbeTro.Application
                         case "201":
                             ICMSSN201 ICMSSN201 = new ICMSSN201()
                             {
-                                CSOSN = Csosnicms.CSOSN201,
+                                CSOSN = Csosnicms.Csosn201,
                                 modBCST = (ModalidadeBaseCalculoST?)ICMSItemSimples.nis_modalidadebcst,
                                 orig = (OrigemMercadoria)ICMSItemSimples.nis_origemmercadoria,
                                 pCredSN = ICMSItemSimples.nis_perccreditosn != null ? ICMSItemSimples.nis_perccreditosn.Value : decimal.Zero,
@@ -896,7 +889,7 @@ namespace MelbeTro.Application
                             {
                                 ICMSSN500 ICMSSN500 = new ICMSSN500
                                 {
-                                    CSOSN = Csosnicms.CSOSN500,
+                                    CSOSN = Csosnicms.Csosn500,
                                     orig = (OrigemMercadoria)ICMSItemSimples.nis_origemmercadoria,
                                     vBCSTRet = ICMSItemSimples.nis_valorbcstretido != null ? ICMSItemSimples.nis_valorbcstretido.Value : decimal.Zero,
                                     vICMSSTRet = ICMSItemSimples.nis_valoricmsstretido != null ? ICMSItemSimples.nis_valoricmsstretido.Value : decimal.Zero,
@@ -915,7 +908,7 @@ namespace MelbeTro.Application
                             {
                                 ICMSSN500 ICMSSN500 = new ICMSSN500
                                 {
-                                    CSOSN = Csosnicms.CSOSN500,
+                                    CSOSN = Csosnicms.Csosn500,
                                     orig = (OrigemMercadoria)ICMSItemSimples.nis_origemmercadoria,
 
                                     pFCPSTRet = fcpItem?.nif_pfcpret,
@@ -934,7 +927,7 @@ namespace MelbeTro.Application
                         case "900":
                             ICMSSN900 ICMSSN900 = new ICMSSN900
                             {
-                                CSOSN = Csosnicms.CSOSN900,
+                                CSOSN = Csosnicms.Csosn900,
                                 modBC = (ModalidadeBaseCalculo?)ICMSItemSimples.nis_modalidadebc,
                                 modBCST = (ModalidadeBaseCalculoST?)ICMSItemSimples.nis_modalidadebcst,
                                 orig = (OrigemMercadoria)ICMSItemSimples.nis_origemmercadoria,
@@ -1039,98 +1032,98 @@ namespace MelbeTro.Application
                             // Code 49 is the starting value. Each following test replaces it with
                             // the enum member for the exact code, so every listed code ends up as
                             // its own member.
-                            CSTPIS CSTPISOutr = CSTPIS.CSTOutr49;
+                            CSTPIS CSTPISOutr = CSTPIS.pis49;
                             if (PISItem.nps_cstpis == "50")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr50;
+                                CSTPISOutr = CSTPIS.pis50;
                             }
                             if (PISItem.nps_cstpis == "51")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr51;
+                                CSTPISOutr = CSTPIS.pis51;
                             }
                             if (PISItem.nps_cstpis == "52")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr52;
+                                CSTPISOutr = CSTPIS.pis52;
                             }
                             if (PISItem.nps_cstpis == "53")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr53;
+                                CSTPISOutr = CSTPIS.pis53;
                             }
                             if (PISItem.nps_cstpis == "54")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr54;
+                                CSTPISOutr = CSTPIS.pis54;
                             }
                             if (PISItem.nps_cstpis == "55")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr55;
+                                CSTPISOutr = CSTPIS.pis55;
                             }
                             if (PISItem.nps_cstpis == "56")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr56;
+                                CSTPISOutr = CSTPIS.pis56;
                             }
                             if (PISItem.nps_cstpis == "60")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr60;
+                                CSTPISOutr = CSTPIS.pis60;
                             }
                             if (PISItem.nps_cstpis == "61")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr61;
+                                CSTPISOutr = CSTPIS.pis61;
                             }
                             if (PISItem.nps_cstpis == "62")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr62;
+                                CSTPISOutr = CSTPIS.pis62;
                             }
                             if (PISItem.nps_cstpis == "63")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr63;
+                                CSTPISOutr = CSTPIS.pis63;
                             }
                             if (PISItem.nps_cstpis == "64")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr64;
+                                CSTPISOutr = CSTPIS.pis64;
                             }
                             if (PISItem.nps_cstpis == "65")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr65;
+                                CSTPISOutr = CSTPIS.pis65;
                             }
                             if (PISItem.nps_cstpis == "66")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr66;
+                                CSTPISOutr = CSTPIS.pis66;
                             }
                             if (PISItem.nps_cstpis == "67")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr67;
+                                CSTPISOutr = CSTPIS.pis67;
                             }
                             if (PISItem.nps_cstpis == "70")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr70;
+                                CSTPISOutr = CSTPIS.pis70;
                             }
                             if (PISItem.nps_cstpis == "71")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr71;
+                                CSTPISOutr = CSTPIS.pis71;
                             }
                             if (PISItem.nps_cstpis == "72")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr72;
+                                CSTPISOutr = CSTPIS.pis72;
                             }
                             if (PISItem.nps_cstpis == "73")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr73;
+                                CSTPISOutr = CSTPIS.pis73;
                             }
                             if (PISItem.nps_cstpis == "74")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr74;
+                                CSTPISOutr = CSTPIS.pis74;
                             }
                             if (PISItem.nps_cstpis == "75")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr75;
+                                CSTPISOutr = CSTPIS.pis75;
                             }
                             if (PISItem.nps_cstpis == "98")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr98;
+                                CSTPISOutr = CSTPIS.pis98;
                             }
                             if (PISItem.nps_cstpis == "99")
                             {
-                                CSTPISOutr = CSTPIS.CSTOutr99;
+                                CSTPISOutr = CSTPIS.pis99;
                             }
 
                             PISOutr PISOutr = new PISOutr()
@@ -1148,7 +1141,7 @@ namespace MelbeTro.Application
                 }
                 else
                 {
-                    var CSTPISOutr = CSTPIS.CSTOutr99;
+                    var CSTPISOutr = CSTPIS.pis99;
                     PISOutr PISOutr = new PISOutr()
                     {
                         CST = CSTPISOutr,
@@ -1219,102 +1212,102 @@ namespace MelbeTro.Application
                         case "75":
                         case "98":
                         case "99":
-                            CSTCOFINS CSTCOFINSOutr = CSTCOFINS.CSTOutr49;
+                            CSTCOFINS CSTCOFINSOutr = CSTCOFINS.cofins49;
                             if (COFINSItem.nco_cstcofins == "50")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr50;
+                                CSTCOFINSOutr = CSTCOFINS.cofins50;
                             }
                             if (COFINSItem.nco_cstcofins == "51")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr51;
+                                CSTCOFINSOutr = CSTCOFINS.cofins51;
                             }
                             if (COFINSItem.nco_cstcofins == "52")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr52;
+                                CSTCOFINSOutr = CSTCOFINS.cofins52;
                             }
                             if (COFINSItem.nco_cstcofins == "53")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr53;
+                                CSTCOFINSOutr = CSTCOFINS.cofins53;
                             }
                             if (COFINSItem.nco_cstcofins == "54")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr54;
+                                CSTCOFINSOutr = CSTCOFINS.cofins54;
                             }
                             if (COFINSItem.nco_cstcofins == "55")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr55;
+                                CSTCOFINSOutr = CSTCOFINS.cofins55;
                             }
                             if (COFINSItem.nco_cstcofins == "56")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr56;
+                                CSTCOFINSOutr = CSTCOFINS.cofins56;
                             }
                             if (COFINSItem.nco_cstcofins == "60")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr60;
+                                CSTCOFINSOutr = CSTCOFINS.cofins60;
                             }
                             if (COFINSItem.nco_cstcofins == "61")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr61;
+                                CSTCOFINSOutr = CSTCOFINS.cofins61;
                             }
                             if (COFINSItem.nco_cstcofins == "62")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr62;
+                                CSTCOFINSOutr = CSTCOFINS.cofins62;
                             }
                             if (COFINSItem.nco_cstcofins == "62")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr62;
+                                CSTCOFINSOutr = CSTCOFINS.cofins62;
                             }
                             if (COFINSItem.nco_cstcofins == "63")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr63;
+                                CSTCOFINSOutr = CSTCOFINS.cofins63;
                             }
                             if (COFINSItem.nco_cstcofins == "64")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr64;
+                                CSTCOFINSOutr = CSTCOFINS.cofins64;
                             }
                             if (COFINSItem.nco_cstcofins == "65")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr65;
+                                CSTCOFINSOutr = CSTCOFINS.cofins65;
                             }
                             if (COFINSItem.nco_cstcofins == "66")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr66;
+                                CSTCOFINSOutr = CSTCOFINS.cofins66;
                             }
                             if (COFINSItem.nco_cstcofins == "67")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr67;
+                                CSTCOFINSOutr = CSTCOFINS.cofins67;
                             }
                             if (COFINSItem.nco_cstcofins == "70")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr70;
+                                CSTCOFINSOutr = CSTCOFINS.cofins70;
                             }
                             if (COFINSItem.nco_cstcofins == "71")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr71;
+                                CSTCOFINSOutr = CSTCOFINS.cofins71;
                             }
                             if (COFINSItem.nco_cstcofins == "72")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr72;
+                                CSTCOFINSOutr = CSTCOFINS.cofins72;
                             }
                             if (COFINSItem.nco_cstcofins == "73")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr73;
+                                CSTCOFINSOutr = CSTCOFINS.cofins73;
                             }
                             if (COFINSItem.nco_cstcofins == "74")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr74;
+                                CSTCOFINSOutr = CSTCOFINS.cofins74;
                             }
                             if (COFINSItem.nco_cstcofins == "75")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr75;
+                                CSTCOFINSOutr = CSTCOFINS.cofins75;
                             }
                             if (COFINSItem.nco_cstcofins == "98")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr98;
+                                CSTCOFINSOutr = CSTCOFINS.cofins98;
                             }
                             if (COFINSItem.nco_cstcofins == "99")
                             {
-                                CSTCOFINSOutr = CSTCOFINS.CSTOutr99;
+                                CSTCOFINSOutr = CSTCOFINS.cofins99;
                             }
 
                             COFINSOutr COFINSOutr = new COFINSOutr()
@@ -1334,7 +1327,7 @@ namespace MelbeTro.Application
                 {
                     COFINSOutr COFINSOutr = new COFINSOutr
                     {
-                        CST = CSTCOFINS.CSTOutr99,
+                        CST = CSTCOFINS.cofins99,
                         vBC = 0,
                         pCOFINS = 0,
                         vCOFINS = 0

@@ -3,26 +3,19 @@ using System.Linq;
 using System.Web;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using MundiAPI.PCL;
 using Newtonsoft.Json;
-using RestSharp;
 using MelbeTro.Domain.DTO.NFe;
 
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.Context;
 
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Interfaces.Repository.Base;
 using MelbeTro.Domain.Services;
 using MelbeTro.Domain.Services.NFe;
-using MelbeTro.Domain.Interfaces.Services.NFe;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Entities.NFe;
 using System.IO.Compression;
-using MelbeTro.Domain.DTO.Arquivos;
-using MelbeTro.Domain.DTO.Pessoas;
-using MelbeTro.Domain.Services.PDFs;
 using NFe = MelbeTro.Domain.Entities.NFe;
 using Nfse = MelbeTro.Domain.Entities.NFSe;
 using MelbeTro.Helpers;
@@ -35,18 +28,17 @@ namespace MelbeTro.Application
 	{
 
 		#region Classes referentes a NFe
-		MelbeTro.Domain.Enuns.VersaoServico _versaoServico;
 		protected MelbeTro.Domain.Entities.NFe.infNFeSupl GetInfNFeSupl(LocalConfigNFe configNFe, ConfiguracaoServico cnfServico, MelbeTro.Domain.Entities.NFe.NFe _nfe)
 		{
 			MelbeTro.Domain.Entities.NFe.infNFeSupl _infNFeSupl = new MelbeTro.Domain.Entities.NFe.infNFeSupl();
 			// The QR code is generated first using version 3, while urlChave below asks for QR
 			// version 2.
-			_infNFeSupl._qrCode = MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares.ExtinfNFeSupl.ObterUrlQrCode(_infNFeSupl, _nfe, MelbeTro.Domain.Enuns.VersaoQrCode.Versao3, null, null, cnfServico);
+			_infNFeSupl._qrCode = MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares.ExtinfNFeSupl.ObterUrlQrCode(_infNFeSupl, _nfe, MelbeTro.Domain.Enuns.VersaoQrCode.QrCodeVersao3, null, null, cnfServico);
 
 			// urlChave is filled only when _versaoServico is Versao400; for any other value it
 			// stays unset.
-			if (_versaoServico == MelbeTro.Domain.Enuns.VersaoServico.Versao400)
-				_infNFeSupl.urlChave = MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares.ExtinfNFeSupl.ObterUrl(_infNFeSupl, cnfServico.tpAmb, cnfServico.cUF, MelbeTro.Domain.Enuns.TipoUrlConsultaPublica.QrCode, MelbeTro.Domain.Enuns.VersaoServico.Versao400, MelbeTro.Domain.Enuns.VersaoQrCode.Versao2);
+			if (_versaoServico == MelbeTro.Domain.Enuns.VersaoServico.ve400)
+				_infNFeSupl.urlChave = MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares.ExtinfNFeSupl.ObterUrl(_infNFeSupl, cnfServico.tpAmb, cnfServico.cUF, MelbeTro.Domain.Enuns.TipoUrlConsultaPublica.UrlQrCode, MelbeTro.Domain.Enuns.VersaoServico.ve400, MelbeTro.Domain.Enuns.VersaoQrCode.QrCodeVersao2);
 
 			return (_infNFeSupl);
 		}

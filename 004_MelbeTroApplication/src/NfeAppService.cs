@@ -18,64 +18,27 @@ using MelbeTro.Domain.Services.CertificadoDigital;
 using MelbeTro.Domain.Services.NFe;
 
 using MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao.Tipos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.EmitenteDestinatario.Identificacacao;
-using MelbeTro.Domain.Entities.NFe.Informacoes.EmitenteDestinatario.Enderecos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Produto;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.IPI;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.II;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.IPI.Tipos;
 
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.ICMS;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.ICMS.Tipos;
 
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.PIS;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.COFINS;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Total;
-using MelbeTro.Domain.Entities.NFe.Comum;
 
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities.NFe.Servicos.DistribuicaoDFe;
-using MelbeTro.Domain.Entities.NFe.Servicos.DistribuicaoDFe.Schemas;
 using MelbeTro.Domain.Entities.NFe.Servicos.Evento;
-using MelbeTro.Domain.Entities.NFe.Servicos.Evento.Schemas;
-using MelbeTro.Domain.Dados;
 using System.Xml;
 using MongoDB.Bson;
 using MelbeTro.Helpers;
-using MelbeTro.Domain.Entities.NFe.Servicos.Consulta.Schemas.Tipos;
 using System.Web.Hosting;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.PIS.Tipos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.COFINS.Tipos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.EmitenteDestinatario.Enderecos.Tipos;
 using MelbeTro.Domain.Entities.NFe.Servicos.Inutilizacao;
 using MelbeTro.Domain.DTO.NFe;
 using MelbeTro.Agents.NFe.Retorno;
 using System.Net.Http;
-using MelbeTro.Application.Localizacao;
-using MelbeTro.Domain.Entities.NFSe.Informacoes.DeclPrestServ.TCInfRps.IdentificacaoRps;
-using MelbeTro.Application.Faturamento;
 using MelbeTro.Domain.Interfaces.Application;
 
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using MelbeTro.Helpers.Models;
-using MelbeTro.Helpers.Piloto;
-using MelbeTro.Domain.Entities.NfsCad;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.ISSQN;
 using MelbeTro.Domain.Services;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.IBSCBS.Tipos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.IBSCBS;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.CBSIBSUF.Tipos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.CBSIBSUF;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.CBSIBSMun.Tipos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.CBSIBSMun;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.CBS.Tipos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.CBS;
 
-using MelbeTro.Domain.NFe;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.IS.Tipos;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Impostos.Tributos.IS;
 
 namespace MelbeTro.Application
 {
@@ -84,7 +47,7 @@ namespace MelbeTro.Application
         private MelbeTroContext _contexto;
 
         EstadoIBGE estadoIbge;
-        private VersaoServico _versaoServico = VersaoServico.Versao400;
+        private VersaoServico _versaoServico = VersaoServico.ve400;
         private LogradouroCidadeAppService _logradouroCidadeService = new LogradouroCidadeAppService();
         private NormaTecnicaSefazAppService _normaTecnicaService = new NormaTecnicaSefazAppService();
 
@@ -167,7 +130,7 @@ namespace MelbeTro.Application
             configuracaoServicoNFe.Certificado = _configuracaoCertificado;
             // Download and acknowledgement calls pass the national flag so they go to the national
             // environment instead of the branch's state.
-            configuracaoServicoNFe.cUF = enviarParaAmbienteNacional ? EstadoIBGE.Nacional : (EstadoIBGE)System.Enum.Parse(typeof(EstadoIBGE), estado.est_codigocno);
+            configuracaoServicoNFe.cUF = enviarParaAmbienteNacional ? EstadoIBGE.AN : (EstadoIBGE)System.Enum.Parse(typeof(EstadoIBGE), estado.est_codigocno);
             configuracaoServicoNFe.tpAmb = (TipoAmbiente)localConfig.lcn_ambienteemissao;
             configuracaoServicoNFe.tpEmis = (TipoEmissao)localConfig.lcn_tipoemissao;
             // SVC contingency set on the branch overrides the emission type stored in the
@@ -192,10 +155,10 @@ namespace MelbeTro.Application
             configuracaoServicoNFe.VersaoNFeRetAutorizacao = _versaoServico;
             configuracaoServicoNFe.VersaoNFeAutorizacao = _versaoServico;
             configuracaoServicoNFe.VersaoNfeDownloadNF = _versaoServico;
-            configuracaoServicoNFe.VersaoRecepcaoEvento = VersaoServico.Versao400;
+            configuracaoServicoNFe.VersaoRecepcaoEvento = VersaoServico.ve400;
 
-            configuracaoServicoNFe.VersaoNfeConsultaProtocolo = VersaoServico.Versao400;
-            configuracaoServicoNFe.VersaoNfeInutilizacao = VersaoServico.Versao400;
+            configuracaoServicoNFe.VersaoNfeConsultaProtocolo = VersaoServico.ve400;
+            configuracaoServicoNFe.VersaoNfeInutilizacao = VersaoServico.ve400;
             configuracaoServicoNFe.VersaoNFeDistribuicaoDFe = VersaoServico.Versao000;
             configuracaoServicoNFe.VersaoNfeCartaCorrecao = VersaoServico.Versao000;
             configuracaoServicoNFe.VersaoNfeConsultaCadastro = VersaoServico.Versao000;
@@ -203,7 +166,7 @@ namespace MelbeTro.Application
             // The timeout is in milliseconds, so 40000 is 40 seconds.
             configuracaoServicoNFe.TimeOut = 40000;
             if (local.loc_ModoCoexistencia)
-                configuracaoServicoNFe.VersaoNFeCTeOSAutorizacao = VersaoServico.Versao400;
+                configuracaoServicoNFe.VersaoNFeCTeOSAutorizacao = VersaoServico.ve400;
             return configuracaoServicoNFe;
         }
 
@@ -251,7 +214,7 @@ namespace MelbeTro.Application
                         // before its root element is checked.
                         for (int i = 0; i < retorno.loteDistDFeInt.Length; i++)
                         {
-                            string compactada = Compressao.Unzip(Convert.FromBase64String(retorno.loteDistDFeInt[i].Value));
+                            string compactada = NFeHelper.Unzip(Convert.FromBase64String(retorno.loteDistDFeInt[i].Value));
                             compactada = compactada.Trim();
                             string chaveSchema = string.Empty;
                             if (compactada.StartsWith("<resNFe"))
@@ -298,7 +261,7 @@ namespace MelbeTro.Application
             var local = localRepository.BuscarPorId(localId);
 
             var configuracaoServicoNFe = ConfiguracaoServicoNFe(localId, 55, true);
-            configuracaoServicoNFe.VersaoRecepcaoEvento = VersaoServico.Versao400;
+            configuracaoServicoNFe.VersaoRecepcaoEvento = VersaoServico.ve400;
 
             ServicosNFe servicosNFe = new ServicosNFe(configuracaoServicoNFe);
 
@@ -310,16 +273,16 @@ namespace MelbeTro.Application
 
             // A justification only applies to the "operation not performed" event; for the other
             // types it is discarded so nothing is stored.
-            if (tipoManifesto != TipoManifesto.Naorealizada)
+            if (tipoManifesto != TipoManifesto.OperacaoNaoRealizada)
                 justificativa = null;
 
             switch (tipoManifesto)
             {
                 // Each event is sent as batch 1, sequence 1.
-                case TipoManifesto.Ciencia: retornoEnvioEvento = servicosNFe.RecepcaoEventoCienciaOperacao(1, 1, chaveNFe, local.loc_cnpj.Numero).Retorno; break;
-                case TipoManifesto.Confirmada: retornoEnvioEvento = servicosNFe.RecepcaoEventoConfirmacaoOperacao(1, 1, chaveNFe, local.loc_cnpj.Numero).Retorno; break;
-                case TipoManifesto.Desconhecida: retornoEnvioEvento = servicosNFe.RecepcaoEventoDesconhecimentoOperacao(1, 1, chaveNFe, local.loc_cnpj.Numero).Retorno; break;
-                case TipoManifesto.Naorealizada: retornoEnvioEvento = servicosNFe.RecepcaoEventoOperacaoNaoRealizada(1, 1, chaveNFe, justificativa, local.loc_cnpj.Numero).Retorno; break;
+                case TipoManifesto.CienciaEmissao: retornoEnvioEvento = servicosNFe.RecepcaoEventoCienciaOperacao(1, 1, chaveNFe, local.loc_cnpj.Numero).Retorno; break;
+                case TipoManifesto.ConfirmacaoOperacao: retornoEnvioEvento = servicosNFe.RecepcaoEventoConfirmacaoOperacao(1, 1, chaveNFe, local.loc_cnpj.Numero).Retorno; break;
+                case TipoManifesto.DesconhecimentoOperacao: retornoEnvioEvento = servicosNFe.RecepcaoEventoDesconhecimentoOperacao(1, 1, chaveNFe, local.loc_cnpj.Numero).Retorno; break;
+                case TipoManifesto.OperacaoNaoRealizada: retornoEnvioEvento = servicosNFe.RecepcaoEventoOperacaoNaoRealizada(1, 1, chaveNFe, justificativa, local.loc_cnpj.Numero).Retorno; break;
             }
 
             // The event is recorded only when the batch is processed (128) and the single event is
@@ -374,7 +337,7 @@ namespace MelbeTro.Application
             LocalConfigNFe localConfig = localConfigRepository.Buscar(c => c.loc_id == localId);
 
             long ultimoNSU = 1;
-            if (localConfig.lcn_ambienteemissao == (int)TipoAmbiente.Producao)
+            if (localConfig.lcn_ambienteemissao == (int)TipoAmbiente.taProducao)
             {
                 if (!string.IsNullOrEmpty(localConfig.lcn_monitoramentonsuproducao))
                     ultimoNSU = Convert.ToInt64(localConfig.lcn_monitoramentonsuproducao);
@@ -454,7 +417,7 @@ namespace MelbeTro.Application
             // The configuration is read again by id so the NSU is written onto a fresh copy after
             // the many commits made during the loop.
             localConfig = localConfigRepository.BuscarPorId(localConfig.lcn_id);
-            if (localConfig.lcn_ambienteemissao == (int)TipoAmbiente.Producao)
+            if (localConfig.lcn_ambienteemissao == (int)TipoAmbiente.taProducao)
             {
                 localConfig.SetLcn_MonitoramentoNsuProducao(ultimoNSU);
             }

@@ -97,7 +97,7 @@ namespace MelbeTro.Application
 
                     pro_id = item.pro_id.Value,
 
-                    indTot = item.nfi_compoevalornota ? true : false
+                    indTot = item.nfi_compoevalornota ? IndicadorTotal.ValorItemCompoeTotalNota : IndicadorTotal.ValorItemNaoCompoeTotalNota
                 };
 
                 if (!string.IsNullOrEmpty(item.nfi_fci))
@@ -280,7 +280,7 @@ namespace MelbeTro.Application
                     {
                         case "00":
                             _csosntn = new ICMS00();
-                            _csosntn.CST = Csticms.ICMS00;
+                            _csosntn.CST = Csticms.Cst00;
 
                             ((ICMS00)_csosntn).modBC = (ModalidadeBaseCalculo)dadosIcms.nig_modalidadebc.Value;
                             ((ICMS00)_csosntn).orig = (OrigemMercadoria)dadosIcms.nig_origemmercadoria;
@@ -293,7 +293,7 @@ namespace MelbeTro.Application
                         case "10":
 
                             _csosntn = new ICMS10();
-                            _csosntn.CST = Csticms.ICMS10;
+                            _csosntn.CST = Csticms.Cst10;
 
                             ((ICMS10)_csosntn).modBC = (ModalidadeBaseCalculo)dadosIcms.nig_modalidadebc.Value;
                             ((ICMS10)_csosntn).modBCST = (ModalidadeBaseCalculoST)dadosIcms.nig_modalidadebcst.Value;
@@ -321,7 +321,7 @@ namespace MelbeTro.Application
                             if (dadosIcms.nig_valoricmsdesonerado == null || dadosIcms.nig_valoricmsdesonerado == 0)
                             {
                                 _csosntn = new ICMS20();
-                                _csosntn.CST = Csticms.ICMS20;
+                                _csosntn.CST = Csticms.Cst20;
 
                                 ((ICMS20)_csosntn).modBC = (ModalidadeBaseCalculo)dadosIcms.nig_modalidadebc.Value;
                                 ((ICMS20)_csosntn).orig = (OrigemMercadoria)dadosIcms.nig_origemmercadoria;
@@ -336,7 +336,7 @@ namespace MelbeTro.Application
                             else
                             {
                                 _csosntn = new ICMS20();
-                                _csosntn.CST = Csticms.ICMS20;
+                                _csosntn.CST = Csticms.Cst20;
 
                                 ((ICMS20)_csosntn).modBC = (ModalidadeBaseCalculo)dadosIcms.nig_modalidadebc.Value;
                                 ((ICMS20)_csosntn).motDesICMS = (MotivoDesoneracao?)dadosIcms.nig_motivodesoneracao.Value;
@@ -356,7 +356,7 @@ namespace MelbeTro.Application
                             if (dadosIcms.nig_valoricmsdesonerado == null || dadosIcms.nig_valoricmsdesonerado == 0)
                             {
                                 _csosntn = new ICMS30();
-                                _csosntn.CST = Csticms.ICMS30;
+                                _csosntn.CST = Csticms.Cst30;
 
                                 ((ICMS30)_csosntn).modBCST = (ModalidadeBaseCalculoST)dadosIcms.nig_modalidadebcst.Value;
                                 ((ICMS30)_csosntn).orig = (OrigemMercadoria)dadosIcms.nig_origemmercadoria;
@@ -373,7 +373,7 @@ namespace MelbeTro.Application
                             else
                             {
                                 _csosntn = new ICMS30();
-                                _csosntn.CST = Csticms.ICMS30;
+                                _csosntn.CST = Csticms.Cst30;
 
                                 ((ICMS30)_csosntn).modBCST = (ModalidadeBaseCalculoST)dadosIcms.nig_modalidadebcst.Value;
                                 ((ICMS30)_csosntn).motDesICMS = (MotivoDesoneracao?)dadosIcms.nig_motivodesoneracao.Value;
@@ -394,16 +394,16 @@ namespace MelbeTro.Application
                         case "50":
                             // CST 40, 41 and 50 share the ICMS40 shape and differ only in the CST
                             // written; 40 is the default when neither check below matches.
-                            var cstIcms40 = Csticms.ICMS40;
+                            var cstIcms40 = Csticms.Cst40;
 
                             if (dadosIcms.nig_cst == "41")
                             {
-                                cstIcms40 = Csticms.ICMS41;
+                                cstIcms40 = Csticms.Cst41;
                             }
 
                             if (dadosIcms.nig_cst == "50")
                             {
-                                cstIcms40 = Csticms.ICMS50;
+                                cstIcms40 = Csticms.Cst50;
                             }
 
                             var _icms40 = new ICMS40();
@@ -427,7 +427,7 @@ namespace MelbeTro.Application
                             break;
                         case "51":
                             _csosntn = new ICMS51();
-                            _csosntn.CST = Csticms.ICMS51;
+                            _csosntn.CST = Csticms.Cst51;
 
                             ((ICMS51)_csosntn).modBC = (ModalidadeBaseCalculo?)dadosIcms.nig_modalidadebc.Value;
                             ((ICMS51)_csosntn).orig = (OrigemMercadoria)dadosIcms.nig_origemmercadoria;
@@ -448,7 +448,7 @@ namespace MelbeTro.Application
                             // found.
                             _csosntn = new ICMS60()
                             {
-                                CST = Csticms.ICMS60,
+                                CST = Csticms.Cst60,
                                 orig = (OrigemMercadoria)dadosIcms.nig_origemmercadoria,
                                 vBCSTRet = (decimal?)dadosIcms.nig_valorbcicmsstretido.Value,
                                 vICMSSTRet = (decimal)dadosIcms.nig_valoricmsstretido.Value,
@@ -463,7 +463,7 @@ namespace MelbeTro.Application
                             if (dadosIcms.nig_valoricmsdesonerado == null || dadosIcms.nig_valoricmsdesonerado == 0)
                             {
                                 _csosntn = new ICMS70();
-                                _csosntn.CST = Csticms.ICMS70;
+                                _csosntn.CST = Csticms.Cst70;
 
                                 ((ICMS70)_csosntn).modBC = (ModalidadeBaseCalculo)dadosIcms.nig_modalidadebc.Value;
                                 ((ICMS70)_csosntn).modBCST = (ModalidadeBaseCalculoST)dadosIcms.nig_modalidadebcst.Value;
@@ -487,7 +487,7 @@ namespace MelbeTro.Application
                             else
                             {
                                 _csosntn = new ICMS70();
-                                _csosntn.CST = Csticms.ICMS70;
+                                _csosntn.CST = Csticms.Cst70;
 
                                 ((ICMS70)_csosntn).modBC = (ModalidadeBaseCalculo)dadosIcms.nig_modalidadebc.Value;
                                 ((ICMS70)_csosntn).modBCST = (ModalidadeBaseCalculoST)dadosIcms.nig_modalidadebcst.Value;
@@ -516,7 +516,7 @@ namespace MelbeTro.Application
                             {
 
                                 _csosntn = new ICMS90();
-                                _csosntn.CST = Csticms.ICMS90;
+                                _csosntn.CST = Csticms.Cst90;
                                 ((ICMS90)_csosntn).modBC = (ModalidadeBaseCalculo?)dadosIcms.nig_modalidadebc.Value;
                                 ((ICMS90)_csosntn).modBCST = (ModalidadeBaseCalculoST?)dadosIcms.nig_modalidadebcst.Value;
                                 ((ICMS90)_csosntn).pICMS = (decimal?)dadosIcms.nig_percicms.Value;
@@ -538,7 +538,7 @@ namespace MelbeTro.Application
                             else
                             {
                                 _csosntn = new ICMS90();
-                                _csosntn.CST = Csticms.ICMS90;
+                                _csosntn.CST = Csticms.Cst90;
 
                                 ((ICMS90)_csosntn).modBC = (ModalidadeBaseCalculo?)dadosIcms.nig_modalidadebc.Value;
                                 ((ICMS90)_csosntn).modBCST = (ModalidadeBaseCalculoST?)dadosIcms.nig_modalidadebcst.Value;
@@ -567,7 +567,7 @@ namespace MelbeTro.Application
                             // and value fields at zero, whatever the stored ICMS row holds.
                             _csosntn = new ICMSST
                             {
-                                CST = Csticms.ICMS00,
+                                CST = Csticms.Cst00,
                                 orig = OrigemMercadoria.Nacional,
                                 vBCSTDest = 0,
                                 vBCSTRet = 0,
@@ -610,7 +610,7 @@ namespace MelbeTro.Application
                         case "101":
                             _csosntn = new ICMSSN101
                             {
-                                CSOSN = Csosnicms.SN101,
+                                CSOSN = Csosnicms.Csosn101,
                                 orig = (OrigemMercadoria)dadosIcmsSimples.nis_origemmercadoria,
                                 pCredSN = dadosIcmsSimples.nis_perccreditosn ?? 0,
                                 vCredICMSSN = dadosIcmsSimples.nis_valorcreditoicmssn ?? 0
@@ -635,7 +635,7 @@ namespace MelbeTro.Application
                         case "201":
                             _csosntn = new ICMSSN201
                             {
-                                CSOSN = Csosnicms.SN201,
+                                CSOSN = Csosnicms.Csosn201,
                                 modBCST = (ModalidadeBaseCalculoST)dadosIcmsSimples.nis_modalidadebcst.Value,
                                 orig = (OrigemMercadoria)dadosIcmsSimples.nis_origemmercadoria,
                                 pCredSN = dadosIcmsSimples.nis_perccreditosn ?? 0,
@@ -673,7 +673,7 @@ namespace MelbeTro.Application
                         case "500":
                             _csosntn = new ICMSSN500
                             {
-                                CSOSN = Csosnicms.SN500,
+                                CSOSN = Csosnicms.Csosn500,
                                 orig = (OrigemMercadoria)dadosIcmsSimples.nis_origemmercadoria,
                                 vBCSTRet = dadosIcmsSimples.nis_valorbcstretido,
                                 vICMSSTRet = dadosIcmsSimples.nis_valoricmsstretido,
@@ -688,7 +688,7 @@ namespace MelbeTro.Application
                         case "900":
                             _csosntn = new ICMSSN900
                             {
-                                CSOSN = Csosnicms.SN900,
+                                CSOSN = Csosnicms.Csosn900,
                                 modBC = (ModalidadeBaseCalculo?)dadosIcmsSimples.nis_modalidadebc.Value,
                                 modBCST = (ModalidadeBaseCalculoST?)dadosIcmsSimples.nis_modalidadebcst.Value,
                                 orig = (OrigemMercadoria)dadosIcmsSimples.nis_origemmercadoria,
@@ -783,19 +783,19 @@ namespace MelbeTro.Application
                             // Outras is the default for 49 and any listed code without its own
                             // check. 53 and 60 are cast from their numeric value, so they rely on
                             // matching enum values.
-                            var cstpis = CSTPIS.Outras;
+                            var cstpis = CSTPIS.pis49;
                             if (pisItem.nps_cstpis == "50")
                             {
-                                cstpis = CSTPIS.OutrasComCredito;
+                                cstpis = CSTPIS.pis50;
                             }
                             if (pisItem.nps_cstpis == "51")
                             {
-                                cstpis = CSTPIS.Aliquota0;
+                                cstpis = CSTPIS.pis51;
                             }
 
                             if (pisItem.nps_cstpis == "52")
                             {
-                                cstpis = CSTPIS.ComSuspensao;
+                                cstpis = CSTPIS.pis52;
                             }
                             if (pisItem.nps_cstpis == "53")
                             {
@@ -803,16 +803,16 @@ namespace MelbeTro.Application
                             }
                             if (pisItem.nps_cstpis == "54")
                             {
-                                cstpis = CSTPIS.Outras3;
+                                cstpis = CSTPIS.pis54;
                             }
                             if (pisItem.nps_cstpis == "55")
                             {
-                                cstpis = CSTPIS.Outras4;
+                                cstpis = CSTPIS.pis55;
                             }
 
                             if (pisItem.nps_cstpis == "56")
                             {
-                                cstpis = CSTPIS.OutrasComCreditoZerou;
+                                cstpis = CSTPIS.pis56;
                             }
 
                             if (pisItem.nps_cstpis == "60")
@@ -821,70 +821,70 @@ namespace MelbeTro.Application
                             }
                             if (pisItem.nps_cstpis == "61")
                             {
-                                cstpis = CSTPIS.Outras8;
+                                cstpis = CSTPIS.pis61;
                             }
                             if (pisItem.nps_cstpis == "62")
                             {
-                                cstpis = CSTPIS.Outras9;
+                                cstpis = CSTPIS.pis62;
                             }
 
                             if (pisItem.nps_cstpis == "62")
                             {
-                                cstpis = CSTPIS.Outras9;
+                                cstpis = CSTPIS.pis62;
                             }
 
                             if (pisItem.nps_cstpis == "63")
                             {
-                                cstpis = CSTPIS.Outras11;
+                                cstpis = CSTPIS.pis63;
                             }
 
                             if (pisItem.nps_cstpis == "64")
                             {
-                                cstpis = CSTPIS.Outras12;
+                                cstpis = CSTPIS.pis64;
                             }
                             if (pisItem.nps_cstpis == "65")
                             {
-                                cstpis = CSTPIS.Outras13;
+                                cstpis = CSTPIS.pis65;
                             }
                             if (pisItem.nps_cstpis == "66")
                             {
-                                cstpis = CSTPIS.Outras14;
+                                cstpis = CSTPIS.pis66;
                             }
                             if (pisItem.nps_cstpis == "67")
                             {
-                                cstpis = CSTPIS.Outras15;
+                                cstpis = CSTPIS.pis67;
                             }
                             if (pisItem.nps_cstpis == "70")
                             {
-                                cstpis = CSTPIS.Outras16;
+                                cstpis = CSTPIS.pis70;
                             }
                             if (pisItem.nps_cstpis == "71")
                             {
-                                cstpis = CSTPIS.Outras17;
+                                cstpis = CSTPIS.pis71;
                             }
                             if (pisItem.nps_cstpis == "72")
                             {
-                                cstpis = CSTPIS.Outras18;
+                                cstpis = CSTPIS.pis72;
                             }
                             if (pisItem.nps_cstpis == "73")
                             {
-                                cstpis = CSTPIS.Outras19;
+                                cstpis = CSTPIS.pis73;
                             }
                             if (pisItem.nps_cstpis == "74")
                             {
-                                cstpis = CSTPIS.Outras20;
+                                cstpis = CSTPIS.pis74;
                             }
                             if (pisItem.nps_cstpis == "75")
                             {
-                                cstpis = CSTPIS.Outras21;
+                                cstpis = CSTPIS.pis75;
                             }
                             if (pisItem.nps_cstpis == "98")
                             {
-                                cstpis = CSTPIS.Outras22;
+                                cstpis = CSTPIS.pis98;
                             }
                             if (pisItem.nps_cstpis == "99")
                             {
-                                cstpis = CSTPIS.Outras23;
+                                cstpis = CSTPIS.pis99;
                             }
 
                             _dadosPisNt = new PISOutr();
@@ -899,7 +899,7 @@ namespace MelbeTro.Application
                 {
                     // Items with no PIS row are still sent with a PISOutr group, using CST
                     // Outras23 and all values zero. COFINS does the same below.
-                    var _cstpisn = CSTPIS.Outras23;
+                    var _cstpisn = CSTPIS.pis99;
                     _dadosPisNt = new PISOutr()
                     {
                         CST = _cstpisn,
@@ -965,19 +965,19 @@ namespace MelbeTro.Application
                         case "99":
                             // Mirrors the PIS mapping above code for code, so the two should be
                             // kept in step.
-                            var cstcofins = CSTCOFINS.Outras;
+                            var cstcofins = CSTCOFINS.cofins49;
 
                             if (dadosCofins.nco_cstcofins == "50")
                             {
-                                cstcofins = CSTCOFINS.OutrasComCredito;
+                                cstcofins = CSTCOFINS.cofins50;
                             }
                             if (dadosCofins.nco_cstcofins == "51")
                             {
-                                cstcofins = CSTCOFINS.Aliquota0;
+                                cstcofins = CSTCOFINS.cofins51;
                             }
                             if (dadosCofins.nco_cstcofins == "52")
                             {
-                                cstcofins = CSTCOFINS.ComSuspensao;
+                                cstcofins = CSTCOFINS.cofins52;
                             }
                             if (dadosCofins.nco_cstcofins == "53")
                             {
@@ -985,15 +985,15 @@ namespace MelbeTro.Application
                             }
                             if (dadosCofins.nco_cstcofins == "54")
                             {
-                                cstcofins = CSTCOFINS.Outras3;
+                                cstcofins = CSTCOFINS.cofins54;
                             }
                             if (dadosCofins.nco_cstcofins == "55")
                             {
-                                cstcofins = CSTCOFINS.Outras4;
+                                cstcofins = CSTCOFINS.cofins55;
                             }
                             if (dadosCofins.nco_cstcofins == "56")
                             {
-                                cstcofins = CSTCOFINS.OutrasComCreditoZerou;
+                                cstcofins = CSTCOFINS.cofins56;
                             }
                             if (dadosCofins.nco_cstcofins == "60")
                             {
@@ -1002,82 +1002,82 @@ namespace MelbeTro.Application
 
                             if (dadosCofins.nco_cstcofins == "61")
                             {
-                                cstcofins = CSTCOFINS.Outras8;
+                                cstcofins = CSTCOFINS.cofins61;
                             }
 
                             if (dadosCofins.nco_cstcofins == "62")
                             {
-                                cstcofins = CSTCOFINS.Outras9;
+                                cstcofins = CSTCOFINS.cofins62;
                             }
 
                             if (dadosCofins.nco_cstcofins == "62")
                             {
-                                cstcofins = CSTCOFINS.Outras9;
+                                cstcofins = CSTCOFINS.cofins62;
                             }
 
                             if (dadosCofins.nco_cstcofins == "63")
                             {
-                                cstcofins = CSTCOFINS.Outras11;
+                                cstcofins = CSTCOFINS.cofins63;
                             }
 
                             if (dadosCofins.nco_cstcofins == "64")
                             {
-                                cstcofins = CSTCOFINS.Outras12;
+                                cstcofins = CSTCOFINS.cofins64;
                             }
 
                             if (dadosCofins.nco_cstcofins == "65")
                             {
-                                cstcofins = CSTCOFINS.Outras13;
+                                cstcofins = CSTCOFINS.cofins65;
                             }
 
                             if (dadosCofins.nco_cstcofins == "66")
                             {
-                                cstcofins = CSTCOFINS.Outras14;
+                                cstcofins = CSTCOFINS.cofins66;
                             }
 
                             if (dadosCofins.nco_cstcofins == "67")
                             {
-                                cstcofins = CSTCOFINS.Outras15;
+                                cstcofins = CSTCOFINS.cofins67;
                             }
 
                             if (dadosCofins.nco_cstcofins == "70")
                             {
-                                cstcofins = CSTCOFINS.Outras16;
+                                cstcofins = CSTCOFINS.cofins70;
                             }
 
                             if (dadosCofins.nco_cstcofins == "71")
                             {
-                                cstcofins = CSTCOFINS.Outras17;
+                                cstcofins = CSTCOFINS.cofins71;
                             }
 
                             if (dadosCofins.nco_cstcofins == "72")
                             {
-                                cstcofins = CSTCOFINS.Outras18;
+                                cstcofins = CSTCOFINS.cofins72;
                             }
 
                             if (dadosCofins.nco_cstcofins == "73")
                             {
-                                cstcofins = CSTCOFINS.Outras19;
+                                cstcofins = CSTCOFINS.cofins73;
                             }
 
                             if (dadosCofins.nco_cstcofins == "74")
                             {
-                                cstcofins = CSTCOFINS.Outras20;
+                                cstcofins = CSTCOFINS.cofins74;
                             }
 
                             if (dadosCofins.nco_cstcofins == "75")
                             {
-                                cstcofins = CSTCOFINS.Outras21;
+                                cstcofins = CSTCOFINS.cofins75;
                             }
 
                             if (dadosCofins.nco_cstcofins == "98")
                             {
-                                cstcofins = CSTCOFINS.Outras22;
+                                cstcofins = CSTCOFINS.cofins98;
                             }
 
                             if (dadosCofins.nco_cstcofins == "99")
                             {
-                                cstcofins = CSTCOFINS.Outras23;
+                                cstcofins = CSTCOFINS.cofins99;
                             }
 
                             _dadosCofinsBasico = new COFINSOutr();
@@ -1092,7 +1092,7 @@ namespace MelbeTro.Application
                 {
                     // Items with no COFINS row get COFINSOutr with CST Outras23 and zero values,
                     // and add nothing to the COFINS total.
-                    CSTCOFINS _cstpis = CSTCOFINS.Outras23;
+                    CSTCOFINS _cstpis = CSTCOFINS.cofins99;
                     _dadosCofinsBasico = new COFINSOutr()
                     {
                         CST = _cstpis,

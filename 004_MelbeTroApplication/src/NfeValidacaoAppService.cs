@@ -703,7 +703,7 @@ namespace MelbeTro.Application
         {
             // Fires when a foreign ID is present, the note is not for a final consumer (indFinal
             // other than 1), and the destination is not abroad.
-            if (!string.IsNullOrEmpty(idEstrangeiro) && indicadorFinal != 1 && DestinoOperacao.operacaoExterior != idDest)
+            if (!string.IsNullOrEmpty(idEstrangeiro) && indicadorFinal != 1 && DestinoOperacao.doExterior != idDest)
             {
                 RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                 erro.crn_codigo = 721;
@@ -989,7 +989,7 @@ namespace MelbeTro.Application
                                 {
                                     ICMS40 icms40 = new ICMS40();
                                     icms40 = (ICMS40)item.imposto.ICMS.TipoICMS;
-                                    if (icms40.CST != Csticms.ICMS40 || icms40.CST != Csticms.ICMS41)
+                                    if (icms40.CST != Csticms.Cst40 || icms40.CST != Csticms.Cst41)
                                     {
                                         RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                                         erro.crn_codigo = 805;
@@ -1003,7 +1003,7 @@ namespace MelbeTro.Application
                                 {
                                     ICMSSN102 icmssn102 = new ICMSSN102();
                                     icmssn102 = (ICMSSN102)item.imposto.ICMS.TipoICMS;
-                                    if (icmssn102.CSOSN != Csosnicms.ICMSSN103 || (int)icmssn102.CSOSN != 300 || (int)icmssn102.CSOSN != 400)
+                                    if (icmssn102.CSOSN != Csosnicms.Csosn103 || (int)icmssn102.CSOSN != 300 || (int)icmssn102.CSOSN != 400)
                                     {
                                         RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                                         erro.crn_codigo = 805;
@@ -1046,7 +1046,7 @@ namespace MelbeTro.Application
                                 {
                                     ICMS40 icms40 = new ICMS40();
                                     icms40 = (ICMS40)item.imposto.ICMS.TipoICMS;
-                                    if (icms40.CST != Csticms.ICMS40 || icms40.CST != Csticms.ICMS41)
+                                    if (icms40.CST != Csticms.Cst40 || icms40.CST != Csticms.Cst41)
                                     {
                                         RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                                         erro.crn_codigo = 805;
@@ -1071,7 +1071,7 @@ namespace MelbeTro.Application
                                 if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMSSN102))
                                 {
                                     ICMSSN102 icmssn102 = (ICMSSN102)item.imposto.ICMS.TipoICMS;
-                                    if (icmssn102.CSOSN != Csosnicms.ICMSSN103 || (int)icmssn102.CSOSN != 300 || (int)icmssn102.CSOSN != 400)
+                                    if (icmssn102.CSOSN != Csosnicms.Csosn103 || (int)icmssn102.CSOSN != 300 || (int)icmssn102.CSOSN != 400)
                                     {
                                         RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                                         erro.crn_codigo = 805;
@@ -1114,11 +1114,11 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMS40))
                     {
                         ICMS40 icms40 = (ICMS40)item.imposto.ICMS.TipoICMS;
-                        if (icms40.CST == Csticms.ICMS50 && item.prod.CFOP != 5949 || item.prod.CFOP != 6949)
+                        if (icms40.CST == Csticms.Cst50 && item.prod.CFOP != 5949 || item.prod.CFOP != 6949)
                         {
                             // Complementary purpose 4, return CFOPs and remittance CFOPs are
                             // exempt from code 508.
-                            if (!(icms40.CST != Csticms.ICMS50 || finNFe == 4 || cfop.cfo_retorno || cfop.cfo_remessa))
+                            if (!(icms40.CST != Csticms.Cst50 || finNFe == 4 || cfop.cfo_retorno || cfop.cfo_remessa))
                             {
                                 RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                                 erro.crn_codigo = 508;
@@ -1143,7 +1143,7 @@ namespace MelbeTro.Application
 
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMS51))
                     {
-                        if (((ICMS51)item.imposto.ICMS.TipoICMS).CST == Csticms.ICMS51 && finNFe != 4 && (item.prod.CFOP != 5123 || item.prod.CFOP != 5922 || item.prod.CFOP != 6123 || item.prod.CFOP != 6922))
+                        if (((ICMS51)item.imposto.ICMS.TipoICMS).CST == Csticms.Cst51 && finNFe != 4 && (item.prod.CFOP != 5123 || item.prod.CFOP != 5922 || item.prod.CFOP != 6123 || item.prod.CFOP != 6922))
                         {
                             if (idDest == 1 && item.prod.CFOP == 5906 || item.prod.CFOP == 5907)
                             {
@@ -1177,7 +1177,7 @@ namespace MelbeTro.Application
                     {
                         if ((item.prod.CFOP != 1915 || item.prod.CFOP != 1916 || item.prod.CFOP != 2915 || item.prod.CFOP != 2916 || item.prod.CFOP != 5915 ||  item.prod.CFOP != 5916 ||  item.prod.CFOP != 6915 || item.prod.CFOP != 6916 ||  item.prod.CFOP != 1912 || item.prod.CFOP != 1913 || item.prod.CFOP != 5912 ||  item.prod.CFOP != 5913))
                         {
-                            if (((ICMS40)item.imposto.ICMS.TipoICMS).CST == Csticms.ICMS50)
+                            if (((ICMS40)item.imposto.ICMS.TipoICMS).CST == Csticms.Cst50)
                             {
                                 RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                                 erro.crn_codigo = 529;
@@ -1193,7 +1193,7 @@ namespace MelbeTro.Application
                     {
                         if ((item.prod.CFOP != 1915 || item.prod.CFOP != 1916 || item.prod.CFOP != 2915 || item.prod.CFOP != 2916 || item.prod.CFOP != 5915 ||  item.prod.CFOP != 5916 ||  item.prod.CFOP != 6915 || item.prod.CFOP != 6916 ||  item.prod.CFOP != 1912 || item.prod.CFOP != 1913 || item.prod.CFOP != 5912 ||  item.prod.CFOP != 5913))
                         {
-                            if (((ICMS51)item.imposto.ICMS.TipoICMS).CST == Csticms.ICMS51)
+                            if (((ICMS51)item.imposto.ICMS.TipoICMS).CST == Csticms.Cst51)
                             {
                                 RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                                 erro.crn_codigo = 529;
@@ -1223,7 +1223,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMSSN102))
                     {
                         ICMSSN102 icmssn102 = (ICMSSN102)item.imposto.ICMS.TipoICMS;
-                        if (icmssn102.CSOSN != Csosnicms.ICMSSN102 || icmssn102.CSOSN != Csosnicms.ICMSSN103 || (int)icmssn102.CSOSN != 300 || (int)icmssn102.CSOSN != 400)
+                        if (icmssn102.CSOSN != Csosnicms.Csosn102 || icmssn102.CSOSN != Csosnicms.Csosn103 || (int)icmssn102.CSOSN != 300 || (int)icmssn102.CSOSN != 400)
                         {
                             if (item.prod.CFOP != 5915 || item.prod.CFOP != 5916 || item.prod.CFOP != 6915 || item.prod.CFOP != 6916 || item.prod.CFOP != 5912 || item.prod.CFOP != 5913)
                             {
@@ -1591,7 +1591,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMS10))
                     {
                         ICMS10 icms10 = (ICMS10)item.imposto.ICMS.TipoICMS;
-                        if (string.IsNullOrEmpty(item.prod.CEST) && icms10.CST == Csticms.ICMS10)
+                        if (string.IsNullOrEmpty(item.prod.CEST) && icms10.CST == Csticms.Cst10)
                         {
                             RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                             erro.crn_codigo = 806;
@@ -1610,7 +1610,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMS30))
                     {
                         ICMS30 icms30 = (ICMS30)item.imposto.ICMS.TipoICMS;
-                        if (string.IsNullOrEmpty(item.prod.CEST) && icms30.CST == Csticms.ICMS30)
+                        if (string.IsNullOrEmpty(item.prod.CEST) && icms30.CST == Csticms.Cst30)
                         {
                             RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                             erro.crn_codigo = 806;
@@ -1629,7 +1629,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMS60))
                     {
                         ICMS60 icms60 = (ICMS60)item.imposto.ICMS.TipoICMS;
-                        if (string.IsNullOrEmpty(item.prod.CEST) && icms60.CST == Csticms.ICMS60)
+                        if (string.IsNullOrEmpty(item.prod.CEST) && icms60.CST == Csticms.Cst60)
                         {
                             RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                             erro.crn_codigo = 806;
@@ -1648,7 +1648,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMS70))
                     {
                         ICMS70 icms70 = (ICMS70)item.imposto.ICMS.TipoICMS;
-                        if (string.IsNullOrEmpty(item.prod.CEST) && icms70.CST == Csticms.ICMS70)
+                        if (string.IsNullOrEmpty(item.prod.CEST) && icms70.CST == Csticms.Cst70)
                         {
                             RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                             erro.crn_codigo = 806;
@@ -1667,7 +1667,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMS90))
                     {
                         ICMS90 icms90 = (ICMS90)item.imposto.ICMS.TipoICMS;
-                        if (string.IsNullOrEmpty(item.prod.CEST) && icms90.CST == Csticms.ICMS90)
+                        if (string.IsNullOrEmpty(item.prod.CEST) && icms90.CST == Csticms.Cst90)
                         {
                             // For ICMS90 and ICMSSN900 the CEST is required only when vICMSST is
                             // positive. The other ST types require it whenever CEST is empty.
@@ -1694,7 +1694,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMSSN201))
                     {
                         ICMSSN201 icmssn201 = (ICMSSN201)item.imposto.ICMS.TipoICMS;
-                        if (string.IsNullOrEmpty(item.prod.CEST) && icmssn201.CSOSN == Csosnicms.ICMSSN201)
+                        if (string.IsNullOrEmpty(item.prod.CEST) && icmssn201.CSOSN == Csosnicms.Csosn201)
                         {
                             RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                             erro.crn_codigo = 806;
@@ -1713,7 +1713,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMSSN202))
                     {
                         ICMSSN202 icmssn202 = (ICMSSN202)item.imposto.ICMS.TipoICMS;
-                        if (string.IsNullOrEmpty(item.prod.CEST) && icmssn202.CSOSN == Csosnicms.ICMSSN202)
+                        if (string.IsNullOrEmpty(item.prod.CEST) && icmssn202.CSOSN == Csosnicms.Csosn202)
                         {
                             RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                             erro.crn_codigo = 806;
@@ -1732,7 +1732,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMSSN500))
                     {
                         ICMSSN500 icmssn500 = (ICMSSN500)item.imposto.ICMS.TipoICMS;
-                        if (string.IsNullOrEmpty(item.prod.CEST) && icmssn500.CSOSN == Csosnicms.ICMSSN500)
+                        if (string.IsNullOrEmpty(item.prod.CEST) && icmssn500.CSOSN == Csosnicms.Csosn500)
                         {
                             RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                             erro.crn_codigo = 806;
@@ -1751,7 +1751,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMSSN900))
                     {
                         ICMSSN900 icmssn900 = (ICMSSN900)item.imposto.ICMS.TipoICMS;
-                        if (string.IsNullOrEmpty(item.prod.CEST) && icmssn900.CSOSN == Csosnicms.ICMSSN900)
+                        if (string.IsNullOrEmpty(item.prod.CEST) && icmssn900.CSOSN == Csosnicms.Csosn900)
                         {
                             if (icmssn900.vICMSST > 0)
                             {
@@ -1791,7 +1791,7 @@ namespace MelbeTro.Application
                     if (item.imposto.ISSQN != null)
                     {
                         ICMS40 icns40 = (ICMS40)item.imposto.ICMS.TipoICMS;
-                        if (icns40.CST != Csticms.ICMS40 || icns40.CST != Csticms.ICMS41)
+                        if (icns40.CST != Csticms.Cst40 || icns40.CST != Csticms.Cst41)
                         {
                             if (item.prod.CFOP != 6552 || item.prod.CFOP != 6922 || item.prod.CFOP != 6929)
                             {

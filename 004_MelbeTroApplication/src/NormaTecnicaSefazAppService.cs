@@ -6,7 +6,6 @@ using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.Context;
-using MelbeTro.Domain.DTO.GWP;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.DTO.PdvSincro;

@@ -1,17 +1,13 @@
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
-using MelbeTro.Domain.Constants;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.NFe;
-using MelbeTro.Domain.DTO.ConsultaNota;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.DTO;
 using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;
-using MelbeTro.Enum;
 using System.Linq;
 using System.Transactions;
 using System.Web.Configuration;
@@ -19,12 +15,9 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Reflection;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Exceptions;
-using Boleto.Net;
 using MelbeTro.Domain.DTO.ProdutoCRM;
-using MelbeTro.Domain.Interfaces.Services;
 using System.Dynamic;
-using MelbeTro.Domain.DTO.GuiaDTO;
+using NotaFiscalDTO = MelbeTro.Domain.DTO.ProdutoCRM.NotaFiscalDTO;
 
 
 namespace MelbeTro.Application

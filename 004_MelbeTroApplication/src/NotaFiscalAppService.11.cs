@@ -1,21 +1,13 @@
-using MelbeTro.Agents.NFSeMaringa;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Interfaces.Services;
-using MelbeTro.Domain.PermissionClass;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelbeTro.Domain.Entities.Enum;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.Enums;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.CustomEntities;
-using MelbeTro.Data.Extensions;
-using MelbeTro.Domain.ViewModels;
 using MelbeTro.Domain.DTO.Vendas;
 using MelbeTro.Domain.DTO.ProdutoCRM;
 

@@ -1,28 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelbeTro.Domain.Interfaces.Data;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Interfaces.Services.Endereco;
-using MelbeTro.Domain.Interfaces.Services.Imposto;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Args;
 using MelbeTro.Data.Context;
-using Boleto.Net;
 using Newtonsoft.Json;
 using MelbeTro.Helpers;
-using MelbeTro.Domain.Enum;
-using MelbeTro.Helpers.Resources;
 using MelbeTro.Domain.Entities;
 using System.Net.Sockets;
 using System.Dynamic;
-using MelbeTro.Domain.Interfaces.Services.Pessoa;
-using MelbeTro.Agents.ServicoRemoto;
-using MelbeTro.Agents.Fiscal;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.Stone;
-using MelbeTro.Agents.Pagamento;
 using graph = MelbeTro.Domain.Interfaces.Agents;
 using A = MelbeTro.Domain.Interfaces.Agents;
 

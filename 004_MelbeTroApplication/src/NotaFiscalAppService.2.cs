@@ -2,8 +2,6 @@ using Newtonsoft.Json;
 using MelbeTro.Agents;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Filters;
-using MelbeTro.Domain.Resources;
 using MelbeTro.Domain.ValueObjects;
 using System;
 using System.Collections.Generic;
@@ -13,14 +11,11 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Helpers;
 using System.Linq.Expressions;
 using System.Web;
-using MelbeTro.Domain.Extensions;
 using MelbeTro.Data;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using MelbeTro.Data.Context;
 using System.Data.Entity;
-using MelbeTro.Domain.ValueObjects.XMLBase;
-using MelbeTro.Domain.ValueObjects.Impostos;
 
 
 namespace MelbeTro.Application

@@ -4,7 +4,6 @@ using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Extensions;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.ValueObjects;
 using System;

@@ -1,15 +1,11 @@
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Enumerations;
-using MelbeTro.Domain.Interfaces.Agents;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Interfaces.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Domain.Entities.NFe;
 using MelbeTro.Domain.DTO.NFe;
-using MelbeTro.Domain.Constantes;
 using MelbeTro.Domain.Entities.NFe.Servicos.Evento;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities.NFe.Servicos.Inutilizacao;
@@ -20,7 +16,7 @@ namespace MelbeTro.Application
     /// Cancels or deletes invoices and, once a cancellation succeeds, reverses the records that
     /// were derived from the invoice.
     /// </summary>
-    public class NotaFiscalAppService : EntidadeDownloadAppService, INotaFiscalAppService
+    public partial class NotaFiscalAppService : EntidadeDownloadAppService, INotaFiscalAppService
     {
         /// <summary>
         /// The dynamic argument must carry ntf_id and justificativa. The method returns the

@@ -10,7 +10,6 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Data.Context;
 using System.Linq.Expressions;
 using MelbeTro.Helpers;
-using MelbeTro.Agents.Helpers;
 using System.Security.Cryptography;
 
 namespace MelbeTro.Application

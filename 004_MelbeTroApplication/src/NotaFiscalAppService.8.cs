@@ -16,28 +16,14 @@ using System.Net.Http.Headers;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Entities.NFe;
 using System.Data.Entity.Core.Objects;
-using MelbeTro.Domain.Dapper.Repositories;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Agents.NFeWS3;
-using MelbeTro.Agents.NFeWS5;
-using MelbeTro.Domain.Entities.NFe.Servicos.RetornoConsultaSituacao;
 using System.Xml.Serialization;
-using MelbeTro.Domain.Entities.NFe.Servicos.DownloadNFe;
 using System.Web.Script.Serialization;
-using Senior.RestClient;
-using Senior.RestClient.ObjetosServicoDocumentosEletronicosEnvioConsulta;
-using Senior.RestClient.ObjetosServicoDocumentosEletronicosResultadoEnvioConsulta;
 using MelbeTro.Domain.DTO.Reports;
-using MelbeTro.Domain.Entities.NFeMDe.Servicos.Manifestacao.Evento;
-using MelbeTro.Agents.NFeMDe;
-using MelbeTro.Domain.Entities.NFeMDe.Servicos.Manifestacao.InformacoesDownload;
-using MelbeTro.Domain.Arguments;
 using System.Web.Configuration;
-using RestSharp;
 using MelbeTro.Helpers;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
-using Senior.RestClient.Entidades.EnvioDocumentoEletronicoConsulta;
 using MelbeTro.Domain.Interfaces.Application;
 
 namespace MelbeTro.Application
@@ -86,7 +72,7 @@ namespace MelbeTro.Application
             // A type of 0 maps to an outgoing (Saida) invoice and any other value to an incoming
             // one; the result is used both as the new invoice's operation type and when the items
             // are copied.
-            TipoNFe ind_oper = notaFiscalEstornar.ntf_tipooperacao == 0 ? TipoNFe.Saida : TipoNFe.Entrada;
+            TipoNFe ind_oper = notaFiscalEstornar.ntf_tipooperacao == 0 ? TipoNFe.tnSaida : TipoNFe.tnEntrada;
 
             NotaFiscal notaFiscalEstorno;
 
@@ -167,7 +153,7 @@ namespace MelbeTro.Application
                                     InfoEstorno,
                                     serieFiscal.ser_numero,
                                     "55",
-                                    FinalidadeNfe.Devolucao,
+                                    FinalidadeNfe.DevolucaoMercadoria,
                                     "",
                                     TipoNota.NotaFiscalEletronica,
                                     null,

@@ -3,36 +3,27 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Exceptions;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repository;
 using MelbeTro.Helpers;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.Context;
-using MelbeTro.Helpers.API;
-using MelbeTro.Domain.Aggregations;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Helpers.XML;
-using MelbeTro.Domain.Helpers;
 using System.Web;
-using MelbeTro.Helpers.Extensions;
 using System.Web.UI;
 using System.Xml.Serialization;
 using System.Data.SqlTypes;
-using MelbeTro.Data.Context.SqLite.PerdaPds;
 using System.Xml.Xsl;
 using MelbeTro.Domain.DTO.PdvSincro;
-using Boleto.Net.WebApi.Controllers;
 using MongoDB.Driver.Linq;
 using MelbeTro.Domain.Interfaces.Repositories;
 
 namespace MelbeTro.Application
 {
-    public class NotaFiscalAppService : EntidadeDownloadAppService, INotaFiscalAppService
+    public partial class NotaFiscalAppService : EntidadeDownloadAppService, INotaFiscalAppService
     {
-        private MelbeTroContext _contexto;
 
         /// <summary>
         /// Builds the reversal's items from the items of the note being reversed, one per original

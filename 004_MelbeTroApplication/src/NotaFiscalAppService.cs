@@ -13,17 +13,8 @@ using iTextSharp.text;
 using iTextSharp.text.pdf;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
-using MelbeTro.Helpers.Enuns;
 using MelbeTro.Agents.NFe;
-using MundiAPI.PCL.Models.Requests;
-using MundiAPI.PCL;
-using MundiAPI.PCL.Models;
-using MelbeTro.Helpers.Application;
-using MelbeTro.Helpers.Conexao;
 using MelbeTro.Agents;
-using MelbeTro.Domain.DTO.RetornoPagarMe;
-using MundiAPI.PCL.Exceptions;
-using MelbeTro.Agents.CobrancaFinanceira;
 
 namespace MelbeTro.Application
 {
@@ -336,7 +327,7 @@ namespace MelbeTro.Application
                     }
                     else // se não for nenhumas das opções acima então a nota é normal(pré-venda, venda, entrada)
                     {
-                        notaFiscal.tip_descricao = notaFiscal.ntf_tipooperacao == (int)TipoNFe.Entrada ? EnumHelper.retornaDescricao(TipoNFe.Entrada) : EnumHelper.retornaDescricao(TipoNFe.Saida);
+                        notaFiscal.tip_descricao = notaFiscal.ntf_tipooperacao == (int)TipoNFe.tnEntrada ? EnumHelper.retornaDescricao(TipoNFe.tnEntrada) : EnumHelper.retornaDescricao(TipoNFe.tnSaida);
                     }
                 }
 

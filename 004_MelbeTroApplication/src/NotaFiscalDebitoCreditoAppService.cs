@@ -3,13 +3,13 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.API;
-using MelbeTro.Domain.DTO.DataTable;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.ValueObjects;
 using System;
 using System.Collections.Generic;
+using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
 
 namespace MelbeTro.Application
 {
@@ -162,7 +162,7 @@ namespace MelbeTro.Application
                         // issued, this invoice gets 42. The series row is only updated after the
                         // invoice insert commits.
                         long notaFiscalSerie = (long)serieFiscal.ser_ultimonumemitido + 1;
-                        nf = new NotaFiscal(notaFiscal.dadosContribuinte.loc_id, pesId, null, null, notaFiscal.serieFiscal.ser_id, (TipoAmbiente)localConfig.lcn_ambienteemissao, 0, notaFiscal.ntf_dataemissao, DateTime.Today, notaFiscal.ntf_dataemissao, (TipoNFe)tipoOperacao, notaFiscalSerie, chaveNfe, (IdentificadorDestino)destinatario, (TipoEmissao)localConfig.lcn_tipoemissao, cnpj, null, razaoSocial, logradouro, endNro, endCompl, bairro, ibge, cidade, ufdestinatario, cep, codigoPais, PaisDestinatario, telefone, ieDestinatario, inscSuframaDest, inscMunicipalDest, email, ModalidadeFrete.SemFrete, notaFiscal.ntf_infadicionalfisco, notaFiscal.informacao, notaFiscal.serieFiscal.ser_numero, serieFiscal.mdf_id, FinalidadeNfe.Ajuste, notaFiscal.ntf_protocolonfe, TipoNota.DebitoCredito, notaFiscal.operacao.odc_id, null, null, null, false, true, null, null, null, IndicadorPresenca.NaoSeAplica, ConsumidorFinal.SimConsumidorFinal);
+                        nf = new NotaFiscal(notaFiscal.dadosContribuinte.loc_id, pesId, null, null, notaFiscal.serieFiscal.ser_id, (TipoAmbiente)localConfig.lcn_ambienteemissao, 0, notaFiscal.ntf_dataemissao, DateTime.Today, notaFiscal.ntf_dataemissao, (TipoNFe)tipoOperacao, notaFiscalSerie, chaveNfe, (IdentificadorDestino)destinatario, (TipoEmissao)localConfig.lcn_tipoemissao, cnpj, null, razaoSocial, logradouro, endNro, endCompl, bairro, ibge, cidade, ufdestinatario, cep, codigoPais, PaisDestinatario, telefone, ieDestinatario, inscSuframaDest, inscMunicipalDest, email, ModalidadeFrete.SemOcorrenciaTransporte, notaFiscal.ntf_infadicionalfisco, notaFiscal.informacao, notaFiscal.serieFiscal.ser_numero, serieFiscal.mdf_id, FinalidadeNfe.NFeAjuste, notaFiscal.ntf_protocolonfe, TipoNota.DebitoCredito, notaFiscal.operacao.odc_id, null, null, null, false, true, null, null, null, IndicadorPresenca.NaoAplica, ConsumidorFinal.cfConsumidorFinal);
 
 
                         repNotaFiscal.Inserir(nf);
@@ -219,13 +219,13 @@ namespace MelbeTro.Application
                         nf.SetNtf_inscSuframaDest(notaFiscal.dadosDestinatario.ntf_inscsuframadest);
                         nf.SetNtf_inscMunicipaldDest(notaFiscal.dadosDestinatario.ntf_inscmunicipaldest);
                         nf.SetNtf_emailDest(email);
-                        nf.SetNtf_modalidadefrete((int)ModalidadeFrete.SemFrete);
+                        nf.SetNtf_modalidadefrete((int)ModalidadeFrete.SemOcorrenciaTransporte);
                         nf.SetNtf_infadicionalfisco(notaFiscal.ntf_infadicionalfisco);
                         nf.SetNtf_infcomplementar(notaFiscal.informacao);
                         nf.SetNtf_serie(notaFiscal.serieFiscal.ser_numero);
                         nf.SetNtf_modelo(serieFiscal.mdf_id);
                         nf.SetOdc_Id(notaFiscal.operacao.odc_id);
-                        nf.SetNtf_finalidade((int)FinalidadeNfe.Ajuste);
+                        nf.SetNtf_finalidade((int)FinalidadeNfe.NFeAjuste);
                         nf.SetNtf_protocolonfe(notaFiscal.ntf_protocolonfe);
                         nf.SetNtf_tiponota((int)TipoNota.DebitoCredito);
                         nf.SetNtf_docFiscal(true);

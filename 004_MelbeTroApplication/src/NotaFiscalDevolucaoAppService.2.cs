@@ -1,9 +1,6 @@
-using MelbeTro.Application.Models;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Domain.Entities.Faturamentos;
 
 namespace MelbeTro.Application
 {

@@ -4,19 +4,15 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Enuns.TabelaParseriasNotaFiscalIntegradora;
-using MelbeTro.Domain.Exctensions;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.IBGE;
 using MelbeTro.Domain.Interfaces.Repository;
-using MelbeTro.Domain.QueryParameter;
 using MelbeTro.Domain.ValueObjects;
 using System;
 using System.Collections.Generic;
 
 namespace MelbeTro.Application
 {
-    public class NotaFiscalDevolucaoAppService : INotaFiscalDevolucaoAppService
+    public partial class NotaFiscalDevolucaoAppService : INotaFiscalDevolucaoAppService
     {
         /// <summary>
         /// Builds and saves an ICMS credit-adjudication adjustment invoice for the branch in
@@ -85,9 +81,9 @@ namespace MelbeTro.Application
                     (DateTime)notaFiscal.ntf_dataemissao,
                     DateTime.Today,
                     DateTime.Today,
-                    TipoNFe.NFeEntrada,
+                    TipoNFe.tnEntrada,
                     ntfNumero,
-                    "", IdentificadorDestino.Operacao_dentro_Estado, (TipoEmissao)conL.lcn_tipoemissao,
+                    "", IdentificadorDestino.OperacaoInterna, (TipoEmissao)conL.lcn_tipoemissao,
                     cnpj,
                     null,
                     razao,
@@ -106,12 +102,12 @@ namespace MelbeTro.Application
                     inscritomunicipio,
                     inscritomunicipioSUFRAMA,
                     eMail,
-                    ModalidadeFrete.Sem_Ocorrencia_Transporte,
+                    ModalidadeFrete.SemOcorrenciaTransporte,
                     (string)notaFiscal.ntf_infadicionalfisco,
                     (string)notaFiscal.informacao,
                     (int)notaFiscal.serieFiscal.ser_numero,
                     serie.mdf_id,
-                    FinalidadeNfe.Ajuste,
+                    FinalidadeNfe.NFeAjuste,
                     (string)notaFiscal.ntf_protocolonfe,
                     TipoNota.Adjudicacao_de_Credito_ICMS,
                     (int?)notaFiscal.operacaocredito.odc_id,
@@ -124,7 +120,7 @@ namespace MelbeTro.Application
                     null,
                     null,
                     0,
-                    ConsumidorFinal.Consumidor_Final
+                    ConsumidorFinal.cfConsumidorFinal
                 );
 
             // The invoice is committed before the series is advanced. If the series update fails,
@@ -212,8 +208,8 @@ namespace MelbeTro.Application
             else if (notaFiscal.operacao.odc_tipoImposto == 1)
             {
                 NfItemIcmsSimples itIcmsSimples = new NfItemIcmsSimples(it.nfi_id, OrigemMercadoria.Nacional, "900", 0,
-                    (decimal?)notaFiscal.valorDebitoCredito, ModalidadeBaseCalculoST.Margem_valor_agregado, 0, 0, 0, 0, 0,
-                    0, 0, ModalidadeBaseCalculo.Valor_da_operacao, (decimal?)notaFiscal.valorBaseIcmsDev, 0, 0, (decimal?)notaFiscal.valorIcmsDev,
+                    (decimal?)notaFiscal.valorDebitoCredito, ModalidadeBaseCalculoST.MargemValorAgregado, 0, 0, 0, 0, 0,
+                    0, 0, ModalidadeBaseCalculo.ValorOperacao, (decimal?)notaFiscal.valorBaseIcmsDev, 0, 0, (decimal?)notaFiscal.valorIcmsDev,
                     null, null);
 
                 MelbeTro.Data.Repositories.NfItemIcmsSimplesRepository rpsNfItIcmsSimples = new MelbeTro.Data.Repositories.NfItemIcmsSimplesRepository(new MelbeTroContext());

@@ -3,7 +3,6 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Helpers.Mail;
 using System;
 using System.Collections.Generic;
 using MelbeTro.Data.Repositories;
@@ -12,16 +11,9 @@ using System.Net.Mail;
 using MelbeTro.Domain.DTO;
 using System.Security.Cryptography.X509Certificates;
 using MelbeTro.Helpers;
-using MelbeTro.Domain.Entities.Fatura;
-using MelbeTro.Domain.Entities.Nfe;
 using System.Net.Http;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
-using Boleto.Net;
-using Boleto.Net.Exceptions;
-using Boleto.Net.Geradores;
-using Boleto.Net.Util;
-using MelbeTro.Domain.Entities.Util;
 
 namespace MelbeTro.Application
 {
@@ -161,7 +153,7 @@ namespace MelbeTro.Application
                (DateTime)notaFiscal.ntf_dataemissao,
                DateTime.Today,
                DateTime.Today,
-               TipoNFe.Saida,
+               TipoNFe.tnSaida,
                codigoNotaFiscalSaida,
                lctoNfe,
                (IdentificadorDestino)indiceIcms,
@@ -184,12 +176,12 @@ namespace MelbeTro.Application
                inscricaoSuframaDest,
                inscricaoMunicipalDest,
                emailDest,
-               ModalidadeFrete.SemFrete,
+               ModalidadeFrete.SemOcorrenciaTransporte,
                (string)notaFiscal.ntf_infadicionalfisco,
                (string)notaFiscal.informacao,
                (int)notaFiscal.serieFiscal.ser_numero,
                serieFiscalEntity.mdf_id,
-               FinalidadeNfe.Ajuste,
+               FinalidadeNfe.NFeAjuste,
                (string)notaFiscal.ntf_protocolonfe,
                TipoNota.DebitoCredito,
                (int?)notaFiscal.operacaodebito.odc_id,
@@ -201,8 +193,8 @@ namespace MelbeTro.Application
                null,
                null,
                null,
-               IndicadorPresenca.NaoSeAplica,
-               ConsumidorFinal.Sim);
+               IndicadorPresenca.NaoAplica,
+               ConsumidorFinal.cfConsumidorFinal);
             notaFiscalRepository.Inserir(notaFiscalSaida);
             notaFiscalRepository.Commit();
             ntf_id = notaFiscalSaida.ntf_id;
@@ -276,7 +268,7 @@ namespace MelbeTro.Application
 
                 // The ST base and ST amount come from the payload and may be null.
                 var nfItemIcms = new NfItemIcms(notaFiscalItemPreFatura.nfi_id,
-                    OrigemMercadoria.NacionalExcecaoDecreto4351,
+                    OrigemMercadoria.Nacional,
                     "90",
                     null,
                     0,
@@ -309,7 +301,7 @@ namespace MelbeTro.Application
                 // The Simples row also records the payload's debit/credit value along with the ST
                 // base and amount.
                 var nfItemIcmsSimples = new NfItemIcmsSimples(notaFiscalItemPreFatura.nfi_id,
-                OrigemMercadoria.NacionalExcecaoDecreto4351,
+                OrigemMercadoria.Nacional,
                 "900",
                 0,
                 (decimal?)notaFiscal.valorDebitoCredito,
@@ -321,7 +313,7 @@ namespace MelbeTro.Application
                 0,
                 0,
                 0,
-                ModalidadeBaseCalculo.ValorContabil,
+                ModalidadeBaseCalculo.ValorOperacao,
                 (decimal?)notaFiscal.valorBaseIcmsStDev,
                 0,
                 0,

@@ -2,11 +2,9 @@ using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Data.Context;
 using System.Collections.Generic;
 using System.Linq;
-using MelbeTro.Domain.DataBaseObjects;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.WebObjects;
 using MelbeTro.Data.Repositories;
 
 namespace MelbeTro.Application

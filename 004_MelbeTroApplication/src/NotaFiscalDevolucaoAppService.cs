@@ -4,27 +4,16 @@ using MelbeTro.Domain.Interfaces.Application;
 using System.Xml.Serialization;
 using System.Xml.Schema;
 using System;
-using MelbeTro.Domain.ValueStructure;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
-using MelbeTro.Helpers.NotaFiscal;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using System.Linq.Expressions;
-using XSDs.procCancNFe_v2_00;
 using System.Collections.Generic;
-using MelbeTro.Helpers.NotaFiscal.CFOP;
-using MelbeTro.Domain.Entities.Enums;
 using System.Linq;
 using System.Transactions;
-using MelbeTro.Domain.Entities.Views;
-using Boleto.Net;
-using MelbeTro.Domain.Strings;
-using MelbeTro.Domain.EntitiesJson;
-using MelbeTro.Domain.Atomo.DTO.Atomo;
 using System.Dynamic;
 using MelbeTro.Agents;
-using MelbeTro.Domain.DTO.NotaFiscal;
 using Newtonsoft.Json;
 
 namespace MelbeTro.Application

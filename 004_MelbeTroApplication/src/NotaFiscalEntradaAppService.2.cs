@@ -1,4 +1,3 @@
-using MelbeTro.Core.Context;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities;
@@ -263,8 +262,8 @@ namespace MelbeTro.Application
                         // Boleto, store credit, trade bill and "other" are folded into a single
                         // billing entry whose value is the sum of all of them. Two boleto lines of
                         // 100 and 50 therefore give one entry of 150.
-                        if (dpag.tPag == FormaPagamento.Boleto_Bancario || dpag.tPag == FormaPagamento.Credito_Loja
-                            || dpag.tPag == FormaPagamento.Duplicata_Mercantil || dpag.tPag == FormaPagamento.Outros)
+                        if (dpag.tPag == Domain.Enuns.FormaPagamento.BoletoBancario || dpag.tPag == Domain.Enuns.FormaPagamento.CreditoLoja
+                            || dpag.tPag == Domain.Enuns.FormaPagamento.DuplicataMercantil || dpag.tPag == Domain.Enuns.FormaPagamento.Outros)
                         {
                             // The codes searched here must match (int)tPag for the four forms
                             // tested above. If either side changes alone, the forms stop merging
@@ -293,7 +292,7 @@ namespace MelbeTro.Application
                                 _fatNotaEntradaDTO.nfp_valor += dpag.vPag;
                             }
                         }
-                        else if(dpag.tPag == FormaPagamento.Sem_Pagamento && listaPagamentoDTO.Count() == 0)
+                        else if(dpag.tPag == Domain.Enuns.FormaPagamento.SemPagamento && listaPagamentoDTO.Count() == 0)
                         {
                             NotaFiscalEntradaDTO.FaturamentoNotaEntradaDTO fpe = new NotaFiscalEntradaDTO.FaturamentoNotaEntradaDTO();
                             fpe.fpg_tipopagamento = (int)dpag.tPag;
@@ -461,7 +460,7 @@ namespace MelbeTro.Application
 
                             // For the ICMSST group, CST and origin are copied only when the CST is
                             // 60. Any other CST leaves both at their defaults.
-                            if (_icmsST.CST == Csticms.cst60)
+                            if (_icmsST.CST == Csticms.Cst60)
                             {
                                 itensNotaEntradaDTO.xCstCsosn = (int)_icmsST.CST;
                                 itensNotaEntradaDTO.xOrigem = (int)_icmsST.orig;

@@ -12,6 +12,7 @@ using System;
 using System.Diagnostics;
 using System.Text;
 using System.Web;
+using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
 
 namespace MelbeTro.Application
 {
@@ -170,15 +171,15 @@ namespace MelbeTro.Application
                                                     ntf_protocolocanc: protocoloCanc,
                                                     ntf_numnotafat: notaEntrada.ser_numero,
                                                     ntf_modelofat: notaEntrada.mdf_id,
-                                                    ntf_finnfe: FinalidadeNfe.NfeNormal,
+                                                    ntf_finnfe: FinalidadeNfe.NFeNormal,
                                                     ntf_protocolodenegado: protocoloDenegados,
                                                     ntf_formaentrada: TipoNota.Propria,
                                                     ntf_nsucartacorrecao: nsuCartaCorrecao,
                                                     ord_id: null,
                                                     ent_id_cobranca: null);
 
-                    notaFiscal.ntf_indpres = IndicadorPresenca.PresencialNaOperacao;
-                    notaFiscal.ind_final = Domain.Enuns.ConsumidorFinal.Sim;
+                    notaFiscal.ntf_indpres = IndicadorPresenca.OperacaoPresencial;
+                    notaFiscal.ind_final = Domain.Enuns.ConsumidorFinal.cfConsumidorFinal;
 
                     NotaFiscalRepository notaFiscalRepository = new NotaFiscalRepository(unit.contexto);
                     // The header is saved before the items are added, so the generated ntf_id

@@ -11,6 +11,7 @@ using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.DTO.API;
+using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
 
 namespace MelbeTro.Application
 {
@@ -156,7 +157,7 @@ namespace MelbeTro.Application
                                    ntf_infcomplementar: notaFiscal.ntf_infcomplementar,
                                    ntf_serie: notaFiscal.dadosDestinatario.ser_serie,
                                    ntf_modelo: notaFiscal.ntf_modelo,
-                                   ntf_finalidade: FinalidadeNfe.normalOnline,
+                                   ntf_finalidade: FinalidadeNfe.NFeNormal,
                                    ntf_protocolo: notaFiscal.ntf_protocolo,
                                    ntf_tiponota: TipoNota.entrada,
                                    odc_id: idOperacaoAjuste,
@@ -496,7 +497,7 @@ namespace MelbeTro.Application
                         var _iCms = new NfItemIcms(det.nfi_id,
                                         (OrigemMercadoria)itemLista.nig_origemmercadoria,
                                         _cstIcms,
-                                        ModalidadeBaseCalculo.valorOperacao,
+                                        ModalidadeBaseCalculo.ValorOperacao,
                                         itemLista.nig_valorbc,
                                         itemLista.nig_percicms,
                                         itemLista.nig_valoricms,
@@ -526,39 +527,39 @@ namespace MelbeTro.Application
                         // The CSOSN arrives as the enum member name and is mapped to its
                         // three-digit code. A name not listed here leaves the code null, and the
                         // record is still saved.
-                        if (itemLista.nis_csosn == Csosnicms.csosn101.ToString())
+                        if (itemLista.nis_csosn == Csosnicms.Csosn101.ToString())
                         {
                             cstIcmsSimples = "101";
                         }
-                        else if (itemLista.nis_csosn == Csosnicms.csosn102.ToString())
+                        else if (itemLista.nis_csosn == Csosnicms.Csosn102.ToString())
                         {
                             cstIcmsSimples = "102";
                         }
-                        else if (itemLista.nis_csosn == Csosnicms.csosn103.ToString())
+                        else if (itemLista.nis_csosn == Csosnicms.Csosn103.ToString())
                         {
                             cstIcmsSimples = "103";
                         }
-                        else if (itemLista.nis_csosn == Csosnicms.csosn201.ToString())
+                        else if (itemLista.nis_csosn == Csosnicms.Csosn201.ToString())
                         {
                             cstIcmsSimples = "201";
                         }
-                        else if (itemLista.nis_csosn == Csosnicms.csosn202.ToString())
+                        else if (itemLista.nis_csosn == Csosnicms.Csosn202.ToString())
                         {
                             cstIcmsSimples = "202";
                         }
-                        else if (itemLista.nis_csosn == Csosnicms.csosn203.ToString())
+                        else if (itemLista.nis_csosn == Csosnicms.Csosn203.ToString())
                         {
                             cstIcmsSimples = "203";
                         }
-                        else if (itemLista.nis_csosn == Csosnicms.csosn500.ToString())
+                        else if (itemLista.nis_csosn == Csosnicms.Csosn500.ToString())
                         {
                             cstIcmsSimples = "500";
                         }
-                        else if (itemLista.nis_csosn == Csosnicms.csosn300.ToString())
+                        else if (itemLista.nis_csosn == Csosnicms.Csosn300.ToString())
                         {
                             cstIcmsSimples = "300";
                         }
-                        else if (itemLista.nis_csosn == Csosnicms.csosn400.ToString())
+                        else if (itemLista.nis_csosn == Csosnicms.Csosn400.ToString())
                         {
                             cstIcmsSimples = "400";
                         }
@@ -576,7 +577,7 @@ namespace MelbeTro.Application
                                                           nis_valoricmsst: vlrIcmsST,
                                                           nis_valoricmsstretido: itemLista.nis_valoricmsstretido,
                                                           nis_valorbcstretido: itemLista.nis_valorbcstretido,
-                                                          nis_modalidadebc: ModalidadeBaseCalculo.valorOperacao,
+                                                          nis_modalidadebc: ModalidadeBaseCalculo.ValorOperacao,
                                                           nis_valorbcicms: itemLista.nis_valorbcicms,
                                                           nis_percreducaobcicms: itemLista.nis_percreducaobcicms,
                                                           nis_percicmsicms: itemLista.nis_percicms,
@@ -770,7 +771,7 @@ namespace MelbeTro.Application
                 DateTime dataAutorizacao = notaFiscal.dataautorizacao;
 
                 // Any status other than authorised is recorded as cancelled.
-                var situacaoNfe = notaFiscal.ntf_status == (int)SituacaoNfe.autorizada ? SituacaoNfe.autorizada : SituacaoNfe.cancelada;
+                var situacaoNfe = notaFiscal.ntf_status == (int)SituacaoNfe.Autorizada ? SituacaoNfe.Autorizada : SituacaoNfe.Cancelada;
 
                 nfeDestinada = new NfeDestinada(chavenfe,
                                                                  local.loc_id,

@@ -1,16 +1,9 @@
-using MelbeTro.Agents.Boletos;
-using MelbeTro.Agents.NotaFiscal;
-using MelbeTro.Agents.Shared;
-using MelbeTro.BoletosLibrary;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Entities.Boleto;
-using MelbeTro.Domain.Enums;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repository;
 using MelbeTro.Helpers;
-using MelbeTro.Helpers.Random;
 using System;
 using System.Data.Entity;
 using System.Linq.Expressions;

@@ -732,7 +732,7 @@ namespace MelbeTro.Application
                         // The indicator is 1 for instalment payments and 0 for every other indPag
                         // value, including a missing one. It must agree with fpg_tipoavistaaprazo
                         // in the lookup below.
-                        if (detPag.indPag == IndicadorPagamento.APrazo)
+                        if (detPag.indPag == IndicadorPagamento.ipPrazo)
                         {
                             indicadorPagamento = 1;
                         }

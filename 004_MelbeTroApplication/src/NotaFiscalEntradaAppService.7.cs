@@ -1,7 +1,6 @@
  using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

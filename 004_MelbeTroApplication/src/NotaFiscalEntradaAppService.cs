@@ -7,10 +7,7 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Entities.NotaFiscalEletronica;
-using MelbeTro.Domain.Entities.NotaFiscalEletronica.ProcessamentoLote;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Repositories.Repositories;
 using MelbeTro.Helpers;
 
 namespace MelbeTro.Application

@@ -1004,11 +1004,11 @@ namespace MelbeTro.Application
                         itemNF.nfi_id,
                         (OrigemMercadoria)_origemMercadoria,
                         _cstIcms,
-                        Domain.Enuns.ModalidadeBaseCalculo.Valor_Da_Operacao,
+                        Domain.Enuns.ModalidadeBaseCalculo.ValorOperacao,
                         _baseCalculoIcmsApurada,
                         _percAliqIcms,
                         _valorIcmsApurado,
-                        Domain.Enuns.ModalidadeBaseCalculoST.Percentual_MVA,
+                        Domain.Enuns.ModalidadeBaseCalculoST.MargemValorAgregado,
                         _percMva,
                         _percReducaoST,
                         _baseCalculoICMSST,
@@ -1155,7 +1155,7 @@ namespace MelbeTro.Application
                         , _cstIcmsSimples
                         , _aliqSN
                         , _valorCreditoSN
-                        , Domain.Enuns.ModalidadeBaseCalculoST.Percentual_MVA
+                        , Domain.Enuns.ModalidadeBaseCalculoST.MargemValorAgregado
                         , _percMva
                         , _percReducaoST
                         , _baseCalculoICMSST
@@ -1163,7 +1163,7 @@ namespace MelbeTro.Application
                         , _valorIcmsST
                         , _valorIcmsSTRetido
                         , _baseCalculoIcmsSTRetido
-                        , ModalidadeBaseCalculo.Valor_Da_Operacao
+                        , ModalidadeBaseCalculo.ValorOperacao
                         , _baseCalculoIcmsApurada
                         , _itemIcmUF.iod_percicmsreducaobc
                         , _itemIcmUF.iod_percicms
@@ -1931,7 +1931,7 @@ namespace MelbeTro.Application
                     decimal _valorIcmsSubsPart = 0;
                     decimal _valorIcmsSTRetidoPart = 0;
                     decimal _valorBCIcmsStRetido = 0;
-                    if (_nfe.NFe.infNFe.emit.CRT == Domain.Enuns.CRT.Normal) //Regime normal
+                    if (_nfe.NFe.infNFe.emit.CRT == Domain.Enuns.CRT.RegimeNormal) //Regime normal
                     {
                         // The ICMS data is re-read from the XML for each system product because
                         // the previous pass overwrote the DTO with prorated values.
@@ -2492,7 +2492,7 @@ namespace MelbeTro.Application
                         notaFiscalItem.nfi_id,
                         (OrigemMercadoria)dadosICMS.nig_origemmercadoria,
                         dadosICMS.nig_cst,
-                        Domain.Enuns.ModalidadeBaseCalculo.Valor_Da_Operacao,
+                        Domain.Enuns.ModalidadeBaseCalculo.ValorOperacao,
                         dadosICMS.nig_valorbc,
                         dadosICMS.nig_percicms,
                         dadosICMS.nig_valoricms,
@@ -2537,7 +2537,7 @@ namespace MelbeTro.Application
                         dadosICMS.nis_valoricmsst,
                         dadosICMS.nis_valoricmsstretido,
                         dadosICMS.nis_valorbcstretido,
-                        ModalidadeBaseCalculo.Valor_Da_Operacao,
+                        ModalidadeBaseCalculo.ValorOperacao,
                         dadosICMS.nis_valorbcicms,
                         dadosICMS.nis_percreducaobcicms,
                         dadosICMS.nis_percicms,

@@ -1,17 +1,10 @@
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.DTO.RelatorioNet;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
-using MundiAPI.PCL;
-using MundiAPI.PCL.Exceptions;
-using MundiAPI.PCL.Models;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Agents.Agents;
-using MelbeTro.Domain.Entities.Chat;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Common;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
@@ -136,7 +129,7 @@ namespace MelbeTro.Application
                                                  "", //mandar em branco mesmo.
                                                  (int)numeracaoSerie,
                                                  "55",
-                                                 FinalidadeNfe.Normal,
+                                                 FinalidadeNfe.NFeNormal,
                                                  _notaFiscalSaida.ntf_protocolonfe,
                                                  TipoNota.Entrada,
                                                  null,
@@ -148,8 +141,8 @@ namespace MelbeTro.Application
                                                  _notaFiscalSaida.ntf_precoutilizado,
                                                  null,
                                                  null,
-                                                 IndicadorPresenca.NaoSeAplica,
-                                                 ConsumidorFinal.Sim
+                                                 IndicadorPresenca.NaoAplica,
+                                                 ConsumidorFinal.cfConsumidorFinal
                                                 );
 
             // The commit must come before the transfer update and the item step, because both need

@@ -8,7 +8,6 @@ namespace MelbeTro.Application
 
     public partial class NotaFiscalTransferenciaAppService : INotaFiscalTransferenciaAppService
     {
-        private MelbeTroContext _contexto;
 
         /// <summary>
         /// Removes every item of invoice ntfId along with each item's COFINS, PIS, ICMS,

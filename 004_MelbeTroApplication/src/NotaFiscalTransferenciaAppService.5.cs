@@ -11,11 +11,7 @@ using MelbeTro.Domain.Services.Impostos;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
 using MelbeTro.Domain.Enuns;
-using MundiAPI.PCL;
-using MelbeTro.Domain.CustomClasses;
-using MundiAPI.PCL.Models;
 using MelbeTro.Domain.Services;
-using MelbeTro.Data.Contexto;
 namespace MelbeTro.Application
 {
     public partial class NotaFiscalTransferenciaAppService : INotaFiscalTransferenciaAppService

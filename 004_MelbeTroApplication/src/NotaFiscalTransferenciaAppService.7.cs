@@ -6,24 +6,17 @@ using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using MelbeTro.Domain.Entities;
-using MelbeTro.NFeServices;
 using MelbeTro.Agents;
-using MelbeTro.Data.SQL;
 using System.Data.Entity;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Helpers;
 using MelbeTro.Data;
-using MelbeTro.Domain.Queries;
 using MelbeTro.Domain.Enuns;
-using System.Linq.Dynamic;
-using MongoDB.Driver.Builders;
-using Boleto.Net.Exceptions;
 
 namespace MelbeTro.Application
 {
     public partial class NotaFiscalTransferenciaAppService : INotaFiscalTransferenciaAppService
     {
-        private MelbeTroContext _contexto;
 
         public IQueryable<ListaNotaFiscalDTO> Listar(long codigoLocal, DateTime? dataInicial, DateTime? dataFinal, TipoNFe tipoNFTransferencia, string status = null, string situacao = null, string filtro = null, string ordem = null, int? pagina = null, int? nroRegistros = null)
         {

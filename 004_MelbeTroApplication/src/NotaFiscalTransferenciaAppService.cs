@@ -1,9 +1,6 @@
 using MelbeTro.Data.Context;
-using MelbeTro.Data.Source;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Services;
-using MelbeTro.Services.Interfaces;
 using MelbeTro.Helpers;
 
 namespace MelbeTro.Application

@@ -257,10 +257,10 @@ namespace MelbeTro.Application
 
         /// <summary>
         /// Reverses the cheque state for every occurrence tied to the given account movement: sets
-        /// each cheque to statusCheque (Aguardando by default) and logs an occurrence describing
+        /// each cheque to statusCheque (AguardandoDeposito by default) and logs an occurrence describing
         /// the change.
         /// </summary>
-        public void EstornoMovimentoCheque(long idMovimentoContaCorrente, StatusCheque statusCheque = StatusCheque.Aguardando)
+        public void EstornoMovimentoCheque(long idMovimentoContaCorrente, StatusCheque statusCheque = StatusCheque.AguardandoDeposito)
         {
             // Cheques and occurrences are read through separate contexts, and each new occurrence
             // is saved by yet another service, so each cheque update is committed on its own with

@@ -1,5 +1,4 @@
 using MelbeTro.Data.Context;
-using MelbeTro.Data.Interfaces;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;

@@ -1,4 +1,3 @@
-using MelbeTro.Application.Download.Contract;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO.PdvSincro;

@@ -403,7 +403,7 @@ namespace MelbeTro.Application
                     notaFiscal.notaFiscalItem = lista;
 
                     API.NotaFiscalTransportadora transportadora = new API.NotaFiscalTransportadora();
-                    transportadora.ntf_modalidadefrete = (int)ModalidadeFrete.SemFrete;
+                    transportadora.ntf_modalidadefrete = (int)ModalidadeFrete.SemOcorrenciaTransporte;
                     transportadora.ntf_dhsaient = DateTime.Now;
 
                     notaFiscal.notaFiscalTransportadora = transportadora;

@@ -4,7 +4,6 @@ using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.ClienteCRM;
-using MelbeTro.Domain.DTO.IntegracaoBoleto;
 using MelbeTro.Domain.DTO.PdvSincro;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
@@ -154,7 +153,7 @@ namespace MelbeTro.Application
                            inner join contapagarreceber on (parcela.cpr_id = contapagarreceber.cpr_id)
                            left join pessoa on (contapagarreceber.pes_id = pessoa.pes_id)
                            inner join local on (contapagarreceber.loc_id = local.loc_id)
-                           where local.emp_id = {0} and parcela.prc_status <> " + ((int)StatusParcela.Estornado);
+                           where local.emp_id = {0} and parcela.prc_status <> " + ((int)StatusParcela.Cancelada);
 
             // A simple search matches the barcode exactly. An advanced search also matches the
             // person's name anywhere (case-insensitive ilike), and the person id when the filter
@@ -210,8 +209,8 @@ namespace MelbeTro.Application
             // prc_estornado.
             if (!buscarIndependenteStatus)
             {
-                sqlBusca += " and Parcela.prc_status <> " + ((int)StatusParcela.Estornado) +
-                            " and Parcela.prc_status <> " + ((int)StatusParcela.Quitado_em_Espécie) + "";
+                sqlBusca += " and Parcela.prc_status <> " + ((int)StatusParcela.Cancelada) +
+                            " and Parcela.prc_status <> " + ((int)StatusParcela.Liquidada) + "";
             }
             sqlBusca += " order by Parcela.prc_datavencimento asc";
 
@@ -249,8 +248,8 @@ namespace MelbeTro.Application
                                     where local.emp_id = {0} and Parcela.prc_estornado = false and ContaPagarReceber.cpr_pagarreceber = {3}
                                         and cast(Parcela.prc_datavencimento as date) >= {1}
                                         and cast(Parcela.prc_datavencimento as date) <= {2}
-                                        and Parcela.prc_status <> " + ((int)StatusParcela.Estornado) +
-                            " and Parcela.prc_status <> " + ((int)StatusParcela.Quitado_em_Espécie) + "";
+                                        and Parcela.prc_status <> " + ((int)StatusParcela.Cancelada) +
+                            " and Parcela.prc_status <> " + ((int)StatusParcela.Liquidada) + "";
             // The filter matches the name, nickname or trade name anywhere. Document numbers are
             // also searched, by prefix, once the filter has more than six digits.
             if (!string.IsNullOrEmpty(filtro))
@@ -355,7 +354,7 @@ namespace MelbeTro.Application
                             inner join Boleto on(Boleto.bol_id = Parcela.bol_id)
                             inner join Pessoa on(Pessoa.pes_id = NotaFiscal.pes_id)
                             left join SerieFiscal on(SerieFiscal.ser_id = NotaFiscal.ser_id)
-                            where Parcela.prc_status <> " + (int)StatusParcela.Estornado;
+                            where Parcela.prc_status <> " + (int)StatusParcela.Cancelada;
 
             if (!string.IsNullOrEmpty(codigoBanco))
             {
@@ -551,11 +550,11 @@ namespace MelbeTro.Application
                     // Quitado_Parcialmente.
                     if (parcela.prc_valor == valorMovimento)
                     {
-                        parcela.SetPrc_Status(StatusParcela.Aberto);
+                        parcela.SetPrc_Status(StatusParcela.ParcelaAberta);
                     }
                     else
                     {
-                        parcela.SetPrc_Status(StatusParcela.Quitado_Parcialmente);
+                        parcela.SetPrc_Status(StatusParcela.PagamentoParcial);
                     }
 
                     repositoryPrc.Editar(parcela);

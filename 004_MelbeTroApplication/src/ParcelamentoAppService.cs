@@ -3,11 +3,8 @@ using MelbeTro.Domain.Interfaces.Repository;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Helpers;
-using MelbeTro.Domain.Enums;
-using MelbeTro.Domain.Helpers;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Interfaces.ApplicationServices;
 using MelbeTro.Domain.DTO.PdvSincro;
 
 namespace MelbeTro.Application

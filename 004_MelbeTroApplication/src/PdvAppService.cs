@@ -151,7 +151,7 @@ namespace MelbeTro.Application
             if (serieFiscal == null)
             {
                 var serieFiscalCodigo = GerarCodigoSerieFiscal(codigoLocal);
-                serieFiscal = new Domain.Entities.SerieFiscal("65", codigoLocal, "CF" + dadosPdv.pdv_numerocaixa, 0, EmitenteDocumento.EMIT_LOJA, caixa, true, serieFiscalCodigo);
+                serieFiscal = new Domain.Entities.SerieFiscal("65", codigoLocal, "CF" + dadosPdv.pdv_numerocaixa, 0, EmitenteDocumento.Propria, caixa, true, serieFiscalCodigo);
 
                 fpg.Inserir(serieFiscal);
                 fpg.Commit();
@@ -472,7 +472,7 @@ namespace MelbeTro.Application
                 {
                     // Unlike Incluir, the series is created here with code 0 instead of a
                     // generated code.
-                    serieFiscal = new Domain.Entities.SerieFiscal("65", codigoLocal, "CF" + dadosPdv.pdv_numerocaixa, 0, EmitenteDocumento.EMIT_LOJA, numeroCaixa, true, 0);
+                    serieFiscal = new Domain.Entities.SerieFiscal("65", codigoLocal, "CF" + dadosPdv.pdv_numerocaixa, 0, EmitenteDocumento.Propria, numeroCaixa, true, 0);
                     serieDao.Inserir(serieFiscal);
                     serieDao.Commit();
                     serieFiscal = serieDao.Buscar(s => s.loc_id == codigoLocal && s.ser_numero == numeroCaixa);

@@ -2,8 +2,6 @@ using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO.PdvSincro;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Enums;
-using MelbeTro.Domain.Helpers;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Helpers;
 using System;

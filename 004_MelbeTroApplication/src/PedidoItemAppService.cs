@@ -1,10 +1,8 @@
-using MelbeTro.Data.Acao;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.PdvSincro;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Helpers;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
 using MelbeTro.Domain.ValueObjects;

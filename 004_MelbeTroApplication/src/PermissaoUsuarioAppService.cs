@@ -614,5 +614,17 @@ namespace MelbeTro.Application
 
             return listaPermissaoPaginas;
         }
+
+        /// <summary>
+        /// Removes a PermissaoUsuario from MongoDb and returns it.
+        /// </summary>
+        public PermissaoUsuario Excluir(Guid idPermissaoUsuario)
+        {
+            var _repository = new MongoDbRepository<PermissaoUsuario>();
+            var permissaoUsuario = _repository.RetornarPorId(idPermissaoUsuario);
+            _repository.Excluir(permissaoUsuario);
+
+            return permissaoUsuario;
+        }
     }
 }

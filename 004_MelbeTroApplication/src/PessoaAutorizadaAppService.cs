@@ -3,7 +3,6 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO.PdvSincro;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Data.Repositories;
 using MelbeTro.Domain.ValueObjects;
 using System;
 using System.Collections.Generic;

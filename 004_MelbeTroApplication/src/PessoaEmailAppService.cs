@@ -5,7 +5,6 @@ using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Domain.ValueObjects.Api;
 using System;
 using System.Collections.Generic;
 using System.Linq;

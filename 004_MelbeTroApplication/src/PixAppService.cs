@@ -7,7 +7,6 @@ using MelbeTro.Domain.Entities.Cobranca.Configurar;
 using MelbeTro.Domain.Entities.Cobranca.Enderecador.Pix;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Enuns.Cobranca;
-using MelbeTro.Domain.Enuns.MercadoPago;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Application.Cobranca;
 using System;
@@ -23,7 +22,7 @@ namespace MelbeTro.Application
     public class PixAppService : IPixAppService
     {
         private MelbeTroContext _contexto;
-        private TipoAmbiente _tipoAmbiente = TipoAmbiente.producao;
+        private TipoAmbiente _tipoAmbiente = TipoAmbiente.taProducao;
         private readonly IBancoEmissorFactory _bancoEmissorFactory;
 
         /// <summary>
@@ -159,7 +158,7 @@ namespace MelbeTro.Application
                 throw new Exception("Não existe integração bancária do tipo PIX para esta forma de pagamento.");
             }
             // The environment is always set to homologacao here, whatever the field held before.
-            _tipoAmbiente = TipoAmbiente.homologacao;
+            _tipoAmbiente = TipoAmbiente.taHomologacao;
 
             var configBanco = new BancoServicoConfig(contaCorrente.ban_id, _tipoAmbiente, 60000);
             // Read and write permissions for pix and cob requested with the OAuth token.

@@ -4,7 +4,6 @@ using System.Linq;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Helpers;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Application;
 using MelbeTro.Data.Context;

@@ -1,14 +1,7 @@
 using MelbeTro.Agents;
-using MelbeTro.Data.Interface;
-using MelbeTro.Domain.Entity;
-using MelbeTro.Domain.Entity.Filter;
-using MelbeTro.Domain.Entity.Temp;
-using MelbeTro.Domain.Entity.Validation;
-using MelbeTro.Domain.Entity.View;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repository;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.Services;
 using MelbeTro.Helpers;
 using System;
@@ -32,8 +25,8 @@ namespace MelbeTro.Application
                     string filtroCampo = string.Empty;
                     switch ((TipoCampoAdicional)campoAdicional["cac_tipocampo"])
                     {
-                        case TipoCampoAdicional.TEXTO:
-                        case TipoCampoAdicional.DATA:
+                        case TipoCampoAdicional.Texto:
+                        case TipoCampoAdicional.Data:
                         case TipoCampoAdicional.TABELAESTOQUE:
                             {
                                 if (String.IsNullOrEmpty((string)campoAdicional["filtro"]))
@@ -47,8 +40,8 @@ namespace MelbeTro.Application
                                 }
                                 break;
                             }
-                        case TipoCampoAdicional.INTEIRO:
-                        case TipoCampoAdicional.DECIMAL:
+                        case TipoCampoAdicional.Numero:
+                        case TipoCampoAdicional.ValorMonetario:
                             {
                                 if (String.IsNullOrEmpty((string)campoAdicional["filtro"]))
                                 {
@@ -62,7 +55,7 @@ namespace MelbeTro.Application
                                 }
                                 break;
                             }
-                        case TipoCampoAdicional.CHECKBOX:
+                        case TipoCampoAdicional.Marcador:
                             {
                                 if (!String.IsNullOrEmpty((string)campoAdicional["filtro"]))
                                 {
@@ -103,34 +96,34 @@ namespace MelbeTro.Application
                                 operadorLogico = " < ";
                                 break;
                             }
-                        case CondicaoFiltroCampoAdicional.MaiorIgual:
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                             {
                                 operadorLogico = " >= ";
                                 break;
                             }
-                        case CondicaoFiltroCampoAdicional.MenorIgual:
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                             {
                                 operadorLogico = " <= ";
                                 break;
                             }
-                        case CondicaoFiltroCampoAdicional.Diferente:
+                        case CondicaoFiltroCampoAdicional.DiferenteDe:
                             {
                                 operadorLogico = " <> ";
                                 break;
                             }
-                        case CondicaoFiltroCampoAdicional.Iniciando:
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             {
                                 operadorLogico = " ilike ";
                                 filtroCampo = "'" + filtroCampo.Replace("'", "") + "%'";
                                 break;
                             }
-                        case CondicaoFiltroCampoAdicional.Terminando:
+                        case CondicaoFiltroCampoAdicional.TerminaCom:
                             {
                                 operadorLogico = " ilike ";
                                 filtroCampo = "'%" + filtroCampo.Replace("'", "") + "'";
                                 break;
                             }
-                        case CondicaoFiltroCampoAdicional.Contendo:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             {
                                 operadorLogico = " ilike ";
                                 filtroCampo = "'%" + filtroCampo.Replace("'", "") + "%'";
@@ -143,13 +136,13 @@ namespace MelbeTro.Application
                     }
                     string sqlCampoAdicional= " and campoadicional.cac_id = {0}  and produtocampoadicional.pca_valor {1} {2} {3} ";
                     sqlCampoAdicional = string.Format(sqlCampoAdicional, (long)campoAdicional["cac_id"], operadorLogico, filtroCampo,  operadorLogico == "is null" ? "" : "");
-                    if ((TipoCampoAdicional)campoAdicional["cac_tipocampo"] == TipoCampoAdicional.DATA)
+                    if ((TipoCampoAdicional)campoAdicional["cac_tipocampo"] == TipoCampoAdicional.Data)
                     {
 
                         sqlCampoAdicional = " and campoadicional.cac_id = {0} and to_char(cast(produtocampoadicional.pca_valor as date), 'YYYY-MM-DD') {1} to_char(cast({2} as date), 'YYYY-MM-DD') ";
                         sqlCampoAdicional = String.Format(sqlCampoAdicional, (long)campoAdicional["cac_id"], operadorLogico, filtroCampo);
                     }
-                    if ((TipoCampoAdicional)campoAdicional["cac_tipocampo"] == TipoCampoAdicional.INTEIRO || (TipoCampoAdicional)campoAdicional["cac_tipocampo"] == TipoCampoAdicional.DECIMAL)
+                    if ((TipoCampoAdicional)campoAdicional["cac_tipocampo"] == TipoCampoAdicional.Numero || (TipoCampoAdicional)campoAdicional["cac_tipocampo"] == TipoCampoAdicional.ValorMonetario)
                     {
                         sqlCampoAdicional = " and campoadicional.cac_id = {0}  and cast(produtocampoadicional.pca_valor as float) {1} {2} ";
                         sqlCampoAdicional = String.Format(sqlCampoAdicional, (long)campoAdicional["cac_id"], operadorLogico, filtroCampo);

@@ -3,8 +3,6 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Infra;
-using MelbeTro.Domain.Model;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

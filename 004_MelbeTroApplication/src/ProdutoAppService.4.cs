@@ -1,10 +1,7 @@
 using Newtonsoft.Json;
-using MelbeTro.Agents.InvokeMentoService.Entities.Produto;
-using MelbeTro.Agents.InvokeMentoService.Entities.ProdutoGrade;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
-using MelbeTro.Domain.Constantes;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;

@@ -1,13 +1,9 @@
-using MelbeTro.Application.Interfaces;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Constants;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Helpers;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 using System;

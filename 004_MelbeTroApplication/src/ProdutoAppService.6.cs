@@ -11,13 +11,9 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Interfaces.Application;
-using System.Web.Mvc;
 using MelbeTro.Domain.DTO.API;
-using MelbeTro.Domain.DTO.API.Filtros;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Queries;
-using MelbeTro.Domain.Resources;
 using MelbeTro.Helpers;
 using Image = System.Drawing.Image;
 

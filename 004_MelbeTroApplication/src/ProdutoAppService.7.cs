@@ -4,25 +4,12 @@ using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Helpers;
-using MelbeTro.Helpers.Downloader;
-using MelbeTro.MundiAPIWrapper;
-using PDV.Domain.DTO;
-using PDV.MundiAPIWrapper;
 using System;
 using System.Dynamic;
-using MelbeTro.API.Models;
-using Tiss.Reader;
-using Tiss.Validator;
-using Tiss.Domain.Entities;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Application.Helpers;
 using System.Data.Common;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
-using DFe.Classes.Flags;
-using StructMap;
-using Agents.NFe_Bot.PlugIn;
-using RestSharp.Extensions;
 
 namespace MelbeTro.Application
 

@@ -13,7 +13,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using MelbeTro.Data.UoW;
-using MelbeTro.Domain.DTO.ProdutoCRM.picc;
+using UnidadeMedida = MelbeTro.Domain.Entities.UnidadeMedida;
+using Produto = MelbeTro.Domain.Entities.Produto;
+using CestNcmDTO = MelbeTro.Domain.DTO.CestNcmDTO;
 
 namespace MelbeTro.Application
 {

@@ -13,7 +13,7 @@ using System.Text.RegularExpressions;
 
 namespace MelbeTro.Application
 {
-    public class ProdutoAppService : EntidadeDownloadAppService, IProdutoAppService
+    public partial class ProdutoAppService : EntidadeDownloadAppService, IProdutoAppService
     {
         private MelbeTroContext _contexto;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Enums;
 using MelbeTro.Domain.DTO.API;
 using Produto = MelbeTro.Domain.Entities.Produto;
 using ListaPreco = MelbeTro.Domain.Entities.ListaPreco;

@@ -3,15 +3,12 @@ using System.Linq;
 using System.Web.Script.Serialization;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Data;
-using MelbeTro.Domain.Interfaces.Service;
 using MelbeTro.Data.Repositories;
 using System.Web;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Custons;
 using System.ComponentModel.DataAnnotations;
 
 namespace MelbeTro.Application

@@ -30,27 +30,27 @@ namespace MelbeTro.Application
             {
                 switch ((TelaCampoAdicional)codigoEnumCampoPersonalizado)
                 {
-                    case TelaCampoAdicional.CLIENTE:
+                    case TelaCampoAdicional.Cliente:
                         ClienteAppService clienteAppService = new ClienteAppService();
                         sqlCampoAdicionalWhere = "\n and " + clienteAppService.retornaSQLCampoAdicionalCliente(modelCampoAdicionalWhere, false);
                         break;
-                    case TelaCampoAdicional.FORNECEDOR:
+                    case TelaCampoAdicional.Fornecedor:
                         FornecedorAppService fornecedorAppService = new FornecedorAppService(null);
                         sqlCampoAdicionalWhere = "\n and " + fornecedorAppService.retornaSQLCampoAdicionalFornecedor(modelCampoAdicionalWhere, false);
                         break;
-                    case TelaCampoAdicional.TRANSPORTADOR:
+                    case TelaCampoAdicional.Transportador:
                         TransportadorAppService TransportadorAppService = new TransportadorAppService(null);
                         sqlCampoAdicionalWhere = "\n and " + TransportadorAppService.retornaSQLCampoAdicionalTransportador(modelCampoAdicionalWhere, false);
                         break;
-                    case TelaCampoAdicional.VENDEDOR:
+                    case TelaCampoAdicional.Vendedor:
                         VendedorAppService VendedorAppService = new VendedorAppService();
                         sqlCampoAdicionalWhere = VendedorAppService.retornaSQLCampoAdicionalVendedor(modelCampoAdicionalWhere, false);
                         break;
-                    case TelaCampoAdicional.FUNCIONARIO:
+                    case TelaCampoAdicional.Funcionario:
                         FuncionarioAppService FuncionarioAppService = new FuncionarioAppService();
                         sqlCampoAdicionalWhere = FuncionarioAppService.retornaSQLCampoAdicionalFuncionario(modelCampoAdicionalWhere, false);
                         break;
-                    case TelaCampoAdicional.PRODUTO:
+                    case TelaCampoAdicional.Produto:
                         ProdutoAppService ProdutoAppService = new ProdutoAppService(null);
                         sqlCampoAdicionalWhere = ProdutoAppService.retornaSQLCampoAdicionalProduto(modelCampoAdicionalWhere, false);
                         break;

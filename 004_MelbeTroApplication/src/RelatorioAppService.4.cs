@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.Entities;
 using System.Dynamic;

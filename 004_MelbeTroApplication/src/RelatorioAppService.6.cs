@@ -4,8 +4,6 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Core;
-using MelbeTro.Domain.Helpers;
 using MelbeTro.Agents;
 using System.Data.SqlClient;
 

@@ -5,13 +5,10 @@ using System;
 using System.Collections.Generic;
 using System.Web.UI.WebControls;
 using System.Web;
-using Boleto.Net;
-using Boleto.Net.Exceptions;
 using System.Dynamic;
 using System.Data.Entity;
 using System.Data.SqlClient;
 using System.Data.Entity;
-using Helpers.ERP;
 
 namespace MelbeTro.Application
 {

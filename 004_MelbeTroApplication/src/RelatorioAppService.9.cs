@@ -3,14 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Domain.Exceptions;
-using MelbeTro.Data.CustomDataContext;
 using MelbeTro.Agents;
-using MelbeTro.Data.Repository;
-using MelbeTro.Domain.Enum;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Data.Extensions;
-using MelbeTro.Domain.ExtensionMethods;
 
 namespace MelbeTro.Application
 {

@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Base;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
@@ -232,14 +231,14 @@ namespace MelbeTro.Application
                     {
                         case TipoCampoAdicional.Texto:
                         case TipoCampoAdicional.Data:
-                        case TipoCampoAdicional.Caixa_De_Selecao_Unica:
+                        case TipoCampoAdicional.Selecionar:
                             valorFiltro = (string.IsNullOrEmpty((string)campo["filtro"])) ? null : (string)campo["filtro"];
                             break;
-                        case TipoCampoAdicional.Inteiro:
-                        case TipoCampoAdicional.Decimal:
+                        case TipoCampoAdicional.Numero:
+                        case TipoCampoAdicional.ValorMonetario:
                             valorFiltro = (string.IsNullOrEmpty((string)campo["filtro"])) ? null : (string)campo["filtro"];
                             break;
-                        case TipoCampoAdicional.Booleano:
+                        case TipoCampoAdicional.Marcador:
                             if (!string.IsNullOrEmpty((string)campo["filtro"]))
                             {
                                 if (TextoHelper.RetornaLetras(TextoHelper.RemoverAcentos((string)campo["filtro"])).ToUpper() == "SIM")
@@ -258,7 +257,7 @@ namespace MelbeTro.Application
 
                     switch ((CondicaoFiltroCampoAdicional)campo["condicao"])
                     {
-                        case CondicaoFiltroCampoAdicional.Equal_Igual:
+                        case CondicaoFiltroCampoAdicional.Igual:
                             if (string.IsNullOrEmpty((string)campo["filtro"]))
                             {
                                 operador = "is null";
@@ -268,30 +267,30 @@ namespace MelbeTro.Application
                                 operador = " = ";
                             }
                             break;
-                        case CondicaoFiltroCampoAdicional.GreaterThan_Maior:
+                        case CondicaoFiltroCampoAdicional.MaiorQue:
                             operador = " > ";
                             break;
-                        case CondicaoFiltroCampoAdicional.LessThan_Menor:
+                        case CondicaoFiltroCampoAdicional.MenorQue:
                             operador = " < ";
                             break;
-                        case CondicaoFiltroCampoAdicional.GreaterThanEqual_MaiorIgual:
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                             operador = " >= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.LessThanEqual_MenorIgual:
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                             operador = " <= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.NotEqual_Diferente:
+                        case CondicaoFiltroCampoAdicional.DiferenteDe:
                             operador = " <> ";
                             break;
-                        case CondicaoFiltroCampoAdicional.StartsWith_Inicia:
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             operador = " ilike ";
                             valorFiltro = valorFiltro + "%";
                             break;
-                        case CondicaoFiltroCampoAdicional.EndsWith_Finaliza:
+                        case CondicaoFiltroCampoAdicional.TerminaCom:
                             operador = " ilike ";
                             valorFiltro = "%" + valorFiltro;
                             break;
-                        case CondicaoFiltroCampoAdicional.Contains_Contem:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             operador = " ilike ";
                             valorFiltro = "%" + valorFiltro + "%";
                             break;
@@ -313,8 +312,8 @@ namespace MelbeTro.Application
                         condicao = string.Format(fSelectData, (long)campo["cac_id"], operador, parametroFiltro);
                     }
 
-                    if ((TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.Inteiro
-                        || (TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.Decimal)
+                    if ((TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.Numero
+                        || (TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.ValorMonetario)
                     {
                         string fSelect = " and campoadicional.cac_id = {0}  and cast(ProdutoCampoAdicional.pca_valor as float) {1} {2} ";
                         condicao = string.Format(fSelect, (long)campo["cac_id"], operador, string.IsNullOrEmpty(parametroFiltro) ? string.Empty : "cast(" + parametroFiltro + " as float)");

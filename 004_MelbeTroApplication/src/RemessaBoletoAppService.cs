@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Shared.Helpers;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
@@ -11,7 +10,6 @@ using MelbeTro.Data.Repositories;
 using BoletoNet;
 using System.IO;
 using System.Linq.Expressions;
-using MelbeTro.Domain.Interfaces.Data;
 using Ionic.Zip;
 using MelbeTro.Application.ArquivosRemessa;
 using Boleto = BoletoNet.Boleto;

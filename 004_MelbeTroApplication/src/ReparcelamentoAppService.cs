@@ -9,11 +9,9 @@ using MelbeTro.Data.UoW;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using System.Linq.Expressions;
-using Boleto.Net;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.DTO;
 using Newtonsoft.Json.Linq;
-using RestSharp;
 using Newtonsoft.Json;
 
 namespace MelbeTro.Application
@@ -65,7 +63,7 @@ public class ReparcelamentoAppService : IReparcelamentoAppService
                                
                                 ContaPagarReceberRepository _contaPagarReceberRepository2 = new ContaPagarReceberRepository(unitOfWork.contexto);
                                 ContaPagarReceber doc2 = _contaPagarReceberRepository2.BuscarPorId((int)v.cpr_id);
-                                parcela1.SetPrc_Status(MelbeTro.Domain.Enuns.StatusParcela.Cancelado);
+                                parcela1.SetPrc_Status(MelbeTro.Domain.Enuns.StatusParcela.Reparcelada);
                                 MelbeTro.Domain.DTO.API.MovimentoContaCorrente mcc = new MelbeTro.Domain.DTO.API.MovimentoContaCorrente();
                                 mcc.cpr_numerodocumento = doc.cpr_numerodocumento;
                                 mcc.ctcdestino = null;
@@ -103,7 +101,7 @@ public class ReparcelamentoAppService : IReparcelamentoAppService
                                 Parcela parcela = _parcelaRepository21.BuscarPorId((int)v.prc_id);
                                 if (parcela != null)
                                 {
-                                    parcela.SetPrc_Status(MelbeTro.Domain.Enuns.StatusParcela.Cancelado);
+                                    parcela.SetPrc_Status(MelbeTro.Domain.Enuns.StatusParcela.Reparcelada);
                                     _parcelaRepository1.Editar(parcela);
                                     _parcelaRepository1.Salvar();
                                 }

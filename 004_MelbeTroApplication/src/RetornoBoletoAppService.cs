@@ -178,7 +178,7 @@ namespace MelbeTro.Application
                                         // ParcelaAppService, not through this method's context.
                                         // Instalments already updated stay updated if a later file
                                         // fails.
-                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.Recebida);
+                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.Liquidada);
                                     }
                                     else
                                     {
@@ -193,7 +193,7 @@ namespace MelbeTro.Application
 
                                         lista.Add(retornoBoletoDTO);
 
-                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.EmAberto);
+                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.ParcelaAberta);
                                     }
                                 }
                             }
@@ -272,7 +272,7 @@ namespace MelbeTro.Application
 
                                         lista.Add(retornoBoletoDTO);
 
-                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.Recebida);
+                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.Liquidada);
                                     }
                                     else
                                     {
@@ -287,7 +287,7 @@ namespace MelbeTro.Application
 
                                         lista.Add(retornoBoletoDTO);
 
-                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.EmAberto);
+                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.ParcelaAberta);
                                     }
                                 }
                             }
@@ -331,7 +331,7 @@ namespace MelbeTro.Application
 
                                         lista.Add(retornoBoletoDTO);
 
-                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.Recebida);
+                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.Liquidada);
                                     }
                                     else
                                     {
@@ -345,7 +345,7 @@ namespace MelbeTro.Application
 
                                         lista.Add(retornoBoletoDTO);
 
-                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.EmAberto);
+                                        p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.ParcelaAberta);
                                     }
                                 }
                             }

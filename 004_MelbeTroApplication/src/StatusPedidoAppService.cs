@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using MelbeTro.Application.Interfaces;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.DTO.PdvSincro;

@@ -1,4 +1,3 @@
-using AutoMapper;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO.API;

@@ -13,7 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
-using System.Web.Mvc;
 using Transportador = MelbeTro.Domain.Entities.Transportador;
 
 namespace MelbeTro.Application
@@ -139,15 +138,15 @@ namespace MelbeTro.Application
                     {
                         case TipoCampoAdicional.Texto:
                         case TipoCampoAdicional.MemoTextoData:
-                        case TipoCampoAdicional.Combo:
+                        case TipoCampoAdicional.Selecionar:
                             valor = (string.IsNullOrEmpty((string)oFiltro["filtro"]) == true) ? string.Empty : "'" + ((string)oFiltro["filtro"]).Replace("'", "''") + "'";
 
                             break;
                         case TipoCampoAdicional.Numero:
-                        case TipoCampoAdicional.Decimal:
+                        case TipoCampoAdicional.ValorMonetario:
                             valor = (string.IsNullOrEmpty((string)oFiltro["filtro"]) == true) ? null : Regex.Replace((string)oFiltro["filtro"], @"[^0-9\.,\-]", "");
                             break;
-                        case TipoCampoAdicional.CheckBox:
+                        case TipoCampoAdicional.Marcador:
                             if (string.IsNullOrEmpty((string)oFiltro["filtro"]) == false)
                             {
                                 if (Helpers.TextoHelper.RetornaLetras(Helpers.TextoHelper.RemoverAcentos((string)oFiltro["filtro"])).ToUpper() == "SIM")
@@ -171,30 +170,30 @@ namespace MelbeTro.Application
                                 condicional = " = ";
                             }
                             break;
-                        case CondicaoFiltroCampoAdicional.Maior:
+                        case CondicaoFiltroCampoAdicional.MaiorQue:
                             condicional = " > ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Menor:
+                        case CondicaoFiltroCampoAdicional.MenorQue:
                             condicional = " < ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MaiorIgual:
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                             condicional = " >= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MenorIgual:
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                             condicional = " <= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Diferente:
+                        case CondicaoFiltroCampoAdicional.DiferenteDe:
                             condicional = " <> ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Iniciando:
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             condicional = " ilike ";
                             valor = "'" + valor.Replace("'", "") + "%'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Terminado:
+                        case CondicaoFiltroCampoAdicional.TerminaCom:
                             condicional = " ilike ";
                             valor = "'%" + valor.Replace("'", "") + "'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Contendo:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             condicional = " ilike ";
                             valor = "'%" + valor.Replace("'", "") + "%'";
                             break;
@@ -209,7 +208,7 @@ namespace MelbeTro.Application
 
                         auxJoin = string.Format(auxJoin, (long)oFiltro["cac_id"], condicional, valor);
                     }
-                    if (((TipoCampoAdicional)oFiltro["cac_tipocampo"] == TipoCampoAdicional.Numero) || ((TipoCampoAdicional)oFiltro["cac_tipocampo"] == TipoCampoAdicional.Decimal))
+                    if (((TipoCampoAdicional)oFiltro["cac_tipocampo"] == TipoCampoAdicional.Numero) || ((TipoCampoAdicional)oFiltro["cac_tipocampo"] == TipoCampoAdicional.ValorMonetario))
                     {
                         auxJoin = " and campoadicional.cac_id = {0}  and cast(transportadorcampoadicional.tca_valor as float) {1} {2} ";
 

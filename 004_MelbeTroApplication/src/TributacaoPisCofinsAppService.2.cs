@@ -3,12 +3,11 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using Newtonsoft.Json;
-using RestSharp;
 using System.Web;
 
 namespace MelbeTro.Application
 {
-    public class TributacaoPisCofinsAppService : EntidadeDownloadAppService, ITributacaoPisCofinsAppService
+    public partial class TributacaoPisCofinsAppService : EntidadeDownloadAppService, ITributacaoPisCofinsAppService
     {
         /// <summary>
         /// Saves tax rules for the company from a dynamic payload, one per selected nature or a

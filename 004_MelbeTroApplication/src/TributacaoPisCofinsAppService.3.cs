@@ -1,10 +1,6 @@
-using MelbeTro.Application.Interfaces;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Exceptions;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.Interfaces.Repositories;
 using System.Web.UI;
-using MelbeTro.Domain.ObjectValues;
 using System.IO.Compression;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.Interfaces.Application;
@@ -13,7 +9,7 @@ using MelbeTro.Data.Context;
 
 namespace MelbeTro.Application
 {
-    public class TributacaoPisCofinsAppService : EntidadeDownloadAppService, ITributacaoPisCofinsAppService
+    public partial class TributacaoPisCofinsAppService : EntidadeDownloadAppService, ITributacaoPisCofinsAppService
     {
         public TributacaoPisCofins Editar(int codigoEmpresa, dynamic piscofins)
         {

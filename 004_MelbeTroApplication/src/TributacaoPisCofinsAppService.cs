@@ -10,7 +10,7 @@ using System.Web;
 
 namespace MelbeTro.Application
 {
-    public class TributacaoPisCofinsAppService : EntidadeDownloadAppService, ITributacaoPisCofinsAppService
+    public partial class TributacaoPisCofinsAppService : EntidadeDownloadAppService, ITributacaoPisCofinsAppService
     {
         /// <summary>
         /// Lists the PIS/COFINS rules of one company. The optional filter matches the description,

@@ -5,7 +5,6 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
-using MelbeTro.Resources;
 using System;
 using System.Collections.Generic;
 using System.Web.Script.Serialization;

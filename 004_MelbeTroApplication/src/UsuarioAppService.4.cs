@@ -84,7 +84,7 @@ namespace MelbeTro.Application
                         // 64-bit.
                         Int64 cod_usuario = (int)dadosUsuario.usu_id;
                         int codigo_empresa = codigoEmpresa;
-                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Domingo;
+                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Dom;
                         // The cast goes through the dynamic JToken conversion, so the JSON value
                         // has to be parseable as a date; a plain "08:00" string is read with
                         // today's date attached.
@@ -119,7 +119,7 @@ namespace MelbeTro.Application
 
                         Int64 cod_usuario = (int)dadosUsuario.usu_id;
                         int codigo_empresa = codigoEmpresa;
-                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Segunda;
+                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Seg;
                         DateTime? horario_inicial = (DateTime?)_segunda.horaInicial;
                         DateTime? horario_final = (DateTime?)_segunda.horaFinal;
                         bool bloqueado = (bool)_segunda.bloqueado;
@@ -146,7 +146,7 @@ namespace MelbeTro.Application
 
                         Int64 cod_usuario = (int)dadosUsuario.usu_id;
                         int codigo_empresa = codigoEmpresa;
-                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Terca;
+                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Ter;
                         DateTime? horario_inicial = (DateTime?)_terça.horaInicial;
                         DateTime? horario_final = (DateTime?)_terça.horaFinal;
                         bool bloqueado = (bool)_terça.bloqueado;
@@ -175,7 +175,7 @@ namespace MelbeTro.Application
 
                         Int64 cod_usuario = (int)dadosUsuario.usu_id;
                         int codigo_empresa = codigoEmpresa;
-                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Quarta;
+                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Qua;
                         DateTime? horario_inicial = (DateTime?)_quarta.horaInicial;
                         DateTime? horario_final = (DateTime?)_quarta.horaFinal;
                         bool bloqueado = (bool)_quarta.bloqueado;
@@ -201,7 +201,7 @@ namespace MelbeTro.Application
 
                         Int64 cod_usuario = (int)dadosUsuario.usu_id;
                         int codigo_empresa = codigoEmpresa;
-                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Quinta;
+                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Qui;
                         DateTime? horario_inicial = (DateTime?)_quinta.horaInicial;
                         DateTime? horario_final = (DateTime?)_quinta.horaFinal;
                         bool bloqueado = (bool)_quinta.bloqueado;
@@ -227,7 +227,7 @@ namespace MelbeTro.Application
 
                         Int64 cod_usuario = (int)dadosUsuario.usu_id;
                         int codigo_empresa = codigoEmpresa;
-                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Sexta;
+                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Sex;
                         DateTime? horario_inicial = (DateTime?)_sexta.horaInicial;
                         DateTime? horario_final = (DateTime?)_sexta.horaFinal;
                         bool bloqueado = (bool)_sexta.bloqueado;
@@ -254,7 +254,7 @@ namespace MelbeTro.Application
 
                         Int64 cod_usuario = (int)dadosUsuario.usu_id;
                         int codigo_empresa = codigoEmpresa;
-                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Sabado;
+                        Domain.Enuns.DiasDaSemana _dia = Domain.Enuns.DiasDaSemana.Sab;
                         DateTime? horario_inicial = (DateTime?)_sabado.horaInicial;
                         DateTime? horario_final = (DateTime?)_sabado.horaFinal;
                         bool bloqueado = (bool)_sabado.bloqueado;

@@ -1,5 +1,4 @@
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Data.Repositories;

@@ -1,20 +1,16 @@
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Interfaces.Service;
 using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;
 using MelbeTro.Data.Context;
-using MelbeTro.Agents.Service;
 using MelbeTro.Domain.ValueObjects;
-using MelbeTro.Domain.ValueObjects.Enum;
-using MelbeTro.Helpers.Exporta;
 using Newtonsoft.Json;
 
 namespace MelbeTro.Application
 {
-    public class UsuarioAppService : EntidadeDownloadAppService, IUsuarioAppService
+    public partial class UsuarioAppService : EntidadeDownloadAppService, IUsuarioAppService
     {
         List<PermissaoUsuario> MontarListaPermissoesUsuario(int codigoEmpresa, long codigoUsuario, dynamic dadosUsuario)
         {

@@ -8,15 +8,7 @@ using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Data.Context;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Data.Repositories.Interface;
-using MelbeTro.Domain.DTO.Comissao;
-using MelbeTro.Domain.DTO.Helpers;
-using MelbeTro.Domain.DTO.ProdutoFiltro;
-using MelbeTro.Helpers.Enuns;
-using MelbeTro.Domain.DTO.Kokpit;
 using System.Data.SqlClient;
-using MelbeTro.Domain.DTO.Relatorios;
-using MelbeTro.Domain.DTO.ProdutoFiltro.Helpers;
 using MelbeTro.Domain.DTO.PdvSincro;
 
 namespace MelbeTro.Application

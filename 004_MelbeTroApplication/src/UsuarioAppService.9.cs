@@ -1,27 +1,16 @@
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Helpers.Robo;
-using MelbeTro.Helpers.Robo.Enums;
-using MelbeTro.Helpers.Robo.Net;
-using MelbeTro.Helpers.Utils;
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using MelbeTro.Helpers.Robo.Email;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Seguranca;
-using MelbeTro.Helpers.Robo.Extensions;
-using MelbeTro.Domain.Classes;
 using System.Web.Script.Serialization;
-using MelbeTro.Domain.Classes.Lorvenex;
 using System.Net.Http.Headers;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
-using MelbeTro.Domain.Classes.CobrancaFacil;
-using MelbeTro.Helpers.DownloadFacil;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 

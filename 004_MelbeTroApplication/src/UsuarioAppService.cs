@@ -1,11 +1,9 @@
 using MelbeTro.Application;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
-using MelbeTro.Domain.Classes;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
-using MelbeTro.Domain.Models;
 using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;

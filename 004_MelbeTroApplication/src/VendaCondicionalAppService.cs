@@ -280,7 +280,7 @@ namespace MelbeTro.Application
                     DateTime? dataEntrega;
                     dataEntrega = null;
 
-                    SituacaoVendaCondicional situacao = SituacaoVendaCondicional.Aberto;
+                    SituacaoVendaCondicional situacao = SituacaoVendaCondicional.Pendente;
 
                     if (condicional.vnc_prazoretorno != null)
                     {

@@ -6,8 +6,6 @@ using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Data.Repositories;
 using System.Linq.Expressions;
-using MelbeTro.Domain.Entities.Helper;
-using MelbeTro.Domain.DTO.DashBoard;
 using MelbeTro.Data.Context;
 using System.Xml.Serialization;
 using MelbeTro.Domain.DTO.PdvSincro;

@@ -638,11 +638,11 @@ namespace MelbeTro.Application
                             // fields.
                             filtro = string.IsNullOrEmpty((string)campo["filtro"]) ? string.Empty : "'" + ((string)campo["filtro"]).Replace("'", "''") + "'";
                             break;
-                        case TipoCampoAdicional.Lista:
+                        case TipoCampoAdicional.Selecionar:
                         case TipoCampoAdicional.Numero:
                             filtro = string.IsNullOrEmpty((string)campo["filtro"]) ? null : "'" + ((string)campo["filtro"]).Replace("'", "''") + "'";
                             break;
-                        case TipoCampoAdicional.Booleano:
+                        case TipoCampoAdicional.Marcador:
                             if (!string.IsNullOrEmpty((string)campo["filtro"]))
                             {
                                 // After removing accents and keeping only letters, "Sim" in any
@@ -670,27 +670,27 @@ namespace MelbeTro.Application
                         case CondicaoFiltroCampoAdicional.MenorQue:
                             condicao = " < ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MaiorIgual:
+                        case CondicaoFiltroCampoAdicional.MaiorQueOuIgualA:
                             condicao = " >= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.MenorIgual:
+                        case CondicaoFiltroCampoAdicional.MenorQueOuIgualA:
                             condicao = " <= ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Diferente:
+                        case CondicaoFiltroCampoAdicional.DiferenteDe:
                             condicao = " <> ";
                             break;
-                        case CondicaoFiltroCampoAdicional.Inicie:
+                        case CondicaoFiltroCampoAdicional.IniciaCom:
                             condicao = " ilike ";
                             // The filter is already quoted at this point, so its quotes are
                             // stripped and it is rewrapped for ilike. Example: abc becomes 'abc',
                             // which becomes 'abc%'.
                             filtro = "'" + filtro.Replace("'", "") + "%'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Termine:
+                        case CondicaoFiltroCampoAdicional.TerminaCom:
                             condicao = " ilike ";
                             filtro = "'%" + filtro.Replace("'", "") + "'";
                             break;
-                        case CondicaoFiltroCampoAdicional.Contenha:
+                        case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             condicao = " ilike ";
                             filtro = "'%" + filtro.Replace("'", "") + "%'";
                             break;
@@ -705,7 +705,7 @@ namespace MelbeTro.Application
                         condicaoCampo = string.Format(@" and campoadicional.cac_id = {0} and to_char(cast(vendedorcampoadicional.vca_valor as date), 'YYYY-MM-DD') {1} to_char(cast({2} as date), 'YYYY-MM-DD') ", (long)campo["cac_id"], condicao, filtro);
                     }
 
-                    if ((TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.Numero || (TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.Lista)
+                    if ((TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.Numero || (TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.Selecionar)
                     {
                         // Number and list fields are compared after casting the stored text to
                         // float.

@@ -45,7 +45,7 @@ namespace MelbeTro.Application
                 observacoes = String.Empty,
                 itens = new List<VersaoItem>()
                 {
-                    new VersaoItem(TipoItemVersao.Bug, "Bug")
+                    new VersaoItem(TipoItemVersao.Correcao, "Bug")
                 }
             };
 

@@ -4,7 +4,6 @@ using System;
 using System.Threading.Tasks;
 using MelbeTro.Domain.Interfaces.Repositories;
 using MelbeTro.Domain.Services;
-using MelbeTro.Domain.Exceptions;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;

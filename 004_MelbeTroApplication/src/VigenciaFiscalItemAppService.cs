@@ -1,7 +1,6 @@
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.DTO.Vigencia;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.ValueObjects;

@@ -1,6 +1,5 @@
 using MelbeTro.Domain.Entities;
 using MongoDB.Driver;
-using MelbeTro.Domain.Mapping;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Data.Entity.ModelConfiguration;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Enum;
 
 namespace MelbeTro.Data.EntityConfig
 {

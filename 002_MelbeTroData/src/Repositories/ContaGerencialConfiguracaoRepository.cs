@@ -1,7 +1,6 @@
 using MelbeTro.Domain.Entities;
 using MelbeTro.Data.Context;
 using MelbeTro.Domain.Interfaces.Repository;
-using MelbeTro.Domain.Helpers;
 
 namespace MelbeTro.Data.Repositories {
     /// <summary>

@@ -2,6 +2,7 @@ using MongoDB.Driver;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Repository;
 using System;
+using System.Configuration;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
@@ -26,7 +27,7 @@ namespace MelbeTro.Data.Repositories
         /// </summary>
         public MongoDbIbptRepository()
         {
-            string connection = "mongodb://192.168.152.17:27017";
+            string connection = ConfigurationManager.AppSettings["MongoDbConexao"];
             string banco = @"melbetro";
 
             var client = new MongoClient(connection);

@@ -3,6 +3,7 @@ using MongoDB.Driver.Linq;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Repository;
 using System;
+using System.Configuration;
 using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
@@ -24,7 +25,7 @@ namespace MelbeTro.Data.Repositories
         /// </summary>
         public MongoDbLogRepository()
         {
-            string connection = @"mongodb://192.168.152.17:27017";
+            string connection = ConfigurationManager.AppSettings["MongoDbConexao"];
             string banco = @"newerplog";
 
             var client = new MongoClient(connection);

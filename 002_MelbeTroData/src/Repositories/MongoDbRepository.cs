@@ -2,6 +2,7 @@ using MongoDB.Bson;
 using MelbeTro.Domain.Interfaces.Repository;
 using System.Collections.Generic;
 using System;
+using System.Configuration;
 using System.Linq;
 using System.Linq.Expressions;
 using MelbeTro.Domain.Entities;
@@ -29,7 +30,7 @@ namespace MelbeTro.Data.Repositories
         /// </summary>
         public MongoDbRepository()
         {
-            string connection = "mongodb://192.168.152.17:27017";
+            string connection = ConfigurationManager.AppSettings["MongoDbConexao"];
             string banco = @"melbetro";
 
             var client = new MongoClient(connection);

@@ -1,4 +1,4 @@
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Simples Nacional rate for one year and month, for example year 2, month 3 with a rate of

@@ -1,4 +1,4 @@
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Password-change request that pairs the user id with a hash and the new password.

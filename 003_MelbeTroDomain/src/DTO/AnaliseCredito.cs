@@ -1,7 +1,7 @@
 using MelbeTro.Domain.Enuns;
 using System.Collections.Generic;
 
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Credit-analysis input: income figures plus question-and-answer pairs.

@@ -1,7 +1,7 @@
 using MelbeTro.Domain.Enuns;
 using System;
 
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Advance or gift voucher for a customer or supplier.

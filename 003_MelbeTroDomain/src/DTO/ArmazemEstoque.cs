@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Warehouse with its nested sectors.

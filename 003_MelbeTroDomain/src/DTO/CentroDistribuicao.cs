@@ -1,6 +1,6 @@
 using MelbeTro.Domain.ValueObjects;
 
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Distribution centre record. CNPJ, CPF and e-mail are value objects.

@@ -2,7 +2,7 @@ using MelbeTro.Domain.Enuns;
 using System;
 using System.Collections.Generic;
 
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Customer record covering both individuals (pef_ fields) and companies (pej_ fields).

@@ -143,7 +143,7 @@ namespace MelbeTro.Domain.DTO
         /// <summary>
         /// This list holds the entity type directly, not a DTO like the other lists.
         /// </summary>
-        public List<RetencaoClienteFornecedor> retencaoClienteFornecedor { get; set; }
+        public List<API.RetencaoClienteFornecedor> retencaoClienteFornecedor { get; set; }
         public bool cli_clientecontribuinteicms { get; set; }
         /// <summary>
         /// Every child list starts out empty so that serializers and form bindings never see null
@@ -160,7 +160,7 @@ namespace MelbeTro.Domain.DTO
             this.outrosContatos = new List<PessoaOutroContatoDTO>();
             this.inscricaoEstadual = new List<PessoaFisicaInscEstadualDTO>();
             this.pessoaAutorizada = new List<PessoaAutorizadaDTO>();
-            this.retencaoClienteFornecedor = new List<RetencaoClienteFornecedor>();
+            this.retencaoClienteFornecedor = new List<API.RetencaoClienteFornecedor>();
         }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Bank account record. Agency, account and check-digit values are strings, so leading zeros

@@ -1,4 +1,4 @@
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Accountant record. The accountant and the office each have a CNPJ field.

@@ -1,4 +1,4 @@
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Pairs an inbound CFOP with an outbound CFOP for a given invoice type.

@@ -1,4 +1,4 @@
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Bank-slip settings for a payment method. Most coded options are wrapped objects holding a

@@ -2,7 +2,7 @@ using MelbeTro.Domain.Enuns;
 using System;
 using System.Collections.Generic;
 
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Filter for downloading invoice XML files in a batch, by location, model and series within a

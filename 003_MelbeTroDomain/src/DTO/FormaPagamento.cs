@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Payment method with its bank account, slip settings and payment terms.

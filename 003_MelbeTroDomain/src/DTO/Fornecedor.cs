@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace MelbeTro.Domain.DTO
+namespace MelbeTro.Domain.DTO.API
 {
     /// <summary>
     /// Supplier record covering both individuals and companies.

@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Entities.Base;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using MelbeTro.Helpers;

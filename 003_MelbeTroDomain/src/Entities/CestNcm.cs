@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Entities.Base;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using MelbeTro.Helpers;

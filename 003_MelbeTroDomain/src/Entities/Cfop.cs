@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Entities.Base;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 using System.Runtime.Serialization;

@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Entities.Base;
 using MelbeTro.Helpers;
 using System;
 using System.Runtime.Serialization;

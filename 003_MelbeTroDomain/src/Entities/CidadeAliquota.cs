@@ -1,4 +1,3 @@
-using Dapper;
 using MelbeTro.Helpers;
 using System;
 

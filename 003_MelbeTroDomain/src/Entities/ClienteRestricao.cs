@@ -1,4 +1,3 @@
-using MelbeTro.Domain.DTO.Cliente;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
 using System;

@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Interfaces.EntitiesInterfaces;
 using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using MelbeTro.Helpers.Attributes;
-using MelbeTro.Domain.Interfaces.EntitiesInterfaces;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 

@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Interfaces.Factories;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

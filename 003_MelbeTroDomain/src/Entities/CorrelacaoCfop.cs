@@ -1,5 +1,4 @@
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Interfaces.EntitiesInterfaces;
 using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities

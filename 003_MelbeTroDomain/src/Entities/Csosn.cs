@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using MelbeTro.Domain.Interfaces.EntitiesInterfaces;
 using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities

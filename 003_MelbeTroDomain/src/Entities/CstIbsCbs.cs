@@ -1,6 +1,5 @@
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Interfaces.Factories;
 using MelbeTro.Helpers;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

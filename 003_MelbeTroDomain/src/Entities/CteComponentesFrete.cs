@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Interfaces.Factories;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Serialization;
 using MelbeTro.Helpers;

@@ -1,6 +1,5 @@
 using System.Runtime.Serialization;
 using MelbeTro.Helpers;
-using MelbeTro.Helpers.Exceptions;
 
 namespace MelbeTro.Domain.Entities
 {

@@ -1,7 +1,5 @@
-using MelbeTro.Helpers.Interface;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using MelbeTro.Domain.Interface;
 
 namespace MelbeTro.Domain.Entities
 {

@@ -1,10 +1,9 @@
 using System;
 using System.Runtime.Serialization;
 using MelbeTro.Helpers;
-using MelbeTro.Domain.Entities.NFe.Servicos.Consulta;
 using MelbeTro.Domain.Services;
 using MelbeTro.Domain.Entities.NFe.Servicos.DistribuicaoDFe;
-using MelbeTro.Domain.Entities.NFe.Evento;
+using MelbeTro.Domain.Entities.NFe.Servicos.Evento;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Domain.Enuns;
 
@@ -103,7 +102,7 @@ namespace MelbeTro.Domain.Entities
             switch (tipo)
             {
                 case "RESNFE":
-                    var resNFe = FuncoesXml.XmlStringParaClasse<resNFe>(xmlDistribuicaoDF);
+                    var resNFe = FuncoesXml.XmlStringParaClasse<MelbeTro.Domain.Entities.NFe.Servicos.DistribuicaoDFe.resNFe>(xmlDistribuicaoDF);
                     this.SetNfd_ChaveNfe(resNFe.chNFe);
                     // A summary carries either a CNPJ or a CPF; CNPJ wins when both are present.
                     if (!string.IsNullOrEmpty(resNFe.CNPJ))
@@ -128,7 +127,7 @@ namespace MelbeTro.Domain.Entities
                     break;
 
                 case "PROCEVENTONFE":
-                    var procEventoNFe = FuncoesXml.XmlStringParaClasse<procEventoNFe>(xmlDistribuicaoDF);
+                    var procEventoNFe = FuncoesXml.XmlStringParaClasse<MelbeTro.Domain.Entities.NFe.Servicos.Evento.procEventoNFe>(xmlDistribuicaoDF);
 
                     // Only event type 110111 is applied; it sets situation 3 and the key. Every
                     // other event leaves the entity with no issuer data.

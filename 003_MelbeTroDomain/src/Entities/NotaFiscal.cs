@@ -1,6 +1,4 @@
-using MelbeTro.Domain.Entities.Efd.PisCofins.Arquivo;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Interface;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 using System;

@@ -1,7 +1,6 @@
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 using System.Runtime.Serialization;
-using MelbeTro.Domain.Interface;
 
 namespace MelbeTro.Domain.Entities
 {

@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Enums;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

@@ -1,8 +1,6 @@
-using Dapper;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
-using MelbeTro.Helpers.Enuns;
 using System;
 using System.Collections.Generic;
 

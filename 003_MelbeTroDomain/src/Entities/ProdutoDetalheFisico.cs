@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Interfaces.Factories;
 using MelbeTro.Helpers;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;

@@ -1,5 +1,4 @@
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Interfaces.Factories;
 using MelbeTro.Helpers;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

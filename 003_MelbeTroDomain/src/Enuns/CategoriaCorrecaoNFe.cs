@@ -16,6 +16,12 @@ namespace MelbeTro.Domain.Enuns
         [Description("Faturamento")]
         Faturamento = 4,
         [Description("Identificação da NFe")]
-        IdentificacaoNFe = 5
+        IdentificacaoNFe = 5,
+        [Description("Contingência ou erro")]
+        contingenciaOuErro = 6,
+        [Description("Nota técnica")]
+        NotaTecnica = 7,
+        [Description("Manual do contribuinte")]
+        ManualContribuinte = 8
     }
 }

@@ -7,6 +7,8 @@ namespace MelbeTro.Domain.Enuns
     /// </summary>
     public enum CodigoMoeda
     {
+        [Description("Sem definição")]
+        SemDefinicao = 0,
         [Description("ITRD")]
         ITRD = 4,
         [Description("IDTR")]

@@ -17,6 +17,8 @@ namespace MelbeTro.Domain.Enuns
         Liquidada = 2,
 
         [Description("Reparcelada")]
-        Reparcelada = 3
+        Reparcelada = 3,
+        [Description("Cancelada")]
+        Cancelada = 4
     }
 }

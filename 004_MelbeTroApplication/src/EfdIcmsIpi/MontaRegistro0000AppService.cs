@@ -7,7 +7,6 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.Bloco0;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Repositories;
-using MelbeTro.Domain.Interfaces.Services;
 using MelbeTro.Helpers;
 
 namespace MelbeTro.Application.EfdIcmsIpi

@@ -3,8 +3,6 @@ using System.Linq.Expressions;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Entities.SPED;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal;
-using MelbeTro.Domain.Helper;
-using MelbeTro.Domain.StoredProcedures;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.Bloco0;
 using System.Net.Http;
 using System.Web;

@@ -1,7 +1,4 @@
-using MelbeTro.Domain.DTO.EfdIcmsIpi;
-using MelbeTro.Domain.Entities.EFD.ICMS_IPI;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.Bloco0;
-using MelbeTro.Domain.Entities.SPED.SYS_ERP;
 using System;
 
 namespace MelbeTro.Application.EfdIcmsIpi

@@ -1,11 +1,9 @@
 namespace MelbeTro.Application.EfdIcmsIpi
 {
-    using Domain.DTO.SPED;
-    using Domain.Entities.SPED.SpedFiscal.BlocoC;
-    using Domain.Enuns;
-    using Domain.ValueObjects.SPED.Efd;
     using MelbeTro.Data.Repositories;
     using MelbeTro.Data.UoW;
+    using MelbeTro.Domain.DTO.SPED;
+    using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoC;
     using System;
     using System.Collections.Generic;
     using System.Linq.Expressions;

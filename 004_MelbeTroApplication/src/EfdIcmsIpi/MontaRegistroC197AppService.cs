@@ -3,7 +3,6 @@ using MelbeTro.Data.UoW;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoC;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoE;
-using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoG;
 using System.Collections.Generic;
 
 namespace MelbeTro.Application.EfdIcmsIpi

@@ -2,7 +2,6 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoE;
-using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoG;
 using System.Collections.Generic;
 using MelbeTro.Domain.DTO.SPED;
 

@@ -4,7 +4,6 @@ using MelbeTro.Domain.DTO.SPED;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.Bloco0;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoE;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoK;
-using MelbeTro.Domain.Enums.SPED;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;

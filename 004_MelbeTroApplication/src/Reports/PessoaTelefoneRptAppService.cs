@@ -1,17 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MelbeTro.Application.Common;
-using MelbeTro.Domain.DTO.Base;
-using MelbeTro.Domain.DTO.Financeiro;
 using MelbeTro.Domain.DTO.Reports;
 using MelbeTro.Domain.Entities;
-using MelbeTro.Domain.Enumerator;
-using MelbeTro.Domain.Interfaces.Application.Common;
 using MelbeTro.Domain.Interfaces.Application.Reports;
-using MelbeTro.Domain.Interfaces.Data.Common;
-using MelbeTro.Domain.Interfaces.Services;
-using MelbeTro.Domain.Interfaces.Services.Reports;
 
 namespace MelbeTro.Application.Reports
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using MelbeTro.Domain.Interfaces.Application.Reports;
-using MelbeTro.Data.Repositories.Reports;
 using MelbeTro.Domain.DTO.Reports;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Helpers;

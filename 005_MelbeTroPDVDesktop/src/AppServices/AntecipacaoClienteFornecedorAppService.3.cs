@@ -2,10 +2,7 @@ using System;
 using System.Dynamic;
 using System.Web.Script.Serialization;
 using MelbeTro.Data.Local.Entidades;
-using MelbeTro.Domain.Extensions;
-using MelbeTro.Domain.Servicos;
 using MelbeTro.PDV.Desktop.DTO;
-using MelbeTro.PDV.Desktop.Servicos;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {

@@ -1,9 +1,6 @@
 namespace MelbeTro.PDV.Desktop.AppServices
 {
     using DTO;
-    using UseCases;
-    using Interfaces;
-    using Domain.Entidades;
     using Newtonsoft.Json;
     using Data.Local.Entidades;
     using Data.Local.Repositorios;

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.PDV.Desktop.Helpers;
 using MelbeTro.PDV.Desktop.DTO;
 using System.Collections.Generic;
 using System.Dynamic;

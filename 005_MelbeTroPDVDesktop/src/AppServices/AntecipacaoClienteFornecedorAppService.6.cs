@@ -83,9 +83,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
         }
 
-        private iTextSharp.text.Font.FontFamily FonteVale = iTextSharp.text.Font.FontFamily.TIMES_ROMAN;
-
-        private int TextoNegrito = 1;
+        private int FonteVale = iTextSharp.text.Font.TIMES_ROMAN;
 
         private ControleDocumentoEletronicoAppService _ctrlDocFiscalAppService = new ControleDocumentoEletronicoAppService();
 

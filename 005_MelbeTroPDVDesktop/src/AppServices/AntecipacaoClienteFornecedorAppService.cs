@@ -7,16 +7,13 @@ using MelbeTro.Data.Local;
 using MelbeTro.PDV.Desktop.Enums;
 using MelbeTro.PDV.Desktop.DTO;
 
-using MelbeTro.PDV.Desktop.Properties;
 using iTextSharp.text.pdf;
 using iTextSharp.text;
 using System.Linq.Expressions;
 using System.IO;
-using ZXing;
 using MelbeTro.PDV.Desktop.Util;
 using System.Globalization;
 using Newtonsoft.Json;
-using ghm = MelbeTro.PDV.Desktop.Enums.GerarHistoricoMovimento;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {
@@ -24,14 +21,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
     /// Builds gift-voucher receipts as a base64 PDF or as lines for a non-fiscal printer, queues
     /// new vouchers for the central system and computes a voucher's remaining balance.
     /// </summary>
-    public class AntecipacaoClienteFornecedorAppService
+    public partial class AntecipacaoClienteFornecedorAppService
     {
         iTextSharp.text.Document DocumentoPdf;
         /// <summary>
         /// Font style 0 is normal in iTextSharp.
         /// </summary>
         int TextoRegular = 0;
-        iTextSharp.text.Font.FontFamily FonteVale;
         /// <summary>
         /// Font style 3 is bold plus italic in iTextSharp (BOLD 1 | ITALIC 2).
         /// </summary>
@@ -72,7 +68,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             // The document is tied to this instance field, so concurrent calls on one instance
             // would share it.
-            DocumentoPdf = new Document(PageSize.PENGUIN_SMALL_PAPERBACK);
+            DocumentoPdf = new Document(new iTextSharp.text.Rectangle(314f, 504f));
             DocumentoPdf.SetMargins(20, 20, 20, 20);
             DocumentoPdf.AddCreationDate();
 
@@ -84,7 +80,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             tabelaDados.SpacingBefore = 1;
             tabelaDados.WidthPercentage = 80;
             tabelaDados.DefaultCell.FixedHeight = 80;
-            tabelaDados.HorizontalAlignment = PdfPTable.ALIGN_LEFT;
+            tabelaDados.HorizontalAlignment = Element.ALIGN_LEFT;
 
             PdfPCell celulaPrincipal = new PdfPCell();
             PdfPCell celulaDireita = new PdfPCell();
@@ -125,7 +121,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             tabelaImpressaoBarcode.SpacingBefore = 1;
             tabelaImpressaoBarcode.WidthPercentage = 80;
             tabelaImpressaoBarcode.DefaultCell.FixedHeight = 80;
-            tabelaImpressaoBarcode.HorizontalAlignment = PdfPTable.ALIGN_LEFT;
+            tabelaImpressaoBarcode.HorizontalAlignment = Element.ALIGN_LEFT;
 
             PdfPCell celulaBarCode = new PdfPCell();
             // The code must be all digits and fit in a long, or Convert.ToInt64 throws. Leading

@@ -2,10 +2,8 @@ using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Domain;
-using MelbeTro.Domain.Dtos;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
-using QRCoder;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {

@@ -1,10 +1,7 @@
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Domain.Dto;
 using MelbeTro.Domain.DTO;
-using MelbeTro.Impressoes.Cupom;
-using MelbeTro.Utils;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Dynamic;

@@ -5,72 +5,22 @@ using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 using MelbeTro.PDV.Desktop.DTO.Payer;
-using MelbeTro.PDV.Desktop.DTO.Payment;
-using MelbeTro.PDV.Desktop.Entidades.NFCe;
 using MelbeTro.PDV.Desktop.Entidades.TEF;
 using MelbeTro.PDV.Desktop.Enums;
 using MelbeTro.PDV.Desktop.Util;
-using NFe.Classes.Informacoes;
-using NFe.Classes.Informacoes.Cobranca;
-using NFe.Classes.Informacoes.Cobranca.Fatura;
-using NFe.Classes.Informacoes.Detalhe;
-using NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual;
-using NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual.ICMS.SN;
-using NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual.ICMS.Tributada;
-using NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual.IPI;
-using NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual.PIS;
-using NFe.Classes.Informacoes.Detalhe.Tributacao.Estadual.PIS.Outros_Operacoes;
-using NFe.Classes.Informacoes.Detalhe.Tributacao.Federal.Servico_de_Transporte.Rodoviario.Outros;
-using NFe.Classes.Informacoes.Detalhe.Tributacao.Servico;
-using NFe.Classes.Informacoes.Destinatario;
-using NFe.Classes.Informacoes.Emitente;
-using NFe.Classes.Informacoes.Identificacao;
-using NFe.Classes.Informacoes.Identificacao.Tipos;
-using NFe.Classes.Informacoes.InformacoesAdicionais;
-using NFe.Classes.Informacoes.Pagamento;
-using NfseEletronica.Classes;
-using NfseEletronica.Classes.Servicos;
-using NfseEletronica.Classes.Servicos.Pessoa;
-using NfseEletronica.Classes.Servicos.Tomador;
-using NFe = NFe.Classes.NFe;
-using NFSe = NfseEletronica.Classes.NFSe;
 using MelbeTro.PDV.Desktop.AppServices;
-using MelbeTro.PDV.Desktop.DTO.NFCe.ACBr;
 using MelbeTro.PDV.Desktop.Entidades;
-using MelbeTro.PDV.Desktop.Extensions;
-using MelbeTro.PDV.Desktop.FrontEnd.Controller.Impressoes;
-using Quartz;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Quartz.Impl;
 using MelbeTro.PDV.Desktop.DTO;
-using MelbeTro.PDV.Desktop.Entidades.FrenteCaixa;
 using System.Web.Script.Serialization;
-using MelbeTro.PDV.Desktop.FrontEnd.Controller.NFCe;
-using MelbeTro.PDV.Desktop.FrontEnd.Controller.NFCe.AutoPrintable;
-using MelbeTro.PDV.Desktop.DTO.EmporiumDigital.Response;
-using MelbeTro.PDV.Desktop.Entidades.LocalizaTec;
 using System.Drawing;
 using System.Drawing.Imaging;
-using CIDBio;
-using MelbeTro.PDV.Desktop.Utils;
-using MelbeTro.PDV.Desktop.Services;
-using MelbeTro.Agents.FileHandlers;
-using MelbeTro.PDV.Desktop.AppServices.Models;
-using zxing;
-using zxing.common;
-using MelbeTro.PDV.Desktop.Entidades.Housecard;
-using MelbeTro.PDV.Desktop.DTO.Podpay;
-using MelbeTro.PDV.Desktop.AppServices.Enuns;
-using MelbeTro.PDV.Desktop.Enums.ACBrEnuns;
-using MelbeTro.PDV.Desktop.Entidades.Pix;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.PDV.Desktop.DTO.Dymo;
-using MelbeTro.PDV.Desktop.Personalizado.Velmelin.FrontEnd.Util;
+using FormaPagamento = MelbeTro.Data.Local.Entidades.FormaPagamento;
 using Newtonsoft.Json;
-using ACBrLib.Core.MDFe;
 
 //- AppService para centralizar as operações de Carne de uma venda a prazo
 
@@ -382,10 +332,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 switch ((ImpressaoComprovantes)parametrosEmpresa.par_impressaonfce)
                 {
-                    case ImpressaoComprovantes.UmComprovanteSomenteIntegracaoPagamento:
+                    case ImpressaoComprovantes.Imprimir:
                         ImprissaoComprovanteIntegracaoPagamentos(idNotaFiscal);
                         break;
-                    case ImpressaoComprovantes.UmEAPerguntaResumoNFCe:
+                    case ImpressaoComprovantes.PerguntarAoUsuario:
                         ImprissaoComprovanteIntegracaoPagamentos(idNotaFiscal);
                         break;
                 }

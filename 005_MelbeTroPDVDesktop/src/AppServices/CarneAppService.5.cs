@@ -1,4 +1,3 @@
-using MelbeTro.Core.Integracao;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
@@ -7,7 +6,6 @@ using MelbeTro.PDV.Desktop.DTO;
 using MelbeTro.PDV.Desktop.DTO.Payer;
 using MelbeTro.PDV.Desktop.DTO.Stone;
 using MelbeTro.PDV.Desktop.Entidades;
-using MelbeTro.PDV.Desktop.Entidades.IntegracaoPagamento;
 using MelbeTro.PDV.Desktop.Entidades.TEF;
 using MelbeTro.PDV.Desktop.Enums;
 using MelbeTro.PDV.Desktop.Util;

@@ -1,16 +1,9 @@
 using Newtonsoft.Json;
-using QRCoder;
 using System;
 using System.Collections.Generic;
-using MelbeTro.Data.Local.Implementacoes;
-using MelbeTro.Data.Local.Parametros;
-using MelbeTro.Domain.Extensions;
-using MelbeTro.PDV.Desktop.AppModels;
 using MelbeTro.PDV.Desktop.DTO;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Data.Local.Filtros;
 using MelbeTro.Helpers;
-using MelbeTro.Agents.Retorno.Cliente;
 using MelbeTro.Data.Local.Entidades;
 
 namespace MelbeTro.PDV.Desktop.AppServices

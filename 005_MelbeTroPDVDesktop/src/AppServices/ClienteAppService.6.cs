@@ -4,15 +4,9 @@ using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Windows.Forms;
-using BaseOrm;
 using Newtonsoft.Json.Linq;
 using MelbeTro.Data.Local.Entidades;
-using MelbeTro.Data.Local.Repositorio;
-using MelbeTro.Data.Local.Repositorio.Base;
-using MelbeTro.PDV.Desktop.Helpers;
-using MelbeTro.PDV.Desktop.Models;
 using MelbeTro.PDV.Desktop.Util;
-using MelbeTro.Perifericos.Componentes;
 
 #endregion
 

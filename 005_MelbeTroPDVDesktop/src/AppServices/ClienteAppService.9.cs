@@ -7,7 +7,7 @@ using System;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {
-    public class ClienteAppService
+    public partial class ClienteAppService
     {
         /// <summary>
         /// Returns a customer built from the central service without writing it to the local

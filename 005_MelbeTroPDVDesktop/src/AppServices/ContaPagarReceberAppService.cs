@@ -8,8 +8,6 @@ using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop.DTO;
 using FormaPagamento = MelbeTro.Data.Local.Entidades.FormaPagamento;
 using Parcela = MelbeTro.Data.Local.Entidades.Parcela;
-using MelbeTro.PDV.Desktop.FormasPagamento;
-using MelbeTro.PDV.Desktop.Models;
 using Newtonsoft.Json;
 using SQLite;
 

@@ -14,7 +14,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         public string CorrelacaoCFOP(string cfop)
         {
             RepositorioBase<Pdv> _PDV = new RepositorioBase<Pdv>(new BancoDados());
-            Int32 idLocal = _PDV.ListarTodos().First().loc_id;
+            Int32 idLocal = (int)_PDV.ListarTodos().First().loc_id;
             // Only note type 2 is matched; idLocal is read but not used in the lookup.
             var crCfop = _repositorio.Buscar(c => c.crr_tiponota == 2 && c.cfop_saida == cfop);
             return crCfop.cfop_entrada;

@@ -5,7 +5,6 @@ using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Domain.Entities;
 using MelbeTro.PDV.Desktop.DTO;
 using MelbeTro.PDV.Desktop.Util;
-using MelbeTro.PDV.Desktop.WS;
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -4,7 +4,6 @@ using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop.Util;
 using Newtonsoft.Json;
-using SharpRaven.Data;
 using System;
 using System.Collections.Generic;
 using System.Management;

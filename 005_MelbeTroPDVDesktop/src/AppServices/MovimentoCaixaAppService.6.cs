@@ -4,9 +4,6 @@ using MelbeTro.Data.Local.Repositorios;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json;
 using MelbeTro.PDV.Desktop.DTO;
-using MelbeTro.Transferencia.Comum;
-using MelbeTro.Transferencia.Comum.Transferencia;
-using MelbeTro.Integracoes.Boleto;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {

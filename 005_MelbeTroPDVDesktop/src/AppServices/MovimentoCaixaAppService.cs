@@ -5,12 +5,8 @@ using MelbeTro.Data.Local.Enum;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {
-    public class MovimentoCaixaAppService
+    public partial class MovimentoCaixaAppService
     {
-        /// <summary>
-        /// Controle de acesso ao repositório de MovimentoCaixa
-        /// </summary>
-        private RepositorioBase<MovimentoCaixa> _repositorioMovimentoCaixa;
 
         /// <summary>
         /// Método que realiza a inclusão de um novo Movimento caixa

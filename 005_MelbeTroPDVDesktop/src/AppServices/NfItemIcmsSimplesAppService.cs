@@ -1,8 +1,6 @@
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.PDV.Desktop.Controles.Utilidades;
-using MelbeTro.PDV.Desktop.Modulos.ProdutoVenda.Models;
 using System;
 
 

@@ -1,7 +1,6 @@
 using Newtonsoft.Json.Linq;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.PDV.Desktop.Helpers;
 using System;
 
 namespace MelbeTro.PDV.Desktop.AppServices

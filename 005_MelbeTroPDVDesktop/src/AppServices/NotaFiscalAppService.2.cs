@@ -2,18 +2,13 @@ using Newtonsoft.Json;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Domain.DTO.Nfe;
 using MelbeTro.Helpers;
 using MelbeTro.PDV.Desktop.DTO;
 using System;
 using MelbeTro.PDV.Desktop.Util;
 using System.Collections.Generic;
 using System.Linq;
-using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.DTO.ContaReceber;
-using MelbeTro.PDV.Desktop.Publicacao;
 using MelbeTro.PDV.Desktop.AppServices;
-using Microsoft.AspNet.SignalR.Client;
 
 namespace MelbeTro.PDV.Desktop.AppServices
  {
@@ -34,7 +29,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 {
                     // Id.Value throws if a stored invoice has no Id.
                     long iden = item.Id.Value;
-                    if (!VerificarTempoEmissaoCupom(iden))
+                    if (!VerificarTempoEmissaoCupom((int)iden))
                     {
                         semSucesso.Add(item);
                     }

@@ -1,10 +1,6 @@
-using CoreExtensions.Validations;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using SolroVik.Agents.DAO;
-using SolroVik.SPED;
-using SolroVik.Validacoes;
 using System.Dynamic;
 using System.Linq;
 

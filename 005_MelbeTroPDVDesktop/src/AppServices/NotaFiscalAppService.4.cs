@@ -1,11 +1,6 @@
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Domain.Acbr;
-using MelbeTro.Domain.Acbr.Model;
-using MelbeTro.Domain.Sefaz;
-using MelbeTro.PDV.Desktop.Dtos;
-using MelbeTro.PDV.Desktop.Views;
 using System;
 using System.Windows.Forms;
 

@@ -384,7 +384,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                             var repoNotaFiscal = new RepositorioBase<NotaFiscal>(new BancoDados());
                             var cupomsEmContingencia = repoNotaFiscal.Consultar<NotaFiscal>(n => n.ntf_status == 5).ToList(); //5 é contingencia offline
 
-                            var doc = new EmitirDocumentoFiscal(Domain.Enuns.TipoDocumentoFiscal.Nfce);
+                            var doc = new EmitirDocumentoFiscal(Domain.Enuns.TipoDocumentoFiscal.NFCe);
 
                             foreach (var cupom in cupomsEmContingencia)
                             {
@@ -427,7 +427,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                             List<NotaFiscal> cupomsEmContingencia =
                                 await Task.Run(() => _repositorioNotaFiscal.Consultar<NotaFiscal>(n => n.ntf_status == 5).ToList()); //5 é contingencia offline
 
-                            var doc = new EmitirDocumentoFiscal(Domain.Enuns.TipoDocumentoFiscal.Nfce);
+                            var doc = new EmitirDocumentoFiscal(Domain.Enuns.TipoDocumentoFiscal.NFCe);
 
                             foreach (var cupom in cupomsEmContingencia)
                             {

@@ -5,7 +5,6 @@ using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Helpers;
-using Quartz;
 using MelbeTro.PDV.Desktop.AppServices;
 using System.Net;
 using MelbeTro.PDV.Desktop.DTO;

@@ -9,7 +9,7 @@ using System.Linq;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {
-    public class NotaFiscalDevolucaoAppService
+    public partial class NotaFiscalDevolucaoAppService
     {
          /// <summary>
          /// Returns the raw JSON text from whichever service answers first, or null when neither

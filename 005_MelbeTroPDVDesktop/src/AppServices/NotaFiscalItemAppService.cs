@@ -1,9 +1,7 @@
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Domain.Dominios;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Util.MessageResult;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

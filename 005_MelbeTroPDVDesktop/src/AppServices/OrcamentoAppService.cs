@@ -3,8 +3,6 @@ using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop.DTO;
-using MelbeTro.PDV.Desktop.Impressao;
-using MelbeTro.PDV.Desktop.Parsers;
 using MelbeTro.PDV.Desktop.Util;
 using SQLite;
 using System;

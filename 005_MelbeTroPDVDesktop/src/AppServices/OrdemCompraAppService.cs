@@ -5,8 +5,6 @@ using Newtonsoft.Json;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Domain;
-using MelbeTro.Domain.DTO;
 using MelbeTro.Helpers;
 using MelbeTro.PDV.Desktop.DTO;
 

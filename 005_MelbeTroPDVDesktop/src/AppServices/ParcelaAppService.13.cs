@@ -2,9 +2,6 @@ using Newtonsoft.Json;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Entities.Entities.Interfaces.Service_interfaces;
-using MelbeTro.PDV.Desktop.Funcoes;
-using MelbeTro.PDV.Desktop.Funcoes.Auxiliares;
 using System.Dynamic;
 using System.Web;
 

@@ -19,8 +19,6 @@ namespace MelbeTro.PDV.Desktop.AppServices
 {
     public partial class ParcelaAppService
     {
-        private RepositorioBase<Parcela> _repositorioParcela;
-
         public void IncluirParcela(ContaPagarReceber contaPagarReceber, dynamic dadosParcela, int? idNotaFiscal = null, bool sincronizarRecebimentoCartaoParcela = true)
         {
             var pdvAppService = new PdvAppService();

@@ -250,7 +250,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             }
         }
 
-        public Domain.Entities.NFe.Informacoes.Pagamento.pag RecebimentoParcelaTef(string valorPagamento)
+        public Domain.Entities.NFe.Informacoes.Pagamento.detPag RecebimentoParcelaTef(string valorPagamento)
         {
             Data.Local.Entidades.Pdv pdv = _repositorioPdv.ListarTodos().First();
             var _repoBandeijaCnpj = new RepositorioBase<BandeiraCartaoEmpresa>(new BancoDados());
@@ -262,9 +262,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 cnpj = bandCnpj.bce_cnpjcredenciadora;
             }
 
-            var pagamento = new Domain.Entities.NFe.Informacoes.Pagamento.pag
+            var pagamento = new Domain.Entities.NFe.Informacoes.Pagamento.detPag
             {
-                tPag = FormaPagamento.CartaoDeCredito,
+                tPag = Domain.Enuns.FormaPagamento.CartaoCredito,
                 vPag = Convert.ToDecimal(valorPagamento.Replace('.', ','))
             };
 
@@ -275,7 +275,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var card = new Domain.Entities.NFe.Informacoes.Pagamento.card
                 {
                     cAut = retTef.CodigoAutorizacaoTransacao,
-                    tpIntegra = TipoIntegracaoPagamento.PagamentoIntegrado,
+                    tpIntegra = TipoIntegracaoPagamento.TipIntegradoAutomacao,
                     tBand = BandeiraCartaoAppService.RetornaBandeira(retTef.Rede),
                     CNPJ = cnpj
                 };
@@ -284,7 +284,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             else
             {
                 tef.NaoConfirmaTransacao(retTef.Rede,retTef.NSU,retTef.Finalizacao);
-                pagamento = new Domain.Entities.NFe.Informacoes.Pagamento.pag();
+                pagamento = new Domain.Entities.NFe.Informacoes.Pagamento.detPag();
             }
             Thread.Sleep(2000);
             tef.FecharPopupTef();

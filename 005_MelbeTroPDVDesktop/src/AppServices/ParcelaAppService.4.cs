@@ -5,8 +5,6 @@ using MelbeTro.Data.Local.Repositorios;
 using Newtonsoft.Json;
 using System.Linq;
 using MelbeTro.PDV.Desktop.Enums;
-using MelbeTro.PDV.Desktop.Dao;
-using MelbeTro.PDV.Desktop.DbComponents;
 
 using MelbeTro.Helpers;
 

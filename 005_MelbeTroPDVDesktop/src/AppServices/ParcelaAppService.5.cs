@@ -1,21 +1,12 @@
-using Boleto.Net;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Domain.Common.Entidades;
 using MelbeTro.PDV.Desktop.DTO;
 using MelbeTro.PDV.Desktop.Util;
-using MelbeTro.PDV.Desktop.Varejo;
-using MelbeTro.PDV.Desktop.Varejo.Dados;
-using MelbeTro.PDV.Desktop.Varejo.Utilitarios;
-using MelbeTro.PDV.Desktop.View.Moeda_Eletronica;
 using Newtonsoft.Json;
-using SharpRaven;
-using SharpRaven.Data;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using static MelbeTro.PDV.Desktop.Varejo.Utilitarios.Maquininhas;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {

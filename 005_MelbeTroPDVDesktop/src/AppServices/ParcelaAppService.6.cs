@@ -2,8 +2,6 @@ using MelbeTro.Agents;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using NewPDV.Desktop.AppServices.Nota;
-using NewPDV.Desktop.ModeloAgents;
 using System;
 using System.Dynamic;
 

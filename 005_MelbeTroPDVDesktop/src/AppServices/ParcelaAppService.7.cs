@@ -1,10 +1,7 @@
 using System.Collections.Generic;
-using Helpers.Helpers;
 using MelbeTro.Data.Local.Entidades;
-using MelbeTro.Data.Local.Repositorio;
 using Newtonsoft.Json;
 using MelbeTro.PDV.Desktop.DTO;
-using MelbeTro.Helpers.Datas;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {
@@ -73,7 +70,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             movCaixa.prc_status = parcela.prc_status;
             movCaixa.gerarEntrada = false;
             // The cast assumes movimentoCaixa.Id is set; a null Id would throw here.
-            movCaixa.movimentoCaixaId = (long)movimentoCaixa.Id;
+            movCaixa.movimentoCaixaId = (int)movimentoCaixa.Id;
 
             // Types 1, 2, 16, 17, 18 and 20 set gerarEntrada; every other type, such as 3 and 4,
             // leaves it false.

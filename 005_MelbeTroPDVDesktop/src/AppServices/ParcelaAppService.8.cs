@@ -3,17 +3,13 @@ using Newtonsoft.Json;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Domain.Entidades;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 using MelbeTro.PDV.Desktop.DTO;
-using MelbeTro.PDV.Desktop.DTO.MeioPagtoIntegrado;
 using MelbeTro.PDV.Desktop.Entidades.TEF;
 using MelbeTro.PDV.Desktop.Enums;
 using MelbeTro.PDV.Desktop.Forms;
-using MelbeTro.PDV.Desktop.Forms.Popup;
-using MelbeTro.PDV.Desktop.IntegracoesMeioPagto.CreditoVia;
 using MelbeTro.PDV.Desktop.Util;
 using System;
 using System.Collections.Generic;
@@ -105,7 +101,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 linhasItens.Add(new LinhaImpressaoSpooler("Juros", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 42));
                 linhasItens.Add(new LinhaImpressaoSpooler("Multa", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 59));
                 linhasItens.Add(new LinhaImpressaoSpooler("Vlr Liq", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 75));
-                linhasItens.Add(new LinhaImpressaoSpooler("Vlr Total", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 100, temTokenQuebraLinha: true));
+                linhasItens.Add(new LinhaImpressaoSpooler("Vlr Total", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 100, quebrarLinha: true));
 
                 // Installments with nothing paid are left off the receipt and out of the totals.
                 foreach (var parc in parcelas.Where(p => p.valorPago > 0))
@@ -326,7 +322,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 // Both cases print the same output; any value outside them prints nothing at all.
                 switch ((ImpressaoComprovantes)parametrosEmpresa.par_impressaorecbtoparcela)
                 {
-                    case ImpressaoComprovantes.ViaLoja:
+                    case ImpressaoComprovantes.Imprimir:
                         for (var i = 1; i <= vias; i++)
                         {
                             imprimir.Imprimir(linhasItens);
@@ -343,7 +339,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         }
 
                         break;
-                    case ImpressaoComprovantes.ImprimeViaCliente:
+                    case ImpressaoComprovantes.PerguntarAoUsuario:
                         for (var i = 1; i <= vias; i++)
                         {
                             imprimir.Imprimir(linhasItens);

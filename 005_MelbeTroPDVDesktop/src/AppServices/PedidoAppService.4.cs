@@ -1,4 +1,3 @@
-using CIDBio;
 using Grapevine.Server;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;

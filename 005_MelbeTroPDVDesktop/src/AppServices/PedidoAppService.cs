@@ -14,18 +14,9 @@ using System.Threading;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {
-    public class PedidoAppService
+    public partial class PedidoAppService
     {
         private static int _sincronizandoPedidos;
-
-        private RepositorioBase<Pedido> _repositorioPedido = new RepositorioBase<Pedido>();
-
-        private RepositorioBase<PedidoItem> _repositorioPedidoItem = new RepositorioBase<PedidoItem>();
-
-        private RepositorioBase<PedidoFormaPgto> _repositorioFormaPgto = new RepositorioBase<PedidoFormaPgto>();
-
-        private RepositorioBase<ListaPedidoPdvDTO> _repositorioPedidoDto = new RepositorioBase<ListaPedidoPdvDTO>();
-        private RepositorioBase<StatusPedido> _repositorioStatusPedido = new RepositorioBase<StatusPedido>();
 
         public bool SincronizandoPedidos()
         {
@@ -256,10 +247,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var pedidoItemAppService = new PedidoItemAppService();
                 // Items and payment methods are linked by the local Id, not ped_id. ped_id stays
                 // unset until Editar assigns the server id.
-                pedidoItemAppService.Incluir((long)pedido.Id, dadosPedido.itens, dadosPedido.valorFrete);
+                pedidoItemAppService.Incluir((int)pedido.Id, dadosPedido.itens, dadosPedido.valorFrete);
 
                 var pedidoFormaPgtoAppService = new PedidoFormaPgtoAppService();
-                pedidoFormaPgtoAppService.Incluir((long)pedido.Id, dadosPedido.formasPagamento);
+                pedidoFormaPgtoAppService.Incluir((int)pedido.Id, dadosPedido.formasPagamento);
 
                 return true;
             }

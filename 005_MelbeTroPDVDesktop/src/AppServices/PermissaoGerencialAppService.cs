@@ -1,5 +1,4 @@
 using MelbeTro.Data.Local;
-using MelbeTro.Data.Local.Enumeradores;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.PDV.Desktop.DTO;

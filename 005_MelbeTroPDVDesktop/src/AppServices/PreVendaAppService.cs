@@ -1,6 +1,5 @@
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
-using MelbeTro.Data.Local.Helpers;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop.DTO;
 using Newtonsoft.Json;

@@ -3,7 +3,6 @@ using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Domain.DTO;
-using MelbeTro.PDV.Desktop.NFCe;
 using MelbeTro.PDV.Desktop.Util;
 using System.Dynamic;
 using System.Windows.Forms;

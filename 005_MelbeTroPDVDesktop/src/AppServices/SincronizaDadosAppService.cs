@@ -12,9 +12,7 @@ using Newtonsoft.Json.Linq;
 using System.Text;
 using System.Web.Script.Serialization;
 using MelbeTro.Helpers;
-using MelbeTro.PDV.Desktop.Models.ContaPagarReceber;
 using System.Threading;
-using MelbeTro.PDV.Desktop.Application.AppService;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {
@@ -467,7 +465,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             try
             {
                 string conteudo = ex == null ? mensagem : mensagem + " => " + ex.ToString();
-                new Application.AppService.ErroGravacaoDadosAppService().IncluirDadosErro(
+                new ErroGravacaoDadosAppService().IncluirDadosErro(
                     "SincronizaDadosAppService",
                     conteudo,
                     DateTime.Now,

@@ -96,7 +96,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                             // Only grp_id is filled on the relationship degree. The other fields
                             // of GrauParentesco are left at their defaults.
-                            GrauParentesco pessoaAutorizadaGrauParentesco = new GrauParentesco();
+                            DTO.GrauParentesco pessoaAutorizadaGrauParentesco = new DTO.GrauParentesco();
                             pessoaAutorizadaGrauParentesco.grp_id = pessoaautorizada["grp_id"];
                             pessoaautorizadaDTO.grauParentesco = pessoaAutorizadaGrauParentesco;
 

@@ -4,6 +4,8 @@ using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Enum;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Domain.DTO.API;
+using Pdv = MelbeTro.Data.Local.Entidades.Pdv;
+using ParametrosEmpresa = MelbeTro.Data.Local.Entidades.ParametrosEmpresa;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 using MelbeTro.PDV.Desktop.Enums;

@@ -10,7 +10,6 @@ using MelbeTro.Domain.ValueObjects;
 using MelbeTro.PDV.Desktop.DTO;
 using MelbeTro.PDV.Desktop.Enums;
 using MelbeTro.PDV.Desktop.Util;
-using MelbeTro.PDV.Desktop.Views;
 using MelbeTro.Helpers;
 using SQLite;
 using System;
@@ -340,7 +339,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 _repositorioVendaCondicional.Editar(venda);
 
                 VendaCondicionalItemAppService vendaCondicionalItemAppService = new VendaCondicionalItemAppService();
-                var IdsVendaCondicionalItem = vendaCondicionalItemAppService.IncluirOuEditar(venda.Id.Value, _vendaCondicional.produto);
+                var IdsVendaCondicionalItem = vendaCondicionalItemAppService.IncluirOuEditar(venda.Id.Value, _vendaCondicional.produto, venda.vnc_id);
 
 
                 dynamic retorno = new ExpandoObject();
@@ -943,7 +942,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             switch ((ImpressaoComprovantes)parametros.par_impressaocondicional.Value)
             {
-                case ImpressaoComprovantes.Serial:
+                case ImpressaoComprovantes.Imprimir:
 
                     for (int i = 1; i <= numeroDeVias; i++)
                     {
@@ -951,7 +950,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     }
                     break;
 
-                case ImpressaoComprovantes.Spooler:
+                case ImpressaoComprovantes.PerguntarAoUsuario:
 
                     for (int i = 1; i <= numeroDeVias; i++)
                     {

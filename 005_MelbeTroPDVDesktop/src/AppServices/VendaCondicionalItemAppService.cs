@@ -4,7 +4,6 @@ using System.Linq;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Data.Local;
-using MelbeTro.PDV.Desktop.Factorys;
 using MelbeTro.PDV.Desktop.DTO;
 
 namespace MelbeTro.PDV.Desktop.AppServices

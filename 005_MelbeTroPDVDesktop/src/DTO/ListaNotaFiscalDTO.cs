@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Entidades;
 using System;
 using System.Collections.Generic;
 

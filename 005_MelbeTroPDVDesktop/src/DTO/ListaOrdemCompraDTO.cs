@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Entidades;
 using System;
 
 namespace MelbeTro.PDV.Desktop.DTO

@@ -1,4 +1,3 @@
-using MelbeTro.Domain.Entidades;
 
 namespace MelbeTro.PDV.Desktop.DTO
 {

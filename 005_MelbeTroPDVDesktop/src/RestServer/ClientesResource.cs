@@ -11,7 +11,6 @@ using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
 using MelbeTro.PDV.Desktop.AppServices;
 using MelbeTro.PDV.Desktop.RestServer.DTO;
-using MelbeTro.PDV.Desktop.RestServer.Services;
 using System;
 using System.Data.SqlClient;
 using System.Linq;

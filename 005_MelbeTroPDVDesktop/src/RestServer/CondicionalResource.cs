@@ -1,14 +1,11 @@
 using Grapevine.Interfaces.Server;
 using Grapevine.Server.Attributes;
-using Grapevine.Server.Authentication;
 using Grapevine.Shared;
 using MelbeTro.Data.Local;
-using MelbeTro.Data.Local.Common;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Enum;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop.AppServices;
-using MelbeTro.PDV.Desktop.Estrutura;
 using MelbeTro.PDV.Desktop.RestServer.DTO;
 using Newtonsoft.Json;
 using System;

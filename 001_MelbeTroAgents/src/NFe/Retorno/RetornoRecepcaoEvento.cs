@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MelbeTro.Domain.Entities.NFe.Servicos.Consulta;
 using MelbeTro.Domain.Entities.NFe.Servicos.Evento;
 
 namespace MelbeTro.Agents.NFe.Retorno

@@ -51,6 +51,8 @@ namespace MelbeTro.Domain.DTO.API
 
         public DateTime prc_datavencimento { get; set; }
 
+        public string prc_numeroduplicata { get; set; }
+
         public decimal prc_valor { get; set; }
     }
 

@@ -1,4 +1,3 @@
-using MelbeTro.Domain.DTO.Vendedor;
 using System;
 using System.Collections.Generic;
 

@@ -99,6 +99,20 @@ namespace MelbeTro.Domain.DTO.Reports
 
         public string pse_sigla { get; set; }
 
+        public long? lcd_id { get; set; }
+
+        public string loc_cnpj { get; set; }
+
+        public string loc_complemento { get; set; }
+
+        public string loc_pontoreferencia { get; set; }
+
+        public string loc_numeroestabelecimento { get; set; }
+
+        public string loc_telefone { get; set; }
+
+        public string loc_email { get; set; }
+
         public EmpresaEnderecoRptDTO()
         {
             

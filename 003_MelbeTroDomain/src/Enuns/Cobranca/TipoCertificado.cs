@@ -17,5 +17,7 @@ namespace MelbeTro.Domain.Enuns.Cobranca
         A3 = 2,
         [Description("Certificado A1 em byte array")]
         A1ByteArray = 3,
+        [Description("Certificado A1 automático")]
+        A1Automatico = 4,
     }
 }

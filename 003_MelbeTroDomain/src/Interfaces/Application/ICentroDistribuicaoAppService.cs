@@ -1,4 +1,3 @@
-using MelbeTro.Domain.DTO.Dashboards;
 using MelbeTro.Domain.Entities;
 using System.Linq;
 

@@ -2,7 +2,6 @@ using System.Linq;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.DTO;
 using Newtonsoft.Json;
-using MelbeTro.Helpers.Extensions;
 
 namespace MelbeTro.Domain.Interfaces.Application
 {

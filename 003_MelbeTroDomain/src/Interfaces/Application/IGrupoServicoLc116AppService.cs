@@ -1,5 +1,4 @@
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.Helpers;
 using MelbeTro.Domain.Entities;
 using System.Linq;
 

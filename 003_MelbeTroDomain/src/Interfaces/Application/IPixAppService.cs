@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities;
@@ -13,5 +14,9 @@ namespace MelbeTro.Domain.Interfaces.Application
         Task<PixCobranca> GerarPix(int codigoEmpresa, long codigoLocal, CobrancaPixCommand cob);
         Task<PixCobranca> ConsultarPix(int codigoEmpresa, long pxcId);
         Task<PixCobranca> CancelarPix(int codigoEmpresa, long pxcId);
+
+        PixCobranca Alterar(long pxcId, int revisao, int statusPix, string pixEndToEndId, DateTime? pixHorario);
+
+        PixCobranca Incluir(long codigoLocal, long idFormaPagamento, string txid, string cnpjCpfDevedor, string nomeDevedor, decimal valor, string solicitacaoPagador, int revisao, int statusPix, string pixEndToEndId, DateTime? pixHorario, string pixCopiaCola, string location);
     }
 }

@@ -1,5 +1,4 @@
 using MelbeTro.Domain.DTO;
-using MelbeTro.Domain.DTO.PDV;
 
 namespace MelbeTro.Domain.Interfaces.Application
 {

@@ -1,4 +1,3 @@
-using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities;
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-using MelbeTro.Domain.Entities.NFe.Assinatura;
+using Signature = MelbeTro.Domain.Entities.NFe.Assinatura.Signature;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;

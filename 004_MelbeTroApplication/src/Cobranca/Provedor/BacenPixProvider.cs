@@ -2,7 +2,6 @@ using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities.Cobranca.Configurar;
 using MelbeTro.Domain.Entities.Cobranca.Enderecador.Pix;
 using MelbeTro.Domain.Enuns.Cobranca;
-using MelbeTro.Domain.Enuns.MercadoPago;
 using MelbeTro.Domain.Interfaces.Application.Cobranca;
 
 namespace MelbeTro.Application.Cobranca.Provedor

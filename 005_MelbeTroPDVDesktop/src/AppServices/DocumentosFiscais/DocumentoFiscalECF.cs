@@ -4,7 +4,6 @@ using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
-using MelbeTro.NFe.Pdv;
 using MelbeTro.PDV.Desktop.DTO;
 
 namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais

@@ -1,28 +1,14 @@
 using System.Windows.Forms;
 using System.Web.Script.Serialization;
 using Grapevine;
-using ACBrNet.MonitorClient;
-using MelbeTro.Agents.ImpostosMunicipais;
 using MelbeTro.Data.Local;
-using MelbeTro.Data.Local.Configuracoes;
-using MelbeTro.Data.Local.Contexts;
 using MelbeTro.Data.Local.Entidades;
-using MelbeTro.Data.Local.Enumerators;
 using MelbeTro.Domain.Entities.NFe.Informacoes;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Destinatario;
 using MelbeTro.Domain.Entities.NFe.Protocolo;
-using MelbeTro.Domain.Entities.NFe.Servicos.RetEnvio;
-using MelbeTro.Domain.Entities.NFe.Servicos.RetRecepcao;
-using MelbeTro.Domain.Utils;
 using MelbeTro.Helpers;
-using MelbeTro.PDV.Desktop.ACBr;
-using MelbeTro.PDV.Desktop.Impressao.NFCe;
 using MelbeTro.PDV.Desktop.Util;
-using MelbeTro.PDV.Local.Enumeradores;
-using MelbeTro.PDV.Desktop.Util.ImpostosMunicipais;
 using MelbeTro.PDV.Desktop.DTO;
-using static MelbeTro.Data.Local.Enumerators.Enums;
-using MelbeTro.PDV.Local.OfflineQueue;
 
 namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 {

@@ -1,15 +1,8 @@
-using ACBrNetMonitor.Nfe;
-using ACBrNetMonitor.NFCe;
 using MelbeTro.Data.Local.Entidades;
-using MelbeTro.Data.Local.Entidades.Views;
-using MelbeTro.Data.Local.Filters;
-using MelbeTro.Domain.Entities.Consolidados;
 using MelbeTro.Domain.Entities.NFe;
 using MelbeTro.Domain.Entities.NFe.Protocolo;
 using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
 using MelbeTro.PDV.Desktop.AppServices;
-using MelbeTro.PDV.Desktop.AppServices.Sincronizacao;
-using QRCoder;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Windows.Forms;

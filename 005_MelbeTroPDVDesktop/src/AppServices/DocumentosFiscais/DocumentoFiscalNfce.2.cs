@@ -1,14 +1,14 @@
+using MelbeTro.Domain.Services.NFe;
+using MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using MelbeTro.Domain.Entities.NFe;
-using MelbeTro.Domain.ValueObject;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Services.NFe;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Pagamento;
 using System.Runtime.CompilerServices;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Observacoes;
@@ -28,14 +28,13 @@ using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.Entities.NFe.Protocolo;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Cobranca;
-using MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares;
 using MelbeTro.PDV.Desktop.DTO;
 using MelbeTro.PDV.Desktop.Util;
 using System.IO;
 
 namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 {
-    public class DocumentoFiscalNfce : DocumentoFiscal
+    public partial class DocumentoFiscalNfce : DocumentoFiscal
     {
         public override string FinalizaVenda(bool emitirDocFiscal, dynamic dadosFormaPagamento, string cpfCnpj = null, string nomeCliente = null, int? vendedorId = null, string idEstrangeiro = null, int? idCliente = null, string observacao = null, bool nfeContingenciaAPI = false, string emailEnvioNota = null, bool? ignorarDadosClienteDfe = null, dynamic dadosCliente = null, bool emitirNfeTipo2 = false)
         {
@@ -102,7 +101,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         // update it.
                         _ide.nNF = (serie.ser_ultimonumemitido == null ? 1 : serie.ser_ultimonumemitido.Value + 1);
                         _infNFe.ide.mod = ModeloDocumentoNFe.NFe;
-                        _infNFe.ide.tpImp = TipoImpressao.DANFE_NORMAL_PAISAGEM;
+                        _infNFe.ide.tpImp = TipoImpressao.tiPaisagem;
                     }
                     else
                     {
@@ -116,7 +115,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         // The model comes from the series record, so a series set to another model
                         // changes the document type.
                         _infNFe.ide.mod = (ModeloDocumentoNFe)Convert.ToInt32(serie.mdf_id);
-                        _infNFe.ide.tpImp = TipoImpressao.DANFENFCE;
+                        _infNFe.ide.tpImp = TipoImpressao.tiNFCe;
                     }
                 }
                 else
@@ -178,7 +177,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                                 var _det = _infNFe.pag.detPag.Find(f => ((int)f.tPag == _tipoPgto) && (f.vPag == _valorPago));
 
                                 _det.card.cAut = _integraPagto.imp_autorizacao;
-                                _det.card.tpIntegra = TipoIntegracaoPagamento.TEF;
+                                _det.card.tpIntegra = TipoIntegracaoPagamento.TipIntegradoAutomacao;
                                 _det.card.CNPJ = cnpjIntegradoraTemp;
                                 _det.card.tBand = BandeiraCartaoAppService.RetornaBandeira(_integraPagto.imp_bandeiracartao);
                             }
@@ -194,7 +193,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                                 }
 
                                 _det.card.cAut = _integraPagto.imp_autorizacao;
-                                _det.card.tpIntegra = TipoIntegracaoPagamento.TEF;
+                                _det.card.tpIntegra = TipoIntegracaoPagamento.TipIntegradoAutomacao;
                                 _det.card.CNPJ = cnpjIntegradoraTemp;
                                 _det.card.tBand = BandeiraCartaoAppService.RetornaBandeira(_integraPagto.imp_bandeiracartao);
                             }
@@ -242,7 +241,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 {
                     cliente = _repositorioCliente.Buscar(cli => cli.pef_cpf == cpfCnpj || cli.pej_cnpj == cpfCnpj);
                     var destinatario = CriarDestinatario(configNfe, nomeCliente, cliente);
-                    var emissaoNfe = _infNFe.ide.mod == ModeloDocumentoNFe.NFe && _infNFe.ide.tpImp == TipoImpressao.DANFE_NORMAL_PAISAGEM;
+                    var emissaoNfe = _infNFe.ide.mod == ModeloDocumentoNFe.NFe && _infNFe.ide.tpImp == TipoImpressao.tiPaisagem;
                     ClienteDadosXmlDTO dadosClienteXml = dadosCliente != null
                         ? new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<ClienteDadosXmlDTO>(dadosCliente)
                         : null;
@@ -568,30 +567,30 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                             case "99":
                                 // Every code from 49 to 99 lands here; codes with no if below keep
                                 // 49.
-                                CSTPIS pCst = CSTPIS.pls49;
-                                if (_pisCofins.cpc_saidacstpis == "50") { pCst = CSTPIS.pls50; }
-                                if (_pisCofins.cpc_saidacstpis == "51") { pCst = CSTPIS.pls51; }
-                                if (_pisCofins.cpc_saidacstpis == "52") { pCst = CSTPIS.pls52; }
-                                if (_pisCofins.cpc_saidacstpis == "53") { pCst = CSTPIS.pls53; }
-                                if (_pisCofins.cpc_saidacstpis == "54") { pCst = CSTPIS.pls54; }
-                                if (_pisCofins.cpc_saidacstpis == "55") { pCst = CSTPIS.pls55; }
-                                if (_pisCofins.cpc_saidacstpis == "56") { pCst = CSTPIS.pls56; }
-                                if (_pisCofins.cpc_saidacstpis == "60") { pCst = CSTPIS.pls60; }
-                                if (_pisCofins.cpc_saidacstpis == "61") { pCst = CSTPIS.pls61; }
-                                if (_pisCofins.cpc_saidacstpis == "62") { pCst = CSTPIS.pls62; }
-                                if (_pisCofins.cpc_saidacstpis == "63") { pCst = CSTPIS.pls63; }
-                                if (_pisCofins.cpc_saidacstpis == "64") { pCst = CSTPIS.pls64; }
-                                if (_pisCofins.cpc_saidacstpis == "65") { pCst = CSTPIS.pls65; }
-                                if (_pisCofins.cpc_saidacstpis == "66") { pCst = CSTPIS.pls66; }
-                                if (_pisCofins.cpc_saidacstpis == "67") { pCst = CSTPIS.pls67; }
-                                if (_pisCofins.cpc_saidacstpis == "70") { pCst = CSTPIS.pls70; }
-                                if (_pisCofins.cpc_saidacstpis == "71") { pCst = CSTPIS.pls71; }
-                                if (_pisCofins.cpc_saidacstpis == "72") { pCst = CSTPIS.pls72; }
-                                if (_pisCofins.cpc_saidacstpis == "73") { pCst = CSTPIS.pls73; }
-                                if (_pisCofins.cpc_saidacstpis == "74") { pCst = CSTPIS.pls74; }
-                                if (_pisCofins.cpc_saidacstpis == "75") { pCst = CSTPIS.pls75; }
-                                if (_pisCofins.cpc_saidacstpis == "98") { pCst = CSTPIS.pls98; }
-                                if (_pisCofins.cpc_saidacstpis == "99") { pCst = CSTPIS.pls99; }
+                                CSTPIS pCst = CSTPIS.pis49;
+                                if (_pisCofins.cpc_saidacstpis == "50") { pCst = CSTPIS.pis50; }
+                                if (_pisCofins.cpc_saidacstpis == "51") { pCst = CSTPIS.pis51; }
+                                if (_pisCofins.cpc_saidacstpis == "52") { pCst = CSTPIS.pis52; }
+                                if (_pisCofins.cpc_saidacstpis == "53") { pCst = CSTPIS.pis53; }
+                                if (_pisCofins.cpc_saidacstpis == "54") { pCst = CSTPIS.pis54; }
+                                if (_pisCofins.cpc_saidacstpis == "55") { pCst = CSTPIS.pis55; }
+                                if (_pisCofins.cpc_saidacstpis == "56") { pCst = CSTPIS.pis56; }
+                                if (_pisCofins.cpc_saidacstpis == "60") { pCst = CSTPIS.pis60; }
+                                if (_pisCofins.cpc_saidacstpis == "61") { pCst = CSTPIS.pis61; }
+                                if (_pisCofins.cpc_saidacstpis == "62") { pCst = CSTPIS.pis62; }
+                                if (_pisCofins.cpc_saidacstpis == "63") { pCst = CSTPIS.pis63; }
+                                if (_pisCofins.cpc_saidacstpis == "64") { pCst = CSTPIS.pis64; }
+                                if (_pisCofins.cpc_saidacstpis == "65") { pCst = CSTPIS.pis65; }
+                                if (_pisCofins.cpc_saidacstpis == "66") { pCst = CSTPIS.pis66; }
+                                if (_pisCofins.cpc_saidacstpis == "67") { pCst = CSTPIS.pis67; }
+                                if (_pisCofins.cpc_saidacstpis == "70") { pCst = CSTPIS.pis70; }
+                                if (_pisCofins.cpc_saidacstpis == "71") { pCst = CSTPIS.pis71; }
+                                if (_pisCofins.cpc_saidacstpis == "72") { pCst = CSTPIS.pis72; }
+                                if (_pisCofins.cpc_saidacstpis == "73") { pCst = CSTPIS.pis73; }
+                                if (_pisCofins.cpc_saidacstpis == "74") { pCst = CSTPIS.pis74; }
+                                if (_pisCofins.cpc_saidacstpis == "75") { pCst = CSTPIS.pis75; }
+                                if (_pisCofins.cpc_saidacstpis == "98") { pCst = CSTPIS.pis98; }
+                                if (_pisCofins.cpc_saidacstpis == "99") { pCst = CSTPIS.pis99; }
 
                                 pisTipo = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.PISOutr
                                 {
@@ -733,28 +732,28 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                             case "102":
                                 icmsTipo = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSN102
                                 {
-                                    CSOSN = Csosnicms.CSOSN102,
+                                    CSOSN = Csosnicms.Csosn102,
                                     orig = (OrigemMercadoria)_origemMercadorip //CASO FOR 103 e 300 E CASO FOR SUBSTITUIDO PELO ICMS PRÓPRIO NESSA OPERAÇÃO ( 400 )
                                 };
                                 break;
                             case "103":
                                 icmsTipo = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSN102
                                 {
-                                    CSOSN = Csosnicms.CSOSN103,
+                                    CSOSN = Csosnicms.Csosn103,
                                     orig = (OrigemMercadoria)_origemMercadorip //CASO FOR 103 e 300 E CASO FOR SUBSTITUIDO PELO ICMS PRÓPRIO NESSA OPERAÇÃO ( 400 )
                                 };
                                 break;
                             case "300":
                                 icmsTipo = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSN102
                                 {
-                                    CSOSN = Csosnicms.CSOSN300,
+                                    CSOSN = Csosnicms.Csosn300,
                                     orig = (OrigemMercadoria)_origemMercadorip
                                 };
                                 break;
                             case "400":
                                 icmsTipo = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSN102
                                 {
-                                    CSOSN = Csosnicms.CSOSN400,
+                                    CSOSN = Csosnicms.Csosn400,
                                     orig = (OrigemMercadoria)_origemMercadorip
                                 };
                                 break;
@@ -762,14 +761,14 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                                 //ANTIGA 60
                                 icmsTipo = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSN500
                                 {
-                                    CSOSN = Csosnicms.CSOSN500,
+                                    CSOSN = Csosnicms.Csosn500,
                                     orig = (OrigemMercadoria)_origemMercadorip
                                 };
                                 break;
                             case "900":
                                 icmsTipo = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSN900
                                 {
-                                    CSOSN = Csosnicms.CSOSN900,
+                                    CSOSN = Csosnicms.Csosn900,
                                     modBC = ModalidadeBaseCalculo.ValorOperacao,
                                     orig = (OrigemMercadoria)_origemMercadorip,
                                     pICMS = icms.iod_percicms,
@@ -782,7 +781,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
                         pisTipo = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.PISOutr
                         {
-                            CST = CSTPIS.pls99, //na sefaz significa outras operações
+                            CST = CSTPIS.pis99, //na sefaz significa outras operações
                             qBCProd = 0,
                             vAliqProd = 0,
                             vPIS = 0
@@ -889,7 +888,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         if(consultaStatus.cStat != 107)
                         {
                             modoContingenciaOffline = true;
-                            _nfe.infNFe.ide.tpEmis = TipoEmissao.Contingencia_Off_Line;
+                            _nfe.infNFe.ide.tpEmis = TipoEmissao.ContingenciaOffLine;
                             _nfe.infNFe.ide.dhCont = _nfe.infNFe.ide.dhEmi;
                             _nfe.infNFe.ide.xJust = "Falha no servico da NFC-e";
 
@@ -942,7 +941,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     else
                     {
                         modoContingenciaOffline = true;
-                        _nfe.infNFe.ide.tpEmis = TipoEmissao.Contingencia_Off_Line;
+                        _nfe.infNFe.ide.tpEmis = TipoEmissao.ContingenciaOffLine;
                         _nfe.infNFe.ide.dhCont = _nfe.infNFe.ide.dhEmi;
                         _nfe.infNFe.ide.xJust = "Falha de conexao com a internet neste caixa";
 
@@ -962,14 +961,14 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     // QR code data is added for NFC-e and also for the NF-e landscape layout. The
                     // signature is applied before this, so the supplement is not covered by the
                     // signature.
-                    if (_nfe.infNFe.ide.mod == ModeloDocumentoNFe.NFCe || _nfe.infNFe.ide.tpImp == TipoImpressao.DANFE_NORMAL_PAISAGEM)
+                    if (_nfe.infNFe.ide.mod == ModeloDocumentoNFe.NFCe || _nfe.infNFe.ide.tpImp == TipoImpressao.tiPaisagem)
                     {
                         var _infNFeSupl = new infNFeSupl();
-                        _infNFeSupl._qrCode = ExtinfNFeSupl.ObterUrlQrCode(_infNFeSupl, _nfe, VersaoQrCode.VersaoQrCode3, null, null, _configuracaoServicoNFe);
-                        if (_versaoServico == VersaoServico.Versao4)
+                        _infNFeSupl._qrCode = ExtinfNFeSupl.ObterUrlQrCode(_infNFeSupl, _nfe, VersaoQrCode.QrCodeVersao3, null, null, _configuracaoServicoNFe);
+                        if (_versaoServico == VersaoServico.ve400)
                         {
                             _infNFeSupl.urlChave = ExtinfNFeSupl.ObterUrl(_infNFeSupl, _configuracaoServicoNFe.tpAmb,
-                                _configuracaoServicoNFe.cUF, TipoUrlConsultaPublica.ConsultaQRCodeNFCe, VersaoServico.Versao4, VersaoQrCode.VersaoQrCode2);
+                                _configuracaoServicoNFe.cUF, TipoUrlConsultaPublica.UrlQrCode, VersaoServico.ve400, VersaoQrCode.QrCodeVersao2);
                         }
                         _nfe.infNFeSupl = _infNFeSupl;
                     }

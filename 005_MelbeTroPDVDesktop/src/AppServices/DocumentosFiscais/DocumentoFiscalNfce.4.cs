@@ -162,7 +162,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
             switch ((ImpressaoComprovantes)parametrosDavls.par_impressaodavls.Value)
             {
-                case ImpressaoComprovantes.Automaticamente:
+                case ImpressaoComprovantes.Imprimir:
                     if (parametrosDavls.par_viasimpressaodavls != null)
                     {
                         // Prints the configured number of copies and then returns. A count of zero
@@ -176,7 +176,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     // When no copy count is set, a single copy is printed.
                     impressao.Imprimir(lista);
                     break;
-                case ImpressaoComprovantes.Nunca:
+                case ImpressaoComprovantes.NaoImprimir:
                     if (parametrosDavls.par_viasimpressaodavls != null)
                     {
                         for (int i = 1; i <= parametrosDavls.par_viasimpressaodavls.Value; i++)
@@ -284,7 +284,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
             switch ((ImpressaoComprovantes)parametrosNfce.par_impressaonfce.Value)
             {
-                case ImpressaoComprovantes.Automaticamente:
+                case ImpressaoComprovantes.Imprimir:
                     if (parametrosNfce.par_viasimpressaonfce != null)
                     {
                         // Prints the configured number of copies and then returns. A count of zero
@@ -298,7 +298,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     // When no copy count is set, a single copy is printed.
                     danfeAppService.Imprimir(nfe.NFe.infNFe.ide.tpEmis.Equals(TipoEmissao.Contigencia_FSDA), valorTroco, null, vendedor);
                     break;
-                case ImpressaoComprovantes.Nunca:
+                case ImpressaoComprovantes.NaoImprimir:
                     if (parametrosNfce.par_viasimpressaonfce != null)
                     {
                         for (int i = 1; i <= parametrosNfce.par_viasimpressaonfce.Value; i++)
@@ -370,7 +370,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             switch ((ImpressaoComprovantes)parametrosNfce.par_impressaonfce.Value)
             {
 
-                case ImpressaoComprovantes.Automaticamente:
+                case ImpressaoComprovantes.Imprimir:
                     if (parametrosNfce.par_viasimpressaonfce != null)
                     {
                         // Prints the configured number of copies and then returns. A count of zero
@@ -383,7 +383,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     }
                     danfeAppService.Imprimir(nfe.infNFe.ide.tpEmis.Equals(TipoEmissao.Contigencia_FSDA), valorTroco, formaPagamento, vendedor);
                     break;
-                case ImpressaoComprovantes.Nunca:
+                case ImpressaoComprovantes.NaoImprimir:
                     if (parametrosNfce.par_viasimpressaonfce != null)
                     {
                         for (int i = 1; i <= parametrosNfce.par_viasimpressaonfce.Value; i++)
@@ -400,7 +400,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         public override bool TipoDocFiscal(TipoDocumentoFiscal documento)
         {
             // This document type handles only NFC-e.
-            return documento == TipoDocumentoFiscal.Nfce
+            return documento == TipoDocumentoFiscal.NFCe
                 ? true
                 : false;
         }

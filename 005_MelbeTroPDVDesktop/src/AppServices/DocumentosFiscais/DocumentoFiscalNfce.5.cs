@@ -1,3 +1,5 @@
+using MelbeTro.Domain.Services.NFe;
+using MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +12,6 @@ using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using MelbeTro.PDV.Desktop.Enums;
 using MelbeTro.PDV.Desktop.Util;
-using MelbeTro.Data.Local.DependencyResolver;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Domain.Entities.NFe;
@@ -24,13 +25,10 @@ using MelbeTro.Domain.Entities.NFe.Informacoes.Observacoes;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Pagamento;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Total;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Transporte;
-using MelbeTro.Domain.Entities.NFe.infNFeSupl;
 using MelbeTro.Domain.Entities.NFe.Protocolo;
 using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
-using MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Services;
-using MelbeTro.Domain.Services.NFe;
 using MelbeTro.Helpers;
 using imposto = MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.imposto;
 
@@ -116,7 +114,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 _ide.cNF = (BitConverter.ToUInt32(bytesAleatorios, 0) % 100000000).ToString("D8");
             }
             _ide.natOp = itemFinanceiro == ItemFinanceiro.PagamentoCrediario ? "FATURA" : "VENDA VALE PRESENTE";
-            _ide.mod = ModeloDocumentoNFe.NfceModelo65;
+            _ide.mod = ModeloDocumentoNFe.NFCe;
             _ide.serie = serie.ser_numero;
             // The next number is the last issued number plus one, and 1 when none has been issued
             // yet. The series record is only written after authorization or on a 539/204 retry, so
@@ -128,24 +126,24 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             // The "zzz" specifier adds the local UTC offset, for example
             // 2024-05-01T10:15:00-03:00.
             _ide.dhEmi = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz");
-            _ide.tpNF = TipoNFe.Saida;
-            _ide.idDest = DestinoOperacao.OperacaoInterna;
+            _ide.tpNF = TipoNFe.tnSaida;
+            _ide.idDest = DestinoOperacao.doInterna;
             _ide.cMunFG = local.loc_cidibge;
-            _ide.tpImp = TipoImpressao.NFCe;
+            _ide.tpImp = TipoImpressao.tiNFCe;
             _ide.tpEmis = TipoEmissao.Normal;
             // Left at zero here; the check digit is presumably filled in when the access key is
             // built during signing.
             _ide.cDV = 0;
-            _ide.finNFe = FinalidadeNfe.Normal;
-            _ide.indFinal = ConsumidorFinal.Consumidor;
+            _ide.finNFe = FinalidadeNfe.NFeNormal;
+            _ide.indFinal = ConsumidorFinal.cfConsumidorFinal;
             _ide.indPres = PresencaComprador.Presencial;
-            _ide.indIntermed = IndicadorIntermediador.NaoCanalVenda;
-            _ide.procEmi = ProcessoEmissao.Proprio;
+            _ide.indIntermed = IndicadorIntermediador.indSemIntermediador;
+            _ide.procEmi = ProcessoEmissao.AplicativoContribuinte;
             _ide.verProc = "SolroVik " + Application.ProductVersion;
             // The payment indicator is set only on service versions other than 4.00.
-            if (_versaoServico != VersaoServico.Versao400)
+            if (_versaoServico != VersaoServico.ve400)
             {
-                _ide.indPag = IndicadorPagamento.AVista;
+                _ide.indPag = IndicadorPagamento.ipVista;
             }
 
             emitente = new emit();
@@ -160,7 +158,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     {
                         emitente.xNome = "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
                         emitente.xFant = "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
-                        _ide.tpAmb = TipoAmbiente.Homologacao;
+                        _ide.tpAmb = TipoAmbiente.taHomologacao;
                     }
                     else
                     {
@@ -174,7 +172,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                             emitente.xFant = TextoHelper.RemoverAcentos(empresa.emp_nomefantasia);
                         }
 
-                        _ide.tpAmb = TipoAmbiente.Producao;
+                        _ide.tpAmb = TipoAmbiente.taProducao;
                     }
                 
             }
@@ -182,7 +180,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             {
                 emitente.xNome = "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
                 emitente.xFant = "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
-                _ide.tpAmb = TipoAmbiente.Homologacao;
+                _ide.tpAmb = TipoAmbiente.taHomologacao;
             }
             _infNFe.ide = _ide;
 
@@ -246,7 +244,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             _prod.xProd = itemFinanceiro.retornaDescricao();
             // In the test environment the item description is replaced by the "no fiscal value"
             // text.
-            if (_ide.tpAmb == TipoAmbiente.Homologacao)
+            if (_ide.tpAmb == TipoAmbiente.taHomologacao)
             {
                 _prod.xProd = "NOTA FISCAL EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
             }
@@ -272,7 +270,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 {
                     CSOSN = Csosnicms.Csosn900,
                     modBC = ModalidadeBaseCalculo.ValorOperacao,
-                    orig = OrigemMercadoria.NacionalExcetoAsIndicadasNosCodigos3A5,
+                    orig = OrigemMercadoria.Nacional,
                     pCredSN = 0,
                     pICMS = 0,
                     pRedBC = 0,
@@ -285,7 +283,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             {
                 ICMSBasico = new ICMS90
                 {
-                    orig = OrigemMercadoria.NacionalExcetoAsIndicadasNosCodigos3A5,
+                    orig = OrigemMercadoria.Nacional,
                     CST = Csticms.Cst90,
                     modBC = ModalidadeBaseCalculo.ValorOperacao,
                     pICMS = 0,
@@ -343,9 +341,9 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
 
 
-            if (tipoPagamento == FormaPagamento.FormaPagamentoCartaoCredito ||
-                tipoPagamento == FormaPagamento.FormaPagamentoCartaoDebito ||
-                tipoPagamento == FormaPagamento.FormaPagamentoCartaoLoja)
+            if (tipoPagamento == FormaPagamento.CartaoCredito ||
+                tipoPagamento == FormaPagamento.CartaoDebito ||
+                tipoPagamento == FormaPagamento.CreditoLoja)
             { 
                 pagamento.card = new card();
 
@@ -368,7 +366,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 }
 
                 pagamento.card.cAut = integraPagto.imp_autorizacao;
-                pagamento.card.tpIntegra = TipoIntegracaoPagamento.Redesim4;
+                pagamento.card.tpIntegra = TipoIntegracaoPagamento.TipIntegradoAutomacao;
                 pagamento.card.CNPJ = cnpjDoc;
                 pagamento.card.tBand = BandeiraCartaoAppService.RetornaBandeira(integraPagto.imp_bandeiracartao);
 
@@ -406,13 +404,13 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
             var qrcode = new infNFeSupl();
 
-            qrcode._qrCode = ExtinfNFeSupl.ObterUrlQrCode(qrcode, _nfe, VersaoQrCode.Versao3, null, null, configuracaoServico);
+            qrcode._qrCode = ExtinfNFeSupl.ObterUrlQrCode(qrcode, _nfe, VersaoQrCode.QrCodeVersao3, null, null, configuracaoServico);
 
-            if (_versaoServico == VersaoServico.Versao400)
+            if (_versaoServico == VersaoServico.ve400)
             {
                 qrcode.urlChave = ExtinfNFeSupl.ObterUrl(qrcode, configuracaoServico.tpAmb,
-                    configuracaoServico.cUF, TipoUrlConsultaPublica.MunicipioConsultaPublicaNFCE,
-                    VersaoServico.Versao400, VersaoQrCode.Versao2);
+                    configuracaoServico.cUF, TipoUrlConsultaPublica.UrlConsulta,
+                    VersaoServico.ve400, VersaoQrCode.QrCodeVersao2);
             }
             _nfe.infNFeSupl = qrcode;
 

@@ -1,3 +1,4 @@
+using MelbeTro.Domain.Services.NFe;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,27 +11,19 @@ using MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Domain.Enuns;
-using MelbeTro.Domain.Services.NFe.Auxiliar;
 using System.IO;
 using System.Xml.Serialization;
 using System.Net.Mime;
 
 using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
-using MelbeTro.Domain.Entities.NFe.Servicos.WebserviceConsulta;
 using MelbeTro.Helpers;
 using MelbeTro.Agents.NFe;
 using MelbeTro.Agents.NFe.Retorno;
 using MelbeTro.Data.Local.Repositorios;
-using MelbeTro.Agents.NFe.Util; 
-using MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao.Tipos;
 using MelbeTro.Domain.Services;
-using MelbeTro.PDV.Desktop.Util.NotaFiscal;
 using Newtonsoft.Json;
-using MelbeTro.Data.Local.Repositorios.Pdv;
 using MelbeTro.PDV.Desktop.DTO;
-using MelbeTro.Domain.Services.NFe;
 using System.Data.SqlTypes;
-using MelbeTro.PDV.Desktop.Impressoes;
 
 namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 {
@@ -213,7 +206,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             };
 
             transp transp = new transp();
-            transp.modFrete = ModalidadeFrete.SemOcorrenciadeTransporte;
+            transp.modFrete = ModalidadeFrete.SemOcorrenciaTransporte;
             infNfe.transp = transp;
 
             _nfe.infNFe = infNfe;
@@ -235,7 +228,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             if (!Util.Internet.Conectado())
             {
                 offline = true; 
-                _nfe.infNFe.ide.tpEmis = MelbeTro.Domain.Enuns.TipoEmissao.Contingencia;
+                _nfe.infNFe.ide.tpEmis = MelbeTro.Domain.Enuns.TipoEmissao.ContingenciaOffLine;
                 _nfe.infNFe.ide.dhCont = _nfe.infNFe.ide.dhEmi;
                 _nfe.infNFe.ide.xJust = "Falha de conexao com a internet neste caixa";
             }
@@ -340,25 +333,25 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             ide.mod = ModeloDocumentoNFe.NFe;
             ide.serie = serie.ser_numero;
             ide.dhEmi = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz");
-            ide.tpNF = TipoNFe.Entrada;
-            ide.idDest = DestinoOperacao.OperacaoInterna;
+            ide.tpNF = TipoNFe.tnEntrada;
+            ide.idDest = DestinoOperacao.doInterna;
             ide.cMunFG = local.loc_cidibge.Value;
-            ide.tpImp = TipoImpressao.Retrato;
+            ide.tpImp = TipoImpressao.tiRetrato;
             ide.tpEmis = TipoEmissao.Normal;
             // The check digit starts at 0 here; this method does not compute it.
             ide.cDV = 0;
-            ide.finNFe = FinalidadeNfe.Devolucao;
-            ide.indFinal = ConsumidorFinal.ConsumidorFinal;
-            ide.indPres = PresencaComprador.OperacaoPresencial;
+            ide.finNFe = FinalidadeNfe.DevolucaoMercadoria;
+            ide.indFinal = ConsumidorFinal.cfConsumidorFinal;
+            ide.indPres = PresencaComprador.Presencial;
             ide.procEmi = ProcessoEmissao.AplicativoContribuinte;
             ide.verProc = "MelbeTro";
             MelbeTro.Domain.Entities.NFe.Informacoes.Emitente.emit emitente = new MelbeTro.Domain.Entities.NFe.Informacoes.Emitente.emit();
             emitente.CNPJ = local.loc_cnpj;
 
             // indPag is set only for service versions other than 4.0.
-            if(_versaoServico != VersaoServico.Versao40)
+            if(_versaoServico != VersaoServico.ve400)
             {
-                ide.indPag = IndicadorPagamento.pagamentoAvista;
+                ide.indPag = IndicadorPagamento.ipVista;
             }
 
             configNfe = this._localConfigRepository.Buscar(c => c.loc_id == local.loc_id);
@@ -368,13 +361,13 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             {
                 emitente.xNome = "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
                 emitente.xFant = "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
-                ide.tpAmb = TipoAmbiente.Homologacao;
+                ide.tpAmb = TipoAmbiente.taHomologacao;
             }
             else
             {
                 emitente.xNome = empresa.emp_razaosocial;
                 emitente.xFant = empresa.emp_nomefantasia;
-                ide.tpAmb = TipoAmbiente.Producao;
+                ide.tpAmb = TipoAmbiente.taProducao;
             }
             _infNFe.ide = ide;
             return ide;

@@ -1,4 +1,3 @@
-using MelbeTro.Agents.Services;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
@@ -10,7 +9,6 @@ using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Compartilhado;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal;
-using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Internacional;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Total;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
@@ -83,7 +81,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     prod.CEST = nfItem.cet_id;
                 }
                 prod.cProd = nfItem.pro_id.ToString();
-                prod.indTot = nfItem.nfi_compoevalornota ? true : false;
+                prod.indTot = nfItem.nfi_compoevalornota ? IndicadorTotal.ValorItemCompoeTotalNota : IndicadorTotal.ValorItemNaoCompoeTotalNota;
                 // nFCI is likewise set only when non-empty.
                 if (!string.IsNullOrEmpty(nfItem.nfi_fci))
                 {
@@ -146,15 +144,15 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     switch (icmsItem.nig_cst)
                     {
                         case "00":
-                            tipoIcms = new ICMS00 { CST = Csticms.TG00, modBC = (ModalidadeBaseCalculo)icmsItem.nig_modalidadebc.Value, orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria, pICMS = icmsItem.nig_percicms.Value, vBC = icmsItem.nig_valorbc.Value, vICMS = icmsItem.nig_valoricms.Value };
+                            tipoIcms = new ICMS00 { CST = Csticms.Cst00, modBC = (ModalidadeBaseCalculo)icmsItem.nig_modalidadebc.Value, orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria, pICMS = icmsItem.nig_percicms.Value, vBC = icmsItem.nig_valorbc.Value, vICMS = icmsItem.nig_valoricms.Value };
                             break;
                         case "10":
-                            tipoIcms = new ICMS10 { CST = Csticms.TG00, modBC = (ModalidadeBaseCalculo)icmsItem.nig_modalidadebc.Value, orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria, pICMS = icmsItem.nig_percicms.Value, vBC = icmsItem.nig_valorbc.Value, vICMS = icmsItem.nig_valoricms.Value };
+                            tipoIcms = new ICMS10 { CST = Csticms.Cst00, modBC = (ModalidadeBaseCalculo)icmsItem.nig_modalidadebc.Value, orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria, pICMS = icmsItem.nig_percicms.Value, vBC = icmsItem.nig_valorbc.Value, vICMS = icmsItem.nig_valoricms.Value };
                             break;
                         case "20":
                             tipoIcms = new ICMS20
                             {
-                                CST = Csticms.TG20,
+                                CST = Csticms.Cst20,
                                 modBC = (ModalidadeBaseCalculo)icmsItem.nig_modalidadebc.Value,
                                 orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria,
                                 pICMS = icmsItem.nig_percicms.Value,
@@ -166,7 +164,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         case "30":
                             tipoIcms = new ICMS30
                             {
-                                CST = Csticms.TG40,
+                                CST = Csticms.Cst40,
                                 orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria
                             };
                             break;
@@ -175,27 +173,27 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         case "50":
                             // Code "41" gets TG41, while "40" and "50" both get TG40. The relief
                             // fields are sent as null.
-                            var cst = Csticms.TG40;
+                            var cst = Csticms.Cst40;
                             if(icmsItem.nig_cst== "41")
                             {
-                                cst = Csticms.TG41;
+                                cst = Csticms.Cst41;
                             }
                             if(icmsItem.nig_cst=="50")
                             {
-                                cst = Csticms.TG40;
+                                cst = Csticms.Cst40;
                             }
                             tipoIcms = new ICMS40 { orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria, CST = cst, motDesICMS = null, vICMSDeson = null };
                             break;
                         case "51":
-                            tipoIcms = new ICMS51 { CST = Csticms.TG40, orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria };
+                            tipoIcms = new ICMS51 { CST = Csticms.Cst40, orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria };
                             break;
                         case "60":
-                            tipoIcms = new ICMS60 { CST = Csticms.TG60, orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria };
+                            tipoIcms = new ICMS60 { CST = Csticms.Cst60, orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria };
                             break;
                         case "70":
                             tipoIcms = new ICMS20
                             {
-                                CST = Csticms.TG20,
+                                CST = Csticms.Cst20,
                                 modBC = (ModalidadeBaseCalculo)icmsItem.nig_modalidadebc.Value,
                                 orig = (OrigemMercadoria)icmsItem.nig_origemmercadoria,
                                 pICMS = icmsItem.nig_percicms.Value,
@@ -207,7 +205,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         case "90":
                             tipoIcms = new ICMS90
                             {
-                                CST = Csticms.TG90,
+                                CST = Csticms.Cst90,
                                 modBC = (ModalidadeBaseCalculo)icmsItem.nig_modalidadebc.Value,
                                 pICMS = icmsItem.nig_percicms.Value,
                                 pRedBC = icmsItem.nig_percreducaobc.Value,
@@ -247,7 +245,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         case "101":
                             tipoIcms = new ICMSSN101
                             {
-                                CSOSN = Csosnicms.SN101,
+                                CSOSN = Csosnicms.Csosn101,
                                 orig = (OrigemMercadoria)icmsItem.nis_origemmercadoria,
                                 pCredSN = icmsItem.nis_perccreditosn.Value,
                                 vCredICMSSN = icmsItem.nis_valorcreditoicmssn.Value
@@ -266,7 +264,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         case "201":
                             tipoIcms = new ICMSSN201
                             {
-                                CSOSN = Csosnicms.SN101,
+                                CSOSN = Csosnicms.Csosn101,
                                 modBCST = (ModalidadeBaseCalculoST)icmsItem.nis_modalidadebcst.Value,
                                 orig = (OrigemMercadoria)icmsItem.nis_origemmercadoria,
                                 pCredSN = icmsItem.nis_perccreditosn.Value,
@@ -282,12 +280,12 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         case "500":
                             // Both retained amounts are read with .Value and must be present for
                             // this code.
-                            tipoIcms = new ICMSSN500 { CSOSN = Csosnicms.SN500, orig = (OrigemMercadoria)icmsItem.nis_origemmercadoria, vBCSTRet = icmsItem.nis_valorbcstretido.Value, vICMSSTRet = icmsItem.nis_valoricmsstretido.Value };
+                            tipoIcms = new ICMSSN500 { CSOSN = Csosnicms.Csosn500, orig = (OrigemMercadoria)icmsItem.nis_origemmercadoria, vBCSTRet = icmsItem.nis_valorbcstretido.Value, vICMSSTRet = icmsItem.nis_valoricmsstretido.Value };
                             break;
                         case "900":
                             tipoIcms = new ICMSSN900
                             {
-                                CSOSN = Csosnicms.SN900,
+                                CSOSN = Csosnicms.Csosn900,
                                 modBC = (ModalidadeBaseCalculo)icmsItem.nis_modalidadebc.Value,
                                 orig = (OrigemMercadoria)icmsItem.nis_origemmercadoria,
                                 pCredSN = icmsItem.nis_perccreditosn.Value,

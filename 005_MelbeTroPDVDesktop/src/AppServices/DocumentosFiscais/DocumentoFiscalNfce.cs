@@ -5,7 +5,6 @@ using MelbeTro.Domain.Entities.NFe;
 using MelbeTro.Domain.Entities.NFe.Informacoes;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Destinatario;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe;
-using MelbeTro.Domain.Entities.NFe.Informacoes.DetalheEspecifico;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Emitente;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Pagamento;
@@ -13,11 +12,7 @@ using MelbeTro.Domain.Entities.NFe.Informacoes.Total;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
 using MelbeTro.PDV.Desktop.DTO;
-using MelbeTro.PDV.Desktop.Enumeradores;
 using MelbeTro.PDV.Desktop.Forms;
-using MelbeTro.PDV.Desktop.Helpers;
-using MelbeTro.PDV.Desktop.ObjetosDTO;
-using Quartz.Util;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -176,7 +171,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
                 _prod.xProd = p.pro_descricao.RemoverAcentos().RemoverCaracteresEspeciais().RemoveEspacoInicioFinal();
                 // Ajuste de acordo com orientação SEFAZ-SP https://www.fazenda.sp.gov.br/nfce/FaqDetalhe.aspx?id=80
-                if (_ide.tpAmb == TipoAmbiente.Homologacao && _det.nItem == 1)
+                if (_ide.tpAmb == TipoAmbiente.taHomologacao && _det.nItem == 1)
                 {
                     _prod.xProd = "NOTA FISCAL EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";
                 }
@@ -220,7 +215,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 _prod.uTrib = p.ump_id;
                 _prod.qTrib = Convert.ToDecimal(dadosItem["quantidade"]);
                 _prod.vUnTrib = Convert.ToDecimal(dadosItem["valorUnitario"]);
-                _prod.indTot = IndicadorTotal.ValorDoItemCompoeTotalNFe;
+                _prod.indTot = IndicadorTotal.ValorItemCompoeTotalNota;
                 _prod.pro_id = proId;
                 // A grade item is identified by its grade id, any other item by the product code.
                 _prod.cProd = _prod.ProdutoGradeId != null? _prod.ProdutoGradeId.Value.ToString() : p.pro_codigo.ToString();
@@ -359,11 +354,11 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             }
             // Payment is on sight by default. Only fpg_tipoavistaaprazo equal to 1 makes it on
             // credit, and any value other than 0 or 1 keeps the default.
-            pagamento.indPag = IndicadorPagamento.PagamentoVista;//Valor Default, considerar avista
+            pagamento.indPag = IndicadorPagamento.ipVista;//Valor Default, considerar avista
             if (dadosFormaPagamento.formaPagamento.fpg_tipoavistaaprazo == 1) {
-                pagamento.indPag = IndicadorPagamento.PagamentoPrazo;
+                pagamento.indPag = IndicadorPagamento.ipPrazo;
             } else if (dadosFormaPagamento.formaPagamento.fpg_tipoavistaaprazo == 0) {
-                pagamento.indPag = IndicadorPagamento.PagamentoVista;
+                pagamento.indPag = IndicadorPagamento.ipVista;
             }
             // Change is measured against what is still owed before this payment is added. For
             // example, with a total of 50, 20 already paid and a new payment of 40, 30 is owed and
@@ -390,17 +385,17 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         _usaTEF = true;
                     }
                 }
-                if (pagamento.tPag == FormaPagamento.Cartao_Credito || pagamento.tPag == FormaPagamento.Cartao_Debito) {
+                if (pagamento.tPag == FormaPagamento.CartaoCredito || pagamento.tPag == FormaPagamento.CartaoDebito) {
                     card informacaoCartao = new card();
-                    informacaoCartao.tpIntegra = TipoIntegracaoPagamento.Publica_SiTef;
+                    informacaoCartao.tpIntegra = TipoIntegracaoPagamento.TipIntegradoAutomacao;
                     pagamento.card = informacaoCartao;
                 }
                 this._infNFe.pag.detPag.Add(pagamento);
             } else {
                 // Card payments without an integration type are recorded as not integrated.
-                if (pagamento.tPag == FormaPagamento.Cartao_Credito || pagamento.tPag == FormaPagamento.Cartao_Debito) {
+                if (pagamento.tPag == FormaPagamento.CartaoCredito || pagamento.tPag == FormaPagamento.CartaoDebito) {
                     card informacaoCartao = new card();
-                    informacaoCartao.tpIntegra = TipoIntegracaoPagamento.NaoIntegrado;
+                    informacaoCartao.tpIntegra = TipoIntegracaoPagamento.TipNaoIntegrado;
                     pagamento.card = informacaoCartao;
                 }
                 this._infNFe.pag.detPag.Add(pagamento);
@@ -473,7 +468,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         private MelbeTro.Domain.Entities.NFe.Informacoes.Destinatario.dest CriarDestinatario(LocalConfigNFe configNfe, string nomeCliente, Cliente cliente) {
           MelbeTro.Domain.Entities.NFe.Informacoes.Destinatario.dest destinatario = new MelbeTro.Domain.Entities.NFe.Informacoes.Destinatario.dest(this._versaoServico);
 
-            destinatario.indIEDest = MelbeTro.Domain.Enuns.indIEDest.Nao_Contribuinte;
+            destinatario.indIEDest = MelbeTro.Domain.Enuns.indIEDest.NaoContribuinte;
 
             if (configNfe.lcn_ambienteemissao == 2) {
                 destinatario.xNome = "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL";

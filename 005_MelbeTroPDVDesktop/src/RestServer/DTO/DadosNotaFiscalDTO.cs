@@ -1,4 +1,3 @@
-using MelbeTro.PDV.Desktop.Models;
 using System;
 
 namespace MelbeTro.PDV.Desktop.RestServer.DTO

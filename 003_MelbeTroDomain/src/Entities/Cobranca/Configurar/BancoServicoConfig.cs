@@ -6,7 +6,6 @@ using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Entities.Cobranca.Enderecador;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.Enuns.Cobranca;
-using MelbeTro.Domain.Entities.Cobranca.Remessa;
 using MelbeTro.Domain.Services;
 
 namespace MelbeTro.Domain.Entities.Cobranca.Configurar {
@@ -195,7 +194,7 @@ namespace MelbeTro.Domain.Entities.Cobranca.Configurar {
             // Setting a non-empty serial clears Arquivo, so only one of the two is ever populated.
             set {
                 if (!String.IsNullOrEmpty(value) && TipoCertificado == TipoCertificado.A1Arquivo)
-                    throw new Exception($"Para {this.TipoCertificado.Descricao()} o {Utils.ObterPropriedadeInfo<CertificadoConfig, String>(this, c => c.Serial).Name} não deve ser informado.");
+                    throw new Exception($"Para {this.TipoCertificado.retornaDescricao()} o {Utils.ObterPropriedadeInfo<CertificadoConfig, String>(this, c => c.Serial).Name} não deve ser informado.");
 
                 if (value == _serial)
                     return;
@@ -226,7 +225,7 @@ namespace MelbeTro.Domain.Entities.Cobranca.Configurar {
             // A non-empty path is accepted only for A1Arquivo. Setting it clears Serial.
             set {
                 if (!String.IsNullOrEmpty(value) && TipoCertificado != TipoCertificado.A1Arquivo)
-                    throw new Exception($"Para {this.TipoCertificado.Descricao()} o {Utils.ObterPropriedadeInfo<CertificadoConfig, String>(this, c => c.Arquivo).Name} não deve ser informado!");
+                    throw new Exception($"Para {this.TipoCertificado.retornaDescricao()} o {Utils.ObterPropriedadeInfo<CertificadoConfig, String>(this, c => c.Arquivo).Name} não deve ser informado!");
 
                 if (value == _arquivo)
                     return;
@@ -243,7 +242,7 @@ namespace MelbeTro.Domain.Entities.Cobranca.Configurar {
             // A non-empty password is rejected for A1Automatico.
             set {
                 if (!String.IsNullOrEmpty(value) && TipoCertificado == TipoCertificado.A1Automatico)
-                    throw new Exception($"Para {this.TipoCertificado.Descricao()} o {Utils.ObterPropriedadeInfo<CertificadoConfig, String>(this, c => c.Senha).Name} não deve ser informada!");
+                    throw new Exception($"Para {this.TipoCertificado.retornaDescricao()} o {Utils.ObterPropriedadeInfo<CertificadoConfig, String>(this, c => c.Senha).Name} não deve ser informada!");
 
                 if (value == _senha)
                     return;

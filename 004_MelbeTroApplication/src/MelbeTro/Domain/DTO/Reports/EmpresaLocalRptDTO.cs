@@ -1,4 +1,3 @@
-using MelbeTro.Domain.DTO.Validations;
 
 namespace MelbeTro.Domain.DTO.Reports
 {

@@ -1,0 +1,13 @@
+using MelbeTro.Data.Context;
+using MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Data.Repositories
+{
+    public class BairroRepository : RepositoryBase<Bairro>
+    {
+        public BairroRepository(MelbeTroContext bancoDados) : base(bancoDados)
+        {
+
+        }
+    }
+}

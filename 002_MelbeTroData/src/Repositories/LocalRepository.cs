@@ -1,0 +1,13 @@
+using MelbeTro.Data.Context;
+using MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Data.Repositories
+{
+    public class LocalRepository : RepositoryBase<Local>
+    {
+        public LocalRepository(MelbeTroContext bancoDados) : base(bancoDados)
+        {
+
+        }
+    }
+}

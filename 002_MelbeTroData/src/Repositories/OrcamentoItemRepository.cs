@@ -1,0 +1,13 @@
+using MelbeTro.Data.Context;
+using MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Data.Repositories
+{
+    public class OrcamentoItemRepository : RepositoryBase<OrcamentoItem>
+    {
+        public OrcamentoItemRepository(MelbeTroContext bancoDados) : base(bancoDados)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using MelbeTro.Data.Context;
+using MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Data.Repositories
+{
+    public class PedidoHistoricoRepository : RepositoryBase<PedidoHistorico>
+    {
+        public PedidoHistoricoRepository(MelbeTroContext bancoDados) : base(bancoDados)
+        {
+
+        }
+    }
+}

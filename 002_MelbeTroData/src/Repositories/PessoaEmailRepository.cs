@@ -1,0 +1,13 @@
+using MelbeTro.Data.Context;
+using MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Data.Repositories
+{
+    public class PessoaEmailRepository : RepositoryBase<PessoaEmail>
+    {
+        public PessoaEmailRepository(MelbeTroContext bancoDados) : base(bancoDados)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,52 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+
+namespace MelbeTro.Domain.Enuns
+{
+    /// <summary>
+    /// Tipo de pagamento da forma de pagamento (fpg_tipopagamento) e do grupo detPag da NF-e.
+    /// </summary>
+    public enum FormaPagamento
+    {
+        [XmlEnum("01"), Description("Dinheiro")]
+        Dinheiro = 1,
+        [XmlEnum("02"), Description("Cheque")]
+        Cheque = 2,
+        [Description("Cartão")]
+        Cartao = 3,
+        [XmlEnum("99"), Description("Outros")]
+        Outros = 4,
+        [XmlEnum("03"), Description("Cartão de crédito")]
+        CartaoCredito = 5,
+        [Description("Pagar.me")]
+        PagarMe = 6,
+        [Description("Mundipagg")]
+        Mundipagg = 7,
+        [Description("Antecipação")]
+        FormaPagamentoAntecipacao = 8,
+        [Description("PagSeguro")]
+        PagSeguro = 9,
+        [XmlEnum("11"), Description("Vale refeição")]
+        Vr = 10,
+        [XmlEnum("10"), Description("Ticket")]
+        Ticket = 11,
+        [Description("Alelo")]
+        Alelo = 12,
+        [Description("Carteira digital")]
+        CarteiraDigital = 13,
+        [XmlEnum("15"), Description("Boleto bancário")]
+        BoletoBancario = 14,
+        [Description("Cashless")]
+        Cashless = 15,
+        [XmlEnum("04"), Description("Cartão de débito")]
+        CartaoDebito = 16,
+        [XmlEnum("05"), Description("Crédito loja")]
+        CreditoLoja = 18,
+        [XmlEnum("14"), Description("Duplicata mercantil")]
+        DuplicataMercantil = 20,
+        [XmlEnum("17"), Description("PIX")]
+        Pix = 17,
+        [XmlEnum("90"), Description("Sem pagamento")]
+        SemPagamento = 90
+    }
+}

@@ -1,0 +1,15 @@
+using System.ComponentModel;
+using System.Xml.Serialization;
+
+namespace MelbeTro.Domain.Enuns
+{
+    public enum PadraoArquivoRemessa
+    {
+        [Description("CNAB 240")]
+        CNAB_240 = 1,
+        [Description("CNAB 400")]
+        CNAB_400 = 2,
+        [Description("CRB 643")]
+        CRB_643 = 3
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelbeTro.Domain.Interfaces.Application
+{
+    public interface IVendaCondicionalItemAppService
+    {
+        bool Excluir(long codigoVenda);
+    }
+}

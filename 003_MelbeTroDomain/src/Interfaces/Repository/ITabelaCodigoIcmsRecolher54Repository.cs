@@ -1,0 +1,9 @@
+using MelbeTro.Domain.Entities.SPED.SpedFiscal;
+using MelbeTro.Domain.Interfaces.Repositories;
+
+namespace MelbeTro.Domain.Interfaces.Repository
+{
+    public interface ITabelaCodigoIcmsRecolher54Repository : IRepositoryBase<TabelaCodigoIcmsRecolher54>
+    {
+    }
+}

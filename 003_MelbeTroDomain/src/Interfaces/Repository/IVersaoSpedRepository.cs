@@ -1,0 +1,9 @@
+using MelbeTro.Domain.Entities;
+using MelbeTro.Domain.Interfaces.Repositories;
+
+namespace MelbeTro.Domain.Interfaces.Repository
+{
+    public interface IVersaoSpedRepository : IRepositoryBase<VersaoSped>
+    {
+    }
+}

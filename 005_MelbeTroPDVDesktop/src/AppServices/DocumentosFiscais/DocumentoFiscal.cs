@@ -1,0 +1,217 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MelbeTro.Data.Local;
+using MelbeTro.Data.Local.Entidades;
+using MelbeTro.Data.Local.Repositorios;
+using MelbeTro.Domain.Entities.NFe;
+using MelbeTro.Domain.Entities.NFe.Informacoes;
+using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe;
+using MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao;
+using MelbeTro.Domain.Entities.NFe.Informacoes.Pagamento;
+using MelbeTro.Domain.Entities.NFe.Informacoes.Total;
+using MelbeTro.Domain.Entities.NFe.Informacoes.Transporte;
+using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
+using MelbeTro.Domain.Enuns;
+using MelbeTro.Helpers;
+using MelbeTro.PDV.Desktop.DTO;
+
+namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
+{
+    /// <summary>
+    /// O documento fiscal da venda em curso (NFC-e, NF-e ou DAV-LS): a nota sendo montada item a item, os dados
+    /// deste PDV e a gravação da nota emitida no banco local. Cada tipo de documento implementa as operações.
+    /// </summary>
+    public partial class DocumentoFiscal
+    {
+        protected NFe _nfe;
+        protected infNFe _infNFe;
+        protected ide _ide;
+        protected det _det;
+        protected prod _prod;
+        protected ICMSTot _icmsTot;
+        protected ISSQNtot _issqnTot;
+        protected retTrib _retTrib;
+        protected transp _transp;
+        protected infNFeSupl _infNFeSupl;
+        protected retEnviNFe _enviNFe;
+        protected TributacaoPisCofins _pisCofins;
+        protected CfopCupomFiscal _cfopCupom;
+        protected VersaoServico _versaoServico = VersaoServico.ve400;
+        protected IntegraPagto _integraPagto;
+        protected bool _usaTEF;
+        protected decimal valorTroco;
+        protected Pdv pdv;
+        protected SerieFiscal serie;
+        protected TefAppService tefAppService;
+        protected PdvAppService pdvAppService = new PdvAppService();
+        protected IQueryable<Pdv> pdvLista;
+        protected LocaisEmpresa local;
+        protected Empresa empresa;
+        protected LocalConfigNFe configNfe;
+
+        protected RepositorioBase<SerieFiscal> _repositorioSerie = new RepositorioBase<SerieFiscal>(new BancoDados());
+        protected RepositorioBase<CfopCupomFiscal> _repositorioCfopCupomFiscal = new RepositorioBase<CfopCupomFiscal>(new BancoDados());
+        protected RepositorioBase<Produto> _repositorioProduto = new RepositorioBase<Produto>(new BancoDados());
+        protected RepositorioBase<Cliente> _repositorioCliente = new RepositorioBase<Cliente>(new BancoDados());
+        protected RepositorioBase<IcmsOrigemDestino> _repositorioIcms = new RepositorioBase<IcmsOrigemDestino>(new BancoDados());
+        protected RepositorioBase<TributacaoPisCofins> _repositorioPisCofins = new RepositorioBase<TributacaoPisCofins>(new BancoDados());
+        protected RepositorioBase<CestNcm> _repositorioCestNcm = new RepositorioBase<CestNcm>(new BancoDados());
+        protected RepositorioBase<Pdv> _pdvRepositoy = new RepositorioBase<Pdv>(new BancoDados());
+        protected RepositorioBase<LocaisEmpresa> _localRepository = new RepositorioBase<LocaisEmpresa>(new BancoDados());
+        protected RepositorioBase<Empresa> _empresaRepository = new RepositorioBase<Empresa>(new BancoDados());
+        protected RepositorioBase<LocalConfigNFe> _localConfigRepository = new RepositorioBase<LocalConfigNFe>(new BancoDados());
+
+        public DocumentoFiscal()
+        {
+            BuscarDadosPdv();
+            IniciaVenda(null, null);
+        }
+
+        protected void BuscarDadosPdv()
+        {
+            pdv = _pdvRepositoy.ListarTodos().FirstOrDefault();
+            if (pdv == null)
+                return;
+            serie = _repositorioSerie.Buscar(s => s.ser_id == pdv.ser_id);
+            local = _localRepository.BuscarPorId(pdv.loc_id);
+            empresa = _empresaRepository.BuscarPorId(pdv.emp_id);
+            configNfe = _localConfigRepository.Buscar(c => c.loc_id == pdv.loc_id);
+        }
+
+        /// <summary>
+        /// Começa uma venda nova: nota vazia, sem itens nem pagamentos, com o destinatário quando informado.
+        /// </summary>
+        protected void IniciaVenda(string cpfCnpj, string nomeCliente)
+        {
+            _ide = new ide();
+            _icmsTot = new ICMSTot();
+            _issqnTot = null;
+            _retTrib = null;
+            _transp = new transp();
+            _infNFeSupl = null;
+            _enviNFe = null;
+            _integraPagto = null;
+            _usaTEF = false;
+            valorTroco = 0;
+            _infNFe = new infNFe
+            {
+                ide = _ide,
+                det = new List<det>(),
+                total = new total { ICMSTot = _icmsTot },
+                transp = _transp,
+                pag = new pag { detPag = new List<detPag>() }
+            };
+
+            var documento = TextoHelper.RetornaNumeros(cpfCnpj);
+            if (!string.IsNullOrEmpty(documento))
+                _infNFe.dest = new Domain.Entities.NFe.Informacoes.Destinatario.dest(_versaoServico)
+                {
+                    CPF = documento.Length == 11 ? documento : null,
+                    CNPJ = documento.Length == 14 ? documento : null,
+                    xNome = nomeCliente
+                };
+
+            _nfe = new NFe { infNFe = _infNFe };
+        }
+
+        /// <summary>
+        /// Grava no banco local a nota emitida (ou em contingência), os seus itens e as formas de pagamento.
+        /// </summary>
+        protected RetornoGravarNotaFiscalDTO GravaNotaBancoLocal(NFe nfe, retEnviNFe retorno, List<dynamic> formasPagamento, int? vendedorId,
+            bool contingencia, decimal troco, bool emitirDocFiscal, int? idCliente, string nomeCliente)
+        {
+            var ide = nfe.infNFe.ide;
+            var protocolo = retorno?.protNFe?.FirstOrDefault()?.infProt;
+            var cliente = idCliente.HasValue ? _repositorioCliente.BuscarPorId(idCliente) : null;
+            var vendedor = vendedorId.HasValue ? new RepositorioBase<Vendedor>(new BancoDados()).Buscar(v => v.ven_id == vendedorId) : null;
+            var dest = nfe.infNFe.dest;
+
+            var notaFiscal = new NotaFiscal(cliente?.Id, cliente?.pes_id, vendedor?.ven_id, serie?.ser_id, ide.nNF, (int)ide.tpAmb,
+                contingencia ? 5 : 1, Convert.ToDateTime(ide.dhEmi), DateTime.Now, 1, null, DFeHelper.ExtrairChaveAcesso(nfe.infNFe.Id), 1, contingencia ? 9 : 1,
+                dest?.CPF ?? dest?.CNPJ, dest?.idEstrangeiro, dest?.xNome ?? nomeCliente, dest?.enderDest?.xLgr, dest?.enderDest?.nro, dest?.enderDest?.xBairro,
+                null, dest?.enderDest?.xMun, dest?.enderDest?.UF.ToString(), dest?.enderDest?.CEP, null, 9, null, nfe.infNFe.infAdic?.infCpl,
+                ((int)ide.mod).ToString(), 1, protocolo?.nProt, 0, nfe.infNFe.total.ICMSTot.vNF, emitirDocFiscal, protocolo?.cStat, protocolo?.xMotivo);
+
+            notaFiscal = new RepositorioBase<NotaFiscal>(new BancoDados()).Incluir(notaFiscal);
+
+            var repositorioItem = new RepositorioBase<NotaFiscalItem>(new BancoDados());
+            foreach (var item in nfe.infNFe.det)
+            {
+                repositorioItem.Incluir(new NotaFiscalItem
+                {
+                    NotaFiscalId = (long)notaFiscal.Id,
+                    pro_id = item.prod.pro_id,
+                    prg_id = item.prod.ProdutoGradeId,
+                    nfi_numeroitem = item.nItem,
+                    nfi_ean = item.prod.cEAN,
+                    nfi_ncm = item.prod.NCM,
+                    nfi_cfop = item.prod.CFOP.ToString(),
+                    nfi_unidademedida = item.prod.uCom,
+                    nfi_qtde = item.prod.qCom,
+                    nfi_valorunitario = item.prod.vUnCom,
+                    nfi_valordesconto = item.prod.vDesc,
+                    nfi_compoevalornota = true,
+                    nfi_informacaoadicional = item.infAdProd
+                });
+            }
+
+            new NotaFiscalFormaPgtoAppService().Incluir((int)notaFiscal.Id, formasPagamento);
+
+            if (ide.serie == serie?.ser_numero && serie != null)
+            {
+                serie.ser_ultimonumemitido = ide.nNF;
+                _repositorioSerie.Editar(serie);
+            }
+
+            return new RetornoGravarNotaFiscalDTO(true, notaFiscal.Id);
+        }
+
+        public virtual string FinalizaVenda(bool emitirDocFiscal, dynamic dadosFormaPagamento, string cpfCnpj = null, string nomeCliente = null, int? vendedorId = null, string idEstrangeiro = null, int? idCliente = null, string observacao = null, bool nfeContingenciaAPI = false, string emailEnvioNota = null, bool? ignorarDadosClienteDfe = null, dynamic dadosCliente = null, bool emitirNfeTipo2 = false)
+        {
+            throw NaoSuportado();
+        }
+
+        public virtual string CancelarVenda(string chave, string protocolo, string justificativa) { throw NaoSuportado(); }
+        public virtual string ReenviarNfce(string chave) { throw NaoSuportado(); }
+        public virtual string FinalizaDevolucao(int idNotaFiscal, string chaveReferenciada) { throw NaoSuportado(); }
+        public virtual ResultadoOperacao AdicionaItem(Dictionary<string, object> dadosItem) { throw NaoSuportado(); }
+        public virtual bool EditarItem(int numeroItem, Dictionary<string, object> dadosItem) { throw NaoSuportado(); }
+        public virtual bool RemoverItem(int indiceItem) { throw NaoSuportado(); }
+        public virtual bool RemoverItens() { throw NaoSuportado(); }
+        public virtual bool AplicaDescontoVenda(string desconto) { throw NaoSuportado(); }
+        public virtual bool AplicarFormaPagamentoDTO(DadosFormaPagamentoDTO dadosFormaPagamento) { throw NaoSuportado(); }
+        public virtual bool AplicarFormaPagamento(string dadosFormaPagamento) { throw NaoSuportado(); }
+        public virtual bool RemoverFormaPagamento(int indicePagamento) { throw NaoSuportado(); }
+        public virtual bool AlteraValorPagamento(object novoValorPagamento, int indicePagamento) { throw NaoSuportado(); }
+        public virtual bool TipoDocFiscal(TipoDocumentoFiscal documento) { return false; }
+        public virtual int QuantidadeItensCupom() { return _infNFe.det.Count; }
+        public virtual int QuantidadeFormasPagamentoCupom() { return _infNFe.pag.detPag.Count; }
+        public virtual bool CancelarEmissaoCupom() { IniciaVenda(null, null); return true; }
+        public virtual string EnviarTransformarNFCeComoDavLS(string chave) { throw NaoSuportado(); }
+        public virtual void EnviarNfceEmContingencia(string chave) { throw NaoSuportado(); }
+
+        private NotSupportedException NaoSuportado()
+        {
+            return new NotSupportedException("Operação não disponível para o documento fiscal " + GetType().Name + ".");
+        }
+    }
+
+    /// <summary>
+    /// Escolhe o documento fiscal pelo tipo (NFC-e ou ECF) e atende por ele.
+    /// </summary>
+    public class EmitirDocumentoFiscal
+    {
+        private readonly DocumentoFiscal _documento;
+
+        public EmitirDocumentoFiscal(TipoDocumentoFiscal tipo)
+        {
+            _documento = tipo == TipoDocumentoFiscal.ECF ? (DocumentoFiscal)new DocumentoFiscalECF() : new DocumentoFiscalNfce();
+        }
+
+        public void EnviarNfceEmContingencia(string chave)
+        {
+            _documento.EnviarNfceEmContingencia(chave);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelbeTro.Data.Local.Entidades
+{
+    public enum ItemFinanceiro
+    {
+        PagamentoCrediario = 1,
+        ValePresente = 2
+    }
+}

@@ -1,0 +1,7 @@
+namespace MelbeTro.Data.Local.Entidades
+{
+    public enum OperacaoMovimento
+    {
+        Despesa = 5
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using SQLite;
+
+namespace MelbeTro.Data.Local.Entidades
+{
+    [Table("ServicosLc116")]
+    public class ServicosLc116
+    {
+        [PrimaryKey, AutoIncrement]
+        public int? Id { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace MelbeTro.Data.Local.Enum
+{
+    public enum TipoPagamentoOrcamento
+    {
+        ipVista = 0,
+        ipPrazo = 1
+    }
+}

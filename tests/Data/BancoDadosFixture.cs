@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.Reflection;
+using MelbeTro.Data.Context;
+using MongoServer;
+using Xunit;
+
+namespace MelbeTro.Tests.Data
+{
+    /// <summary>
+    /// Shared by every test that reaches the databases: a fresh PostgreSQL database (the one App.config's
+    /// BancoDadosMelbeTro names) created from MelbeTroContext's model, and the MongoDB stand-in on a free loopback
+    /// port with the MongoDbConexao setting pointed at it. Use it with [Collection("BancoDados")]; the tests of that
+    /// collection run one at a time.
+    /// </summary>
+    public class BancoDadosFixture : IDisposable
+    {
+        public ServidorMongo Mongo { get; private set; }
+
+        public BancoDadosFixture()
+        {
+            using (var contexto = new MelbeTroContext())
+            {
+                if (contexto.Database.Exists())
+                    contexto.Database.Delete();
+                contexto.Database.Create();
+            }
+
+            Mongo = new ServidorMongo();
+            var configuracoes = ConfigurationManager.AppSettings;
+            typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(configuracoes, false);
+            configuracoes["MongoDbConexao"] = Mongo.Endereco;
+        }
+
+        public void Dispose()
+        {
+            Mongo.Dispose();
+            using (var contexto = new MelbeTroContext())
+                contexto.Database.Delete();
+        }
+    }
+
+    [CollectionDefinition("BancoDados")]
+    public class BancoDadosColecao : ICollectionFixture<BancoDadosFixture>
+    {
+    }
+}

@@ -1,0 +1,60 @@
+using System;
+using System.IO;
+using MelbeTro.Data.Local;
+using MelbeTro.Data.Local.Entidades;
+using MelbeTro.Data.Local.Enum;
+using MelbeTro.Data.Local.Repositorios;
+using MelbeTro.PDV.Desktop;
+using MelbeTro.PDV.Desktop.AppServices;
+using MelbeTro.PDV.Desktop.DTO;
+using Xunit;
+
+namespace MelbeTro.Tests.PDV
+{
+    /// <summary>
+    /// O saldo do caixa: abertura, sangria e suprimento contam; movimento estornado e saída de cancelamento não.
+    /// </summary>
+    [Collection("BancoDadosLocal")]
+    public class CaixaTests : IDisposable
+    {
+        private readonly string _arquivo = Path.Combine(Path.GetTempPath(), "melbetro-caixa-" + Guid.NewGuid().ToString("N") + ".db");
+        private readonly string _arquivoAnterior = BancoDados.CaminhoArquivo;
+
+        public CaixaTests()
+        {
+            BancoDados.CaminhoArquivo = _arquivo;
+            new RepositorioBase<Pdv>(new BancoDados()).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 });
+            Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
+        }
+
+        public void Dispose()
+        {
+            Program.DadosLogin = null;
+            BancoDados.CaminhoArquivo = _arquivoAnterior;
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            File.Delete(_arquivo);
+        }
+
+        [Fact]
+        public void SaldoDepoisDeAberturaSangriaESuprimento()
+        {
+            var controleCaixa = new ControleCaixaAppService();
+            var idCaixa = controleCaixa.AbrirCaixa(100m);
+            Assert.Equal(idCaixa, controleCaixa.ListaControleCaixaAberto());
+
+            var movimentos = new RepositorioBase<MovimentoCaixa>(new BancoDados());
+            Func<TipoMovimentoCaixa, OperacaoMovimentoCaixa, decimal, bool, MovimentoCaixa> movimento = (tipo, operacao, valor, estornado) =>
+                movimentos.Incluir(new MovimentoCaixa(7, idCaixa, tipo, operacao, valor, null, null, DateTime.Now, null, null, 1, null, estornado));
+            movimento(TipoMovimentoCaixa.SANGRIA, OperacaoMovimentoCaixa.SaidaDespesa, 30m, false);
+            movimento(TipoMovimentoCaixa.SUPRIMENTO, OperacaoMovimentoCaixa.EntradaAvulsa, 20m, false);
+            movimento(TipoMovimentoCaixa.Entrada, OperacaoMovimentoCaixa.Venda, 50m, true);
+            movimento(TipoMovimentoCaixa.Saida, OperacaoMovimentoCaixa.Cancelamento, 40m, false);
+
+            Assert.Equal(90m, new MovimentoCaixaAppService().SaldoCaixa());
+
+            Assert.True(controleCaixa.FecharCaixa());
+            Assert.Equal(0, controleCaixa.ListaControleCaixaAberto());
+        }
+    }
+}

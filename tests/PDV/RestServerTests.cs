@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using MelbeTro.Data.Local;
+using MelbeTro.Data.Local.Entidades;
+using MelbeTro.Data.Local.Repositorios;
+using MelbeTro.Helpers;
+using MelbeTro.PDV.Desktop.AppServices;
+using MelbeTro.PDV.Desktop.RestServer;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace MelbeTro.Tests.PDV
+{
+    /// <summary>
+    /// As rotas REST do PDV pelo servidor que o Program sobe (Grapevine), sobre um banco local com poucas linhas.
+    /// </summary>
+    [Collection("BancoDadosLocal")]
+    public class RestServerTests : IDisposable
+    {
+        private readonly string _arquivo = Path.Combine(Path.GetTempPath(), "melbetro-pdv-" + Guid.NewGuid().ToString("N") + ".db");
+        private readonly string _arquivoAnterior = BancoDados.CaminhoArquivo;
+        private readonly Grapevine.Server.RestServer _servidor;
+        private readonly HttpClient _http = new HttpClient();
+
+        public RestServerTests()
+        {
+            BancoDados.CaminhoArquivo = _arquivo;
+            var bd = new BancoDados();
+            new RepositorioBase<Usuario>(bd).Incluir(new Usuario { usu_id = 7, usu_nome = "MARIA", usu_email = "maria@loja.com", usu_senha = CriptografiaHelper.Sha1("segredo"), usu_ativo = true });
+            new RepositorioBase<Vendedor>(bd).Incluir(new Vendedor { ven_id = 3, usu_id = 7, ven_nome = "MARIA", ven_ativo = true });
+            new RepositorioBase<Cliente>(bd).Incluir(new Cliente { pes_nome = "ANA SOUZA", pef_cpf = "52998224725", pes_fisicajuridica = 1 });
+            new RepositorioBase<Produto>(bd).Incluir(new Produto { pro_id = 10, pro_codigo = 10, pro_descricao = "CAMISETA", pro_ean = "7890000000017", pro_ativo = true });
+            new RepositorioBase<ListaPreco>(bd).Incluir(new ListaPreco { ltp_id = 1, ltp_nome = "VAREJO", ltp_principal = true });
+            new RepositorioBase<ListaPrecoItem>(bd).Incluir(new ListaPrecoItem { lpi_id = 1, ltp_id = 1, pro_id = 10, lpi_valorvenda = 59.90m });
+            new RepositorioBase<FormaPagamento>(bd).Incluir(new FormaPagamento { fpg_id = 1, fpg_descricao = "DINHEIRO", fpg_ativo = true, fpg_tipopagamento = 1 });
+            new RepositorioBase<FormaPagamento>(bd).Incluir(new FormaPagamento { fpg_id = 5, fpg_descricao = "CREDIARIO", fpg_ativo = true, fpg_tipopagamento = 5 });
+
+            var porta = PortaLivre();
+            GC.KeepAlive(typeof(UsuarioResource));
+            _servidor = new Grapevine.Server.RestServer { Host = "localhost", Port = porta.ToString() };
+            _servidor.Start();
+            _http.BaseAddress = new Uri("http://localhost:" + porta + "/");
+        }
+
+        public void Dispose()
+        {
+            _servidor.Stop();
+            _http.Dispose();
+            BancoDados.CaminhoArquivo = _arquivoAnterior;
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            File.Delete(_arquivo);
+        }
+
+        private static int PortaLivre()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            var porta = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return porta;
+        }
+
+        /// <summary>O cabeçalho que o aplicativo de pré-venda manda: base64 do inverso de "base64(email)|base64(senha)".</summary>
+        private static string Autorizacao(string email, string senha)
+        {
+            Func<string, string> b64 = s => Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
+            var token = b64(email) + "|" + b64(senha);
+            var letras = token.ToCharArray();
+            Array.Reverse(letras);
+            return b64(new string(letras));
+        }
+
+        private HttpResponseMessage Enviar(HttpMethod metodo, string rota, string autorizacao, string corpo = null)
+        {
+            var requisicao = new HttpRequestMessage(metodo, rota);
+            if (autorizacao != null)
+                requisicao.Headers.TryAddWithoutValidation("Authorization", autorizacao);
+            if (corpo != null)
+                requisicao.Content = new StringContent(corpo, Encoding.UTF8, "application/json");
+            return _http.SendAsync(requisicao).Result;
+        }
+
+        [Fact]
+        public void LoginDepoisProdutosFormasDePagamentoEPreVenda()
+        {
+            var auth = Autorizacao("maria@loja.com", "segredo");
+
+            var login = Enviar(HttpMethod.Get, "login", auth);
+            Assert.Equal(HttpStatusCode.OK, login.StatusCode);
+            Assert.Equal(7, (long)JObject.Parse(login.Content.ReadAsStringAsync().Result)["usu_id"]);
+
+            var produtos = JArray.Parse(Enviar(HttpMethod.Get, "produtos?filtro=CAMISETA&nroRegistros=10&pagina=1", auth).Content.ReadAsStringAsync().Result);
+            Assert.Equal(59.90m, (decimal)Assert.Single(produtos)["valorvenda"]);
+
+            var formas = JArray.Parse(Enviar(HttpMethod.Get, "formapagamento?clienteinformado=false", auth).Content.ReadAsStringAsync().Result);
+            Assert.Equal("DINHEIRO", (string)Assert.Single(formas)["fpg_descricao"]);
+
+            var preVenda = @"{ usuario: { usu_id: 7, usu_nome: 'MARIA' }, data: '2026-12-10T12:00:00Z', formaPagamento: { fpg_id: 1, fpg_descricao: 'DINHEIRO' },
+                               condicaoPagamento: {}, cliente: { pes_nome: 'ANA SOUZA', pef_cpf: '52998224725' }, valorDesconto: 0, valorTotal: 119.80, numeroPreVenda: 'PV-1',
+                               itens: [ { pro_id: 10, quantidade: 2, valorvenda: 59.90, valordesconto: 0, pro_descricao: 'CAMISETA', ean: '7890000000017' } ] }";
+            var postado = Enviar(HttpMethod.Post, "prevenda", auth, preVenda);
+            Assert.Equal(HttpStatusCode.OK, postado.StatusCode);
+
+            var lista = JArray.Parse(new PreVendaAppService().ListarTodos("PV-1", null));
+            var lida = Assert.Single(lista);
+            Assert.Equal("ANA SOUZA", (string)lida["cli_nome"]);
+            Assert.Equal(119.80m, (decimal)lida["pre_valor"]);
+            Assert.Equal(1, (int)lida["quantidadeItens"]);
+        }
+
+        [Fact]
+        public void SenhaErradaNaoEntra()
+        {
+            var errada = Autorizacao("maria@loja.com", "outra");
+
+            Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "login", errada).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "formapagamento?clienteinformado=false", errada).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "produtos?nroRegistros=10&pagina=1", null).StatusCode);
+        }
+    }
+}
