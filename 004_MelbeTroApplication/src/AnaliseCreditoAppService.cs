@@ -14,6 +14,7 @@ using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repositories;
 using MelbeTro.Domain.Services;
 using MelbeTro.Helpers;
+using ParametrosEmpresa = MelbeTro.Domain.Entities.ParametrosEmpresa;
 
 namespace MelbeTro.Application
 {

@@ -11,6 +11,8 @@ using iTextSharp.text.pdf;
 using System.IO;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Enuns;
+using FormaPagamento = MelbeTro.Domain.Entities.FormaPagamento;
+using Cep = MelbeTro.Domain.Entities.Cep;
 
 namespace MelbeTro.Application
 {
@@ -914,7 +916,7 @@ namespace MelbeTro.Application
                 pessoa = repPessoa.BuscarPorId(valePresente.pes_id.Value);
 
             MemoryStream ms = new MemoryStream();
-            DocumentoPdf = new Document(iTextSharp.text.PageSize.PENGUIN_SMALL_PAPERBACK);
+            DocumentoPdf = new Document(iTextSharp.text.PageSize.PenguinSmallPaperback);
             DocumentoPdf.SetMargins(20f, 20f, 20f, 20f);
             DocumentoPdf.AddCreationDate();
             PdfWriter writer = PdfWriter.GetInstance(DocumentoPdf, ms);
@@ -924,7 +926,7 @@ namespace MelbeTro.Application
             table.DefaultCell.FixedHeight = 80; ;
             table.DefaultCell.Border = 0;
             table.HorizontalAlignment = 0;
-            table.PaddingTop = 0f;
+            table.SpacingBefore = 0f;
             float[] widths = new float[] { 80f };
             table.SetWidths(widths);
             table.WidthPercentage = 80;
@@ -1105,7 +1107,7 @@ namespace MelbeTro.Application
                     pessoa = repPessoa.BuscarPorId(dadosAntecipacao.pes_id.Value);
                 }
 
-                DocumentoPdf = new Document(iTextSharp.text.PageSize.PENGUIN_SMALL_PAPERBACK);
+                DocumentoPdf = new Document(iTextSharp.text.PageSize.PenguinSmallPaperback);
                 DocumentoPdf.SetMargins(9f, 20f, 20f, 25f);
                 DocumentoPdf.AddCreationDate();
                 PdfWriter writer = PdfWriter.GetInstance(DocumentoPdf, ms);
@@ -1122,7 +1124,7 @@ namespace MelbeTro.Application
                 float newHeight;
                 Paragraph paragrafo1 = new Paragraph("-------------------------------------------------");
                 paragrafo1.Alignment = 1;
-                paragrafo1.PaddingTop = 0f;
+                paragrafo1.SpacingBefore = 0f;
                 paragrafo1.SetLeading(5f, 0f);
 
                 if (dadosEmpresa.emp_logo != null && dadosEmpresa.emp_logo.Length > 0)

@@ -24,7 +24,7 @@ namespace MelbeTro.Application
         /// Inserts and commits immediately, so the returned entity has been saved before the caller
         /// sees it.
         /// </summary>
-        public Bairro Incluir(string nomeBairro, bool bairroAtivo)
+        public Bairro Incluir(string nomeBairro, bool bairroAtivo = true)
         {
             BairroRepository repositorio = new BairroRepository(_contexto);
             var novoBairro = new Bairro(nomeBairro, bairroAtivo);

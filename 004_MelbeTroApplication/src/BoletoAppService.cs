@@ -17,6 +17,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Security.Policy;
 using System.Text;
+using Endereco = BoletoNet.Endereco;
 using Boleto = BoletoNet.Boleto;
 using Context = MelbeTro.Data.Context;
 
@@ -100,7 +101,7 @@ namespace MelbeTro.Application
 
             foreach (var formaPagamento in dadosNota.NotasFiscaisFormasPgtos)
             {
-                var formaPagamentoBoleto = formaPagamentoRep.Buscar(fpg => fpg.fpg_id == formaPagamento.fpg_id && fpg.fpg_tipopagamento == (int)TipoFormaPgto.Boleto);
+                var formaPagamentoBoleto = formaPagamentoRep.Buscar(fpg => fpg.fpg_id == formaPagamento.fpg_id && fpg.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.BoletoBancario);
                 if (formaPagamentoBoleto != null)
                 {
                     codigoFormaPgto = formaPagamentoBoleto.fpg_id;
@@ -387,12 +388,12 @@ namespace MelbeTro.Application
 
                 var tpe_id = "F";
 
-                if (pessoa.pes_fisicajuridica == (int)TipoPessoa.Juridica)
+                if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Juridica)
                 {
                     tpe_id = "J";
                 }
 
-                else if (pessoa.pes_fisicajuridica == (int)TipoPessoa.Estrangeiro)
+                else if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Estrangeiro)
                 {
                     tpe_id = "E";
                 }
@@ -772,7 +773,7 @@ namespace MelbeTro.Application
             long codigoFormaPgto = 0;
             foreach (var formaPagamentoNota in notaFiscal.NotasFiscaisFormasPgtos)
             {
-                var formaPagamentoBoleto = formaPagamentoRep.Buscar(fpg => fpg.fpg_id == formaPagamentoNota.fpg_id && fpg.fpg_tipopagamento == (int)TipoFormaPgto.Boleto);
+                var formaPagamentoBoleto = formaPagamentoRep.Buscar(fpg => fpg.fpg_id == formaPagamentoNota.fpg_id && fpg.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.BoletoBancario);
                 if (formaPagamentoBoleto != null)
                 {
                     codigoFormaPgto = formaPagamentoBoleto.fpg_id;

@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using MovimentoContaCorrente = MelbeTro.Domain.Entities.MovimentoContaCorrente;
 using Cheque = MelbeTro.Domain.Entities.Cheque;
 
 namespace MelbeTro.Application

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
+using Cep = MelbeTro.Domain.Entities.Cep;
 
 namespace MelbeTro.Application {
     public class CidadeAppService : ICidadeAppService {

@@ -18,6 +18,7 @@ using MelbeTro.Domain.ValueObjects;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Text.RegularExpressions;
+using AnaliseCredito = MelbeTro.Domain.Entities.AnaliseCredito;
 using PessoaEnderecoDTO = MelbeTro.Domain.DTO.PessoaEnderecoDTO;
 
 namespace MelbeTro.Application

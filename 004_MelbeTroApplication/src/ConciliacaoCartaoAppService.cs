@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Domain.DTO.API;
+using MovimentoContaCorrente = MelbeTro.Domain.DTO.API.MovimentoContaCorrente;
 
 namespace MelbeTro.Application
 {

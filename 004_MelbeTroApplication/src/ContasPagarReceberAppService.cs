@@ -104,22 +104,22 @@ namespace MelbeTro.Application
                                     // installment taken can push the total past the form's value,
                                     // e.g. a form of 100 with installments of 60 and 60 settles
                                     // both (sum 120).
-                                    case (int)TipoFormaPagamento.Dinheiro:
+                                    case (int)Domain.Enuns.FormaPagamento.Dinheiro:
                                         txtTipoII = "(Dinheiro) Parcela Nº:" + contaC.cpr_numerodocumento + "/" + parcela.prc_numeroparcela.ToString();
                                         break;
-                                    case (int)TipoFormaPagamento.Cheque:
+                                    case (int)Domain.Enuns.FormaPagamento.Cheque:
                                         txtTipoII = "(Cheque) Parcela Nº:" + contaC.cpr_numerodocumento + "/" + parcela.prc_numeroparcela.ToString();
                                         break;
-                                    case (int)TipoFormaPagamento.CartaoCredito:
+                                    case (int)Domain.Enuns.FormaPagamento.CartaoCredito:
                                         txtTipoII = "(Cartão Crédito) Parcela Nº:" + contaC.cpr_numerodocumento + "/" + parcela.prc_numeroparcela.ToString();
                                         break;
-                                    case (int)TipoFormaPagamento.CartaoDebito:
+                                    case (int)Domain.Enuns.FormaPagamento.CartaoDebito:
                                         txtTipoII = "(Cartão Débito) Parcela Nº:" + contaC.cpr_numerodocumento + "/" + parcela.prc_numeroparcela.ToString();
                                         break;
-                                    case (int)TipoFormaPagamento.Deposito:
+                                    case (int)Domain.Enuns.FormaPagamento.Deposito:
                                         txtTipoII = "(Depósito) Parcela Nº:" + contaC.cpr_numerodocumento + "/" + parcela.prc_numeroparcela.ToString();
                                         break;
-                                    case (int)TipoFormaPagamento.Pix:
+                                    case (int)Domain.Enuns.FormaPagamento.Pix:
                                         txtTipoII = "(Pix) Parcela Nº:" + contaC.cpr_numerodocumento + "/" + parcela.prc_numeroparcela.ToString();
                                         break;
                                     default:
@@ -131,10 +131,10 @@ namespace MelbeTro.Application
                                 // bank-account movement here. Card forms are collected and handed
                                 // to the card-receipt service, and any other type gets no
                                 // movement.
-                                if (formaPgto.fpg_tipopagamento == (int)TipoFormaPagamento.Dinheiro ||
-                                  formaPgto.fpg_tipopagamento == (int)TipoFormaPagamento.Transferencia ||
-                                  formaPgto.fpg_tipopagamento == (int)TipoFormaPagamento.Pix ||
-                                  formaPgto.fpg_tipopagamento == (int)TipoFormaPagamento.Cheque)
+                                if (formaPgto.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.Dinheiro ||
+                                  formaPgto.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.Transferencia ||
+                                  formaPgto.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.Pix ||
+                                  formaPgto.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.Cheque)
                                 {
 
                                     // The account balance from the payment date onward is removed
@@ -166,8 +166,8 @@ namespace MelbeTro.Application
 
                                 }
                                 else if (
-                                         formaPgto.fpg_tipopagamento == (int)TipoFormaPagamento.CartaoCredito ||
-                                         formaPgto.fpg_tipopagamento == (int)TipoFormaPagamento.CartaoDebito)
+                                         formaPgto.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.CartaoCredito ||
+                                         formaPgto.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.CartaoDebito)
                                 {
 
                                     pq.valorPagoRecebido = valorPagoR;
@@ -189,7 +189,7 @@ namespace MelbeTro.Application
 
                         // Cheques sent with a cheque payment form are registered apart from the
                         // movements. A null cheque list is skipped.
-                        if (formaPgto.fpg_tipopagamento == (int)TipoFormaPagamento.Cheque)
+                        if (formaPgto.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.Cheque)
                         {
                             if (item.cheques != null)
                             {
@@ -203,8 +203,8 @@ namespace MelbeTro.Application
                         }
 
 
-                        if (formaPgto.fpg_tipopagamento == (int)TipoFormaPagamento.CartaoCredito ||
-                           formaPgto.fpg_tipopagamento == (int)TipoFormaPagamento.CartaoDebito)
+                        if (formaPgto.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.CartaoCredito ||
+                           formaPgto.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.CartaoDebito)
                         {
 
                             // Called once per card payment form, after its installments have been

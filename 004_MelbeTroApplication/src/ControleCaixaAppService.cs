@@ -353,7 +353,7 @@ namespace MelbeTro.Application
                     iTextSharp.text.pdf.PdfPTable tabelaMestre = new iTextSharp.text.pdf.PdfPTable(1);
                     tabelaMestre.DefaultCell.Border = iTextSharp.text.Rectangle.NO_BORDER;
                     tabelaMestre.HorizontalAlignment = 0;
-                    tabelaMestre.PaddingTop = 0;
+                    tabelaMestre.SpacingBefore = 0;
                     float[] widths = new float[] { 80f };
                     tabelaMestre.SetWidths(widths);
                     tabelaMestre.WidthPercentage = 35;
@@ -368,7 +368,7 @@ namespace MelbeTro.Application
                     var tabelaMestreDireita = new iTextSharp.text.pdf.PdfPTable(1);
                     tabelaMestreDireita.DefaultCell.Border = iTextSharp.text.Rectangle.NO_BORDER;
                     tabelaMestreDireita.HorizontalAlignment = 1;
-                    tabelaMestreDireita.PaddingTop = 0;
+                    tabelaMestreDireita.SpacingBefore = 0;
                     float[] widthsMestreDireita = new float[] { 80f };
                     tabelaMestreDireita.SetWidths(widthsMestreDireita);
                     tabelaMestreDireita.WidthPercentage = 35;

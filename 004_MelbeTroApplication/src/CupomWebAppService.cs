@@ -59,7 +59,7 @@ namespace MelbeTro.Application {
             PdfPTable tabela = new PdfPTable(1);
             tabela.DefaultCell.Border = 0;
             tabela.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
-            tabela.PaddingTop = 00;
+            tabela.SpacingBefore = 00;
             float[] larguraCelData = new float[] { 80f };
             tabela.SetWidths(larguraCelData);
             tabela.WidthPercentage = 35;
@@ -81,7 +81,7 @@ namespace MelbeTro.Application {
                 PdfPTable table = new PdfPTable(1);
                 table.DefaultCell.Border = 0;
                 table.HorizontalAlignment = PdfPCell.ALIGN_LEFT;
-                table.PaddingTop = 00;
+                table.SpacingBefore = 00;
                 float[] larguraCelData1 = new float[] { 80f };
                 table.SetWidths(larguraCelData1);
                 table.WidthPercentage = 35;
@@ -196,11 +196,11 @@ namespace MelbeTro.Application {
                 // This one paragraph object is reused as the separator line both here and in the
                 // outer table below.
                 Paragraph linha = new Paragraph("-------------------------------------------------");
-                linha.PaddingTop = 0;
+                linha.SpacingBefore = 0;
                 linha.SetLeading(5.0f, 0);
                 Paragraph identificacao = new Paragraph("DOCUMENTO AUXILIAR DA NOTA FISCAL ELETRÔNICA.", new iTextSharp.text.Font(arial.BaseFont, 6, TextoNegrito));
                 identificacao.Alignment = PdfPCell.ALIGN_CENTER;
-                identificacao.PaddingTop = 0;
+                identificacao.SpacingBefore = 0;
                 linhaCelula.AddElement(linha);
                 linhaCelula.AddElement(identificacao);
 
@@ -551,9 +551,8 @@ namespace MelbeTro.Application {
                 // The QR content comes from the supplement block of the XML and is drawn at
                 // 115x115 pixels.
                 var imgQRcode = GerarQrCode(115, 115, DadosXml.NFe.infNFeSupl._qrCode);
-                // The bitmap is passed in as JPEG, so it goes through lossy compression on its way
-                // into the PDF.
-                PdfPCell celQRCode = new PdfPCell(iTextSharp.text.Image.GetInstance(imgQRcode, ImageFormat.Jpeg));
+                // The bitmap goes into the PDF as its encoded bytes.
+                PdfPCell celQRCode = new PdfPCell(iTextSharp.text.Image.GetInstance((byte[])new System.Drawing.ImageConverter().ConvertTo(imgQRcode, typeof(byte[]))));
 
                 celQRCode.Border = PdfPCell.NO_BORDER;
                 celQRCode.PaddingTop = 0;

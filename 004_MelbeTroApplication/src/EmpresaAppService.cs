@@ -11,6 +11,7 @@ using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Usuario = MelbeTro.Domain.Entities.Usuario;
 using ParametrosEmpresa = MelbeTro.Domain.Entities.ParametrosEmpresa;
 using Local = MelbeTro.Domain.Entities.Local;
 

@@ -301,7 +301,7 @@ namespace MelbeTro.Application
                     listaDTO.AddRange(getPropertiesDto<PessoaTelefoneDTO>());
                     listaDTO.AddRange(getPropertiesDto<PessoaEnderecoDTO>());
                     break;
-                case MelbeTro.Domain.Enuns.TypeFilters.Orcamento:
+                case MelbeTro.Domain.Enuns.TypeFilters.listagemOrcamentos:
                     listaDTO.AddRange(getPropertiesDto<PedidoDTO>());
                     listaDTO.AddRange(getPropertiesDto<ClienteDTO>());
                     break;

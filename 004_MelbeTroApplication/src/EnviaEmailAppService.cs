@@ -231,7 +231,7 @@ namespace MelbeTro.Application
             return RealizarEnvioEmail(empresaId,emailDestinatario, prioridade, tituloEmail, conteudoEmail,conteudoHtml,anexos);
         }
 
-        public bool EnviarEmailMelbeTro(string titulo, string corpoEmail, bool emailEmHtml, List<string> emailDestinatario, List<ArquivoAnexoEmail> anexos)
+        public bool EnviarEmailMelbeTro(string titulo, string corpoEmail, bool emailEmHtml, List<string> emailDestinatario, List<ArquivoAnexoEmail> anexos = null)
         {
             EnvioEmailMelbeTro agenteEnvioEmail = new EnvioEmailMelbeTro();
 

@@ -343,11 +343,11 @@ namespace MelbeTro.Application
                 // invoice, minus the discount. For example, 5 units at 6.00 plus 5.00 freight give
                 // 35.00.
                 valTotalItem = (quantidadeNf * valorUnitario) + valorIpi + valOutros + valFrete + valSeguro + valFrForaNota + valIcmsStForaNota +
-                    valOutrasDespesasForaNota + valFcpst + valSubstituicao - valDesc;
+                    valOutrasDespesasForaNota + valFcpst + valSubstituicao - valorDesc;
             }
             else
             {
-                valTotalItem = (quantidadeNf * valorUnitario) + valorPis + valorCofins + valorIcm + valorIpi + valOutros + valFrete + valSeguro - valDesc +
+                valTotalItem = (quantidadeNf * valorUnitario) + valorPis + valorCofins + valorIcm + valorIpi + valOutros + valFrete + valSeguro - valorDesc +
                     valSubstituicao + valFrForaNota + valIcmsStForaNota + valOutrasDespesasForaNota + valFcpst;
             }
 

@@ -20,7 +20,7 @@ namespace MelbeTro.Application
         {
             var repProdutoEstoque = new RepositoryBase<ProdutoEstoque>(_contexto);
 
-            var inventario = repProdutoEstoque.Consultar(pe => pe.loc_id == codigoLocal && pe.pro_id == codigoProduto && pe.pre_tiporegistro == (int)ETipoRegistroProdutoEstoque.Inventario)
+            var inventario = repProdutoEstoque.Consultar(pe => pe.loc_id == codigoLocal && pe.pro_id == codigoProduto && pe.pre_tiporegistro == (int)Domain.Enuns.TipoRegistroEstoque.Inventario)
                 .OrderByDescending(or => or.pre_dataposicao).DefaultIfEmpty(null).FirstOrDefault();
 
             ProdutoEstoque entradaEstoqueNulo = null;
@@ -44,7 +44,7 @@ namespace MelbeTro.Application
             }
             else if (inventario.pre_dataposicao > DateTime.Now) //Se o produto teve inventário depois desta data
             {
-                qtdEstoque = repProdutoEstoque.Consultar(ep => ep.pro_id == codigoProduto && ep.loc_id == codigoLocal && ep.pre_tiporegistro == (int)ETipoRegistroProdutoEstoque.Saida
+                qtdEstoque = repProdutoEstoque.Consultar(ep => ep.pro_id == codigoProduto && ep.loc_id == codigoLocal && ep.pre_tiporegistro == (int)Domain.Enuns.TipoRegistroEstoque.Saida
                                         && ep.pre_dataposicao >= inventario.pre_dataposicao).Sum(so => so.pre_qtde);
 
                 valorCustoMedio = inventario.pre_valorcustomedio.Value;
@@ -120,7 +120,7 @@ namespace MelbeTro.Application
         {
             var repProdutoEstoque = new RepositoryBase<ProdutoEstoque>(_contexto);
 
-            var inventario = repProdutoEstoque.Consultar(pe => pe.loc_id == codigoLocal && pe.pro_id == codigoProduto && pe.pre_tiporegistro == (int)ETipoRegistroProdutoEstoque.Inventario)
+            var inventario = repProdutoEstoque.Consultar(pe => pe.loc_id == codigoLocal && pe.pro_id == codigoProduto && pe.pre_tiporegistro == (int)Domain.Enuns.TipoRegistroEstoque.Inventario)
                 .OrderByDescending(or => or.pre_dataposicao).DefaultIfEmpty(null).FirstOrDefault();
 
             ProdutoEstoque entradaEstoqueNulo = null;
@@ -143,7 +143,7 @@ namespace MelbeTro.Application
             }
             else if (inventario.pre_dataposicao > DateTime.Now) //Se o produto teve inventário depois desta data
             {
-                qtdEstoque = repProdutoEstoque.Consultar(ep => ep.pro_id == codigoProduto && ep.loc_id == codigoLocal && ep.pre_tiporegistro == (int)ETipoRegistroProdutoEstoque.Saida
+                qtdEstoque = repProdutoEstoque.Consultar(ep => ep.pro_id == codigoProduto && ep.loc_id == codigoLocal && ep.pre_tiporegistro == (int)Domain.Enuns.TipoRegistroEstoque.Saida
                                         && ep.pre_dataposicao >= inventario.pre_dataposicao).Sum(so => so.pre_qtde);
 
                 valorCustoMedio = inventario.pre_valorcustomedio.Value;
@@ -268,7 +268,7 @@ namespace MelbeTro.Application
             }
 
         }
-        public RetornoCustosProdutoDTO BuscaCustosProduto(long produtoId, long localId, long? produtoGradeId)
+        public RetornoCustosProdutoDTO BuscaCustosProduto(long produtoId, long localId, long? produtoGradeId = null)
         {
             var repEstoque = new RepositoryBase<ProdutoEstoque>(_contexto);
             ProdutoEstoque estoque;

@@ -15,6 +15,8 @@ using MelbeTro.Helpers;
 using MelbeTro.Domain.Enuns;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using PessoaEnderecoDTO = MelbeTro.Domain.DTO.PessoaEnderecoDTO;
+using Cep = MelbeTro.Domain.Entities.Cep;
 
 namespace MelbeTro.Application
 {

@@ -12,6 +12,7 @@ using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Services;
+using Vendedor = MelbeTro.Domain.Entities.Vendedor;
 
 namespace MelbeTro.Application
 {

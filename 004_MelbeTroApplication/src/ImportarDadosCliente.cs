@@ -9,6 +9,7 @@ using MelbeTro.Helpers;
 using System;
 using System.Data;
 using System.Linq;
+using Cep = MelbeTro.Domain.Entities.Cep;
 
 namespace MelbeTro.Application
 {

@@ -8,6 +8,7 @@ using MelbeTro.Helpers;
 using MelbeTro.Domain.ValueObjects;
 using System;
 using System.Data;
+using Cep = MelbeTro.Domain.Entities.Cep;
 
 namespace MelbeTro.Application
 {

@@ -97,7 +97,7 @@ namespace MelbeTro.Application
             _listaprecoRepositoty.Commit();
             return lstPreco;
         }
-        public ListaPreco Excluir(long codigoListaPreco, long? codigoCliente)
+        public ListaPreco Excluir(long codigoListaPreco, long? codigoCliente = null)
         {
             ListaPrecoRepository _listaprecoRepositoty = new ListaPrecoRepository(_contexto);
             ListaPreco lstPreco = _listaprecoRepositoty.BuscarPorId(codigoListaPreco);

@@ -84,7 +84,7 @@ namespace MelbeTro.Application
             return lstPreco;
         }
 
-        public ListaPreco Excluir(long codigoListaPreco, long? codigoVendedor)
+        public ListaPreco Excluir(long codigoListaPreco, long? codigoVendedor = null)
         {
             ListaPrecoRepository _listaprecoRepositoty = new ListaPrecoRepository(_contexto);
             ListaPreco lstPreco = _listaprecoRepositoty.BuscarPorId(codigoListaPreco);

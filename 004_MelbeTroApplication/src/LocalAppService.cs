@@ -10,6 +10,8 @@ using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Usuario = MelbeTro.Domain.Entities.Usuario;
+using Cep = MelbeTro.Domain.Entities.Cep;
 using Local = MelbeTro.Domain.Entities.Local;
 
 namespace MelbeTro.Application

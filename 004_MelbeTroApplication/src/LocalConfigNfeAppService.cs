@@ -9,6 +9,7 @@ using MelbeTro.Data.Repositories;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;
+using Local = MelbeTro.Domain.Entities.Local;
 
 namespace MelbeTro.Application
 {

@@ -120,7 +120,7 @@ namespace MelbeTro.Application
             ConfiguracaoCertificado _configuracaoCertificado = new ConfiguracaoCertificado();
             _configuracaoCertificado.tipoStore = TipoStore.From;
             _configuracaoCertificado.tipoDestinoCertificado = TipoDestinoCertificado.Ernvio;
-            _configuracaoCertificado.tipoCertificado = TipoCertificado.A3;
+            _configuracaoCertificado.tipoCertificado = Domain.Enuns.Cobranca.TipoCertificado.A3;
 
             _configuracaoCertificado.arquivo = localConfig.lcn_certificadoa1;
             _configuracaoCertificado.senha = localConfig.lcn_senhacertificado;
@@ -147,7 +147,7 @@ namespace MelbeTro.Application
             // The tax regime only applies when the branch number is a valid CNPJ; otherwise the
             // issuer type is left at zero.
             if (Domain.Funcoes.Validador.ValidarCnpj(local.loc_cnpj.Numero))
-                configuracaoServicoNFe.TipoDeEmissora = (TipoDeEmissoraNFe)Convert.ToInt32(local.loc_RegimeTrib);
+                configuracaoServicoNFe.TipoDeEmissora = (TipoDeEmissoraNFe)Convert.ToInt32(local.loc_regimetributario);
             else
                 configuracaoServicoNFe.TipoDeEmissora = 0;
 
@@ -159,9 +159,9 @@ namespace MelbeTro.Application
 
             configuracaoServicoNFe.VersaoNfeConsultaProtocolo = VersaoServico.ve400;
             configuracaoServicoNFe.VersaoNfeInutilizacao = VersaoServico.ve400;
-            configuracaoServicoNFe.VersaoNFeDistribuicaoDFe = VersaoServico.Versao000;
-            configuracaoServicoNFe.VersaoNfeCartaCorrecao = VersaoServico.Versao000;
-            configuracaoServicoNFe.VersaoNfeConsultaCadastro = VersaoServico.Versao000;
+            configuracaoServicoNFe.VersaoNFeDistribuicaoDFe = VersaoServico.ve100;
+            configuracaoServicoNFe.VersaoNfeCartaCorrecao = VersaoServico.ve100;
+            configuracaoServicoNFe.VersaoNfeConsultaCadastro = VersaoServico.ve100;
             configuracaoServicoNFe.DiretorioSchemas = AppDomain.CurrentDomain.BaseDirectory + @"XsdNFe";
             // The timeout is in milliseconds, so 40000 is 40 seconds.
             configuracaoServicoNFe.TimeOut = 40000;

@@ -11,8 +11,6 @@ using MelbeTro.Domain.Entities;
 using System.Net.Sockets;
 using System.Dynamic;
 using MelbeTro.Domain.DTO;
-using graph = MelbeTro.Domain.Interfaces.Agents;
-using A = MelbeTro.Domain.Interfaces.Agents;
 
 namespace MelbeTro.Application
 {

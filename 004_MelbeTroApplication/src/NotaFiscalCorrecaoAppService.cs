@@ -21,7 +21,7 @@ namespace MelbeTro.Application
             var EventosNfeRepository = new EventosNfeRepository(ctx);
             // The event type is compared as its int value because the column stores the enum
             // number.
-            var listaNotaFiscalCorrecao = EventosNfeRepository.Consultar(x => x.evt_chavenfe == chaveNfe && x.evt_tipoevento == (int)Domain.Enuns.TipoEvento.CartaDeCorrecao).ToList();
+            var listaNotaFiscalCorrecao = EventosNfeRepository.Consultar(x => x.evt_chavenfe == chaveNfe && x.evt_tipoevento == (int)Domain.Enuns.TipoRecepcaoEvento.CartaCorrecao).ToList();
 
             var listaRetorno = new List<ListaCorrecaoNotaFiscalDTO>();
             foreach (var item in listaNotaFiscalCorrecao)
@@ -102,7 +102,7 @@ namespace MelbeTro.Application
                     var parametrosCorrecao = new List<object>(listaParametros);
                     parametrosCorrecao.Add(item.ntf_chavenfe);
                     var comandoSqlListaCorrecaoNfe = @"select eventosnfe.* from eventosnfe 
-                     where eventosnfe.evt_tipoevento = " + (int)Domain.Enuns.TipoEvento.CartaDeCorrecao + 
+                     where eventosnfe.evt_tipoevento = " + (int)Domain.Enuns.TipoRecepcaoEvento.CartaCorrecao + 
                       " and eventosnfe.evt_chavenfe = {1}";
                     if (!string.IsNullOrEmpty(filtro))
                     {

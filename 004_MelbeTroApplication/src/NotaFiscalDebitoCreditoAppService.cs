@@ -9,6 +9,13 @@ using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.ValueObjects;
 using System;
 using System.Collections.Generic;
+using SerieFiscal = MelbeTro.Domain.Entities.SerieFiscal;
+using PessoaTelefone = MelbeTro.Domain.Entities.PessoaTelefone;
+using PessoaEndereco = MelbeTro.Domain.Entities.PessoaEndereco;
+using PessoaEmail = MelbeTro.Domain.Entities.PessoaEmail;
+using OrigemMercadoria = MelbeTro.Domain.Enuns.OrigemMercadoria;
+using NotaFiscalItem = MelbeTro.Domain.Entities.NotaFiscalItem;
+using Local = MelbeTro.Domain.Entities.Local;
 using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
 
 namespace MelbeTro.Application

@@ -607,7 +607,7 @@ namespace MelbeTro.Application
                 // On sales, the rates are computed only when the company is on the normal regime
                 // and the operation enables PIS/COFINS. Otherwise the rows keep the exit CST with
                 // zero values.
-                if (notaFiscal.ntf_tipooperacao == (int)TipoFaturamento.Saida)
+                if (notaFiscal.ntf_tipooperacao == (int)Domain.Enuns.TipoOperacaoNotaFiscal.Saida)
                 {
                     if (regimeTributario == (int)RegimeTributario.Normal && operacaoFiscal.ope_calculapiscofins)
                     {
@@ -776,7 +776,7 @@ namespace MelbeTro.Application
                         // state registration and the destination differs from the origin, follow
                         // the same 4% rule as the interstate branch below. Every other path uses
                         // the table rate and reduction.
-                        if (notaFiscal.ntf_identificadordestino == (int)Domain.Enuns.IdentificadorDestinoOperacao.Interno || notaFiscal.ntf_ufdest == "EX")
+                        if (notaFiscal.ntf_identificadordestino == (int)Domain.Enuns.IdentificadorDestino.OperacaoInterna || notaFiscal.ntf_ufdest == "EX")
                         {
                             if (string.IsNullOrEmpty(Convert.ToString(notaFiscal.ntf_iedest)) == true)
                             {
@@ -1101,7 +1101,7 @@ namespace MelbeTro.Application
                 #region Calcular Valor ICMS ST Retido
                 // The retained-ST lookup for Simples runs only for CSOSN "500" on NF-e sales,
                 // using the same query and proration as CST "60" above.
-                if (_itemIcmUF.cso_id == "500" && notaFiscal.ntf_tipooperacao == (int)TipoFaturamento.Saida && notaFiscal.ntf_modelo == "55")
+                if (_itemIcmUF.cso_id == "500" && notaFiscal.ntf_tipooperacao == (int)Domain.Enuns.TipoOperacaoNotaFiscal.Saida && notaFiscal.ntf_modelo == "55")
                 {
                     string dataEmissao = DataHelpers.RetornaDataHoraPesquisaSql(notaFiscal.ntf_dataemissao);
 
@@ -1180,7 +1180,7 @@ namespace MelbeTro.Application
             #endregion
             // FCP is added only for notes with ntf_tiponota 0 on interstate operations. It uses
             // the ICMS and ST bases worked out above, which are 0 when no calculation ran.
-            if (notaFiscal.ntf_tiponota == 0 && notaFiscal.ntf_identificadordestino == (int)IdentificadorDestinoOperacao.Interestadual)
+            if (notaFiscal.ntf_tiponota == 0 && notaFiscal.ntf_identificadordestino == (int)Domain.Enuns.IdentificadorDestino.OperacaoInterestadual)
             {
                 IncluirNfItemFcp(itemNF, _ufDestino, _baseCalculoIcmsApurada, _baseCalculoICMSST);
             }
@@ -1300,7 +1300,7 @@ namespace MelbeTro.Application
                 _aliqInternaDestino = new AliquotaBaseRepository(_contexto).Buscar(ali => ali.alb_uforigem == ufDestino && ali.alb_ufdestino == ufDestino).alb_percicms;
             }
 
-            if (notaFiscal.ntf_identificadordestino == (int)IdentificadorDestinoOperacao.Interestadual)
+            if (notaFiscal.ntf_identificadordestino == (int)Domain.Enuns.IdentificadorDestino.OperacaoInterestadual)
             {
                 if (_origemMercadoria == 1 || _origemMercadoria == 2 || _origemMercadoria == 3 || _origemMercadoria == 8)
                 {

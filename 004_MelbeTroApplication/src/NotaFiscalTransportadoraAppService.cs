@@ -6,6 +6,7 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.DTO.API;
+using TransportadorVeiculo = MelbeTro.Domain.Entities.TransportadorVeiculo;
 
 namespace MelbeTro.Application
 {

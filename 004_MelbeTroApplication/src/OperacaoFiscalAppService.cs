@@ -7,6 +7,7 @@ using MelbeTro.Domain.Interfaces.Application;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Categoria = MelbeTro.Domain.Enuns.Categoria;
 
 namespace MelbeTro.Application
 {
@@ -419,20 +420,20 @@ namespace MelbeTro.Application
             // outside 1 to 10 leave ntf_tiponota at its default value.
             switch (retorno.tip_id)
             {
-                case 1: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.VendaMercadoriaVarejo;
+                case 1: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.Venda;
                     break;
-                case 2: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.VendaMercadoria;
+                case 2: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.Venda;
                     break;
                 case 3:
-                case 4: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.Devolução;
+                case 4: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.Devolucao;
                     break;
                 case 5:
                 case 6:
                 case 9:
-                case 10: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.OutrasEntradas;
+                case 10: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.Outros;
                     break;
                 case 7:
-                case 8: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.Remesa;
+                case 8: retorno.ntf_tiponota = MelbeTro.Domain.Enuns.TipoNota.Outros;
                     break;
             }
 

@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Domain.DTO;
+using OrcamentoItemDTO = MelbeTro.Domain.DTO.OrcamentoItemDTO;
 using OrcamentoCrmDTO = MelbeTro.Domain.DTO.ClienteCRM.OrcamentoDTO;
 
 namespace MelbeTro.Application

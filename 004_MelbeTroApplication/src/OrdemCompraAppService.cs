@@ -13,6 +13,8 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;
+using PessoaEnderecoDTO = MelbeTro.Domain.DTO.PessoaEnderecoDTO;
+using FormaPagamento = MelbeTro.Domain.Entities.FormaPagamento;
 using API = MelbeTro.Domain.DTO.API;
 
 namespace MelbeTro.Application
@@ -316,7 +318,7 @@ namespace MelbeTro.Application
 
                     PessoaFisica pf = null;
                     PessoaJuridica pj = null;
-                    if (pessoa.pes_fisicajuridica == (int)TipoPessoa.PessoaFisica)
+                    if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Fisica)
                     {
                         RepositoryBase<PessoaFisica> reppessoaFisica = new RepositoryBase<PessoaFisica>(uow.contexto);
                         pf = reppessoaFisica.Buscar(p => p.pes_id == pessoa.pes_id);
@@ -346,19 +348,19 @@ namespace MelbeTro.Application
                     notaFiscal.notaFiscalDestinatario = destinatario;
 
                     string uf = localAppService.RetornaUfLocal(codigoLocal);
-                    int _identificadorDestino = (int)TipoOrigemDestinoOperacaoFiscal.Interna;
+                    int _identificadorDestino = (int)Domain.Enuns.IdentificadorDestino.OperacaoInterna;
 
                     if (!String.IsNullOrEmpty(destinatario.ntf_ufdest))
                     {
-                        if (pessoa.pes_fisicajuridica == (int)TipoPessoa.PessoaEstrangeira)
+                        if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Estrangeiro)
                         {
-                            _identificadorDestino = (int)TipoOrigemDestinoOperacaoFiscal.Exterior;
+                            _identificadorDestino = (int)Domain.Enuns.IdentificadorDestino.OperacaoExterior;
                         }
                         else
                         {
                             if (destinatario.ntf_ufdest != uf)
                             {
-                                _identificadorDestino = (int)TipoOrigemDestinoOperacaoFiscal.Externa;
+                                _identificadorDestino = (int)Domain.Enuns.IdentificadorDestino.OperacaoInterestadual;
                             }
                         }
                     }
@@ -370,7 +372,7 @@ namespace MelbeTro.Application
                     }
                     catch (Exception)
                     {
-                        if(_identificadorDestino == (int)TipoOrigemDestinoOperacaoFiscal.Externa)
+                        if(_identificadorDestino == (int)Domain.Enuns.IdentificadorDestino.OperacaoInterestadual)
                             Cfop = "2102";
                     }
 
@@ -423,7 +425,7 @@ namespace MelbeTro.Application
 
                     if (ordemCompra.faturamento.duplicatas.Count == 0)
                     {
-                        formaPagamento = fpgRepository.Consultar(f => f.emp_id == codigoEmpresa && f.fpg_tipoavistaaprazo == (int)TipoFormaPagamento.AVista && f.fpg_tipopagamento == (int)FormaPagamentoEspecie.Dinheiro).FirstOrDefault();
+                        formaPagamento = fpgRepository.Consultar(f => f.emp_id == codigoEmpresa && f.fpg_tipoavistaaprazo == (int)TipoFormaPagamento.AVista && f.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.Dinheiro).FirstOrDefault();
                         if (formaPagamento == null)
                         {
                             formaPagamento = fpgRepository.Consultar(f => f.emp_id == codigoEmpresa && f.fpg_tipoavistaaprazo == (int)TipoFormaPagamento.AVista).OrderBy(f => f.fpg_tipopagamento).First();
@@ -435,7 +437,7 @@ namespace MelbeTro.Application
                     }
                     else
                     {
-                        formaPagamento = fpgRepository.Consultar(f => f.emp_id == codigoEmpresa && f.fpg_tipoavistaaprazo == (int)TipoFormaPagamento.APrazo && f.fpg_tipopagamento == (int)FormaPagamentoEspecie.Boleto).FirstOrDefault();
+                        formaPagamento = fpgRepository.Consultar(f => f.emp_id == codigoEmpresa && f.fpg_tipoavistaaprazo == (int)TipoFormaPagamento.APrazo && f.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.BoletoBancario).FirstOrDefault();
                         if (formaPagamento == null)
                         {
                             formaPagamento = fpgRepository.Consultar(f => f.emp_id == codigoEmpresa && f.fpg_tipoavistaaprazo == (int)TipoFormaPagamento.APrazo).OrderBy(f => f.fpg_tipopagamento).First();

@@ -35,7 +35,7 @@ namespace MelbeTro.Application
 
         public Pessoa Incluir(int codigoEmpresa, string nomePessoa, FisicaJuridica pessoafisicaJuridica,
             DateTime dataInclusao, bool pessoaAtiva, DateTime? dataAlteracao, bool pessoaCliente, bool pessoaFornecedor, bool pessoaVendedor,
-            bool pessoaTransportador, bool pessoaFuncionario, bool pessoaMotorista, string idEstrangeiro, bool pessaoOrgaoPublico)
+            bool pessoaTransportador, bool pessoaFuncionario, bool pessoaMotorista, string idEstrangeiro, bool pessaoOrgaoPublico = false)
         {
             var pessoaRepositpry = new PessoaRepository(new MelbeTroContext());
             // The alteration date is stored as null on creation, whatever dataAlteracao holds, and

@@ -10,6 +10,8 @@ using MelbeTro.Domain.DTO;
 using System.Data.Common;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
+using TributacaoIcms = MelbeTro.Domain.Entities.TributacaoIcms;
+using IcmsUfProduto = MelbeTro.Domain.Entities.IcmsUfProduto;
 
 namespace MelbeTro.Application
 

@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using FormaPagamento = MelbeTro.Domain.Entities.FormaPagamento;
 
 namespace MelbeTro.Application
 {

@@ -20,7 +20,7 @@ namespace MelbeTro.Application
         /// Appends saved reports for the company and location to listaRelatorios, skipping any
         /// whose Id is already present. The list passed in is changed in place and also returned.
         /// </summary>
-        private List<Relatorio> adicionaRelatoriosLista(List<Relatorio> listaRelatorios, int? codigoEmpresa, long? codigoLocal)
+        private List<Relatorio> adicionaRelatoriosLista(List<Relatorio> listaRelatorios, int? codigoEmpresa = null, long? codigoLocal = null)
         {
 
             MongoDbRepository<Relatorio> objMongo = new MongoDbRepository<Relatorio>();

@@ -139,14 +139,14 @@ namespace MelbeTro.Application
                             sqlEnum = "\n case " + entidade + "." + atributo.nome + " \n";
                             if (enumAppService.RetornaTipoEnum(atributo.enumeravel) == "int")
                             {
-                                foreach (var item in enumAppService.ListaEnum(atributo.enumeravel))
+                                foreach (dynamic item in enumAppService.ListaEnum(atributo.enumeravel))
                                 {
                                     sqlEnum += " when '" + item.Key + "' then '" + item.Value + "' \n";
                                 }
                             }
                             else
                             {
-                                foreach (var item in enumAppService.ListaEnum(atributo.enumeravel))
+                                foreach (dynamic item in enumAppService.ListaEnum(atributo.enumeravel))
                                 {
                                     sqlEnum += " when '" + item.Key + "' then '" + item.Value + "' \n";
                                 }

@@ -12,6 +12,7 @@ using System.IO;
 using System.Linq.Expressions;
 using Ionic.Zip;
 using MelbeTro.Application.ArquivosRemessa;
+using Endereco = BoletoNet.Endereco;
 using Boleto = BoletoNet.Boleto;
 using Banco = BoletoNet.Banco;
 
@@ -48,7 +49,7 @@ namespace MelbeTro.Application
                             inner join ContaPagarReceber on(ContaPagarReceber.cpr_id = Parcela.cpr_id)
                             inner join NotaFiscal on(NotaFiscal.ntf_id = ContaPagarReceber.ntf_id)
                             inner join Pessoa on(Pessoa.pes_id = NotaFiscal.pes_id)
-                            where Parcela.prc_status <> " + ((int)GeNStatusParcela.ParcelaBaixada).ToString();
+                            where Parcela.prc_status <> " + ((int)Domain.Enuns.StatusParcela.Liquidada).ToString();
 
             if (!string.IsNullOrEmpty(filtro))
             {
@@ -168,7 +169,7 @@ namespace MelbeTro.Application
                     var formaPagamentoRepository = new FormaPagamentoRepository(new MelbeTroContext());
                     // The account's boleto payment method leads to the boleto definition, which
                     // supplies the wallet, agreement, file layout, file name and extension.
-                    var formaPagamento = formaPagamentoRepository.Buscar(f => f.ctc_id == contaCorrente.ctc_id && f.fpg_tipopagamento == (int)GeNTipoFormaPagamento.Boleto);
+                    var formaPagamento = formaPagamentoRepository.Buscar(f => f.ctc_id == contaCorrente.ctc_id && f.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.BoletoBancario);
 
                     var definicaoBoletoRepository = new DefinicaoBoletoRepository(new MelbeTroContext());
                     var definicaoBoleto = definicaoBoletoRepository.Buscar(d => d.fpg_id == formaPagamento.fpg_id);
@@ -546,7 +547,7 @@ namespace MelbeTro.Application
                     var bancoObj = new BancoRepository(new MelbeTroContext()).BuscarPorId(boletos.ban_id);
 
                     var formaPagamentoRepository = new FormaPagamentoRepository(new MelbeTroContext());
-                    var formaPagamento = formaPagamentoRepository.Buscar(f => f.ctc_id == contaCorrente.ctc_id && f.fpg_tipopagamento == (int)GeNTipoFormaPagamento.Boleto);
+                    var formaPagamento = formaPagamentoRepository.Buscar(f => f.ctc_id == contaCorrente.ctc_id && f.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.BoletoBancario);
 
                     var definicaoBoletoRepository = new DefinicaoBoletoRepository(new MelbeTroContext());
                     var definicaoBoleto = definicaoBoletoRepository.Buscar(d => d.fpg_id == formaPagamento.fpg_id);
@@ -1102,7 +1103,7 @@ namespace MelbeTro.Application
                             inner join Banco on(Banco.ban_id = RemessaBoleto.ban_id)
                             inner join ParcelaBoleto on(ParcelaBoleto.rem_id = RemessaBoleto.rem_id)
                             inner join Parcela on(Parcela.prc_id = ParcelaBoleto.prc_id)
-                            where Parcela.prc_status <> " + ((int)GeNStatusParcela.ParcelaBaixada).ToString() +
+                            where Parcela.prc_status <> " + ((int)Domain.Enuns.StatusParcela.Liquidada).ToString() +
                             " and RemessaBoleto.rem_id = " + codigoRemessa.ToString();
 
             return repositorio.ComandoSql(sql);

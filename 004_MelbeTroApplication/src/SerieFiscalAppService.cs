@@ -8,6 +8,7 @@ using MelbeTro.Domain.Interfaces.Application;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Local = MelbeTro.Domain.Entities.Local;
 using EmitenteDocumento = MelbeTro.Domain.Enuns.EmitenteDocumento;
 using SerieFiscal = MelbeTro.Domain.Entities.SerieFiscal;
 

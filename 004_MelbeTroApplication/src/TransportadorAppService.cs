@@ -13,6 +13,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Web;
+using TipoTransporteInternacional = MelbeTro.Domain.Enuns.TipoTransporteInternacional;
+using TipoTelefone = MelbeTro.Domain.Entities.TipoTelefone;
+using TipoEndereco = MelbeTro.Domain.Entities.TipoEndereco;
+using Pais = MelbeTro.Domain.Entities.Pais;
+using FretePorConta = MelbeTro.Domain.Enuns.FretePorConta;
+using Cep = MelbeTro.Domain.Entities.Cep;
 using Transportador = MelbeTro.Domain.Entities.Transportador;
 
 namespace MelbeTro.Application

@@ -726,7 +726,7 @@ namespace MelbeTro.Application
                     PdfPTable totalTable = new PdfPTable(1);
                     totalTable.DefaultCell.Border = 0;
                     totalTable.HorizontalAlignment = Element.ALIGN_LEFT;
-                    totalTable.PaddingTop = 0f;
+                    totalTable.SpacingBefore = 0f;
                     float[] totalWidths = new float[] { 80f };
                     totalTable.SetWidths(totalWidths);
                     totalTable.WidthPercentage = 35;

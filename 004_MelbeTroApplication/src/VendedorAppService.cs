@@ -13,6 +13,8 @@ using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Services;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
+using PessoaEnderecoDTO = MelbeTro.Domain.DTO.PessoaEnderecoDTO;
+using Cep = MelbeTro.Domain.Entities.Cep;
 
 namespace MelbeTro.Application
 {

@@ -52,5 +52,11 @@ namespace MelbeTro.Helpers
             }
             return consulta;
         }
+
+        /// <summary>Ascending order by the named column (the string form of Queryable.OrderBy), the same rules as OrdenarPor.</summary>
+        public static IQueryable<T> OrderBy<T>(this IQueryable<T> consulta, string propriedade)
+        {
+            return OrdenarPor(consulta, propriedade);
+        }
     }
 }

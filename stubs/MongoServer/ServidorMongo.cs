@@ -24,29 +24,12 @@ namespace MongoServer
         private int proximaResposta, conexoes;
         private volatile bool parado;
 
-        /// <summary>Listens on 127.0.0.1 at <paramref name="porta"/>; 0 takes a free port (see Porta).</summary>
-        public ServidorMongo(int porta = 0)
+        /// <summary>Listens on 127.0.0.1 at <paramref name="porta"/>.</summary>
+        public ServidorMongo(int porta)
         {
             ouvinte = new TcpListener(IPAddress.Loopback, porta);
             ouvinte.Start();
             new Thread(Aceitar) { IsBackground = true, Name = "ServidorMongo" }.Start();
-        }
-
-        public int Porta
-        {
-            get { return ((IPEndPoint)ouvinte.LocalEndpoint).Port; }
-        }
-
-        public string Endereco
-        {
-            get { return "mongodb://127.0.0.1:" + Porta; }
-        }
-
-        /// <summary>The documents kept in a collection, as copies.</summary>
-        public List<BsonDocument> Documentos(string banco, string colecao)
-        {
-            lock (colecoes)
-                return Colecao(banco + "." + colecao).Select(d => d.DeepClone().AsBsonDocument).ToList();
         }
 
         public void Dispose()

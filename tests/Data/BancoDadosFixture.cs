@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Specialized;
 using System.Configuration;
-using System.Reflection;
 using MelbeTro.Data.Context;
 using MongoServer;
 using Xunit;
@@ -10,8 +8,8 @@ namespace MelbeTro.Tests.Data
 {
     /// <summary>
     /// Shared by every test that reaches the databases: a fresh PostgreSQL database (the one App.config's
-    /// BancoDadosMelbeTro names) created from MelbeTroContext's model, and the MongoDB stand-in on a free loopback
-    /// port with the MongoDbConexao setting pointed at it. Use it with [Collection("BancoDados")]; the tests of that
+    /// BancoDadosMelbeTro names) created from MelbeTroContext's model, and the MongoDB stand-in listening on the
+    /// loopback port that App.config's MongoDbConexao names. Use it with [Collection("BancoDados")]; the tests of that
     /// collection run one at a time.
     /// </summary>
     public class BancoDadosFixture : IDisposable
@@ -27,10 +25,7 @@ namespace MelbeTro.Tests.Data
                 contexto.Database.Create();
             }
 
-            Mongo = new ServidorMongo();
-            var configuracoes = ConfigurationManager.AppSettings;
-            typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(configuracoes, false);
-            configuracoes["MongoDbConexao"] = Mongo.Endereco;
+            Mongo = new ServidorMongo(new Uri(ConfigurationManager.AppSettings["MongoDbConexao"]).Port);
         }
 
         public void Dispose()

@@ -19,7 +19,7 @@ namespace MelbeTro.Tests.Data
             {
                 Assert.True(contexto.Database.CompatibleWithModel(true));
                 var repositorio = new UnidadeMedidaRepository(contexto);
-                repositorio.Inserir(new UnidadeMedida("CX", "Caixa", 0));
+                repositorio.Inserir(new UnidadeMedida("CX", "Caixa", 2));
                 repositorio.Salvar();
             }
             using (var contexto = new MelbeTroContext())
@@ -54,7 +54,7 @@ namespace MelbeTro.Tests.Data
             using (var uow = new UnitOfWork())
             {
                 var repositorio = new UnidadeMedidaRepository(uow.contexto);
-                repositorio.Inserir(new UnidadeMedida("RB", "Desfeita", 0));
+                repositorio.Inserir(new UnidadeMedida("RB", "Desfeita", 2));
                 repositorio.Salvar();
                 uow.Rollback();
             }

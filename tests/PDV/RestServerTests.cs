@@ -86,13 +86,16 @@ namespace MelbeTro.Tests.PDV
         }
 
         [Fact]
-        public void LoginDepoisProdutosFormasDePagamentoEPreVenda()
+        public void LoginDepoisClientesProdutosFormasDePagamentoEPreVenda()
         {
             var auth = Autorizacao("maria@loja.com", "segredo");
 
             var login = Enviar(HttpMethod.Get, "login", auth);
             Assert.Equal(HttpStatusCode.OK, login.StatusCode);
             Assert.Equal(7, (long)JObject.Parse(login.Content.ReadAsStringAsync().Result)["usu_id"]);
+
+            var clientes = JArray.Parse(Enviar(HttpMethod.Get, "clientes?filtro=ANA&nroRegistros=10&pagina=1", auth).Content.ReadAsStringAsync().Result);
+            Assert.Equal("ANA SOUZA", (string)Assert.Single(clientes)["pes_nome"]);
 
             var produtos = JArray.Parse(Enviar(HttpMethod.Get, "produtos?filtro=CAMISETA&nroRegistros=10&pagina=1", auth).Content.ReadAsStringAsync().Result);
             Assert.Equal(59.90m, (decimal)Assert.Single(produtos)["valorvenda"]);
@@ -119,7 +122,7 @@ namespace MelbeTro.Tests.PDV
             var errada = Autorizacao("maria@loja.com", "outra");
 
             Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "login", errada).StatusCode);
-            Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "formapagamento?clienteinformado=false", errada).StatusCode);
+            Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "clientes?filtro=ANA&nroRegistros=10&pagina=1", errada).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "produtos?nroRegistros=10&pagina=1", null).StatusCode);
         }
     }

@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Web;
-using System.Web.Services;
 using Microsoft.WindowsAzure.Storage.Table;
 using MelbeTro.Agents.NFe;
 using MelbeTro.Helpers;
-using MelbeTro.Utils;
 
 namespace MelbeTro.Agents.NFe
 {

@@ -25,6 +25,10 @@ namespace MelbeTro.Data.EntityConfig
             Property(p => p.codigo_integracao).HasMaxLength(100);
             // pes_id is assigned by the database when the record is inserted.
             Property(p => p.pes_id).HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+            // PessoaFisica and PessoaJuridica point at the person through their own pes_id column, a
+            // many-to-one the database keeps; these single back references have no column of their own.
+            Ignore(p => p.PessoaFisica);
+            Ignore(p => p.PessoaJuridica);
         }
     }
 }

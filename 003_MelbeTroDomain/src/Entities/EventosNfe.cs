@@ -31,7 +31,7 @@ namespace MelbeTro.Domain.Entities
         protected EventosNfe() { }
 
         //Método construtor.
-        public EventosNfe(string chaveNfe, NFeTipoEvento tipoEvento, DateTime dataEnvio,
+        public EventosNfe(string chaveNfe, TipoRecepcaoEvento tipoEvento, DateTime dataEnvio,
            Int32 sequenciaEvento, string correcaoOuJustificativa, DateTime dataProcessamento, string numeroProtocolo)
         {
             SetEvt_ChaveNfe(chaveNfe);
@@ -58,9 +58,9 @@ namespace MelbeTro.Domain.Entities
 
 
         //Método responsavel por atribuir o "Tipo" do evento
-        public void SetEvt_TipoEvento(NFeTipoEvento tipoEvento)
+        public void SetEvt_TipoEvento(TipoRecepcaoEvento tipoEvento)
         {
-            // Stored as the enum's integer value, so renumbering NFeTipoEvento changes the meaning
+            // Stored as the enum's integer value, so renumbering TipoRecepcaoEvento changes the meaning
             // of saved rows.
             this.evt_tipoevento = (int)tipoEvento;
         }

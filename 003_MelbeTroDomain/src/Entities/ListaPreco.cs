@@ -39,6 +39,9 @@ namespace MelbeTro.Domain.Entities
         public bool ltp_ativa { get; private set; }
 
         [DataMember]
+        public bool ltp_consideradescontopgto { get; private set; }
+
+        [DataMember]
         public string codigo_integracao { get; set; }
            
         /// <summary>
@@ -113,6 +116,11 @@ namespace MelbeTro.Domain.Entities
         public void SetLoc_id(Nullable<long> codigoLocal)
         {
             loc_id = codigoLocal;
+        }
+
+        public void SetLtp_consideraDescontoPgto(bool consideraDescontoPagamento)
+        {
+            ltp_consideradescontopgto = consideraDescontoPagamento;
         }
 
         public void SetLtp_nome(string listaNome)

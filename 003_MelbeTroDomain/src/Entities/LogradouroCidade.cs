@@ -12,11 +12,11 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public int lcd_id { get; set; }
         [DataMember]
-        public int cep_id { get; private set; }
+        public int? cep_id { get; private set; }
         [DataMember]
         public int log_id { get; private set; }
         [DataMember]
-        public int cid_id { get; private set; }
+        public int? cid_id { get; private set; }
         [DataMember]
         public long? bai_id { get; private set; }
 

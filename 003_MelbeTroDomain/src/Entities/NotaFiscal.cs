@@ -17,6 +17,10 @@ namespace MelbeTro.Domain.Entities
     {
         [DataMember]
         public long ntf_id { get; set; }
+        [DataMember]
+        public bool ntf_nroinutilizadosefaz { get; private set; }
+        [DataMember]
+        public long? ltp_id { get; private set; }
 
         [DataMember]
         public long loc_id { get; private set; }
@@ -231,8 +235,7 @@ namespace MelbeTro.Domain.Entities
         }
 
         /// <summary>
-        /// nroInutilizadoSefaz and idListaPreco are accepted but never stored; pdv_id is only set
-        /// through SetPdv_id.
+        /// pdv_id is only set through SetPdv_id.
         /// </summary>
         public NotaFiscal(
                             long idLocal,
@@ -342,7 +345,9 @@ namespace MelbeTro.Domain.Entities
             SetNtf_cstat(cstat);
             SetNtf_xmotivo(xmotivo);
             SetNtf_docFiscal(docFiscal);
+            SetNtf_nroinutilizadosefaz(nroInutilizadoSefaz);
             SetNtf_precoutilizado(precoutilizado);
+            SetLtp_id(idListaPreco);
             SetNtf_guid(guid);
             SetNtf_indicadorpresenca((int)indicadorPresenca);
             SetNtf_consumidorfinal((int)consumidorfinal);
@@ -434,6 +439,16 @@ namespace MelbeTro.Domain.Entities
         public void SetPdv_id(long? idPdv)
         {
             this.pdv_id = idPdv;
+        }
+
+        public void SetNtf_nroinutilizadosefaz(bool nroInutilizadoSefaz)
+        {
+            this.ntf_nroinutilizadosefaz = nroInutilizadoSefaz;
+        }
+
+        public void SetLtp_id(long? idListaPreco)
+        {
+            this.ltp_id = idListaPreco;
         }
 
         public void SetNtf_identificadorDestino(int identificadorDestino)

@@ -10,6 +10,8 @@ namespace MelbeTro.Domain.Enuns
         [Description("1 - Febraban")]
         Febraban = 1,
         [Description("2 - Carnê")]
-        Carne = 2
+        Carne = 2,
+        [Description("3 - Horizontal")]
+        Horizontal = 3
     }
 }

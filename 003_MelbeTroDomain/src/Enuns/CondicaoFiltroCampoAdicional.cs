@@ -26,5 +26,7 @@ namespace MelbeTro.Domain.Enuns
         TerminaCom,
         [Description("Contem em alguma parte")]
         ContemEmAlgumaParte,
+        [Description("Não possui valor")]
+        NaoPossuiValor
     }
 }

@@ -18,7 +18,8 @@ namespace MelbeTro.Domain.Enuns
         [Description("Promoção")]
         Promocao = 5,
         [Description("Geral")]
-        Geral = 6
-
+        Geral = 6,
+        [Description("Relatório simples (Excel, CSV ou PDF)")]
+        RelatorioSimplesExcelCSVouPDF = 7
     }
 }

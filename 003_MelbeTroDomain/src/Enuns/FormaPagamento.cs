@@ -46,6 +46,10 @@ namespace MelbeTro.Domain.Enuns
         DuplicataMercantil = 20,
         [XmlEnum("17"), Description("PIX")]
         Pix = 17,
+        [XmlEnum("16"), Description("Depósito bancário")]
+        Deposito = 21,
+        [XmlEnum("18"), Description("Transferência bancária")]
+        Transferencia = 22,
         [XmlEnum("90"), Description("Sem pagamento")]
         SemPagamento = 90
     }

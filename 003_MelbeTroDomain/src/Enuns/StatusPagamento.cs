@@ -23,7 +23,9 @@ namespace MelbeTro.Domain.Enuns
         [Description("Não Autorizada")]
         Unauthorized = 7,
         [Description("PendenteEstorno")]
-        PendenteEstorno = 8
+        PendenteEstorno = 8,
+        [Description("Não conciliado")]
+        NaoConciliado = 9
     }
 
 }

@@ -23,6 +23,20 @@ namespace MelbeTro.Domain.Enuns
         Marcador = 5,
 
         [Description("Selecionar")]
-        Selecionar = 6
+        Selecionar = 6,
+        [Description("Link")]
+        Link = 7,
+        [Description("Identificação")]
+        Identificacao = 8,
+        [Description("CNPJ/CPF")]
+        CNPJCPF = 9,
+        [Description("Conteúdo")]
+        Conteudo = 10,
+        [Description("Texto longo")]
+        MemoTextoData = 11,
+        [Description("E-mail")]
+        Email = 12,
+        [Description("Tabela de estoque")]
+        TABELAESTOQUE = 13
     }
 }

@@ -17,6 +17,8 @@ namespace MelbeTro.Domain.Enuns
         Inventario = 2,
 
         [Description("Registro de Estoque Inicial")]
-        EstoqueInicial = 3
+        EstoqueInicial = 3,
+        [Description("Registro de Controle de Estoque")]
+        ControleEstoque = 4
     }
 }

@@ -10,6 +10,8 @@ namespace MelbeTro.Domain.Enuns
         [Description("Texto")]
         Texto = 1,
         [Description("Predefinido")]
-        Predefinido = 2
+        Predefinido = 2,
+        [Description("Múltiplas respostas de forma colunar")]
+        Multiplas_Respostas_de_forma_colunar = 3
     }
 }

@@ -25,6 +25,8 @@ namespace MelbeTro.Domain.Enuns
         [Description("condicionais")]
         listagemCondicionais = 8,
         [Description("pedidos")]
-        listagemPedidos = 9
+        listagemPedidos = 9,
+        [Description("orçamentos")]
+        listagemOrcamentos = 10
     }
 }

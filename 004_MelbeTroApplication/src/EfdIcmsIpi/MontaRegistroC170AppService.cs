@@ -99,7 +99,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
                 // The ST rate is filled only for ICMS contributors. For everyone else it keeps the
                 // entity default.
-                if (tipoContribuinte == (int)(ContribuinteIcms.Contribuinte))
+                if (tipoContribuinte == (int)(Domain.Enuns.indIEDest.ContribuinteICMS))
                 {
                     // Campo de preenchimento obrigatório
                     registroC170.AliqSt = dadosNfItemIcms.nig_percicmsst != null ? (decimal)dadosNfItemIcms.nig_percicmsst : 0;                    
@@ -118,7 +118,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
             // Non-contributor buyers on model 55 invoices with CST 10, 30 or 70 have all ICMS and
             // ICMS-ST values and the ICMS rate zeroed, and the CST suffix is rewritten to "60"
             // while the origin digit is kept. This overrides anything set in the branches above.
-            if (tipoContribuinte != (int)(ContribuinteIcms.Contribuinte) && tipoNota == (int)TipoNota.NotaFiscalEletronicaModelo55
+            if (tipoContribuinte != (int)(Domain.Enuns.indIEDest.ContribuinteICMS) && tipoNota == (int)TipoNota.NotaFiscalEletronicaModelo55
                 && (dadosNfItemIcms.nig_cst == "10" || dadosNfItemIcms.nig_cst == "70" || dadosNfItemIcms.nig_cst == "30"))
             {
                 registroC170.VlBcIcms = 0;

@@ -42,7 +42,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
             // Payment obligation entries are built only when tax is due.
             if (RE110.VL_ICMS_RECOLHER > 0)
             {
-                listaRegistroE116 = MontaRegistroE116AppService.MontaRegistroE116(listaRegistroE116, RE110.VL_ICMS_RECOLHER, spedFiscal, mesano, registroE100Dto);
+                registroE100Dto = MontaRegistroE116AppService.MontaRegistroE116(listaRegistroE116, RE110.VL_ICMS_RECOLHER, spedFiscal, mesano, registroE100Dto);
             }
 
 

@@ -69,7 +69,7 @@ namespace MelbeTro.Application.Reports
                                  left join Pais on(Pais.pse_id = Estado.pse_id) 
                                  where pessoa.emp_id = " + codigoEmpresa + " " + parametrosDinamicos;
 
-            List<PessoaEnderecoRptDTO> relatoriodb = repo.ComandoSql(comandoSQL, listaparametros);
+            List<PessoaEnderecoRptDTO> relatoriodb = repo.ComandoSql(comandoSQL, listaparametros).ToList();
             List<RetornoPessoaEnderecoRptDTO> relatorio = new List<RetornoPessoaEnderecoRptDTO>();
 
             foreach (PessoaEnderecoRptDTO x in relatoriodb)

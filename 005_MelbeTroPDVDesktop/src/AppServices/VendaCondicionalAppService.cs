@@ -5,6 +5,7 @@ using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Domain.DTO;
+using VendaCondicionalDTO = MelbeTro.PDV.Desktop.DTO.VendaCondicionalDTO;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.ValueObjects;
 using MelbeTro.PDV.Desktop.DTO;

@@ -9,5 +9,6 @@ namespace MelbeTro.Data.Local.Entidades
         [PrimaryKey]
         public long cen_id { get; set; }
         public string cet_id { get; set; }
+        public string cen_ncm { get; set; }
     }
 }

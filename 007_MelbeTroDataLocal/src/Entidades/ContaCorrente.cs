@@ -10,6 +10,6 @@ namespace MelbeTro.Data.Local.Entidades
         public long ctc_id { get; set; }
         public bool? ctc_ativo { get; set; }
         public string ctc_descricao { get; set; }
-        public long loc_id { get; set; }
+        public long? loc_id { get; set; }
     }
 }

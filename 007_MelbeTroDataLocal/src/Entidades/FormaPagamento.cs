@@ -8,14 +8,14 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey]
         public long fpg_id { get; set; }
-        public long ctc_id { get; set; }
+        public long? ctc_id { get; set; }
         public bool fpg_ativo { get; set; }
         public string fpg_descricao { get; set; }
         public bool fpg_padraosistema { get; set; }
         public bool fpg_quitacaoantecipacao { get; set; }
         public int? fpg_tipointegracao { get; set; }
         public int fpg_tipopagamento { get; set; }
-        public long loc_id { get; set; }
+        public long? loc_id { get; set; }
         public int? fpg_codigofuncaotef { get; set; }
         public long? fpg_condicaopadrao { get; set; }
         public decimal? fpg_descontopadrao { get; set; }

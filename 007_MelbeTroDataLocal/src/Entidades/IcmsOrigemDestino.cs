@@ -12,7 +12,7 @@ namespace MelbeTro.Data.Local.Entidades
         public string cst_id { get; set; }
         public long icm_id { get; set; }
         public decimal iod_percicms { get; set; }
-        public decimal iod_percicmsreducaobc { get; set; }
+        public decimal? iod_percicmsreducaobc { get; set; }
         public string iod_ufdestino { get; set; }
         public string iod_uforigem { get; set; }
     }

@@ -18,11 +18,11 @@ namespace MelbeTro.Data.Local.Entidades
         public long? imp_id { get; set; }
         public string imp_idintegracao { get; set; }
         public string imp_json { get; set; }
-        public int imp_metodopgto { get; set; }
+        public int? imp_metodopgto { get; set; }
         public int? imp_qtdeparcelas { get; set; }
         public int? imp_statuspgto { get; set; }
         public int? imp_submetodopgto { get; set; }
-        public int imp_tipopgto { get; set; }
+        public int? imp_tipopgto { get; set; }
         public decimal imp_valor { get; set; }
     }
 }

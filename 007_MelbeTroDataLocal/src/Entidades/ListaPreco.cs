@@ -8,7 +8,7 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey]
         public long ltp_id { get; set; }
-        public long loc_id { get; set; }
+        public long? loc_id { get; set; }
         public DateTime? ltp_datafinal { get; set; }
         public DateTime? ltp_datainicial { get; set; }
         public string ltp_nome { get; set; }
@@ -18,7 +18,7 @@ namespace MelbeTro.Data.Local.Entidades
         {
         }
 
-        public ListaPreco(long ltp_id, long loc_id, string ltp_nome, DateTime? ltp_datainicial, DateTime? ltp_datafinal, bool ltp_principal)
+        public ListaPreco(long ltp_id, long? loc_id, string ltp_nome, DateTime? ltp_datainicial, DateTime? ltp_datafinal, bool ltp_principal)
         {
             this.ltp_id = ltp_id;
             this.loc_id = loc_id;

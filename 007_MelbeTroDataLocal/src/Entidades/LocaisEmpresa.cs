@@ -24,5 +24,7 @@ namespace MelbeTro.Data.Local.Entidades
         public decimal? loc_percaliquotaissqn { get; set; }
         public string loc_pontoreferencia { get; set; }
         public int loc_tipocontribuinte { get; set; }
+        public long loc_cidibge { get; set; }
+        public string loc_inscricaoestadual { get; set; }
     }
 }

@@ -12,5 +12,6 @@ namespace MelbeTro.Data.Local.Entidades
         public byte[] lcn_certificadoa1 { get; set; }
         public DateTime? lcn_validadecertificado { get; set; }
         public long loc_id { get; set; }
+        public string lcn_senhacertificado { get; set; }
     }
 }

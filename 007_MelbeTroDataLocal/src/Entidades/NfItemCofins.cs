@@ -13,8 +13,8 @@ namespace MelbeTro.Data.Local.Entidades
         public decimal? nco_perccofins { get; set; }
         public decimal? nco_valorbccofins { get; set; }
         public decimal? nco_valorcofins { get; set; }
-        public decimal nco_qtdevendida { get; set; }
-        public decimal nco_valoraliquotacofins { get; set; }
+        public decimal? nco_qtdevendida { get; set; }
+        public decimal? nco_valoraliquotacofins { get; set; }
 
         public NfItemCofins()
         {

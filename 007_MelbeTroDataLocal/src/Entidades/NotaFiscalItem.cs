@@ -23,8 +23,8 @@ namespace MelbeTro.Data.Local.Entidades
         public decimal? nfi_valoroutros { get; set; }
         public decimal? nfi_valorseguro { get; set; }
         public decimal nfi_valorunitario { get; set; }
-        public long pro_id { get; set; }
-        public long icm_id { get; set; }
+        public long? pro_id { get; set; }
+        public long? icm_id { get; set; }
         public string nfi_ean { get; set; }
         public string nfi_extipi { get; set; }
         public string nfi_informacaoadicional { get; set; }

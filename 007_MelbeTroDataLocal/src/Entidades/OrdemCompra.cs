@@ -16,7 +16,7 @@ namespace MelbeTro.Data.Local.Entidades
         public long orc_id { get; set; }
         public string orc_nropedido { get; set; }
         public string orc_observacao { get; set; }
-        public DateTime orc_prazomaximo { get; set; }
+        public DateTime? orc_prazomaximo { get; set; }
         public int orc_status { get; set; }
         public decimal? orc_valordesconto { get; set; }
         public decimal? orc_valorfrete { get; set; }

@@ -14,7 +14,7 @@ namespace MelbeTro.Data.Local.Entidades
         public bool ped_ativo { get; set; }
         public DateTime ped_datainclusao { get; set; }
         public DateTime? ped_dataprevisaoentrega { get; set; }
-        public DateTime ped_datavalidade { get; set; }
+        public DateTime? ped_datavalidade { get; set; }
         public long ped_id { get; set; }
         public string ped_numero { get; set; }
         public string ped_observacao { get; set; }
@@ -27,7 +27,7 @@ namespace MelbeTro.Data.Local.Entidades
         public string pes_telefone { get; set; }
         public string pes_uf { get; set; }
         public long stp_id { get; set; }
-        public long ven_id { get; set; }
+        public long? ven_id { get; set; }
 
         public Pedido()
         {

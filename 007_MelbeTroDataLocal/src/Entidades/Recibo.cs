@@ -16,7 +16,7 @@ namespace MelbeTro.Data.Local.Entidades
         public string rec_numero { get; set; }
         public int? rec_statusdoceletronico { get; set; }
         public long? ser_id { get; set; }
-        public long usu_id { get; set; }
+        public long? usu_id { get; set; }
         public long? rec_id { get; set; }
     }
 }

@@ -8,7 +8,7 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey]
         public long rlc_id { get; set; }
-        public long qlc_id { get; set; }
+        public long? qlc_id { get; set; }
         public decimal rlc_percentual { get; set; }
         public int rlc_somasubtrai { get; set; }
     }

@@ -8,7 +8,7 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey]
         public long ven_id { get; set; }
-        public long usu_id { get; set; }
+        public long? usu_id { get; set; }
         public bool ven_ativo { get; set; }
         public string ven_nome { get; set; }
     }

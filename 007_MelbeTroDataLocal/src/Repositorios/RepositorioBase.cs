@@ -31,6 +31,11 @@ namespace MelbeTro.Data.Local.Repositorios
             return Consulta(filtro, null, 0, 1).FirstOrDefault();
         }
 
+        public T Buscar<TX>(Expression<Func<T, bool>> filtro)
+        {
+            return Buscar(filtro);
+        }
+
         public T BuscarPorId(long? id)
         {
             if (!id.HasValue)

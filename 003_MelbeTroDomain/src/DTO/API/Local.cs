@@ -33,13 +33,23 @@ namespace MelbeTro.Domain.DTO.API
         public string loc_numeroinscrjuntacomercial { get; set; }
         public DateTime? loc_datainscricaojuntacomercial { get; set; }
         public string loc_codigoatividadeeconomica { get; set; }
-        public int? loc_exigibilidadeissqn { get; set; }
+        public ChaveExigibilidadeIssqn loc_exigibilidadeissqn { get; set; }
         public decimal? loc_percaliquotaissqn { get; set; }
         public bool loc_incentivofiscalissqn { get; set; }
-        public int? loc_tipocontribuinte { get; set; }
+        public ChaveTipoContribuinte loc_tipocontribuinte { get; set; }
         public RegimeTributario emp_regimeTributario { get; set; }
         public string senhaGerencialAtual { get; set; }
         public string novaSenhaGerencial { get; set; }
         public Endereco endereco { get; set; }
+    }
+
+    public class ChaveExigibilidadeIssqn
+    {
+        public int? key { get; set; }
+    }
+
+    public class ChaveTipoContribuinte
+    {
+        public int key { get; set; }
     }
 }

@@ -9,7 +9,7 @@ namespace MelbeTro.Domain.DTO.API
     public class MetaVenda
     {
         public long? mtv_id { get; set; }
-        public long ven_id { get; set; }
+        public long? ven_id { get; set; }
         public DateTime mtv_datainicial { get; set; }
         public DateTime mtv_datafinal { get; set; }
         public decimal mtv_valor { get; set; }

@@ -44,11 +44,11 @@ namespace MelbeTro.Domain.DTO.API
 
     public class ContaCorrenteOrigemDestino
     {
-        public long ctc_id { get; set; }
+        public long? ctc_id { get; set; }
     }
 
     public class ContaGerencialOrigemDestino
     {
-        public long ctg_id { get; set; }
+        public long? ctg_id { get; set; }
     }
 }

@@ -17,10 +17,7 @@ namespace MelbeTro.Domain.Interfaces.Application
         /// </summary>
         IQueryable<ParcelasPessoaDTO> ListarParcelasPessoa(long pessoaId, int contaPagarReceber, bool buscarIndependenteStatus = false);
         IQueryable<ParcelasPessoaDTO> ListarParcelasPeriodo(int codigoEmpresa, string filtro, DateTime dataInicial, DateTime dataFinal, int cpr_pagarreceber);
-        /// <summary>
-        /// A null nroDiasTolerancia means no grace days are given.
-        /// </summary>
-        IQueryable<ParcelasPessoaDTO> ListarParcelasPessoaEmAtrazo(long pessoaId, int? nroDiasTolerancia);
+        IQueryable<ParcelasPessoaDTO> ListarParcelasPessoaEmAtrazo(long pessoaId);
         /// <summary>
         /// The two ListarParcelas overloads differ in arguments and return type.
         /// </summary>

@@ -18,5 +18,28 @@ namespace MelbeTro.Domain.Services.CertificadoDigital
 
         public string senha { get; set; }
 
-        }
+        public TipoStore tipoStore { get; set; }
+
+        public TipoDestinoCertificado tipoDestinoCertificado { get; set; }
+
+        public MelbeTro.Domain.Enuns.Cobranca.TipoCertificado tipoCertificado { get; set; }
     }
+
+    /// <summary>
+    /// De onde o certificado é lido: do repositório do Windows ou dos bytes do arquivo (From).
+    /// </summary>
+    public enum TipoStore
+    {
+        Repositorio = 0,
+        From = 1
+    }
+
+    /// <summary>
+    /// Para que o certificado é usado: envio (autenticação TLS) ou assinatura do XML.
+    /// </summary>
+    public enum TipoDestinoCertificado
+    {
+        Ernvio = 0,
+        Assinatura = 1
+    }
+}

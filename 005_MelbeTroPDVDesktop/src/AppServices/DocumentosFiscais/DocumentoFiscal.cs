@@ -49,6 +49,10 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         protected LocaisEmpresa local;
         protected Empresa empresa;
         protected LocalConfigNFe configNfe;
+        protected Cliente cliente;
+        protected IcmsOrigemDestino icms;
+        protected EstadoIBGE estadoIbge;
+        protected IbptAppService ibptAppService = new IbptAppService();
 
         protected RepositorioBase<SerieFiscal> _repositorioSerie = new RepositorioBase<SerieFiscal>(new BancoDados());
         protected RepositorioBase<CfopCupomFiscal> _repositorioCfopCupomFiscal = new RepositorioBase<CfopCupomFiscal>(new BancoDados());
@@ -128,7 +132,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             var dest = nfe.infNFe.dest;
 
             var notaFiscal = new NotaFiscal(cliente?.Id, cliente?.pes_id, vendedor?.ven_id, serie?.ser_id, ide.nNF, (int)ide.tpAmb,
-                contingencia ? 5 : 1, Convert.ToDateTime(ide.dhEmi), DateTime.Now, 1, null, DFeHelper.ExtrairChaveAcesso(nfe.infNFe.Id), 1, contingencia ? 9 : 1,
+                contingencia ? 5 : 1, Convert.ToDateTime(ide.dhEmi), DateTime.Now, 0, null, DFeHelper.ExtrairChaveAcesso(nfe.infNFe.Id), 1, contingencia ? 9 : 1,
                 dest?.CPF ?? dest?.CNPJ, dest?.idEstrangeiro, dest?.xNome ?? nomeCliente, dest?.enderDest?.xLgr, dest?.enderDest?.nro, dest?.enderDest?.xBairro,
                 null, dest?.enderDest?.xMun, dest?.enderDest?.UF.ToString(), dest?.enderDest?.CEP, null, 9, null, nfe.infNFe.infAdic?.infCpl,
                 ((int)ide.mod).ToString(), 1, protocolo?.nProt, 0, nfe.infNFe.total.ICMSTot.vNF, emitirDocFiscal, protocolo?.cStat, protocolo?.xMotivo);
@@ -165,6 +169,18 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             }
 
             return new RetornoGravarNotaFiscalDTO(true, notaFiscal.Id);
+        }
+
+        /// <summary>
+        /// Manda ao ERP (fila de sincronização, rota Nfe/IncluirXmlBaseDados) o XML da nota com a chave gravada no banco local.
+        /// </summary>
+        protected void montaJSONNFCeParaSincronizarMelbeTro(NotaFiscal notaFiscal, retEnviNFe retorno, infNFe infNFe)
+        {
+            new NotaFiscalAppService().EnviarApi(new Domain.DTO.NFe.IncluirXmlNfeDTO
+            {
+                chaveNfe = notaFiscal.ntf_chavenfe,
+                xmlDistribuicaoNfe = Domain.Services.FuncoesXml.ClasseParaXmlString(new NFe { infNFe = infNFe })
+            });
         }
 
         public virtual string FinalizaVenda(bool emitirDocFiscal, dynamic dadosFormaPagamento, string cpfCnpj = null, string nomeCliente = null, int? vendedorId = null, string idEstrangeiro = null, int? idCliente = null, string observacao = null, bool nfeContingenciaAPI = false, string emailEnvioNota = null, bool? ignorarDadosClienteDfe = null, dynamic dadosCliente = null, bool emitirNfeTipo2 = false)

@@ -123,7 +123,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             lista.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.centralizado));
 
             var notaFiscalFormaPgtoRepository = new RepositorioBase<NotaFiscalFormaPgto>(new BancoDados());
-            var formaPagamentoRepository = new RepositorioBase<FormaPagamento>(new BancoDados());
+            var formaPagamentoRepository = new RepositorioBase<Data.Local.Entidades.FormaPagamento>(new BancoDados());
 
             var nfFormaPagtoList = notaFiscalFormaPgtoRepository.Consultar<NotaFiscalFormaPgto>(i => i.NotaFiscalId == id).ToList();
 

@@ -10,7 +10,6 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Web.Script.Serialization;
 using System.Windows.Forms;
-using MelbeTro.PDV.Desktop.Enums;
 using MelbeTro.PDV.Desktop.Util;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
@@ -43,7 +42,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         /// the number and calls itself again, so a run of such responses keeps recursing with no
         /// depth limit.
         /// </summary>
-        public retEnviNFe EmitirRecebimentoNFCeMeioPagamentoIntegrado(FormaPagamento tipoPagamento, int? idCliente, IntegraPagto integraPagto,  ItemFinanceiro itemFinanceiro = ItemFinanceiro.PagamentoCrediario , string mensagem = "", bool imprimirComprovante = true)
+        public retEnviNFe EmitirRecebimentoNFCeMeioPagamentoIntegrado(Domain.Enuns.FormaPagamento tipoPagamento, int? idCliente, IntegraPagto integraPagto,  ItemFinanceiro itemFinanceiro = ItemFinanceiro.PagamentoCrediario , string mensagem = "", bool imprimirComprovante = true)
         {
             // Stays null only until the request returns; EfetuarRequisicao never returns null and
             // gives an empty retEnviNFe on any failure.
@@ -341,9 +340,9 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
 
 
-            if (tipoPagamento == FormaPagamento.CartaoCredito ||
-                tipoPagamento == FormaPagamento.CartaoDebito ||
-                tipoPagamento == FormaPagamento.CreditoLoja)
+            if (tipoPagamento == Domain.Enuns.FormaPagamento.CartaoCredito ||
+                tipoPagamento == Domain.Enuns.FormaPagamento.CartaoDebito ||
+                tipoPagamento == Domain.Enuns.FormaPagamento.CreditoLoja)
             { 
                 pagamento.card = new card();
 
@@ -371,7 +370,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 pagamento.card.tBand = BandeiraCartaoAppService.RetornaBandeira(integraPagto.imp_bandeiracartao);
 
             }
-            else if(tipoPagamento == FormaPagamento.Pix)
+            else if(tipoPagamento == Domain.Enuns.FormaPagamento.Pix)
             {
                 // For an instant transfer, the tPix observation is appended to the additional
                 // information, and infAdic is created if it is absent.

@@ -335,7 +335,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             ide.dhEmi = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz");
             ide.tpNF = TipoNFe.tnEntrada;
             ide.idDest = DestinoOperacao.doInterna;
-            ide.cMunFG = local.loc_cidibge.Value;
+            ide.cMunFG = local.loc_cidibge;
             ide.tpImp = TipoImpressao.tiRetrato;
             ide.tpEmis = TipoEmissao.Normal;
             // The check digit starts at 0 here; this method does not compute it.
@@ -386,7 +386,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             emitente_endereco.nro = local.loc_numeroestabelecimento;
             emitente_endereco.xCpl = TextoHelper.RemoverAcentos(local.loc_complemento);
             emitente_endereco.xBairro = TextoHelper.RemoverAcentos(local.loc_bairro);
-            emitente_endereco.cMun = local.loc_cidibge.Value;
+            emitente_endereco.cMun = local.loc_cidibge;
             emitente_endereco.xMun = TextoHelper.RemoverAcentos(local.loc_cidade);
             emitente_endereco.UF = local.loc_uf;
             emitente_endereco.CEP = local.loc_cep;

@@ -153,7 +153,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         {
                             if (!string.IsNullOrEmpty(p.pro_cnpjfabricante))
                             {
-                                _prod.indEscala = indEscala.ESRelevante;
+                                _prod.indEscala = indEscala.S;
                                 _prod.CNPJFab = p.pro_cnpjfabricante;
                             }
                         }
@@ -346,7 +346,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         private bool _AplicarFormaPagamento(DadosFormaPagamentoDTO dadosFormaPagamento) {
             // Construtor comum para as duas formas de pagamento
             detPag pagamento = new detPag();
-            pagamento.tPag = ((FormaPagamento)dadosFormaPagamento.formaPagamento.fpg_tipopagamento);
+            pagamento.tPag = ((Domain.Enuns.FormaPagamento)dadosFormaPagamento.formaPagamento.fpg_tipopagamento);
             if (dadosFormaPagamento.valorAntecipacao != null) {
                 pagamento.vPag = dadosFormaPagamento.valorPago + (decimal)dadosFormaPagamento.valorAntecipacao;
             } else {
@@ -385,7 +385,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         _usaTEF = true;
                     }
                 }
-                if (pagamento.tPag == FormaPagamento.CartaoCredito || pagamento.tPag == FormaPagamento.CartaoDebito) {
+                if (pagamento.tPag == Domain.Enuns.FormaPagamento.CartaoCredito || pagamento.tPag == Domain.Enuns.FormaPagamento.CartaoDebito) {
                     card informacaoCartao = new card();
                     informacaoCartao.tpIntegra = TipoIntegracaoPagamento.TipIntegradoAutomacao;
                     pagamento.card = informacaoCartao;
@@ -393,7 +393,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 this._infNFe.pag.detPag.Add(pagamento);
             } else {
                 // Card payments without an integration type are recorded as not integrated.
-                if (pagamento.tPag == FormaPagamento.CartaoCredito || pagamento.tPag == FormaPagamento.CartaoDebito) {
+                if (pagamento.tPag == Domain.Enuns.FormaPagamento.CartaoCredito || pagamento.tPag == Domain.Enuns.FormaPagamento.CartaoDebito) {
                     card informacaoCartao = new card();
                     informacaoCartao.tpIntegra = TipoIntegracaoPagamento.TipNaoIntegrado;
                     pagamento.card = informacaoCartao;

@@ -132,3 +132,30 @@ namespace MelbeTro.Domain.Entities.NFe.Servicos.Inutilizacao
         public bool ShouldSerializecUF() { return cUF.HasValue; }
     }
 }
+
+namespace MelbeTro.Domain.Entities.NFe.Servicos.Consulta
+{
+    using MelbeTro.Domain.Entities.NFe.Servicos.Evento;
+
+    /// <summary>
+    /// Retorno da consulta da situação da NF-e (NFeConsultaProtocolo4): the authorization
+    /// protocol and the events registered for the key.
+    /// </summary>
+    [XmlRoot("retConsSitNFe", Namespace = "http://www.portalfiscal.inf.br/nfe")]
+    public class retConsSitNFe
+    {
+        [XmlAttribute]
+        public string versao { get; set; }
+
+        public int cStat { get; set; }
+
+        public string xMotivo { get; set; }
+
+        public string chNFe { get; set; }
+
+        public protNFe protNFe { get; set; }
+
+        [XmlElement("procEventoNFe")]
+        public List<procEventoNFe> procEventoNFe { get; set; }
+    }
+}
