@@ -122,7 +122,7 @@ namespace MelbeTro.Application
             RepositoryBase<NotaFiscalDTO> rep = new RepositoryBase<NotaFiscalDTO>(new Data.Context.MelbeTroContext());
             // The status, local and seller are written into the SQL text; only the two dates go in
             // as parameters {0} and {1}.
-            string query = " Select * From NotaFiscal\r\n                            Where NotaFiscal.ntf_status = " +Convert.ToInt32(Domain.Enum.NFe.StatusNFe.Autorizada).ToString()+@"and cast(NotaFiscal.ntf_dataemissao as date) between {0} and {1} " +
+            string query = " Select * From NotaFiscal\r\n                            Where NotaFiscal.ntf_status = " +Convert.ToInt32(Domain.Enuns.StatusNFe.Autorizada).ToString()+@"and cast(NotaFiscal.ntf_dataemissao as date) between {0} and {1} " +
                 " and  NotaFiscal.loc_id = " + idLocal.ToString() +" and NotaFiscal.ven_id = "+idVendedor.ToString();
 
             var records =  rep.ComandoSql(query, parametros).ToList();
@@ -186,7 +186,7 @@ namespace MelbeTro.Application
 
                 // Only normal invoices produce positive commissions here; return invoices are
                 // handled further down and produce negative ones.
-                if (nota.ntf_tiponota == (int)Domain.Enum.NFe.TipoNotaNFe.NotaNormal)
+                if (nota.ntf_tiponota == (int)Domain.Enuns.TipoNota.Venda)
                 {
                     if (!string.IsNullOrEmpty(nota.ven_id.ToString()))
                     {
@@ -212,7 +212,7 @@ namespace MelbeTro.Application
                                         // percentage, rounded to 2 places; for example 1000.00 at
                                         // 2.5 gives 1000.00 * 0.025 = 25.00.
                                         var valorComissao = Helpers.ValorHelper.Arredondar((movimentos.mcc_valor * (vendedor.ven_perccomissaoavista.Value / 100)), 2);
-                                        Comissao comissao = new Comissao(nota.ntf_id, null, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, movimentos.mcc_valor, vendedor.ven_perccomissaoavista.Value, valorComissao, null, (int)Domain.Enum.NFe.TipoVendaNFe.Avista, false);
+                                        Comissao comissao = new Comissao(nota.ntf_id, null, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, movimentos.mcc_valor, vendedor.ven_perccomissaoavista.Value, valorComissao, null, (int)Domain.Enuns.TipoFormaPagamento.AVista, false);
                                         rep.Inserir(comissao);
                                         rep.Salvar();
                                     }
@@ -243,7 +243,7 @@ namespace MelbeTro.Application
                                             // expects a cash rate even though only the installment
                                             // rate was checked above.
                                             var valorComissao = Helpers.ValorHelper.Arredondar((item.prc_valor * (vendedor.ven_perccomissaoavista.Value / 100)), 2);
-                                            Comissao comissao = new Comissao(nota.ntf_id, item.prc_id, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, item.prc_valor, vendedor.ven_perccomissaoavista.Value, valorComissao, null, (int)Domain.Enum.NFe.TipoVendaNFe.Avista, false);
+                                            Comissao comissao = new Comissao(nota.ntf_id, item.prc_id, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, item.prc_valor, vendedor.ven_perccomissaoavista.Value, valorComissao, null, (int)Domain.Enuns.TipoFormaPagamento.AVista, false);
                                             rep.Inserir(comissao);
                                             rep.Salvar();
                                         }
@@ -254,7 +254,7 @@ namespace MelbeTro.Application
                                             // installment id so reports can match it to its
                                             // payments.
                                             var valorComissao = Helpers.ValorHelper.Arredondar((item.prc_valor * (vendedor.ven_perccomissaoaprazo.Value / 100)), 2);
-                                            Comissao comissao = new Comissao(nota.ntf_id, item.prc_id, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, item.prc_valor, vendedor.ven_perccomissaoaprazo.Value, valorComissao, null, (int)Domain.Enum.NFe.TipoVendaNFe.Aprazo, false);
+                                            Comissao comissao = new Comissao(nota.ntf_id, item.prc_id, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, item.prc_valor, vendedor.ven_perccomissaoaprazo.Value, valorComissao, null, (int)Domain.Enuns.TipoFormaPagamento.APrazo, false);
                                             rep.Inserir(comissao);
                                             rep.Salvar();
                                         }
@@ -278,7 +278,7 @@ namespace MelbeTro.Application
                                 // type. Any other card type produces no record.
                                 var formaCartao = rfp.BuscarPorId(item.fpg_id.Value);
                                 decimal valorComissao = 0;
-                                if(formaCartao.fpg_tipopagamento == (int)Domain.Enum.NFe.TipoPagamentoNFe.CartaoCreditoBandeira)
+                                if(formaCartao.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.CartaoCredito)
                                 {
                                     if (!string.IsNullOrEmpty(vendedor.ven_perccomissaoaprazo.ToString()) && vendedor.ven_perccomissaoaprazo > 0)
                                     {
@@ -286,19 +286,19 @@ namespace MelbeTro.Application
                                         // Card records carry the card receipt id and no
                                         // installment id, so the receipt-based reports can join
                                         // through the receipt and its reconciliation history.
-                                        Comissao comissao = new Comissao(nota.ntf_id, null, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, item.rcc_valor, vendedor.ven_perccomissaoaprazo.Value, valorComissao, item.rcc_id, (int)Domain.Enum.NFe.TipoVendaNFe.Aprazo, false);
+                                        Comissao comissao = new Comissao(nota.ntf_id, null, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, item.rcc_valor, vendedor.ven_perccomissaoaprazo.Value, valorComissao, item.rcc_id, (int)Domain.Enuns.TipoFormaPagamento.APrazo, false);
                                         rep.Inserir(comissao);
                                         rep.Salvar();
                                     }
                                 }
 
-                                if (formaCartao.fpg_tipopagamento == (int)Domain.Enum.NFe.TipoPagamentoNFe.CartaoDebitoBandeira)
+                                if (formaCartao.fpg_tipopagamento == (int)Domain.Enuns.FormaPagamento.CartaoDebito)
                                 {
                                    
                                     if (!string.IsNullOrEmpty(vendedor.ven_perccomissaoavista.ToString()) && vendedor.ven_perccomissaoavista > 0)
                                     {
                                         valorComissao = Helpers.ValorHelper.Arredondar((item.rcc_valor * (vendedor.ven_perccomissaoavista.Value / 100)), 2);
-                                        Comissao comissao = new Comissao(nota.ntf_id, null, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, item.rcc_valor, vendedor.ven_perccomissaoavista.Value, valorComissao, item.rcc_id, (int)Domain.Enum.NFe.TipoVendaNFe.Avista, false);
+                                        Comissao comissao = new Comissao(nota.ntf_id, null, vendedor.ven_id, nota.loc_id, nota.ntf_dataemissao, item.rcc_valor, vendedor.ven_perccomissaoavista.Value, valorComissao, item.rcc_id, (int)Domain.Enuns.TipoFormaPagamento.AVista, false);
                                         rep.Inserir(comissao);
                                         rep.Salvar();
                                     }
@@ -311,7 +311,7 @@ namespace MelbeTro.Application
                 // For a return invoice, each referenced original invoice gets a negative record
                 // carrying the original rate and sale type, which offsets part of the commission
                 // paid on it.
-                if (nota.ntf_tiponota == (int)Domain.Enum.NFe.TipoNotaNFe.NotaDevolucao)
+                if (nota.ntf_tiponota == (int)Domain.Enuns.TipoNota.Devolucao)
                 {
                     // Per referenced document, the returned value is the sum of quantity times
                     // unit price, minus discount, plus other charges, with nulls read as 0. For
@@ -468,7 +468,7 @@ namespace MelbeTro.Application
                         comissao.com_basecalculo = comissaoAVista.com_basecalculo;
                         comissao.com_percentual = comissaoAVista.com_percentual;
                         comissao.com_valor = comissaoAVista.com_valor;
-                        comissao.fpg_tipoavistaaprazo = (int)Domain.Enum.NFe.TipoVendaNFe.Avista;
+                        comissao.fpg_tipoavistaaprazo = (int)Domain.Enuns.TipoFormaPagamento.AVista;
                         vendedorComissao.ComissaoVendedores.Add(comissao);
 
 
@@ -480,7 +480,7 @@ namespace MelbeTro.Application
                         comissao.com_basecalculo = comissaoAPrazo.com_basecalculo;
                         comissao.com_percentual = comissaoAPrazo.com_percentual;
                         comissao.com_valor = comissaoAPrazo.com_valor;
-                        comissao.fpg_tipoavistaaprazo = (int)Domain.Enum.NFe.TipoVendaNFe.Aprazo;
+                        comissao.fpg_tipoavistaaprazo = (int)Domain.Enuns.TipoFormaPagamento.APrazo;
                         vendedorComissao.ComissaoVendedores.Add(comissao);
 
 
@@ -493,7 +493,7 @@ namespace MelbeTro.Application
                         comissao.com_basecalculo = comissaoAprazoRecebimento.com_basecalculo;
                         comissao.com_percentual = comissaoAprazoRecebimento.com_percentual;
                         comissao.com_valor = comissaoAprazoRecebimento.com_valor_recebida.Value;
-                        comissao.fpg_tipoavistaaprazo = (int)Domain.Enum.NFe.TipoVendaNFe.Aprazo;
+                        comissao.fpg_tipoavistaaprazo = (int)Domain.Enuns.TipoFormaPagamento.APrazo;
                         vendedorComissao.ComissaoVendedores.Add(comissao);
 
 

@@ -157,7 +157,7 @@ namespace MelbeTro.Application
             // This combination runs one query over the whole span instead of one per year. Every
             // value row it creates therefore covers dtInicial..dtFinal and leaves Mes unset. The
             // per-year zero filling further down does not run for this combination.
-            if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.SinteticaDoacao) {
+            if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Sintetico) {
 
                 paramNew = new List<object>();
                 paramNew.Add(dtInicial);
@@ -306,7 +306,7 @@ namespace MelbeTro.Application
                     if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataFinanceira)
                     {
 
-                        if (fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.SinteticaDoacao)
+                        if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Sintetico)
                         {
                             //Monta o sql para o período.
 
@@ -325,7 +325,7 @@ namespace MelbeTro.Application
                                 listaFluxoCaixaRetorno[0].listaFluxoItens.Add(itemRetorno);
                             }
                         }
-                        else if (fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.MensalGerencial)
+                        else if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico)
                         {
 
                             sql = FluxoCaixaGerencialMensal(paramNew);
@@ -439,7 +439,7 @@ namespace MelbeTro.Application
                         }
 
                     }
-                    else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.MensalGerencial)
+                    else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico)
                     {
 
                         sql = FluxoCaixaGerencialMensal(paramNew);
@@ -560,7 +560,7 @@ namespace MelbeTro.Application
             //Ajuste para problemas de Datas.
 
 
-            if (fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.MensalGerencial && fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataFinanceira)
+            if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico && fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataFinanceira)
             {
 
                 // Zero filling: every item gets a value row for each year in the span that has no
@@ -602,7 +602,7 @@ namespace MelbeTro.Application
 
                 }
             }
-            else if (fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.SinteticaDoacao && fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataFinanceira)
+            else if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Sintetico && fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataFinanceira)
             {
 
                 // Rows are matched by the DataInicial text, so the short-date format here must
@@ -694,7 +694,7 @@ namespace MelbeTro.Application
 
                 }
             }
-            else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)FluxoCaixaApresentacaoAnalitica.MensalGerencial)
+            else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico)
             {
                 foreach (DateTime item in listaMesesAno)
                 {

@@ -19,7 +19,6 @@ using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Entities.NFe.Servicos.Evento;
 using Consts = MelbeTro.Domain.Enuns;
 using NFeeEntities = MelbeTro.Domain.Entities.NFe;
-using cte = MelbeTro.Domain.Entities.CTe;
 using MelbeTro.Helpers;
 
 namespace MelbeTro.Application
@@ -81,7 +80,7 @@ namespace MelbeTro.Application
                 // The invoice status is committed before any linked record is reversed, so if a
                 // later reversal throws, the invoice stays marked as cancelled while some
                 // dependent records are left untouched.
-                notaFiscal.SetNtf_status(Convert.ToInt32(NotaFiscalStatus.Cancelada));
+                notaFiscal.SetNtf_status(Convert.ToInt32(Domain.Enuns.StatusNFe.Cancelada));
                 notaFiscalRepository.Editar(notaFiscal);
                 notaFiscalRepository.Commit();
 
@@ -276,7 +275,7 @@ namespace MelbeTro.Application
                         });
                     }
 
-                    appEnviaEmail.EnviaEmail(localId, CollectionMail, FinalidadeEnvioEmail.EnvioCce, attachments, MailPriority.Normal);
+                    appEnviaEmail.EnviaEmail(localId, CollectionMail, FinalidadeEnvioEmail.Nfe, attachments, MailPriority.Normal);
                 }
             }
 

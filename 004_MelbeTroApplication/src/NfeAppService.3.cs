@@ -479,11 +479,11 @@ namespace MelbeTro.Application
                 // Maps the authority status code to the note status: 100 authorized, 110 denied,
                 // 142 processing, 135 cancelled. Any other code, including unknown ones, is
                 // recorded as rejected.
-                notaFiscal.SetNtf_status((int)NotaFiscalStatus.Autorizada);
+                notaFiscal.SetNtf_status((int)Domain.Enuns.StatusNFe.Autorizada);
             }
             else if (nfe.protNFe.infProt.cStat == 110)
             {
-                notaFiscal.SetNtf_status((int)NotaFiscalStatus.Denegada);
+                notaFiscal.SetNtf_status((int)Domain.Enuns.StatusNFe.Denegada);
             }
             else if (nfe.protNFe.infProt.cStat == 142)
             {
@@ -491,11 +491,11 @@ namespace MelbeTro.Application
             }
             else if (nfe.protNFe.infProt.cStat == 135)
             {
-                notaFiscal.SetNtf_status((int)NotaFiscalStatus.Cancelada);
+                notaFiscal.SetNtf_status((int)Domain.Enuns.StatusNFe.Cancelada);
             }
             else
             {
-                notaFiscal.SetNtf_status((int)NotaFiscalStatus.Rejeitada);
+                notaFiscal.SetNtf_status((int)Domain.Enuns.StatusNFe.Rejeitada);
             }
 
             // The note is committed before the XML is stored. If the document store insert fails,

@@ -207,7 +207,7 @@ namespace MelbeTro.Application
                     var retencaoTributoItemCSLL = retencaoTributoItem.FirstOrDefault(r => r.nfr_tiporetencao == (int)TipoRetencao.CSLL);
                     var retencaoTributoItemCOFINS = retencaoTributoItem.FirstOrDefault(r => r.nfr_tiporetencao == (int)TipoRetencao.COFINS);
                     var retencaoTributoItemPIS = retencaoTributoItem.FirstOrDefault(r => r.nfr_tiporetencao == (int)TipoRetencao.PIS);
-                    var retencaoTributoItemPREV = retencaoTributoItem.FirstOrDefault(r => r.nfr_tiporetencao == (int)TipoRetencao.PREV);
+                    var retencaoTributoItemPREV = retencaoTributoItem.FirstOrDefault(r => r.nfr_tiporetencao == (int)TipoRetencao.INSS);
 
                     if (retencaoTributoItemIrrf != null)
                     {

@@ -17,7 +17,6 @@ using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Entities.NFe;
 using System.IO.Compression;
 using NFe = MelbeTro.Domain.Entities.NFe;
-using Nfse = MelbeTro.Domain.Entities.NFSe;
 using MelbeTro.Helpers;
 using MelbeTro.Agents.NFe;
 using MelbeTro.Agents.NFe.Retorno;

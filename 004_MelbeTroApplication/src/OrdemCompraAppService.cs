@@ -66,11 +66,11 @@ namespace MelbeTro.Application
 
             if (listaRetorno.Count > 0)
             {
-                ordemcompra.SetOrc_StatusOrdemCompra(OrdemCompraStatus.EmAberto);
+                ordemcompra.SetOrc_StatusOrdemCompra((int)Domain.Enuns.StatusOrdemCompra.RecebimentoParcial);
             }
             else
             {
-                ordemcompra.SetOrc_StatusOrdemCompra(OrdemCompraStatus.Finalizado);
+                ordemcompra.SetOrc_StatusOrdemCompra((int)Domain.Enuns.StatusOrdemCompra.RecebimentoTotal);
             }
 
             repositorio.Editar(ordemcompra);
@@ -508,12 +508,12 @@ namespace MelbeTro.Application
                 OrdemCompra ordemcompraEditar = repositorio.BuscarPorId(codigoOrdemCompra);
                 if (statusOrdemCompra)
                 {
-                    ordemcompraEditar.SetOrc_StatusOrdemCompra(OrdemCompraStatus.Finalizado);
+                    ordemcompraEditar.SetOrc_StatusOrdemCompra((int)Domain.Enuns.StatusOrdemCompra.RecebimentoTotal);
                     ordemcompraEditar.SetOrc_DataConclusaoOrdemCompra(DateTime.Now.ToLocalTime());
                 }
                 else
                 {
-                    ordemcompraEditar.SetOrc_StatusOrdemCompra(OrdemCompraStatus.EmAberto);
+                    ordemcompraEditar.SetOrc_StatusOrdemCompra((int)Domain.Enuns.StatusOrdemCompra.RecebimentoParcial);
                 }
 
                 ordemcompraEditar.SetOrc_ObservacaoOrdemCompra(ordemCompra.orc_observacao);
@@ -560,7 +560,7 @@ namespace MelbeTro.Application
 	                            INNER JOIN Pessoa ON (Fornecedor.pes_id = Pessoa.pes_id)
 	                            LEFT JOIN PessoaFisica ON (PessoaFisica.pes_id = Pessoa.pes_id)
 	                            LEFT JOIN PessoaJuridica ON (PessoaJuridica.pes_id = Pessoa.pes_id)
-		                        WHERE OrdemCompra.loc_id = {1} and OrdemCompra.orc_status in (" + (int)OrdemCompraStatus.NovaOrdemdeCompra + "," + (int)OrdemCompraStatus.EmAberto + ")";
+		                        WHERE OrdemCompra.loc_id = {1} and OrdemCompra.orc_status in (" + (int)Domain.Enuns.StatusOrdemCompra.Nova + "," + (int)Domain.Enuns.StatusOrdemCompra.RecebimentoParcial + ")";
 
             if (!String.IsNullOrEmpty(cpfCnpj))
             {

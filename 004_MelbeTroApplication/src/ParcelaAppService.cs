@@ -913,7 +913,7 @@ namespace MelbeTro.Application
 
                     if (pessoa != null)
                     {
-                        if (pessoa.pes_fisicajuridica == (int)IndicadorFisicaJuridica.Fisica)
+                        if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Fisica)
                         {
                             var rePesFisc = new PessoaFisicaRepository(new MelbeTroContext());
                             var dadosPessoaFisica = rePesFisc.Buscar(pf => pf.pes_id == pessoa.pes_id);
@@ -923,7 +923,7 @@ namespace MelbeTro.Application
                             docum = dadosPessoaFisica.pef_cpf.Numero.Length != 11 ? "" : Convert.ToUInt64(dadosPessoaFisica.pef_cpf.Numero).ToString("000\\.000\\.000\\-00");
                             cpfImp = "CPF: " + docum;
                         }
-                        else if (pessoa.pes_fisicajuridica == (int)IndicadorFisicaJuridica.Estrangeira)
+                        else if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Estrangeiro)
                         {
                             cpfImp = "DOC: " + pessoa.pes_idestrangeiro;
                         }
@@ -1712,7 +1712,7 @@ namespace MelbeTro.Application
 
                     if (pessoa != null)
                     {
-                        if (pessoa.pes_fisicajuridica == (int)IndicadorFisicaJuridica.Fisica)
+                        if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Fisica)
                         {
                             var rePesFisc = new PessoaFisicaRepository(new MelbeTroContext());
                             var dadosPessoaFisica = rePesFisc.Buscar(pf => pf.pes_id == pessoa.pes_id);
@@ -1720,7 +1720,7 @@ namespace MelbeTro.Application
                             strCnpj = dadosPessoaFisica.pef_cpf.Numero.Length != 11 ? "" : Convert.ToUInt64(dadosPessoaFisica.pef_cpf.Numero).ToString("000\\.000\\.000\\-00");
                             cpfImp = "CPF: " + strCnpj;
                         }
-                        else if (pessoa.pes_fisicajuridica == (int)IndicadorFisicaJuridica.Estrangeira)
+                        else if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Estrangeiro)
                         {
                             cpfImp = "DOC: " + pessoa.pes_idestrangeiro;
                         }
@@ -2311,7 +2311,7 @@ namespace MelbeTro.Application
 
                     if (pessoa != null)
                     {
-                        if (pessoa.pes_fisicajuridica == (int)IndicadorFisicaJuridica.Fisica)
+                        if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Fisica)
                         {
                             var rePesFisc = new PessoaFisicaRepository(new MelbeTroContext());
                             var dadosPessoaFisica = rePesFisc.Buscar(pf => pf.pes_id == pessoa.pes_id);
@@ -2319,7 +2319,7 @@ namespace MelbeTro.Application
                             strCpf = dadosPessoaFisica.pef_cpf.Numero.Length != 11 ? "" : Convert.ToUInt64(dadosPessoaFisica.pef_cpf.Numero).ToString("000\\.000\\.000\\-00");
                             cpfImp = "CPF: " + strCpf;
                         }
-                        else if (pessoa.pes_fisicajuridica == (int)IndicadorFisicaJuridica.Estrangeira)
+                        else if (pessoa.pes_fisicajuridica == (int)Domain.Enuns.FisicaJuridica.Estrangeiro)
                         {
                             cpfImp = "DOC: " + pessoa.pes_idestrangeiro;
                         }

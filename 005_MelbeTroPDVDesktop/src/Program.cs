@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Windows.Forms;
@@ -36,6 +37,10 @@ namespace MelbeTro.PDV.Desktop
         [STAThread]
         static void Main()
         {
+            // Os valores da página e das telas vêm no formato brasileiro (vírgula decimal).
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("pt-BR");
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = CultureInfo.DefaultThreadCurrentCulture;
+
             ApiMelbeTro = ConfigurationManager.AppSettings["ApiMelbeTro"];
             ApiGestor = ConfigurationManager.AppSettings["ApiGestor"];
             urlUpdatePdv = ConfigurationManager.AppSettings["urlUpdatePdv"];

@@ -4,6 +4,7 @@ using System.Configuration;
 using System.IO;
 using MelbeTro.Agents.NFe;
 using MelbeTro.Domain.Entities.NFe.Informacoes;
+using MelbeTro.Domain.Entities.NFe.Informacoes.Destinatario;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Emitente;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Total;
@@ -80,7 +81,7 @@ namespace MelbeTro.Tests.Sefaz
         }
 
         /// <summary>Uma NF-e modelo 55 do emitente de teste com o número dado, assinada.</summary>
-        public MelbeTro.Domain.Entities.NFe.NFe NotaAssinada(ConfiguracaoServico configuracao, long numero, bool errarDigito = false)
+        public MelbeTro.Domain.Entities.NFe.NFe NotaAssinada(ConfiguracaoServico configuracao, long numero, bool errarDigito = false, string cnpjDestinatario = null)
         {
             var emissao = DateTime.Now;
             string chave43 = "35" + emissao.ToString("yyMM") + Cnpj + "55" + "001" + numero.ToString("000000000") + "1" + "12345678";
@@ -103,6 +104,7 @@ namespace MelbeTro.Tests.Sefaz
                         procEmi = ProcessoEmissao.AplicativoContribuinte, verProc = "teste"
                     },
                     emit = new emit { CNPJ = Cnpj, xNome = "EMPRESA TESTE LTDA", IE = "111111111111", CRT = CRT.SimplesNacional },
+                    dest = cnpjDestinatario == null ? null : new dest { CNPJ = cnpjDestinatario, xNome = "CLIENTE TESTE LTDA", indIEDest = (indIEDest)9 },
                     total = new total { ICMSTot = new ICMSTot { vProd = 10m, vNF = 10m } }
                 }
             };
@@ -193,6 +195,47 @@ namespace MelbeTro.Tests.Sefaz
             var consulta = servicos.NfeConsultaProtocolo(chave).Retorno;
             Assert.Equal(101, consulta.cStat);
             Assert.Equal(2, consulta.procEventoNFe.Count);
+        }
+    
+        [Fact]
+        public void DestinatarioRecebeOResumoEDepoisDaCienciaANotaPorNsu()
+        {
+            const string cnpjDestinatario = "33000167000101";
+            var configuracao = _sefaz.Configuracao();
+            var servicos = new ServicosNFe(configuracao);
+            var nfe = _sefaz.NotaAssinada(configuracao, 105, cnpjDestinatario: cnpjDestinatario);
+            string chave = nfe.infNFe.Id.Substring(3);
+            servicos.NFeAutorizacao(GeradorNumeroLoteNFe.Gerar(), IndicadorSincronizacao.Sincrono, new List<MelbeTro.Domain.Entities.NFe.NFe> { nfe });
+
+            // Só o destinatário manifesta.
+            Assert.Equal(596, servicos.RecepcaoEventoCienciaOperacao(1, 1, chave, SefazFixture.Cnpj).Retorno.retEvento[0].infEvento.cStat);
+            Assert.Equal(135, servicos.RecepcaoEventoCienciaOperacao(1, 1, chave, cnpjDestinatario).Retorno.retEvento[0].infEvento.cStat);
+
+            var distribuicao = servicos.NfeDistribuicaoDFe(cnpjDestinatario, 0L.ToString("D15")).Retorno;
+            Assert.Equal(138, distribuicao.cStat);
+            Assert.Equal(distribuicao.maxNSU, distribuicao.ultNSU);
+            Assert.Equal(2, distribuicao.loteDistDFeInt.Length);
+            Assert.StartsWith("<resNFe", NFeHelper.Unzip(distribuicao.loteDistDFeInt[0].Value));
+            Assert.StartsWith("<nfeProc", NFeHelper.Unzip(distribuicao.loteDistDFeInt[1].Value));
+
+            Assert.Equal(137, servicos.NfeDistribuicaoDFe(cnpjDestinatario, distribuicao.ultNSU).Retorno.cStat);
+        }
+
+        [Fact]
+        public void InutilizacaoDeFaixa()
+        {
+            var configuracao = _sefaz.Configuracao();
+            var servicos = new ServicosNFe(configuracao);
+            const string justificativa = "Numeracao nao utilizada por falha no sistema emissor";
+
+            var retorno = servicos.NfeInutilizacao(SefazFixture.Cnpj, DateTime.Now.Year, ModeloDocumentoNFe.NFe, 1, 200, 210, justificativa).Retorno;
+            Assert.Equal(102, retorno.infInut.cStat);
+            Assert.False(string.IsNullOrEmpty(retorno.infInut.nProt));
+
+            Assert.Equal(256, servicos.NfeInutilizacao(SefazFixture.Cnpj, DateTime.Now.Year, ModeloDocumentoNFe.NFe, 1, 205, 215, justificativa).Retorno.infInut.cStat);
+            var nfe = _sefaz.NotaAssinada(configuracao, 205);
+            var autorizacao = servicos.NFeAutorizacao(GeradorNumeroLoteNFe.Gerar(), IndicadorSincronizacao.Sincrono, new List<MelbeTro.Domain.Entities.NFe.NFe> { nfe }).Retorno;
+            Assert.Equal(206, autorizacao.protNFe[0].infProt.cStat);
         }
     }
 }

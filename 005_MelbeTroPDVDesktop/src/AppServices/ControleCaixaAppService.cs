@@ -51,6 +51,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var controleCaixa = _repositorioControleCaixa.Incluir(new ControleCaixa
             {
                 pdv_id = pdv.pdv_id,
+                usu_id = Program.DadosLogin.codigo,
                 ctx_datahoraabertura = DateTime.Now
             });
 

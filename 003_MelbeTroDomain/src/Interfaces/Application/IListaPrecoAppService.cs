@@ -10,8 +10,6 @@ namespace MelbeTro.Domain.Interfaces.Application
 {
     public interface IListaPrecoAppService
     {
-        IQueryable<ListaPrecoItemDTO> ListarTodasListaPreco(int codigoEmpresa, long codigoLocal);
-        IQueryable<ListaPrecoItemDTO> ConsultarListaPreco(int codigoEmpresa, long codigoLocal);
         /// <summary>
         /// Retorna a lista de itens que serão importados
         /// </summary>
