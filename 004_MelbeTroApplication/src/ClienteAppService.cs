@@ -1490,7 +1490,7 @@ namespace MelbeTro.Application
                 PessoaNacionalidadeRepository repositoryPessoaNacionalidade = new PessoaNacionalidadeRepository(new MelbeTroContext());
                 var listaNacionalidades = repositoryPessoaNacionalidade.Consultar(n => n.pef_id == pessoaFisica.pef_id);
 
-                PaisRepository repositoryPais = new PaisRepository(new MelbeTroContext());
+                PaisRepository repositoryPaisNacionalidade = new PaisRepository(new MelbeTroContext());
 
                 foreach (var item in listaNacionalidades)
                 {
@@ -1501,7 +1501,7 @@ namespace MelbeTro.Application
                     pessoaNacionalidadeDTO.pen_naturalizadobrasil = item.pen_naturalizadobrasil;
                     pessoaNacionalidadeDTO.pen_observacao = item.pen_observacao;
                     pessoaNacionalidadeDTO.pse_id = item.pse_id;
-                    var pais = repositoryPais.BuscarPorId(item.pse_id);
+                    var pais = repositoryPaisNacionalidade.BuscarPorId(item.pse_id);
                     pessoaNacionalidadeDTO.pse_nome = pais.pse_nome;
 
                     cpnj.Nacionalidades.Add(pessoaNacionalidadeDTO);

@@ -5,6 +5,7 @@ using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.Interfaces.Repository;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Linq.Expressions;
 
 namespace MelbeTro.Application
@@ -33,7 +34,7 @@ namespace MelbeTro.Application
                 cpr.Dispose();
 
                 var prc = new RepositoryBase<Parcela>(new MelbeTroContext());
-                List<Parcela> parcelas = prc.Consultar(p => p.cpr_id == contaReceber.cpr_id);
+                List<Parcela> parcelas = prc.Consultar(p => p.cpr_id == contaReceber.cpr_id).ToList();
 
                 foreach (Parcela parcela in parcelas)
                 {

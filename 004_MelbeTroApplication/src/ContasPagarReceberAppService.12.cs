@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using System;
 using System.Linq;
 using System.Web;
+using FormaPagamento = MelbeTro.Domain.Entities.FormaPagamento;
 
 namespace MelbeTro.Application
 {

@@ -4,6 +4,7 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Enuns;
+using FormaPagamento = MelbeTro.Domain.Entities.FormaPagamento;
 
 namespace MelbeTro.Application
 {

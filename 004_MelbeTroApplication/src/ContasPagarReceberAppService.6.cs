@@ -15,6 +15,7 @@ using System.Transactions;
 using MelbeTro.Domain.Interfaces;
 using MelbeTro.Agents;
 using Microsoft.SqlServer.Server;
+using FormaPagamento = MelbeTro.Domain.Entities.FormaPagamento;
 
 namespace MelbeTro.Application
 {

@@ -7,6 +7,7 @@ using MelbeTro.Data.UoW;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.Enuns;
+using FormaPagamento = MelbeTro.Domain.Entities.FormaPagamento;
 
 
 namespace MelbeTro.Application

@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Domain.DTO;
+using MovimentoContaCorrente = MelbeTro.Domain.Entities.MovimentoContaCorrente;
 using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
 
 namespace MelbeTro.Application

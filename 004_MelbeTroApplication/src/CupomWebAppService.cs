@@ -387,7 +387,7 @@ namespace MelbeTro.Application {
                 viPg.PaddingTop = 0;
                 viPg.HorizontalAlignment = PdfPCell.ALIGN_RIGHT;
 
-                Totais.AddCell(viPg).VerticalAlignment = PdfPCell.ALIGN_RIGHT;
+                viPg.VerticalAlignment = PdfPCell.ALIGN_RIGHT; Totais.AddCell(viPg);
 
 
                 // Only one payment record is read for the invoice; if none exists, reading its

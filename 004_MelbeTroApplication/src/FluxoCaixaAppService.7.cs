@@ -157,7 +157,7 @@ namespace MelbeTro.Application
             // This combination runs one query over the whole span instead of one per year. Every
             // value row it creates therefore covers dtInicial..dtFinal and leaves Mes unset. The
             // per-year zero filling further down does not run for this combination.
-            if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Sintetico) {
+            if (fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorContaGerencial && fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Sintetico) {
 
                 paramNew = new List<object>();
                 paramNew.Add(dtInicial);
@@ -303,7 +303,7 @@ namespace MelbeTro.Application
                     paramNew.Add(codigoLocal);
 
 
-                    if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataFinanceira)
+                    if (fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorLocal)
                     {
 
                         if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Sintetico)
@@ -385,7 +385,7 @@ namespace MelbeTro.Application
                         }
                   
                     }
-                    else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataCaixa)
+                    else if (fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorCategoria)
                     {
                         //Monta o sql para o período.
 
@@ -439,7 +439,7 @@ namespace MelbeTro.Application
                         }
 
                     }
-                    else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico)
+                    else if (fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorContaGerencial && fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico)
                     {
 
                         sql = FluxoCaixaGerencialMensal(paramNew);
@@ -560,7 +560,7 @@ namespace MelbeTro.Application
             //Ajuste para problemas de Datas.
 
 
-            if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico && fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataFinanceira)
+            if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico && fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorLocal)
             {
 
                 // Zero filling: every item gets a value row for each year in the span that has no
@@ -602,7 +602,7 @@ namespace MelbeTro.Application
 
                 }
             }
-            else if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Sintetico && fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataFinanceira)
+            else if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Sintetico && fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorLocal)
             {
 
                 // Rows are matched by the DataInicial text, so the short-date format here must
@@ -654,7 +654,7 @@ namespace MelbeTro.Application
 
                 }
             }
-            else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.DataCaixa)
+            else if (fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorCategoria)
             {
                 // For cash-date organisation, every category item gets a zero row for each year it
                 // lacks. This runs for every presentation, because the queries above ran for every
@@ -694,7 +694,7 @@ namespace MelbeTro.Application
 
                 }
             }
-            else if (fluxoCaixaOrganizacao == (int)FluxoCaixaOrganizacao.PorCategoria && fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico)
+            else if (fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorContaGerencial && fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico)
             {
                 foreach (DateTime item in listaMesesAno)
                 {

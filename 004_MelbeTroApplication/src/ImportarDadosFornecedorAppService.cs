@@ -221,7 +221,7 @@ namespace MelbeTro.Application
                             string fone =  item[44].ToString();
                             string number = item[45].ToString();
                             string icms = item[39].ToString();
-                            var pessoaEndereco = new PessoaEndereco(tipoDocumentoEndereco, pessoa.pes_id, logradouroCidade.log_id, fone, number, true, true, icms);
+                            var pessoaEndereco = new PessoaEndereco(tipoDocumentoEndereco, pessoa.pes_id, logradouroCidade.lcd_id, fone, number, true, true, icms, null, null);
                             bdPessoaEndereco.Inserir(pessoaEndereco);
                             bdPessoaEndereco.Salvar();
                         }

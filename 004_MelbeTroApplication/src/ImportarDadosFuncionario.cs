@@ -175,7 +175,7 @@ namespace MelbeTro.Application
                                 LogradouroAppService lap = new LogradouroAppService();
                                 Logradouro logradouro = lap.Incluir(nomeCidade);
                                 LogradouroCidadeAppService lcdApp = new LogradouroCidadeAppService();
-                                lcdVo = lcdApp.Incluir(cepVo.cep_id, logradouro.log_id);
+                                lcdVo = lcdApp.Incluir(cepVo.cep_id, logradouro.log_id, null, null);
                             }
 
 
@@ -187,7 +187,7 @@ namespace MelbeTro.Application
                                 pcn,
                                 receb,
                                 pes_entrega,
-                                penCaracteristica
+                                penCaracteristica, null, null
                                 );
 
                             peeRepo.Inserir(pessoaEndereco);

@@ -213,7 +213,7 @@ namespace MelbeTro.Application
                                                   permiteVendaIsento,
                                                   true,
                                                   codigoServico,
-                                                  ufEmitente);
+                                                  ufEmitente, false, null);
 
                             repositorioProduto.Inserir(produto);
                             // Saved now so pro_id exists for the price, stock and ICMS rows below.
@@ -281,7 +281,7 @@ namespace MelbeTro.Application
                         var listaPrecoItem = new ListaPrecoItem(listaPrecoPrincipal.ltp_id,
                                                                  produto.pro_id,
                                                                  null,
-                                                                 precoVenda);
+                                                                 precoVenda, null, false, null);
 
                         repositorioListaPrecoItem.Inserir(listaPrecoItem);
                         repositorioListaPrecoItem.Salvar();

@@ -368,12 +368,12 @@ namespace MelbeTro.Application
                             PessoaEndereco end = new PessoaEndereco(
                                 pesen_tipo,
                                 pessoa.pes_id,
-                                lcdVo.log_id,
+                                lcdVo.lcd_id,
                                 pen_numero,
                                 pen_complemento,
                                 true,
                                 true,
-                                penCaracteristica
+                                penCaracteristica, null, null
                             );
 
                             peeRepo.Inserir(end);
@@ -448,12 +448,13 @@ namespace MelbeTro.Application
 
                                 TransportadorVeiculo tvr = new TransportadorVeiculo(
                                     trans.trn_id,
-                                    uff_uf,
                                     traPlaca,
+                                    uff_uf,
                                     pdv_obs,
-                                    traPlacaMercosul,
-                                    traCertificado,
-                                    traRenavam);
+                                    true,
+                                    null,
+                                    null,
+                                    traCertificado);
                                 trvRepo.Inserir(tvr);
                                 trvRepo.Salvar();
                             }

@@ -111,9 +111,9 @@ namespace MelbeTro.Application
                             pessoaFisicaRepository.Salvar();
 
                             // Column AI holds the address type as an integer; a blank cell falls
-                            // back to Comercial, while non-numeric text throws and rolls back the
+                            // back to type 2 (as in the other imports), while non-numeric text throws and rolls back the
                             // whole import.
-                            int pjTipo = !string.IsNullOrEmpty(item[34].ToString()) ? Convert.ToInt32(item[34].ToString()) : (int)TipoEnderecoEntidade.Comercial;
+                            int pjTipo = !string.IsNullOrEmpty(item[34].ToString()) ? Convert.ToInt32(item[34].ToString()) : 2;
 
 
                             string cep = item[31].ToString();
@@ -161,9 +161,9 @@ namespace MelbeTro.Application
                             pessoaEmailRepository.Inserir(pessoaEmail);
                             pessoaEmailRepository.Salvar();
 
-                            // Same fallback rule as the address type: blank means Comercial1,
+                            // Same fallback rule as the address type: blank means type 2,
                             // non-numeric text throws.
-                            int docTipo = !string.IsNullOrEmpty(item[26].ToString()) ? Convert.ToInt32(item[26].ToString()) : (int)TipoTelefoneEntidade.Comercial1;
+                            int docTipo = !string.IsNullOrEmpty(item[26].ToString()) ? Convert.ToInt32(item[26].ToString()) : 2;
                             var ddi = !string.IsNullOrEmpty(item[23].ToString()) ? item[23].ToString() : null;
                             var ddd = !string.IsNullOrEmpty(item[24].ToString()) ? item[24].ToString() : null;
                             bool wht = !string.IsNullOrEmpty(item[25].ToString()) ? (item[25].ToString().ToString().ToUpper().Equals("SIM") ? true : false) : false;
@@ -210,7 +210,7 @@ namespace MelbeTro.Application
                             var nfr_ridicularControle = true;
                             var nfr_observacao = (string)null;
 
-                            Vendedor v = new Vendedor(pessoa.pes_id, local, mov_entradacaixa, nfr_correcao, nfr_filtro1, nfr_filtro2, nfr_entrada, nfr_perBuscaFiscal, nfr_ridicularControle, nfr_observacao);
+                            Vendedor v = new Vendedor(pessoa.pes_id, local, mov_entradacaixa, nfr_correcao, nfr_filtro1, nfr_filtro2, nfr_entrada, nfr_perBuscaFiscal, nfr_ridicularControle, nfr_observacao, null);
                             vendedorRepository.Inserir(v);
                             vendedorRepository.Salvar();
                         }

@@ -50,7 +50,7 @@ namespace MelbeTro.Application
                     opf_exterior,
                     (IndicadorPresenca)opf_finalidade_emissao,
                     opf_preco_fixo,
-                    opf_preco_form_custo
+                    opf_preco_form_custo, null, TipoPrecoUtilizar.NaoConsiderar, null
                   );
 
 

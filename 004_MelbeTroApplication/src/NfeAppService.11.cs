@@ -72,7 +72,7 @@ namespace MelbeTro.Application
         {
             #region Emissão
 
-            var notaFiscalService = new ServicosNFe(ConfiguracaoServicoNFe(codigoLocal: codigoLocal, modelo: 65, forcarCarregarCertificado: false));
+            var notaFiscalService = new ServicosNFe(ConfiguracaoServicoNFe(codigoLocal, 65, false));
             var listNFe = new List<NFe>();
 
             var xml = conteudoXmlNfce;

@@ -91,7 +91,7 @@ namespace MelbeTro.Application
                     var appMovimento = new AntecipacaoMovimentoAppService();
                     appMovimento.EstornaMoEstornarMovimentoAntecipacao(notaFiscal.ntf_id);
                 }
-                else if (notaFiscal.ntf_finalidade.GetValueOrDefault() == (int)NotaFiscalFinalidade.Devolucao)
+                else if (notaFiscal.ntf_finalidade.GetValueOrDefault() == (int)FinalidadeNfe.DevolucaoMercadoria)
                 {
                     var appAntCliForn = new AntecipacaoClienteFornecedorAppService(null);
                     appAntCliForn.EstornaAntecipacaoClienteFornecedor(notaFiscal.ntf_id);
@@ -119,7 +119,7 @@ namespace MelbeTro.Application
 
 				// The local event date is the time taken just before the call, while the
 				// registration date comes from the tax authority response, so the two can differ.
-				var EventosNfe = new EventosNfe(chaveNFe, Consts.TipoRecepcaoEvento.Cancelar, dhCancelamento, sequenciaEvento, justificativaCancelamento, Convert.ToDateTime(retorno.retEvento[0].infEvento.dhRegEvento), retorno.retEvento[0].infEvento.nProt);
+				var EventosNfe = new EventosNfe(chaveNFe, Consts.TipoRecepcaoEvento.Cancelamento, dhCancelamento, sequenciaEvento, justificativaCancelamento, Convert.ToDateTime(retorno.retEvento[0].infEvento.dhRegEvento), retorno.retEvento[0].infEvento.nProt);
                 eventosNfeRepository.Inserir(EventosNfe);
                 eventosNfeRepository.Commit();
 

@@ -260,7 +260,7 @@ namespace MelbeTro.Application
             // _icmsTot is not a local, so every total field is assigned in both branches to avoid
             // carrying values from an earlier call. vProd is 0 and vNF is ST plus IPI, since only
             // tax differences are complemented. For example, ST 30 and IPI 12 give vNF 42.
-            if (empresaDoLocal.emp_regimetributario == (int)Domain.Enuns.RegimeTributario.SimplesNacional)
+            if (empresaDoLocal.emp_regimetributario == (int)Domain.Enuns.CRT.SimplesNacional)
             {
                 _icmsTot.vBC = valoricms;
                 _icmsTot.vICMS = valorst;

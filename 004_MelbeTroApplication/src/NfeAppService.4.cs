@@ -458,7 +458,7 @@ namespace MelbeTro.Application
                 }
                 if (notaFiscal.ntf_modelo == "55")
                 {
-                    infNFe.cobr = GetParcelas(this, Convert.ToString(notaFiscal.ntf_numero), listaParcelas, valorDinheiro, 0);
+                    infNFe.cobr = GetParcelas(Convert.ToString(notaFiscal.ntf_numero), listaParcelas, valorDinheiro, 0);
                 }
             }
 
@@ -540,13 +540,13 @@ namespace MelbeTro.Application
             {
                 case (int)MelbeTro.Domain.Enuns.TipoAutorizacaoNFe.NfeAutorizada:
                 case (int)MelbeTro.Domain.Enuns.TipoAutorizacaoNFe.NfeAutorizadaForaPrazo:
-                    notaErpFiscal.SetNtf_status((int)MelbeTro.Domain.Enuns.StatusNotaFiscal.Emitida);
+                    notaErpFiscal.SetNtf_status((int)MelbeTro.Domain.Enuns.StatusNFe.Autorizada);
                     break;
                 case (int)MelbeTro.Domain.Enuns.TipoAutorizacaoNFe.UsoDenegado:
-                    notaErpFiscal.SetNtf_status((int)MelbeTro.Domain.Enuns.StatusNotaFiscal.Denegada);
+                    notaErpFiscal.SetNtf_status((int)MelbeTro.Domain.Enuns.StatusNFe.Denegada);
                     break;
                 default:
-                    notaErpFiscal.SetNtf_status((int)MelbeTro.Domain.Enuns.StatusNotaFiscal.RejeitadaErroEmissao);
+                    notaErpFiscal.SetNtf_status((int)MelbeTro.Domain.Enuns.StatusNFe.Rejeitada);
                     break;
             }
 

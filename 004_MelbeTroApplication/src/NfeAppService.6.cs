@@ -77,7 +77,7 @@ namespace MelbeTro.Application
                 // The archived document pairs a regenerated request event with the authority's
                 // response, and it uses the returned protocol number rather than the one that was
                 // sent.
-                var xmlCanecelar = Domain.Services.FuncoesXml.ClasseParaXmlString(new procEventoNfe()
+                var xmlCanecelar = Domain.Services.FuncoesXml.ClasseParaXmlString(new procEventoNFe()
                 {
                     versao = retornoCancelamentoSefaz.versao,
                     evento = GeraObjetoEventoCancelamentoNfe(configuracaoServico, 1, retornoCancelamentoSefaz.retEvento[0].infEvento.nProt, chave, justificativaCancelamento, local.loc_cnpj.Numero, dataCancelamento),
@@ -103,7 +103,7 @@ namespace MelbeTro.Application
                     // The status change is committed on its own before the reversals. Each
                     // reversal below runs independently, so a throw partway through leaves the
                     // note cancelled with only the earlier reversals applied.
-                    nota.SetNtf_status((int)NotasFiscaisStatus.Cancelada);
+                    nota.SetNtf_status((int)StatusNFe.Cancelada);
                     repositoryNotaFiscal.Editar(nota);                               
                     repositoryNotaFiscal.Commit();
 
@@ -239,7 +239,7 @@ namespace MelbeTro.Application
                     }
                 case FinalidadeNfe.DevolucaoMercadoria:
                     {
-                        naturezaOperacao = notaFiscal.ntf_tiponota == (int)NotaFiscalTipo.EstornodeNotasCanceladas ? "999 - Estorno de NF-e não cancelada no prazo legal" : "DEVOLUÇÃO DE MERCADORIAS"; 
+                        naturezaOperacao = notaFiscal.ntf_tiponota == (int)TipoNota.Estorno ? "999 - Estorno de NF-e não cancelada no prazo legal" : "DEVOLUÇÃO DE MERCADORIAS"; 
                         finalidadeNfe = FinalidadeNfe.DevolucaoMercadoria;
                         indicadorPresenca = (int)PresencaComprador.NaoSeAplica;
 
@@ -294,7 +294,7 @@ namespace MelbeTro.Application
 
             // Return notes, and notes of type 4, take the destination from the originating note
             // when one is given. Other notes use their own stored destination.
-            if(notaFiscal.ntf_tiponota != (int)NotaFiscalTipo.Devolucao && notaFiscal.ntf_tiponota != 4)
+            if(notaFiscal.ntf_tiponota != (int)TipoNota.Devolucao && notaFiscal.ntf_tiponota != 4)
             {
                 // A presential sale marked with destination 2 is downgraded to internal when the
                 // recipient has no state registration.

@@ -527,11 +527,11 @@ namespace MelbeTro.Application
                     nfeInutilizacaoRepository.Inserir(nfeInutilizada);
                     // Invoices are flagged only for the same branch, series and environment, with
                     // numbers from the first to the last in the range inclusive.
-                    nfeRepository.ExecutarSql($"UPDATE NotaFiscal SET ntf_nroinutilizadosefaz = true WHERE loc_id = {localId} AND ser_id = {serieFiscal.ser_id} AND ntf_ambiente = {(int)config.tpAmb} AND ntf_numero BETWEEN {solicitacaoInutilizacao.numeroInicial} AND {solicitacaoInutilizacao.numeroFinal}");
+                    nfeRepository.ExecutarSql($"UPDATE NotaFiscal SET ntf_nroinutilizadosefaz = true WHERE loc_id = {localId} AND ser_id = {serieFiscal.ser_id} AND ntf_ambiente = {(int)config.tpAmb} AND ntf_numero BETWEEN {solicitacaoInutilizacao.numeroInicial} AND {solicitacaoInutilizacao.numeroFinal}", null);
                 }
                 else if (retorno.Retorno.infInut.cStat == 563)
                 {
-                    nfeRepository.ExecutarSql($"UPDATE NotaFiscal SET ntf_nroinutilizadosefaz = true WHERE loc_id = {localId} AND ser_id = {serieFiscal.ser_id} AND ntf_ambiente = {(int)config.tpAmb} AND ntf_numero BETWEEN {solicitacaoInutilizacao.numeroInicial} AND {solicitacaoInutilizacao.numeroFinal}");
+                    nfeRepository.ExecutarSql($"UPDATE NotaFiscal SET ntf_nroinutilizadosefaz = true WHERE loc_id = {localId} AND ser_id = {serieFiscal.ser_id} AND ntf_ambiente = {(int)config.tpAmb} AND ntf_numero BETWEEN {solicitacaoInutilizacao.numeroInicial} AND {solicitacaoInutilizacao.numeroFinal}", null);
                 }
             }
             // Records are committed once after the whole batch, so an exception part way through

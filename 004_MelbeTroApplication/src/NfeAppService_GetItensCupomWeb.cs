@@ -262,14 +262,14 @@ namespace MelbeTro.Application
                     // ICMS ST, freight and insurance. For example, 3 x 10.00 = 30.00, minus 2.00
                     // discount, plus 1.00 other, 1.50 ST, 4.00 freight and 0.50 insurance, gives
                     // 35.00.
-                    _icmsTot.vNF = _icmsTot.vNF + (((item.nfi_valorunitario.Value * item.nfi_qtde.Value) -
+                    _icmsTot.vNF = _icmsTot.vNF + (((item.nfi_valorunitario.Value * item.nfi_qtde) -
                          item.nfi_valordesconto.Value +
                          item.nfi_valoroutros.Value +
                          dadosIcms.nig_valoricmsst.Value +
                          decimal.Parse(item.nfi_valorfrete.ToString()) +
                          decimal.Parse(item.nfi_valorseguro.ToString())));
 
-                    _icmsTot.vProd = _icmsTot.vProd + (item.nfi_valorunitario.Value * item.nfi_qtde.Value);
+                    _icmsTot.vProd = _icmsTot.vProd + (item.nfi_valorunitario.Value * item.nfi_qtde);
                     _icmsTot.vOutro = _icmsTot.vOutro + (item.nfi_valoroutros.Value);
                     _icmsTot.vST = _icmsTot.vST + (dadosIcms.nig_valoricmsst.Value);
 
@@ -592,12 +592,12 @@ namespace MelbeTro.Application
                     _icmsTot.vICMSUFRemet = _icmsTot.vICMSUFRemet + 0;
                     _icmsTot.vII = _icmsTot.vII + 0;
                     _icmsTot.vIPI = _icmsTot.vIPI + 0;
-                    _icmsTot.vProd = _icmsTot.vProd + (item.nfi_valorunitario.Value * item.nfi_qtde.Value);
+                    _icmsTot.vProd = _icmsTot.vProd + (item.nfi_valorunitario.Value * item.nfi_qtde);
                     var valorIcmsSt = dadosIcmsSimples.nis_valoricmsst ?? 0;
                     _icmsTot.vSeg = _icmsTot.vSeg + decimal.Parse(item.nfi_valorseguro.ToString());
                     // Same invoice total as in regime 3, using the Simples ST amount, which counts
                     // as 0 when null.
-                    _icmsTot.vNF = _icmsTot.vNF + (((item.nfi_valorunitario.Value * item.nfi_qtde.Value) + item.nfi_valoroutros.Value +
+                    _icmsTot.vNF = _icmsTot.vNF + (((item.nfi_valorunitario.Value * item.nfi_qtde) + item.nfi_valoroutros.Value +
                         valorIcmsSt - item.nfi_valordesconto.Value + decimal.Parse(item.nfi_valorfrete.ToString())) + decimal.Parse(item.nfi_valorseguro.ToString()));
 
                     _icmsTot.vOutro = _icmsTot.vOutro + (item.nfi_valoroutros.Value);

@@ -161,13 +161,13 @@ namespace MelbeTro.Application
 
             NotaFiscal notaExcluir = repNotaFiscal.BuscarPorId(notaFiscalId);
 
-            if (notaExcluir.ntf_status == StatusNotaFiscal.Inativa)
+            if (notaExcluir.ntf_status == (int)Domain.Enuns.StatusNFe.EmDigitacao)
             {
                 var notaMaior = repNotaFiscal
                             .ListarTodos()
                             .DefaultIfEmpty(null)
                             .Where(c => c.ntf_dataemissao > notaExcluir.ntf_dataemissao
-                                            && c.ntf_status == StatusNotaFiscal.Ativa
+                                            && c.ntf_status == (int)Domain.Enuns.StatusNFe.Autorizada
                                             && c.ser_id == notaExcluir.ser_id
                                             && c.loc_id == codigoLocal)
                             .FirstOrDefault();
@@ -245,10 +245,10 @@ namespace MelbeTro.Application
                     listaInutilizar.Add(inutilizar);
 
                     //Cancelando a nf-e
-                    if (notaFiscal.ntf_docfiscal && (notaFiscal.ntf_modelo == NtfModelo.NFe || notaFiscal.ntf_modelo == NtfModelo.NFc))
+                    if (notaFiscal.ntf_docfiscal && (notaFiscal.ntf_modelo == "55" || notaFiscal.ntf_modelo == "65"))
                     {
                         nfeAppService.InutilizarNumeracao(codigoLocal, usuarioLogadoId, listaInutilizar);
-                        notaFiscal.SetNtf_status(StatusNotaFiscal.Cancelada);
+                        notaFiscal.SetNtf_status((int)Domain.Enuns.StatusNFe.Cancelada);
                         notaFiscal.SetNtf_nroinutilizadosefaz(true);
                         repNotaFiscal.Editar(notaFiscal);
                         repNotaFiscal.Commit();
@@ -310,7 +310,7 @@ namespace MelbeTro.Application
                             .ListarTodos()
                             .DefaultIfEmpty(null)
                             .Where(c => c.ntf_dataemissao > notaExcluir.ntf_dataemissao
-                                            && c.ntf_status == StatusNotaFiscal.Ativa
+                                            && c.ntf_status == (int)Domain.Enuns.StatusNFe.Autorizada
                                             && c.ser_id == notaExcluir.ser_id
                                             && c.loc_id == codigoLocal)
                             .FirstOrDefault();

@@ -57,7 +57,7 @@ namespace MelbeTro.Application
                     PdfPTable master = new PdfPTable(1);
                     master.DefaultCell.Border = 0;
                     master.HorizontalAlignment = Element.ALIGN_LEFT;
-                    master.PaddingTop = 00f;
+                    master.SpacingBefore = 00f;
                     // Integer arithmetic: (80 * 100) / 100 is 80. With a single column the
                     // relative width has no effect; WidthPercentage sets the real width.
                     float[] widths = { (((80 * 100) / 100)) };
@@ -75,7 +75,7 @@ namespace MelbeTro.Application
                     PdfPTable LogoTable = new PdfPTable(1);
                     LogoTable.DefaultCell.Border = 0;
                     LogoTable.HorizontalAlignment = Element.ALIGN_CENTER;
-                    LogoTable.PaddingTop = 00f;
+                    LogoTable.SpacingBefore = 00f;
                     float[] widths1 = { (((80 * 100) / 100)) };
                     LogoTable.SetWidths(widths1);
                     LogoTable.WidthPercentage = 35;
@@ -83,7 +83,7 @@ namespace MelbeTro.Application
                     // One separator paragraph instance is added to several cells. Its leading of 5
                     // points with no multiplier keeps the dashed line tight.
                     Paragraph estrelas = new Paragraph("-------------------------------------------------");
-                    estrelas.PaddingTop = 00f;
+                    estrelas.SpacingBefore = 00f;
                     estrelas.SetLeading(5, 0);
 
                     // Fallback image used only when the stored company logo cannot be read as an
@@ -309,7 +309,7 @@ namespace MelbeTro.Application
                     PdfPTable tableDadosCliente = new PdfPTable(1);
                     tableDadosCliente.DefaultCell.Border = 0;
                     tableDadosCliente.HorizontalAlignment = Element.ALIGN_CENTER;
-                    tableDadosCliente.PaddingTop = 0f;
+                    tableDadosCliente.SpacingBefore = 0f;
                     float[] widths3 = { (((80 * 100) / 100)) };
                     tableDadosCliente.SetWidths(widths3);
                     tableDadosCliente.WidthPercentage = 35;
@@ -555,7 +555,7 @@ namespace MelbeTro.Application
                     PdfPTable tableOutros = new PdfPTable(2);
                     tableOutros.DefaultCell.Border = 0;
                     tableOutros.HorizontalAlignment = Element.ALIGN_LEFT;
-                    tableOutros.PaddingTop = 00f;
+                    tableOutros.SpacingBefore = 00f;
                     // The relative widths of 40 and 30 split the 80 percent row as 4:3 between
                     // label and value.
                     float[] widthsOutros = { (((40 * 100) / 100)), (((30 * 100) / 100)) };
@@ -619,7 +619,7 @@ namespace MelbeTro.Application
                     PdfPTable tableFinalDoCFE = new PdfPTable(1);
                     tableFinalDoCFE.DefaultCell.Border = 0;
                     tableFinalDoCFE.HorizontalAlignment = Element.ALIGN_LEFT;
-                    tableFinalDoCFE.PaddingTop = 00f;
+                    tableFinalDoCFE.SpacingBefore = 00f;
                     float[] widthsFinaldoCfe = { (((80 * 100) / 100)) };
                     tableFinalDoCFE.SetWidths(widthsFinaldoCfe);
                     tableFinalDoCFE.WidthPercentage = 35;

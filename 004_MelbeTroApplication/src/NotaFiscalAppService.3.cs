@@ -11,6 +11,8 @@ using System.CodeDom;
 using System.Collections.Generic;
 using System.IO.Ports;
 using System.Linq;
+using SerieFiscal = MelbeTro.Domain.Entities.SerieFiscal;
+using NotaFiscalItem = MelbeTro.Domain.Entities.NotaFiscalItem;
 
 namespace MelbeTro.Application
 {
@@ -147,7 +149,7 @@ namespace MelbeTro.Application
                         notaFiscal.ntf_dataemissao.ToLocalTime(),
                         DateTime.Now.ToLocalTime(),
                         notaFiscal.notaFiscalTransportadora.ntf_dhsaient,
-                        operacaoNotaFiscal.tip_entradasaida,
+                        (TipoNFe)operacaoNotaFiscal.tip_entradasaida,
                         codigoNota,
                         "",
                         (IdentificadorDestino)idDest,

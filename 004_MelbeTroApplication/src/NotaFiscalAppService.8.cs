@@ -155,7 +155,7 @@ namespace MelbeTro.Application
                                     "55",
                                     FinalidadeNfe.DevolucaoMercadoria,
                                     "",
-                                    TipoNota.NotaFiscalEletronica,
+                                    TipoNota.Devolucao,
                                     null,
                                     notaFiscal.pop_id,
                                     null,
@@ -190,7 +190,7 @@ namespace MelbeTro.Application
             var notaFiscalAppService = new NfeAppService(null);
             // The justification comes from the dynamic input, and the cast means a missing or
             // non-string value fails at run time.
-            return notaFiscalAppService.EmitirNota(notaFiscalEstorno, listitens, null, ntfref, null, justificativa: (string)notaFiscal.justificativa);
+            return notaFiscalAppService.EmitirNota(notaFiscalEstorno, listitens, null, ntfref, null, informacaoAdicionalFisco: (string)notaFiscal.justificativa);
             
             
         }

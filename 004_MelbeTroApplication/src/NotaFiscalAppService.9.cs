@@ -66,7 +66,7 @@ namespace MelbeTro.Application
                 // The stock movement goes the opposite way from the note: an internal operation on
                 // the reversal records an exit, any other type records an entry. Its id is kept so
                 // the new item points at the movement it caused.
-                if (tipoOperacaoNotaFiscal == TipoNFe.tpNFeOperacaoInterna)
+                if (tipoOperacaoNotaFiscal == TipoNFe.tnSaida)
                 {
                     //gravar registro saida
                     var produtoEstoqueSaida = estoqueAppService.IncluirRegistroSaida(codigoLocal, item.pro_id.Value,

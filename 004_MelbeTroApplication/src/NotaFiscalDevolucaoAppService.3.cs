@@ -109,7 +109,7 @@ namespace MelbeTro.Application
                     serie.mdf_id,
                     FinalidadeNfe.NFeAjuste,
                     (string)notaFiscal.ntf_protocolonfe,
-                    TipoNota.Adjudicacao_de_Credito_ICMS,
+                    TipoNota.DebitoCredito,
                     (int?)notaFiscal.operacaocredito.odc_id,
                     null,
                     null,
@@ -220,7 +220,7 @@ namespace MelbeTro.Application
             //EMITIR DÉBITOCRÉDITO
             if (notaFiscal.emitirNfe == true)
             {
-                Nfe.NfeAppService App = new Nfe.NfeAppService(null);
+                NfeAppService App = new NfeAppService(null);
                 App.EmitirNotaDebitoCredito(nf, it);
             }
 

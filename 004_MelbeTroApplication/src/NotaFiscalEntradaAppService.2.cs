@@ -12,6 +12,10 @@ using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Pais = MelbeTro.Domain.Entities.Pais;
+using Local = MelbeTro.Domain.Entities.Local;
+using Produto = MelbeTro.Domain.Entities.Produto;
+using ProdutoGradeDTO = MelbeTro.Domain.DTO.ProdutoGradeDTO;
 
 namespace MelbeTro.Application
 {
@@ -373,7 +377,7 @@ namespace MelbeTro.Application
 
                 // Item lines are built only for invoices that are not returns and have a non-zero
                 // total. For a return or a zero-value invoice, dadosItens stays unset.
-                if (notaEntrada.ntf_finalidade != (int)NFe.Finalidade.Devolucao && nfe.NFe.infNFe.total.ICMSTot.vNF != 0)
+                if (notaEntrada.ntf_finalidade != (int)FinalidadeNfe.DevolucaoMercadoria && nfe.NFe.infNFe.total.ICMSTot.vNF != 0)
                 {
 
                     List<NotaFiscalEntradaDTO.ItensNotaEntradaDTO> listaItensNotaEntradaDTO = new List<NotaFiscalEntradaDTO.ItensNotaEntradaDTO>();
@@ -401,7 +405,7 @@ namespace MelbeTro.Application
                         // The invoice CFOP is converted into the CFOP to use on entry for this
                         // branch. The invoice's own CFOP remains in xCFOP.
                         itensNotaEntradaDTO.nfi_cfop = _correlacaoCFOP.CorrelacaoCFOP((int)(nfe.NFe.infNFe.ide.tpNF),
-                            (int)RegistroSelecioneEntradaSaida.Entrada, Convert.ToString(itensNotaEntradaDTO.xCFOP), local.loc_id);
+                            (int)TipoNotaCorrelacaoCFOP.Entrada, Convert.ToString(itensNotaEntradaDTO.xCFOP), local.loc_id);
 
                         // The tax-group class is compared by exact type, so a subclass or any
                         // group not listed leaves xCstCsosn and xOrigem at their defaults.

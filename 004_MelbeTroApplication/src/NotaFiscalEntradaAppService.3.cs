@@ -13,6 +13,8 @@ using System.Diagnostics;
 using System.Text;
 using System.Web;
 using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
+using Local = MelbeTro.Domain.Entities.Local;
+using Fornecedor = MelbeTro.Domain.Entities.Fornecedor;
 
 namespace MelbeTro.Application
 {
@@ -111,9 +113,7 @@ namespace MelbeTro.Application
 
                     CEP cep = new CEP(notaEntrada.dadosRemetente.cep_cep);
                     TipoAmbiente ambiente = documentoXml.NFe.infNFe.ide.tpAmb;
-                    // idDest is read with .Value, so a document without this field throws here and
-                    // the whole unit rolls back.
-                    IdentificadorDestino destino = documentoXml.NFe.infNFe.ide.idDest.Value;
+                    IdentificadorDestino destino = (IdentificadorDestino)documentoXml.NFe.infNFe.ide.idDest;
                     TipoEmissao tipoEmissao = documentoXml.NFe.infNFe.ide.tpEmis;
                     // The municipality code from the ide block is cast to int when the invoice is
                     // built, and becomes the delivery city code.
@@ -133,53 +133,53 @@ namespace MelbeTro.Application
 
                     DateTime Envio = DateTime.Now;
 
-                    var notaFiscal = new NotaFiscal(codprevenda: codigoLocal,
-                                                    idpessoadestinatario: fornecedor.pes_id,
-                                                    idnotafiscalcobranca: null,
-                                                    ope_id: notaEntrada.ope_id,
-                                                    ser_id: serieSaida.ser_id,
-                                                    ntf_ambiente: ambiente,
-                                                    ntf_emissao: (int)TipoEmissaoNotaFiscal.PROPRIO,
-                                                    ntf_dataemissao: notaEntrada.ntf_dataemissao,
-                                                    ntf_datainclusao: notaEntrada.ntf_datainclusao,
-                                                    ntf_dataentradasaida: notaEntrada.ntf_datainclusao,
-                                                    ntf_finalidade: TipoNFe.Outros,
-                                                    ntf_numero: notaEntrada.ntf_numero,
-                                                    ntf_chavenfe: notaEntrada.ntf_chavenfe,
-                                                    ntf_idestrangeiro: destino,
-                                                    ntf_identrada: tipoEmissao,
-                                                    ntf_cpfcnpj: notaEntrada.dadosRemetente.cnpjcpf,
-                                                    ntf_idestrangeirodestinatario: pessoaFornecedor.pes_idestrangeiro,
-                                                    ntf_destinatario: notaEntrada.dadosRemetente.pes_nome,
-                                                    ntf_logradouroentrega: notaEntrada.dadosRemetente.log_logradouro,
-                                                    ntf_numerologradouroentrega: notaEntrada.dadosRemetente.pee_numero,
-                                                    ntf_complementoentrega: notaEntrada.dadosRemetente.pee_complemento,
-                                                    ntf_bairroentrega: notaEntrada.dadosRemetente.bai_bairro,
-                                                    cid_codigoentrega: (int)cidadeDestino,
-                                                    cid_descricaoentrega: notaEntrada.dadosRemetente.cid_descricao,
-                                                    ntf_siglaestadoentrega: notaEntrada.dadosRemetente.est_sigla,
-                                                    ntf_cepentrega: cep,
-                                                    ntf_codigopaisentrega: codPaisDestino,
-                                                    ntf_nomepaisentrega: notaEntrada.dadosRemetente.pse_nome,
-                                                    ntf_telefoneentrega: notaEntrada.dadosRemetente.psc_numero,
-                                                    ntf_inscricaoestadual: inscricaoEstadual,
-                                                    ntf_telefoneentregacompleto: dataProtocoloDenegados,
-                                                    ntf_documentoentregacompleto: dataProtocoloCancelado,
-                                                    ntf_emailentrega: email,
-                                                    ntf_modalidadefrete: (ModalidadeFrete)notaEntrada.ntf_modalidadefrete,
-                                                    ntf_protocolo: protocolo,
-                                                    ntf_protocolocanc: protocoloCanc,
-                                                    ntf_numnotafat: notaEntrada.ser_numero,
-                                                    ntf_modelofat: notaEntrada.mdf_id,
-                                                    ntf_finnfe: FinalidadeNfe.NFeNormal,
-                                                    ntf_protocolodenegado: protocoloDenegados,
-                                                    ntf_formaentrada: TipoNota.Propria,
-                                                    ntf_nsucartacorrecao: nsuCartaCorrecao,
-                                                    ord_id: null,
-                                                    ent_id_cobranca: null);
-
-                    notaFiscal.ntf_indpres = IndicadorPresenca.OperacaoPresencial;
-                    notaFiscal.ind_final = Domain.Enuns.ConsumidorFinal.cfConsumidorFinal;
+                    var notaFiscal = new NotaFiscal(codigoLocal,
+                                                    fornecedor.pes_id,
+                                                    null,
+                                                    notaEntrada.ope_id,
+                                                    serieSaida.ser_id,
+                                                    ambiente,
+                                                    (int)StatusNFe.Autorizada,
+                                                    notaEntrada.ntf_dataemissao,
+                                                    notaEntrada.ntf_datainclusao,
+                                                    notaEntrada.ntf_datainclusao,
+                                                    TipoNFe.tnEntrada,
+                                                    notaEntrada.ntf_numero,
+                                                    notaEntrada.ntf_chavenfe,
+                                                    destino,
+                                                    tipoEmissao,
+                                                    notaEntrada.dadosRemetente.cnpjcpf,
+                                                    pessoaFornecedor.pes_idestrangeiro,
+                                                    notaEntrada.dadosRemetente.pes_nome,
+                                                    notaEntrada.dadosRemetente.log_logradouro,
+                                                    notaEntrada.dadosRemetente.pee_numero,
+                                                    notaEntrada.dadosRemetente.pee_complemento,
+                                                    notaEntrada.dadosRemetente.bai_bairro,
+                                                    (int)cidadeDestino,
+                                                    notaEntrada.dadosRemetente.cid_descricao,
+                                                    notaEntrada.dadosRemetente.est_sigla,
+                                                    cep,
+                                                    codPaisDestino,
+                                                    notaEntrada.dadosRemetente.pse_nome,
+                                                    notaEntrada.dadosRemetente.psc_numero,
+                                                    inscricaoEstadual,
+                                                    dataProtocoloDenegados,
+                                                    dataProtocoloCancelado,
+                                                    email,
+                                                    (ModalidadeFrete)notaEntrada.ntf_modalidadefrete,
+                                                    protocolo,
+                                                    protocoloCanc,
+                                                    notaEntrada.ser_numero,
+                                                    notaEntrada.mdf_id,
+                                                    FinalidadeNfe.NFeNormal,
+                                                    protocoloDenegados,
+                                                    TipoNota.Compra,
+                                                    nsuCartaCorrecao,
+                                                    null,
+                                                    null,
+                                                    null,
+                                                    indicadorPresenca: IndicadorPresenca.OperacaoPresencial,
+                                                    consumidorfinal: Domain.Enuns.ConsumidorFinal.cfConsumidorFinal);
 
                     NotaFiscalRepository notaFiscalRepository = new NotaFiscalRepository(unit.contexto);
                     // The header is saved before the items are added, so the generated ntf_id

@@ -12,6 +12,10 @@ using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
 using MelbeTro.Domain.DTO.API;
 using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
+using NotaFiscalItem = MelbeTro.Domain.Entities.NotaFiscalItem;
+using OrdemCompraItem = MelbeTro.Domain.Entities.OrdemCompraItem;
+using Fornecedor = MelbeTro.Domain.Entities.Fornecedor;
+using OrigemMercadoria = MelbeTro.Domain.Enuns.OrigemMercadoria;
 
 namespace MelbeTro.Application
 {
@@ -119,57 +123,51 @@ namespace MelbeTro.Application
             }
 
 
-            notaF = new NotaFiscal(codigoLocal: codigoLocal,
-                                   pes_id: fornecedorSalvo.pes_id,
-                                   ven_id: vendedorId,
-                                   ope_id: ope_id,
-                                   ser_id: ser_id,
-                                   ntf_ambiente: (TipoAmbiente)notaFiscal.ntf_ambiente,
-                                   ntf_versao: 1,
-                                   ntf_dataemissao: notaFiscal.dadosDestinatario.ntf_dataemissao,
-                                   ntf_datainclusao: notaFiscal.dadosDestinatario.ntf_datainclusao,
-                                   ntf_dhsaient: notaFiscal.dadosDestinatario.ntf_dhsaient,
-                                   ntf_tiponf: 0,
-                                   ntf_numero: notaFiscal.dadosDestinatario.ntf_numero,
-                                   ntf_chavenfe: TextoHelper.RetornaNumeros(chavenfe),
-                                   ntf_identificadordestino: (IdentificadorDestino)notaFiscal.ntf_identificadordestino,
-                                   ntf_tipoemissao: (TipoEmissao)notaFiscal.ntf_tipoemissao,
-                                   ntf_cnpjcpfemit: notaFiscal.dadosFornecedor.ntf_cnpjcpfemit,
-                                   ntf_idestrangeirodest: notaFiscal.dadosDestinatario.ntf_idestrangeirodest,
-                                   ntf_razaosocialemit: notaFiscal.dadosFornecedor.nomeEmpresa,
-                                   ntf_logradouroemitente: notaFiscal.dadosFornecedor.endereco.ntf_logradouroemitente,
-                                   ntf_numeroenderecoemitente: notaFiscal.dadosFornecedor.endereco.ntf_numeroenderecoemitente,
-                                   ntf_complementoemitente: notaFiscal.dadosFornecedor.endereco.ntf_complementoemitente,
-                                   ntf_bairroemitente: notaFiscal.dadosFornecedor.endereco.ntf_bairroemitente,
-                                   ntf_codigoibgemunemitente: notaFiscal.dadosFornecedor.ntf_codigoibgemunemitente,
-                                   ntf_municipioemitente: notaFiscal.dadosFornecedor.endereco.ntf_municipioemitente,
-                                   ntf_ufemitente: notaFiscal.dadosFornecedor.endereco.est_sigla,
-                                   ntf_cepemitente: cep,
-                                   ntf_bacenpaisemitente: notaFiscal.dadosFornecedor.endereco.ntf_bacenpaisemitente,
-                                   ntf_paisemitente: notaFiscal.dadosFornecedor.endereco.ntf_paisemitente,
-                                   ntf_foneemitente: notaFiscal.dadosFornecedor.endereco.ntf_telefoneemitente,
-                                   ntf_ieemitente: insc,
-                                   ntf_outraieemitente: notaFiscal.dadosDestinatario.ntf_inscsuframadest,
-                                   ntf_inscmunemitente: notaFiscal.dadosFornecedor.ntf_inscmunicipalemitente,
-                                   ntf_emailemit: emailNota,
-                                   ntf_modalidadefrete: (ModalidadeFrete)notaFiscal.transportadora.ntf_modalidadefrete,
-                                   ntf_infadicionalfisco: notaFiscal.ntf_infadicionalfisco,
-                                   ntf_infcomplementar: notaFiscal.ntf_infcomplementar,
-                                   ntf_serie: notaFiscal.dadosDestinatario.ser_serie,
-                                   ntf_modelo: notaFiscal.ntf_modelo,
-                                   ntf_finalidade: FinalidadeNfe.NFeNormal,
-                                   ntf_protocolo: notaFiscal.ntf_protocolo,
-                                   ntf_tiponota: TipoNota.entrada,
-                                   odc_id: idOperacaoAjuste,
-                                   mnf_id: null,
-                                   ntf_status: null,
-                                   ntf_fiscalizada: false,
-                                   ntf_temobrigacoes: true,
-                                   ntf_tipodanfe: null,
-                                   ntf_arquivo: null,
-                                   pra_id: null,
-                                   ntf_interno: null
-                                   );
+            notaF = new NotaFiscal(codigoLocal,
+                                   fornecedorSalvo.pes_id,
+                                   vendedorId,
+                                   ope_id,
+                                   ser_id,
+                                   (TipoAmbiente)notaFiscal.ntf_ambiente,
+                                   1,
+                                   notaFiscal.dadosDestinatario.ntf_dataemissao,
+                                   notaFiscal.dadosDestinatario.ntf_datainclusao,
+                                   (DateTime)notaFiscal.dadosDestinatario.ntf_dhsaient,
+                                   TipoNFe.tnEntrada,
+                                   notaFiscal.dadosDestinatario.ntf_numero,
+                                   TextoHelper.RetornaNumeros(chavenfe),
+                                   (IdentificadorDestino)notaFiscal.ntf_identificadordestino,
+                                   (TipoEmissao)notaFiscal.ntf_tipoemissao,
+                                   notaFiscal.dadosFornecedor.ntf_cnpjcpfemit,
+                                   notaFiscal.dadosDestinatario.ntf_idestrangeirodest,
+                                   notaFiscal.dadosFornecedor.nomeEmpresa,
+                                   notaFiscal.dadosFornecedor.endereco.ntf_logradouroemitente,
+                                   notaFiscal.dadosFornecedor.endereco.ntf_numeroenderecoemitente,
+                                   notaFiscal.dadosFornecedor.endereco.ntf_complementoemitente,
+                                   notaFiscal.dadosFornecedor.endereco.ntf_bairroemitente,
+                                   (int)notaFiscal.dadosFornecedor.ntf_codigoibgemunemitente,
+                                   notaFiscal.dadosFornecedor.endereco.ntf_municipioemitente,
+                                   notaFiscal.dadosFornecedor.endereco.est_sigla,
+                                   cep,
+                                   notaFiscal.dadosFornecedor.endereco.ntf_bacenpaisemitente,
+                                   notaFiscal.dadosFornecedor.endereco.ntf_paisemitente,
+                                   notaFiscal.dadosFornecedor.endereco.ntf_telefoneemitente,
+                                   insc,
+                                   notaFiscal.dadosDestinatario.ntf_inscsuframadest,
+                                   notaFiscal.dadosFornecedor.ntf_inscmunicipalemitente,
+                                   emailNota,
+                                   (ModalidadeFrete)notaFiscal.transportadora.ntf_modalidadefrete,
+                                   notaFiscal.ntf_infadicionalfisco,
+                                   notaFiscal.ntf_infcomplementar,
+                                   Convert.ToInt32(notaFiscal.dadosDestinatario.ser_serie),
+                                   notaFiscal.ntf_modelo,
+                                   FinalidadeNfe.NFeNormal,
+                                   notaFiscal.ntf_protocolo,
+                                   TipoNota.Compra,
+                                   idOperacaoAjuste,
+                                   null,
+                                   null,
+                                   null);
 
             // The header is committed first so that ntf_id exists. Items, tax records, payables,
             // outflows and payment methods all reference it.
@@ -222,7 +220,7 @@ namespace MelbeTro.Application
                     CFOP cfopItem = new CFOP(itemLista.nfi_cfop);
                     // The supplier's CFOP is an outgoing code. The entry CFOP comes from the
                     // correlation table for incoming notes, keyed on that outgoing code.
-                    var correlacao = repoCorrelacao.Buscar(co => co.cfop_saida == cfopItem.CodigoCfop && co.crr_tiponota == (int)TipoNota.entrada);
+                    var correlacao = repoCorrelacao.Buscar(co => co.cfop_saida == cfopItem.CodigoCfop && co.crr_tiponota == (int)TipoNotaCorrelacaoCFOP.Entrada);
                     CFOP cfopEntrada = new CFOP(correlacao != null ? correlacao.cfop_entrada : "");
 
                     decimal? vlrIcmsST = null, valorIcms = null;
@@ -262,105 +260,103 @@ namespace MelbeTro.Application
 
                     // IPI is passed as zero to all four cost calculations.
                     var vlrCusto = estoqueAppService.calcularCustoUltimaCompra(
-                        empresaId: codigoEmpresa,
-                        qtdeMovimentacao: itemLista.nfi_qtde,
-                        vlrUnitarioMovimentacao: (decimal)itemLista.nfi_valorunitario,
-                        vlrPis: itemLista.nps_valorpis,
-                        vlrCofins: itemLista.nco_valorcofins,
-                        vlrIcms: valorIcms,
-                        vlrIpi: 0,
-                        vlrdesconto: itemLista.nfi_valordesconto,
-                        vlroutrasDespesas: itemLista.nfi_valoroutros,
-                        vlrfrete: itemLista.nfi_valorfrete,
-                        vlrSeguro: itemLista.nfi_valorseguro,
-                        vlrSt: vlrIcmsST,
-                        freteTransferenciaNota: itemLista.nfi_freteforanota,
-                        icmsStTransferenciaNota: itemLista.nfi_icmsstforanota,
-                        outrasDespesasTransferenciaNota: itemLista.nfi_outrasdespesasforanota,
-                        vlrFcpSt: fcpStNota);
+                        codigoEmpresa,
+                        (decimal)itemLista.nfi_qtde,
+                        (decimal)itemLista.nfi_valorunitario,
+                        itemLista.nps_valorpis,
+                        itemLista.nco_valorcofins,
+                        valorIcms,
+                        0,
+                        itemLista.nfi_valordesconto,
+                        itemLista.nfi_valoroutros,
+                        itemLista.nfi_valorfrete,
+                        itemLista.nfi_valorseguro,
+                        vlrIcmsST,
+                        itemLista.nfi_freteforanota,
+                        itemLista.nfi_icmsstforanota,
+                        itemLista.nfi_outrasdespesasforanota,
+                        fcpStNota);
 
                     //BUSCAR BASE CALCULO 
                     var vlrCustoMedio = estoqueAppService.CalcularCustoMedio(
-                        empresaId: codigoEmpresa,
-                        qtdeMovimentada: (decimal)itemLista.nfi_qtde,
-                        valorUnitario: (decimal)itemLista.nfi_valorunitario,
-                        produtoId: itemLista.produtoMelbeTro.pro_id,
-                        vlrPis: itemLista.nps_valorpis,
-                        vlrCofins: itemLista.nco_valorcofins,
-                        vlrIcms: valorIcms,
-                        vlrIpi: 0,
-                        localId: codigoLocal,
+                        codigoEmpresa,
+                        (decimal)itemLista.nfi_qtde,
+                        (decimal)itemLista.nfi_valorunitario,
+                        itemLista.produtoMelbeTro.pro_id,
+                        itemLista.nps_valorpis,
+                        itemLista.nco_valorcofins,
+                        valorIcms,
+                        0,
+                        codigoLocal,
                         produtoGradeId,
-                        vlrDesconto: descontoItemNota,
-                        vlroutrasDespesas: outrasDespsesasItemNota,
-                        vlrfrete: freteItemNota,
-                        vlrSeguro: seguroItemNota,
-                        vlrSt: vlrIcmsST,
-                        freteTransferenciaNota: itemLista.nfi_freteforanota,
-                        icmsStTransferenciaNota: itemLista.nfi_icmsstforanota,
-                        outrasDespesasTransferenciaNota: itemLista.nfi_outrasdespesasforanota,
-                        vlrFcpSt: fcpStNota);
+                        descontoItemNota,
+                        outrasDespsesasItemNota,
+                        freteItemNota,
+                        seguroItemNota,
+                        vlrIcmsST,
+                        itemLista.nfi_freteforanota,
+                        itemLista.nfi_icmsstforanota,
+                        itemLista.nfi_outrasdespesasforanota,
+                        fcpStNota);
 
                     var vlrCustoMedioSemICMS = estoqueAppService.calcularCustoSemICMS(
-                         empresaId: codigoEmpresa,
-                         qtdeMovimentada: (decimal)itemLista.nfi_qtde,
-                         valorUnitario: (decimal)itemLista.nfi_valorunitario,
-                         produtoId: itemLista.produtoMelbeTro.pro_id,
-                         vlrPis: itemLista.nps_valorpis,
-                         vlrCofins: itemLista.nco_valorcofins,
-                         vlrIcms: valorIcms,
-                         vlrIpi: 0,
-                         localId: codigoLocal,
+                         codigoEmpresa,
+                         (decimal)itemLista.nfi_qtde,
+                         (decimal)itemLista.nfi_valorunitario,
+                         itemLista.produtoMelbeTro.pro_id,
+                         itemLista.nps_valorpis,
+                         itemLista.nco_valorcofins,
+                         valorIcms,
+                         0,
+                         codigoLocal,
                          produtoGradeId,
-                         vlrDesconto: descontoItemNota,
-                         vlroutrasDespesas: outrasDespsesasItemNota,
-                         vlrfrete: freteItemNota,
-                         vlrSeguro: seguroItemNota,
-                         vlrSt: vlrIcmsST,
-                         freteTransferenciaNota: itemLista.nfi_freteforanota,
-                         icmsStTransferenciaNota: itemLista.nfi_icmsstforanota,
-                         outrasDespesasTransferenciaNota: itemLista.nfi_outrasdespesasforanota,
-                         vlrFcpSt: fcpStNota);
+                         descontoItemNota,
+                         outrasDespsesasItemNota,
+                         freteItemNota,
+                         seguroItemNota,
+                         vlrIcmsST,
+                         itemLista.nfi_freteforanota,
+                         itemLista.nfi_icmsstforanota,
+                         itemLista.nfi_outrasdespesasforanota,
+                         fcpStNota);
 
 
                     var vlrCustoMedioComICMS = estoqueAppService.calcularCustoComICMS(
-                        empresaId: codigoEmpresa,
-                        qtdeMovimentada: (decimal)itemLista.nfi_qtde,
-                        valorUnitario: (decimal)itemLista.nfi_valorunitario,
-                        produtoId: itemLista.produtoMelbeTro.pro_id,
-                        vlrPis: itemLista.nps_valorpis,
-                        vlrCofins: itemLista.nco_valorcofins,
-                        vlrIcms: valorIcms,
-                        vlrIpi: 0,
-                        localId: codigoLocal,
+                        codigoEmpresa,
+                        (decimal)itemLista.nfi_qtde,
+                        (decimal)itemLista.nfi_valorunitario,
+                        itemLista.produtoMelbeTro.pro_id,
+                        itemLista.nps_valorpis,
+                        itemLista.nco_valorcofins,
+                        valorIcms,
+                        0,
+                        codigoLocal,
                         produtoGradeId,
-                        vlrDesconto: descontoItemNota,
-                        vlroutrasDespesas: outrasDespsesasItemNota,
-                        vlrfrete: freteItemNota,
-                        vlrSeguro: seguroItemNota,
-                        vlrSt: vlrIcmsST,
-                        freteTransferenciaNota: itemLista.nfi_freteforanota,
-                        icmsStTransferenciaNota: itemLista.nfi_icmsstforanota,
-                        outrasDespesasTransferenciaNota: itemLista.nfi_outrasdespesasforanota,
-                        vlrFcpSt: fcpStNota);
+                        descontoItemNota,
+                        outrasDespsesasItemNota,
+                        freteItemNota,
+                        seguroItemNota,
+                        vlrIcmsST,
+                        itemLista.nfi_freteforanota,
+                        itemLista.nfi_icmsstforanota,
+                        itemLista.nfi_outrasdespesasforanota,
+                        fcpStNota);
 
 
                     //CRIAR PRODUTO ESTOQUE
                     var produtoEstoque = estoqueAppService.IncluirRegistroEntrada(
-                            empresaId: codigoLocal,
-                            produtoId: itemLista.produtoMelbeTro.pro_id,
-                            qtdeMovimentacao: itemLista.nfi_qtde,
-                            vlrUnitarioMovimentacao: null,
-                            vlrTotalMovimentacao: null,
-                            numeroDocMovimentacao: notaFiscal.dadosDestinatario.ntf_numero,
-                            observacao: "",
-                            precoSomenteCalculoMedio: vlrCustoMedio,
-                            precoSomenteCalculoSemICMS: vlrCustoMedioSemICMS,
-                            precoSomenteUltimaCompra: vlrCusto,
-                            precoSomenteCalculoMedioComIcms: vlrCustoMedioComICMS,
-                            produtoGradeId: produtoGradeId,
-                            valorEncargoFinanceiro: 0,
-                            gerarContaReceber: true
+                            codigoLocal,
+                            itemLista.produtoMelbeTro.pro_id,
+                            (decimal)itemLista.nfi_qtde,
+                            null,
+                            null,
+                            notaFiscal.dadosDestinatario.ntf_numero,
+                            notaFiscal.dadosDestinatario.ser_serie,
+                            vlrCusto,
+                            vlrCustoMedio,
+                            vlrCustoMedioSemICMS,
+                            vlrCustoMedioComICMS,
+                            produtoGradeId
                             );
 
                     // The stock entry id links the invoice item and the purchase-order item to
@@ -394,7 +390,7 @@ namespace MelbeTro.Application
                                     itemLista.nfi_extipi,
                                     cfopEntrada,
                                     itemLista.nfi_unidademedida,
-                                    itemLista.nfi_qtde,
+                                    (decimal)itemLista.nfi_qtde,
                                     (decimal)itemLista.nfi_valorunitario,
                                     itemLista.nfi_valorfrete,
                                     itemLista.nfi_valorseguro,
@@ -412,7 +408,7 @@ namespace MelbeTro.Application
                                     itemLista.nfi_freteforanota,
                                     itemLista.nfi_icmsstforanota,
                                     itemLista.nfi_outrasdespesasforanota,
-                                    itemLista.nfi_qtdeembalagem,
+                                    (decimal)itemLista.nfi_qtdeembalagem,
                                     (decimal)itemLista.nfi_vlrunitembalagem,
                                     itemLista.nfi_undmedembalagem,
                                     null,
@@ -457,7 +453,7 @@ namespace MelbeTro.Application
                         string cstPis;
                         // The numeric CST is padded to two digits before conversion, e.g. 1
                         // becomes "01".
-                        cstPis = retornaCstPisCofins(((int)(itemLista.nps_cstpis)).ToString("00"));
+                        cstPis = retornaCstPisCofins(Convert.ToInt32(itemLista.nps_cstpis).ToString("00"));
                         var _nfItemPis = new NfItemPis(det.nfi_id,
                                                         cstPis,
                                                         itemLista.nps_valorbcpis,
@@ -476,7 +472,7 @@ namespace MelbeTro.Application
                     if (itemLista.nco_cstcofins != null)
                     {
                         string cstCofins;
-                        cstCofins = retornaCstPisCofins(((int)(itemLista.nco_cstcofins)).ToString("00"));
+                        cstCofins = retornaCstPisCofins(Convert.ToInt32(itemLista.nco_cstcofins).ToString("00"));
                         var _nfItemCofins = new NfItemCofins(det.nfi_id,
                                                              cstCofins,
                                                              itemLista.nco_valorbccofins,
@@ -564,26 +560,26 @@ namespace MelbeTro.Application
                             cstIcmsSimples = "400";
                         }
 
-                        var _iCms = new NfItemIcmsSimples(ntf_item_id: det.nfi_id,
-                                                          nsp_origemmercadoria: (OrigemMercadoria)itemLista.nig_origemmercadoria,
-                                                          nsp_cst: cstIcmsSimples,
-                                                          nis_percicms: itemLista.nis_percicms,
-                                                          nis_valoricms: itemLista.nis_valoricms,
-                                                          nis_modalidadebcst: (ModalidadeBaseCalculoST?)itemLista.nis_modalidadebcst,
-                                                          nis_percmvast: itemLista.nis_percmvast,
-                                                          nis_percreducaobcst: itemLista.nis_percreducaobcst,
-                                                          nis_valorbcst: itemLista.nis_valorbcst,
-                                                          nis_percicmsst: itemLista.nis_percicmsst,
-                                                          nis_valoricmsst: vlrIcmsST,
-                                                          nis_valoricmsstretido: itemLista.nis_valoricmsstretido,
-                                                          nis_valorbcstretido: itemLista.nis_valorbcstretido,
-                                                          nis_modalidadebc: ModalidadeBaseCalculo.ValorOperacao,
-                                                          nis_valorbcicms: itemLista.nis_valorbcicms,
-                                                          nis_percreducaobcicms: itemLista.nis_percreducaobcicms,
-                                                          nis_percicmsicms: itemLista.nis_percicms,
-                                                          nis_valoricmsicms: itemLista.nis_valoricms,
-                                                          nis_aliquotaicmsstretido: itemLista.nis_aliquotaicmsstretido,
-                                                          ash_id: null);
+                        var _iCms = new NfItemIcmsSimples(det.nfi_id,
+                                                          (OrigemMercadoria)itemLista.nig_origemmercadoria,
+                                                          cstIcmsSimples,
+                                                          itemLista.nis_percicms,
+                                                          itemLista.nis_valoricms,
+                                                          (ModalidadeBaseCalculoST?)itemLista.nis_modalidadebcst,
+                                                          itemLista.nis_percmvast,
+                                                          itemLista.nis_percreducaobcst,
+                                                          itemLista.nis_valorbcst,
+                                                          itemLista.nis_percicmsst,
+                                                          vlrIcmsST,
+                                                          itemLista.nis_valoricmsstretido,
+                                                          itemLista.nis_valorbcstretido,
+                                                          ModalidadeBaseCalculo.ValorOperacao,
+                                                          itemLista.nis_valorbcicms,
+                                                          itemLista.nis_percreducaobcicms,
+                                                          itemLista.nis_percicms,
+                                                          itemLista.nis_valoricms,
+                                                          itemLista.nis_aliquotaicmsstretido,
+                                                          null);
                         var repo = new NfItemIcmsSimplesRepository(new MelbeTroContext());
                         repo.Inserir(_iCms);
                         repo.Commit();
@@ -606,12 +602,12 @@ namespace MelbeTro.Application
             if (notaFiscal.faturamento.duplicatas.Count() == 0)
             {
                 RegistrarSaidaCaixa(codigoLocal: codigoLocal,
-                                    codigoNota: notaF.ntf_id,
-                                    numeroNota: codigoNota,
-                                    ctc_id: (long)notaFiscal.ctc_id,
-                                    pes_id: fornecedorSalvo.pes_id,
-                                    vlrNota: notaFiscal.totaisNf.vlrTotalNfe,
-                                    contaGerencial: condPagamentoNota);
+                                    codigoNotaFiscal: notaF.ntf_id,
+                                    numeroNFe: codigoNota,
+                                    codigoContaCorrente: (long)notaFiscal.ctc_id,
+                                    codigoPessoa: fornecedorSalvo.pes_id,
+                                    valorSaida: notaFiscal.totaisNf.vlrTotalNfe,
+                                    codigoContaGerencial: condPagamentoNota);
 
             }// FIM if (notaFiscal.faturamento.duplicatas.Count() == 0)
             else if (notaFiscal.faturamento.duplicatas.Count() > 0)
@@ -622,12 +618,12 @@ namespace MelbeTro.Application
                 if (notaFiscal.gerarSaidaCaixa)
                 {//REGISTRA PARTE À VISTA
                     RegistrarSaidaCaixa(codigoLocal: codigoLocal,
-                                        codigoNota: notaF.ntf_id,
-                                        numeroNota: codigoNota,
-                                        ctc_id: (long)notaFiscal.ctc_id,
-                                        pes_id: fornecedorSalvo.pes_id,
-                                        vlrNota: (decimal)notaFiscal.faturamento.valorTotalAVista,
-                                        contaGerencial: condPagamentoNota,
+                                        codigoNotaFiscal: notaF.ntf_id,
+                                        numeroNFe: codigoNota,
+                                        codigoContaCorrente: (long)notaFiscal.ctc_id,
+                                        codigoPessoa: fornecedorSalvo.pes_id,
+                                        valorSaida: (decimal)notaFiscal.faturamento.valorTotalAVista,
+                                        codigoContaGerencial: condPagamentoNota,
                                         complemento: "Nota de Compra nº" + codigoNota + " - Parte A Vista");
                 }
                 // These dynamic objects reproduce the shape that IncluirParcelas reads, so member
@@ -730,12 +726,12 @@ namespace MelbeTro.Application
                             if (rep.prc_status == 2)
                             {
                                 RegistrarSaidaCaixa(codigoLocal: codigoLocal,
-                                                    codigoNota: notaF.ntf_id,
-                                                    numeroNota: codigoNota,
-                                                    ctc_id: (long)notaFiscal.ctc_id,
-                                                    pes_id: fornecedorSalvo.pes_id,
-                                                    vlrNota: rep.prc_valor,
-                                                    contaGerencial: condPagamentoNota,
+                                                    codigoNotaFiscal: notaF.ntf_id,
+                                                    numeroNFe: codigoNota,
+                                                    codigoContaCorrente: (long)notaFiscal.ctc_id,
+                                                    codigoPessoa: fornecedorSalvo.pes_id,
+                                                    valorSaida: rep.prc_valor,
+                                                    codigoContaGerencial: condPagamentoNota,
                                                     complemento: "Nota de Compra nº" + codigoNota + " - A Prazo - Parcela " + rep.prc_numeroparcela,
                                                     codigoParcela: rep.prc_id
                                                     );
@@ -751,12 +747,10 @@ namespace MelbeTro.Application
             // outflows were generated.
             foreach (var pag in notaFiscal.faturamento.formaPgto)
             {
-                var fpg = new NotaFiscalFormaPgto(ntf_id: notaF.ntf_id,
-                                                   fpg_id: pag.fpg_id,
-                                                   cpg_id: pag.cpg_id,
-                                                   nfp_valor: pag.nfp_valor,
-                                                   nfp_titulo: "",
-                                                   evc_id: null);
+                var fpg = new NotaFiscalFormaPgto(notaF.ntf_id,
+                                                   pag.fpg_id,
+                                                   pag.cpg_id,
+                                                   pag.nfp_valor);
                 var repoFpg = new NotaFiscalFormaPgtoRepository(new MelbeTroContext());
                 repoFpg.Inserir(fpg);
                 repoFpg.Commit();

@@ -8,6 +8,7 @@ using System;
 using System.Data.Entity;
 using System.Linq.Expressions;
 using System.Text;
+using MovimentoContaCorrente = MelbeTro.Domain.DTO.API.MovimentoContaCorrente;
 
 namespace MelbeTro.Application
 {

@@ -138,8 +138,8 @@ namespace MelbeTro.Application
             // Convert.ToDateTime.
             notaFiscal_.ntf_dataemissao = Convert.ToDateTime(nfe.NFe.infNFe.ide.dhEmi);
             notaFiscal_.ntf_dhsaient = Convert.ToDateTime(nfe.NFe.infNFe.ide.dhSaiEnt);
-            // idDest and modFrete are read through .Value, so the XML is expected to carry both.
-            notaFiscal_.ntf_identificadordestino = (int)nfe.NFe.infNFe.ide.idDest.Value;
+            // modFrete is read through .Value, so the XML is expected to carry it.
+            notaFiscal_.ntf_identificadordestino = (int)nfe.NFe.infNFe.ide.idDest;
             notaFiscal_.ntf_idestrangeirodest = nfe.NFe.infNFe.dest.idEstrangeiro;
             notaFiscal_.ntf_iedest = nfe.NFe.infNFe.dest.IE;
             // With no infAdic block, both additional-information fields become empty strings
@@ -611,7 +611,7 @@ namespace MelbeTro.Application
                         itensNota.nco_cstcofins = COFINSOutr.CST.ToString();
                         itensNota.nco_perccofins = COFINSOutr.pCOFINS;
                         itensNota.nco_valorbccofins = COFINSOutr.vBC.Value;
-                        itensNota.nco_valorcofins = COFINSOutr.vCOFINS.Value;
+                        itensNota.nco_valorcofins = COFINSOutr.vCOFINS;
                         notaFiscal_.total_vbasecalculocofins = notaFiscal_.total_vbasecalculocofins + COFINSOutr.vBC;
                     }
                     else if (item.imposto.COFINS.TipoCOFINS.GetType() == typeof(COFINSQtde))

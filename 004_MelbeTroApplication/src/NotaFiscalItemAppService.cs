@@ -609,7 +609,7 @@ namespace MelbeTro.Application
                 // zero values.
                 if (notaFiscal.ntf_tipooperacao == (int)Domain.Enuns.TipoOperacaoNotaFiscal.Saida)
                 {
-                    if (regimeTributario == (int)RegimeTributario.Normal && operacaoFiscal.ope_calculapiscofins)
+                    if (regimeTributario == (int)RegimeTributarioFiscal.RegimeNormal && operacaoFiscal.ope_calculapiscofins)
                     {
                         decimal[] _calculoPis = CalculoPISCOFINS.Calcular(_base, _baseCofins, itemNF.nfi_valorfrete, itemNF.nfi_valoroutros, itemNF.nfi_valordesconto, _tributacaoPis.pis_saidapercredbcpis, _tributacaoPis.pis_saidapercpis);
                         decimal[] _calculoCofins = CalculoPISCOFINS.Calcular(_base, _baseCofins, itemNF.nfi_valorfrete, itemNF.nfi_valoroutros, itemNF.nfi_valordesconto, _tributacaoPis.pis_saidapercredbccofins, _tributacaoPis.pis_saidaperccofins);
@@ -762,7 +762,7 @@ namespace MelbeTro.Application
 
             int _origemMercadoria = Convert.ToInt32(produto.orm_id);
             string _cstIcms = _itemIcmUF.cst_id;
-            if (regimeTributario == (int)RegimeTributario.Normal)
+            if (regimeTributario == (int)RegimeTributarioFiscal.RegimeNormal)
             {
                 #region Aplicar CEST
                 // For these CSTs, own ICMS is calculated only when the state rate is positive and
@@ -1336,7 +1336,7 @@ namespace MelbeTro.Application
 
             // Under Simples Nacional, only indexes 2 to 4 of the result are stored, and the rest
             // are zeroed.
-            if (regimeTributario == (int)RegimeTributario.Normal)
+            if (regimeTributario == (int)RegimeTributarioFiscal.RegimeNormal)
             {
                 NfItemDifal _nfDifal = new NfItemDifal(itemNF.nfi_id, _calculoDifal[0], _calculoDifal[1], _calculoDifal[2], _calculoDifal[3], _calculoDifal[4], _calculoDifal[5], _calculoDifal[6], _calculoDifal[7]);
                 NfItemDifalRepository _nfItemDifalRepository = new NfItemDifalRepository(_contexto);
@@ -1373,7 +1373,7 @@ namespace MelbeTro.Application
                     decimal _valorFcp = _baseCalculoFcp * (_fcp.fcp_aliquota / 100);
                     decimal _valorFcpST = _baseCalculoFcpST * (_fcp.fcp_aliquota / 100);
 
-                    NfItemFcp _nfItemFcp = new NfItemFcp(itemNF.nfi_id, _baseCalculoFcp, _fcp.fcp_aliquota, _valorFcp, _baseCalculoFcpST, _valorFcpST);
+                    NfItemFcp _nfItemFcp = new NfItemFcp(itemNF.nfi_id, _baseCalculoFcp, _fcp.fcp_aliquota, _valorFcp, _baseCalculoFcpST, _valorFcpST, null, null, null);
                     _nfItemFcpRepository.Inserir(_nfItemFcp);
                     _nfItemFcpRepository.Salvar();
                 }
@@ -2172,7 +2172,7 @@ namespace MelbeTro.Application
                 _dadosImposto.nco_cstcofins = _cofins.CST.ToString().Substring(6);
                 _dadosImposto.nco_perccofins = _cofins.pCOFINS;
                 _dadosImposto.nco_valorbccofins = (_cofins.vBC ?? decimal.Zero);
-                _dadosImposto.nco_valorcofins = (_cofins.vCOFINS ?? decimal.Zero);
+                _dadosImposto.nco_valorcofins = _cofins.vCOFINS;
             }
 
             if (item.imposto.COFINS.TipoCOFINS.GetType() == typeof(Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.COFINSQtde))

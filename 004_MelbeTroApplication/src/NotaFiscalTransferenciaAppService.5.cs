@@ -129,13 +129,13 @@ namespace MelbeTro.Application
                 decimal nfp_valorpis = (nfp_valorbasepis * nfp_percentualpis) / 100;
                 decimal nfp_valorpisretido = decimal.Zero;
                 NfItemPis nfitempis = new NfItemPis(
-                    nfp_id: nfp_id,
-                    tpi_id: tpi_id,
-                    nfp_valorbasepis: nfp_valorbasepis,
-                    nfp_percentualpis: nfp_percentualpis,
-                    nfp_valorpis: nfp_valorpis,
-                    nfp_valorpisretido: nfp_valorpisretido,
-                    nfp_aliquotaunidade: decimal.Zero
+                    nfp_id,
+                    tpi_id,
+                    nfp_valorbasepis,
+                    nfp_percentualpis,
+                    nfp_valorpis,
+                    nfp_valorpisretido,
+                    decimal.Zero
                     );
                 NfItemPisRepository nfitempisrepository = new NfItemPisRepository(_contexto);
                 nfitempisrepository.Inserir(nfitempis);
@@ -149,13 +149,13 @@ namespace MelbeTro.Application
                 decimal nfc_valorcofinsretido = decimal.Zero;
                 {
                     NfItemCofins nfitemcofins = new NfItemCofins(
-                        nfc_id: nfc_id,
-                        tic_id: tic_id,
-                        nfc_valorbasecofins: nfc_valorbasecofins,
-                        nfc_percentualcofins: nfc_percentualcofins,
-                        nfc_valorcofins: nfc_valorcofins,
-                        nfc_valorcofinsretido: nfc_valorcofinsretido,
-                        nfc_aliquotaunidade: decimal.Zero
+                        nfc_id,
+                        tic_id,
+                        nfc_valorbasecofins,
+                        nfc_percentualcofins,
+                        nfc_valorcofins,
+                        nfc_valorcofinsretido,
+                        decimal.Zero
                         );
                     NfItemCofinsRepository nfitemcofinsrepository = new NfItemCofinsRepository(_contexto);
                     nfitemcofinsrepository.Inserir(nfitemcofins);

@@ -32,9 +32,9 @@ namespace MelbeTro.Application
             var sql = " SELECT NotaFiscal.ntf_id, NotaFiscal.ntf_status, NotaFiscal.ntf_numero, NotaFiscal.ntf_nomedest, SerieFiscal.ser_serie, NotaFiscal.ntf_dataemissao, NotaFiscal.ntf_tipooperacao, NotaFiscal.ntf_docfiscal, \r\n                         NotaFiscal.ntf_chavenfe, NotaFiscal.ntf_finalidade, NotaFiscalTransferencia.nft_status as statusTransferencia, \r\n                         (select sum(((NotaFiscalItem.nfi_valorunitario * NotaFiscalItem.nfi_qtde) + NotaFiscalItem.nfi_valorfrete + NotaFiscalItem.nfi_valorseguro + NotaFiscalItem.nfi_valoroutros) - NotaFiscalItem.nfi_valordesconto) from NotaFiscalItem where NotaFiscalItem.ntf_id = NotaFiscal.ntf_id and NotaFiscalItem.nfi_compoevalornota = true) as valor_total \r\n                         FROM NotaFiscal \r\n                         left join SerieFiscal on (SerieFiscal.ser_id = NotaFiscal.ser_id) \r\n                         inner join NotaFiscalTransferencia on(NotaFiscalTransferencia.ntf_id = NotaFiscal.ntf_id) \r\n                         left join Pessoa on (Pessoa.pes_id = NotaFiscal.pes_id)\r\n                         left join PessoaJuridica on(PessoaJuridica.pes_id = NotaFiscal.pes_id)\r\n                         left join TipoOperacao on(NotaFiscal.ntf_tipooperacao = TipoOperacao.tip_id) \r\n                         WHERE cast(NotaFiscal.ntf_datainclusao as date) between {0} and {1} ";
 
             // trata o tipo de nota fiscal de tranferencia
-            if (tipoNFTransferencia == TipoNFe.Emissao)
+            if (tipoNFTransferencia == TipoNFe.tnEntrada)
             {
-                // Emissao lists invoices addressed to this branch (the transfer's loc_id), so only
+                // Entries (tnEntrada) list invoices addressed to this branch (the transfer's loc_id), so only
                 // approved ones can be picked up by the receiver.
                 sql += " and NotaFiscalTransferencia.loc_id = " + codigoLocal;
                 sql += " and NotaFiscal.ntf_status = 1";//Apenas notas aprovadas podem ser importadas
@@ -141,7 +141,7 @@ namespace MelbeTro.Application
             var sql = "SELECT count(NotaFiscal.ntf_id) as TotalRegistros \r\n                         FROM NotaFiscal \r\n                         left join SerieFiscal on (SerieFiscal.ser_id = NotaFiscal.ser_id) \r\n                         inner join NotaFiscalTransferencia on(NotaFiscalTransferencia.ntf_id = NotaFiscal.ntf_id) \r\n                         left join Pessoa on (Pessoa.pes_id = NotaFiscal.pes_id)\r\n                         left join PessoaJuridica on(PessoaJuridica.pes_id = NotaFiscal.pes_id)\r\n                         left join TipoOperacao on(NotaFiscal.ntf_tipooperacao = TipoOperacao.tip_id) \r\n                         WHERE NotaFiscal.ntf_datainclusao between {0} and {1}";
 
             // trata o tipo de nota fiscal de tranferencia
-            if (tipoNFTransferencia == TipoNFe.Emissao)
+            if (tipoNFTransferencia == TipoNFe.tnEntrada)
             {
                 sql += " and NotaFiscalTransferencia.loc_id = " + codigoLocal;
                 sql += " and NotaFiscal.ntf_status = 1";//Apenas notas aprovadas podem ser importadas

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Globalization;
+using FormaPagamento = MelbeTro.Domain.Entities.FormaPagamento;
 
 namespace MelbeTro.Application
 {
@@ -614,7 +615,7 @@ namespace MelbeTro.Application
                     PdfPTable tblPrincipalCupom = new PdfPTable(1);  // CRIA CELULA
                     tblPrincipalCupom.DefaultCell.Border = 0;
                     tblPrincipalCupom.HorizontalAlignment = Element.ALIGN_LEFT;
-                    tblPrincipalCupom.PaddingTop = 0;
+                    tblPrincipalCupom.SpacingBefore = 0;
                     float[] widths = new float[] { 80f };
                     tblPrincipalCupom.SetWidths(widths);
                     tblPrincipalCupom.WidthPercentage = 35;       // tamanho largura
@@ -629,7 +630,7 @@ namespace MelbeTro.Application
                     PdfPTable tblPrincipalCupom2 = new PdfPTable(1);  // CRIA CELULA
                     tblPrincipalCupom2.DefaultCell.Border = 0;
                     tblPrincipalCupom2.HorizontalAlignment = Element.ALIGN_CENTER;
-                    tblPrincipalCupom2.PaddingTop = 0;
+                    tblPrincipalCupom2.SpacingBefore = 0;
                     float[] widths2 = new float[] { 80f };
                     tblPrincipalCupom2.SetWidths(widths2);
                     tblPrincipalCupom2.WidthPercentage = 35;       // tamanho largura
@@ -1440,7 +1441,7 @@ namespace MelbeTro.Application
                     PdfPTable tblPrincipalCupom = new PdfPTable(1);  // CRIA CELULA
                     tblPrincipalCupom.DefaultCell.Border = 0;
                     tblPrincipalCupom.HorizontalAlignment = Element.ALIGN_LEFT;
-                    tblPrincipalCupom.PaddingTop = 0;
+                    tblPrincipalCupom.SpacingBefore = 0;
                     float[] widths = new float[] { 80f };
                     tblPrincipalCupom.SetWidths(widths);
                     tblPrincipalCupom.WidthPercentage = 35;       // tamanho largura
@@ -1462,7 +1463,7 @@ namespace MelbeTro.Application
                     PdfPTable tblPrincipalCupom2 = new PdfPTable(1);  // CRIA CELULA
                     tblPrincipalCupom2.DefaultCell.Border = 0;
                     tblPrincipalCupom2.HorizontalAlignment = Element.ALIGN_CENTER;
-                    tblPrincipalCupom2.PaddingTop = 0;
+                    tblPrincipalCupom2.SpacingBefore = 0;
                     float[] widths2 = new float[] { 80f };
                     tblPrincipalCupom2.SetWidths(widths2);
                     tblPrincipalCupom2.WidthPercentage = 35;       // tamanho largura
@@ -2043,7 +2044,7 @@ namespace MelbeTro.Application
                     PdfPTable tblPrincipalCupom = new PdfPTable(1);  // CRIA CELULA
                     tblPrincipalCupom.DefaultCell.Border = 0;
                     tblPrincipalCupom.HorizontalAlignment = Element.ALIGN_LEFT;
-                    tblPrincipalCupom.PaddingTop = 0;
+                    tblPrincipalCupom.SpacingBefore = 0;
                     float[] widths = new float[] { 80f };
                     tblPrincipalCupom.SetWidths(widths);
                     tblPrincipalCupom.WidthPercentage = 35;       // tamanho largura
@@ -2065,7 +2066,7 @@ namespace MelbeTro.Application
                     PdfPTable tblPrincipalCupom2 = new PdfPTable(1);  // CRIA CELULA
                     tblPrincipalCupom2.DefaultCell.Border = 0;
                     tblPrincipalCupom2.HorizontalAlignment = Element.ALIGN_CENTER;
-                    tblPrincipalCupom2.PaddingTop = 0;
+                    tblPrincipalCupom2.SpacingBefore = 0;
                     float[] widths2 = new float[] { 80f };
                     tblPrincipalCupom2.SetWidths(widths2);
                     tblPrincipalCupom2.WidthPercentage = 35;       // tamanho largura

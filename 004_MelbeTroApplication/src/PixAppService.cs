@@ -12,6 +12,8 @@ using MelbeTro.Domain.Interfaces.Application.Cobranca;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using FormaPagamento = MelbeTro.Domain.Entities.FormaPagamento;
+using ContaCorrente = MelbeTro.Domain.Entities.ContaCorrente;
 
 namespace MelbeTro.Application
 {

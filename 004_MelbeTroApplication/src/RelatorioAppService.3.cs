@@ -70,7 +70,7 @@ namespace MelbeTro.Application
                         //Verifico se foi preenchido o objeto
                         if (item.model != null)
                         {
-                            foreach (var obj in item.model)
+                            foreach (var obj in (dynamic)item.model)
                             {
                                 if (obj.Key == item.nome || obj.Key == "key")
                                 {
@@ -100,7 +100,7 @@ namespace MelbeTro.Application
                     {
                         var stringMultiSelect = "";
                         string list = null;
-                        foreach (var items in item.model)
+                        foreach (var items in (dynamic)item.model)
                         {
                             foreach (var v in items)
                             {

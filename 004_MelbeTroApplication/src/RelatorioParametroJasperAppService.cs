@@ -96,7 +96,7 @@ namespace MelbeTro.Application
             }
 
             // Neither filter nor report: lists all parameters of all reports, paged.
-            return relParametroJasperRepository.ConsultarPaginacao(pagina: pagina, nroRegistros: nroRegistros, ordem: ordem);
+            return relParametroJasperRepository.ConsultarPaginacao(null, pagina, nroRegistros, ordem);
         }
     }
 }

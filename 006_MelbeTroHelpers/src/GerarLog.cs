@@ -11,6 +11,12 @@ namespace MelbeTro.Helpers
             Escreverlog("Log", mensagem);
         }
 
+        /// <summary>A line of the general log about one record, identified by its id.</summary>
+        public static void Escreverlog(string mensagem, long codigoRegistro)
+        {
+            Escreverlog("Log", "[" + codigoRegistro + "] " + mensagem);
+        }
+
         public static void Escreverlog(string nomeLog, string mensagem)
         {
             var pasta = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");

@@ -114,7 +114,7 @@ namespace MelbeTro.Application.Cobranca
                 return;
             }
             handler.ClientCertificates.Clear();
-            handler.ClientCertificates.Add(Provedor.Utilidades.CertificadoDigital.ObterCertificado(config.Certificado));
+            handler.ClientCertificates.Add(MelbeTro.Domain.Services.AssinaturaXml.CertificadoDigital.ObterCertificado(config.Certificado));
         }
 
         protected virtual void ConfigurarSsl(WebRequestHandler handler)

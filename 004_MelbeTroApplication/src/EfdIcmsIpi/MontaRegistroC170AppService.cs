@@ -4,6 +4,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
     using MelbeTro.Data.UoW;
     using MelbeTro.Domain.DTO.SPED;
     using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoC;
+    using MelbeTro.Domain.Enuns;
     using System;
     using System.Collections.Generic;
     using System.Linq.Expressions;
@@ -24,7 +25,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
             // A complementary-ICMS invoice is filled from dadosOdc rather than from the product.
             // If dadosOdc is null, only CFOP, tax values and the PIS/COFINS/IPI fields below get
             // filled, and NumItem stays at its default.
-            if (tipoNota == (int)(TipoNota.NotaFiscalComplementarIcms))
+            if (tipoNota == (int)(TipoNota.DebitoCredito))
             {
                 if (dadosOdc != null)
                 {
@@ -82,13 +83,13 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
                 switch (tipoNota)
                 {
-                    case (int)TipoNota.NotaFiscalInformativaPreImpresso:
+                    case (int)TipoNota.Devolucao:
                         registroC170.CodNat = "DEV";
                         break;
-                    case (int)TipoNota.NotaFiscalSimplesFaturamento:
+                    case (int)TipoNota.Estorno:
                         registroC170.CodNat = "ESTORNO";
                         break;
-                    case (int)TipoNota.TransferenciaMercadoria:
+                    case (int)TipoNota.Transferencia:
                         registroC170.CodNat = "TRANSF";
                         break;
                     default:
@@ -118,7 +119,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
             // Non-contributor buyers on model 55 invoices with CST 10, 30 or 70 have all ICMS and
             // ICMS-ST values and the ICMS rate zeroed, and the CST suffix is rewritten to "60"
             // while the origin digit is kept. This overrides anything set in the branches above.
-            if (tipoContribuinte != (int)(Domain.Enuns.indIEDest.ContribuinteICMS) && tipoNota == (int)TipoNota.NotaFiscalEletronicaModelo55
+            if (tipoContribuinte != (int)(Domain.Enuns.indIEDest.ContribuinteICMS) && tipoNota == (int)TipoNota.Compra
                 && (dadosNfItemIcms.nig_cst == "10" || dadosNfItemIcms.nig_cst == "70" || dadosNfItemIcms.nig_cst == "30"))
             {
                 registroC170.VlBcIcms = 0;

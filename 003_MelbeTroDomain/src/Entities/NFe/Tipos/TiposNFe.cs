@@ -181,4 +181,14 @@ namespace MelbeTro.Domain.Enuns
         [XmlEnum("99")]
         Outros = 99
     }
+
+    /// <summary>
+    /// Códigos de situação (cStat) da SEFAZ que autorizam ou denegam o uso da NF-e.
+    /// </summary>
+    public enum TipoAutorizacaoNFe
+    {
+        NfeAutorizada = 100,
+        UsoDenegado = 110,
+        NfeAutorizadaForaPrazo = 150
+    }
 }

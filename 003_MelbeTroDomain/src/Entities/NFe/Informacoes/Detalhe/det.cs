@@ -84,6 +84,8 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe
 
         public IndicadorTotal indTot { get; set; }
 
+        public string xPed { get; set; }
+
         public int? nItemPed { get; set; }
 
         public string nFCI { get; set; }

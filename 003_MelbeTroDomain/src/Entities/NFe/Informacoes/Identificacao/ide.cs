@@ -31,7 +31,7 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao
 
         public TipoNFe tpNF { get; set; }
 
-        public DestinoOperacao idDest { get; set; }
+        public DestinoOperacao? idDest { get; set; }
 
         public long cMunFG { get; set; }
 
@@ -45,7 +45,7 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao
 
         public FinalidadeNfe finNFe { get; set; }
 
-        public ConsumidorFinal indFinal { get; set; }
+        public ConsumidorFinal? indFinal { get; set; }
 
         public PresencaComprador indPres { get; set; }
 
@@ -61,6 +61,10 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Identificacao
 
         [XmlElement("NFref")]
         public List<NFref> NFref { get; set; }
+
+        public bool ShouldSerializeidDest() { return idDest.HasValue; }
+
+        public bool ShouldSerializeindFinal() { return indFinal.HasValue; }
 
         public bool ShouldSerializeindIntermed() { return indIntermed.HasValue; }
     }

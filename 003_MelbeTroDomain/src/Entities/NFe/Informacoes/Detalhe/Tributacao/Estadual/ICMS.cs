@@ -54,7 +54,7 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS00 : ICMSBasico
     {
-        public ModalidadeBaseCalculo modBC { get; set; }
+        public ModalidadeBaseCalculo? modBC { get; set; }
 
         public decimal vBC { get; set; }
 
@@ -69,6 +69,8 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
         public bool ShouldSerializepFCP() { return pFCP.HasValue; }
 
         public bool ShouldSerializevFCP() { return vFCP.HasValue; }
+
+        public bool ShouldSerializemodBC() { return modBC.HasValue; }
     }
 
     /// <summary>
@@ -76,7 +78,7 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS10 : ICMSBasico
     {
-        public ModalidadeBaseCalculo modBC { get; set; }
+        public ModalidadeBaseCalculo? modBC { get; set; }
 
         public decimal vBC { get; set; }
 
@@ -125,6 +127,8 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
         public bool ShouldSerializepFCPST() { return pFCPST.HasValue; }
 
         public bool ShouldSerializevFCPST() { return vFCPST.HasValue; }
+
+        public bool ShouldSerializemodBC() { return modBC.HasValue; }
     }
 
     /// <summary>
@@ -132,7 +136,7 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS20 : ICMSBasico
     {
-        public ModalidadeBaseCalculo modBC { get; set; }
+        public ModalidadeBaseCalculo? modBC { get; set; }
 
         public decimal pRedBC { get; set; }
 
@@ -161,6 +165,8 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
         public bool ShouldSerializevICMSDeson() { return vICMSDeson.HasValue; }
 
         public bool ShouldSerializemotDesICMS() { return motDesICMS.HasValue; }
+
+        public bool ShouldSerializemodBC() { return modBC.HasValue; }
     }
 
     /// <summary>
@@ -326,7 +332,7 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS70 : ICMSBasico
     {
-        public ModalidadeBaseCalculo modBC { get; set; }
+        public ModalidadeBaseCalculo? modBC { get; set; }
 
         public decimal pRedBC { get; set; }
 
@@ -385,6 +391,8 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
         public bool ShouldSerializevICMSDeson() { return vICMSDeson.HasValue; }
 
         public bool ShouldSerializemotDesICMS() { return motDesICMS.HasValue; }
+
+        public bool ShouldSerializemodBC() { return modBC.HasValue; }
     }
 
     /// <summary>
@@ -476,11 +484,19 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     {
         public decimal vBCSTRet { get; set; }
 
+        public decimal? pST { get; set; }
+
+        public decimal? vICMSSubstituto { get; set; }
+
         public decimal vICMSSTRet { get; set; }
 
         public decimal vBCSTDest { get; set; }
 
         public decimal vICMSSTDest { get; set; }
+
+        public bool ShouldSerializepST() { return pST.HasValue; }
+
+        public bool ShouldSerializevICMSSubstituto() { return vICMSSubstituto.HasValue; }
     }
 
     /// <summary>

@@ -1,0 +1,24 @@
+// Starts the stand-in for the ERP's web API (see ServidorApi.cs) on the loopback prefix of App.config's PrefixoApi.
+using System;
+using System.Configuration;
+using System.Threading;
+
+namespace MelbeTroApi
+{
+    public static class Program
+    {
+        public static void Main(string[] args)
+        {
+            var prefixo = ConfigurationManager.AppSettings["PrefixoApi"];
+            var horas = double.Parse(ConfigurationManager.AppSettings["HorasValidadeToken"] ?? "12", System.Globalization.CultureInfo.InvariantCulture);
+            using (var servidor = new ServidorApi(prefixo, TimeSpan.FromHours(horas)))
+            {
+                servidor.Iniciar();
+                Console.WriteLine("API do ERP ouvindo em " + prefixo + " (Ctrl+C encerra)");
+                var fim = new ManualResetEvent(false);
+                Console.CancelKeyPress += (s, e) => { e.Cancel = true; fim.Set(); };
+                fim.WaitOne();
+            }
+        }
+    }
+}
