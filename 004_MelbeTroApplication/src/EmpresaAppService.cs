@@ -12,7 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Usuario = MelbeTro.Domain.Entities.Usuario;
-using ParametrosEmpresa = MelbeTro.Domain.Entities.ParametrosEmpresa;
+using ParametrosEmpresa = MelbeTro.Domain.DTO.API.ParametrosEmpresa;
 using Local = MelbeTro.Domain.Entities.Local;
 
 namespace MelbeTro.Application {

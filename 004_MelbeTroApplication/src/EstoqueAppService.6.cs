@@ -32,7 +32,7 @@ namespace MelbeTro.Application
             {
                 // Verificamos se no período não houve zeramento
 
-                entradaEstoqueNulo = repProdutoEstoque.Consultar(pe => pe.loc_id == codigoLocal && pe.pro_id == codigoProduto && pe.pre_tiporegistro == (int)ETipoRegistroProdutoEstoque.ZeramentoEstoquePeriodo)
+                entradaEstoqueNulo = repProdutoEstoque.Consultar(pe => pe.loc_id == codigoLocal && pe.pro_id == codigoProduto && pe.pre_tiporegistro == (int)Domain.Enuns.TipoRegistroEstoque.ZeramentoEstoquePeriodo)
                     .OrderByDescending(or => or.pre_dataposicao).DefaultIfEmpty(null).FirstOrDefault();
 
                 if(entradaEstoqueNulo != null)
@@ -132,7 +132,7 @@ namespace MelbeTro.Application
             {
                 // Verificamos se no período não houve zeramento
 
-                entradaEstoqueNulo = repProdutoEstoque.Consultar(pe => pe.loc_id == codigoLocal && pe.pro_id == codigoProduto && pe.pre_tiporegistro == (int)ETipoRegistroProdutoEstoque.ZeramentoEstoquePeriodo)
+                entradaEstoqueNulo = repProdutoEstoque.Consultar(pe => pe.loc_id == codigoLocal && pe.pro_id == codigoProduto && pe.pre_tiporegistro == (int)Domain.Enuns.TipoRegistroEstoque.ZeramentoEstoquePeriodo)
                     .OrderByDescending(or => or.pre_dataposicao).DefaultIfEmpty(null).FirstOrDefault();
 
                 if (entradaEstoqueNulo != null)

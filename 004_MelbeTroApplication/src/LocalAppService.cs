@@ -246,7 +246,7 @@ namespace MelbeTro.Application
             local.SetLoc_descricao(filial.loc_descricao);
             local.SetLoc_NomeFantasiaLocal(filial.loc_nomefantasia);
 
-            InscricaoEstadual ie = new InscricaoEstadual(filial.loc_inscricaoestadual == null ? "" : TextoHelper.RetornaNumeros(filial.loc_inscricaoestadual.numeroInscricaoEstadual), _estado.est_sigla);
+            InscricaoEstadual ie = new InscricaoEstadual(filial.loc_inscricaoestadual == null ? "" : TextoHelper.RetornaNumeros(filial.loc_inscricaoestadual.NumeroInscricaoEstadual), _estado.est_sigla);
             local.SetLoc_inscricaoEstadual(ie);
 
             local.SetLoc_inscricaoMunicipal(filial.loc_inscricaomunicipal);
@@ -411,7 +411,7 @@ namespace MelbeTro.Application
             CNPJ cnpj = new CNPJ(filial.loc_cnpj.Numero);
             Email email = new Email(filial.loc_email == null ? "" : filial.loc_email.Endereco);
             CPF cpf = new CPF(filial.loc_cpfresponsavel == null ? "" : filial.loc_cpfresponsavel.Numero);
-            InscricaoEstadual ie = new InscricaoEstadual(filial.loc_inscricaoestadual == null ? "" : TextoHelper.RetornaNumeros(filial.loc_inscricaoestadual.numeroInscricaoEstadual), _estado.est_sigla);
+            InscricaoEstadual ie = new InscricaoEstadual(filial.loc_inscricaoestadual == null ? "" : TextoHelper.RetornaNumeros(filial.loc_inscricaoestadual.NumeroInscricaoEstadual), _estado.est_sigla);
 
             //se a codigo da filial não for especificado, usar 4 ultimos digitos do cnpj
             string codigoLocal = string.IsNullOrWhiteSpace(filial.loc_codigo) ? Convert.ToString(cnpj.Numero).Substring(8, 4) : filial.loc_codigo;

@@ -210,7 +210,7 @@ namespace MelbeTro.Application
             prod.xProd = descricaoProduto;
             // The product value equals the IPI value only for presumed- or real-profit locations
             // that have an IPI row; in every other case it is zero.
-            if (local.loc_tipocontribuinte == (int)TipoContribuinte.LucroPresumido || local.loc_tipocontribuinte == (int)TipoContribuinte.LucroReal)
+            if (local.loc_tipocontribuinte == (int)RegimeTributarioContabil.LucroPresumido || local.loc_tipocontribuinte == (int)RegimeTributarioContabil.LucroReal)
             {
                 if (itemNotaIpi != null)
                 {
@@ -487,7 +487,7 @@ namespace MelbeTro.Application
             }
             else if (nfe.protNFe.infProt.cStat == 142)
             {
-                notaFiscal.SetNtf_status((int)NotaFiscalStatus.Processando);
+                notaFiscal.SetNtf_status((int)StatusNFe.Emitindo);
             }
             else if (nfe.protNFe.infProt.cStat == 135)
             {

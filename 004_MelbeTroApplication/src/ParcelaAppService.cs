@@ -302,7 +302,7 @@ namespace MelbeTro.Application
                                 INNER join ContaPagarReceber on (ContaPagarReceber.cpr_id = Parcela.cpr_id) 
                                 INNER JOIN Pessoa ON (Pessoa.pes_id = ContaPagarReceber.pes_id) 
                                 inner join ContaGerencial ON (ContaGerencial.ctg_id = ContaPagarReceber.ctg_id) 
-                                where prc_status in ( " + (int)StatusParcela.Quitado_Parcialmente + "," + (int)StatusParcela.Aberto + ") and prc_estornado = false and prc_datavencimento <= now() " +
+                                where prc_status in ( " + (int)StatusParcela.PagamentoParcial + "," + (int)StatusParcela.ParcelaAberta + ") and prc_estornado = false and prc_datavencimento <= now() " +
                                 "and ContaPagarReceber.pes_id = {0} order by prc_datavencimento";
 
             var dados = contexto.ComandoSql(sqlBusca, parametros);
@@ -655,14 +655,14 @@ namespace MelbeTro.Application
                     strFone = strFone.Length <= 10 ? Convert.ToUInt64(strFone).ToString("\\(00) 0000\\-0000") : Convert.ToUInt64(strFone).ToString("\\(00) 00000\\-0000");
                     Paragraph objFone = new Paragraph("Fone: " + strFone, new Font(arial.BaseFont, 7f, TextoRegular));
 
-                    objEmp.Alignment = Paragraph.ALIGN_CENTER;
-                    objCNPJ.Alignment = Paragraph.ALIGN_CENTER;
-                    objEnde.Alignment = Paragraph.ALIGN_CENTER;
-                    objBairro.Alignment = Paragraph.ALIGN_CENTER;
-                    objFone.Alignment = Paragraph.ALIGN_CENTER;
+                    objEmp.Alignment = Element.ALIGN_CENTER;
+                    objCNPJ.Alignment = Element.ALIGN_CENTER;
+                    objEnde.Alignment = Element.ALIGN_CENTER;
+                    objBairro.Alignment = Element.ALIGN_CENTER;
+                    objFone.Alignment = Element.ALIGN_CENTER;
 
                     Paragraph objSala = new Paragraph("NEGOCIAÇÃO: PARCELAS", new Font(arial.BaseFont, 6f, TextoNegrito));
-                    objSala.Alignment = Paragraph.ALIGN_CENTER;
+                    objSala.Alignment = Element.ALIGN_CENTER;
 
                     cellTblPrincipalCupom.AddElement(objEmp);
                     cellTblPrincipalCupom.AddElement(objCNPJ);
@@ -741,7 +741,7 @@ namespace MelbeTro.Application
                         }
 
                         Paragraph objTipo = new Paragraph("PARCELA", new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objTipo.Alignment = Paragraph.ALIGN_CENTER;
+                        objTipo.Alignment = Element.ALIGN_CENTER;
 
                         cellTblPrincipalCupom.AddElement(objTipo);
                         PdfPTable tblDocParc = new PdfPTable(2);
@@ -758,7 +758,7 @@ namespace MelbeTro.Application
                         cellDoc.Padding = 0;
 
                         Paragraph objDoc = new Paragraph("Documento: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objDoc.Alignment = Paragraph.ALIGN_LEFT;
+                        objDoc.Alignment = Element.ALIGN_LEFT;
                         cellDoc.AddElement(objDoc);
 
                         tblDocParc.AddCell(cellDoc);
@@ -771,7 +771,7 @@ namespace MelbeTro.Application
 
                         Paragraph objNumeroDoc = new Paragraph(contapagarreceber.cpr_numerodocumento,
                                                             new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objNumeroDoc.Alignment = Paragraph.ALIGN_RIGHT;
+                        objNumeroDoc.Alignment = Element.ALIGN_RIGHT;
 
                         cellnumeroDoc.AddElement(objNumeroDoc);
 
@@ -785,7 +785,7 @@ namespace MelbeTro.Application
                         cellParce.Padding = 0;
 
                         Paragraph objParce = new Paragraph("Parcela Nº: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objParce.Alignment = Paragraph.ALIGN_LEFT;
+                        objParce.Alignment = Element.ALIGN_LEFT;
 
                         cellParce.AddElement(objParce);
 
@@ -798,7 +798,7 @@ namespace MelbeTro.Application
                         cellnumeroParce.Padding = 0;
                         int numeroParcela = parcela.prc_numeroparcela;
                         Paragraph objNumeroParce = new Paragraph(numeroParcela.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objNumeroParce.Alignment = Paragraph.ALIGN_RIGHT;
+                        objNumeroParce.Alignment = Element.ALIGN_RIGHT;
 
                         cellnumeroParce.AddElement(objNumeroParce);
 
@@ -813,7 +813,7 @@ namespace MelbeTro.Application
                         cellParcelaTexto.Padding = 0;
 
                         Paragraph objparcelaTexto = new Paragraph("Valor Parcela R$: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objparcelaTexto.Alignment = Paragraph.ALIGN_LEFT;
+                        objparcelaTexto.Alignment = Element.ALIGN_LEFT;
 
                         cellParcelaTexto.AddElement(objparcelaTexto);
 
@@ -825,7 +825,7 @@ namespace MelbeTro.Application
                         cellParcelaValor.Border = 0;
                         cellParcelaValor.Padding = 0;
                         Paragraph objparcelaValor = new Paragraph(parcela.prc_valor.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objparcelaValor.Alignment = Paragraph.ALIGN_RIGHT;
+                        objparcelaValor.Alignment = Element.ALIGN_RIGHT;
 
                         cellParcelaValor.AddElement(objparcelaValor);
 
@@ -839,7 +839,7 @@ namespace MelbeTro.Application
                             cellParcelaJuroTexto.Padding = 0;
 
                             Paragraph objparcelaJuroTexto = new Paragraph("Valor Juro R$: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                            objparcelaJuroTexto.Alignment = Paragraph.ALIGN_LEFT;
+                            objparcelaJuroTexto.Alignment = Element.ALIGN_LEFT;
 
                             cellParcelaJuroTexto.AddElement(objparcelaJuroTexto);
 
@@ -852,7 +852,7 @@ namespace MelbeTro.Application
                             cellParcelaJuroValor.Padding = 0;
 
                             Paragraph objparcelaJuroValor = new Paragraph(acrescimo.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                            objparcelaJuroValor.Alignment = Paragraph.ALIGN_RIGHT;
+                            objparcelaJuroValor.Alignment = Element.ALIGN_RIGHT;
 
                             cellParcelaJuroValor.AddElement(objparcelaJuroValor);
 
@@ -867,7 +867,7 @@ namespace MelbeTro.Application
                             cellparcelaDescontoTex.Padding = 0;
 
                             Paragraph objparceladesctex = new Paragraph("Valor Desconto R$: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                            objparceladesctex.Alignment = Paragraph.ALIGN_LEFT;
+                            objparceladesctex.Alignment = Element.ALIGN_LEFT;
 
                             cellparcelaDescontoTex.AddElement(objparceladesctex);
 
@@ -879,7 +879,7 @@ namespace MelbeTro.Application
                             cellparcelaDescontoValor.Border = 0;
                             cellparcelaDescontoValor.Padding = 0;
                             Paragraph objParcelaDesVal = new Paragraph(desconto.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                            objParcelaDesVal.Alignment = Paragraph.ALIGN_RIGHT;
+                            objParcelaDesVal.Alignment = Element.ALIGN_RIGHT;
 
                             cellparcelaDescontoValor.AddElement(objParcelaDesVal);
 
@@ -962,21 +962,21 @@ namespace MelbeTro.Application
                         Paragraph objPessoaDoc = new Paragraph(cpfImp, new Font(arial.BaseFont, 8f, TextoNegrito));
                         Paragraph objPessoVendFone = new Paragraph("Fone: " + foneCliente, new Font(arial.BaseFont, 8f, TextoNegrito));
 
-                        objCliente.Alignment = Paragraph.ALIGN_LEFT;
+                        objCliente.Alignment = Element.ALIGN_LEFT;
                         cellTblPrincipalCupom.AddElement(objCliente);
                         if (objPessoaDoc != null)
                         {
-                            objPessoaDoc.Alignment = Paragraph.ALIGN_LEFT;
+                            objPessoaDoc.Alignment = Element.ALIGN_LEFT;
                             cellTblPrincipalCupom.AddElement(objPessoaDoc);
                         }
                         if (objPessoVendFone != null)
                         {
-                            objPessoVendFone.Alignment = Paragraph.ALIGN_LEFT;
+                            objPessoVendFone.Alignment = Element.ALIGN_LEFT;
                             cellTblPrincipalCupom.AddElement(objPessoVendFone);
                         }
                         if (objEnderevend != null)
                         {
-                            objEnderevend.Alignment = Paragraph.ALIGN_LEFT;
+                            objEnderevend.Alignment = Element.ALIGN_LEFT;
                             cellTblPrincipalCupom.AddElement(objEnderevend);
                         }
                     }
@@ -1001,7 +1001,7 @@ namespace MelbeTro.Application
 
                         var reCondPagto = new CondicaoPagamentoRepository(new MelbeTroContext());
                         Paragraph objFormPagtoTex = new Paragraph("Forma de Pagamento: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objFormPagtoTex.Alignment = Paragraph.ALIGN_LEFT;
+                        objFormPagtoTex.Alignment = Element.ALIGN_LEFT;
 
                         cellFormPagto.AddElement(objFormPagtoTex);
 
@@ -1014,7 +1014,7 @@ namespace MelbeTro.Application
                         cellFormPagtoTip.Padding = 0;
 
                         Paragraph objFormPagtoTip = new Paragraph(formPagto.fpg_descricao, new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objFormPagtoTip.Alignment = Paragraph.ALIGN_RIGHT;
+                        objFormPagtoTip.Alignment = Element.ALIGN_RIGHT;
 
                         cellFormPagtoTip.AddElement(objFormPagtoTip);
 
@@ -1043,7 +1043,7 @@ namespace MelbeTro.Application
                             var condPagto = reCondPagto.BuscarPorId(lista[0].cpg_id.Value);
                             Paragraph objCondPagtoTex = new Paragraph("Condição de Pagamento: ",
                                 new Font(arial.BaseFont, 8f, TextoNegrito));
-                            objCondPagtoTex.Alignment = Paragraph.ALIGN_LEFT;
+                            objCondPagtoTex.Alignment = Element.ALIGN_LEFT;
 
                             cellCondPagt.AddElement(objCondPagtoTex);
 
@@ -1057,7 +1057,7 @@ namespace MelbeTro.Application
 
                             Paragraph objFormPagtoTip1 = new Paragraph(condPagto.cpg_descricao,
                                 new Font(arial.BaseFont, 8f, TextoNegrito));
-                            objFormPagtoTip1.Alignment = Paragraph.ALIGN_RIGHT;
+                            objFormPagtoTip1.Alignment = Element.ALIGN_RIGHT;
 
                             cellCondPagtoTip.AddElement(objFormPagtoTip1);
 
@@ -1086,7 +1086,7 @@ namespace MelbeTro.Application
 
                     Paragraph objParcelaValTotTex = new Paragraph("VLR PARCELA(S) R$: ",
                         new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objParcelaValTotTex.Alignment = Paragraph.ALIGN_LEFT;
+                    objParcelaValTotTex.Alignment = Element.ALIGN_LEFT;
 
                     cellParcelaValorTotalTex.AddElement(objParcelaValTotTex);
 
@@ -1100,7 +1100,7 @@ namespace MelbeTro.Application
 
                     Paragraph objParcelaValTotValor = new Paragraph(jurosPagar.ToString(),
                         new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objParcelaValTotValor.Alignment = Paragraph.ALIGN_RIGHT;
+                    objParcelaValTotValor.Alignment = Element.ALIGN_RIGHT;
 
                     cellParcelaValorTotalValor.AddElement(objParcelaValTotValor);
 
@@ -1116,7 +1116,7 @@ namespace MelbeTro.Application
 
                         Paragraph objParcelaAcresTex = new Paragraph("Tot. Juros R$: ",
                             new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objParcelaAcresTex.Alignment = Paragraph.ALIGN_LEFT;
+                        objParcelaAcresTex.Alignment = Element.ALIGN_LEFT;
 
                         cellParcelaAcrescimoTex.AddElement(objParcelaAcresTex);
 
@@ -1130,7 +1130,7 @@ namespace MelbeTro.Application
 
                         Paragraph objParcelaAcresValor = new Paragraph(acrescimoPagar.ToString(),
                             new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objParcelaAcresValor.Alignment = Paragraph.ALIGN_RIGHT;
+                        objParcelaAcresValor.Alignment = Element.ALIGN_RIGHT;
 
                         cellParcelaAcrescimoValor.AddElement(objParcelaAcresValor);
 
@@ -1146,7 +1146,7 @@ namespace MelbeTro.Application
                         celldescontoTex.Padding = 0;
 
                         Paragraph objDescontoTex = new Paragraph("Desconto R$: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objDescontoTex.Alignment = Paragraph.ALIGN_LEFT;
+                        objDescontoTex.Alignment = Element.ALIGN_LEFT;
 
                         celldescontoTex.AddElement(objDescontoTex);
 
@@ -1160,7 +1160,7 @@ namespace MelbeTro.Application
 
                         Paragraph objDescontoValor = new Paragraph(descontoPagar.ToString(),
                             new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objDescontoValor.Alignment = Paragraph.ALIGN_RIGHT;
+                        objDescontoValor.Alignment = Element.ALIGN_RIGHT;
 
                         cellDescontoValor.AddElement(objDescontoValor);
 
@@ -1175,7 +1175,7 @@ namespace MelbeTro.Application
 
                     Paragraph objEmpValorTotal = new Paragraph("Valor Total Parcela: R$",
                                 new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objEmpValorTotal.Alignment = Paragraph.ALIGN_LEFT;
+                    objEmpValorTotal.Alignment = Element.ALIGN_LEFT;
 
                     cellValorTotal.AddElement(objEmpValorTotal);
 
@@ -1191,7 +1191,7 @@ namespace MelbeTro.Application
                     cellValorTotalParcial2.Padding = 0;
 
                     Paragraph objEmpValorTotal2 = new Paragraph((totalPagar).ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objEmpValorTotal2.Alignment = Paragraph.ALIGN_RIGHT;
+                    objEmpValorTotal2.Alignment = Element.ALIGN_RIGHT;
 
                     cellValorTotalParcial2.AddElement(objEmpValorTotal2);
 
@@ -1206,7 +1206,7 @@ namespace MelbeTro.Application
 
                     Paragraph objEmpValorTotalRec = new Paragraph("VALOR PAGO R$: ",
                                 new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objEmpValorTotalRec.Alignment = Paragraph.ALIGN_LEFT;
+                    objEmpValorTotalRec.Alignment = Element.ALIGN_LEFT;
 
                     cellValorRecebido.AddElement(objEmpValorTotalRec);
 
@@ -1219,7 +1219,7 @@ namespace MelbeTro.Application
                     cellValorRecebidoTotal.Padding = 0;
 
                     Paragraph objEmpValorTotalRecTot = new Paragraph(valorRecebido.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objEmpValorTotalRecTot.Alignment = Paragraph.ALIGN_RIGHT;
+                    objEmpValorTotalRecTot.Alignment = Element.ALIGN_RIGHT;
 
                     cellValorRecebidoTotal.AddElement(objEmpValorTotalRecTot);
 
@@ -1238,7 +1238,7 @@ namespace MelbeTro.Application
                         cellRestanteTxt.Padding = 0;
 
                         Paragraph objEmpValorTex = new Paragraph("Valor Restante R$: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objEmpValorTex.Alignment = Paragraph.ALIGN_LEFT;
+                        objEmpValorTex.Alignment = Element.ALIGN_LEFT;
 
                         cellRestanteTxt.AddElement(objEmpValorTex);
 
@@ -1251,7 +1251,7 @@ namespace MelbeTro.Application
                         cellRestanteVal.Padding = 0;
 
                         Paragraph objEmpValorVal = new Paragraph(resto.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objEmpValorVal.Alignment = Paragraph.ALIGN_RIGHT;
+                        objEmpValorVal.Alignment = Element.ALIGN_RIGHT;
 
                         cellRestanteVal.AddElement(objEmpValorVal);
 
@@ -1273,7 +1273,7 @@ namespace MelbeTro.Application
                     cellFootDtHrRec.Padding = 0;
 
                     Paragraph objFootDtHrRec = new Paragraph("Data/Hora: ", new Font(arial.BaseFont, 6f, TextoNegrito));
-                    objFootDtHrRec.Alignment = Paragraph.ALIGN_LEFT;
+                    objFootDtHrRec.Alignment = Element.ALIGN_LEFT;
 
                     cellFootDtHrRec.AddElement(objFootDtHrRec);
 
@@ -1288,7 +1288,7 @@ namespace MelbeTro.Application
 
                     Paragraph objFootDtHrRecVal = new Paragraph(string.Format("{0:dd/MM/yyyy HH:mm}", dtHoraRec),
                                                   new Font(arial.BaseFont, 6f, TextoNegrito));
-                    objFootDtHrRecVal.Alignment = Paragraph.ALIGN_RIGHT;
+                    objFootDtHrRecVal.Alignment = Element.ALIGN_RIGHT;
 
                     cellFootDtHrRecVal.AddElement(objFootDtHrRecVal);
 
@@ -1307,7 +1307,7 @@ namespace MelbeTro.Application
                     usuarioColuna.Padding = 0;
 
                     Paragraph usuarioDescri = new Paragraph("Operador do Caixa: ", new Font(arial.BaseFont, 6f, TextoNegrito));
-                    usuarioDescri.Alignment = Paragraph.ALIGN_LEFT;
+                    usuarioDescri.Alignment = Element.ALIGN_LEFT;
 
                     usuarioColuna.AddElement(usuarioDescri);
 
@@ -1319,7 +1319,7 @@ namespace MelbeTro.Application
                     colunaValorUsuario.Padding = 0;
 
                     Paragraph objFootDtHrRecValor = new Paragraph(lista[0].usu_nome, new Font(arial.BaseFont, 6f, TextoNegrito));
-                    objFootDtHrRecValor.Alignment = Paragraph.ALIGN_RIGHT;
+                    objFootDtHrRecValor.Alignment = Element.ALIGN_RIGHT;
 
                     colunaValorUsuario.AddElement(objFootDtHrRecValor);
 
@@ -1486,14 +1486,14 @@ namespace MelbeTro.Application
                     string strFone = Convert.ToUInt64(local.loc_telefone).ToString("\\(00) 0000\\-0000");
                     Paragraph objFone = new Paragraph("Fone: " + strFone, new Font(arial.BaseFont, 7f, TextoRegular));
 
-                    objEmp.Alignment = Paragraph.ALIGN_CENTER;
-                    objCNPJ.Alignment = Paragraph.ALIGN_CENTER;
-                    objEnde.Alignment = Paragraph.ALIGN_CENTER;
-                    objBairro.Alignment = Paragraph.ALIGN_CENTER;
-                    objFone.Alignment = Paragraph.ALIGN_CENTER;
+                    objEmp.Alignment = Element.ALIGN_CENTER;
+                    objCNPJ.Alignment = Element.ALIGN_CENTER;
+                    objEnde.Alignment = Element.ALIGN_CENTER;
+                    objBairro.Alignment = Element.ALIGN_CENTER;
+                    objFone.Alignment = Element.ALIGN_CENTER;
 
                     Paragraph objSala = new Paragraph("DEMONSTRATIVO DE VENDA A PRAZO", new Font(arial.BaseFont, 6f, TextoNegrito));
-                    objSala.Alignment = Paragraph.ALIGN_CENTER;
+                    objSala.Alignment = Element.ALIGN_CENTER;
 
 
 
@@ -1522,7 +1522,7 @@ namespace MelbeTro.Application
                     cellDoc.Padding = 0;
 
                     Paragraph objDoc = new Paragraph("Nº Documento: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objDoc.Alignment = Paragraph.ALIGN_LEFT;
+                    objDoc.Alignment = Element.ALIGN_LEFT;
                     cellDoc.AddElement(objDoc);
                     tblDocParc.AddCell(cellDoc);
 
@@ -1534,7 +1534,7 @@ namespace MelbeTro.Application
 
                     Paragraph objNumeroDoc = new Paragraph(contaPagarReceber.cpr_numerodocumento,
                                                         new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objNumeroDoc.Alignment = Paragraph.ALIGN_RIGHT;
+                    objNumeroDoc.Alignment = Element.ALIGN_RIGHT;
 
                     cellnumeroDoc.AddElement(objNumeroDoc);
 
@@ -1552,7 +1552,7 @@ namespace MelbeTro.Application
                     cellDataHoraEmiTex.Padding = 0;
 
                     Paragraph objDataHoraEmiTex = new Paragraph("Data/Hora de Emissão: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objDataHoraEmiTex.Alignment = Paragraph.ALIGN_LEFT;
+                    objDataHoraEmiTex.Alignment = Element.ALIGN_LEFT;
 
                     cellDataHoraEmiTex.AddElement(objDataHoraEmiTex);
 
@@ -1566,7 +1566,7 @@ namespace MelbeTro.Application
 
                     Paragraph objDataHoraEmiDate = new Paragraph(string.Format("{0:dd/MM/yyyy HH:mm}", dataHoje),
                                                             new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objDataHoraEmiDate.Alignment = Paragraph.ALIGN_RIGHT;
+                    objDataHoraEmiDate.Alignment = Element.ALIGN_RIGHT;
                     cellDataHoraEmiDate.AddElement(objDataHoraEmiDate);
                     tblDataHoraEmi.AddCell(cellDataHoraEmiDate);
 
@@ -1584,7 +1584,7 @@ namespace MelbeTro.Application
                     cellValortotaltex.Padding = 0;
 
                     Paragraph objValortotaltex = new Paragraph("Valor Total R$: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objValortotaltex.Alignment = Paragraph.ALIGN_LEFT;
+                    objValortotaltex.Alignment = Element.ALIGN_LEFT;
 
                     cellValortotaltex.AddElement(objValortotaltex);
 
@@ -1597,7 +1597,7 @@ namespace MelbeTro.Application
                     cellValortotalvalor.Padding = 0;
 
                     Paragraph objValortotalvalor = new Paragraph(valor.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objValortotalvalor.Alignment = Paragraph.ALIGN_RIGHT;
+                    objValortotalvalor.Alignment = Element.ALIGN_RIGHT;
 
                     cellValortotalvalor.AddElement(objValortotalvalor);
 
@@ -1618,7 +1618,7 @@ namespace MelbeTro.Application
                     cellValorRecebidotex.Padding = 0;
 
                     Paragraph objValorRecebidotex = new Paragraph("Valor à Receber R$: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objValorRecebidotex.Alignment = Paragraph.ALIGN_LEFT;
+                    objValorRecebidotex.Alignment = Element.ALIGN_LEFT;
 
                     cellValorRecebidotex.AddElement(objValorRecebidotex);
 
@@ -1632,7 +1632,7 @@ namespace MelbeTro.Application
 
                     Paragraph objValorRecebidoValor = new Paragraph((totalMulta).ToString(),
                         new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objValorRecebidoValor.Alignment = Paragraph.ALIGN_RIGHT;
+                    objValorRecebidoValor.Alignment = Element.ALIGN_RIGHT;
 
                     cellValorReceido.AddElement(objValorRecebidoValor);
 
@@ -1653,7 +1653,7 @@ namespace MelbeTro.Application
                     cellFormPagtoTex.Padding = 0;
 
                     Paragraph objFormPagtoTex = new Paragraph("Forma de Pagamento: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objFormPagtoTex.Alignment = Paragraph.ALIGN_LEFT;
+                    objFormPagtoTex.Alignment = Element.ALIGN_LEFT;
 
                     cellFormPagtoTex.AddElement(objFormPagtoTex);
 
@@ -1666,7 +1666,7 @@ namespace MelbeTro.Application
                     cellFormPagtoTip.Padding = 0;
 
                     Paragraph objFormPagtoTip = new Paragraph(formPagto.fpg_descricao, new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objFormPagtoTip.Alignment = Paragraph.ALIGN_RIGHT;
+                    objFormPagtoTip.Alignment = Element.ALIGN_RIGHT;
 
                     cellFormPagtoTip.AddElement(objFormPagtoTip);
 
@@ -1689,7 +1689,7 @@ namespace MelbeTro.Application
                         cellCondPagtoTex.Padding = 0;
 
                         Paragraph objCondPagtoTex = new Paragraph("Cond. de Pagamento: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objCondPagtoTex.Alignment = Paragraph.ALIGN_LEFT;
+                        objCondPagtoTex.Alignment = Element.ALIGN_LEFT;
 
                         cellCondPagtoTex.AddElement(objCondPagtoTex);
 
@@ -1702,7 +1702,7 @@ namespace MelbeTro.Application
                         cellCondPagtoTip.Padding = 0;
 
                         Paragraph objCondPagtoTip = new Paragraph(condPagto.cpg_descricao, new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objCondPagtoTip.Alignment = Paragraph.ALIGN_RIGHT;
+                        objCondPagtoTip.Alignment = Element.ALIGN_RIGHT;
 
                         cellCondPagtoTip.AddElement(objCondPagtoTip);
 
@@ -1729,11 +1729,11 @@ namespace MelbeTro.Application
                         Paragraph objCliente = new Paragraph("Cliente: " + pessoa.pes_nome, new Font(arial.BaseFont, 8f, TextoNegrito));
                         Paragraph objPessoaDoc = new Paragraph(cpfImp, new Font(arial.BaseFont, 8f, TextoNegrito));
 
-                        objCliente.Alignment = Paragraph.ALIGN_LEFT;
+                        objCliente.Alignment = Element.ALIGN_LEFT;
                         cellTblPrincipalCupom.AddElement(objCliente);
                         if (objPessoaDoc != null)
                         {
-                            objPessoaDoc.Alignment = Paragraph.ALIGN_LEFT;
+                            objPessoaDoc.Alignment = Element.ALIGN_LEFT;
                             cellTblPrincipalCupom.AddElement(objPessoaDoc);
                         }
                     }
@@ -1752,7 +1752,7 @@ namespace MelbeTro.Application
                     cellTitVencimento.Padding = 0;
 
                     Paragraph objTitVencimento = new Paragraph("Vencimento ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objTitVencimento.Alignment = Paragraph.ALIGN_LEFT;
+                    objTitVencimento.Alignment = Element.ALIGN_LEFT;
                     cellTitVencimento.AddElement(objTitVencimento);
 
                     tblParcelas.AddCell(cellTitVencimento);
@@ -1764,7 +1764,7 @@ namespace MelbeTro.Application
                     cellTitParcela.Padding = 0;
 
                     Paragraph objTitParcela = new Paragraph("Parcela ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objTitParcela.Alignment = Paragraph.ALIGN_LEFT;
+                    objTitParcela.Alignment = Element.ALIGN_LEFT;
 
                     cellTitParcela.AddElement(objTitParcela);
 
@@ -1777,7 +1777,7 @@ namespace MelbeTro.Application
                     cellTitValor.Padding = 0;
 
                     Paragraph objTitValor = new Paragraph("Valor ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objTitValor.Alignment = Paragraph.ALIGN_LEFT;
+                    objTitValor.Alignment = Element.ALIGN_LEFT;
                     cellTitValor.AddElement(objTitValor);
 
                     tblParcelas.AddCell(cellTitValor);
@@ -1800,7 +1800,7 @@ namespace MelbeTro.Application
                         cellVenc.Padding = 0;
 
                         Paragraph objVenc = new Paragraph(DataHelpers.RetornaData(item.prc_datavencimento), new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objVenc.Alignment = Paragraph.ALIGN_LEFT;
+                        objVenc.Alignment = Element.ALIGN_LEFT;
                         cellVenc.AddElement(objVenc);
 
                         tblParcelasBl.AddCell(cellVenc);
@@ -1812,7 +1812,7 @@ namespace MelbeTro.Application
                         cellParcelas.Padding = 0;
 
                         Paragraph objParcelas = new Paragraph(item.prc_numeroparcela.ToString() +"/"+ contaPagarReceber.cpr_numeroparcelas.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objParcelas.Alignment = Paragraph.ALIGN_LEFT;
+                        objParcelas.Alignment = Element.ALIGN_LEFT;
 
                         cellParcelas.AddElement(objParcelas);
 
@@ -1825,7 +1825,7 @@ namespace MelbeTro.Application
                         cellValParc.Padding = 0;
 
                         Paragraph objValParc = new Paragraph(string.Format(CultureInfo.GetCultureInfo("pt-BR"), "{0:N}", item.prc_valor), new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objValParc.Alignment = Paragraph.ALIGN_LEFT;
+                        objValParc.Alignment = Element.ALIGN_LEFT;
                         cellValParc.AddElement(objValParc);
 
                         tblParcelasBl.AddCell(cellValParc);
@@ -1879,13 +1879,13 @@ namespace MelbeTro.Application
                         if (!string.IsNullOrEmpty(parametrosEmpresa.par_descritivopromissoria))
                         {
                             Paragraph paragraphNpTit = new Paragraph("NOTA PROMISSÓRIA", new Font(arial.BaseFont, 8f, TextoNegrito));
-                            paragraphNpTit.Alignment = Paragraph.ALIGN_CENTER;
+                            paragraphNpTit.Alignment = Element.ALIGN_CENTER;
 
                             cellpromissoriaCabe.AddElement(paragraphNpTit);
                             tblParBody.AddCell(cellpromissoriaCabe);
 
                             Paragraph paragraphDescritivo = new Paragraph();
-                            paragraphDescritivo.Alignment = Paragraph.ALIGN_LEFT;
+                            paragraphDescritivo.Alignment = Element.ALIGN_LEFT;
 
                             foreach (var npText in DataHelpers.QuebrarPalavras(parametrosEmpresa.par_descritivopromissoria))
                             {
@@ -1896,7 +1896,7 @@ namespace MelbeTro.Application
                             tblParBody.AddCell(cellpromissoria2);
 
                             objCiencia = new Paragraph("DECLARO ESTAR CIENTE", new Font(arial.BaseFont, 8f, TextoNegrito));
-                            objCiencia.Alignment = Paragraph.ALIGN_CENTER;
+                            objCiencia.Alignment = Element.ALIGN_CENTER;
 
                             // Each pass replaces the paragraph, so only the last piece returned by
                             // QuebrarPalavras for the recipient name is printed under the
@@ -1909,7 +1909,7 @@ namespace MelbeTro.Application
                         else
                         {
                             objCiencia = new Paragraph("DECLARO ESTAR CIENTE", new Font(arial.BaseFont, 8f, TextoNegrito));
-                            objCiencia.Alignment = Paragraph.ALIGN_CENTER;
+                            objCiencia.Alignment = Element.ALIGN_CENTER;
 
                             foreach (var npText in DataHelpers.QuebrarPalavras(notaFiscal.ntf_nomedest))
                             {
@@ -1923,7 +1923,7 @@ namespace MelbeTro.Application
                         celulapad.Border = 0;
                         celulapad.FixedHeight = 15;
 
-                        paragraphbodyProm.Alignment = Paragraph.ALIGN_CENTER;
+                        paragraphbodyProm.Alignment = Element.ALIGN_CENTER;
 
                         cellpromissoriaPad.AddElement(objCiencia);
                         tblParBody.AddCell(celulapad);
@@ -2087,14 +2087,14 @@ namespace MelbeTro.Application
                     string strFone = Convert.ToUInt64(local.loc_telefone).ToString("\\(00) 0000\\-0000");
                     Paragraph objFone = new Paragraph("Fone: " + strFone, new Font(arial.BaseFont, 7f, TextoRegular));
 
-                    objEmp.Alignment = Paragraph.ALIGN_CENTER;
-                    objCNPJ.Alignment = Paragraph.ALIGN_CENTER;
-                    objEnde.Alignment = Paragraph.ALIGN_CENTER;
-                    objBairro.Alignment = Paragraph.ALIGN_CENTER;
-                    objFone.Alignment = Paragraph.ALIGN_CENTER;
+                    objEmp.Alignment = Element.ALIGN_CENTER;
+                    objCNPJ.Alignment = Element.ALIGN_CENTER;
+                    objEnde.Alignment = Element.ALIGN_CENTER;
+                    objBairro.Alignment = Element.ALIGN_CENTER;
+                    objFone.Alignment = Element.ALIGN_CENTER;
 
                     Paragraph objSala = new Paragraph("DEMONSTRATIVO DE VENDA A PRAZO", new Font(arial.BaseFont, 6f, TextoNegrito));
-                    objSala.Alignment = Paragraph.ALIGN_CENTER;
+                    objSala.Alignment = Element.ALIGN_CENTER;
 
                     cellTblPrincipalCupom2.AddElement(objEmp);
                     cellTblPrincipalCupom2.AddElement(objCNPJ);
@@ -2121,7 +2121,7 @@ namespace MelbeTro.Application
                     cellDoc.Padding = 0;
 
                     Paragraph objDoc = new Paragraph("Nº Documento: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objDoc.Alignment = Paragraph.ALIGN_LEFT;
+                    objDoc.Alignment = Element.ALIGN_LEFT;
                     cellDoc.AddElement(objDoc);
                     tblDocParc.AddCell(cellDoc);
 
@@ -2133,7 +2133,7 @@ namespace MelbeTro.Application
 
                     Paragraph objNumeroDoc = new Paragraph(contaPagarReceber.cpr_numerodocumento,
                                                         new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objNumeroDoc.Alignment = Paragraph.ALIGN_RIGHT;
+                    objNumeroDoc.Alignment = Element.ALIGN_RIGHT;
 
                     cellnumeroDoc.AddElement(objNumeroDoc);
 
@@ -2151,7 +2151,7 @@ namespace MelbeTro.Application
                     cellDataHoraEmiTex.Padding = 0;
 
                     Paragraph objDataHoraEmiTex = new Paragraph("Data/Hora de Emissão: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objDataHoraEmiTex.Alignment = Paragraph.ALIGN_LEFT;
+                    objDataHoraEmiTex.Alignment = Element.ALIGN_LEFT;
 
                     cellDataHoraEmiTex.AddElement(objDataHoraEmiTex);
 
@@ -2165,7 +2165,7 @@ namespace MelbeTro.Application
 
                     Paragraph objDataHoraEmiDate = new Paragraph(string.Format("{0:dd/MM/yyyy HH:mm}", dataHoje),
                                                             new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objDataHoraEmiDate.Alignment = Paragraph.ALIGN_RIGHT;
+                    objDataHoraEmiDate.Alignment = Element.ALIGN_RIGHT;
                     cellDataHoraEmiDate.AddElement(objDataHoraEmiDate);
                     tblDataHoraEmi.AddCell(cellDataHoraEmiDate);
 
@@ -2183,7 +2183,7 @@ namespace MelbeTro.Application
                     cellValortotaltex.Padding = 0;
 
                     Paragraph objValortotaltex = new Paragraph("Valor Total R$: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objValortotaltex.Alignment = Paragraph.ALIGN_LEFT;
+                    objValortotaltex.Alignment = Element.ALIGN_LEFT;
 
                     cellValortotaltex.AddElement(objValortotaltex);
 
@@ -2196,7 +2196,7 @@ namespace MelbeTro.Application
                     cellValortotalvalor.Padding = 0;
 
                     Paragraph objValortotalvalor = new Paragraph(valor.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objValortotalvalor.Alignment = Paragraph.ALIGN_RIGHT;
+                    objValortotalvalor.Alignment = Element.ALIGN_RIGHT;
 
                     cellValortotalvalor.AddElement(objValortotalvalor);
 
@@ -2217,7 +2217,7 @@ namespace MelbeTro.Application
                     cellValorRecebidotex.Padding = 0;
 
                     Paragraph objValorRecebidotex = new Paragraph("Valor à Receber R$: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objValorRecebidotex.Alignment = Paragraph.ALIGN_LEFT;
+                    objValorRecebidotex.Alignment = Element.ALIGN_LEFT;
 
                     cellValorRecebidotex.AddElement(objValorRecebidotex);
 
@@ -2231,7 +2231,7 @@ namespace MelbeTro.Application
 
                     Paragraph objValorRecebidoValor = new Paragraph((totalMulta).ToString(),
                         new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objValorRecebidoValor.Alignment = Paragraph.ALIGN_RIGHT;
+                    objValorRecebidoValor.Alignment = Element.ALIGN_RIGHT;
 
                     cellValorReceido.AddElement(objValorRecebidoValor);
 
@@ -2252,7 +2252,7 @@ namespace MelbeTro.Application
                     cellFormPagtoTex.Padding = 0;
 
                     Paragraph objFormPagtoTex = new Paragraph("Forma de Pagamento: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objFormPagtoTex.Alignment = Paragraph.ALIGN_LEFT;
+                    objFormPagtoTex.Alignment = Element.ALIGN_LEFT;
 
                     cellFormPagtoTex.AddElement(objFormPagtoTex);
 
@@ -2265,7 +2265,7 @@ namespace MelbeTro.Application
                     cellFormPagtoTip.Padding = 0;
 
                     Paragraph objFormPagtoTip = new Paragraph(formPagto.fpg_descricao, new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objFormPagtoTip.Alignment = Paragraph.ALIGN_RIGHT;
+                    objFormPagtoTip.Alignment = Element.ALIGN_RIGHT;
 
                     cellFormPagtoTip.AddElement(objFormPagtoTip);
 
@@ -2288,7 +2288,7 @@ namespace MelbeTro.Application
                         cellCondPagtoTex.Padding = 0;
 
                         Paragraph objCondPagtoTex = new Paragraph("Cond. de Pagamento: ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objCondPagtoTex.Alignment = Paragraph.ALIGN_LEFT;
+                        objCondPagtoTex.Alignment = Element.ALIGN_LEFT;
 
                         cellCondPagtoTex.AddElement(objCondPagtoTex);
 
@@ -2301,7 +2301,7 @@ namespace MelbeTro.Application
                         cellCondPagtoTip.Padding = 0;
 
                         Paragraph objCondPagtoTip = new Paragraph(condPagto.cpg_descricao, new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objCondPagtoTip.Alignment = Paragraph.ALIGN_RIGHT;
+                        objCondPagtoTip.Alignment = Element.ALIGN_RIGHT;
 
                         cellCondPagtoTip.AddElement(objCondPagtoTip);
 
@@ -2328,11 +2328,11 @@ namespace MelbeTro.Application
                         Paragraph objCliente = new Paragraph("Cliente: " + pessoa.pes_nome, new Font(arial.BaseFont, 8f, TextoNegrito));
                         Paragraph objPessoaDoc = new Paragraph(cpfImp, new Font(arial.BaseFont, 8f, TextoNegrito));
 
-                        objCliente.Alignment = Paragraph.ALIGN_LEFT;
+                        objCliente.Alignment = Element.ALIGN_LEFT;
                         cellTblPrincipalCupom.AddElement(objCliente);
                         if (objPessoaDoc != null)
                         {
-                            objPessoaDoc.Alignment = Paragraph.ALIGN_LEFT;
+                            objPessoaDoc.Alignment = Element.ALIGN_LEFT;
                             cellTblPrincipalCupom.AddElement(objPessoaDoc);
                         }
                     }
@@ -2351,7 +2351,7 @@ namespace MelbeTro.Application
                     cellTitParcela.Padding = 0;
 
                     Paragraph objTitParcela = new Paragraph("Parcela ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objTitParcela.Alignment = Paragraph.ALIGN_LEFT;
+                    objTitParcela.Alignment = Element.ALIGN_LEFT;
 
                     cellTitParcela.AddElement(objTitParcela);
 
@@ -2364,7 +2364,7 @@ namespace MelbeTro.Application
                     cellTitVencimento.Padding = 0;
 
                     Paragraph objTitVencimento = new Paragraph("Vencimento ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objTitVencimento.Alignment = Paragraph.ALIGN_CENTER;
+                    objTitVencimento.Alignment = Element.ALIGN_CENTER;
                     cellTitVencimento.AddElement(objTitVencimento);
 
                     tblParcelas.AddCell(cellTitVencimento);
@@ -2376,7 +2376,7 @@ namespace MelbeTro.Application
                     cellTitValor.Padding = 0;
 
                     Paragraph objTitValor = new Paragraph("Valor ", new Font(arial.BaseFont, 8f, TextoNegrito));
-                    objTitValor.Alignment = Paragraph.ALIGN_RIGHT;
+                    objTitValor.Alignment = Element.ALIGN_RIGHT;
                     cellTitValor.AddElement(objTitValor);
 
                     tblParcelas.AddCell(cellTitValor);
@@ -2397,7 +2397,7 @@ namespace MelbeTro.Application
                         cellParcelas.Padding = 0;
 
                         Paragraph objParcelas = new Paragraph(item.prc_numeroparcela.ToString() + "/" + contaPagarReceber.cpr_numeroparcelas.ToString(), new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objParcelas.Alignment = Paragraph.ALIGN_LEFT;
+                        objParcelas.Alignment = Element.ALIGN_LEFT;
 
                         cellParcelas.AddElement(objParcelas);
 
@@ -2410,7 +2410,7 @@ namespace MelbeTro.Application
                         cellVenc.Padding = 0;
 
                         Paragraph objVenc = new Paragraph(DataHelpers.RetornaData(item.prc_datavencimento), new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objVenc.Alignment = Paragraph.ALIGN_CENTER;
+                        objVenc.Alignment = Element.ALIGN_CENTER;
                         cellVenc.AddElement(objVenc);
 
                         tblParcelasBl.AddCell(cellVenc);
@@ -2422,7 +2422,7 @@ namespace MelbeTro.Application
                         cellValParc.Padding = 0;
 
                         Paragraph objValParc = new Paragraph(string.Format(CultureInfo.GetCultureInfo("pt-BR"), "{0:N}", item.prc_valor), new Font(arial.BaseFont, 8f, TextoNegrito));
-                        objValParc.Alignment = Paragraph.ALIGN_RIGHT;
+                        objValParc.Alignment = Element.ALIGN_RIGHT;
                         cellValParc.AddElement(objValParc);
 
                         tblParcelasBl.AddCell(cellValParc);

@@ -920,7 +920,7 @@ namespace MelbeTro.Application
                     }
                 }
 
-                var statusIdPedido = statusrepo.Buscar(s => s.emp_id == codigoEmpresa && s.stp_situacao == statusPedido && s.stp_ativo == true);
+                var statusIdPedido = statusrepo.Buscar(s => s.emp_id == codigoEmpresa && s.stp_situacao == (MelbeTro.Domain.Enuns.SituacaoPedido)statusPedido && s.stp_ativo == true);
                 pedido.SetStp_id(statusIdPedido.stp_id);
 
                 pedidoRepository.Editar(pedido);

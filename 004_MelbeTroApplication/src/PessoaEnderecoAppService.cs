@@ -131,7 +131,7 @@ namespace MelbeTro.Application
                 enderecodto.pse_nome = logradouroCidadeDTO.pse_nome;
                 enderecodto.pse_codigobacen = logradouroCidadeDTO.pse_codigobacen;
                 if (logradouroCidadeDTO.pse_id != null)
-                    enderecodto.pse_id = (long)logradouroCidadeDTO.pse_id;
+                    enderecodto.pse_id = (int)logradouroCidadeDTO.pse_id;
 
                 listaEnderecoDTO.Add(enderecodto);
             }

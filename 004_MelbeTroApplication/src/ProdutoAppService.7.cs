@@ -10,8 +10,8 @@ using MelbeTro.Domain.DTO;
 using System.Data.Common;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
-using TributacaoIcms = MelbeTro.Domain.Entities.TributacaoIcms;
-using IcmsUfProduto = MelbeTro.Domain.Entities.IcmsUfProduto;
+using TributacaoIcms = MelbeTro.Domain.DTO.API.TributacaoIcms;
+using IcmsUfProduto = MelbeTro.Domain.DTO.API.IcmsUfProduto;
 
 namespace MelbeTro.Application
 

@@ -211,7 +211,7 @@ namespace MelbeTro.Application
                     }
 
                     MongoDbRepository<ProdutoImagem> repositoryMongo = new MongoDbRepository<ProdutoImagem>();
-                    List<ProdutoImagem> listaImagemProduto = repositoryMongo.BuscarPor(i => i.pro_id == prod.pro_id);
+                    IList<ProdutoImagem> listaImagemProduto = repositoryMongo.BuscarPor(i => i.pro_id == prod.pro_id);
 
                     foreach (ProdutoImagem imagem in listaImagemProduto)
                     {

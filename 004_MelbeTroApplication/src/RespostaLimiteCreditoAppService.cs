@@ -64,7 +64,7 @@ namespace MelbeTro.Application
                 // Each item needs rlc_id and rlc_ordem; the id is cast to int even though question
                 // ids elsewhere are long.
                 RespostaLimiteCredito dados = repos.BuscarPorId((int)item.rlc_id);
-                dados.rlcOrdem = (int)item.rlc_ordem;
+                dados.rlc_ordem = (int)item.rlc_ordem;
                 repos.Editar(dados);
                 
                

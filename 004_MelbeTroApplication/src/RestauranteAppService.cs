@@ -173,7 +173,7 @@ namespace MelbeTro.Application
                                                             restaurante.pej_nomefantasia, restaurante.pej_inscricaomunicipal, restaurante.pej_pessoacontato, pessoaJurPessoaContato,
                                                             restaurante.pej_baixadoreceita, restaurante.pej_databaixasefaz, false);
 
-                    int codigoPessoaJuridica = pessoaJuridica.pej_id;
+                    long codigoPessoaJuridica = pessoaJuridica.pej_id;
                 }
                 else
                 {
@@ -181,7 +181,7 @@ namespace MelbeTro.Application
                                                     restaurante.pej_nomefantasia, restaurante.pej_inscricaomunicipal, restaurante.pej_pessoacontato, pessoaJurPessoaContato,
                                                     restaurante.pej_baixadoreceita, restaurante.pej_databaixasefaz, false);
 
-                    int codigoPessoaJuridica = pessoaJuridica.pej_id;
+                    long codigoPessoaJuridica = pessoaJuridica.pej_id;
                 }
 
             }
@@ -268,7 +268,7 @@ namespace MelbeTro.Application
                                                             restaurante.pej_nomefantasia, restaurante.pej_inscricaomunicipal, restaurante.pej_pessoacontato, pessoaJurPessoaContato,
                                                             restaurante.pej_baixadoreceita, restaurante.pej_databaixasefaz, false);
 
-                    int codigoPessoaJuridica = pessoaJuridica.pej_id;
+                    long codigoPessoaJuridica = pessoaJuridica.pej_id;
                 }
                 else
                 {
@@ -280,7 +280,7 @@ namespace MelbeTro.Application
                                                     restaurante.pej_nomefantasia, restaurante.pej_inscricaomunicipal, restaurante.pej_pessoacontato, pessoaJurPessoaContato,
                                                     restaurante.pej_baixadoreceita, restaurante.pej_databaixasefaz, false);
 
-                    int codigoPessoaJuridica = pessoaJuridica.pej_id;
+                    long codigoPessoaJuridica = pessoaJuridica.pej_id;
                 }
             }
 

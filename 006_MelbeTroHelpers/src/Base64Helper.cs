@@ -14,6 +14,15 @@ namespace MelbeTro.Helpers
             return Encoding.UTF8.GetString(Convert.FromBase64String(base64));
         }
 
+        /// <summary>The base64 of the text's UTF-8 bytes (the inverse of DecodeFrom64).</summary>
+        public static string EncodeTo64(this string texto)
+        {
+            if (texto == null)
+                return null;
+
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(texto));
+        }
+
         /// <summary>The base64 content of a data URL ("data:image/png;base64,AAAA" gives "AAAA"); a bare base64 comes back as it is.</summary>
         public static string GetFileContentFromBase64String(string dataUrl)
         {

@@ -53,6 +53,12 @@ namespace MelbeTro.Helpers
             return dia.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
         }
 
+        /// <summary>The date read from its text (in the machine's, the Brazilian or the ISO form).</summary>
+        public static DateTime ToDateTime(this string data)
+        {
+            return LerData(data);
+        }
+
         /// <summary>"yyyy-MM-dd HH:mm:ss".</summary>
         public static string RetornaDataHoraInvertida(this DateTime data)
         {

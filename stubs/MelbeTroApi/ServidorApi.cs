@@ -39,6 +39,7 @@ namespace MelbeTroApi
             { "estoque/verificagradeprodutoapi", new[] { "Estoque.VerificaGradeProdutoApi", "codigoProduto=produtoCodigo", "codigoEan=produtoCodigoEan" } },
             { "cidade/listarcidadecep", new[] { "Cidade.buscaCidadeCep" } },
             { "pdv/buscar", new[] { "Pdv.Buscar", "id=idPdv" } },
+            { "usuario/verificaracessolocalhorariopdv", new[] { "Usuario.VerificarAcessoHorario", "codigoUsuario=idUsuarioLogado" } },
             { "notafiscal/getnotafiscal", new[] { "NotaFiscal.GetNotaFiscal", "notaId=ntf_id" } },
             { "notafiscal/nfexmlpdv", new[] { "Nfe.NfeRetornaXmlPDV" } },
             { "notafiscal/editarnotacontingencia", new[] { "NotaFiscal.EditarNFContingencia" } },
@@ -51,6 +52,8 @@ namespace MelbeTroApi
             { "contapagarreceber/downloaddados", new[] { "ContasPagarReceber.DownloadDados" } },
             { "locaisempresa/downloaddados", new[] { "Local.DownloadDados" } },
             { "subgrupoproduto/downloaddados", new[] { "SubGrupo.DownloadDados" } },
+            { "clienteendereco/downloaddados", new[] { "PessoaEndereco.DownloadDados" } },
+            { "clientetelefone/downloaddados", new[] { "PessoaTelefone.DownloadDados" } },
         };
 
         /// <summary>Routes the PDV calls without its token.</summary>
@@ -164,9 +167,12 @@ namespace MelbeTroApi
             {
                 while (ex is TargetInvocationException && ex.InnerException != null)
                     ex = ex.InnerException;
-                Console.Error.WriteLine(DateTime.Now + " " + ex);
                 status = 500;
                 resposta = ex.Message;
+                var validacao = ex as System.Data.Entity.Validation.DbEntityValidationException;
+                if (validacao != null)
+                    resposta += " " + string.Join("; ", validacao.EntityValidationErrors.SelectMany(e => e.ValidationErrors.Select(v => e.Entry.Entity.GetType().Name + "." + v.PropertyName + ": " + v.ErrorMessage)));
+                Console.Error.WriteLine(DateTime.Now + " " + resposta + Environment.NewLine + ex);
             }
             finally
             {
@@ -255,7 +261,7 @@ namespace MelbeTroApi
 
             var tipo = _aplicacao.GetTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && t.IsPublic
                 && string.Equals(t.Name, nomeClasse + "AppService", StringComparison.OrdinalIgnoreCase));
-            if (tipo == null)
+            if (tipo == null || !tipo.GetMethods().Any(m => string.Equals(m.Name, nomeMetodo, StringComparison.OrdinalIgnoreCase)))
             {
                 status = 404;
                 return "Rota não encontrada: " + rota;

@@ -19,7 +19,6 @@ namespace MelbeTro.Data.EntityConfig
             // The address value object is flattened into cel_enderecoemail with the usual
             // 254-character e-mail limit.
             Property(c => c.cel_enderecoemail.Endereco)
-                .IsRequired()
                 .HasMaxLength(254)
                 .HasColumnName("cel_enderecoemail");
 

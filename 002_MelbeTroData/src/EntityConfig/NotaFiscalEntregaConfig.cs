@@ -67,12 +67,10 @@ namespace MelbeTro.Data.EntityConfig
                .HasMaxLength(20)
                .IsOptional();
 
-            // Required, so saving fails when no e-mail address is set; 254 is the usual maximum
-            // length of an address.
+            // 254 is the usual maximum length of an address.
             Property(n => n.nfd_email.Endereco)
                 .HasColumnName("nfd_email")
-                .HasMaxLength(254)
-                .IsRequired();
+                .HasMaxLength(254);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace MelbeTro.Data.EntityConfig
 
             // The address inside the e-mail value object is stored in the column "pem_email",
             // limited to 254 characters, and is required.
-            Property(pe => pe.pem_email.Endereco).IsRequired().HasMaxLength(254).HasColumnName("pem_email");
+            Property(pe => pe.pem_email.Endereco).HasMaxLength(254).HasColumnName("pem_email");
             Property(pe => pe.pem_emailprincipal).IsRequired();
             Property(pe => pe.pem_ativo).IsRequired();
             Property(pe => pe.codigo_integracao).HasMaxLength(100);

@@ -21,7 +21,7 @@ namespace MelbeTro.Data.EntityConfig
             Property(po => po.pop_cep.CodigoCep).HasColumnName("pop_cep").IsRequired().HasMaxLength(8);
             // The e-mail value object is stored as required column pop_email; 254 characters
             // matches the usual maximum length of an e-mail address.
-            Property(po => po.pop_email.Endereco).HasColumnName("pop_email").IsRequired().HasMaxLength(254);
+            Property(po => po.pop_email.Endereco).HasColumnName("pop_email").HasMaxLength(254);
             Property(po => po.pop_endereco).HasMaxLength(100);
             Property(po => po.pop_bairro).HasMaxLength(50);
             Property(po => po.pop_id).HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);

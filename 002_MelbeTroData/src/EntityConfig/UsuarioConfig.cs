@@ -27,7 +27,6 @@ namespace MelbeTro.Data.EntityConfig
             // unique index, so two users cannot share an address.
             Property(c => c.usu_email.Endereco)
                 .HasColumnName("usu_email")
-                .IsRequired()
                 .HasMaxLength(254)
                 .HasColumnAnnotation("Index",
                     new IndexAnnotation(

@@ -258,7 +258,7 @@ namespace MelbeTro.Data.Repositories
 			BancoDados.Database.Connection.Close();
 		}
 
-		public void ExecutarSql(string comandoSql, List<object> parametros)
+		public void ExecutarSql(string comandoSql, List<object> parametros = null)
 		{
 			if (parametros != null)
 			{

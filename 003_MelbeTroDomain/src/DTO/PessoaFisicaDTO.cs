@@ -25,5 +25,8 @@ namespace MelbeTro.Domain.DTO
         public DateTime? pef_datanascimento { get; set; }
         public int? pef_codigocidadenascimento { get; set; }
         public DateTime? pef_dataalteracao { get; set; }
+        public decimal? pef_renda { get; set; }
+        public bool pef_produtorrural { get; set; }
+        public string pes_idestrangeiro { get; set; }
     }
 }

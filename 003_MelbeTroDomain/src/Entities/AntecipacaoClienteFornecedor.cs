@@ -94,7 +94,7 @@ namespace MelbeTro.Domain.Entities
             int entradaSaida, DateTime dataLancamento, DateTime? dataValidade, long? idNotaFiscal,
             bool valePresente, string codigoValePresente, decimal valor, long? formaPagamentoCodigo,
             long? condicaoPagamentoCodigo, long? idMovimentoContaCorrente, long? idContaPagarReceber,
-            string observacao, string nomePresenteado, long? NotaFiscalFormaPagtoId = null)
+            string observacao, string nomePresenteado = null, long? NotaFiscalFormaPagtoId = null)
         {
             // The company id is set first, so a missing company id fails before any later guard
             // runs.

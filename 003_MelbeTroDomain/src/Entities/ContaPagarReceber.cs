@@ -97,7 +97,7 @@ namespace MelbeTro.Domain.Entities
             string descricaoContaPagarReceber,
             DateTime dataInclusao,
             long? contaEstornadaRelacionada,
-            long? idNotaFormaPagamento,
+            long? idNotaFormaPagamento = null,
             long? idCheque = null,
             long? idOrdemCompra = null,
             long? idPessoaAutorizada = null)

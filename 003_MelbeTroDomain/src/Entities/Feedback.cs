@@ -44,6 +44,8 @@ namespace MelbeTro.Domain.Entities
 
 
         //Método Construtor
+        protected Feedback() { }
+
         public Feedback(Int32 codigoEmpresa, Int64 codigoUsuario, String descricao, StatusFeedback status, String tela, String componente)
         {
             // No guards here: a zero company or user id and null text are all stored as given.

@@ -33,7 +33,7 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public string inn_protocoloinutilizacao { get; private set; }
         [DataMember]
-        public string inn_xml { get; private set; }
+        public byte[] inn_xml { get; private set; }
 
         public virtual Local Local { get; set; }
         public virtual Usuario Usuario { get; set; }
@@ -43,8 +43,8 @@ namespace MelbeTro.Domain.Entities
         {
         }
 
-        public InutilizacaoNfe(long idLocal, long idUsuario, int ambiente, int serie, int modeloDocumento, long numeroInicial, long numeroFinal,
-            string justificativa, string protocolo, string xml, DateTime dataHora)
+        public InutilizacaoNfe(long idLocal, long idUsuario, Enuns.TipoAmbiente ambiente, int serie, int modeloDocumento, long numeroInicial, long numeroFinal,
+            string justificativa, string protocolo, byte[] xml, DateTime dataHora)
         {
             Guard.ParaIdValido(idLocal, "O local não foi informado!");
             Guard.ParaIdValido(idUsuario, "O usuário não foi informado!");
@@ -53,7 +53,7 @@ namespace MelbeTro.Domain.Entities
             Guard.ParaNullOuEmBranco(protocolo, "O protocolo da inutilização não foi informado!");
             loc_id = idLocal;
             usu_id = idUsuario;
-            inn_ambiente = ambiente;
+            inn_ambiente = (int)ambiente;
             inn_serie = serie;
             inn_modelodocfiscal = modeloDocumento;
             inn_numeroinicial = numeroInicial;

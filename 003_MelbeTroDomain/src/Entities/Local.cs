@@ -111,6 +111,15 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public bool loc_centrodistribuicao { get; private set; }
 
+        /// <summary>
+        /// Emission type set on the branch; an SVC contingency here overrides the NF-e configuration.
+        /// </summary>
+        [DataMember]
+        public Enuns.TipoEmissao loc_tipoemissao { get; private set; }
+
+        [DataMember]
+        public bool loc_ModoCoexistencia { get; private set; }
+
         [DataMember]
         public string loc_nomefantasia { get; private set; }
 

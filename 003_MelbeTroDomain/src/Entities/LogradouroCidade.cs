@@ -30,7 +30,7 @@ namespace MelbeTro.Domain.Entities
         {
         }
 
-        public LogradouroCidade(int cepId, int logradouroId, int cidadeId, long? bairroId)
+        public LogradouroCidade(int? cepId, int logradouroId, int? cidadeId, long? bairroId)
         {
             SetCep_Id(cepId);
             SetLog_Id(logradouroId);
@@ -38,7 +38,7 @@ namespace MelbeTro.Domain.Entities
             SetLcd_BairroId(bairroId);
         }
 
-        public void SetLcd_CidadeId(int cidadeId)
+        public void SetLcd_CidadeId(int? cidadeId)
         {
             SetCid_Id(cidadeId);
         }
@@ -48,9 +48,9 @@ namespace MelbeTro.Domain.Entities
             bai_id = bairroId;
         }
 
-        public void SetCep_Id(int cepId)
+        public void SetCep_Id(int? cepId)
         {
-            Guard.ParaIdValido(cepId, "O CEP não foi informado!");
+            Guard.ParaIdValido(cepId ?? 0, "O CEP não foi informado!");
             cep_id = cepId;
         }
 
@@ -60,9 +60,9 @@ namespace MelbeTro.Domain.Entities
             log_id = logradouroId;
         }
 
-        public void SetCid_Id(int cidadeId)
+        public void SetCid_Id(int? cidadeId)
         {
-            Guard.ParaIdValido(cidadeId, "A cidade não foi informada!");
+            Guard.ParaIdValido(cidadeId ?? 0, "A cidade não foi informada!");
             cid_id = cidadeId;
         }
     }

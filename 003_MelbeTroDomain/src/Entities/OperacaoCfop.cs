@@ -42,7 +42,7 @@ namespace MelbeTro.Domain.Entities
         /// Cria uma nova instancia de OperacaoCfop.
         /// Altera valores de destino operação e categoria para que sejam convertidos de acordo com o esperado pelo banco de dados
         /// </summary>
-        public OperacaoCfop(long idOperacaoFiscal, int idCfop, int destinoOperacao, Categoria categoriaOperacaoCfop, bool operacaoCfopAtiva)
+        public OperacaoCfop(long idOperacaoFiscal, int idCfop, int destinoOperacao, Enuns.Categoria categoriaOperacaoCfop, bool operacaoCfopAtiva)
         {
             SetOpe_id(idOperacaoFiscal);
             SetCfo_id(idCfop);
@@ -67,7 +67,7 @@ namespace MelbeTro.Domain.Entities
             opc_destinooperacao = destinoOperacao;
         }
 
-        public void SetOpc_categoria(Categoria categoriaOperacaoCfop)
+        public void SetOpc_categoria(Enuns.Categoria categoriaOperacaoCfop)
         {
             Guard.ValidarValoresEntre(Convert.ToInt32(categoriaOperacaoCfop), 1, 5, "A categoria da operação deve estar entre 1 à 5!");
             opc_categoria = Convert.ToInt32(categoriaOperacaoCfop);

@@ -50,7 +50,7 @@ namespace MelbeTro.Domain.Entities
         /// Only the location and user ids are guarded; every other argument is stored as given,
         /// nulls included.
         /// </summary>
-        public Recibo(long IdLocal, long IdUsuario, long? IdSerieFiscal, DateTime DataHoraLancamento, String NumeroRecibo, int? StatusDocEletronico, String DescricaoFinanceiro, long? IdControleDocEletronico, long? IdPdv, Guid? Guid)
+        public Recibo(long IdLocal, long IdUsuario, long? IdSerieFiscal, DateTime DataHoraLancamento, String NumeroRecibo, int? StatusDocEletronico, String DescricaoFinanceiro, long? IdControleDocEletronico, long? IdPdv, Guid? Guid = null)
         {
             this.SetLoc_Id(IdLocal);
             // usu_id is nullable, yet this path always stores a value that has passed the id

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using MelbeTro.Helpers;
+using MelbeTro.Domain.Enuns;
 
 namespace MelbeTro.Domain.Entities
 {
@@ -19,9 +20,9 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public int uac_dia { get; private set; }
         [DataMember]
-        public TimeSpan? uac_horainicial { get; private set; }
+        public DateTime? uac_horainicial { get; private set; }
         [DataMember]
-        public TimeSpan? uac_horafinal { get; private set; }
+        public DateTime? uac_horafinal { get; private set; }
         [DataMember]
         public bool uac_bloqueado { get; private set; }
 
@@ -33,13 +34,13 @@ namespace MelbeTro.Domain.Entities
         {
         }
 
-        public UsuarioAcesso(long idUsuario, int idEmpresa, int dia, TimeSpan? horaInicial, TimeSpan? horaFinal, bool bloqueado)
+        public UsuarioAcesso(long idUsuario, int idEmpresa, DiasDaSemana dia, DateTime? horaInicial, DateTime? horaFinal, bool bloqueado)
         {
             Guard.ParaIdValido(idUsuario, "O usuário não foi informado!");
             Guard.ParaIdValido(idEmpresa, "A empresa não foi informada!");
             usu_id = idUsuario;
             emp_id = idEmpresa;
-            uac_dia = dia;
+            uac_dia = (int)dia;
             uac_horainicial = horaInicial;
             uac_horafinal = horaFinal;
             uac_bloqueado = bloqueado;

@@ -3,7 +3,8 @@ using System.ComponentModel;
 namespace MelbeTro.Domain.Enuns
 {
     /// <summary>
-    /// EmDigitacao is 0, so an unset status reads as EmDigitacao. The other values run from 1 to 6.
+    /// EmDigitacao is 0, so an unset status reads as EmDigitacao. The other values run from 1 to 7;
+    /// Emitindo is a document sent to SEFAZ whose answer has not come back yet.
     /// </summary>
     public enum StatusNFe
     {
@@ -20,6 +21,8 @@ namespace MelbeTro.Domain.Enuns
         [Description("Contingência")]
         Contingencia = 5,
         [Description("Inutilizada")]
-        Inutilizado = 6
+        Inutilizado = 6,
+        [Description("Emitindo")]
+        Emitindo = 7
     }
 }

@@ -3,7 +3,8 @@ using System.ComponentModel;
 namespace MelbeTro.Domain.Enuns
 {
     /// <summary>
-    /// Venda is 0, so an unset note type reads as Venda. Outros is the last value, 6.
+    /// Venda is 0, so an unset note type reads as Venda. Outros is 6; the document kinds that
+    /// the invoice list names (consumer NFC-e, print-only, rural producer) follow it.
     /// </summary>
     public enum TipoNota
     {
@@ -26,6 +27,15 @@ namespace MelbeTro.Domain.Enuns
         Estorno = 5,
 
         [Description("Outros")]
-        Outros = 6
+        Outros = 6,
+
+        [Description("Nota Consumidor (NFC-e)")]
+        Consumidor = 7,
+
+        [Description("Nenhuma NF-e (somente impressão)")]
+        NenhumaNfe = 8,
+
+        [Description("Nota de Produtor Rural")]
+        Produtor = 9
     }
 }

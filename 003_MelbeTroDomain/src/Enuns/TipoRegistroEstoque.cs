@@ -19,6 +19,10 @@ namespace MelbeTro.Domain.Enuns
         [Description("Registro de Estoque Inicial")]
         EstoqueInicial = 3,
         [Description("Registro de Controle de Estoque")]
-        ControleEstoque = 4
+        ControleEstoque = 4,
+        [Description("Zeramento de Estoque no Período")]
+        ZeramentoEstoquePeriodo = 5,
+        [Description("Registro de Custo Informado")]
+        informado = 6
     }
 }

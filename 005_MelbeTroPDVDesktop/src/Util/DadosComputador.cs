@@ -30,15 +30,17 @@ namespace MelbeTro.PDV.Desktop.Util
             return Environment.ProcessorCount + " x " + (Environment.GetEnvironmentVariable("PROCESSOR_IDENTIFIER") ?? (Environment.Is64BitOperatingSystem ? "64 bits" : "32 bits"));
         }
 
-        public static string RetornarRAM()
+        /// <summary>Memória em MB, como o ERP a guarda (pdv_ram).</summary>
+        public static int RetornarRAM()
         {
-            return (new ComputerInfo().TotalPhysicalMemory / (1024 * 1024)) + " MB";
+            return (int)(new ComputerInfo().TotalPhysicalMemory / (1024 * 1024));
         }
 
-        public static string RetornarEspacoDisco()
+        /// <summary>Espaço livre em GB, como o ERP o guarda (pdv_disco).</summary>
+        public static int RetornarEspacoDisco()
         {
             var disco = new DriveInfo(Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory));
-            return (disco.AvailableFreeSpace / (1024 * 1024 * 1024)) + " GB livres de " + (disco.TotalSize / (1024 * 1024 * 1024)) + " GB";
+            return (int)(disco.AvailableFreeSpace / (1024 * 1024 * 1024));
         }
 
         public static string RetornarResolucaoTela()

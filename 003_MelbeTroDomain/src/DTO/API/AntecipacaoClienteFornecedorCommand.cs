@@ -997,6 +997,7 @@ namespace MelbeTro.Domain.DTO.API
         public string acf_codigovalepresente { get; set; }
         public decimal acf_valor { get; set; }
         public long? ctg_id { get; set; }
+        public long? cpg_id { get; set; }
         public List<FaturamentoDTO> faturamento { get; set; }
     }
 }

@@ -40,7 +40,7 @@ namespace MelbeTro.Domain.DTO.API
     /// </summary>
     public class Pedido
     {
-        public Int64? ped_id { get; set; }
+        public Int64 ped_id { get; set; }
         public Int32 emp_id { get; set; }
         public Int64 loc_id { get; set; }
         public Int64? loc_id_transferencia { get; set; }
@@ -54,16 +54,16 @@ namespace MelbeTro.Domain.DTO.API
         public Int64? ope_id { get; set; }
         public Int64 usu_id { get; set; }
         public DateTime ped_datainclusao { get; set; }
-        public DateTime? ped_dataprevisaoentrega { get; set; }
-        public DateTime? ped_datavalidade { get; set; }
+        public DateTime ped_dataprevisaoentrega { get; set; }
+        public DateTime ped_datavalidade { get; set; }
         public Boolean ped_ativo { get; set; }
         public Int32 ped_modalidadefrete { get; set; }
         public Int32? ped_precoutilizado { get; set; }
         public String ped_responsavelpedido { get; set; }
         public String ped_observacao { get; set; }
         public String peh_observacao { get; set; }
-        public Decimal? ped_valorfrete { get; set; }
-        public Decimal? ped_valoroutrasdespesas { get; set; }
+        public Decimal ped_valorfrete { get; set; }
+        public Decimal ped_valoroutrasdespesas { get; set; }
         public Decimal ped_valorTotalitens { get; set; }
         public Decimal ped_valorTotalDesc { get; set; }
         public Decimal ped_valorTotalAcre { get; set; }

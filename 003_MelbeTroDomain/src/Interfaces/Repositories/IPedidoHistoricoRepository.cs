@@ -1,0 +1,8 @@
+using MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Domain.Interfaces.Repositories
+{
+    public interface IPedidoHistoricoRepository : IRepositoryBase<PedidoHistorico>
+    {
+    }
+}
