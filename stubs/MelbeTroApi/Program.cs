@@ -1,4 +1,5 @@
-// Starts the stand-in for the ERP's web API (see ServidorApi.cs) on the loopback prefix of App.config's PrefixoApi.
+// Starts the stand-in for the ERP's web API (see ServidorApi.cs) on the loopback prefix of App.config's PrefixoApi,
+// with the MongoDB stand-in on the loopback port of MongoDbConexao (the Mongo repositories' server).
 using System;
 using System.Configuration;
 using System.Threading;
@@ -11,6 +12,7 @@ namespace MelbeTroApi
         {
             var prefixo = ConfigurationManager.AppSettings["PrefixoApi"];
             var horas = double.Parse(ConfigurationManager.AppSettings["HorasValidadeToken"] ?? "12", System.Globalization.CultureInfo.InvariantCulture);
+            using (new MongoServer.ServidorMongo(new Uri(ConfigurationManager.AppSettings["MongoDbConexao"]).Port))
             using (var servidor = new ServidorApi(prefixo, TimeSpan.FromHours(horas)))
             {
                 servidor.Iniciar();
