@@ -15,24 +15,30 @@ namespace MelbeTro.Tests.DataLocal
     }
 
     [Collection("BancoDadosLocal")]
-    public class RepositorioBaseTests : IDisposable
+    /// <summary>
+    /// Aponta o banco local do PDV para um arquivo temporário durante o teste e o apaga no fim.
+    /// </summary>
+    public abstract class BancoDadosLocalTemporario : IDisposable
     {
         private readonly string _arquivo = Path.Combine(Path.GetTempPath(), "melbetro-" + Guid.NewGuid().ToString("N") + ".db");
         private readonly string _arquivoAnterior = BancoDados.CaminhoArquivo;
 
-        public RepositorioBaseTests()
+        protected BancoDadosLocalTemporario()
         {
             BancoDados.CaminhoArquivo = _arquivo;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             BancoDados.CaminhoArquivo = _arquivoAnterior;
             GC.Collect();
             GC.WaitForPendingFinalizers();
             File.Delete(_arquivo);
         }
+    }
 
+    public class RepositorioBaseTests : BancoDadosLocalTemporario
+    {
         public class ClienteResumoDTO
         {
             public int Id { get; set; }

@@ -5,6 +5,7 @@ using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Enum;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop;
+using MelbeTro.Tests.DataLocal;
 using MelbeTro.PDV.Desktop.AppServices;
 using MelbeTro.PDV.Desktop.DTO;
 using Xunit;
@@ -15,25 +16,18 @@ namespace MelbeTro.Tests.PDV
     /// O saldo do caixa: abertura, sangria e suprimento contam; movimento estornado e saída de cancelamento não.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class CaixaTests : IDisposable
+    public class CaixaTests : BancoDadosLocalTemporario
     {
-        private readonly string _arquivo = Path.Combine(Path.GetTempPath(), "melbetro-caixa-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string _arquivoAnterior = BancoDados.CaminhoArquivo;
-
         public CaixaTests()
         {
-            BancoDados.CaminhoArquivo = _arquivo;
             new RepositorioBase<Pdv>(new BancoDados()).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 });
             Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Program.DadosLogin = null;
-            BancoDados.CaminhoArquivo = _arquivoAnterior;
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            File.Delete(_arquivo);
+            base.Dispose();
         }
 
         [Fact]

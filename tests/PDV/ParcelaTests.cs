@@ -7,6 +7,7 @@ using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop;
+using MelbeTro.Tests.DataLocal;
 using MelbeTro.PDV.Desktop.AppServices;
 using MelbeTro.PDV.Desktop.DTO;
 using Xunit;
@@ -18,14 +19,10 @@ namespace MelbeTro.Tests.PDV
     /// parcela guarda o principal recebido.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class ParcelaTests : IDisposable
+    public class ParcelaTests : BancoDadosLocalTemporario
     {
-        private readonly string _arquivo = Path.Combine(Path.GetTempPath(), "melbetro-parcela-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string _arquivoAnterior = BancoDados.CaminhoArquivo;
-
         public ParcelaTests()
         {
-            BancoDados.CaminhoArquivo = _arquivo;
             var bd = new BancoDados();
             new RepositorioBase<Pdv>(bd).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, ctc_id = 9 });
             new RepositorioBase<ParametrosEmpresa>(bd).Incluir(new ParametrosEmpresa { emp_id = 1 });
@@ -33,13 +30,10 @@ namespace MelbeTro.Tests.PDV
             Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Program.DadosLogin = null;
-            BancoDados.CaminhoArquivo = _arquivoAnterior;
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            File.Delete(_arquivo);
+            base.Dispose();
         }
 
         [Fact]

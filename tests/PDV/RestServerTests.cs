@@ -12,6 +12,7 @@ using MelbeTro.PDV.Desktop.AppServices;
 using MelbeTro.PDV.Desktop.RestServer;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using MelbeTro.Tests.DataLocal;
 
 namespace MelbeTro.Tests.PDV
 {
@@ -19,16 +20,13 @@ namespace MelbeTro.Tests.PDV
     /// As rotas REST do PDV pelo servidor que o Program sobe (Grapevine), sobre um banco local com poucas linhas.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class RestServerTests : IDisposable
+    public class RestServerTests : BancoDadosLocalTemporario
     {
-        private readonly string _arquivo = Path.Combine(Path.GetTempPath(), "melbetro-pdv-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string _arquivoAnterior = BancoDados.CaminhoArquivo;
         private readonly Grapevine.Server.RestServer _servidor;
         private readonly HttpClient _http = new HttpClient();
 
         public RestServerTests()
         {
-            BancoDados.CaminhoArquivo = _arquivo;
             var bd = new BancoDados();
             new RepositorioBase<Usuario>(bd).Incluir(new Usuario { usu_id = 7, usu_nome = "MARIA", usu_email = "maria@loja.com", usu_senha = CriptografiaHelper.Sha1("segredo"), usu_ativo = true });
             new RepositorioBase<Vendedor>(bd).Incluir(new Vendedor { ven_id = 3, usu_id = 7, ven_nome = "MARIA", ven_ativo = true });
@@ -46,14 +44,11 @@ namespace MelbeTro.Tests.PDV
             _http.BaseAddress = new Uri("http://localhost:" + porta + "/");
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             _servidor.Stop();
             _http.Dispose();
-            BancoDados.CaminhoArquivo = _arquivoAnterior;
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            File.Delete(_arquivo);
+            base.Dispose();
         }
 
         private static int PortaLivre()

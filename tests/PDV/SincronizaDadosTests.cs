@@ -9,6 +9,7 @@ using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop;
+using MelbeTro.Tests.DataLocal;
 using MelbeTro.PDV.Desktop.AppServices;
 using Xunit;
 
@@ -19,16 +20,13 @@ namespace MelbeTro.Tests.PDV
     /// enviado, a linha sai da fila e o registro local recebe o código que o ERP devolveu.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class SincronizaDadosTests : IDisposable
+    public class SincronizaDadosTests : BancoDadosLocalTemporario
     {
-        private readonly string _arquivo = Path.Combine(Path.GetTempPath(), "melbetro-sinc-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string _arquivoAnterior = BancoDados.CaminhoArquivo;
         private readonly HttpListener _erp = new HttpListener();
         private string _recebido;
 
         public SincronizaDadosTests()
         {
-            BancoDados.CaminhoArquivo = _arquivo;
             var l = new TcpListener(IPAddress.Loopback, 0);
             l.Start();
             var porta = ((IPEndPoint)l.LocalEndpoint).Port;
@@ -49,15 +47,12 @@ namespace MelbeTro.Tests.PDV
             Program.connectionApi = true;
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             _erp.Close();
             Program.ApiMelbeTro = null;
             Program.connectionApi = false;
-            BancoDados.CaminhoArquivo = _arquivoAnterior;
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            File.Delete(_arquivo);
+            base.Dispose();
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais;
 using MelbeTro.PDV.Desktop.DTO;
 using Xunit;
+using MelbeTro.Tests.DataLocal;
 
 namespace MelbeTro.Tests.PDV
 {
@@ -15,11 +16,8 @@ namespace MelbeTro.Tests.PDV
     /// A venda em montagem (DocumentoFiscalNfce): itens, desconto rateado pela quantidade e troco do pagamento.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class VendaTests : IDisposable
+    public class VendaTests : BancoDadosLocalTemporario
     {
-        private readonly string _arquivo = Path.Combine(Path.GetTempPath(), "melbetro-venda-" + Guid.NewGuid().ToString("N") + ".db");
-        private readonly string _arquivoAnterior = BancoDados.CaminhoArquivo;
-
         private class Venda : DocumentoFiscalNfce
         {
             public decimal? Troco => _infNFe.pag.vTroco;
@@ -28,18 +26,9 @@ namespace MelbeTro.Tests.PDV
 
         public VendaTests()
         {
-            BancoDados.CaminhoArquivo = _arquivo;
             var produtos = new RepositorioBase<Produto>(new BancoDados());
             produtos.Incluir(new Produto { pro_id = 10, pro_codigo = 10, pro_descricao = "CAMISETA", pro_ncm = "61091000", ump_id = "UN", pro_ativo = true });
             produtos.Incluir(new Produto { pro_id = 11, pro_codigo = 11, pro_descricao = "MEIA", pro_ncm = "61159500", ump_id = "UN", pro_ativo = true });
-        }
-
-        public void Dispose()
-        {
-            BancoDados.CaminhoArquivo = _arquivoAnterior;
-            GC.Collect();
-            GC.WaitForPendingFinalizers();
-            File.Delete(_arquivo);
         }
 
         private static Dictionary<string, object> Item(int nItem, long proId, decimal quantidade, decimal valorUnitario)
