@@ -158,7 +158,7 @@ namespace MelbeTro.Application
                                 (decimal?)movimento.mcc_valorjuros,
                                 (decimal?)movimento.mcc_valormulta,
                                 (decimal?)movimento.mcc_valordesconto,
-                                movimento.mcc_complemento + " (PDV)",
+                                (string)movimento.mcc_complemento + " (PDV)",
                                 TipoMovimentacaoFinanceira.Entrada,
                                 false,
                                 (string)movimento.cpr_numerodocumento,

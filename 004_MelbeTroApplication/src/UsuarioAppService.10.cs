@@ -30,6 +30,28 @@ namespace MelbeTro.Application
         }
 
         /// <summary>
+        /// A new user with access to the branch (the salesperson's user, VendedorAppService).
+        /// </summary>
+        public Usuario Incluir(string email, string nome, long codigoLocal)
+        {
+            var usuario = Incluir(email, nome);
+            IncluirAcessoUsuarioLocal(usuario.usu_id, codigoLocal);
+            return usuario;
+        }
+
+        public void IncluirAcessoUsuarioLocal(long codigoUsuario, long codigoLocal)
+        {
+            MelbeTroContext ctx = new MelbeTroContext();
+            UsuarioRepository usuarioRepository = new UsuarioRepository(ctx);
+            Usuario usuario = usuarioRepository.BuscarPorId(codigoUsuario);
+            usuarioRepository.carregarDadosRelacionados(usuario, "Locais");
+
+            usuario.Locais.Add(new LocalRepository(ctx).BuscarPorId(codigoLocal));
+            usuarioRepository.Editar(usuario);
+            usuarioRepository.Commit();
+        }
+
+        /// <summary>
         /// The key is the e-mail in base 64, as AtivarNovoUsuario and RetornaUsuarioAtivarEmpresa read it.
         /// </summary>
         public void EnviarEmailAtivacaoContaUsuarioGestorWeb(string email, string nome)

@@ -407,7 +407,7 @@ namespace MelbeTro.Application
 
             // The new salesperson is tied to codigoLocal from the arguments, not to loc_id from
             // the payload.
-            Vendedor sincronizacaoVendedor = new Vendedor(codigoPessoa, codigoLocal, codigoUsuarioLogado, vendedor.ven_externo, vendedor.ven_perccomissaoavista, vendedor.ven_perccomissaoaprazo, vendedor.ven_consideradesconto, vendedor.ven_maximodesconto, vendedor.ven_ativo, "");
+            Vendedor sincronizacaoVendedor = new Vendedor(codigoPessoa, codigoLocal, codigoUsuarioLogado, vendedor.ven_externo, vendedor.ven_perccomissaoavista, vendedor.ven_perccomissaoaprazo, vendedor.ven_consideradesconto, vendedor.ven_maximodesconto, vendedor.ven_ativo, "", null);
             repVendedor.Inserir(sincronizacaoVendedor);
             repVendedor.Commit();
             if (vendedor.regioesVenda != null)

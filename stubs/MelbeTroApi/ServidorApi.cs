@@ -74,6 +74,12 @@ namespace MelbeTroApi
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
         };
 
+        /// <summary>As the web API's JSON formatter: a member that can't be read (a null for a bool) keeps its default.</summary>
+        private static readonly JsonSerializer Leitor = JsonSerializer.Create(new JsonSerializerSettings
+        {
+            Error = (s, e) => e.ErrorContext.Handled = e.CurrentObject != null && e.ErrorContext.Member != null,
+        });
+
         private readonly HttpListener _listener = new HttpListener();
         private readonly string _caminhoBase;
         private readonly TimeSpan _validadeToken;
@@ -380,7 +386,7 @@ namespace MelbeTroApi
                 return token.Type == JTokenType.String || token is JValue ? (string)token : token.ToString(Formatting.None);
             if (token.Type == JTokenType.String && (string)token == "" && (!tipo.IsValueType || Nullable.GetUnderlyingType(tipo) != null))
                 return null;
-            return token.ToObject(tipo);
+            return token.ToObject(tipo, Leitor);
         }
 
         /// <summary>

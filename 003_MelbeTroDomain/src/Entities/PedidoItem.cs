@@ -34,6 +34,8 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public decimal pdi_valordesconto { get; private set; }
         [DataMember]
+        public decimal pdi_valortotal { get; private set; }
+        [DataMember]
         public decimal pdi_custoatual { get; private set; }
         [DataMember]
         public decimal pdi_customedio { get; private set; }
@@ -105,6 +107,7 @@ namespace MelbeTro.Domain.Entities
             SetPdi_valorUnitario(valorUnitarioItem);
             SetPdi_valorAcrescimo(valorAcrescimoItem);
             SetPdi_valorDesconto(valorDescontoItem);
+            pdi_valortotal = valorTotalItem;
             SetPdi_custoAtual(custoAtualItem);
             SetPdi_custoMedio(custoMedioItem);
             SetPdi_nroOrdemCompra(numeroOrdemCompra);

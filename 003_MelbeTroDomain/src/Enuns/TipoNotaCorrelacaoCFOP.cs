@@ -14,6 +14,9 @@ namespace MelbeTro.Domain.Enuns
         Devolucao = 2,
 
         [Description("Estorno")]
-        Estorno = 3
+        Estorno = 3,
+
+        [Description("Modelo E/F")]
+        MODELO_E_F = 4
     }
 }

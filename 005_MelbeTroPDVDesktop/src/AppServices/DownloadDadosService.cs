@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop.Util;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace MelbeTro.PDV.Desktop.AppServices
@@ -32,7 +33,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
             if (retorno.Item1 != HttpStatusCode.OK)
                 throw new Exception("Download de " + typeof(T).Name + ": a API respondeu " + (int)retorno.Item1 + " " + retorno.Item2);
 
-            var dados = JObject.Parse(retorno.Item2)["dados"]?.ToObject<List<T>>() ?? new List<T>();
+            // The ERP's download DTOs have nullable fields where the local entities don't: a null keeps the local default.
+            var leitor = JsonSerializer.Create(new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
+            var dados = JObject.Parse(retorno.Item2)["dados"]?.ToObject<List<T>>(leitor) ?? new List<T>();
 
             var repositorio = new RepositorioBase<T>(_bancoDados);
             foreach (var registro in dados)
