@@ -103,7 +103,8 @@ namespace MelbeTro.Application
             parametros.Add(codigoEmpresa);
             // Analyses are tied to the company through Cliente and Pessoa, since AnaliseCredito
             // has no company column.
-            string sql = "SELECT AnaliseCredito.anc_id, AnaliseCredito.cli_id, AnaliseCredito.anc_datainclusao, AnaliseCredito.anc_valorlimitecredito, AnaliseCredito.data_sincro " +
+            string sql = "SELECT AnaliseCredito.anc_id, AnaliseCredito.cli_id, AnaliseCredito.anc_datainclusao, AnaliseCredito.anc_valorlimitecredito, AnaliseCredito.data_sincro, " +
+                "AnaliseCredito.anc_datavalidade, AnaliseCredito.anc_rendaliquida, AnaliseCredito.anc_valorlimitecalculado, AnaliseCredito.anc_valorlimiteaprovado, AnaliseCredito.anc_observacao " +
                 "FROM AnaliseCredito, Cliente, Pessoa " +
                 "WHERE AnaliseCredito.cli_id = Cliente.cli_id AND Cliente.pes_id = Pessoa.pes_id AND Pessoa.emp_id = {0}";
             // Without a sync date every analysis of the company is sent; with one, only rows

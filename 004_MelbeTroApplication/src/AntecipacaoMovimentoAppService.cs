@@ -26,7 +26,7 @@ namespace MelbeTro.Application
             dados.Add(codigoEmpresa);
             dados.Add(codigoLocal);
             var query = @"select AntecipacaoMovimento.anm_valor, AntecipacaoMovimento.ntf_id, AntecipacaoMovimento.data_sincro, AntecipacaoMovimento.acf_id, AntecipacaoMovimento.anm_id, 
-                                AntecipacaoMovimento.anm_estornado, AntecipacaoMovimento.anm_dataquitacao from AntecipacaoMovimento
+                                AntecipacaoMovimento.anm_estornado, AntecipacaoMovimento.anm_dataquitacao, AntecipacaoMovimento.anm_observacao from AntecipacaoMovimento
                                 inner join AntecipacaoClienteFornecedor on(AntecipacaoClienteFornecedor.acf_id = AntecipacaoMovimento.acf_id)
                                 where AntecipacaoClienteFornecedor.emp_id = {0}";
 

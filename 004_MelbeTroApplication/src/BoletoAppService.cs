@@ -452,7 +452,7 @@ namespace MelbeTro.Application
 
             if ((11 - modulo) > 9)
             {
-                return "0";
+                return "1";
             }
 
             return (11 - modulo) + "";

@@ -678,7 +678,7 @@ namespace MelbeTro.Application
             var creditos = TotalCreditoDebito(codigoLocal, contaCorrente, CreditoDebito.Credito, dataInicial, dataFinal);
             decimal? debitos = TotalCreditoDebito(codigoLocal, contaCorrente, CreditoDebito.Debito, dataInicial, dataFinal);
             if (debitos - creditos != null)
-                return debitos.Value - creditos;
+                return creditos - debitos.Value;
             return 0;
         }
 

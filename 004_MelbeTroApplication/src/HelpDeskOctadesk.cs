@@ -8,6 +8,7 @@ using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
 using System;
+using System.Configuration;
 using System.Dynamic;
 using System.IO;
 using System.Net.Http;
@@ -20,6 +21,7 @@ namespace MelbeTro.Application
     {
         private const string _appId = "YOUR_OCTADESK_APP_ID";
         private const string _appSubDomain = "YOUR_OCTADESK_SUBDOMAIN";
+        private static readonly string _urlApi = ConfigurationManager.AppSettings["Octadesk.UrlBase"] ?? "https://api.octadesk.com/api/";
         public override RetornoAberturaChamadoDTO AbrirChamado(AberturaChamadoDTO dadosTicket)
         {
             RetornoAberturaChamadoDTO retorno = new RetornoAberturaChamadoDTO();
@@ -92,7 +94,7 @@ namespace MelbeTro.Application
                 parameters.CustomField = parameters2;
                 using (var client = new HttpClient())
                 {
-                    var request = new HttpRequestMessage(HttpMethod.Post, "https://api.octadesk.com/api/tickets/new");
+                    var request = new HttpRequestMessage(HttpMethod.Post, _urlApi + "tickets/new");
                     request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     request.Headers.Add("appID", _appId);
                     request.Headers.Add("appSubdomain", _appSubDomain);
@@ -133,7 +135,7 @@ namespace MelbeTro.Application
         {
             using (var _clientPessoa = new HttpClient())
             {
-                var requestVerificaPessoa = new HttpRequestMessage(HttpMethod.Get, "https://api.octadesk.com/api/Persons?key=Email&value=" + usuario.usu_email.Endereco);
+                var requestVerificaPessoa = new HttpRequestMessage(HttpMethod.Get, _urlApi + "Persons?key=Email&value=" + usuario.usu_email.Endereco);
                 requestVerificaPessoa.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 requestVerificaPessoa.Headers.Add("appID", _appId);
                 requestVerificaPessoa.Headers.Add("appSubdomain", _appSubDomain);
@@ -142,7 +144,7 @@ namespace MelbeTro.Application
                 // falls through and returns true.
                 if (responseVerificaPessoa.StatusCode == System.Net.HttpStatusCode.NotFound)
                 {
-                    var request = new HttpRequestMessage(HttpMethod.Post, "https://api.octadesk.com/api/Persons");
+                    var request = new HttpRequestMessage(HttpMethod.Post, _urlApi + "Persons");
                     request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     request.Headers.Add("appID", _appId);
                     request.Headers.Add("appSubdomain", _appSubDomain);
@@ -180,7 +182,7 @@ namespace MelbeTro.Application
         {
             using (var _clientPessoa = new HttpClient())
             {
-                var requestVerificaPessoa = new HttpRequestMessage(HttpMethod.Get, "https://api.octadesk.com/api/Persons?key=Email&value=" + usuario.usu_email.Endereco);
+                var requestVerificaPessoa = new HttpRequestMessage(HttpMethod.Get, _urlApi + "Persons?key=Email&value=" + usuario.usu_email.Endereco);
                 requestVerificaPessoa.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 requestVerificaPessoa.Headers.Add("appID", _appId);
                 requestVerificaPessoa.Headers.Add("appSubdomain", _appSubDomain);
@@ -212,7 +214,7 @@ namespace MelbeTro.Application
         {
             HttpClient _client = new HttpClient();
             dynamic conteudo = new ExpandoObject();
-            var request = new HttpRequestMessage(HttpMethod.Get, "https://api.octadesk.com/api/tickets/" + numeroOctaDesk);
+            var request = new HttpRequestMessage(HttpMethod.Get, _urlApi + "tickets/" + numeroOctaDesk);
             request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             request.Headers.Add("appID", _appId);
             request.Headers.Add("appSubdomain", _appSubDomain);
@@ -277,7 +279,7 @@ namespace MelbeTro.Application
                 {
                     // The comment text is escaped because it travels in the URL; a null comment is
                     // sent as empty.
-                    var request = new HttpRequestMessage(HttpMethod.Post, "https://api.octadesk.com/api/tickets/addCommentWithPerson?ticketNumber=" + ((long)dadosComentario.hlp_numeroticket).ToString() + "&idPerson=" + idPessoaCadastrada + "&commentPublic=" + Uri.EscapeDataString(commentPublic ?? string.Empty));
+                    var request = new HttpRequestMessage(HttpMethod.Post, _urlApi + "tickets/addCommentWithPerson?ticketNumber=" + ((long)dadosComentario.hlp_numeroticket).ToString() + "&idPerson=" + idPessoaCadastrada + "&commentPublic=" + Uri.EscapeDataString(commentPublic ?? string.Empty));
                     request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     request.Headers.Add("appID", _appId);
                     request.Headers.Add("appSubdomain", _appSubDomain);
@@ -300,7 +302,7 @@ namespace MelbeTro.Application
                     // With attachments the comment goes in the body next to Attachments, so the
                     // whole update is one PUT on the ticket number.
                     jAnexosRetorno.CommentPublic = commentPublic;
-                    var requestOpen = new HttpRequestMessage(HttpMethod.Put, "https://api.octadesk.com/api/tickets/" + ((long)dadosComentario.hlp_numeroticket).ToString());
+                    var requestOpen = new HttpRequestMessage(HttpMethod.Put, _urlApi + "tickets/" + ((long)dadosComentario.hlp_numeroticket).ToString());
                     requestOpen.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                     requestOpen.Headers.Add("appID", _appId);
                     requestOpen.Headers.Add("appSubdomain", _appSubDomain);
@@ -331,7 +333,7 @@ namespace MelbeTro.Application
             ListaChamadosDTO retorno = new ListaChamadosDTO();
             HttpClient _client = new HttpClient();
             dynamic conteudo = new ExpandoObject();
-            var request = new HttpRequestMessage(HttpMethod.Get, "https://api.octadesk.com/api/tickets/" + numeroChamado);
+            var request = new HttpRequestMessage(HttpMethod.Get, _urlApi + "tickets/" + numeroChamado);
             request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             request.Headers.Add("appID", _appId);
             request.Headers.Add("appSubdomain", _appSubDomain);

@@ -10,6 +10,7 @@ using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
@@ -36,9 +37,9 @@ namespace MelbeTro.Application
 
         private const string ApiGestor = "https://api.arquivos.example/HelpDesk/Buscar/";
 
-        private const string ApiSoftdesk = "http://suporte.exemplosistemas.example/api/api.php/";
+        private static readonly string ApiSoftdesk = ConfigurationManager.AppSettings["Softdesk.UrlApi"] ?? "http://suporte.exemplosistemas.example/api/api.php/";
 
-        private const string ApiIncidenteSoftdesk =
+        private static readonly string ApiIncidenteSoftdesk = ConfigurationManager.AppSettings["Softdesk.UrlIncidente"] ??
             "http://suporte.exemplosistemas.example/modulos/incidente/api.php";
 
         EnviaEmailAppService _enviaEmailAppService = new EnviaEmailAppService();
@@ -95,7 +96,7 @@ namespace MelbeTro.Application
 
             var dados = JsonConvert.DeserializeObject<RetornoSoftdesk>(retornoSoftdeskSerialized);
 
-            _codigoClienteSoftdesk = dados.objeto.codigo;
+            _codigoClienteSoftdesk = dados.objeto.cliente.codigo;
             _codigoFilialSoftdesk = dados.objeto.filial.codigo;
 
             return true;

@@ -23,7 +23,7 @@ namespace MelbeTro.Application
     {
         private MelbeTroContext _contexto;
         /// <summary>
-        /// _contexto is used only to generate product codes, apart from the unit-of-work context.
+        /// _contexto is used only to generate product codes.
         /// </summary>
         public ImportarDadosProduto(MelbeTroContext contexto = null)
         {
@@ -185,7 +185,7 @@ namespace MelbeTro.Application
                         string csosn = !String.IsNullOrEmpty(linha[22].ToString().Trim()) ? linha[22].ToString() : null;
 
                         if (codigo == 0)
-                            codigo = GerarCodigoProdutoEmpresa(empresa);
+                            codigo = new ImportarDadosProduto(unitOfWork.contexto).GerarCodigoProdutoEmpresa(empresa);
 
                         Produto produto = null;
 

@@ -336,7 +336,7 @@ namespace MelbeTro.Application
 
             LocalConfigNFe localConfig = localConfigRepository.Buscar(c => c.loc_id == localId);
 
-            long ultimoNSU = 1;
+            long ultimoNSU = 0;
             if (localConfig.lcn_ambienteemissao == (int)TipoAmbiente.taProducao)
             {
                 if (!string.IsNullOrEmpty(localConfig.lcn_monitoramentonsuproducao))

@@ -408,9 +408,8 @@ namespace MelbeTro.Application
         }
         public void C18_40(string inscricaoEstadualEmitente, string inscricaoEstadualDestinatario, string inscricaoSTDestinatario)
         {
-            // Plain string equality. When IEST and one of the IEs are both null, or both empty,
-            // they compare equal and the error is still added.
-            if (inscricaoEstadualEmitente == inscricaoSTDestinatario || inscricaoEstadualDestinatario == inscricaoSTDestinatario)
+            // Plain string equality, checked only when an IEST is given, as in C18_14.
+            if (!string.IsNullOrEmpty(inscricaoSTDestinatario) && (inscricaoEstadualEmitente == inscricaoSTDestinatario || inscricaoEstadualDestinatario == inscricaoSTDestinatario))
             {
                 RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                 erro.crn_codigo = 363;

@@ -165,40 +165,13 @@ namespace MelbeTro.Application
                         // The sale's CFOP turns into its return counterpart.
                         CFOP cfop = new CFOP(correlacaoCFOPAppService.CorrelacaoCFOP((int)TipoNFe.tnSaida, (int)TipoNotaCorrelacaoCFOP.Devolucao, (string)item.nfi_cfop, codigoLocal));
 
-                        NotaFiscalItem notaFiscalItem = new NotaFiscalItem(devolucao.ntf_id,
-                            produtoId,
-                            gradeId,
-                            (long?)item.icm_id,
-                            (long?)item.pis_id > 0 ? (long?)item.pis_id : null,
-                            entrada?.pre_id,
-                            (string)item.cet_codigo,
-                            numeroItem,
-                            (string)item.nfi_ean,
-                            new NCM((string)item.nfi_ncm),
-                            (string)item.nfi_extipi,
-                            cfop,
-                            (string)item.nfi_unidademedida,
-                            quantidade,
-                            valorUnitario,
-                            frete,
-                            seguro,
-                            desconto,
-                            outros,
-                            (bool)item.nfi_compoevalornota,
-                            (string)item.nfi_numeropedidocompra,
-                            (int?)item.nfi_itempedidocompra > 0 ? (int?)item.nfi_itempedidocompra : null,
-                            (string)item.nfi_fci,
-                            (string)item.nfi_informacaoadicional,
-                            null,
-                            null,
-                            null,
-                            null,
-                            null,
-                            null,
-                            null,
-                            0m,
-                            0m,
-                            "");
+                        // No IBPT values, no values outside the invoice and no packaging on a return item.
+                        NotaFiscalItem notaFiscalItem = new NotaFiscalItem(devolucao.ntf_id, produtoId, gradeId, (long?)item.icm_id,
+                            (long?)item.pis_id > 0 ? (long?)item.pis_id : null, entrada?.pre_id, (string)item.cet_codigo, numeroItem,
+                            (string)item.nfi_ean, new NCM((string)item.nfi_ncm), (string)item.nfi_extipi, cfop, (string)item.nfi_unidademedida,
+                            quantidade, valorUnitario, frete, seguro, desconto, outros, (bool)item.nfi_compoevalornota,
+                            (string)item.nfi_numeropedidocompra, (int?)item.nfi_itempedidocompra > 0 ? (int?)item.nfi_itempedidocompra : null,
+                            (string)item.nfi_fci, (string)item.nfi_informacaoadicional, null, null, null, null, null, null, null, 0m, 0m, "");
                         notaFiscalItemRepository.Inserir(notaFiscalItem);
                         notaFiscalItemRepository.Salvar();
 

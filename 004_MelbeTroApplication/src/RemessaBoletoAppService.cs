@@ -445,7 +445,7 @@ namespace MelbeTro.Application
 
                         dadosRemessa[0].nomearquivo = (!string.IsNullOrEmpty(geraRemessa.nomeArquivo) ? geraRemessa.nomeArquivo : repGeraNomeArquivoRemessaAppService.GerarNomeArquivoRemessa(geraRemessa.idBanco, geraRemessa.contaCorrente));
                         dadosRemessa[0].extensaoArquivo = (geraRemessa.extensaoArquivo);
-                        IncluirRemessa(codigoLocal, codigoUsuario, geraRemessa.idBanco, geraRemessa.numeroArquivoRemessa, DateTime.Now, dadosRemessa[0].nomearquivo,
+                        IncluirRemessa(codigoLocal, codigoUsuario, geraRemessa.idBanco, geraRemessa.numeroArquivoRemessa, DateTime.Now, (string)dadosRemessa[0].nomearquivo,
                                         (PadraoArquivoRemessa)geraRemessa.padraoRemessa, geraRemessa.valorTotalBoletos, zcont, parcelaBoleto);
                     }
                 }

@@ -45,10 +45,11 @@ namespace MelbeTro.Application
                 // The decoded text is re-encoded as UTF-8 bytes below before parsing, so the fixed
                 // column positions hold only while the file is single-byte text.
                 string decodificado = Base64Helper.DecodeFrom64(Convert.ToString(retorno));
-                // The first three characters of a return file are the bank code, for example "001"
-                // for a file from bank 001. The same string keys the bank table and, as an
-                // integer, builds the BoletoNet.Banco.
-                var codigoBanco = decodificado.Substring(0, 3);
+                // The first three characters of a CNAB 240 file are the bank code, for example "001"
+                // for a file from bank 001; a CNAB 400 file starts with "02RETORNO" and has the code
+                // in positions 77 to 79 of its header. The same string keys the bank table and, as
+                // an integer, builds the BoletoNet.Banco.
+                var codigoBanco = decodificado.StartsWith("02RETORNO") ? decodificado.Substring(76, 3) : decodificado.Substring(0, 3);
                 var dadosBanco = bancoRepository.BuscarPorId(codigoBanco);
                 var retornoBoletoDTO = new RetornoBoletoDTO();
 

@@ -31,13 +31,15 @@ namespace MelbeTro.PDV.Desktop
         }
 
         /// <summary>
-        /// Cada AppService fica na página com o nome da classe começando em minúscula.
+        /// Cada AppService, e cada documento fiscal da venda (documentoFiscalNfce ...), fica na página com o nome da classe
+        /// começando em minúscula.
         /// </summary>
         private void RegistrarServicos()
         {
             var servicos = typeof(FormPrincipal).Assembly.GetTypes()
                 .Where(t => t.IsClass && t.IsPublic && !t.IsAbstract && !t.IsGenericTypeDefinition
-                            && t.Namespace == "MelbeTro.PDV.Desktop.AppServices" && t.Name.EndsWith("Service")
+                            && (t.Namespace == "MelbeTro.PDV.Desktop.AppServices" && t.Name.EndsWith("Service")
+                                || t.IsSubclassOf(typeof(AppServices.DocumentosFiscais.DocumentoFiscal)))
                             && t.GetConstructor(Type.EmptyTypes) != null);
 
             foreach (var servico in servicos)

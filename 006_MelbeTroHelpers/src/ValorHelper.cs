@@ -11,7 +11,8 @@ namespace MelbeTro.Helpers
         /// <summary>
         /// Rounds to casasDecimais places. The next digit decides: from arredondarAPartirDe on the
         /// value goes up (away from zero), below it the rest is dropped. The default 5 is the
-        /// usual half-up rounding of the tax documents.
+        /// usual half-up rounding of the tax documents. The result carries exactly casasDecimais
+        /// places (50.00, not 50), as the fiscal layouts write it.
         /// </summary>
         public static decimal Arredondar(this decimal valor, int casasDecimais, int arredondarAPartirDe = 5)
         {
@@ -22,7 +23,7 @@ namespace MelbeTro.Helpers
             if (proximoDigito >= arredondarAPartirDe)
                 truncado += 1;
 
-            return Math.Sign(valor) * truncado / fator;
+            return Math.Sign(valor) * truncado / fator + new decimal(0, 0, 0, false, (byte)casasDecimais);
         }
 
         public static decimal? Arredondar(this decimal? valor, int casasDecimais, int arredondarAPartirDe = 5)

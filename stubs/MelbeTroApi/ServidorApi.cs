@@ -41,7 +41,7 @@ namespace MelbeTroApi
             { "pdv/buscar", new[] { "Pdv.Buscar", "id=idPdv" } },
             { "usuario/verificaracessolocalhorariopdv", new[] { "Usuario.VerificarAcessoHorario", "codigoUsuario=idUsuarioLogado" } },
             { "notafiscal/getnotafiscal", new[] { "NotaFiscal.GetNotaFiscal", "notaId=ntf_id" } },
-            { "notafiscal/nfexmlpdv", new[] { "Nfe.NfeRetornaXmlPDV" } },
+            { "notafiscal/nfexmlpdv", new[] { "NotaFiscal.NfeRetornaXmlPDV" } },
             { "notafiscal/editarnotacontingencia", new[] { "NotaFiscal.EditarNFContingencia" } },
             { "nfe/incluirxmlbasedados", new[] { "Nfe.SalvarXmlNfe" } },
             { "seriefiscal/retornaseriefiscal", new[] { "SerieFiscal.RetornaSerieFiscal", "codigoSerieFiscal=idSerieFiscal" } },
@@ -54,13 +54,26 @@ namespace MelbeTroApi
             { "subgrupoproduto/downloaddados", new[] { "SubGrupo.DownloadDados" } },
             { "clienteendereco/downloaddados", new[] { "PessoaEndereco.DownloadDados" } },
             { "clientetelefone/downloaddados", new[] { "PessoaTelefone.DownloadDados" } },
+            { "servicoslc116/downloaddados", new[] { "ServicoLc116.DownloadDados" } },
+            { "ibpt/download", new[] { "IBPT.ListarDadosTabela" } },
+            { "nfe/enviaremailnfe", new[] { "Nfe.EnviarNFeNFCePorEmail" } },
+            { "nfe/cancelarnfce", new[] { "Nfe.CancelarNfce", "justificativaCancelamento=justificativa" } },
+            { "nfe/cancelar", new[] { "Nfe.Cancelar", "chaveNFe=chave", "justificativaCancelamento=justificativa" } },
+            { "bandeiracartaoempresa/incluirbypdv", new[] { "BandeiraCartaoEmpresa.Incluir" } },
+            { "relatorio/retornarelatorio", new[] { "Relatorio.BuscarPorId" } },
         };
 
         /// <summary>Routes the PDV calls without its token.</summary>
         private static readonly HashSet<string> RotasSemToken = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
             "login/login", "usuario/verificaracessolocalhorariopdv", "plano/planolocalusuariopdv", "plano/alteradatavalidadeplano",
-            "cheque/incluir", "nfe/cancelarnfls", "cidade/listarcidadecep", "cidade/retornadadoscidade",
+            "cheque/incluir", "cidade/listarcidadecep", "cidade/retornadadoscidade", "relatorio/retornarelatorio",
+        };
+
+        /// <summary>Routes whose one answer the PDV reads as the first item of a list.</summary>
+        private static readonly HashSet<string> RotasEmLista = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        {
+            "nfe/emitirnfce", "nfe/emitirnfepdv", "nfe/statusservico",
         };
 
         /// <summary>Arguments the logged-in session supplies when the request leaves them out.</summary>
@@ -299,6 +312,8 @@ namespace MelbeTroApi
             }
 
             var resultado = escolhido.Invoke(Criar(tipo), argumentos);
+            if (RotasEmLista.Contains(rota))
+                resultado = new[] { resultado };
 
             if (string.Equals(rota, "usuario/verificaracessolocalhorariopdv", StringComparison.OrdinalIgnoreCase) && Equals(resultado, false))
             {
@@ -483,7 +498,7 @@ namespace MelbeTroApi
             }
             var tipo = pedido.ContentType ?? "";
             if (tipo.StartsWith("application/x-www-form-urlencoded", StringComparison.OrdinalIgnoreCase))
-                Adicionar(HttpUtility.ParseQueryString(Encoding.UTF8.GetString(corpo)));
+                LerFormulario(Encoding.UTF8.GetString(corpo));
             else if (tipo.StartsWith("multipart/form-data", StringComparison.OrdinalIgnoreCase))
                 LerMultipart(corpo, tipo.Substring(tipo.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase) + 9).Trim('"'));
             else
@@ -508,6 +523,21 @@ namespace MelbeTroApi
         {
             object valor;
             return _valores.TryGetValue(nome, out valor) ? valor : null;
+        }
+
+        /// <summary>
+        /// The fields of a form body (name=value pairs joined by '&amp;'); read by hand, since Mono's HttpUtility, once
+        /// called, hands ConfigurationManager to its web configuration and the AppServices' settings go missing.
+        /// </summary>
+        private void LerFormulario(string corpo)
+        {
+            foreach (var par in corpo.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                var partes = par.Split(new[] { '=' }, 2);
+                var nome = Uri.UnescapeDataString(partes[0].Replace('+', ' '));
+                if (nome != "")
+                    _valores[nome] = new JValue(partes.Length > 1 ? Uri.UnescapeDataString(partes[1].Replace('+', ' ')) : "");
+            }
         }
 
         private void Adicionar(NameValueCollection colecao)

@@ -1,3 +1,4 @@
+using System;
 using MelbeTro.Application;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
@@ -11,16 +12,16 @@ namespace MelbeTro.Tests.Application
     {
         public ClienteTests()
         {
-            EmpresaTeste.Criar(9201);
+            EmpresaTeste.Criar(9801);
         }
 
         [Fact]
         public void ClienteIncluidoEhEncontradoPeloCpf()
         {
             var servico = new ClienteAppService();
-            var incluido = servico.Incluir(9201, new MelbeTro.Domain.DTO.API.Cliente { pes_nome = "MARIA LIMA", pes_fisicajuridica = 1, pef_cpf = "52998224725", cli_valorlimitecredito = 500m });
+            var incluido = servico.Incluir(9801, new MelbeTro.Domain.DTO.API.Cliente { pes_nome = "MARIA LIMA", pes_fisicajuridica = 1, pef_cpf = "52998224725", cli_valorlimitecredito = 500m });
 
-            var achado = servico.RetornaCliente(9201, "52998224725");
+            var achado = servico.RetornaCliente(9801, "52998224725");
 
             Assert.Equal(incluido.cli_id, achado.cli_id);
             Assert.Equal("MARIA LIMA", achado.pes_nome);
@@ -28,18 +29,31 @@ namespace MelbeTro.Tests.Application
         }
 
         [Fact]
+        public void LimiteDisponivelDescontaAsParcelasAReceberEmAberto()
+        {
+            var servico = new ClienteAppService();
+            var cliente = servico.Incluir(9801, new MelbeTro.Domain.DTO.API.Cliente { pes_nome = "JOAO REIS", pes_fisicajuridica = 1, pef_cpf = "86288366757", cli_valorlimitecredito = 500m });
+            using (var contexto = new MelbeTroContext())
+                contexto.Database.ExecuteSqlCommand(@"
+insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values (980101, 9801, {0}, 1, 1, {1}, false);
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (980101, 980101, 1, 200, {1}, 0, false);", cliente.pes_id, DateTime.Today);
+
+            Assert.Equal(300m, servico.LimiteCreditoDisponivel(9801, cliente.pes_id).ValorTotal);
+        }
+
+        [Fact]
         public void EmpresaQueUsaLimiteDeCreditoVendeSoAVistaAQuemNaoTemLimite()
         {
-            EmpresaTeste.Criar(9203);
+            EmpresaTeste.Criar(9803);
             using (var contexto = new MelbeTroContext())
             {
-                new ParametrosEmpresaRepository(contexto).Inserir(new ParametrosEmpresa(9203, null, null, null, null, null, null, usaLimiteCredito: true));
+                new ParametrosEmpresaRepository(contexto).Inserir(new ParametrosEmpresa(9803, null, null, null, null, null, null, usaLimiteCredito: true));
                 contexto.SaveChanges();
             }
             var servico = new ClienteAppService();
 
-            var semLimite = servico.Incluir(9203, new MelbeTro.Domain.DTO.API.Cliente { pes_nome = "SEM LIMITE", pes_fisicajuridica = 1, pef_cpf = "11144477735" });
-            var comLimite = servico.Incluir(9203, new MelbeTro.Domain.DTO.API.Cliente { pes_nome = "COM LIMITE", pes_fisicajuridica = 1, pef_cpf = "39053344705", cli_valorlimitecredito = 100m });
+            var semLimite = servico.Incluir(9803, new MelbeTro.Domain.DTO.API.Cliente { pes_nome = "SEM LIMITE", pes_fisicajuridica = 1, pef_cpf = "11144477735" });
+            var comLimite = servico.Incluir(9803, new MelbeTro.Domain.DTO.API.Cliente { pes_nome = "COM LIMITE", pes_fisicajuridica = 1, pef_cpf = "39053344705", cli_valorlimitecredito = 100m });
 
             Assert.True(servico.Buscar(semLimite.cli_id).cli_vendasomenteavista);
             Assert.False(servico.Buscar(comLimite.cli_id).cli_vendasomenteavista);

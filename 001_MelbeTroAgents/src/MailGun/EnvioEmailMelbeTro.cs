@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using MelbeTro.Domain.Entities;
 using RestSharp;
 using RestSharp.Authenticators;
@@ -53,7 +54,7 @@ namespace MelbeTro.Agents.MailGun
             return response.ResponseStatus == ResponseStatus.Completed;
         }
 
-        private const string ApiUrl = "https://api.mailgun.net/v3";
+        private static readonly string ApiUrl = ConfigurationManager.AppSettings["MailGun.UrlBase"] ?? "https://api.mailgun.net/v3";
 
         // Chave da API
         private const string ApiKey = "YOUR_MAILGUN_API_KEY";

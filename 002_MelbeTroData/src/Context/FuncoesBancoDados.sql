@@ -93,3 +93,125 @@ RETURNS numeric LANGUAGE sql STABLE AS $$
     select coalesce(sum(anm.anm_valor), 0) from antecipacaomovimento as anm
     where anm.acf_id = codigo_antecipacao and anm.anm_estornado = false
 $$;
+
+-- ICMS da última compra do produto no local até a data (o item da nota de entrada não cancelada mais recente):
+-- bases, alíquotas e valores do ST retido e do ICMS ST, a quantidade comprada e o ICMS do substituto e o próprio,
+-- do grupo de ICMS do regime normal ou do Simples Nacional do item. Sem compra, nenhuma linha.
+CREATE OR REPLACE FUNCTION p_icmssubstituto(codigo_empresa integer, codigo_local bigint, codigo_produto bigint, data_pesquisa timestamp)
+RETURNS TABLE (vlrbcstretido numeric, percstretido numeric, vlrstretido numeric, vlrbcicmsst numeric, percicmsst numeric, vlricmsst numeric,
+               qtdeultimacompra numeric, vlricmssubstituto numeric, vlricms numeric) LANGUAGE sql STABLE AS $$
+    select coalesce(icms.nig_valorbcicmsstretido, simples.nis_valorbcstretido), coalesce(icms.nig_aliquotaicmsstretido, simples.nis_aliquotaicmsstretido),
+           coalesce(icms.nig_valoricmsstretido, simples.nis_valoricmsstretido), coalesce(icms.nig_valorbcst, simples.nis_valorbcst),
+           coalesce(icms.nig_percicmsst, simples.nis_percicmsst), coalesce(icms.nig_valoricmsst, simples.nis_valoricmsst), item.nfi_qtde,
+           coalesce(icms.nig_valoricmssubstituto, simples.nis_valoricmssubstituto), coalesce(icms.nig_valoricms, simples.nis_valoricms)
+    from notafiscalitem as item
+    inner join notafiscal as nota on (nota.ntf_id = item.ntf_id)
+    inner join local on (local.loc_id = nota.loc_id)
+    left join nfitemicms as icms on (icms.nfi_id = item.nfi_id)
+    left join nfitemicmssimples as simples on (simples.nfi_id = item.nfi_id)
+    where local.emp_id = codigo_empresa and nota.loc_id = codigo_local and item.pro_id = codigo_produto
+      and nota.ntf_tipooperacao = 0 and nota.ntf_status <> 2 and nota.ntf_dataemissao <= data_pesquisa
+    order by nota.ntf_dataemissao desc, nota.ntf_id desc, item.nfi_id desc
+    limit 1
+$$;
+
+-- Cadastro de uma empresa nova (EmpresaAppService.Incluir): o usuário (inativo e sem senha até ativar pela chave
+-- do e-mail), a empresa (inativa até a ativação), o local matriz com seu endereço (CEP, logradouro, bairro e
+-- logradouro da cidade, reaproveitados quando já existem; a cidade pelo nome, dado em p_loc_descricao, e a UF, ou pela
+-- faixa de CEP), o usuário no local e o plano do local (pelo nome, com validade de p_lcp_validadeplanodias dias a
+-- partir de hoje). Os parâmetros do gestor (p_clienteDoGestor, p_codigoEmpresaDoGestor, p_codigoLocalDoGestor) não
+-- são gravados. Retorna 'emp_id|loc_id'.
+CREATE OR REPLACE FUNCTION p_grava_novaempresa(p_clienteDoGestor bigint, p_codigoEmpresaDoGestor integer, p_codigoLocalDoGestor bigint,
+    p_usu_email text, p_usu_senha text, p_usu_nome text, p_emp_nomefantasia text, p_emp_razaosocial text, p_emp_regimetributario text,
+    p_loc_descricao text, p_loc_cnpj text, p_cepLocal text, p_enderecoLocal text, p_bairroLocal text, p_planoLocal text,
+    p_loc_inscricaoestadual text, p_loc_inscricaoestadual_UfEstado text, p_loc_inscricaomunicipal text, p_loc_complemento text,
+    p_loc_pontoreferencia text, p_loc_numeroestabelecimento text, p_loc_telefone text, p_loc_celular text, p_loc_email text,
+    p_loc_substitutotributario boolean, p_loc_ativo boolean, p_loc_numeroidentregistroempresa text, p_loc_numeroinscrjuntacomercial text,
+    p_loc_datainscricaojuntacomercial timestamp, p_loc_responsavelestabelecimento text, p_loc_cpfresponsavel text,
+    p_loc_codigoatividadeeconomica text, p_loc_numeroinscrsubsttributario text, p_loc_matriz boolean, p_loc_percaliquotaissqn numeric,
+    p_loc_exigibilidadeissqn integer, p_loc_incentivofiscalissqn boolean, p_loc_tipocontribuinte text,
+    p_lcp_periodoteste boolean, p_lcp_validadeplanodias integer, p_lcp_numeropdvs integer)
+RETURNS text LANGUAGE plpgsql AS $$
+DECLARE
+    v_cep text := regexp_replace(coalesce(p_cepLocal, ''), '[^0-9]', '', 'g');
+    v_usu_id bigint;
+    v_emp_id integer;
+    v_loc_id bigint;
+    v_cid_id integer;
+    v_cep_id integer;
+    v_log_id integer;
+    v_bai_id bigint;
+    v_lcd_id integer;
+    v_pla_id integer;
+BEGIN
+    select pla_id into v_pla_id from plano where upper(pla_nome) = upper(p_planoLocal) order by pla_ativo desc, pla_id limit 1;
+    if v_pla_id is null then
+        raise exception 'Plano % não encontrado!', p_planoLocal;
+    end if;
+
+    select cep_id, cid_id into v_cep_id, v_cid_id from cep where cep_cep = v_cep limit 1;
+    if v_cep_id is null then
+        select cidade.cid_id into v_cid_id from cidade inner join estado on (estado.est_id = cidade.est_id)
+        where estado.est_sigla = upper(p_loc_inscricaoestadual_UfEstado) and upper(cidade.cid_descricao) = upper(p_loc_descricao) limit 1;
+        if v_cid_id is null then
+            select cid_id into v_cid_id from cidade where v_cep between cid_numcepinicial and cid_numcepfinal order by cid_id limit 1;
+        end if;
+        if v_cid_id is null then
+            raise exception 'Cidade do CEP % não encontrada!', p_cepLocal;
+        end if;
+        insert into cep (cep_cep, cid_id) values (v_cep, v_cid_id) returning cep_id into v_cep_id;
+    end if;
+
+    select log_id into v_log_id from logradouro where upper(log_logradouro) = upper(p_enderecoLocal) limit 1;
+    if v_log_id is null then
+        insert into logradouro (log_logradouro) values (upper(p_enderecoLocal)) returning log_id into v_log_id;
+    end if;
+
+    if coalesce(p_bairroLocal, '') <> '' then
+        select bai_id into v_bai_id from bairro where upper(bai_nome) = upper(p_bairroLocal) limit 1;
+        if v_bai_id is null then
+            insert into bairro (bai_nome, bai_ativo) values (upper(p_bairroLocal), true) returning bai_id into v_bai_id;
+        end if;
+    end if;
+
+    select lcd_id into v_lcd_id from logradourocidade
+    where cep_id = v_cep_id and log_id = v_log_id and bai_id is not distinct from v_bai_id limit 1;
+    if v_lcd_id is null then
+        insert into logradourocidade (cep_id, log_id, cid_id, bai_id) values (v_cep_id, v_log_id, v_cid_id, v_bai_id) returning lcd_id into v_lcd_id;
+    end if;
+
+    insert into usuario (usu_email, usu_senha, usu_nome, usu_datainclusao, usu_ultimologin, usu_ativo, usu_admin, usu_usuariopdv, usu_suporte, usu_sac)
+    values (p_usu_email, p_usu_senha, p_usu_nome, now(), now(), false, false, false, false, false)
+    returning usu_id into v_usu_id;
+
+    insert into empresa (usu_id, emp_nomefantasia, emp_razaosocial, emp_ativa, emp_datainclusao, emp_regimetributario, emp_enquadramentofiscal, emp_usasac)
+    values (v_usu_id, p_emp_nomefantasia, p_emp_razaosocial, false, now(),
+            case p_emp_regimetributario when 'Simples Nacional' then 1 when 'Simples Nacional Excesso Sublimite' then 2 when 'Regime Normal' then 3 else 0 end,
+            0, false)
+    returning emp_id into v_emp_id;
+
+    insert into local (emp_id, loc_codigo, loc_descricao, loc_cnpj, loc_cpf, loc_inscricaoestadual, loc_inscricaoestadual_ufestado, loc_inscricaomunicipal,
+                       lcd_id, loc_complemento, loc_pontoreferencia, loc_numeroestabelecimento, loc_telefone, loc_celular, loc_email,
+                       loc_substitutotributario, loc_ativo, loc_numeroidentregistroempresa, loc_numeroinscrjuntacomercial, loc_datainscricaojuntacomercial,
+                       loc_responsavelestabelecimento, loc_cpfresponsavel, loc_datainclusao, loc_numeroinscrsubsttributario, loc_matriz,
+                       loc_percaliquotaissqn, loc_exigibilidadeissqn, loc_incentivofiscalissqn, loc_tipocontribuinte, loc_centrodistribuicao,
+                       loc_tipoemissao, "loc_ModoCoexistencia")
+    values (v_emp_id, substring(p_loc_cnpj from 9 for 4), p_loc_descricao, p_loc_cnpj, '', p_loc_inscricaoestadual, upper(p_loc_inscricaoestadual_UfEstado),
+            p_loc_inscricaomunicipal, v_lcd_id, p_loc_complemento, p_loc_pontoreferencia, p_loc_numeroestabelecimento, p_loc_telefone, p_loc_celular,
+            p_loc_email, coalesce(p_loc_substitutotributario, false), coalesce(p_loc_ativo, false), p_loc_numeroidentregistroempresa,
+            p_loc_numeroinscrjuntacomercial, p_loc_datainscricaojuntacomercial, p_loc_responsavelestabelecimento, coalesce(p_loc_cpfresponsavel, ''),
+            current_date, p_loc_numeroinscrsubsttributario, coalesce(p_loc_matriz, true), p_loc_percaliquotaissqn, p_loc_exigibilidadeissqn,
+            coalesce(p_loc_incentivofiscalissqn, false),
+            case p_loc_tipocontribuinte when 'Comércio' then 1 when 'Indústria' then 2 when 'Equiparado Indústria' then 3 when 'Serviço' then 4 end,
+            false, 1, false)
+    returning loc_id into v_loc_id;
+
+    insert into usuario_local (usu_id, loc_id) values (v_usu_id, v_loc_id);
+
+    insert into localplano (pla_id, loc_id, lcp_ativo, lcp_periodoteste, lcp_datainclusao, lcp_validadeplano, lcp_numeropdvs, lcp_periodoassinatura)
+    values (v_pla_id, v_loc_id, true, coalesce(p_lcp_periodoteste, false), now(), current_date + coalesce(p_lcp_validadeplanodias, 0),
+            coalesce(p_lcp_numeropdvs, 0), 1);
+
+    return v_emp_id::text || '|' || v_loc_id::text;
+END
+$$;

@@ -305,9 +305,8 @@ namespace MelbeTro.Domain.Entities
             SetEmp_id(idEmpresa);
             SetLoc_codigo(codigoLocal);
             SetLoc_descricao(descricaoLocal);
-            // CNPJ is required, while CPF is not set by this constructor, so loc_cpf stays null on
-            // a new branch.
             SetLoc_cnpj(cnpjLocal);
+            loc_cpf = new CPF("");
             SetLoc_inscricaoEstadual(inscricaoEstadualLocal);
             SetLoc_inscricaoMunicipal(inscricaoMunicipalLocal);
             SetLcd_id(idLogradouroCidade);

@@ -10,11 +10,11 @@ namespace MelbeTro.Domain.Enuns
         /// Crédito
         /// </summary>
         [Description("Crédito")]
-        Credito = 1,
+        Credito = 2,
         /// <summary>
         /// Debito
         /// </summary>
         [Description("Debito")]
-        Debito = 2,
+        Debito = 1,
     }
 }

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 namespace MelbeTro.Domain.Enuns
 {
     /// <summary>
-    /// Tipo de pagamento da forma de pagamento (fpg_tipopagamento) e do grupo detPag da NF-e.
+    /// Tipo de pagamento da forma de pagamento (fpg_tipopagamento) e do grupo detPag da NF-e: o número é o código tPag da NF-e.
     /// </summary>
     public enum FormaPagamento
     {
@@ -13,11 +13,11 @@ namespace MelbeTro.Domain.Enuns
         [XmlEnum("02"), Description("Cheque")]
         Cheque = 2,
         [Description("Cartão")]
-        Cartao = 3,
+        Cartao = 24,
         [XmlEnum("99"), Description("Outros")]
-        Outros = 4,
+        Outros = 99,
         [XmlEnum("03"), Description("Cartão de crédito")]
-        CartaoCredito = 5,
+        CartaoCredito = 3,
         [Description("Pagar.me")]
         PagarMe = 6,
         [Description("Mundipagg")]
@@ -27,29 +27,29 @@ namespace MelbeTro.Domain.Enuns
         [Description("PagSeguro")]
         PagSeguro = 9,
         [XmlEnum("11"), Description("Vale refeição")]
-        Vr = 10,
+        Vr = 11,
         [XmlEnum("10"), Description("Ticket")]
-        Ticket = 11,
+        Ticket = 10,
         [Description("Alelo")]
-        Alelo = 12,
+        Alelo = 21,
         [Description("Carteira digital")]
-        CarteiraDigital = 13,
+        CarteiraDigital = 23,
         [XmlEnum("15"), Description("Boleto bancário")]
-        BoletoBancario = 14,
+        BoletoBancario = 15,
         [Description("Cashless")]
-        Cashless = 15,
+        Cashless = 25,
         [XmlEnum("04"), Description("Cartão de débito")]
-        CartaoDebito = 16,
+        CartaoDebito = 4,
         [XmlEnum("05"), Description("Crédito loja")]
-        CreditoLoja = 18,
+        CreditoLoja = 5,
         [XmlEnum("14"), Description("Duplicata mercantil")]
-        DuplicataMercantil = 20,
+        DuplicataMercantil = 14,
         [XmlEnum("17"), Description("PIX")]
         Pix = 17,
         [XmlEnum("16"), Description("Depósito bancário")]
-        Deposito = 21,
+        Deposito = 16,
         [XmlEnum("18"), Description("Transferência bancária")]
-        Transferencia = 22,
+        Transferencia = 18,
         [XmlEnum("90"), Description("Sem pagamento")]
         SemPagamento = 90
     }

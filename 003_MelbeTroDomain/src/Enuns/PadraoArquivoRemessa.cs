@@ -5,10 +5,10 @@ namespace MelbeTro.Domain.Enuns
 {
     public enum PadraoArquivoRemessa
     {
-        [Description("CNAB 240")]
-        CNAB_240 = 1,
         [Description("CNAB 400")]
-        CNAB_400 = 2,
+        CNAB_400 = 1,
+        [Description("CNAB 240")]
+        CNAB_240 = 2,
         [Description("CRB 643")]
         CRB_643 = 3
     }

@@ -7,6 +7,6 @@ namespace MelbeTro.Domain.Enuns
         [Description("Conta a Receber")]
         Receber = 1,
         [Description("Conta a Pagar")]
-        Pagar = 2
+        Pagar = 0
     }
 }

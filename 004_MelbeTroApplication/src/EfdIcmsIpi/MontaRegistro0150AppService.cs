@@ -20,7 +20,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
                     registro0150.Cpf = nota.ntf_cnpjcpfdest;
                 else
                     registro0150.Cnpj = nota.ntf_cnpjcpfdest;
-                registro0150.Ie = nota.ntf_iedest.NumeroInscricaoEstadual.ToString();
+                registro0150.Ie = nota.ntf_iedest.NumeroInscricaoEstadual;
                 registro0150.CodMun = nota.ntf_codigoibgemundest.ToString();
                 registro0150.Suframa = "";
                 registro0150.End = nota.ntf_logradourodest; //END

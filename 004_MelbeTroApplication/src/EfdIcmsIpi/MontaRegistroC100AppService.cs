@@ -331,8 +331,8 @@ namespace MelbeTro.Application.EfdIcmsIpi
                     regC100DTO.regC170.Add(registroC170);
                     if (registroC100.IndEmit == 1 && registroC100.IndOper == 0)
                     {
-                        regA190 = MontaRegistro0190AppService.MontaRegistro0190(regA190, registroC170.regC170.Unid);
-                        listaRegistro0200 = MontaRegistro0200AppService.MontaRegistro0200(listaRegistro0200, registroC170.regC170.CodItem, produto, registroC170.regC170.DescrCompl, registroC170.regC170.Unid, registroC170.regC170.AliqIcms);
+                        MontaRegistro0190AppService.MontaRegistro0190(registroC170.reg0190, registroC170.regC170.Unid);
+                        MontaRegistro0200AppService.MontaRegistro0200(registroC170.reg0200, registroC170.regC170.CodItem, produtoRepository.BuscarPorId(Convert.ToInt64(registroC170.regC170.CodItem)), registroC170.regC170.DescrCompl, registroC170.regC170.Unid, registroC170.regC170.AliqIcms);
                     }
                 }
 

@@ -26,7 +26,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
                 registroE300Dto.regE300 = regE300;
 
-                MontaRegistroE310AppService.MontaRegistroE310(listaRegistroE310, apuradifal);
+                MontaRegistroE310AppService.MontaRegistroE310(registroE300Dto.regE310, apuradifal);
 
                 listaRegistroE300.Add(registroE300Dto);
                 }

@@ -49,7 +49,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
             listaRegistroH005.Add(registroH005DTO);
 
             // The item-detail step receives the same stock rows that were totalled here.
-            MontaRegistroH010AppService.MontaRegistroH010(listaH010, motivoInventario, dataInventario, contaContabil, listaProdutoEstoque, custoInventario);
+            MontaRegistroH010AppService.MontaRegistroH010(registroH005DTO.regH010, motivoInventario, dataInventario, contaContabil, listaProdutoEstoque, custoInventario);
 
 
             return listaRegistroH005;

@@ -27,9 +27,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
             dadosBlocoK100.regK100 = registro;
 
-            // The K200 list built here is not attached to the returned DTO; only the K100 dates
-            // reach the caller.
-            listaRegistrosK200 = MontaRegistroK200AppService.MontaRegistroK200(listaRegistrosK200, dataFinal, codigoLocal);
+            MontaRegistroK200AppService.MontaRegistroK200(dadosBlocoK100.regK200, dataFinal, codigoLocal);
 
             listaRegistroK100.Add(dadosBlocoK100);
 

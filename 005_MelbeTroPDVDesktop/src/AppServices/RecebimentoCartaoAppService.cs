@@ -86,7 +86,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             // Every brand, acquirer and value below comes from the stored terminal payment, not
             // from dadosPagto.
-            IntegraPagto pagtoIntegrado = _integraPagtoAppService.BuscaPagamento(integrapgto.id);
+            IntegraPagto pagtoIntegrado = _integraPagtoAppService.BuscaPagamento(integrapgto["id"]);
 
             AdquirenteCartaoAppService _adquirenteCartaoAppService = new AdquirenteCartaoAppService();
 

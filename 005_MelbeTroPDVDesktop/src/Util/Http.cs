@@ -37,7 +37,7 @@ namespace MelbeTro.PDV.Desktop.Util
             return Enviar(HttpMethod.Post, url, null, addAutorization).Result;
         }
 
-        public Tuple<HttpStatusCode, string> Post(string url, object dados, bool addAutorization = false)
+        public Tuple<HttpStatusCode, string> Post(string url, object dados, bool addAutorization = true)
         {
             return PostAsync(url, dados as HttpContent ?? ConteudoJson(dados), addAutorization).Result;
         }

@@ -48,6 +48,7 @@ namespace MelbeTro.Domain.DTO.API
     {
         public Int64? ctc_id { get; set; }
         public Boolean gerarSaidaCaixa { get; set; }
+        public Boolean excluirRegistros { get; set; }
         public DateTime dataautorizacao { get; set; }
         public Int32 ntf_ambiente { get; set; }
         public Int32 ntf_identificadordestino { get; set; }

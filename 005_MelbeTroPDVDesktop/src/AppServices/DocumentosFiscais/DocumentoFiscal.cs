@@ -43,7 +43,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         protected decimal valorTroco;
         protected Pdv pdv;
         protected SerieFiscal serie;
-        protected TefAppService tefAppService;
+        protected TefAppService tefAppService = new TefAppService();
         protected PdvAppService pdvAppService = new PdvAppService();
         protected IQueryable<Pdv> pdvLista;
         protected LocaisEmpresa local;
@@ -160,7 +160,48 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 });
             }
 
-            new NotaFiscalFormaPgtoAppService().Incluir((int)notaFiscal.Id, formasPagamento);
+            // Cada forma de pagamento da página ({ formaPagamento, condicaoPagamento, valorPago, ... }) vira a linha da nota;
+            // o troco fica com o dinheiro. O que entra no caixa (os tipos que o recebimento de parcela também lança no caixa)
+            // gera o movimento da venda, e o crediário as suas parcelas: o cancelamento estorna ambos pela nota.
+            var pagamentos = new List<dynamic>();
+            var trocoRestante = troco;
+            foreach (IDictionary<string, object> forma in formasPagamento)
+            {
+                var dadosForma = Valor(forma, "formaPagamento") as IDictionary<string, object>;
+                var condicao = Valor(forma, "condicaoPagamento") as IDictionary<string, object>;
+                if (dadosForma == null)
+                    continue;
+                var tipoPagamento = Convert.ToInt32(Valor(dadosForma, "fpg_tipopagamento"));
+                decimal? trocoForma = tipoPagamento == 1 && trocoRestante > 0 ? trocoRestante : (decimal?)null;
+                trocoRestante -= trocoForma ?? 0;
+
+                dynamic pagamento = new System.Dynamic.ExpandoObject();
+                pagamento.fpg_id = Valor(dadosForma, "fpg_id");
+                pagamento.fpg_descricao = Valor(dadosForma, "fpg_descricao");
+                pagamento.cpg_id = Valor(condicao, "cpg_id");
+                pagamento.cpg_descricao = Valor(condicao, "cpg_descricao");
+                pagamento.nfp_valor = Convert.ToDecimal(Valor(forma, "valorPago"));
+                pagamento.nfp_valortroco = trocoForma;
+                pagamento.codigoValePresente = Valor(forma, "codigoValePresente");
+                pagamento.integrapgto = Valor(forma, "integrapgto");
+                pagamento.recebimentoCartao = Valor(forma, "recebimentoCartao");
+                pagamento.parcelas = Valor(forma, "parcelas");
+                pagamentos.Add(pagamento);
+
+                if (new[] { 1, 2, 16, 17, 18, 20 }.Contains(tipoPagamento))
+                    new MovimentoCaixaAppService().Incluir(new
+                    {
+                        mvx_datahoramovimento = DateTime.Now, ctx_id = new ControleCaixaAppService().ListaControleCaixaAberto(),
+                        mvx_operacaomovimento = (int)Data.Local.Enum.OperacaoMovimentoCaixa.Venda, mvx_tipomovimento = (int)Data.Local.Enum.TipoMovimentoCaixa.Entrada,
+                        mvx_valormovimento = (decimal)pagamento.nfp_valor - (trocoForma ?? 0), notaFiscalId = notaFiscal.Id, prc_id = (int?)null,
+                        fpg_id = (long?)Convert.ToInt64(pagamento.fpg_id), cpg_id = pagamento.cpg_id == null ? null : (long?)Convert.ToInt64(pagamento.cpg_id),
+                        ntf_id = (long?)null, id_valepresente = (int?)null, mvx_observacao = "Venda nº " + ide.nNF
+                    });
+                else if (pagamento.parcelas != null && cliente != null)
+                    new ContaPagarReceberAppService().Incluir(cliente.Id.Value, ide.nNF, notaFiscal.Id,
+                        new System.Web.Script.Serialization.JavaScriptSerializer().Serialize(pagamento.parcelas));
+            }
+            new NotaFiscalFormaPgtoAppService().Incluir((int)notaFiscal.Id, pagamentos);
 
             if (ide.serie == serie?.ser_numero && serie != null)
             {
@@ -169,6 +210,13 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             }
 
             return new RetornoGravarNotaFiscalDTO(true, notaFiscal.Id);
+        }
+
+        private static object Valor(IDictionary<string, object> dados, string chave)
+        {
+            object valor = null;
+            dados?.TryGetValue(chave, out valor);
+            return valor;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Cobranca
 {
@@ -16,13 +17,29 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Cobranca
 
     public class fat
     {
+        private decimal? _vOrig;
+        private decimal? _vDesc;
+        private decimal? _vLiq;
+
         public string nFat { get; set; }
 
-        public decimal? vOrig { get; set; }
+        public decimal? vOrig
+        {
+            get { return ValorHelper.Arredondar(this._vOrig, 2); }
+            set { this._vOrig = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vDesc { get; set; }
+        public decimal? vDesc
+        {
+            get { return ValorHelper.Arredondar(this._vDesc, 2); }
+            set { this._vDesc = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vLiq { get; set; }
+        public decimal? vLiq
+        {
+            get { return ValorHelper.Arredondar(this._vLiq, 2); }
+            set { this._vLiq = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializevOrig() { return vOrig.HasValue; }
 
@@ -33,10 +50,16 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Cobranca
 
     public class dup
     {
+        private decimal _vDup;
+
         public string nDup { get; set; }
 
         public string dVenc { get; set; }
 
-        public decimal vDup { get; set; }
+        public decimal vDup
+        {
+            get { return ValorHelper.Arredondar(this._vDup, 2); }
+            set { this._vDup = ValorHelper.Arredondar(value, 2); }
+        }
     }
 }

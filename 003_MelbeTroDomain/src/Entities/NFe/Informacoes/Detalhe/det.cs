@@ -4,6 +4,7 @@ using System.Xml.Serialization;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal;
 using MelbeTro.Domain.Enuns;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe
 {
@@ -12,6 +13,8 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe
     /// </summary>
     public class det
     {
+        private decimal? _vItem;
+
         [XmlAttribute]
         public int nItem { get; set; }
 
@@ -23,7 +26,11 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe
 
         public string infAdProd { get; set; }
 
-        public decimal? vItem { get; set; }
+        public decimal? vItem
+        {
+            get { return ValorHelper.Arredondar(this._vItem, 2); }
+            set { this._vItem = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializevItem() { return vItem.HasValue; }
     }
@@ -34,6 +41,16 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe
     /// </summary>
     public class prod
     {
+        private decimal _qCom;
+        private decimal _vUnCom;
+        private decimal _vProd;
+        private decimal _qTrib;
+        private decimal _vUnTrib;
+        private decimal? _vFrete;
+        private decimal? _vSeg;
+        private decimal? _vDesc;
+        private decimal? _vOutro;
+
         [XmlIgnore]
         public long pro_id { get; set; }
 
@@ -60,27 +77,63 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe
 
         public string uCom { get; set; }
 
-        public decimal qCom { get; set; }
+        public decimal qCom
+        {
+            get { return ValorHelper.Arredondar(this._qCom, 4); }
+            set { this._qCom = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vUnCom { get; set; }
+        public decimal vUnCom
+        {
+            get { return ValorHelper.Arredondar(this._vUnCom, 10); }
+            set { this._vUnCom = ValorHelper.Arredondar(value, 10); }
+        }
 
-        public decimal vProd { get; set; }
+        public decimal vProd
+        {
+            get { return ValorHelper.Arredondar(this._vProd, 2); }
+            set { this._vProd = ValorHelper.Arredondar(value, 2); }
+        }
 
         public string cEANTrib { get; set; }
 
         public string uTrib { get; set; }
 
-        public decimal qTrib { get; set; }
+        public decimal qTrib
+        {
+            get { return ValorHelper.Arredondar(this._qTrib, 4); }
+            set { this._qTrib = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vUnTrib { get; set; }
+        public decimal vUnTrib
+        {
+            get { return ValorHelper.Arredondar(this._vUnTrib, 10); }
+            set { this._vUnTrib = ValorHelper.Arredondar(value, 10); }
+        }
 
-        public decimal? vFrete { get; set; }
+        public decimal? vFrete
+        {
+            get { return ValorHelper.Arredondar(this._vFrete, 2); }
+            set { this._vFrete = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vSeg { get; set; }
+        public decimal? vSeg
+        {
+            get { return ValorHelper.Arredondar(this._vSeg, 2); }
+            set { this._vSeg = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vDesc { get; set; }
+        public decimal? vDesc
+        {
+            get { return ValorHelper.Arredondar(this._vDesc, 2); }
+            set { this._vDesc = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vOutro { get; set; }
+        public decimal? vOutro
+        {
+            get { return ValorHelper.Arredondar(this._vOutro, 2); }
+            set { this._vOutro = ValorHelper.Arredondar(value, 2); }
+        }
 
         public IndicadorTotal indTot { get; set; }
 
@@ -112,12 +165,18 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe
     /// </summary>
     public class rastro
     {
+        private decimal _qLote;
+
         [XmlIgnore]
         public long prl_id { get; set; }
 
         public string nLote { get; set; }
 
-        public decimal qLote { get; set; }
+        public decimal qLote
+        {
+            get { return ValorHelper.Arredondar(this._qLote, 3); }
+            set { this._qLote = ValorHelper.Arredondar(value, 3); }
+        }
 
         [XmlElement(DataType = "date")]
         public DateTime dFab { get; set; }
@@ -131,7 +190,13 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe
     /// </summary>
     public class impostoDevol
     {
-        public decimal pDevol { get; set; }
+        private decimal _pDevol;
+
+        public decimal pDevol
+        {
+            get { return ValorHelper.Arredondar(this._pDevol, 2); }
+            set { this._pDevol = ValorHelper.Arredondar(value, 2); }
+        }
 
         public IPIDevolvido IPI { get; set; }
     }

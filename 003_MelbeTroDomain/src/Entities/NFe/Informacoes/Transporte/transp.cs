@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using MelbeTro.Domain.Enuns;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Transporte
 {
@@ -49,6 +50,9 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Transporte
 
     public class vol
     {
+        private decimal? _pesoL;
+        private decimal? _pesoB;
+
         public int? qVol { get; set; }
 
         public string esp { get; set; }
@@ -57,9 +61,17 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Transporte
 
         public string nVol { get; set; }
 
-        public decimal? pesoL { get; set; }
+        public decimal? pesoL
+        {
+            get { return ValorHelper.Arredondar(this._pesoL, 3); }
+            set { this._pesoL = ValorHelper.Arredondar(value, 3); }
+        }
 
-        public decimal? pesoB { get; set; }
+        public decimal? pesoB
+        {
+            get { return ValorHelper.Arredondar(this._pesoB, 3); }
+            set { this._pesoB = ValorHelper.Arredondar(value, 3); }
+        }
 
         [XmlElement("lacres")]
         public List<lacres> lacres { get; set; }

@@ -3,6 +3,7 @@ using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Compartilhado.
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Municipal;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao
 {
@@ -12,7 +13,13 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao
     /// </summary>
     public class imposto
     {
-        public decimal? vTotTrib { get; set; }
+        private decimal? _vTotTrib;
+
+        public decimal? vTotTrib
+        {
+            get { return ValorHelper.Arredondar(this._vTotTrib, 2); }
+            set { this._vTotTrib = ValorHelper.Arredondar(value, 2); }
+        }
 
         public ICMS ICMS { get; set; }
 

@@ -1,5 +1,6 @@
 using MelbeTro.Domain.Entities.NFe.Informacoes.Total.IbsCbs.Cbs;
 using MelbeTro.Domain.Entities.NFe.Informacoes.Total.IbsCbs.Ibs;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Total.IbsCbs
 {
@@ -8,7 +9,13 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Total.IbsCbs
     /// </summary>
     public class IBSCBSTot
     {
-        public decimal vBCIBSCBS { get; set; }
+        private decimal _vBCIBSCBS;
+
+        public decimal vBCIBSCBS
+        {
+            get { return ValorHelper.Arredondar(this._vBCIBSCBS, 2); }
+            set { this._vBCIBSCBS = ValorHelper.Arredondar(value, 2); }
+        }
 
         public gIBSTotal gIBS { get; set; }
 
@@ -20,33 +27,81 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Total.IbsCbs.Ibs
 {
     public class gIBSTotal
     {
+        private decimal _vIBS;
+        private decimal _vCredPres;
+        private decimal _vCredPresCondSus;
+
         public gIBSUFTotal gIBSUF { get; set; }
 
         public gIBSMunTotal gIBSMun { get; set; }
 
-        public decimal vIBS { get; set; }
+        public decimal vIBS
+        {
+            get { return ValorHelper.Arredondar(this._vIBS, 2); }
+            set { this._vIBS = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vCredPres { get; set; }
+        public decimal vCredPres
+        {
+            get { return ValorHelper.Arredondar(this._vCredPres, 2); }
+            set { this._vCredPres = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vCredPresCondSus { get; set; }
+        public decimal vCredPresCondSus
+        {
+            get { return ValorHelper.Arredondar(this._vCredPresCondSus, 2); }
+            set { this._vCredPresCondSus = ValorHelper.Arredondar(value, 2); }
+        }
     }
 
     public class gIBSUFTotal
     {
-        public decimal vDif { get; set; }
+        private decimal _vDif;
+        private decimal _vDevTrib;
+        private decimal _vIBSUF;
 
-        public decimal vDevTrib { get; set; }
+        public decimal vDif
+        {
+            get { return ValorHelper.Arredondar(this._vDif, 2); }
+            set { this._vDif = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vIBSUF { get; set; }
+        public decimal vDevTrib
+        {
+            get { return ValorHelper.Arredondar(this._vDevTrib, 2); }
+            set { this._vDevTrib = ValorHelper.Arredondar(value, 2); }
+        }
+
+        public decimal vIBSUF
+        {
+            get { return ValorHelper.Arredondar(this._vIBSUF, 2); }
+            set { this._vIBSUF = ValorHelper.Arredondar(value, 2); }
+        }
     }
 
     public class gIBSMunTotal
     {
-        public decimal vDif { get; set; }
+        private decimal _vDif;
+        private decimal _vDevTrib;
+        private decimal _vIBSMun;
 
-        public decimal vDevTrib { get; set; }
+        public decimal vDif
+        {
+            get { return ValorHelper.Arredondar(this._vDif, 2); }
+            set { this._vDif = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vIBSMun { get; set; }
+        public decimal vDevTrib
+        {
+            get { return ValorHelper.Arredondar(this._vDevTrib, 2); }
+            set { this._vDevTrib = ValorHelper.Arredondar(value, 2); }
+        }
+
+        public decimal vIBSMun
+        {
+            get { return ValorHelper.Arredondar(this._vIBSMun, 2); }
+            set { this._vIBSMun = ValorHelper.Arredondar(value, 2); }
+        }
     }
 }
 
@@ -54,14 +109,40 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Total.IbsCbs.Cbs
 {
     public class gCBSTotal
     {
-        public decimal vDif { get; set; }
+        private decimal _vDif;
+        private decimal _vDevTrib;
+        private decimal _vCBS;
+        private decimal _vCredPres;
+        private decimal _vCredPresCondSus;
 
-        public decimal vDevTrib { get; set; }
+        public decimal vDif
+        {
+            get { return ValorHelper.Arredondar(this._vDif, 2); }
+            set { this._vDif = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vCBS { get; set; }
+        public decimal vDevTrib
+        {
+            get { return ValorHelper.Arredondar(this._vDevTrib, 2); }
+            set { this._vDevTrib = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vCredPres { get; set; }
+        public decimal vCBS
+        {
+            get { return ValorHelper.Arredondar(this._vCBS, 2); }
+            set { this._vCBS = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vCredPresCondSus { get; set; }
+        public decimal vCredPres
+        {
+            get { return ValorHelper.Arredondar(this._vCredPres, 2); }
+            set { this._vCredPres = ValorHelper.Arredondar(value, 2); }
+        }
+
+        public decimal vCredPresCondSus
+        {
+            get { return ValorHelper.Arredondar(this._vCredPresCondSus, 2); }
+            set { this._vCredPresCondSus = ValorHelper.Arredondar(value, 2); }
+        }
     }
 }

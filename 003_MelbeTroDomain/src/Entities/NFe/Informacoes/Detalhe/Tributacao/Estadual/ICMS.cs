@@ -1,5 +1,6 @@
 using System.Xml.Serialization;
 using MelbeTro.Domain.Enuns;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
 {
@@ -54,17 +55,43 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS00 : ICMSBasico
     {
+        private decimal _vBC;
+        private decimal _pICMS;
+        private decimal _vICMS;
+        private decimal? _pFCP;
+        private decimal? _vFCP;
+
         public ModalidadeBaseCalculo? modBC { get; set; }
 
-        public decimal vBC { get; set; }
+        public decimal vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMS { get; set; }
+        public decimal pICMS
+        {
+            get { return ValorHelper.Arredondar(this._pICMS, 4); }
+            set { this._pICMS = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMS { get; set; }
+        public decimal vICMS
+        {
+            get { return ValorHelper.Arredondar(this._vICMS, 2); }
+            set { this._vICMS = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCP { get; set; }
+        public decimal? pFCP
+        {
+            get { return ValorHelper.Arredondar(this._pFCP, 4); }
+            set { this._pFCP = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCP { get; set; }
+        public decimal? vFCP
+        {
+            get { return ValorHelper.Arredondar(this._vFCP, 2); }
+            set { this._vFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializepFCP() { return pFCP.HasValue; }
 
@@ -78,37 +105,108 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS10 : ICMSBasico
     {
+        private decimal _vBC;
+        private decimal _pICMS;
+        private decimal _vICMS;
+        private decimal? _vBCFCP;
+        private decimal? _pFCP;
+        private decimal? _vFCP;
+        private decimal? _pMVAST;
+        private decimal? _pRedBCST;
+        private decimal _vBCST;
+        private decimal _pICMSST;
+        private decimal _vICMSST;
+        private decimal? _vBCFCPST;
+        private decimal? _pFCPST;
+        private decimal? _vFCPST;
+
         public ModalidadeBaseCalculo? modBC { get; set; }
 
-        public decimal vBC { get; set; }
+        public decimal vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMS { get; set; }
+        public decimal pICMS
+        {
+            get { return ValorHelper.Arredondar(this._pICMS, 4); }
+            set { this._pICMS = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMS { get; set; }
+        public decimal vICMS
+        {
+            get { return ValorHelper.Arredondar(this._vICMS, 2); }
+            set { this._vICMS = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCP { get; set; }
+        public decimal? vBCFCP
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCP, 2); }
+            set { this._vBCFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCP { get; set; }
+        public decimal? pFCP
+        {
+            get { return ValorHelper.Arredondar(this._pFCP, 4); }
+            set { this._pFCP = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCP { get; set; }
+        public decimal? vFCP
+        {
+            get { return ValorHelper.Arredondar(this._vFCP, 2); }
+            set { this._vFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
         public ModalidadeBaseCalculoST? modBCST { get; set; }
 
-        public decimal? pMVAST { get; set; }
+        public decimal? pMVAST
+        {
+            get { return ValorHelper.Arredondar(this._pMVAST, 4); }
+            set { this._pMVAST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pRedBCST { get; set; }
+        public decimal? pRedBCST
+        {
+            get { return ValorHelper.Arredondar(this._pRedBCST, 4); }
+            set { this._pRedBCST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vBCST { get; set; }
+        public decimal vBCST
+        {
+            get { return ValorHelper.Arredondar(this._vBCST, 2); }
+            set { this._vBCST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMSST { get; set; }
+        public decimal pICMSST
+        {
+            get { return ValorHelper.Arredondar(this._pICMSST, 4); }
+            set { this._pICMSST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMSST { get; set; }
+        public decimal vICMSST
+        {
+            get { return ValorHelper.Arredondar(this._vICMSST, 2); }
+            set { this._vICMSST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCPST { get; set; }
+        public decimal? vBCFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPST, 2); }
+            set { this._vBCFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCPST { get; set; }
+        public decimal? pFCPST
+        {
+            get { return ValorHelper.Arredondar(this._pFCPST, 4); }
+            set { this._pFCPST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCPST { get; set; }
+        public decimal? vFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vFCPST, 2); }
+            set { this._vFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializevBCFCP() { return vBCFCP.HasValue; }
 
@@ -136,23 +234,64 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS20 : ICMSBasico
     {
+        private decimal _pRedBC;
+        private decimal _vBC;
+        private decimal _pICMS;
+        private decimal _vICMS;
+        private decimal? _vBCFCP;
+        private decimal? _pFCP;
+        private decimal? _vFCP;
+        private decimal? _vICMSDeson;
+
         public ModalidadeBaseCalculo? modBC { get; set; }
 
-        public decimal pRedBC { get; set; }
+        public decimal pRedBC
+        {
+            get { return ValorHelper.Arredondar(this._pRedBC, 4); }
+            set { this._pRedBC = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vBC { get; set; }
+        public decimal vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMS { get; set; }
+        public decimal pICMS
+        {
+            get { return ValorHelper.Arredondar(this._pICMS, 4); }
+            set { this._pICMS = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMS { get; set; }
+        public decimal vICMS
+        {
+            get { return ValorHelper.Arredondar(this._vICMS, 2); }
+            set { this._vICMS = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCP { get; set; }
+        public decimal? vBCFCP
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCP, 2); }
+            set { this._vBCFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCP { get; set; }
+        public decimal? pFCP
+        {
+            get { return ValorHelper.Arredondar(this._pFCP, 4); }
+            set { this._pFCP = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCP { get; set; }
+        public decimal? vFCP
+        {
+            get { return ValorHelper.Arredondar(this._vFCP, 2); }
+            set { this._vFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMSDeson { get; set; }
+        public decimal? vICMSDeson
+        {
+            get { return ValorHelper.Arredondar(this._vICMSDeson, 2); }
+            set { this._vICMSDeson = ValorHelper.Arredondar(value, 2); }
+        }
 
         public MotivoDesoneracao? motDesICMS { get; set; }
 
@@ -174,25 +313,71 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS30 : ICMSBasico
     {
+        private decimal? _pMVAST;
+        private decimal? _pRedBCST;
+        private decimal _vBCST;
+        private decimal _pICMSST;
+        private decimal _vICMSST;
+        private decimal? _vBCFCPST;
+        private decimal? _pFCPST;
+        private decimal? _vFCPST;
+        private decimal? _vICMSDeson;
+
         public ModalidadeBaseCalculoST? modBCST { get; set; }
 
-        public decimal? pMVAST { get; set; }
+        public decimal? pMVAST
+        {
+            get { return ValorHelper.Arredondar(this._pMVAST, 4); }
+            set { this._pMVAST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pRedBCST { get; set; }
+        public decimal? pRedBCST
+        {
+            get { return ValorHelper.Arredondar(this._pRedBCST, 4); }
+            set { this._pRedBCST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vBCST { get; set; }
+        public decimal vBCST
+        {
+            get { return ValorHelper.Arredondar(this._vBCST, 2); }
+            set { this._vBCST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMSST { get; set; }
+        public decimal pICMSST
+        {
+            get { return ValorHelper.Arredondar(this._pICMSST, 4); }
+            set { this._pICMSST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMSST { get; set; }
+        public decimal vICMSST
+        {
+            get { return ValorHelper.Arredondar(this._vICMSST, 2); }
+            set { this._vICMSST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCPST { get; set; }
+        public decimal? vBCFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPST, 2); }
+            set { this._vBCFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCPST { get; set; }
+        public decimal? pFCPST
+        {
+            get { return ValorHelper.Arredondar(this._pFCPST, 4); }
+            set { this._pFCPST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCPST { get; set; }
+        public decimal? vFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vFCPST, 2); }
+            set { this._vFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMSDeson { get; set; }
+        public decimal? vICMSDeson
+        {
+            get { return ValorHelper.Arredondar(this._vICMSDeson, 2); }
+            set { this._vICMSDeson = ValorHelper.Arredondar(value, 2); }
+        }
 
         public MotivoDesoneracao? motDesICMS { get; set; }
 
@@ -218,7 +403,13 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS40 : ICMSBasico
     {
-        public decimal? vICMSDeson { get; set; }
+        private decimal? _vICMSDeson;
+
+        public decimal? vICMSDeson
+        {
+            get { return ValorHelper.Arredondar(this._vICMSDeson, 2); }
+            set { this._vICMSDeson = ValorHelper.Arredondar(value, 2); }
+        }
 
         public MotivoDesoneracao? motDesICMS { get; set; }
 
@@ -232,27 +423,78 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS51 : ICMSBasico
     {
+        private decimal? _pRedBC;
+        private decimal? _vBC;
+        private decimal? _pICMS;
+        private decimal? _vICMSOp;
+        private decimal? _pDif;
+        private decimal? _vICMSDif;
+        private decimal? _vICMS;
+        private decimal? _vBCFCP;
+        private decimal? _pFCP;
+        private decimal? _vFCP;
+
         public ModalidadeBaseCalculo? modBC { get; set; }
 
-        public decimal? pRedBC { get; set; }
+        public decimal? pRedBC
+        {
+            get { return ValorHelper.Arredondar(this._pRedBC, 4); }
+            set { this._pRedBC = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vBC { get; set; }
+        public decimal? vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pICMS { get; set; }
+        public decimal? pICMS
+        {
+            get { return ValorHelper.Arredondar(this._pICMS, 4); }
+            set { this._pICMS = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vICMSOp { get; set; }
+        public decimal? vICMSOp
+        {
+            get { return ValorHelper.Arredondar(this._vICMSOp, 2); }
+            set { this._vICMSOp = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pDif { get; set; }
+        public decimal? pDif
+        {
+            get { return ValorHelper.Arredondar(this._pDif, 4); }
+            set { this._pDif = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vICMSDif { get; set; }
+        public decimal? vICMSDif
+        {
+            get { return ValorHelper.Arredondar(this._vICMSDif, 2); }
+            set { this._vICMSDif = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMS { get; set; }
+        public decimal? vICMS
+        {
+            get { return ValorHelper.Arredondar(this._vICMS, 2); }
+            set { this._vICMS = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCP { get; set; }
+        public decimal? vBCFCP
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCP, 2); }
+            set { this._vBCFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCP { get; set; }
+        public decimal? pFCP
+        {
+            get { return ValorHelper.Arredondar(this._pFCP, 4); }
+            set { this._pFCP = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCP { get; set; }
+        public decimal? vFCP
+        {
+            get { return ValorHelper.Arredondar(this._vFCP, 2); }
+            set { this._vFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializepRedBC() { return pRedBC.HasValue; }
 
@@ -282,27 +524,83 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS60 : ICMSBasico
     {
-        public decimal? vBCSTRet { get; set; }
+        private decimal? _vBCSTRet;
+        private decimal? _pST;
+        private decimal? _vICMSSubstituto;
+        private decimal? _vICMSSTRet;
+        private decimal? _vBCFCPSTRet;
+        private decimal? _pFCPSTRet;
+        private decimal? _vFCPSTRet;
+        private decimal? _pRedBCEfet;
+        private decimal? _vBCEfet;
+        private decimal? _pICMSEfet;
+        private decimal? _vICMSEfet;
 
-        public decimal? pST { get; set; }
+        public decimal? vBCSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vBCSTRet, 2); }
+            set { this._vBCSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMSSubstituto { get; set; }
+        public decimal? pST
+        {
+            get { return ValorHelper.Arredondar(this._pST, 4); }
+            set { this._pST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vICMSSTRet { get; set; }
+        public decimal? vICMSSubstituto
+        {
+            get { return ValorHelper.Arredondar(this._vICMSSubstituto, 2); }
+            set { this._vICMSSubstituto = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCPSTRet { get; set; }
+        public decimal? vICMSSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vICMSSTRet, 2); }
+            set { this._vICMSSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCPSTRet { get; set; }
+        public decimal? vBCFCPSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPSTRet, 2); }
+            set { this._vBCFCPSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vFCPSTRet { get; set; }
+        public decimal? pFCPSTRet
+        {
+            get { return ValorHelper.Arredondar(this._pFCPSTRet, 4); }
+            set { this._pFCPSTRet = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pRedBCEfet { get; set; }
+        public decimal? vFCPSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vFCPSTRet, 2); }
+            set { this._vFCPSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCEfet { get; set; }
+        public decimal? pRedBCEfet
+        {
+            get { return ValorHelper.Arredondar(this._pRedBCEfet, 4); }
+            set { this._pRedBCEfet = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pICMSEfet { get; set; }
+        public decimal? vBCEfet
+        {
+            get { return ValorHelper.Arredondar(this._vBCEfet, 2); }
+            set { this._vBCEfet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMSEfet { get; set; }
+        public decimal? pICMSEfet
+        {
+            get { return ValorHelper.Arredondar(this._pICMSEfet, 4); }
+            set { this._pICMSEfet = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal? vICMSEfet
+        {
+            get { return ValorHelper.Arredondar(this._vICMSEfet, 2); }
+            set { this._vICMSEfet = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializevBCSTRet() { return vBCSTRet.HasValue; }
 
@@ -332,41 +630,122 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS70 : ICMSBasico
     {
+        private decimal _pRedBC;
+        private decimal _vBC;
+        private decimal _pICMS;
+        private decimal _vICMS;
+        private decimal? _vBCFCP;
+        private decimal? _pFCP;
+        private decimal? _vFCP;
+        private decimal? _pMVAST;
+        private decimal? _pRedBCST;
+        private decimal _vBCST;
+        private decimal _pICMSST;
+        private decimal _vICMSST;
+        private decimal? _vBCFCPST;
+        private decimal? _pFCPST;
+        private decimal? _vFCPST;
+        private decimal? _vICMSDeson;
+
         public ModalidadeBaseCalculo? modBC { get; set; }
 
-        public decimal pRedBC { get; set; }
+        public decimal pRedBC
+        {
+            get { return ValorHelper.Arredondar(this._pRedBC, 4); }
+            set { this._pRedBC = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vBC { get; set; }
+        public decimal vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMS { get; set; }
+        public decimal pICMS
+        {
+            get { return ValorHelper.Arredondar(this._pICMS, 4); }
+            set { this._pICMS = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMS { get; set; }
+        public decimal vICMS
+        {
+            get { return ValorHelper.Arredondar(this._vICMS, 2); }
+            set { this._vICMS = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCP { get; set; }
+        public decimal? vBCFCP
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCP, 2); }
+            set { this._vBCFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCP { get; set; }
+        public decimal? pFCP
+        {
+            get { return ValorHelper.Arredondar(this._pFCP, 4); }
+            set { this._pFCP = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCP { get; set; }
+        public decimal? vFCP
+        {
+            get { return ValorHelper.Arredondar(this._vFCP, 2); }
+            set { this._vFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
         public ModalidadeBaseCalculoST? modBCST { get; set; }
 
-        public decimal? pMVAST { get; set; }
+        public decimal? pMVAST
+        {
+            get { return ValorHelper.Arredondar(this._pMVAST, 4); }
+            set { this._pMVAST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pRedBCST { get; set; }
+        public decimal? pRedBCST
+        {
+            get { return ValorHelper.Arredondar(this._pRedBCST, 4); }
+            set { this._pRedBCST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vBCST { get; set; }
+        public decimal vBCST
+        {
+            get { return ValorHelper.Arredondar(this._vBCST, 2); }
+            set { this._vBCST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMSST { get; set; }
+        public decimal pICMSST
+        {
+            get { return ValorHelper.Arredondar(this._pICMSST, 4); }
+            set { this._pICMSST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMSST { get; set; }
+        public decimal vICMSST
+        {
+            get { return ValorHelper.Arredondar(this._vICMSST, 2); }
+            set { this._vICMSST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCPST { get; set; }
+        public decimal? vBCFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPST, 2); }
+            set { this._vBCFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCPST { get; set; }
+        public decimal? pFCPST
+        {
+            get { return ValorHelper.Arredondar(this._pFCPST, 4); }
+            set { this._pFCPST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCPST { get; set; }
+        public decimal? vFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vFCPST, 2); }
+            set { this._vFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMSDeson { get; set; }
+        public decimal? vICMSDeson
+        {
+            get { return ValorHelper.Arredondar(this._vICMSDeson, 2); }
+            set { this._vICMSDeson = ValorHelper.Arredondar(value, 2); }
+        }
 
         public MotivoDesoneracao? motDesICMS { get; set; }
 
@@ -400,41 +779,122 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMS90 : ICMSBasico
     {
+        private decimal? _vBC;
+        private decimal? _pRedBC;
+        private decimal? _pICMS;
+        private decimal? _vICMS;
+        private decimal? _vBCFCP;
+        private decimal? _pFCP;
+        private decimal? _vFCP;
+        private decimal? _pMVAST;
+        private decimal? _pRedBCST;
+        private decimal? _vBCST;
+        private decimal? _pICMSST;
+        private decimal? _vICMSST;
+        private decimal? _vBCFCPST;
+        private decimal? _pFCPST;
+        private decimal? _vFCPST;
+        private decimal? _vICMSDeson;
+
         public ModalidadeBaseCalculo? modBC { get; set; }
 
-        public decimal? vBC { get; set; }
+        public decimal? vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pRedBC { get; set; }
+        public decimal? pRedBC
+        {
+            get { return ValorHelper.Arredondar(this._pRedBC, 4); }
+            set { this._pRedBC = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pICMS { get; set; }
+        public decimal? pICMS
+        {
+            get { return ValorHelper.Arredondar(this._pICMS, 4); }
+            set { this._pICMS = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vICMS { get; set; }
+        public decimal? vICMS
+        {
+            get { return ValorHelper.Arredondar(this._vICMS, 2); }
+            set { this._vICMS = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCP { get; set; }
+        public decimal? vBCFCP
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCP, 2); }
+            set { this._vBCFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCP { get; set; }
+        public decimal? pFCP
+        {
+            get { return ValorHelper.Arredondar(this._pFCP, 4); }
+            set { this._pFCP = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCP { get; set; }
+        public decimal? vFCP
+        {
+            get { return ValorHelper.Arredondar(this._vFCP, 2); }
+            set { this._vFCP = ValorHelper.Arredondar(value, 2); }
+        }
 
         public ModalidadeBaseCalculoST? modBCST { get; set; }
 
-        public decimal? pMVAST { get; set; }
+        public decimal? pMVAST
+        {
+            get { return ValorHelper.Arredondar(this._pMVAST, 4); }
+            set { this._pMVAST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pRedBCST { get; set; }
+        public decimal? pRedBCST
+        {
+            get { return ValorHelper.Arredondar(this._pRedBCST, 4); }
+            set { this._pRedBCST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vBCST { get; set; }
+        public decimal? vBCST
+        {
+            get { return ValorHelper.Arredondar(this._vBCST, 2); }
+            set { this._vBCST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pICMSST { get; set; }
+        public decimal? pICMSST
+        {
+            get { return ValorHelper.Arredondar(this._pICMSST, 4); }
+            set { this._pICMSST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vICMSST { get; set; }
+        public decimal? vICMSST
+        {
+            get { return ValorHelper.Arredondar(this._vICMSST, 2); }
+            set { this._vICMSST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCPST { get; set; }
+        public decimal? vBCFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPST, 2); }
+            set { this._vBCFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCPST { get; set; }
+        public decimal? pFCPST
+        {
+            get { return ValorHelper.Arredondar(this._pFCPST, 4); }
+            set { this._pFCPST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCPST { get; set; }
+        public decimal? vFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vFCPST, 2); }
+            set { this._vFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMSDeson { get; set; }
+        public decimal? vICMSDeson
+        {
+            get { return ValorHelper.Arredondar(this._vICMSDeson, 2); }
+            set { this._vICMSDeson = ValorHelper.Arredondar(value, 2); }
+        }
 
         public MotivoDesoneracao? motDesICMS { get; set; }
 
@@ -482,17 +942,48 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMSST : ICMSBasico
     {
-        public decimal vBCSTRet { get; set; }
+        private decimal _vBCSTRet;
+        private decimal? _pST;
+        private decimal? _vICMSSubstituto;
+        private decimal _vICMSSTRet;
+        private decimal _vBCSTDest;
+        private decimal _vICMSSTDest;
 
-        public decimal? pST { get; set; }
+        public decimal vBCSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vBCSTRet, 2); }
+            set { this._vBCSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMSSubstituto { get; set; }
+        public decimal? pST
+        {
+            get { return ValorHelper.Arredondar(this._pST, 4); }
+            set { this._pST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMSSTRet { get; set; }
+        public decimal? vICMSSubstituto
+        {
+            get { return ValorHelper.Arredondar(this._vICMSSubstituto, 2); }
+            set { this._vICMSSubstituto = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vBCSTDest { get; set; }
+        public decimal vICMSSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vICMSSTRet, 2); }
+            set { this._vICMSSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vICMSSTDest { get; set; }
+        public decimal vBCSTDest
+        {
+            get { return ValorHelper.Arredondar(this._vBCSTDest, 2); }
+            set { this._vBCSTDest = ValorHelper.Arredondar(value, 2); }
+        }
+
+        public decimal vICMSSTDest
+        {
+            get { return ValorHelper.Arredondar(this._vICMSSTDest, 2); }
+            set { this._vICMSSTDest = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializepST() { return pST.HasValue; }
 
@@ -504,9 +995,20 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMSSN101 : ICMSSimplesNacional
     {
-        public decimal pCredSN { get; set; }
+        private decimal _pCredSN;
+        private decimal _vCredICMSSN;
 
-        public decimal vCredICMSSN { get; set; }
+        public decimal pCredSN
+        {
+            get { return ValorHelper.Arredondar(this._pCredSN, 4); }
+            set { this._pCredSN = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal vCredICMSSN
+        {
+            get { return ValorHelper.Arredondar(this._vCredICMSSN, 2); }
+            set { this._vCredICMSSN = ValorHelper.Arredondar(value, 2); }
+        }
     }
 
     /// <summary>
@@ -521,27 +1023,78 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMSSN201 : ICMSSimplesNacional
     {
+        private decimal? _pMVAST;
+        private decimal? _pRedBCST;
+        private decimal _vBCST;
+        private decimal _pICMSST;
+        private decimal _vICMSST;
+        private decimal? _vBCFCPST;
+        private decimal? _pFCPST;
+        private decimal? _vFCPST;
+        private decimal _pCredSN;
+        private decimal _vCredICMSSN;
+
         public ModalidadeBaseCalculoST? modBCST { get; set; }
 
-        public decimal? pMVAST { get; set; }
+        public decimal? pMVAST
+        {
+            get { return ValorHelper.Arredondar(this._pMVAST, 4); }
+            set { this._pMVAST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pRedBCST { get; set; }
+        public decimal? pRedBCST
+        {
+            get { return ValorHelper.Arredondar(this._pRedBCST, 4); }
+            set { this._pRedBCST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vBCST { get; set; }
+        public decimal vBCST
+        {
+            get { return ValorHelper.Arredondar(this._vBCST, 2); }
+            set { this._vBCST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMSST { get; set; }
+        public decimal pICMSST
+        {
+            get { return ValorHelper.Arredondar(this._pICMSST, 4); }
+            set { this._pICMSST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMSST { get; set; }
+        public decimal vICMSST
+        {
+            get { return ValorHelper.Arredondar(this._vICMSST, 2); }
+            set { this._vICMSST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCPST { get; set; }
+        public decimal? vBCFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPST, 2); }
+            set { this._vBCFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCPST { get; set; }
+        public decimal? pFCPST
+        {
+            get { return ValorHelper.Arredondar(this._pFCPST, 4); }
+            set { this._pFCPST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCPST { get; set; }
+        public decimal? vFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vFCPST, 2); }
+            set { this._vFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pCredSN { get; set; }
+        public decimal pCredSN
+        {
+            get { return ValorHelper.Arredondar(this._pCredSN, 4); }
+            set { this._pCredSN = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vCredICMSSN { get; set; }
+        public decimal vCredICMSSN
+        {
+            get { return ValorHelper.Arredondar(this._vCredICMSSN, 2); }
+            set { this._vCredICMSSN = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializemodBCST() { return modBCST.HasValue; }
 
@@ -561,23 +1114,64 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMSSN202 : ICMSSimplesNacional
     {
+        private decimal? _pMVAST;
+        private decimal? _pRedBCST;
+        private decimal _vBCST;
+        private decimal _pICMSST;
+        private decimal _vICMSST;
+        private decimal? _vBCFCPST;
+        private decimal? _pFCPST;
+        private decimal? _vFCPST;
+
         public ModalidadeBaseCalculoST? modBCST { get; set; }
 
-        public decimal? pMVAST { get; set; }
+        public decimal? pMVAST
+        {
+            get { return ValorHelper.Arredondar(this._pMVAST, 4); }
+            set { this._pMVAST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pRedBCST { get; set; }
+        public decimal? pRedBCST
+        {
+            get { return ValorHelper.Arredondar(this._pRedBCST, 4); }
+            set { this._pRedBCST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vBCST { get; set; }
+        public decimal vBCST
+        {
+            get { return ValorHelper.Arredondar(this._vBCST, 2); }
+            set { this._vBCST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMSST { get; set; }
+        public decimal pICMSST
+        {
+            get { return ValorHelper.Arredondar(this._pICMSST, 4); }
+            set { this._pICMSST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMSST { get; set; }
+        public decimal vICMSST
+        {
+            get { return ValorHelper.Arredondar(this._vICMSST, 2); }
+            set { this._vICMSST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCPST { get; set; }
+        public decimal? vBCFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPST, 2); }
+            set { this._vBCFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCPST { get; set; }
+        public decimal? pFCPST
+        {
+            get { return ValorHelper.Arredondar(this._pFCPST, 4); }
+            set { this._pFCPST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCPST { get; set; }
+        public decimal? vFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vFCPST, 2); }
+            set { this._vFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializemodBCST() { return modBCST.HasValue; }
 
@@ -597,27 +1191,83 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMSSN500 : ICMSSimplesNacional
     {
-        public decimal? vBCSTRet { get; set; }
+        private decimal? _vBCSTRet;
+        private decimal? _pST;
+        private decimal? _vICMSSubstituto;
+        private decimal? _vICMSSTRet;
+        private decimal? _vBCFCPSTRet;
+        private decimal? _pFCPSTRet;
+        private decimal? _vFCPSTRet;
+        private decimal? _pRedBCEfet;
+        private decimal? _vBCEfet;
+        private decimal? _pICMSEfet;
+        private decimal? _vICMSEfet;
 
-        public decimal? pST { get; set; }
+        public decimal? vBCSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vBCSTRet, 2); }
+            set { this._vBCSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMSSubstituto { get; set; }
+        public decimal? pST
+        {
+            get { return ValorHelper.Arredondar(this._pST, 4); }
+            set { this._pST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vICMSSTRet { get; set; }
+        public decimal? vICMSSubstituto
+        {
+            get { return ValorHelper.Arredondar(this._vICMSSubstituto, 2); }
+            set { this._vICMSSubstituto = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCPSTRet { get; set; }
+        public decimal? vICMSSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vICMSSTRet, 2); }
+            set { this._vICMSSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCPSTRet { get; set; }
+        public decimal? vBCFCPSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPSTRet, 2); }
+            set { this._vBCFCPSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vFCPSTRet { get; set; }
+        public decimal? pFCPSTRet
+        {
+            get { return ValorHelper.Arredondar(this._pFCPSTRet, 4); }
+            set { this._pFCPSTRet = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pRedBCEfet { get; set; }
+        public decimal? vFCPSTRet
+        {
+            get { return ValorHelper.Arredondar(this._vFCPSTRet, 2); }
+            set { this._vFCPSTRet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCEfet { get; set; }
+        public decimal? pRedBCEfet
+        {
+            get { return ValorHelper.Arredondar(this._pRedBCEfet, 4); }
+            set { this._pRedBCEfet = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pICMSEfet { get; set; }
+        public decimal? vBCEfet
+        {
+            get { return ValorHelper.Arredondar(this._vBCEfet, 2); }
+            set { this._vBCEfet = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vICMSEfet { get; set; }
+        public decimal? pICMSEfet
+        {
+            get { return ValorHelper.Arredondar(this._pICMSEfet, 4); }
+            set { this._pICMSEfet = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal? vICMSEfet
+        {
+            get { return ValorHelper.Arredondar(this._vICMSEfet, 2); }
+            set { this._vICMSEfet = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializevBCSTRet() { return vBCSTRet.HasValue; }
 
@@ -647,37 +1297,108 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMSSN900 : ICMSSimplesNacional
     {
+        private decimal? _vBC;
+        private decimal? _pRedBC;
+        private decimal? _pICMS;
+        private decimal? _vICMS;
+        private decimal? _pMVAST;
+        private decimal? _pRedBCST;
+        private decimal? _vBCST;
+        private decimal? _pICMSST;
+        private decimal? _vICMSST;
+        private decimal? _vBCFCPST;
+        private decimal? _pFCPST;
+        private decimal? _vFCPST;
+        private decimal? _pCredSN;
+        private decimal? _vCredICMSSN;
+
         public ModalidadeBaseCalculo? modBC { get; set; }
 
-        public decimal? vBC { get; set; }
+        public decimal? vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pRedBC { get; set; }
+        public decimal? pRedBC
+        {
+            get { return ValorHelper.Arredondar(this._pRedBC, 4); }
+            set { this._pRedBC = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pICMS { get; set; }
+        public decimal? pICMS
+        {
+            get { return ValorHelper.Arredondar(this._pICMS, 4); }
+            set { this._pICMS = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vICMS { get; set; }
+        public decimal? vICMS
+        {
+            get { return ValorHelper.Arredondar(this._vICMS, 2); }
+            set { this._vICMS = ValorHelper.Arredondar(value, 2); }
+        }
 
         public ModalidadeBaseCalculoST? modBCST { get; set; }
 
-        public decimal? pMVAST { get; set; }
+        public decimal? pMVAST
+        {
+            get { return ValorHelper.Arredondar(this._pMVAST, 4); }
+            set { this._pMVAST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? pRedBCST { get; set; }
+        public decimal? pRedBCST
+        {
+            get { return ValorHelper.Arredondar(this._pRedBCST, 4); }
+            set { this._pRedBCST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vBCST { get; set; }
+        public decimal? vBCST
+        {
+            get { return ValorHelper.Arredondar(this._vBCST, 2); }
+            set { this._vBCST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pICMSST { get; set; }
+        public decimal? pICMSST
+        {
+            get { return ValorHelper.Arredondar(this._pICMSST, 4); }
+            set { this._pICMSST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vICMSST { get; set; }
+        public decimal? vICMSST
+        {
+            get { return ValorHelper.Arredondar(this._vICMSST, 2); }
+            set { this._vICMSST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vBCFCPST { get; set; }
+        public decimal? vBCFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPST, 2); }
+            set { this._vBCFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pFCPST { get; set; }
+        public decimal? pFCPST
+        {
+            get { return ValorHelper.Arredondar(this._pFCPST, 4); }
+            set { this._pFCPST = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vFCPST { get; set; }
+        public decimal? vFCPST
+        {
+            get { return ValorHelper.Arredondar(this._vFCPST, 2); }
+            set { this._vFCPST = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? pCredSN { get; set; }
+        public decimal? pCredSN
+        {
+            get { return ValorHelper.Arredondar(this._pCredSN, 4); }
+            set { this._pCredSN = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vCredICMSSN { get; set; }
+        public decimal? vCredICMSSN
+        {
+            get { return ValorHelper.Arredondar(this._vCredICMSSN, 2); }
+            set { this._vCredICMSSN = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializevBC() { return vBC.HasValue; }
 
@@ -717,22 +1438,68 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual
     /// </summary>
     public class ICMSUFDest
     {
-        public decimal vBCUFDest { get; set; }
+        private decimal _vBCUFDest;
+        private decimal _vBCFCPUFDest;
+        private decimal _pFCPUFDest;
+        private decimal _pICMSUFDest;
+        private decimal _pICMSInter;
+        private decimal _pICMSInterPart;
+        private decimal _vFCPUFDest;
+        private decimal _vICMSUFDest;
+        private decimal _vICMSUFRemet;
 
-        public decimal vBCFCPUFDest { get; set; }
+        public decimal vBCUFDest
+        {
+            get { return ValorHelper.Arredondar(this._vBCUFDest, 2); }
+            set { this._vBCUFDest = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pFCPUFDest { get; set; }
+        public decimal vBCFCPUFDest
+        {
+            get { return ValorHelper.Arredondar(this._vBCFCPUFDest, 2); }
+            set { this._vBCFCPUFDest = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal pICMSUFDest { get; set; }
+        public decimal pFCPUFDest
+        {
+            get { return ValorHelper.Arredondar(this._pFCPUFDest, 4); }
+            set { this._pFCPUFDest = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal pICMSInter { get; set; }
+        public decimal pICMSUFDest
+        {
+            get { return ValorHelper.Arredondar(this._pICMSUFDest, 4); }
+            set { this._pICMSUFDest = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal pICMSInterPart { get; set; }
+        public decimal pICMSInter
+        {
+            get { return ValorHelper.Arredondar(this._pICMSInter, 2); }
+            set { this._pICMSInter = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vFCPUFDest { get; set; }
+        public decimal pICMSInterPart
+        {
+            get { return ValorHelper.Arredondar(this._pICMSInterPart, 4); }
+            set { this._pICMSInterPart = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vICMSUFDest { get; set; }
+        public decimal vFCPUFDest
+        {
+            get { return ValorHelper.Arredondar(this._vFCPUFDest, 2); }
+            set { this._vFCPUFDest = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vICMSUFRemet { get; set; }
+        public decimal vICMSUFDest
+        {
+            get { return ValorHelper.Arredondar(this._vICMSUFDest, 2); }
+            set { this._vICMSUFDest = ValorHelper.Arredondar(value, 2); }
+        }
+
+        public decimal vICMSUFRemet
+        {
+            get { return ValorHelper.Arredondar(this._vICMSUFRemet, 2); }
+            set { this._vICMSUFRemet = ValorHelper.Arredondar(value, 2); }
+        }
     }
 }

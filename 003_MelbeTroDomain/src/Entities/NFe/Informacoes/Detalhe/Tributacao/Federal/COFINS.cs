@@ -1,5 +1,6 @@
 using System.Xml.Serialization;
 using MelbeTro.Domain.Enuns;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
 {
@@ -28,11 +29,27 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
     /// </summary>
     public class COFINSAliq : COFINSBasico
     {
-        public decimal vBC { get; set; }
+        private decimal _vBC;
+        private decimal _pCOFINS;
+        private decimal _vCOFINS;
 
-        public decimal pCOFINS { get; set; }
+        public decimal vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vCOFINS { get; set; }
+        public decimal pCOFINS
+        {
+            get { return ValorHelper.Arredondar(this._pCOFINS, 4); }
+            set { this._pCOFINS = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal vCOFINS
+        {
+            get { return ValorHelper.Arredondar(this._vCOFINS, 2); }
+            set { this._vCOFINS = ValorHelper.Arredondar(value, 2); }
+        }
     }
 
     /// <summary>
@@ -40,11 +57,27 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
     /// </summary>
     public class COFINSQtde : COFINSBasico
     {
-        public decimal qBCProd { get; set; }
+        private decimal _qBCProd;
+        private decimal _vAliqProd;
+        private decimal _vCOFINS;
 
-        public decimal vAliqProd { get; set; }
+        public decimal qBCProd
+        {
+            get { return ValorHelper.Arredondar(this._qBCProd, 4); }
+            set { this._qBCProd = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vCOFINS { get; set; }
+        public decimal vAliqProd
+        {
+            get { return ValorHelper.Arredondar(this._vAliqProd, 4); }
+            set { this._vAliqProd = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal vCOFINS
+        {
+            get { return ValorHelper.Arredondar(this._vCOFINS, 2); }
+            set { this._vCOFINS = ValorHelper.Arredondar(value, 2); }
+        }
     }
 
     /// <summary>
@@ -59,15 +92,41 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
     /// </summary>
     public class COFINSOutr : COFINSBasico
     {
-        public decimal? vBC { get; set; }
+        private decimal? _vBC;
+        private decimal? _pCOFINS;
+        private decimal? _qBCProd;
+        private decimal? _vAliqProd;
+        private decimal _vCOFINS;
 
-        public decimal? pCOFINS { get; set; }
+        public decimal? vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? qBCProd { get; set; }
+        public decimal? pCOFINS
+        {
+            get { return ValorHelper.Arredondar(this._pCOFINS, 4); }
+            set { this._pCOFINS = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vAliqProd { get; set; }
+        public decimal? qBCProd
+        {
+            get { return ValorHelper.Arredondar(this._qBCProd, 4); }
+            set { this._qBCProd = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vCOFINS { get; set; }
+        public decimal? vAliqProd
+        {
+            get { return ValorHelper.Arredondar(this._vAliqProd, 4); }
+            set { this._vAliqProd = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal vCOFINS
+        {
+            get { return ValorHelper.Arredondar(this._vCOFINS, 2); }
+            set { this._vCOFINS = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializevBC() { return vBC.HasValue; }
 

@@ -1,5 +1,6 @@
 using System.Xml.Serialization;
 using MelbeTro.Domain.Enuns;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
 {
@@ -35,15 +36,41 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
     /// </summary>
     public class IPITrib : IPIBasico
     {
-        public decimal? vBC { get; set; }
+        private decimal? _vBC;
+        private decimal? _pIPI;
+        private decimal? _qUnid;
+        private decimal? _vUnid;
+        private decimal _vIPI;
 
-        public decimal? pIPI { get; set; }
+        public decimal? vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? qUnid { get; set; }
+        public decimal? pIPI
+        {
+            get { return ValorHelper.Arredondar(this._pIPI, 4); }
+            set { this._pIPI = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vUnid { get; set; }
+        public decimal? qUnid
+        {
+            get { return ValorHelper.Arredondar(this._qUnid, 4); }
+            set { this._qUnid = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vIPI { get; set; }
+        public decimal? vUnid
+        {
+            get { return ValorHelper.Arredondar(this._vUnid, 4); }
+            set { this._vUnid = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal vIPI
+        {
+            get { return ValorHelper.Arredondar(this._vIPI, 2); }
+            set { this._vIPI = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializevBC() { return vBC.HasValue; }
 
@@ -66,6 +93,12 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
     /// </summary>
     public class IPIDevolvido
     {
-        public decimal vIPIDevol { get; set; }
+        private decimal _vIPIDevol;
+
+        public decimal vIPIDevol
+        {
+            get { return ValorHelper.Arredondar(this._vIPIDevol, 2); }
+            set { this._vIPIDevol = ValorHelper.Arredondar(value, 2); }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Xml.Serialization;
 using MelbeTro.Domain.Enuns;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
 {
@@ -28,11 +29,27 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
     /// </summary>
     public class PISAliq : PISBasico
     {
-        public decimal vBC { get; set; }
+        private decimal _vBC;
+        private decimal _pPIS;
+        private decimal _vPIS;
 
-        public decimal pPIS { get; set; }
+        public decimal vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vPIS { get; set; }
+        public decimal pPIS
+        {
+            get { return ValorHelper.Arredondar(this._pPIS, 4); }
+            set { this._pPIS = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal vPIS
+        {
+            get { return ValorHelper.Arredondar(this._vPIS, 2); }
+            set { this._vPIS = ValorHelper.Arredondar(value, 2); }
+        }
     }
 
     /// <summary>
@@ -40,11 +57,27 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
     /// </summary>
     public class PISQtde : PISBasico
     {
-        public decimal qBCProd { get; set; }
+        private decimal _qBCProd;
+        private decimal _vAliqProd;
+        private decimal _vPIS;
 
-        public decimal vAliqProd { get; set; }
+        public decimal qBCProd
+        {
+            get { return ValorHelper.Arredondar(this._qBCProd, 4); }
+            set { this._qBCProd = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vPIS { get; set; }
+        public decimal vAliqProd
+        {
+            get { return ValorHelper.Arredondar(this._vAliqProd, 4); }
+            set { this._vAliqProd = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal vPIS
+        {
+            get { return ValorHelper.Arredondar(this._vPIS, 2); }
+            set { this._vPIS = ValorHelper.Arredondar(value, 2); }
+        }
     }
 
     /// <summary>
@@ -59,15 +92,41 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal
     /// </summary>
     public class PISOutr : PISBasico
     {
-        public decimal? vBC { get; set; }
+        private decimal? _vBC;
+        private decimal? _pPIS;
+        private decimal? _qBCProd;
+        private decimal? _vAliqProd;
+        private decimal _vPIS;
 
-        public decimal? pPIS { get; set; }
+        public decimal? vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? qBCProd { get; set; }
+        public decimal? pPIS
+        {
+            get { return ValorHelper.Arredondar(this._pPIS, 4); }
+            set { this._pPIS = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal? vAliqProd { get; set; }
+        public decimal? qBCProd
+        {
+            get { return ValorHelper.Arredondar(this._qBCProd, 4); }
+            set { this._qBCProd = ValorHelper.Arredondar(value, 4); }
+        }
 
-        public decimal vPIS { get; set; }
+        public decimal? vAliqProd
+        {
+            get { return ValorHelper.Arredondar(this._vAliqProd, 4); }
+            set { this._vAliqProd = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal vPIS
+        {
+            get { return ValorHelper.Arredondar(this._vPIS, 2); }
+            set { this._vPIS = ValorHelper.Arredondar(value, 2); }
+        }
 
         public bool ShouldSerializevBC() { return vBC.HasValue; }
 

@@ -1,5 +1,6 @@
 using System.Xml.Serialization;
 using MelbeTro.Domain.Enuns;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Municipal
 {
@@ -8,25 +9,66 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Municipal
     /// </summary>
     public class ISSQN
     {
-        public decimal vBC { get; set; }
+        private decimal _vBC;
+        private decimal _vAliq;
+        private decimal _vISSQN;
+        private decimal? _vDeducao;
+        private decimal? _vOutro;
+        private decimal? _vDescIncond;
+        private decimal? _vDescCond;
+        private decimal? _vISSRet;
 
-        public decimal vAliq { get; set; }
+        public decimal vBC
+        {
+            get { return ValorHelper.Arredondar(this._vBC, 2); }
+            set { this._vBC = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal vISSQN { get; set; }
+        public decimal vAliq
+        {
+            get { return ValorHelper.Arredondar(this._vAliq, 4); }
+            set { this._vAliq = ValorHelper.Arredondar(value, 4); }
+        }
+
+        public decimal vISSQN
+        {
+            get { return ValorHelper.Arredondar(this._vISSQN, 2); }
+            set { this._vISSQN = ValorHelper.Arredondar(value, 2); }
+        }
 
         public long cMunFG { get; set; }
 
         public string cListServ { get; set; }
 
-        public decimal? vDeducao { get; set; }
+        public decimal? vDeducao
+        {
+            get { return ValorHelper.Arredondar(this._vDeducao, 2); }
+            set { this._vDeducao = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vOutro { get; set; }
+        public decimal? vOutro
+        {
+            get { return ValorHelper.Arredondar(this._vOutro, 2); }
+            set { this._vOutro = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vDescIncond { get; set; }
+        public decimal? vDescIncond
+        {
+            get { return ValorHelper.Arredondar(this._vDescIncond, 2); }
+            set { this._vDescIncond = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vDescCond { get; set; }
+        public decimal? vDescCond
+        {
+            get { return ValorHelper.Arredondar(this._vDescCond, 2); }
+            set { this._vDescCond = ValorHelper.Arredondar(value, 2); }
+        }
 
-        public decimal? vISSRet { get; set; }
+        public decimal? vISSRet
+        {
+            get { return ValorHelper.Arredondar(this._vISSRet, 2); }
+            set { this._vISSRet = ValorHelper.Arredondar(value, 2); }
+        }
 
         [XmlElement("indISS")]
         public IndicadorISS IndicadorIss { get; set; }

@@ -1,3 +1,5 @@
+using MelbeTro.Helpers;
+
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Compartilhado.InformacoesIbsCbs.InformacoesCbs
 {
     /// <summary>
@@ -5,12 +7,23 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Compartilh
     /// </summary>
     public class gCBS
     {
-        public decimal pCBS { get; set; }
+        private decimal _pCBS;
+        private decimal _vCBS;
+
+        public decimal pCBS
+        {
+            get { return ValorHelper.Arredondar(this._pCBS, 4); }
+            set { this._pCBS = ValorHelper.Arredondar(value, 4); }
+        }
 
         public gDif gDif { get; set; }
 
         public gRed gRed { get; set; }
 
-        public decimal vCBS { get; set; }
+        public decimal vCBS
+        {
+            get { return ValorHelper.Arredondar(this._vCBS, 2); }
+            set { this._vCBS = ValorHelper.Arredondar(value, 2); }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using MelbeTro.Helpers;
+
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Compartilhado.InformacoesIbsCbs.InformacoesIbs
 {
     /// <summary>
@@ -5,13 +7,24 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Compartilh
     /// </summary>
     public class gIBSUF
     {
-        public decimal pIBSUF { get; set; }
+        private decimal _pIBSUF;
+        private decimal _vIBSUF;
+
+        public decimal pIBSUF
+        {
+            get { return ValorHelper.Arredondar(this._pIBSUF, 4); }
+            set { this._pIBSUF = ValorHelper.Arredondar(value, 4); }
+        }
 
         public gDif gDif { get; set; }
 
         public gRed gRed { get; set; }
 
-        public decimal vIBSUF { get; set; }
+        public decimal vIBSUF
+        {
+            get { return ValorHelper.Arredondar(this._vIBSUF, 2); }
+            set { this._vIBSUF = ValorHelper.Arredondar(value, 2); }
+        }
     }
 
     /// <summary>
@@ -19,13 +32,24 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Compartilh
     /// </summary>
     public class gIBSMun
     {
-        public decimal pIBSMun { get; set; }
+        private decimal _pIBSMun;
+        private decimal _vIBSMun;
+
+        public decimal pIBSMun
+        {
+            get { return ValorHelper.Arredondar(this._pIBSMun, 4); }
+            set { this._pIBSMun = ValorHelper.Arredondar(value, 4); }
+        }
 
         public gDif gDif { get; set; }
 
         public gRed gRed { get; set; }
 
-        public decimal vIBSMun { get; set; }
+        public decimal vIBSMun
+        {
+            get { return ValorHelper.Arredondar(this._vIBSMun, 2); }
+            set { this._vIBSMun = ValorHelper.Arredondar(value, 2); }
+        }
     }
 
     /// <summary>

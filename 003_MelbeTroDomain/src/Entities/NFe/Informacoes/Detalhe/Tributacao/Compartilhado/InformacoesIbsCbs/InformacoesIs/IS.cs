@@ -1,3 +1,5 @@
+using MelbeTro.Helpers;
+
 namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Compartilhado.InformacoesIbsCbs.InformacoesIs
 {
     /// <summary>
@@ -5,6 +7,12 @@ namespace MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Compartilh
     /// </summary>
     public class IS
     {
-        public decimal vIS { get; set; }
+        private decimal _vIS;
+
+        public decimal vIS
+        {
+            get { return ValorHelper.Arredondar(this._vIS, 2); }
+            set { this._vIS = ValorHelper.Arredondar(value, 2); }
+        }
     }
 }

@@ -1,0 +1,78 @@
+using System;
+using System.Linq;
+using MelbeTro.Application.EfdIcmsIpi;
+using MelbeTro.Data.Context;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace MelbeTro.Tests.Application
+{
+    /// <summary>
+    /// The EFD ICMS/IPI file of a company with one NF-e (a sale) in March 2024, generated from PostgreSQL.
+    /// </summary>
+    [Collection("BancoDados")]
+    public class EfdIcmsIpiArquivoTests
+    {
+        [Fact]
+        public void ArquivoTrazAberturaANotaEOsTotaisDoBloco9()
+        {
+            using (var contexto = new MelbeTroContext())
+            {
+                contexto.Database.ExecuteSqlCommand(@"
+insert into pais (pse_id, pse_nome, pse_sigla, pse_codigoiso, pse_status) values (9001, 'BRASIL', 'BR', 76, true);
+insert into estado (est_id, pse_id, est_descricao, est_sigla, est_status) values (9001, 9001, 'SAO PAULO', 'SP', true);
+insert into cidade (cid_id, est_id, cid_descricao, cid_capitalestado, cid_capitalpais, cid_ibge, cid_numcepinicial, cid_numcepfinal, cid_status)
+  values (9001, 9001, 'SAO PAULO', true, false, 3550308, '01000000', '05999999', true);
+insert into cep (cep_id, cep_cep, cid_id) values (9001, '01310100', 9001);
+insert into logradouro (log_id, log_logradouro) values (9001, 'AVENIDA PAULISTA');
+insert into bairro (bai_id, bai_nome, bai_ativo) values (9001, 'BELA VISTA', true);
+insert into logradourocidade (lcd_id, cep_id, log_id, cid_id, bai_id) values (9001, 9001, 9001, 9001, 9001);
+insert into usuario (usu_id, usu_email, usu_senha, usu_nome, usu_datainclusao, usu_ultimologin, usu_ativo, usu_admin, usu_usuariopdv, usu_suporte, usu_sac)
+  values (9001, 'fiscal@lojasped.com.br', 'x', 'FISCAL', now(), now(), true, false, false, false, false);
+insert into empresa (emp_id, usu_id, emp_nomefantasia, emp_razaosocial, emp_ativa, emp_datainclusao, emp_regimetributario, emp_enquadramentofiscal, emp_usasac)
+  values (9001, 9001, 'LOJA SPED', 'LOJA SPED LTDA', true, now(), 3, 1, false);
+insert into local (loc_id, emp_id, loc_cnpj, loc_cpf, lcd_id, loc_email, loc_substitutotributario, loc_ativo, loc_cpfresponsavel, loc_datainclusao, loc_matriz,
+  loc_incentivofiscalissqn, loc_centrodistribuicao, loc_tipoemissao, ""loc_ModoCoexistencia"", loc_inscricaoestadual, loc_inscricaoestadual_ufestado, loc_tipocontribuinte,
+  loc_numeroestabelecimento, loc_telefone)
+  values (9001, 9001, '11222333000181', '', 9001, 'loja@lojasped.com.br', false, true, '', now(), true, false, false, 1, false, '110042490114', 'SP', 1, '1000', '11 3333 4444');
+insert into pessoa (pes_id, emp_id, pes_nome, pes_fisicajuridica, pes_datainclusao, pes_ativo, pes_cliente, pes_fornecedor, pes_vendedor, pes_transportador, pes_funcionario,
+  pes_motorista, pes_orgaopublico, pes_contato, pes_parceiro)
+  values (9001, 9001, 'CLIENTE SA', 2, now(), true, true, false, false, false, false, false, false, false, false);
+insert into modelodocfiscal (mdf_id, mdf_descricao, mdf_ativa) values ('55', 'NF-e', true) on conflict do nothing;
+insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocumento, ser_numero, ser_ativo) values (9001, '55', 9001, '1', 0, 1, true);
+insert into versaosped (ver_id, ver_tiposped, ver_datainicio, ver_datafim, ver_layout, ver_versao) values (9001, 1, '2024-01-01', '2024-12-31', '018', '3.1.5');
+insert into cstorigemmercadoria (orm_id, orm_descricao) values ('0', 'NACIONAL') on conflict do nothing;
+insert into unidademedida (ump_id, ump_descricao, ump_casasdecimais) values ('UN', 'UNIDADE', 0) on conflict do nothing;
+insert into produto (pro_id, emp_id, orm_id, ump_id, pro_codigo, pro_descricao, pro_produto, pro_servico, pro_materiaprima, pro_usabalanca, pro_ativo, pro_kitcomposicao, pro_usagrade,
+  pro_eaninvalido, pro_fabricacaopropria, pro_naocontrolaestoque)
+  values (9001, 9001, '0', 'UN', 9001, 'CANETA AZUL', true, false, false, false, true, false, false, false, false, false);
+insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, pes_id, ser_id, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_dhsaient,
+  ntf_tipooperacao, ntf_numero, ntf_chavenfe, ntf_identificadordestino, ntf_tipoemissao, ntf_cnpjcpfdest, ntf_nomedest, ntf_logradourodest, ntf_numeroenderecodest,
+  ntf_bairrodest, ntf_codigoibgemundest, ntf_cepdest, ntf_ufdest, ntf_bacenpaisdest, ntf_iedest, ntf_modalidadefrete, ntf_modelo, ntf_finalidade, ntf_tiponota, ntf_docfiscal,
+  ntf_indicadorpresenca, ntf_consumidorfinal)
+  values (9001, false, 9001, 9001, 9001, 1, 2, 1, '2024-03-15 10:00', '2024-03-15 10:00', '2024-03-15 10:00', 1, 123, '35240311222333000181550010000001231000001230',
+  1, 1, '11444777000161', 'CLIENTE SA', 'RUA A', '10', 'CENTRO', 3550308, '01001000', 'SP', 1058, '111111111111', 9, '55', 1, 0, true, 1, 0);
+insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi_cfop, nfi_unidademedida, nfi_qtde, nfi_valorunitario, nfi_compoevalornota)
+  values (9001, 9001, 9001, 1, '96081000', '5102', 'UN', 10, 2.50, true);
+insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_percicms, nig_valoricms, nig_valoricmsdiferimento) values (9001, 0, '00', 25, 18, 4.50, 0);");
+            }
+            var spedFiscal = JObject.Parse(@"{ loc_id: 9001, dataInicial: '2024-03-01', dataFinal: '2024-03-31', finalidadeArquivo: { key: 0 }, perfilContribuinte: { key: 0 },
+                periodoApuracao: { key: 1 }, tir: { tir_codigorecolhimento: '000' }, tcr: { tcr_codigoreceita: '046-2' }, dataVencimento1: '2024-04-09' }");
+
+            var linhas = new EfdIcmsIpiAppService().GerarEfdIcmsIpi(9001, spedFiscal).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+
+            Assert.Equal("|0000|018|0|01032024|31032024|LOJA SPED LTDA|11222333000181||SP|110042490114|3550308|||A|1|", linhas[0]);
+            Assert.Equal("|C100|1|0|9001|55|00|1|123|35240311222333000181550010000001231000001230|15032024|15032024|25,00||0,00|0,00|25,00|9|0,00|0,00|0,00|25,00|4,50|0,00|0,00|0,00|0,00|0,00|0,00|0,00|",
+                Assert.Single(linhas, l => l.StartsWith("|C100|")));
+            Assert.Equal("|C190|000|5102|18,00|25,00|25,00|4,50|0,00|0,00|0,00|0,00||", Assert.Single(linhas, l => l.StartsWith("|C190|")));
+            Assert.Contains("|E116|000|4,50|09042024|046-2|||||032024|", linhas);
+            // Each 9900 counts the lines of its record, and 9999 counts them all.
+            foreach (var registro in linhas.Where(l => l.StartsWith("|9900|")).Select(l => l.Split('|')))
+            {
+                Assert.Equal(int.Parse(registro[3]), linhas.Count(l => l.StartsWith("|" + registro[2] + "|")));
+            }
+            Assert.Equal(linhas.Select(l => l.Split('|')[1]).Distinct().Count(), linhas.Count(l => l.StartsWith("|9900|")));
+            Assert.Equal("|9999|" + linhas.Length + "|", linhas.Last());
+        }
+    }
+}

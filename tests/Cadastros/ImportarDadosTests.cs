@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Security;
+using Ionic.Zip;
+using MelbeTro.Application;
+using MelbeTro.Data.Context;
+using MelbeTro.Tests.Application;
+using Xunit;
+using Entidades = MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Tests.Cadastros
+{
+    /// <summary>A importação de produtos por planilha xlsx, como a tela envia (data URL em base 64).</summary>
+    [Collection("BancoDados")]
+    public class ImportarDadosTests
+    {
+        public ImportarDadosTests()
+        {
+            EmpresaTeste.Criar(9314);
+            CadastrosTeste.Sql(@"
+insert into cstorigemmercadoria (orm_id, orm_descricao) values ('0', 'NACIONAL') on conflict do nothing;
+insert into unidademedida (ump_id, ump_descricao, ump_casasdecimais) values ('UN', 'UNIDADE', 0) on conflict do nothing;
+insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_consideradescontopgto) values (931401, 9314, 'PADRAO', true, true, false) on conflict do nothing;");
+        }
+
+        /// <summary>Uma planilha xlsx mínima: três linhas de cabeçalho e as linhas dadas, com textos em linha.</summary>
+        private static string Planilha(params string[][] linhas)
+        {
+            var celulas = string.Concat(new[] { new[] { "CABECALHO" }, new[] { "" }, new[] { "" } }.Concat(linhas).Select((l, i) => "<row r=\"" + (i + 1) + "\">"
+                + string.Concat(l.Select((v, c) => "<c r=\"" + (char)('A' + c) + (i + 1) + "\" t=\"inlineStr\"><is><t>" + SecurityElement.Escape(v) + "</t></is></c>")) + "</row>"));
+            using (var zip = new ZipFile())
+            using (var saida = new MemoryStream())
+            {
+                zip.AddEntry("[Content_Types].xml", "<?xml version=\"1.0\"?><Types xmlns=\"http://schemas.openxmlformats.org/package/2006/content-types\"><Default Extension=\"rels\" ContentType=\"application/vnd.openxmlformats-package.relationships+xml\"/><Default Extension=\"xml\" ContentType=\"application/xml\"/><Override PartName=\"/xl/workbook.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml\"/><Override PartName=\"/xl/worksheets/sheet1.xml\" ContentType=\"application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml\"/></Types>");
+                zip.AddEntry("_rels/.rels", "<?xml version=\"1.0\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument\" Target=\"xl/workbook.xml\"/></Relationships>");
+                zip.AddEntry("xl/workbook.xml", "<?xml version=\"1.0\"?><workbook xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\" xmlns:r=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships\"><sheets><sheet name=\"Produtos\" sheetId=\"1\" r:id=\"rId1\"/></sheets></workbook>");
+                zip.AddEntry("xl/_rels/workbook.xml.rels", "<?xml version=\"1.0\"?><Relationships xmlns=\"http://schemas.openxmlformats.org/package/2006/relationships\"><Relationship Id=\"rId1\" Type=\"http://schemas.openxmlformats.org/officeDocument/2006/relationships/worksheet\" Target=\"worksheets/sheet1.xml\"/></Relationships>");
+                zip.AddEntry("xl/worksheets/sheet1.xml", "<?xml version=\"1.0\"?><worksheet xmlns=\"http://schemas.openxmlformats.org/spreadsheetml/2006/main\"><sheetData>" + celulas + "</sheetData></worksheet>");
+                zip.Save(saida);
+                return "data:application/vnd.openxmlformats-officedocument.spreadsheetml.sheet;base64," + Convert.ToBase64String(saida.ToArray());
+            }
+        }
+
+        // Colunas da planilha de produtos: 0 código, 1 EAN, 2 etiqueta, 3 referência, 4 descrição, 9 unidade, 10 origem, 11 NCM, 17 preço, 18 custo.
+        private static string[] Linha(string ean, string descricao, string preco)
+        {
+            return new[] { "", ean, "", "", descricao, "", "", "", "", "UNIDADE", "0 - NACIONAL", "09012100", "NAO", "NAO", "NAO", "", "SP", preco, "4.50", "", "", "", "" };
+        }
+
+        [Fact]
+        public void PlanilhaDeProdutosCriaCadastroPrecoEEstoqueInicial()
+        {
+            var resultado = new ImportarDadosEntidadeAppService().Importar(9314, 9314, "Produto", Planilha(Linha("7891000000011", "CAFE TORRADO", "12.90"), Linha("7891000000028", "CHA MATE", "7.50")));
+
+            Assert.False(resultado.possuiErro);
+            using (var contexto = new MelbeTroContext())
+            {
+                var produtos = contexto.Set<Entidades.Produto>().Where(p => p.emp_id == 9314).OrderBy(p => p.pro_codigo).ToList();
+                Assert.Equal(new[] { "CAFE TORRADO", "CHA MATE" }, produtos.Select(p => p.pro_descricao).ToArray());
+                Assert.Equal(new long[] { 1, 2 }, produtos.Select(p => p.pro_codigo).ToArray());
+                var precos = contexto.Set<Entidades.ListaPrecoItem>().Where(i => i.ltp_id == 931401).OrderBy(i => i.lpi_valorvenda).Select(i => i.lpi_valorvenda).ToArray();
+                Assert.Equal(new[] { 7.5m, 12.9m }, precos);
+            }
+        }
+    }
+}

@@ -1,0 +1,100 @@
+using System.Collections.Generic;
+using System.Linq;
+using System;
+using MelbeTro.Application;
+using MelbeTro.Data.Context;
+using MelbeTro.Domain.DTO.API;
+using MelbeTro.Tests.Application;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using Entidades = MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Tests.Cadastros
+{
+    /// <summary>As tabelas de tributação: ICMS por origem e destino ligado ao produto pela UF, e a regra de PIS/COFINS.</summary>
+    [Collection("BancoDados")]
+    public class TributacaoTests
+    {
+        public TributacaoTests()
+        {
+            EmpresaTeste.Criar(9313);
+            EmpresaTeste.Criar(9315);
+            CadastrosTeste.LocalEmSaoPaulo(9315);
+            CadastrosTeste.Produto(9315, 931501, "MESA DE CENTRO");
+            CadastrosTeste.Produto(9313, 931301, "CADEIRA");
+            CadastrosTeste.Sql(@"
+insert into csticms (cst_id, cst_descricao) values ('00', 'TRIBUTADA INTEGRALMENTE'), ('20', 'COM REDUCAO DE BASE') on conflict do nothing;
+insert into cstpiscofins (cpc_id, cpc_descricao) values ('01', 'ALIQUOTA BASICA'), ('50', 'CREDITO') on conflict do nothing;
+update empresa set emp_regimetributario = 3 where emp_id = 9315;
+insert into ncm (ncm_id, emp_id, ncm_codigo, ncm_descricao, ncm_ativo) values (931501, 9315, '94036000', 'MOVEIS DE MADEIRA', true) on conflict do nothing;
+insert into tributacaopiscofins (pis_id, emp_id, cpc_saidacstpis, cpc_saidacstcofins, pis_descricao, pis_saidapercpis, pis_saidaperccofins, pis_ativo)
+  values (931501, 9315, '01', '01', 'GERAL', 1.65, 7.6, true) on conflict do nothing;
+update produto set pis_id = 931501, ncm_id = 931501 where pro_id = 931501;
+insert into tributacaoicms (icm_id, emp_id, icm_descricao, icm_ativo) values (931501, 9315, 'MOVEIS', true) on conflict do nothing;
+insert into icmsorigemdestino (iod_id, icm_id, cst_id, iod_uforigem, iod_ufdestino, iod_percicms, iod_percicmsreducaobc, iod_percdiferimentoicms)
+  values (931501, 931501, '20', 'SP', 'SP', 18, 10, 0) on conflict do nothing;
+insert into tipooperacao (tip_id, tip_descricao, tip_ativo, tip_finalidadenfe, tip_entradasaida) values (1, 'VENDA', true, 1, 1) on conflict do nothing;
+insert into operacaofiscal (ope_id, loc_id, tip_id, ctg_id, ope_descricao, ope_ativo, ope_calculaicms, ope_calculaissqn, ope_calculapiscofins, ope_calculaipi, ope_calculaicmsst, ope_indicadorpresenca,
+  ope_alteracontagerencial, ope_calculacomissao, ope_tipoprecoutilizar, ope_calcularetencao, ope_notaimportacao, ope_notaprodutorrural, ope_codigo)
+  values (931501, 9315, 1, 0, 'VENDA', true, true, false, true, false, false, 1, false, false, 0, false, false, false, 1) on conflict do nothing;
+insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, ope_id, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao, ntf_numero, ntf_identificadordestino,
+  ntf_tipoemissao, ntf_codigoibgemundest, ntf_cepdest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_tiponota, ntf_docfiscal, ntf_indicadorpresenca, ntf_consumidorfinal, ntf_ufdest, ntf_modelo)
+  values (931501, false, 9315, 931501, 1, 2, 0, {0}, {0}, 1, 1, 1, 1, 3550308, '01310100', 1058, 9, 0, true, 1, 1, 'SP', '55') on conflict do nothing;", DateTime.Now);
+        }
+
+        [Fact]
+        public void IcmsPorOrigemEDestinoValeParaOProdutoDaUf()
+        {
+            var tributacao = new TributacaoIcmsAppService().Incluir(9313, new TributacaoIcms
+            {
+                icm_descricao = "MOVEIS", icm_ativo = true, listaOrigemDestino = new List<IcmsOrigemDestino>
+                {
+                    new IcmsOrigemDestino { cst_id = "00", iod_uforigem = "SP", iod_ufdestino = "SP", iod_percicms = 18m },
+                    new IcmsOrigemDestino { cst_id = "20", iod_uforigem = "SP", iod_ufdestino = "RJ", iod_percicms = 12m, iod_percicmsreducaobc = 10m },
+                }
+            });
+            new IcmsUfProdutoAppService().IncluirAlterar(931301, "SP", tributacao.icm_id);
+
+            var paraRj = new TributacaoIcmsAppService().ListarTributacaoIcmsOrigemDestinoProduto(931301, "SP", "RJ").Single(t => t.icm_id == tributacao.icm_id);
+            Assert.Equal(new object[] { "20", 12m, 10m, tributacao.icm_id }, new object[] { paraRj.cst_id, paraRj.iod_percicms, paraRj.iod_percicmsreducaobc, paraRj.classeProduto });
+            Assert.Equal("MOVEIS", new TributacaoIcmsAppService().BuscarTributacaoPorCodigoDoProduto(9313, 931301).icm_descricao);
+        }
+
+        [Fact]
+        public void ItemDaNotaCalculaIcmsComReducaoEPisCofins()
+        {
+            using (var contexto = new MelbeTroContext())
+            {
+                var nota = contexto.Set<Entidades.NotaFiscal>().Single(n => n.ntf_id == 931501);
+                // 2 x 50,00 com 10,00 de frete na nota.
+                var item = new NotaFiscalItemAppService(contexto).Incluir(9315, nota, new NotaFiscal
+                {
+                    valorFrete = 10m, notaFiscalItem = new List<NotaFiscalItem>
+                    {
+                        new NotaFiscalItem { pro_id = 931501, icm_id = 931501, nfi_numeroitem = 1, nfi_qtde = 2, nfi_valorunitario = 50m, nfi_ncm = new MelbeTro.Domain.ValueObjects.NCM("94036000"), nfi_cfop = new MelbeTro.Domain.ValueObjects.CFOP("5102") }
+                    }
+                }).Single();
+
+                // ICMS: (100 + 10) com 10% de redução = 99,00 de base, a 18% = 17,82. PIS 1,65% e COFINS 7,6% sobre 110,00, sem arredondar.
+                var icms = contexto.Set<Entidades.NfItemIcms>().Single(i => i.nfi_id == item.nfi_id);
+                Assert.Equal(new object[] { "20", 99m, 17.82m }, new object[] { icms.nig_cst, icms.nig_valorbc, icms.nig_valoricms });
+                Assert.Equal(1.815m, contexto.Set<Entidades.NfItemPis>().Single(i => i.nfi_id == item.nfi_id).nps_valorpis);
+                Assert.Equal(8.36m, contexto.Set<Entidades.NfItemCofins>().Single(i => i.nfi_id == item.nfi_id).nco_valorcofins);
+            }
+        }
+
+        [Fact]
+        public void RegraGeralDePisCofinsGuardaOsCstsDeSaidaEEntrada()
+        {
+            var regra = new TributacaoPisCofinsAppService().Incluir(9313, JObject.Parse(@"{ pis_descricao: 'GERAL', nat_id: null, pis_ativo: true,
+                cpc_saidacstpis: { cpc_id: '01' }, cpc_saidacstcofins: { cpc_id: '01' }, pis_saidapercpis: 1.65, pis_saidaperccofins: 7.6,
+                cpc_entradacstpispj: { cpc_id: '50' }, cpc_entradacstcofinspj: { cpc_id: '50' } }"));
+
+            using (var contexto = new MelbeTroContext())
+            {
+                var gravada = contexto.Set<Entidades.TributacaoPisCofins>().Single(p => p.pis_id == regra.pis_id);
+                Assert.Equal(new object[] { null, "01", "50", "", 7.6m }, new object[] { gravada.nat_id, gravada.cpc_saidacstcofins, gravada.cpc_entradacstcofinspj, gravada.cpc_entradacstpispf, gravada.pis_saidaperccofins });
+            }
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MelbeTro.Application;
+using MelbeTro.Data.Context;
+using MelbeTro.Domain.DTO.API;
+using MelbeTro.Tests.Application;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using Entidades = MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Tests.Financeiro
+{
+    /// <summary>Cartões: o recebimento dividido nas parcelas da condição (RecebimentoCartaoAppService) e a conciliação que leva o valor à conta (ConciliacaoCartaoAppService).</summary>
+    [Collection("BancoDados")]
+    public class CartaoTests
+    {
+        public CartaoTests()
+        {
+            EmpresaTeste.Criar(9608);
+            EmpresaTeste.Pessoa(9608, 960801, "CLIENTE CARTAO");
+            using (var contexto = new MelbeTroContext())
+                contexto.Database.ExecuteSqlCommand(@"
+insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9608, 9608, 9608, 1, 'CARTOES', true, {0}, '') on conflict do nothing;
+insert into bandeiracartao (bnd_id, bnd_nome, bnd_tbandnfe, bnd_ativo) values (9608, 'VISA', '01', true) on conflict do nothing;
+insert into bandeiracartaoempresa (bce_id, loc_id, bnd_id, ctc_id, bce_cnpjcredenciadora, bce_nrodiasrecebimentodebito, bce_taxapadraodebito, bce_nrodiasrecebimentocredito, bce_taxapadraocredito, bce_ativo)
+  values (9608, 9608, 9608, 9608, '01027058000191', 1, 1.5, 30, 3.5, true) on conflict do nothing;
+insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
+  values (9608, 9608, 'CARTAO CREDITO', true, false, 3, false, false, 1, false, false, 3) on conflict do nothing;
+insert into condicaopagamento (cpg_id, emp_id, cpg_descricao, cpg_ativo, cpg_codigo) values (9608, 9608, '3X', true, 1) on conflict do nothing;
+insert into parcelamento (pcl_id, cpg_id, pcl_numeroparcela, pcl_numerodias, pcl_percparcela) values (960801, 9608, 1, 30, 33.33), (960802, 9608, 2, 60, 33.33), (960803, 9608, 3, 90, 33.34) on conflict do nothing;
+insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values (960801, 9608, 960801, 1, 1, {0}, false) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (960801, 960801, 1, 100, {0}, 0, false) on conflict do nothing;
+insert into categoriacontagerencial (ctc_id, emp_id, ctc_descricao, ctc_receitadespesa, ctc_ativa) values (9608, 9608, 'CARTOES', 2, true) on conflict do nothing;
+insert into contagerencial (ctg_id, emp_id, ctc_id, ctg_descricao, ctg_ativo) values (960801, 9608, 9608, 'RECEBIMENTO CARTOES', true), (960802, 9608, 9608, 'TAXAS CARTOES', true) on conflict do nothing;
+insert into recebimentocartao (rcc_id, loc_id, bce_id, rcc_parcelarecebimento, fpg_id, rcc_valor, rcc_previsaorecebimento, rcc_datalancamento, rcc_conciliado)
+  values (960890, 9608, 9608, 1, 9608, 200, {0}, {0}, false) on conflict do nothing;", DateTime.Today);
+        }
+
+        [Fact]
+        public void PagamentoEmTresVezesGeraTresRecebimentosQueSomamOValor()
+        {
+            var pagamento = new FormasPgto { fpg_id = 9608, cpg_id = 9608, bce_id = 9608, valorFormaPgto = 100m, rcc_nsu = "123456" };
+
+            new RecebimentoCartaoAppService().RecebimentoParcelasCartao(9608, pagamento, new List<ParcelasQuitadas> { new ParcelasQuitadas { prc_id = 960801, valorPagoRecebido = 100m } });
+
+            using (var contexto = new MelbeTroContext())
+            {
+                var recebimentos = contexto.Set<Entidades.RecebimentoCartao>().Where(r => r.loc_id == 9608 && r.rcc_nsu == "123456").OrderBy(r => r.rcc_parcelarecebimento).ToList();
+                Assert.Equal(new[] { 33.33m, 33.33m, 33.34m }, recebimentos.Select(r => r.rcc_valor));
+                // Crédito: 30, 60 e 90 dias.
+                Assert.Equal(new[] { 30, 60, 90 }, recebimentos.Select(r => (r.rcc_previsaorecebimento.Date - DateTime.Today).Days));
+                var ids = recebimentos.Select(r => r.rcc_id).ToList();
+                Assert.Equal(100m, contexto.Set<Entidades.RecebimentoCartaoParcela>().Where(p => ids.Contains(p.rcc_id) && p.prc_id == 960801).Sum(p => p.rcp_valor));
+            }
+        }
+    
+        [Fact]
+        public void ConciliacaoMarcaORecebimentoEntraOBrutoESaemAsTaxas()
+        {
+            var conciliacao = JObject.FromObject(new
+            {
+                observacao = "LOTE 1", ctg_id = 960801L, ctg_id_taxas = 960802L,
+                listaMovimentacao = new[]
+                {
+                    new
+                    {
+                        bce_id = 9608L, ctc_id = 9608L, hcc_totalbrutodebito = 0m, hcc_taxadebito = 0m, hcc_totalliquidodebito = 0m,
+                        hcc_totalbrutocredito = 200m, hcc_taxacredito = 7m, hcc_totalliquidocredito = 193m,
+                        conciliacaoCartaoDetalhamento = new[] { new { marcado = true, rcc_id = 960890L } }
+                    }
+                }
+            });
+
+            Assert.True(new ConciliacaoCartaoAppService().EfetuarConciliacao(conciliacao, 9608, 9608));
+
+            using (var contexto = new MelbeTroContext())
+            {
+                Assert.True(contexto.Set<Entidades.RecebimentoCartao>().Single(r => r.rcc_id == 960890).rcc_conciliado);
+                var movimentos = contexto.Set<Entidades.MovimentoContaCorrente>().Where(m => m.ctc_id == 9608).OrderBy(m => m.mcc_id).ToList();
+                Assert.Equal(new[] { 200m, 7m }, movimentos.Select(m => m.mcc_valor));
+                Assert.Equal(new[] { 2, 1 }, movimentos.Select(m => m.mcc_entradasaida));
+            }
+        }
+    }
+}

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MelbeTro.Application;
+using MelbeTro.Data.Context;
+using MelbeTro.Domain.Enuns;
+using MelbeTro.Tests.Application;
+using Xunit;
+using API = MelbeTro.Domain.DTO.API;
+using Entidades = MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Tests.Financeiro
+{
+    /// <summary>Cheque recebido: entra na conta corrente e leva um histórico de ocorrências (ChequeAppService).</summary>
+    [Collection("BancoDados")]
+    public class ChequeTests
+    {
+        public ChequeTests()
+        {
+            EmpresaTeste.Criar(9605);
+            EmpresaTeste.Criar(9615);
+            EmpresaTeste.Pessoa(9605, 960501, "MARIA CHEQUE");
+            using (var contexto = new MelbeTroContext())
+                contexto.Database.ExecuteSqlCommand(@"
+insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto) values ('001', '9', 'BANCO DO BRASIL', true) on conflict do nothing;
+insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values
+  (9605, 9605, 9605, 1, 'CAIXA', true, {0}, ''), (9615, 9615, 9615, 1, 'OUTRA EMPRESA', true, {0}, '') on conflict do nothing;", DateTime.Today);
+        }
+
+        private static API.Cheque Cheque(string numero)
+        {
+            return new API.Cheque { ban_id = "001", pes_id = 960501, chq_agencia = "1234", chq_numero = numero, chq_contacorrente = "55555", chq_codigocompensacao = "018", chq_c1 = "1", chq_c2 = "2", chq_c3 = "3", chq_dataemissao = DateTime.Today.ToString("yyyy-MM-dd"), chq_valor = 320m };
+        }
+
+        [Fact]
+        public void ChequeRecebidoEntraNaContaEDevolvidoFicaNoHistorico()
+        {
+            var servico = new ChequeAppService();
+            Assert.True(servico.IncluirCheques(new List<API.Cheque> { Cheque("000101") }, 9605, 9605));
+
+            long cheque;
+            using (var contexto = new MelbeTroContext())
+            {
+                var gravado = contexto.Set<Entidades.Cheque>().Single(c => c.chq_numero == "000101");
+                var movimento = contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.mcc_id == gravado.mcc_id);
+                Assert.Equal(320m, movimento.mcc_valor);
+                Assert.Equal((int)TipoMovimentacaoFinanceira.Entrada, movimento.mcc_entradasaida);
+                Assert.Equal(9605, movimento.ctc_id);
+                cheque = gravado.chq_id;
+            }
+
+            Assert.True(servico.ModificarStatusCheque(cheque, StatusCheque.Devolvido));
+            using (var contexto = new MelbeTroContext())
+            {
+                Assert.Equal((int)StatusCheque.Devolvido, contexto.Set<Entidades.Cheque>().Single(c => c.chq_id == cheque).chq_status);
+                Assert.Equal(2, contexto.Set<Entidades.OcorrenciaCheque>().Count(o => o.chq_id == cheque));
+            }
+        }
+
+        [Fact]
+        public void ContaDeOutraEmpresaRecusaOCheque()
+        {
+            var erro = Assert.ThrowsAny<Exception>(() => new ChequeAppService().IncluirCheques(new List<API.Cheque> { Cheque("000102") }, 9605, 9615));
+
+            Assert.Equal("A conta corrente informada não pertence a sua empresa.", erro.Message);
+        }
+    }
+}

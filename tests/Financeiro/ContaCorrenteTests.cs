@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+using MelbeTro.Application;
+using MelbeTro.Data.Context;
+using MelbeTro.Tests.Application;
+using Xunit;
+
+namespace MelbeTro.Tests.Financeiro
+{
+    /// <summary>Saldo de uma conta corrente: o último fechamento mais as entradas menos as saídas depois dele (ContaCorrente/RetornaSaldoPdv).</summary>
+    [Collection("BancoDados")]
+    public class ContaCorrenteTests
+    {
+        public ContaCorrenteTests()
+        {
+            EmpresaTeste.Criar(9602);
+            using (var contexto = new MelbeTroContext())
+                contexto.Database.ExecuteSqlCommand(@"
+insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9602, 9602, 9602, 1, 'CAIXA PDV', true, {0}, '') on conflict do nothing;
+insert into saldoscontacorrente (scc_id, ctc_id, scc_datahora, scc_saldo) values (9602, 9602, {0}, 100) on conflict do nothing;
+insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa) values
+  (960201, 9602, 9602, {1}, 50, 2, false, false, false), (960202, 9602, 9602, {1}, 20, 1, false, false, false),
+  (960203, 9602, 9602, {1}, 999, 2, false, false, true) on conflict do nothing;", DateTime.Today.AddDays(-1), DateTime.Now);
+        }
+
+        [Fact]
+        public void SaldoEhOFechamentoMaisEntradasMenosSaidas()
+        {
+            var conta = new ContaCorrenteAppService().RetornaSaldoPdv(9602, 9602, 9602).Single();
+
+            // 100 + 50 (entrada) - 20 (saída); o movimento que não movimenta caixa fica de fora.
+            Assert.Equal(130m, conta.saldo);
+        }
+    }
+}

@@ -1,0 +1,61 @@
+using System;
+using System.Linq;
+using MelbeTro.Application;
+using MelbeTro.Data.Context;
+using MelbeTro.Domain.Enuns;
+using MelbeTro.Tests.Application;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using Entidades = MelbeTro.Domain.Entities;
+
+namespace MelbeTro.Tests.Financeiro
+{
+    /// <summary>Conta a pagar lançada em parcelas (ContasPagarReceber/IncluirParcelas).</summary>
+    [Collection("BancoDados")]
+    public class ContasPagarReceberTests
+    {
+        public ContasPagarReceberTests()
+        {
+            EmpresaTeste.Criar(9607);
+            EmpresaTeste.Pessoa(9607, 960701, "FORNECEDOR LTDA");
+            using (var contexto = new MelbeTroContext())
+                contexto.Database.ExecuteSqlCommand(@"
+insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9607, 9607, 9607, 1, 'CAIXA', true, {0}, '') on conflict do nothing;
+insert into categoriacontagerencial (ctc_id, emp_id, ctc_descricao, ctc_receitadespesa, ctc_ativa) values (9607, 9607, 'DESPESAS', 1, true) on conflict do nothing;
+insert into contagerencial (ctg_id, emp_id, ctc_id, ctg_descricao, ctg_ativo) values (9607, 9607, 9607, 'FORNECEDORES', true) on conflict do nothing;
+insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
+  values (9607, 9607, 'DINHEIRO', true, false, 1, false, false, 0, false, false, 1) on conflict do nothing;", DateTime.Today);
+        }
+
+        [Fact]
+        public void PrimeiraParcelaVencendoHojeSaiDaContaEAsOutrasFicamAbertas()
+        {
+            var conta = JObject.FromObject(new
+            {
+                pessoa = new { pes_id = 960701 }, contaGerencial = new { ctg_id = 9607 }, contaCorrente = new { ctc_id = 9607 }, ntf_id = (long?)null, nfp_id = (long?)null,
+                cpr_numerodocumento = "NF123", cpr_numeroparcelas = (int?)null, cpr_pagarreceber = (int)PagarReceber.Pagar, cpr_observacao = "", prc_periodicidade = (int?)null,
+                cpr_intervalodias = 30, cpr_dataprimeiropagamento = DateTime.Today, cpr_descricao = "COMPRA", cpr_datainclusao = DateTime.Now, pessoaAutorizadaId = (long?)null,
+                parcelas = new[]
+                {
+                    new { prc_numeroparcela = 1, prc_valor = 50m, prc_datavencimento = DateTime.Today, fpg_id = (long?)9607 },
+                    new { prc_numeroparcela = 2, prc_valor = 50m, prc_datavencimento = DateTime.Today.AddDays(30), fpg_id = (long?)null }
+                }
+            });
+
+            var cpr = new ContasPagarReceberAppService().IncluirParcelas(9607, conta);
+
+            using (var contexto = new MelbeTroContext())
+            {
+                var parcelas = contexto.Set<Entidades.Parcela>().Where(p => p.cpr_id == cpr.cpr_id).OrderBy(p => p.prc_numeroparcela).ToList();
+                Assert.Equal(new[] { (int)StatusParcela.Liquidada, (int)StatusParcela.ParcelaAberta }, parcelas.Select(p => p.prc_status));
+                // Sem nota, o código de barras é o local, a conta e o número da parcela.
+                Assert.Equal("00009607" + cpr.cpr_id.ToString().PadLeft(14, '0') + "002", parcelas[1].prc_codigobarras);
+                var primeira = parcelas[0].prc_id;
+                var movimento = contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.prc_id == primeira);
+                Assert.Equal(50m, movimento.mcc_valor);
+                Assert.Equal((int)TipoMovimentacaoFinanceira.Saida, movimento.mcc_entradasaida);
+            }
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+using MelbeTro.Application;
+using MelbeTro.Data.Context;
+using MelbeTro.Tests.Application;
+using Xunit;
+
+namespace MelbeTro.Tests.Financeiro
+{
+    /// <summary>Fluxo de caixa diário sintético por local: provisões a receber e a pagar, realizado e saldo das contas.</summary>
+    [Collection("BancoDados")]
+    public class FluxoCaixaTests
+    {
+        public FluxoCaixaTests()
+        {
+            EmpresaTeste.Criar(9603);
+            EmpresaTeste.Pessoa(9603, 960301, "JOAO FORNECEDOR");
+            using (var contexto = new MelbeTroContext())
+                contexto.Database.ExecuteSqlCommand(@"
+insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9603, 9603, 9603, 1, 'CAIXA', true, {0}, '') on conflict do nothing;
+insert into saldoscontacorrente (scc_id, ctc_id, scc_datahora, scc_saldo) values (9603, 9603, {0}, 100) on conflict do nothing;
+insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa) values
+  (960301, 9603, 9603, {1}, 50, 2, false, false, false), (960302, 9603, 9603, {1}, 20, 1, false, false, false),
+  (960303, 9603, 9603, {1}, 500, 2, false, true, false) on conflict do nothing;
+insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values
+  (960301, 9603, 960301, 1, 1, {1}, false), (960302, 9603, 960301, 1, 0, {1}, false) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values
+  (960301, 960301, 1, 80, {2}, 0, false), (960302, 960302, 1, 30, {2}, 0, false) on conflict do nothing;",
+                    DateTime.Today.AddDays(-1), DateTime.Now, DateTime.Today.AddDays(5));
+        }
+
+        [Fact]
+        public void DiarioSinteticoSomaProvisoesRealizadoESaldo()
+        {
+            var fluxo = new FluxoCaixaAppService().ListarDiarioLocal(9603, 9603, 1, DateTime.Today, DateTime.Today.AddDays(30), 2, 1).ToList();
+
+            var local = fluxo.Single(f => f.CodigoLocal == 9603);
+            Assert.Equal(80m, local.Valor_ProvisaoReceber);
+            Assert.Equal(30m, local.Valor_ProvisaoPagar);
+            // O movimento estornado não conta.
+            Assert.Equal(50m, local.Valor_RealizadoEntrada);
+            Assert.Equal(20m, local.Valor_RealizadoSaida);
+            var saldo = fluxo[0].listaFluxoSaldos.Single(s => s.ContaCorrente == 9603);
+            Assert.Equal(100m, saldo.SaldoInicial);
+            Assert.Equal(130m, saldo.Saldo);
+        }
+    }
+}

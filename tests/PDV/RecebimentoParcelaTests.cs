@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using System.Web.Script.Serialization;
+using MelbeTro.Data.Local;
+using MelbeTro.Data.Local.Entidades;
+using MelbeTro.Data.Local.Repositorios;
+using MelbeTro.PDV.Desktop;
+using MelbeTro.PDV.Desktop.AppServices;
+using MelbeTro.PDV.Desktop.DTO;
+using MelbeTro.Tests.DataLocal;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace MelbeTro.Tests.PDV
+{
+    /// <summary>
+    /// Recebimento de parcelas no caixa: cada pagamento ganha o seu recibo numerado pelo PDV, e o cartão pelo TEF
+    /// recusado não vira pagamento.
+    /// </summary>
+    [Collection("BancoDadosLocal")]
+    public class RecebimentoParcelaTests : BancoDadosLocalTemporario
+    {
+        public RecebimentoParcelaTests()
+        {
+            var bd = new BancoDados();
+            new RepositorioBase<Pdv>(bd).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, ctc_id = 9, pdv_nroultimorecibo = 41 });
+            new RepositorioBase<ParametrosEmpresa>(bd).Incluir(new ParametrosEmpresa { emp_id = 1 });
+            new RepositorioBase<FormaPagamento>(bd).Incluir(new FormaPagamento { fpg_id = 1, fpg_descricao = "DINHEIRO", fpg_ativo = true, fpg_tipopagamento = 1 });
+            Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
+        }
+
+        public override void Dispose()
+        {
+            Program.DadosLogin = null;
+            base.Dispose();
+        }
+
+        private static Dictionary<string, object> Pagamento(int idCliente, Parcela parcela, decimal valorQuitado, decimal valorPago)
+        {
+            return new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(
+                "{ formaPagamento: { fpg_id: 1 }, condicaoPagamento: null, cliente: { Id: " + idCliente + " }, imprimirComprovantes: false, valorPago: " + valorPago + "," +
+                " parcelas: [ { parcelaId: " + parcela.Id + ", prc_id: " + parcela.prc_id + ", prc_valor: 100, valorOriginal: 100, valorQuitado: " + valorQuitado + ", valorPago: " + valorPago + "," +
+                " prc_numeroparcela: 1, prc_datavencimento: '" + DateTime.Today.ToString("yyyy-MM-dd") + "', cpr_numerodocumento: 'V-1' } ] }");
+        }
+
+        [Fact]
+        public void CadaRecebimentoGeraUmReciboNumeradoPeloPdv()
+        {
+            new ControleCaixaAppService().AbrirCaixa(0m);
+            var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88 });
+            var parcela = new RepositorioBase<Parcela>(new BancoDados()).Incluir(new Parcela { prc_id = 55, prc_valor = 100m, prc_numeroparcela = 1, prc_datavencimento = DateTime.Today });
+            var parcelaAppService = new ParcelaAppService();
+
+            Assert.True(parcelaAppService.ConfirmarRecebimentoParcela(Pagamento(cliente.Id.Value, parcela, 0m, 60m)));
+            Assert.True(parcelaAppService.ConfirmarRecebimentoParcela(Pagamento(cliente.Id.Value, parcela, 60m, 40m)));
+
+            var recibos = new RepositorioBase<Recibo>(new BancoDados()).ListarTodos().OrderBy(r => r.Id).ToList();
+            Assert.Equal(new[] { "42", "43" }, recibos.Select(r => r.rec_numero));
+            Assert.Equal(43, new RepositorioBase<Pdv>(new BancoDados()).ListarTodos().Single().pdv_nroultimorecibo);
+            var movimentos = new RepositorioBase<MovimentoCaixa>(new BancoDados()).Consultar(m => m.prc_id == 55).OrderBy(m => m.Id).ToList();
+            Assert.Equal(recibos.Select(r => r.Id), movimentos.Select(m => m.ReciboId));
+            Assert.Equal(2, new RepositorioBase<Parcela>(new BancoDados()).BuscarPorId(parcela.Id).prc_status);
+
+            // O recibo vai ao ERP com o recebimento (fila de envio).
+            var envio = new RepositorioBase<SincronizacaoDadosPendentes>(new BancoDados()).ListarTodos().OrderBy(s => s.Id).Last();
+            Assert.Equal("ContasPagarReceber/RecebimentoParcelasPDVNew", envio.url);
+            var conteudo = JObject.Parse(envio.conteudo);
+            Assert.Equal("43", (string)conteudo["recibo"]["rec_numero"]);
+            Assert.Equal(88, (long)conteudo["pes_id"]);
+        }
+
+        [Fact]
+        public void CartaoRecusadoPeloTefNaoPagaAParcela()
+        {
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            try
+            {
+                var pagamento = new ParcelaAppService().RecebimentoParcelaTef("50.00");
+
+                Assert.Null(pagamento.card);
+                Assert.Equal(0m, pagamento.vPag);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
+            }
+        }
+    }
+}

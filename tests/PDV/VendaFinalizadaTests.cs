@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using MelbeTro.Data.Local;
+using MelbeTro.Data.Local.Entidades;
+using MelbeTro.Data.Local.Repositorios;
+using MelbeTro.PDV.Desktop;
+using MelbeTro.PDV.Desktop.AppServices;
+using MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais;
+using MelbeTro.PDV.Desktop.DTO;
+using MelbeTro.Tests.DataLocal;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace MelbeTro.Tests.PDV
+{
+    /// <summary>
+    /// Uma venda finalizada no PDV (DAV-LS, sem documento fiscal): a nota, as suas formas de pagamento, o dinheiro no caixa, as
+    /// parcelas do crediário e o recebimento do cartão ficam no banco local; o cancelamento aceito pelo ERP desfaz caixa e parcelas.
+    /// </summary>
+    [Collection("BancoDadosLocal")]
+    public class VendaFinalizadaTests : BancoDadosLocalTemporario
+    {
+        public VendaFinalizadaTests()
+        {
+            var bd = new BancoDados();
+            new RepositorioBase<Pdv>(bd).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, ser_id = 6 });
+            new RepositorioBase<SerieFiscal>(bd).Incluir(new SerieFiscal { ser_id = 6, loc_id = 2, mdf_id = "65", ser_numero = 1 });
+            new RepositorioBase<LocaisEmpresa>(bd).Incluir(new LocaisEmpresa { loc_id = 2, loc_uf = "SP", loc_cnpj = "11222333000181" });
+            new RepositorioBase<Empresa>(bd).Incluir(new Empresa { emp_id = 1, emp_regimetributario = 1, emp_razaosocial = "LOJA" });
+            new RepositorioBase<LocalConfigNFe>(bd).Incluir(new LocalConfigNFe { lcn_id = 1, loc_id = 2, lcn_ambienteemissao = 2, lcn_validadecertificado = DateTime.Now.AddYears(1) });
+            new RepositorioBase<Produto>(bd).Incluir(new Produto { pro_id = 10, pro_codigo = 10, pro_descricao = "CAMISETA", pro_ncm = "61091000", ump_id = "UN", pro_ativo = true, orm_id = "0" });
+            new RepositorioBase<IcmsUfProduto>(bd).Incluir(new IcmsUfProduto { iup_id = 1, iup_uf = "SP", pro_id = 10, icm_id = 3 });
+            new RepositorioBase<IcmsOrigemDestino>(bd).Incluir(new IcmsOrigemDestino { iod_id = 1, icm_id = 3, cso_id = "102", iod_uforigem = "SP", iod_ufdestino = "SP" });
+            new RepositorioBase<FormaPagamento>(bd).Incluir(new FormaPagamento { fpg_id = 1, fpg_descricao = "DINHEIRO", fpg_ativo = true, fpg_tipopagamento = 1 });
+            Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
+            Program.CodigoLocal = 2;
+            Program.CodigoEmpresa = 1;
+        }
+
+        public override void Dispose()
+        {
+            Program.DadosLogin = null;
+            Program.CodigoLocal = 0;
+            Program.CodigoEmpresa = 0;
+            base.Dispose();
+        }
+
+        private static DocumentoFiscalNfce VendaDeUmaCamiseta()
+        {
+            var venda = new DocumentoFiscalNfce();
+            venda.AdicionaItem(new Dictionary<string, object>
+            {
+                { "nItem", 1 }, { "pro_id", 10L }, { "ean", "" }, { "quantidade", 1m }, { "valorUnitario", 50m }, { "vlrDesconto", 0m }, { "vlrFrete", 0m }, { "vlrOutro", 0m }
+            });
+            return venda;
+        }
+
+        [Fact]
+        public void VendaNoCrediarioEEmDinheiroGravadaECancelada()
+        {
+            new ControleCaixaAppService().AbrirCaixa(100m);
+            var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88, cli_id = 77 });
+            new RepositorioBase<FormaPagamento>(new BancoDados()).Incluir(new FormaPagamento { fpg_id = 5, fpg_descricao = "CREDIARIO", fpg_ativo = true, fpg_tipopagamento = 5 });
+            var venda = VendaDeUmaCamiseta();
+            var crediario = "{\"valorPago\":20,\"formaPagamento\":{\"fpg_id\":5,\"fpg_descricao\":\"CREDIARIO\",\"fpg_tipopagamento\":5,\"fpg_tipointegracao\":null}," +
+                "\"parcelas\":[{\"prc_numeroparcela\":1,\"prc_valor\":20,\"prc_datavencimento\":\"" + DateTime.Today.AddDays(30).ToString("yyyy-MM-dd") + "\"}]}";
+            var dinheiro = "{\"valorPago\":40,\"formaPagamento\":{\"fpg_id\":1,\"fpg_descricao\":\"DINHEIRO\",\"fpg_tipopagamento\":1,\"fpg_tipointegracao\":null}}";
+            venda.AplicarFormaPagamento(crediario);
+            venda.AplicarFormaPagamento(dinheiro);
+
+            var retorno = JObject.Parse(venda.FinalizaVenda(false, "[" + crediario + "," + dinheiro + "]", idCliente: cliente.Id));
+
+            Assert.True((bool)retorno["vendaRealizada"], (string)retorno["detalhes"]);
+            var nota = new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId((int)retorno["idNotaFiscal"]);
+            Assert.Equal(50m, nota.ntf_valortotal);
+            var formasPgto = new RepositorioBase<NotaFiscalFormaPgto>(new BancoDados()).ListarTodos().OrderBy(f => f.fpg_id).ToList();
+            Assert.Equal(new[] { 40m, 20m }, formasPgto.Select(f => f.nfp_valor));
+            Assert.Equal(10m, formasPgto[0].nfp_valortroco);
+            Assert.Equal(130m, new MovimentoCaixaAppService().SaldoCaixa());
+            var conta = new RepositorioBase<ContaPagarReceber>(new BancoDados()).ListarTodos().Single();
+            Assert.Equal(nota.Id, conta.NotaFiscalId);
+
+            using (new ApiErpLocal(HttpStatusCode.OK, "{\"retEvento\":[{\"infEvento\":{\"cStat\":135,\"xMotivo\":\"Evento registrado\",\"dhRegEvento\":\"2026-12-14T10:00:00\"}}]}"))
+                Assert.StartsWith("OK|", new DocumentoFiscalNfce().CancelarVenda(nota.ntf_chavenfe, "135260000000001", "venda lancada em duplicidade"));
+
+            Assert.Equal(2, new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(nota.Id).ntf_status);
+            Assert.Equal(100m, new MovimentoCaixaAppService().SaldoCaixa());
+            Assert.True(new RepositorioBase<Parcela>(new BancoDados()).ListarTodos().Single().prc_estornado);
+        }
+
+        [Fact]
+        public void VendaNoCartaoPeloTefGuardaORecebimentoDoCartao()
+        {
+            new ControleCaixaAppService().AbrirCaixa(0m);
+            new RepositorioBase<FormaPagamento>(new BancoDados()).Incluir(new FormaPagamento { fpg_id = 3, fpg_descricao = "CREDITO", fpg_ativo = true, fpg_tipopagamento = 3, fpg_tipointegracao = 1, fpg_usatef = true });
+            var aprovado = new RepositorioBase<IntegraPagto>(new BancoDados()).Incluir(new IntegraPagto
+            {
+                imp_valor = 50m, imp_autorizacao = "A1B2", imp_bandeiracartao = "VISA", imp_adquirinte = "CIELO", imp_cnpjadquirente = "01027058000191",
+                imp_tipopgto = 3, imp_submetodopgto = 1, imp_datainclusao = DateTime.Now
+            });
+            new RepositorioBase<BandeiraCartao>(new BancoDados()).Incluir(new BandeiraCartao { bnd_id = 1, bnd_nome = "VISA" });
+            var venda = VendaDeUmaCamiseta();
+            venda.AplicarFormaPagamento("{\"valorPago\":50,\"formaPagamento\":{\"fpg_id\":3,\"fpg_tipopagamento\":3,\"fpg_tipointegracao\":1,\"fpg_usatef\":true}}");
+
+            var retorno = JObject.Parse(venda.FinalizaVenda(false,
+                "[{\"valorPago\":50,\"formaPagamento\":{\"fpg_id\":3,\"fpg_descricao\":\"CREDITO\",\"fpg_tipopagamento\":3,\"fpg_tipointegracao\":1},\"integrapgto\":{\"id\":" + aprovado.Id + "}}]"));
+
+            Assert.True((bool)retorno["vendaRealizada"], (string)retorno["detalhes"]);
+            var cartao = new RepositorioBase<RecebimentoCartao>(new BancoDados()).ListarTodos().Single();
+            Assert.Equal((int)retorno["idNotaFiscal"], cartao.NotaFiscalId);
+            Assert.Equal(50m, cartao.rcc_valor);
+            Assert.Equal(0m, new MovimentoCaixaAppService().SaldoCaixa());
+        }
+    }
+}

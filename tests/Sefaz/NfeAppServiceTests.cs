@@ -1,0 +1,212 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MelbeTro.Agents.NFe;
+using MelbeTro.Application;
+using MelbeTro.Data.Context;
+using MelbeTro.Data.Repositories;
+using MelbeTro.Domain.Entities;
+using MelbeTro.Domain.Entities.NFe;
+using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
+using MelbeTro.Domain.Entities.NFe.Servicos.Evento;
+using MelbeTro.Domain.Entities.NFe.Servicos.Status;
+using MelbeTro.Domain.Enuns;
+using MelbeTro.Domain.Services;
+using MelbeTro.Domain.Services.NFe;
+using MelbeTro.Helpers;
+using Xunit;
+
+namespace MelbeTro.Tests.Sefaz
+{
+    /// <summary>
+    /// NfeAppService contra o stand-in da SEFAZ (SefazFixture) sobre o PostgreSQL do fixture: a empresa do
+    /// Simples Nacional 92019201000159 em São Paulo, com o certificado A1 de teste na sua configuração de NF-e.
+    /// </summary>
+    [Collection("BancoDados")]
+    public class NfeAppServiceTests : IClassFixture<SefazFixture>
+    {
+        private const long Local = 9201;
+        private const string Cnpj = "92019201000159";
+        private readonly SefazFixture _sefaz;
+
+        public NfeAppServiceTests(SefazFixture sefaz)
+        {
+            _sefaz = sefaz;
+            using (var contexto = new MelbeTroContext())
+            {
+                contexto.Database.ExecuteSqlCommand(@"
+insert into pais (pse_id, pse_nome, pse_sigla, pse_codigoiso, pse_status, pse_codigobacen) values (9201, 'BRASIL', 'BR', 76, true, '1058') on conflict do nothing;
+insert into estado (est_id, pse_id, est_sigla, est_descricao, est_status, est_codigocno) values (9201, 9201, 'SP', 'SAO PAULO', true, '35') on conflict do nothing;
+insert into cidade (cid_id, est_id, cid_descricao, cid_capitalestado, cid_capitalpais, cid_ibge, cid_numcepinicial, cid_numcepfinal, cid_status)
+  values (9201, 9201, 'SAO PAULO', true, false, 3550308, '01000000', '05999999', true) on conflict do nothing;
+insert into cep (cep_id, cep_cep, cid_id) values (9201, '01009201', 9201) on conflict do nothing;
+insert into bairro (bai_id, bai_nome, bai_ativo) values (9201, 'CENTRO', true) on conflict do nothing;
+insert into logradouro (log_id, log_logradouro) values (9201, 'PRACA DA SE') on conflict do nothing;
+insert into logradourocidade (lcd_id, cep_id, log_id, cid_id, bai_id) values (9201, 9201, 9201, 9201, 9201) on conflict do nothing;
+insert into usuario (usu_id, usu_nome, usu_datainclusao, usu_ultimologin, usu_ativo, usu_admin, usu_usuariopdv, usu_suporte, usu_sac)
+  values (9201, 'FISCAL', {0}, {0}, true, false, false, false, false) on conflict do nothing;
+insert into empresa (emp_id, usu_id, emp_nomefantasia, emp_razaosocial, emp_ativa, emp_datainclusao, emp_regimetributario, emp_enquadramentofiscal, emp_usasac)
+  values (9201, 9201, 'PAPELARIA SE', 'PAPELARIA SE LTDA', true, {0}, 1, 1, false) on conflict do nothing;
+insert into local (loc_id, emp_id, loc_cnpj, loc_cpf, loc_inscricaoestadual, loc_inscricaoestadual_ufestado, lcd_id, loc_numeroestabelecimento, loc_telefone, loc_substitutotributario, loc_ativo,
+  loc_cpfresponsavel, loc_datainclusao, loc_matriz, loc_incentivofiscalissqn, loc_centrodistribuicao, loc_tipoemissao, ""loc_ModoCoexistencia"", loc_regimetributario)
+  values (9201, 9201, {1}, '', '111111111111', 'SP', 9201, '100', '1133334444', false, true, '', {0}, true, false, false, 1, false, 1) on conflict do nothing;
+insert into localconfignfe (lcn_id, loc_id, lcn_certificadoa1, lcn_senhacertificado, lcn_validadecertificado, lcn_ambienteemissao, lcn_tipoemissao, lcn_tipoemissaonfce)
+  values (9201, 9201, {2}, '1234', {3}, 2, 1, 1) on conflict do nothing;
+insert into modelodocfiscal (mdf_id, mdf_descricao, mdf_ativa) values ('55', 'NF-e', true) on conflict do nothing;
+insert into modelodocfiscal (mdf_id, mdf_descricao, mdf_ativa) values ('65', 'NFC-e', true) on conflict do nothing;
+insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocumento, ser_numero, ser_ativo) values (9201, '55', 9201, '1', 0, 1, true) on conflict do nothing;
+insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocumento, ser_numero, ser_ativo) values (9202, '65', 9201, '2', 0, 2, true) on conflict do nothing;
+insert into tipooperacao (tip_id, tip_descricao, tip_ativo, tip_finalidadenfe, tip_entradasaida) values (9201, 'VENDA', true, 1, 1) on conflict do nothing;
+insert into operacaofiscal (ope_id, loc_id, tip_id, ctg_id, ope_descricao, ope_ativo, ope_calculaicms, ope_calculaissqn, ope_calculapiscofins, ope_calculaipi, ope_calculaicmsst,
+  ope_indicadorpresenca, ope_alteracontagerencial, ope_calculacomissao, ope_tipoprecoutilizar, ope_calcularetencao, ope_notaimportacao, ope_notaprodutorrural, ope_codigo)
+  values (9201, 9201, 9201, 0, 'VENDA DE MERCADORIA', true, true, false, false, false, false, 1, false, false, 1, false, false, false, 1) on conflict do nothing;
+insert into cstorigemmercadoria (orm_id, orm_descricao) values ('0', 'NACIONAL') on conflict do nothing;
+insert into unidademedida (ump_id, ump_descricao, ump_casasdecimais) values ('UN', 'UNIDADE', 0) on conflict do nothing;
+insert into produto (pro_id, emp_id, orm_id, ump_id, pro_codigo, pro_descricao, pro_produto, pro_servico, pro_materiaprima, pro_usabalanca, pro_ativo, pro_usagrade, pro_eaninvalido, pro_fabricacaopropria, pro_naocontrolaestoque, pro_kitcomposicao)
+  values (9201, 9201, '0', 'UN', 501, 'CADERNO 96 FOLHAS', true, false, false, false, true, false, false, false, false, false) on conflict do nothing;
+insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
+  values (9201, 9201, 'DINHEIRO', true, false, 1, true, false, 0, false, false, 1) on conflict do nothing;",
+                    DateTime.Now, Cnpj, _sefaz.Pfx, DateTime.Now.AddYears(1));
+            }
+        }
+
+        /// <summary>
+        /// A nota do pedido, número <paramref name="numero"/> do modelo dado (série 1 do 55, série 2 do 65): dois cadernos a
+        /// 25,00 pagos em dinheiro, CSOSN 102, para a consumidora de CPF 92019201992 (sem IE) de São Paulo.
+        /// </summary>
+        private static void NotaDoPedido(long numero, string modelo)
+        {
+            using (var contexto = new MelbeTroContext())
+            {
+                contexto.Database.ExecuteSqlCommand(@"
+insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, ope_id, ser_id, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao, ntf_numero,
+  ntf_identificadordestino, ntf_tipoemissao, ntf_cnpjcpfdest, ntf_nomedest, ntf_logradourodest, ntf_numeroenderecodest, ntf_bairrodest, ntf_codigoibgemundest, ntf_municipiodest,
+  ntf_ufdest, ntf_cepdest, ntf_bacenpaisdest, ntf_paisdest, ntf_iedest, ntf_iedest_ufestado, ntf_modalidadefrete, ntf_modelo, ntf_finalidade, ntf_tiponota, ntf_docfiscal, ntf_indicadorpresenca, ntf_consumidorfinal)
+  values ({0}, false, 9201, 9201, {2}, {3}, 2, 0, {1}, {1}, 1, {0}, 1, 1, '92019201992', 'ANA SOUZA', 'RUA DIREITA', '50', 'CENTRO', 3550308, 'SAO PAULO',
+  'SP', '01002000', 1058, 'BRASIL', '', '', 9, {4}, 1, 0, true, 1, 1);
+insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi_cfop, nfi_unidademedida, nfi_qtde, nfi_valorunitario, nfi_compoevalornota,
+  nfi_valordesconto, nfi_valoroutros, nfi_valorfrete, nfi_valorseguro) values ({0}, {0}, 9201, 1, '48202000', '5102', 'UN', 2, 25, true, 0, 0, 0, 0);
+insert into nfitemicmssimples (nfi_id, nis_origemmercadoria, nis_csosn) values ({0}, 0, '102');
+insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0}, {0}, 9201, 50);", numero, DateTime.Now, modelo == "65" ? 9202 : 9201, modelo == "65" ? 2 : 1, modelo);
+            }
+        }
+
+        /// <summary>
+        /// Monta, assina e envia a nota do pedido por NfeAppService: a NF-e por EmitirNota, como NotaFiscalAppService faz, e
+        /// a NFC-e por EmitirNfcePdvWeb, a do PDV web.
+        /// </summary>
+        private static retEnviNFe Emitir(long numero, string modelo = "55")
+        {
+            NotaDoPedido(numero, modelo);
+            using (var contexto = new MelbeTroContext())
+            {
+                var nota = new NotaFiscalRepository(contexto).BuscarPorId(numero);
+                var itens = contexto.Set<NotaFiscalItem>().Where(i => i.ntf_id == numero).ToList();
+                var formas = contexto.Set<NotaFiscalFormaPgto>().Where(f => f.ntf_id == numero).ToList();
+                return modelo == "65" ? new NfeAppService(contexto).EmitirNfcePdvWeb(nota, itens, formas, new List<NfeCteReferenciada>())
+                    : new NfeAppService(contexto).EmitirNota(nota, itens, formas, new List<NfeCteReferenciada>());
+            }
+        }
+
+        private static NotaFiscal Nota(long numero)
+        {
+            using (var contexto = new MelbeTroContext())
+                return new NotaFiscalRepository(contexto).BuscarPorId(numero);
+        }
+
+        [Fact]
+        public void NotaDoPedidoAssinadaAutorizadaEGuardadaComOProtocolo()
+        {
+            var protocolo = Emitir(9201).protNFe.Single().infProt;
+
+            Assert.Equal(100, protocolo.cStat);
+            var nota = Nota(9201);
+            Assert.Equal((int)StatusNFe.Autorizada, nota.ntf_status);
+            Assert.Equal(protocolo.chNFe, nota.ntf_chavenfe);
+            Assert.Equal(protocolo.nProt, nota.ntf_protocolonfe);
+            Assert.StartsWith("35" + DateTime.Now.ToString("yyMM") + Cnpj + "55001000009201", nota.ntf_chavenfe);
+
+            var xml = NFeHelper.Unzip(new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == nota.ntf_chavenfe).Single().xmlDistribuicao);
+            var nfeProc = FuncoesXml.XmlStringParaClasse<nfeProc>(xml);
+            Assert.Equal(protocolo.nProt, nfeProc.protNFe.infProt.nProt);
+            Assert.Contains("<vNF>50.00</vNF>", xml);
+        }
+
+        [Fact]
+        public void NfceDoPdvWebAutorizadaComQrCodeEGuardada()
+        {
+            var protocolo = Emitir(9206, "65").protNFe.Single().infProt;
+
+            Assert.Equal(100, protocolo.cStat);
+            Assert.Equal((int)StatusNFe.Autorizada, Nota(9206).ntf_status);
+            string xml = new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == protocolo.chNFe).Single().xmlDistribuicaoNfe;
+            Assert.Contains("/nfce/SP/qrcode?p=" + protocolo.chNFe + "|3|2", xml);
+        }
+
+        [Fact]
+        public void CancelamentoDaNotaAutorizada()
+        {
+            Emitir(9202);
+            string chave = Nota(9202).ntf_chavenfe;
+
+            var retorno = (retEnvEvento)new NfeAppService().Cancelar(Local, chave, "Cancelamento por erro no pedido do cliente");
+
+            Assert.Equal(135, retorno.retEvento[0].infEvento.cStat);
+            Assert.Equal((int)StatusNFe.Cancelada, Nota(9202).ntf_status);
+            Assert.Single(new MongoDbRepository<XmlCancelamentoNfe>().BuscarPor(x => x.chaveNfe == chave));
+            Assert.Equal(101, new NfeAppService().ConsultaEventosNfe(Local, chave).Retorno.cStat);
+        }
+
+        [Fact]
+        public void CartaDeCorrecaoRegistradaComSequencia()
+        {
+            Emitir(9203);
+            string chave = Nota(9203).ntf_chavenfe;
+
+            var primeira = (retEnvEvento)new NfeAppService().EmitirCartaCorrecao(Local, chave, "Numero do endereco do destinatario e 52");
+            var segunda = (retEnvEvento)new NfeAppService().EmitirCartaCorrecao(Local, chave, "Bairro do destinatario e SE, nao CENTRO");
+
+            Assert.Equal(135, primeira.retEvento[0].infEvento.cStat);
+            Assert.Equal(135, segunda.retEvento[0].infEvento.cStat);
+            Assert.Equal(new[] { 1, 2 }, new MongoDbRepository<XmlCartaCorrecaoNfe>().BuscarPor(x => x.chaveNfe == chave).Select(x => x.sequenciaEvento).OrderBy(s => s));
+        }
+
+        [Fact]
+        public void NotaRecebidaListadaManifestadaEBaixada()
+        {
+            var configuracao = _sefaz.Configuracao();
+            var nfe = _sefaz.NotaAssinada(configuracao, 9205, cnpjDestinatario: Cnpj);
+            string chave = nfe.infNFe.Id.Substring(3);
+            new ServicosNFe(configuracao).NFeAutorizacao(GeradorNumeroLoteNFe.Gerar(), IndicadorSincronizacao.Sincrono, new List<MelbeTro.Domain.Entities.NFe.NFe> { nfe });
+
+            new NfeAppService().Monitoramento(Local);
+            using (var contexto = new MelbeTroContext())
+                Assert.Single(contexto.Set<NfeDestinada>().Where(n => n.nfd_chavenfe == chave).ToList());
+
+            var manifesto = (retEnvEvento)new NfeAppService().ManifestarNFe(Local, TipoManifesto.CienciaEmissao, chave);
+            Assert.Equal(135, manifesto.retEvento[0].infEvento.cStat);
+            Assert.True(new NfeAppService().DownloadNFe(Local, chave));
+            Assert.StartsWith("<nfeProc", new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == chave).Single().xmlDistribuicaoNfe);
+        }
+
+        [Fact]
+        public void StatusDoServico()
+        {
+            var retorno = (retConsStatServ)new NfeAppService().StatusServico(Local);
+
+            Assert.Equal(107, retorno.cStat);
+        }
+
+        [Fact]
+        public void NFeDoPdvComDigitoDaChaveErradoRejeitadaENaoGuardada()
+        {
+            var configuracao = new NfeAppService().ConfiguracaoServicoNFe(Local);
+            var nfe = _sefaz.NotaAssinada(configuracao, 9204, errarDigito: true);
+
+            var retorno = (retEnviNFe)new NfeAppService().EmitirNFePdv(Local, System.Text.Encoding.UTF8.GetBytes(nfe.ObterXmlString()));
+
+            Assert.Equal(253, retorno.protNFe.Single().infProt.cStat);
+            Assert.Empty(new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == nfe.infNFe.Id.Substring(3)));
+        }
+    }
+}
