@@ -16,18 +16,11 @@ namespace MelbeTro.Tests.PDV
     /// O saldo do caixa: abertura, sangria e suprimento contam; movimento estornado e saída de cancelamento não.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class CaixaTests : BancoDadosLocalTemporario
+    public class CaixaTests : PdvLogadoTemporario
     {
         public CaixaTests()
+            : base(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 })
         {
-            new RepositorioBase<Pdv>(new BancoDados()).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 });
-            Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
-        }
-
-        public override void Dispose()
-        {
-            Program.DadosLogin = null;
-            base.Dispose();
         }
 
         [Fact]

@@ -18,18 +18,11 @@ namespace MelbeTro.Tests.PDV
     /// do caixa e as parcelas da venda são estornadas.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class CancelamentoVendaTests : BancoDadosLocalTemporario
+    public class CancelamentoVendaTests : PdvLogadoTemporario
     {
         public CancelamentoVendaTests()
+            : base(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 })
         {
-            new RepositorioBase<Pdv>(new BancoDados()).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 });
-            Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
-        }
-
-        public override void Dispose()
-        {
-            Program.DadosLogin = null;
-            base.Dispose();
         }
 
         [Fact]

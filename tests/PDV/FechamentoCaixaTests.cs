@@ -14,18 +14,11 @@ namespace MelbeTro.Tests.PDV
     /// Fechamento do caixa: fechado, os totalizadores contam as notas emitidas entre a abertura e o fechamento.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class FechamentoCaixaTests : BancoDadosLocalTemporario
+    public class FechamentoCaixaTests : PdvLogadoTemporario
     {
         public FechamentoCaixaTests()
+            : base(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 })
         {
-            new RepositorioBase<Pdv>(new BancoDados()).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 });
-            Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
-        }
-
-        public override void Dispose()
-        {
-            Program.DadosLogin = null;
-            base.Dispose();
         }
 
         [Fact]

@@ -17,22 +17,15 @@ namespace MelbeTro.Tests.PDV
     /// do PDV, e o que vai ao ERP espera na fila de envio.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class OrcamentoPedidoCondicionalTests : BancoDadosLocalTemporario
+    public class OrcamentoPedidoCondicionalTests : PdvLogadoTemporario
     {
         private readonly Cliente _cliente;
 
         public OrcamentoPedidoCondicionalTests()
+            : base(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, NroCaixa = 3 })
         {
             var bd = new BancoDados();
-            new RepositorioBase<Pdv>(bd).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, NroCaixa = 3 });
             _cliente = new RepositorioBase<Cliente>(bd).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88, cli_id = 77 });
-            Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
-        }
-
-        public override void Dispose()
-        {
-            Program.DadosLogin = null;
-            base.Dispose();
         }
 
         private static SincronizacaoDadosPendentes UltimoEnvio()

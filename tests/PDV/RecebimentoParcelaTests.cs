@@ -21,21 +21,14 @@ namespace MelbeTro.Tests.PDV
     /// recusado não vira pagamento.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class RecebimentoParcelaTests : BancoDadosLocalTemporario
+    public class RecebimentoParcelaTests : PdvLogadoTemporario
     {
         public RecebimentoParcelaTests()
+            : base(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, ctc_id = 9, pdv_nroultimorecibo = 41 })
         {
             var bd = new BancoDados();
-            new RepositorioBase<Pdv>(bd).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, ctc_id = 9, pdv_nroultimorecibo = 41 });
             new RepositorioBase<ParametrosEmpresa>(bd).Incluir(new ParametrosEmpresa { emp_id = 1 });
             new RepositorioBase<FormaPagamento>(bd).Incluir(new FormaPagamento { fpg_id = 1, fpg_descricao = "DINHEIRO", fpg_ativo = true, fpg_tipopagamento = 1 });
-            Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
-        }
-
-        public override void Dispose()
-        {
-            Program.DadosLogin = null;
-            base.Dispose();
         }
 
         private static Dictionary<string, object> Pagamento(int idCliente, Parcela parcela, decimal valorQuitado, decimal valorPago)

@@ -20,12 +20,12 @@ namespace MelbeTro.Tests.PDV
     /// parcelas do crediário e o recebimento do cartão ficam no banco local; o cancelamento aceito pelo ERP desfaz caixa e parcelas.
     /// </summary>
     [Collection("BancoDadosLocal")]
-    public class VendaFinalizadaTests : BancoDadosLocalTemporario
+    public class VendaFinalizadaTests : PdvLogadoTemporario
     {
         public VendaFinalizadaTests()
+            : base(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, ser_id = 6 })
         {
             var bd = new BancoDados();
-            new RepositorioBase<Pdv>(bd).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, ser_id = 6 });
             new RepositorioBase<SerieFiscal>(bd).Incluir(new SerieFiscal { ser_id = 6, loc_id = 2, mdf_id = "65", ser_numero = 1 });
             new RepositorioBase<LocaisEmpresa>(bd).Incluir(new LocaisEmpresa { loc_id = 2, loc_uf = "SP", loc_cnpj = "11222333000181" });
             new RepositorioBase<Empresa>(bd).Incluir(new Empresa { emp_id = 1, emp_regimetributario = 1, emp_razaosocial = "LOJA" });
@@ -34,14 +34,12 @@ namespace MelbeTro.Tests.PDV
             new RepositorioBase<IcmsUfProduto>(bd).Incluir(new IcmsUfProduto { iup_id = 1, iup_uf = "SP", pro_id = 10, icm_id = 3 });
             new RepositorioBase<IcmsOrigemDestino>(bd).Incluir(new IcmsOrigemDestino { iod_id = 1, icm_id = 3, cso_id = "102", iod_uforigem = "SP", iod_ufdestino = "SP" });
             new RepositorioBase<FormaPagamento>(bd).Incluir(new FormaPagamento { fpg_id = 1, fpg_descricao = "DINHEIRO", fpg_ativo = true, fpg_tipopagamento = 1 });
-            Program.DadosLogin = new RetornoLogin { codigo = 7, nome = "MARIA" };
             Program.CodigoLocal = 2;
             Program.CodigoEmpresa = 1;
         }
 
         public override void Dispose()
         {
-            Program.DadosLogin = null;
             Program.CodigoLocal = 0;
             Program.CodigoEmpresa = 0;
             base.Dispose();

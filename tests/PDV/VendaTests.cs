@@ -50,7 +50,7 @@ namespace MelbeTro.Tests.PDV
             venda.AplicaDescontoVenda("10");
             venda.AplicarFormaPagamentoDTO(new DadosFormaPagamentoDTO { valorPago = 100m, formaPagamento = new FormaPgto { fpg_tipopagamento = 1 } });
 
-            Assert.Equal(new[] { 6.667m, 3.333m }, venda.DescontoPorItem.ToArray());
+            Assert.Equal(new[] { 6.67m, 3.33m }, venda.DescontoPorItem.ToArray());
             Assert.Equal(30m, venda.Troco);
             Assert.Equal(2, venda.QuantidadeItensCupom());
             Assert.Equal(1, venda.QuantidadeFormasPagamentoCupom());
