@@ -18,8 +18,13 @@ using System.Threading;
 using System.Web;
 using System.Web.SessionState;
 using MelbeTro.Application;
+using MelbeTro.Application.Cobranca;
+using MelbeTro.Application.Cobranca.Auth;
+using MelbeTro.Application.Cobranca.Bancos;
+using MelbeTro.Application.Cobranca.Provedor;
 using MelbeTro.Data.Context;
 using MelbeTro.Domain.Entities;
+using MelbeTro.Domain.Interfaces.Application.Cobranca;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
@@ -312,6 +317,13 @@ namespace MelbeTroApi
             }
 
             var resultado = escolhido.Invoke(Criar(tipo), argumentos);
+            if (resultado is System.Threading.Tasks.Task tarefa)
+            {
+                // An async action answers with what its Task yields, as Web API awaits it.
+                tarefa.GetAwaiter().GetResult();
+                var propriedadeResultado = tarefa.GetType().GetProperty("Result");
+                resultado = propriedadeResultado == null || propriedadeResultado.PropertyType.Name == "VoidTaskResult" ? null : propriedadeResultado.GetValue(tarefa);
+            }
             if (RotasEmLista.Contains(rota))
                 resultado = new[] { resultado };
 
@@ -325,11 +337,18 @@ namespace MelbeTroApi
             return escolhido.ReturnType == typeof(void) ? "" : JsonConvert.SerializeObject(resultado, Configuracao);
         }
 
-        /// <summary>The AppService with its constructor's defaults (its own MelbeTroContext).</summary>
+        /// <summary>The banks' PIX strategies, as the web host's DI hands them to PixAppService (one token cache).</summary>
+        private static readonly IBancoEmissorFactory BancosEmissoresPix = new BancoEmissorFactory(new IServicoPixStrategy[]
+        {
+            new BanrisulPixService(new OAuth2Service(new OAuthTokenCache()), new BacenPixProvider())
+        });
+
+        /// <summary>The AppService with its constructor's defaults (its own MelbeTroContext) and the PIX banks' factory.</summary>
         private static object Criar(Type tipo)
         {
             return Activator.CreateInstance(tipo, BindingFlags.Public | BindingFlags.Instance | BindingFlags.OptionalParamBinding,
-                null, tipo.GetConstructors().OrderBy(c => c.GetParameters().Length).First().GetParameters().Select(p => Type.Missing).ToArray(), null);
+                null, tipo.GetConstructors().OrderBy(c => c.GetParameters().Length).First().GetParameters()
+                    .Select(p => p.ParameterType == typeof(IBancoEmissorFactory) ? (object)BancosEmissoresPix : Type.Missing).ToArray(), null);
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ insert into formapagamento (fpg_id, emp_id, ctc_id, fpg_descricao, fpg_ativo, fp
             var config = new PixAppService().ConfiguracaoServico(9610, 9610);
 
             Assert.Equal("041", config.CodigoBanco);
-            Assert.Equal("https://localhost:8443/pix/homologacao/cob", config.BuildUrl(config.GetPix().CobrancaPath));
+            Assert.Equal("http://127.0.0.1:8095/pix/homologacao/cob", config.BuildUrl(config.GetPix().CobrancaPath));
             var cobranca = new BacenPixProvider().GerarCobrancaPix(new CobrancaPixCommand { Valor = 99.9m, Descricao = "Pedido 12", IdFormaPagamento = 9610 }, config);
             Assert.Equal("12345678000195", cobranca.chave);
             Assert.Equal(99.9m, cobranca.valor.original);

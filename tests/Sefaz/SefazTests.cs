@@ -40,14 +40,25 @@ namespace MelbeTro.Tests.Sefaz
             _servidor = new ServidorSefaz(ConfigurationManager.AppSettings["NFe.UrlBase"].TrimEnd('/') + "/");
             _servidor.Iniciar();
 
+            Pfx = CriarPfx("CN=EMPRESA TESTE LTDA:" + Cnpj);
+        }
+
+        public void Dispose()
+        {
+            _servidor.Dispose();
+        }
+
+        /// <summary>Um A1 (PFX, senha 1234) autoassinado, com chave RSA, feito agora.</summary>
+        public static byte[] CriarPfx(string nome)
+        {
             var geradorChaves = new RsaKeyPairGenerator();
             geradorChaves.Init(new KeyGenerationParameters(new SecureRandom(), 2048));
             var chaves = geradorChaves.GenerateKeyPair();
-            var nome = new X509Name("CN=EMPRESA TESTE LTDA:" + Cnpj);
+            var titular = new X509Name(nome);
             var gerador = new X509V3CertificateGenerator();
             gerador.SetSerialNumber(BigInteger.ValueOf(DateTime.Now.Ticks));
-            gerador.SetIssuerDN(nome);
-            gerador.SetSubjectDN(nome);
+            gerador.SetIssuerDN(titular);
+            gerador.SetSubjectDN(titular);
             gerador.SetNotBefore(DateTime.UtcNow.AddDays(-1));
             gerador.SetNotAfter(DateTime.UtcNow.AddYears(1));
             gerador.SetPublicKey(chaves.Public);
@@ -58,13 +69,8 @@ namespace MelbeTro.Tests.Sefaz
             using (var memoria = new MemoryStream())
             {
                 pkcs12.Save(memoria, "1234".ToCharArray(), new SecureRandom());
-                Pfx = memoria.ToArray();
+                return memoria.ToArray();
             }
-        }
-
-        public void Dispose()
-        {
-            _servidor.Dispose();
         }
 
         public ConfiguracaoServico Configuracao()
