@@ -1,6 +1,5 @@
 using System;
 using System.Configuration;
-using System.Linq;
 using System.Net;
 using System.Text;
 using Newtonsoft.Json;
@@ -29,8 +28,8 @@ namespace MelbeTro.Helpers
     {
         public static EnderecoViaCep ConsultarCEP(string cep)
         {
-            string digitos = new string((cep ?? string.Empty).Where(char.IsDigit).ToArray());
-            if (digitos.Length != 8)
+            string digitos = TextoHelper.RetornaNumeros(cep);
+            if (digitos == null || digitos.Length != 8)
             {
                 return null;
             }

@@ -73,7 +73,7 @@ namespace MelbeTro.Helpers
         /// <summary>"yyyy-MM-dd HH:mm:ss", the form compared inside SQL text.</summary>
         public static string RetornaDataHoraPesquisaSql(DateTime? data)
         {
-            return data.HasValue ? data.Value.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : string.Empty;
+            return RetornaDataHoraInvertida(data);
         }
 
         /// <summary>"yyyyMMdd", the date form of the TEF (SiTef) messages.</summary>

@@ -1,12 +1,10 @@
 using System;
 using System.Configuration;
 using System.Globalization;
-using System.Linq;
-using System.Security.Cryptography;
-using System.Text;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Services.AssinaturaXml;
 using MelbeTro.Domain.Services.NFe;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares
 {
@@ -54,7 +52,7 @@ namespace MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares
             {
                 string idToken = Convert.ToInt32(cIdToken).ToString();
                 string dados = chave + "|2|" + (int)configuracaoServico.tpAmb + "|" + idToken;
-                parametros = dados + "|" + Sha1Hex(dados + csc);
+                parametros = dados + "|" + CriptografiaHelper.Sha1(dados + csc).ToUpperInvariant();
             }
             else
             {
@@ -77,12 +75,6 @@ namespace MelbeTro.Domain.Entities.NFe.Servicos.InformacoesSuplementares
             }
 
             return url + "?p=" + parametros;
-        }
-
-        private static string Sha1Hex(string texto)
-        {
-            using (var sha1 = SHA1.Create())
-                return string.Concat(sha1.ComputeHash(Encoding.UTF8.GetBytes(texto)).Select(b => b.ToString("X2")));
         }
     }
 }
