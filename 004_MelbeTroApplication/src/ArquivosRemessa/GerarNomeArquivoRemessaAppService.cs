@@ -1,5 +1,5 @@
 using System;
-using System.Linq;
+using MelbeTro.Helpers;
 
 namespace MelbeTro.Application.ArquivosRemessa
 {
@@ -16,7 +16,7 @@ namespace MelbeTro.Application.ArquivosRemessa
 
             if (codigoBanco == "748")
             {
-                var conta = new string((contaCorrente ?? "").Where(char.IsDigit).ToArray()).PadLeft(5, '0');
+                var conta = (contaCorrente.RetornaNumeros() ?? "").PadLeft(5, '0');
                 var mes = hoje.Month < 10 ? hoje.Month.ToString() : "OND".Substring(hoje.Month - 10, 1);
                 return conta.Substring(conta.Length - 5) + mes + hoje.ToString("dd");
             }

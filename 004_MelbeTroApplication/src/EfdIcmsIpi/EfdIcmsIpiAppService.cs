@@ -80,27 +80,20 @@ namespace MelbeTro.Application.EfdIcmsIpi
                 dataInicial.ToString("MMyyyy"), spedFiscal);
             List<RegistroE300DTO> listaE300 = MontaRegistroE300AppService.MontaRegistroE300(new List<RegistroE300DTO>(), apuracaoIcmsAppService.BuscarDifal(codigoLocal, dataInicial, dataFinal), dataInicial, dataFinal);
 
-            // Bloco H: the inventory, when asked for.
+            // Bloco H: the inventory, when asked for; its builder adds the units and items to block 0.
             var listaH005 = new List<RegistroH005DTO>();
             if (dataInventario != null)
             {
                 ParametrosLocalSped parametrosSped = new RepositoryBase<ParametrosLocalSped>(uow.contexto).Buscar(p => p.loc_id == codigoLocal);
-                MontaRegistroH005AppService.MontaRegistroH005(listaH005, (int)spedFiscal.motivoInventario.key, dataInventario.Value, parametrosSped?.pls_contacontabilestoque, codigoLocal, (int)spedFiscal.custoInventario.key);
-                foreach (var regH010 in listaH005.SelectMany(h => h.regH010))
-                {
-                    IncluirItem(uow, lista0190, lista0200, regH010.CodItem);
-                }
+                MontaRegistroH005AppService.MontaRegistroH005(listaH005, (int)spedFiscal.motivoInventario.key, dataInventario.Value, parametrosSped?.pls_contacontabilestoque, codigoLocal, (int)spedFiscal.custoInventario.key,
+                    lista0190, lista0200);
             }
 
-            // Bloco K: the stock positions at the end of the period, for industrial establishments.
+            // Bloco K: the stock positions at the end of the period, for industrial establishments; likewise.
             var listaK100 = new List<RegistroK100DTO>();
             if (reg0000.IndAtiv == IndTipoAtividade.IndustrialOuEquiparado)
             {
-                MontaRegistroK100AppService.MontaRegistroK100(listaK100, dataInicial, dataFinal, codigoLocal);
-                foreach (var regK200 in listaK100.SelectMany(k => k.regK200))
-                {
-                    IncluirItem(uow, lista0190, lista0200, regK200.CodItem);
-                }
+                MontaRegistroK100AppService.MontaRegistroK100(listaK100, dataInicial, dataFinal, codigoLocal, lista0190, lista0200);
             }
 
             var linhas = new List<string>();
@@ -256,20 +249,6 @@ namespace MelbeTro.Application.EfdIcmsIpi
             Escrever(linhas, "9999", linhas.Count + 1);
 
             return string.Join("\r\n", linhas) + "\r\n";
-        }
-
-        /// <summary>
-        /// Adds the unit (0190) and the item (0200) of an inventory or stock record, with the product's internal
-        /// ICMS rate, as the H010 and K200 builders work them out.
-        /// </summary>
-        private static void IncluirItem(UnitOfWork uow, List<Registro0190> lista0190, List<Registro0200> lista0200, string codigoItem)
-        {
-            Produto produto = new ProdutoRepository(uow.contexto).BuscarPorId(Convert.ToInt64(codigoItem));
-            IcmsUfProduto icmsUfProduto = new IcmsUfProdutoRepository(uow.contexto).Buscar(ic => ic.pro_id == produto.pro_id);
-            decimal? aliquotaIcms = icmsUfProduto == null ? 0 : new IcmsOrigemDestinoRepository(uow.contexto).Buscar(or => or.icm_id == icmsUfProduto.icm_id && or.iod_uforigem == or.iod_ufdestino).iod_percicms;
-
-            MontaRegistro0190AppService.MontaRegistro0190(lista0190, produto.ump_id);
-            MontaRegistro0200AppService.MontaRegistro0200(lista0200, codigoItem, produto, produto.pro_descricao, produto.ump_id, aliquotaIcms);
         }
 
         /// <summary>Writes the block's opening record (x001) and returns where the block starts.</summary>

@@ -2,6 +2,7 @@ using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
 using MelbeTro.Domain.DTO.SPED;
 using MelbeTro.Domain.Entities;
+using MelbeTro.Domain.Entities.SPED.SpedFiscal.Bloco0;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal.BlocoH;
 using System;
 using System.Collections.Generic;
@@ -11,7 +12,8 @@ namespace MelbeTro.Application.EfdIcmsIpi
 {
     public class MontaRegistroH005AppService
     {
-        public static List<RegistroH005DTO> MontaRegistroH005(List<RegistroH005DTO> listaRegistroH005, int motivoInventario, DateTime dataInventario, string contaContabil, long codigoLocal, int custoInventario)
+        public static List<RegistroH005DTO> MontaRegistroH005(List<RegistroH005DTO> listaRegistroH005, int motivoInventario, DateTime dataInventario, string contaContabil, long codigoLocal, int custoInventario,
+            List<Registro0190> listaRegistro0190, List<Registro0200> listaRegistro0200)
         {
             UnitOfWork unitOfWork = new UnitOfWork();
             List<Domain.Entities.SPED.SpedFiscal.BlocoH.RegistroH010> listaH010 = new List<Domain.Entities.SPED.SpedFiscal.BlocoH.RegistroH010>();
@@ -49,7 +51,8 @@ namespace MelbeTro.Application.EfdIcmsIpi
             listaRegistroH005.Add(registroH005DTO);
 
             // The item-detail step receives the same stock rows that were totalled here.
-            MontaRegistroH010AppService.MontaRegistroH010(registroH005DTO.regH010, motivoInventario, dataInventario, contaContabil, listaProdutoEstoque, custoInventario);
+            MontaRegistroH010AppService.MontaRegistroH010(registroH005DTO.regH010, motivoInventario, dataInventario, contaContabil, listaProdutoEstoque, custoInventario,
+                listaRegistro0190, listaRegistro0200);
 
 
             return listaRegistroH005;

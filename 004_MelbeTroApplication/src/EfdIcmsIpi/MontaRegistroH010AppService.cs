@@ -17,10 +17,11 @@ namespace MelbeTro.Application.EfdIcmsIpi
         /// <summary>
         /// Appends one H010 item per row of dadosInventario to listaRegistroH010 and returns that
         /// same list. custoInventario picks the unit cost: 1 uses cost with ICMS, 3 cost without
-        /// ICMS, any other value the last purchase cost.
+        /// ICMS, any other value the last purchase cost. Each item's unit (0190) and item (0200) go to
+        /// listaRegistro0190 and listaRegistro0200, once per code.
         /// </summary>
         public static List<RegistroH010> MontaRegistroH010(List<RegistroH010> listaRegistroH010, int motivoInventario, DateTime dataInventario,
-            string contaContabil, dynamic dadosInventario, int custoInventario)
+            string contaContabil, dynamic dadosInventario, int custoInventario, List<Registro0190> listaRegistro0190, List<Registro0200> listaRegistro0200)
         {
 
 
@@ -40,13 +41,6 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
                 RegistroH010 registroH010 = new RegistroH010();
                 RegistroH005DTO registroH005DTO = new RegistroH005DTO();
-
-                // Listar registros filhos H010 do pai H005
-
-
-                List<Registro0190> ListaRegistro0190 = new List<Registro0190>();
-
-                List<Registro0200> ListaRegistro0200 = new List<Registro0200>();
 
                 registroH010.CodItem = estoque.pro_id.ToString(); 
                 registroH010.Unid = produto.ump_id;
@@ -93,9 +87,8 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
                 string codigo = Convert.ToString(estoque.pro_id);
 
-                // The 0190 and 0200 lists are recreated for every item and are not returned.
-                ListaRegistro0190 = MontaRegistro0190AppService.MontaRegistro0190(ListaRegistro0190, produto.ump_id);
-                ListaRegistro0200 = MontaRegistro0200AppService.MontaRegistro0200(ListaRegistro0200, codigo, produto, produto.pro_descricao, produto.ump_id, percIcms);
+                MontaRegistro0190AppService.MontaRegistro0190(listaRegistro0190, produto.ump_id);
+                MontaRegistro0200AppService.MontaRegistro0200(listaRegistro0200, codigo, produto, produto.pro_descricao, produto.ump_id, percIcms);
 
             }
             #endregion

@@ -13,10 +13,12 @@ namespace MelbeTro.Application.EfdIcmsIpi
     public class MontaRegistroK100AppService
     {
         /// <summary>
-        /// Appends one K100 with the period dates to the given list and returns that same list.
+        /// Appends one K100 with the period dates to the given list and returns that same list; the units
+        /// and items of its K200 records go to listaRegistro0190 and listaRegistro0200.
         /// </summary>
         public static List<RegistroK100DTO> MontaRegistroK100(List<RegistroK100DTO> listaRegistroK100, DateTime dataInicial
-                                                            , DateTime dataFinal, long codigoLocal)
+                                                            , DateTime dataFinal, long codigoLocal,
+                                                            List<Registro0190> listaRegistro0190, List<Registro0200> listaRegistro0200)
         {
             var dadosBlocoK100 = new RegistroK100DTO();
             var listaRegistrosK200 = new List<RegistroK200>();
@@ -27,7 +29,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
             dadosBlocoK100.regK100 = registro;
 
-            MontaRegistroK200AppService.MontaRegistroK200(dadosBlocoK100.regK200, dataFinal, codigoLocal);
+            MontaRegistroK200AppService.MontaRegistroK200(dadosBlocoK100.regK200, dataFinal, codigoLocal, listaRegistro0190, listaRegistro0200);
 
             listaRegistroK100.Add(dadosBlocoK100);
 

@@ -14,12 +14,11 @@ namespace MelbeTro.Application.EfdIcmsIpi
 {
     public class MontaRegistroK200AppService
     {
-        public static List<RegistroK200> MontaRegistroK200(List<RegistroK200> listaRegistroK200, DateTime dataFinal, long codigoLocal)
+        public static List<RegistroK200> MontaRegistroK200(List<RegistroK200> listaRegistroK200, DateTime dataFinal, long codigoLocal,
+            List<Registro0190> listaRegistro0190, List<Registro0200> listaRegistro0200)
         {
             var unitOfWork = new UnitOfWork();
             var registroK200 = new RegistroK200();
-            var listaRegistro0190 = new List<Registro0190>();
-            var listaRegistro0200 = new List<Registro0200>();
             var registroDTO = new RegistroK100DTO();
 
             // The window is (dataFinal-1 day, dataFinal+1 day) at midnight, both bounds exclusive.
@@ -69,11 +68,11 @@ namespace MelbeTro.Application.EfdIcmsIpi
                 }
 
                 var id = Convert.ToString(produto.pro_id);
-                listaRegistro0200 = MontaRegistro0200AppService.MontaRegistro0200(listaRegistro0200, id, produtoResumo,
+                MontaRegistro0200AppService.MontaRegistro0200(listaRegistro0200, id, produtoResumo,
                                                                                     produtoResumo.pro_descricao, produtoResumo.ump_id, iodPercIcms);
 
                 // Called once per listed product, so the same unit id may be passed repeatedly.
-                listaRegistro0190 = MontaRegistro0190AppService.MontaRegistro0190(listaRegistro0190, produtoResumo.ump_id);
+                MontaRegistro0190AppService.MontaRegistro0190(listaRegistro0190, produtoResumo.ump_id);
             }
             return listaRegistroK200;
         }
