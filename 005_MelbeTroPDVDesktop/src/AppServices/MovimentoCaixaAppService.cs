@@ -7,6 +7,16 @@ namespace MelbeTro.PDV.Desktop.AppServices
 {
     public partial class MovimentoCaixaAppService
     {
+        /// <summary>
+        /// The payment types (fpg_tipopagamento) whose money enters this till: 1, 2, 16, 17, 18 and 20.
+        /// A sale and an instalment receipt paid with one of them write a cash movement; cards (3, 4)
+        /// and store credit do not.
+        /// </summary>
+        public static bool TipoPagamentoEntraNoCaixa(int tipoPagamento)
+        {
+            return tipoPagamento == 1 || tipoPagamento == 2 || tipoPagamento == 16
+                || tipoPagamento == 17 || tipoPagamento == 18 || tipoPagamento == 20;
+        }
 
         /// <summary>
         /// Método que realiza a inclusão de um novo Movimento caixa

@@ -180,9 +180,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                     // These payment types write a cash movement per installment and accumulate the
                     // data later sent to the server as a cash receipt.
-                    if (formapagamento.fpg_tipopagamento == 1 || formapagamento.fpg_tipopagamento == 20
-                    || formapagamento.fpg_tipopagamento == 17 || formapagamento.fpg_tipopagamento == 18
-                    || formapagamento.fpg_tipopagamento == 16 || formapagamento.fpg_tipopagamento == 2)
+                    if (MovimentoCaixaAppService.TipoPagamentoEntraNoCaixa(formapagamento.fpg_tipopagamento))
                     {
                         movimentoCaixa = movimentoCaixaAppService.Incluir(valorRecebido, formaPagamento["fpg_id"], cpg_id, par.ntf_id, par.prc_id, par.notaFiscalId, par.parcelaId, valorDescontoPercentual,
                         valorJurosPercentual, valorMultaPercentual, parametrosEmpresa.par_ctgrecebimentoparcela, observacao, recibo.Id);

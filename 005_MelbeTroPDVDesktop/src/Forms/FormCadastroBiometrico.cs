@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 using ControliD;
 using MelbeTro.PDV.Desktop.DTO;
@@ -9,30 +8,16 @@ namespace MelbeTro.PDV.Desktop.Forms
     /// <summary>
     /// Lê uma digital no leitor biométrico (iDBio) para cadastro. Fecha com OK e a leitura em retornoLeitura.
     /// </summary>
-    public class FormCadastroBiometrico : Form
+    public class FormCadastroBiometrico : FormLeituraDigital
     {
-        private readonly Label lblMensagem = new Label { Location = new Point(12, 12), Size = new Size(300, 40) };
-
         public RetornoLeituraDigitalDTO retornoLeitura { get; private set; }
 
         public FormCadastroBiometrico()
+            : base("Cadastro de digital", "Posicione o dedo no leitor e clique em Ler digital.")
         {
-            Text = "Cadastro de digital";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterScreen;
-            MaximizeBox = MinimizeBox = false;
-            ClientSize = new Size(324, 96);
-
-            var btnLer = new Button { Text = "Ler digital", Location = new Point(156, 62) };
-            var btnCancelar = new Button { Text = "Cancelar", DialogResult = DialogResult.Cancel, Location = new Point(237, 62) };
-            btnLer.Click += (s, e) => Ler();
-
-            lblMensagem.Text = "Posicione o dedo no leitor e clique em Ler digital.";
-            Controls.AddRange(new Control[] { lblMensagem, btnLer, btnCancelar });
-            CancelButton = btnCancelar;
         }
 
-        private void Ler()
+        protected override void Ler()
         {
             var retorno = CIDBio.Init();
             if (retorno == RetCode.SUCCESS)

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ControliD;
@@ -13,32 +12,19 @@ namespace MelbeTro.PDV.Desktop.Forms
     /// Lê uma digital e procura, entre as pessoas autorizadas ativas do cliente, a que tem essa digital cadastrada
     /// (pea_codigodigital). Fecha com OK e a pessoa em retornoPessoaAutorizada.
     /// </summary>
-    public class FormLeitorBiometrico : Form
+    public class FormLeitorBiometrico : FormLeituraDigital
     {
         private readonly long _clienteId;
-        private readonly Label lblMensagem = new Label { Location = new Point(12, 12), Size = new Size(300, 40) };
 
         public PessoaAutorizada retornoPessoaAutorizada { get; private set; }
 
         public FormLeitorBiometrico(long ClienteId)
+            : base("Leitura de digital", "Peça à pessoa autorizada que posicione o dedo no leitor.")
         {
             _clienteId = ClienteId;
-            Text = "Leitura de digital";
-            FormBorderStyle = FormBorderStyle.FixedDialog;
-            StartPosition = FormStartPosition.CenterScreen;
-            MaximizeBox = MinimizeBox = false;
-            ClientSize = new Size(324, 96);
-
-            var btnLer = new Button { Text = "Ler digital", Location = new Point(156, 62) };
-            var btnCancelar = new Button { Text = "Cancelar", DialogResult = DialogResult.Cancel, Location = new Point(237, 62) };
-            btnLer.Click += (s, e) => Ler();
-
-            lblMensagem.Text = "Peça à pessoa autorizada que posicione o dedo no leitor.";
-            Controls.AddRange(new Control[] { lblMensagem, btnLer, btnCancelar });
-            CancelButton = btnCancelar;
         }
 
-        private void Ler()
+        protected override void Ler()
         {
             var retorno = CIDBio.Init();
             if (retorno == RetCode.SUCCESS)

@@ -188,7 +188,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 pagamento.parcelas = Valor(forma, "parcelas");
                 pagamentos.Add(pagamento);
 
-                if (new[] { 1, 2, 16, 17, 18, 20 }.Contains(tipoPagamento))
+                if (MovimentoCaixaAppService.TipoPagamentoEntraNoCaixa(tipoPagamento))
                     new MovimentoCaixaAppService().Incluir(new
                     {
                         mvx_datahoramovimento = DateTime.Now, ctx_id = new ControleCaixaAppService().ListaControleCaixaAberto(),
