@@ -10,16 +10,15 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
+using Stubs.Comum;
 
 namespace MailGunServer
 {
     public class ServidorMailGun : IDisposable
     {
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly ServidorHttp _http;
         private readonly string _pasta;
         private readonly List<Mensagem> _mensagens = new List<Mensagem>();
-        private Thread _thread;
 
         public class Anexo
         {
@@ -38,7 +37,7 @@ namespace MailGunServer
         /// <param name="pasta">where each message is written, or null to keep them in memory only</param>
         public ServidorMailGun(string prefixo, string pasta = null)
         {
-            _listener.Prefixes.Add(prefixo.EndsWith("/") ? prefixo : prefixo + "/");
+            _http = new ServidorHttp(prefixo.EndsWith("/") ? prefixo : prefixo + "/", "application/json", Processar, ex => Json("message", ex.Message));
             _pasta = pasta;
             if (_pasta != null)
                 Directory.CreateDirectory(_pasta);
@@ -52,46 +51,12 @@ namespace MailGunServer
 
         public void Iniciar()
         {
-            _listener.Start();
-            _thread = new Thread(Atender) { IsBackground = true };
-            _thread.Start();
+            _http.Iniciar();
         }
 
         public void Dispose()
         {
-            _listener.Close();
-        }
-
-        private void Atender()
-        {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext contexto;
-                try { contexto = _listener.GetContext(); }
-                catch { return; }
-                ThreadPool.QueueUserWorkItem(_ => Responder(contexto));
-            }
-        }
-
-        private void Responder(HttpListenerContext contexto)
-        {
-            int status;
-            string resposta;
-            try
-            {
-                status = Processar(contexto.Request, out resposta);
-            }
-            catch (Exception ex)
-            {
-                status = 500;
-                resposta = Json("message", ex.Message);
-            }
-            var bytes = Encoding.UTF8.GetBytes(resposta);
-            contexto.Response.StatusCode = status;
-            contexto.Response.ContentType = "application/json";
-            contexto.Response.ContentLength64 = bytes.Length;
-            contexto.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            contexto.Response.Close();
+            _http.Dispose();
         }
 
         private int Processar(HttpListenerRequest requisicao, out string resposta)

@@ -28,6 +28,7 @@ using MelbeTro.Domain.Interfaces.Application.Cobranca;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
+using Stubs.Comum;
 
 namespace MelbeTroApi
 {
@@ -98,7 +99,7 @@ namespace MelbeTroApi
             Error = (s, e) => e.ErrorContext.Handled = e.CurrentObject != null && e.ErrorContext.Member != null,
         });
 
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly ServidorHttp _http;
         private readonly string _caminhoBase;
         private readonly TimeSpan _validadeToken;
         private readonly ConcurrentDictionary<string, SessaoApi> _sessoes = new ConcurrentDictionary<string, SessaoApi>();
@@ -106,7 +107,7 @@ namespace MelbeTroApi
 
         public ServidorApi(string prefixo, TimeSpan validadeToken)
         {
-            _listener.Prefixes.Add(prefixo);
+            _http = new ServidorHttp(prefixo, "application/json; charset=utf-8", Atender, Falha);
             _caminhoBase = new Uri(prefixo.Replace("*", "localhost").Replace("+", "localhost")).AbsolutePath;
             _validadeToken = validadeToken;
 
@@ -122,46 +123,27 @@ namespace MelbeTroApi
 
         public void Iniciar()
         {
-            _listener.Start();
-            new Thread(Escutar) { IsBackground = true }.Start();
+            _http.Iniciar();
         }
 
         public void Dispose()
         {
-            _listener.Close();
+            _http.Dispose();
         }
 
-        private void Escutar()
-        {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext contexto;
-                try
-                {
-                    contexto = _listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                ThreadPool.QueueUserWorkItem(_ => Atender(contexto));
-            }
-        }
-
-        private void Atender(HttpListenerContext contexto)
+        private int Atender(HttpListenerRequest pedido, out string resposta)
         {
             int status = 200;
-            string resposta;
             try
             {
-                var caminho = Uri.UnescapeDataString(contexto.Request.Url.AbsolutePath);
+                var caminho = Uri.UnescapeDataString(pedido.Url.AbsolutePath);
                 caminho = (caminho.StartsWith(_caminhoBase, StringComparison.OrdinalIgnoreCase) ? caminho.Substring(_caminhoBase.Length) : caminho).Replace(" ", "").Trim('/');
                 var partes = caminho.Split('/');
                 var rota = partes.Length < 2 ? caminho : partes[partes.Length - 2] + "/" + partes[partes.Length - 1];
-                var requisicao = new RequisicaoApi(contexto.Request);
+                var requisicao = new RequisicaoApi(pedido);
 
                 SessaoApi sessao = null;
-                var autorizacao = contexto.Request.Headers["Authorization"];
+                var autorizacao = pedido.Headers["Authorization"];
                 if (autorizacao != null && autorizacao.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
                     _sessoes.TryGetValue(autorizacao.Substring(7).Trim(), out sessao);
                 if (sessao != null && sessao.ExpiraEm < DateTime.Now)
@@ -183,39 +165,28 @@ namespace MelbeTroApi
                 {
                     if (sessao != null)
                         sessao.LembrarEscolhas(requisicao);
-                    PrepararContexto(contexto.Request, sessao);
+                    PrepararContexto(pedido, sessao);
                     resposta = Executar(rota, requisicao, sessao, out status);
                 }
-            }
-            catch (Exception ex)
-            {
-                while (ex is TargetInvocationException && ex.InnerException != null)
-                    ex = ex.InnerException;
-                status = 500;
-                resposta = ex.Message;
-                var validacao = ex as System.Data.Entity.Validation.DbEntityValidationException;
-                if (validacao != null)
-                    resposta += " " + string.Join("; ", validacao.EntityValidationErrors.SelectMany(e => e.ValidationErrors.Select(v => e.Entry.Entity.GetType().Name + "." + v.PropertyName + ": " + v.ErrorMessage)));
-                Console.Error.WriteLine(DateTime.Now + " " + resposta + Environment.NewLine + ex);
+                return status;
             }
             finally
             {
                 HttpContext.Current = null;
                 Thread.CurrentPrincipal = null;
             }
+        }
 
-            try
-            {
-                var bytes = Encoding.UTF8.GetBytes(resposta ?? "");
-                contexto.Response.StatusCode = status;
-                contexto.Response.ContentType = "application/json; charset=utf-8";
-                contexto.Response.ContentLength64 = bytes.Length;
-                contexto.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                contexto.Response.Close();
-            }
-            catch (Exception)
-            {
-            }
+        private static string Falha(Exception ex)
+        {
+            while (ex is TargetInvocationException && ex.InnerException != null)
+                ex = ex.InnerException;
+            var resposta = ex.Message;
+            var validacao = ex as System.Data.Entity.Validation.DbEntityValidationException;
+            if (validacao != null)
+                resposta += " " + string.Join("; ", validacao.EntityValidationErrors.SelectMany(e => e.ValidationErrors.Select(v => e.Entry.Entity.GetType().Name + "." + v.PropertyName + ": " + v.ErrorMessage)));
+            Console.Error.WriteLine(DateTime.Now + " " + resposta + Environment.NewLine + ex);
+            return resposta;
         }
 
         /// <summary>

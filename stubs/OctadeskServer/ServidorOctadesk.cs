@@ -9,78 +9,51 @@
 // Persons and tickets are kept in memory.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Stubs.Comum;
 
 namespace OctadeskServer
 {
     public class ServidorOctadesk : IDisposable
     {
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly ServidorHttp _http;
+        private readonly string _caminho;
         private readonly object _trava = new object();
         private readonly List<JObject> _pessoas = new List<JObject>();
         private readonly Dictionary<long, JObject> _tickets = new Dictionary<long, JObject>();
         private long _ultimoNumero;
-        private Thread _thread;
 
         /// <param name="prefixo">e.g. http://127.0.0.1:8093/api/</param>
         public ServidorOctadesk(string prefixo)
         {
-            _listener.Prefixes.Add(prefixo.EndsWith("/") ? prefixo : prefixo + "/");
+            prefixo = prefixo.EndsWith("/") ? prefixo : prefixo + "/";
+            _http = new ServidorHttp(prefixo, "application/json; charset=utf-8", Responder, ex => Erro(ex.Message).ToString(Formatting.None));
+            _caminho = new Uri(prefixo).AbsolutePath;
         }
 
         public void Iniciar()
         {
-            _listener.Start();
-            _thread = new Thread(Atender) { IsBackground = true };
-            _thread.Start();
+            _http.Iniciar();
         }
 
         public void Dispose()
         {
-            _listener.Close();
+            _http.Dispose();
         }
 
-        private void Atender()
+        private int Responder(HttpListenerRequest requisicao, out string resposta)
         {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext contexto;
-                try { contexto = _listener.GetContext(); }
-                catch { return; }
-                ThreadPool.QueueUserWorkItem(_ => Responder(contexto));
-            }
-        }
-
-        private void Responder(HttpListenerContext contexto)
-        {
+            var corpo = ServidorHttp.LerCorpo(requisicao);
+            JToken json;
             int status;
-            JToken resposta;
-            try
-            {
-                string corpo;
-                using (var leitor = new StreamReader(contexto.Request.InputStream, Encoding.UTF8))
-                    corpo = leitor.ReadToEnd();
-                lock (_trava)
-                    status = Processar(contexto.Request, corpo, out resposta);
-            }
-            catch (Exception ex)
-            {
-                status = 500;
-                resposta = Erro(ex.Message);
-            }
-            var bytes = Encoding.UTF8.GetBytes(resposta.ToString(Formatting.None));
-            contexto.Response.StatusCode = status;
-            contexto.Response.ContentType = "application/json; charset=utf-8";
-            contexto.Response.ContentLength64 = bytes.Length;
-            contexto.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            contexto.Response.Close();
+            lock (_trava)
+                status = Processar(requisicao, corpo, out json);
+            resposta = json.ToString(Formatting.None);
+            return status;
         }
 
         private int Processar(HttpListenerRequest requisicao, string corpo, out JToken resposta)
@@ -90,8 +63,7 @@ namespace OctadeskServer
                 resposta = Erro("appID and appSubdomain are required");
                 return 401;
             }
-            var caminho = _listener.Prefixes.Select(p => new Uri(p).AbsolutePath).First();
-            var rota = requisicao.Url.AbsolutePath.Substring(Math.Min(caminho.Length, requisicao.Url.AbsolutePath.Length)).Trim('/');
+            var rota = requisicao.Url.AbsolutePath.Substring(Math.Min(_caminho.Length, requisicao.Url.AbsolutePath.Length)).Trim('/');
             var consulta = requisicao.QueryString;
             var metodo = requisicao.HttpMethod;
             var dados = string.IsNullOrWhiteSpace(corpo) ? new JObject() : JObject.Parse(corpo);

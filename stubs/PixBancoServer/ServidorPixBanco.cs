@@ -6,20 +6,19 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Stubs.Comum;
 
 namespace PixBancoServer
 {
     public class ServidorPixBanco : IDisposable
     {
         private const string Ispb = "92702067";
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly ServidorHttp _http;
         private readonly object _trava = new object();
         private readonly string _caminhoBase;
         private readonly string _enderecoLocation;
@@ -33,7 +32,7 @@ namespace PixBancoServer
         public ServidorPixBanco(string prefixo, IDictionary<string, string> clientes)
         {
             prefixo = prefixo.EndsWith("/") ? prefixo : prefixo + "/";
-            _listener.Prefixes.Add(prefixo);
+            _http = new ServidorHttp(prefixo, "application/json; charset=utf-8", Responder, ex => JsonConvert.SerializeObject(Erro("erro_interno", ex.Message)));
             var uri = new Uri(prefixo);
             _caminhoBase = uri.AbsolutePath;
             _enderecoLocation = uri.Authority + uri.AbsolutePath + "qr/v2/";
@@ -42,56 +41,22 @@ namespace PixBancoServer
 
         public void Iniciar()
         {
-            _listener.Start();
-            new Thread(Atender) { IsBackground = true }.Start();
+            _http.Iniciar();
         }
 
         public void Dispose()
         {
-            _listener.Close();
+            _http.Dispose();
         }
 
-        private void Atender()
+        private int Responder(HttpListenerRequest requisicao, out string resposta)
         {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext contexto;
-                try
-                {
-                    contexto = _listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                ThreadPool.QueueUserWorkItem(_ => Responder(contexto));
-            }
-        }
-
-        private void Responder(HttpListenerContext contexto)
-        {
+            var corpo = ServidorHttp.LerCorpo(requisicao);
+            var caminho = requisicao.Url.AbsolutePath;
+            var rota = (caminho.StartsWith(_caminhoBase) ? caminho.Substring(_caminhoBase.Length) : caminho).Trim('/').Split('/');
             int status;
-            object resposta;
-            try
-            {
-                string corpo;
-                using (var leitor = new StreamReader(contexto.Request.InputStream, Encoding.UTF8))
-                    corpo = leitor.ReadToEnd();
-                var caminho = contexto.Request.Url.AbsolutePath;
-                var rota = (caminho.StartsWith(_caminhoBase) ? caminho.Substring(_caminhoBase.Length) : caminho).Trim('/').Split('/');
-                resposta = Rotear(contexto.Request.HttpMethod, rota, contexto.Request.Headers["Authorization"], corpo, out status);
-            }
-            catch (Exception ex)
-            {
-                status = 500;
-                resposta = Erro("erro_interno", ex.Message);
-            }
-            var bytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(resposta));
-            contexto.Response.StatusCode = status;
-            contexto.Response.ContentType = "application/json; charset=utf-8";
-            contexto.Response.ContentLength64 = bytes.Length;
-            contexto.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            contexto.Response.Close();
+            resposta = JsonConvert.SerializeObject(Rotear(requisicao.HttpMethod, rota, requisicao.Headers["Authorization"], corpo, out status));
+            return status;
         }
 
         private object Rotear(string metodo, string[] rota, string autorizacao, string corpo, out int status)

@@ -14,8 +14,8 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
 using System.Text;
-using System.Threading;
 using System.Xml;
+using Stubs.Comum;
 
 namespace SefazServer
 {
@@ -25,13 +25,12 @@ namespace SefazServer
         private const string NsNFe = "http://www.portalfiscal.inf.br/nfe";
         private const string VerAplic = "SefazServer_1.0";
 
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly ServidorHttp _http;
         private readonly object _trava = new object();
         private readonly Dictionary<string, NotaAutorizada> _notas = new Dictionary<string, NotaAutorizada>();
         private readonly List<FaixaInutilizada> _inutilizadas = new List<FaixaInutilizada>();
         private readonly Dictionary<string, List<DocumentoDistribuido>> _distribuicao = new Dictionary<string, List<DocumentoDistribuido>>();
         private long _ultimoProtocolo;
-        private Thread _thread;
 
         private class NotaAutorizada
         {
@@ -58,55 +57,29 @@ namespace SefazServer
         /// <param name="prefixo">e.g. http://127.0.0.1:8091/nfe/</param>
         public ServidorSefaz(string prefixo)
         {
-            _listener.Prefixes.Add(prefixo.EndsWith("/") ? prefixo : prefixo + "/");
+            _http = new ServidorHttp(prefixo.EndsWith("/") ? prefixo : prefixo + "/", "application/soap+xml; charset=utf-8", Responder, Falha);
         }
 
         public void Iniciar()
         {
-            _listener.Start();
-            _thread = new Thread(Atender) { IsBackground = true };
-            _thread.Start();
+            _http.Iniciar();
         }
 
         public void Dispose()
         {
-            _listener.Close();
+            _http.Dispose();
         }
 
-        private void Atender()
+        private int Responder(HttpListenerRequest requisicao, out string resposta)
         {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext contexto;
-                try { contexto = _listener.GetContext(); }
-                catch { return; }
-                ThreadPool.QueueUserWorkItem(_ => Responder(contexto));
-            }
+            resposta = Processar(ServidorHttp.LerCorpo(requisicao));
+            return 200;
         }
 
-        private void Responder(HttpListenerContext contexto)
+        private static string Falha(Exception ex)
         {
-            string resposta;
-            int status = 200;
-            try
-            {
-                string corpo;
-                using (var leitor = new StreamReader(contexto.Request.InputStream, Encoding.UTF8))
-                    corpo = leitor.ReadToEnd();
-                resposta = Processar(corpo);
-            }
-            catch (Exception ex)
-            {
-                status = 500;
-                resposta = "<soap12:Envelope xmlns:soap12=\"" + Soap12 + "\"><soap12:Body><soap12:Fault><soap12:Code><soap12:Value>soap12:Receiver</soap12:Value></soap12:Code>"
-                    + "<soap12:Reason><soap12:Text xml:lang=\"pt-BR\">" + Esc(ex.Message) + "</soap12:Text></soap12:Reason></soap12:Fault></soap12:Body></soap12:Envelope>";
-            }
-            var bytes = Encoding.UTF8.GetBytes(resposta);
-            contexto.Response.StatusCode = status;
-            contexto.Response.ContentType = "application/soap+xml; charset=utf-8";
-            contexto.Response.ContentLength64 = bytes.Length;
-            contexto.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            contexto.Response.Close();
+            return "<soap12:Envelope xmlns:soap12=\"" + Soap12 + "\"><soap12:Body><soap12:Fault><soap12:Code><soap12:Value>soap12:Receiver</soap12:Value></soap12:Code>"
+                + "<soap12:Reason><soap12:Text xml:lang=\"pt-BR\">" + Esc(ex.Message) + "</soap12:Text></soap12:Reason></soap12:Fault></soap12:Body></soap12:Envelope>";
         }
 
         /// <summary>Lê o envelope, despacha pela raiz da mensagem e devolve o envelope da resposta.</summary>

@@ -8,19 +8,17 @@
 // Everything is kept in memory.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text;
-using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Stubs.Comum;
 
 namespace SoftdeskServer
 {
     public class ServidorSoftdesk : IDisposable
     {
-        private readonly HttpListener _listener = new HttpListener();
+        private readonly ServidorHttp _http;
         private readonly object _trava = new object();
         private readonly Dictionary<string, List<JObject>> _cadastros = new Dictionary<string, List<JObject>>
         {
@@ -28,7 +26,6 @@ namespace SoftdeskServer
         };
         private readonly List<Incidente> _incidentes = new List<Incidente>();
         private int _ultimoCodigo;
-        private Thread _thread;
 
         public class Incidente
         {
@@ -39,7 +36,8 @@ namespace SoftdeskServer
         /// <param name="prefixo">e.g. http://127.0.0.1:8094/</param>
         public ServidorSoftdesk(string prefixo)
         {
-            _listener.Prefixes.Add(prefixo.EndsWith("/") ? prefixo : prefixo + "/");
+            _http = new ServidorHttp(prefixo.EndsWith("/") ? prefixo : prefixo + "/", "application/json; charset=utf-8", Responder,
+                ex => new JObject { ["mensagem"] = ex.Message }.ToString(Formatting.None));
         }
 
         /// <summary>Os incidentes abertos, na ordem de abertura.</summary>
@@ -50,50 +48,23 @@ namespace SoftdeskServer
 
         public void Iniciar()
         {
-            _listener.Start();
-            _thread = new Thread(Atender) { IsBackground = true };
-            _thread.Start();
+            _http.Iniciar();
         }
 
         public void Dispose()
         {
-            _listener.Close();
+            _http.Dispose();
         }
 
-        private void Atender()
+        private int Responder(HttpListenerRequest requisicao, out string resposta)
         {
-            while (_listener.IsListening)
-            {
-                HttpListenerContext contexto;
-                try { contexto = _listener.GetContext(); }
-                catch { return; }
-                ThreadPool.QueueUserWorkItem(_ => Responder(contexto));
-            }
-        }
-
-        private void Responder(HttpListenerContext contexto)
-        {
+            var corpo = ServidorHttp.LerCorpo(requisicao);
+            JObject json;
             int status;
-            JObject resposta;
-            try
-            {
-                string corpo;
-                using (var leitor = new StreamReader(contexto.Request.InputStream, Encoding.UTF8))
-                    corpo = leitor.ReadToEnd();
-                lock (_trava)
-                    status = Processar(contexto.Request, corpo, out resposta);
-            }
-            catch (Exception ex)
-            {
-                status = 500;
-                resposta = new JObject { ["mensagem"] = ex.Message };
-            }
-            var bytes = Encoding.UTF8.GetBytes(resposta.ToString(Formatting.None));
-            contexto.Response.StatusCode = status;
-            contexto.Response.ContentType = "application/json; charset=utf-8";
-            contexto.Response.ContentLength64 = bytes.Length;
-            contexto.Response.OutputStream.Write(bytes, 0, bytes.Length);
-            contexto.Response.Close();
+            lock (_trava)
+                status = Processar(requisicao, corpo, out json);
+            resposta = json.ToString(Formatting.None);
+            return status;
         }
 
         private int Processar(HttpListenerRequest requisicao, string corpo, out JObject resposta)
