@@ -33,8 +33,7 @@ namespace MelbeTro.Tests.Application
         {
             var servico = new ClienteAppService();
             var cliente = servico.Incluir(9801, new MelbeTro.Domain.DTO.API.Cliente { pes_nome = "JOAO REIS", pes_fisicajuridica = 1, pef_cpf = "86288366757", cli_valorlimitecredito = 500m });
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values (980101, 9801, {0}, 1, 1, {1}, false);
 insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (980101, 980101, 1, 200, {1}, 0, false);", cliente.pes_id, DateTime.Today);
 

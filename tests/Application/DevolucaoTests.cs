@@ -27,8 +27,7 @@ namespace MelbeTro.Tests.Application
             EmpresaTeste.Criar(9501);
             EmpresaTeste.Produto(9501, 950101, "CAMISETA");
             EmpresaTeste.Pessoa(9501, 950101, "ANA SOUZA");
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into modelodocfiscal (mdf_id, mdf_descricao, mdf_ativa) values ('55', 'NF-e', true) on conflict do nothing;
 insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocumento, ser_numero, ser_ativo, ser_ultimonumemitido)
   values (9501, '55', 9501, '1', 0, 1, true, 10) on conflict do nothing;

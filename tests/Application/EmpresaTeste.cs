@@ -6,10 +6,16 @@ namespace MelbeTro.Tests.Application
     /// <summary>Uma empresa com seu usuário e um local (matriz), com os códigos dados, no banco do fixture.</summary>
     internal static class EmpresaTeste
     {
-        public static void Criar(int codigo)
+        /// <summary>Executa o SQL (com {0}, {1}... para os valores) no banco do fixture.</summary>
+        public static void Sql(string sql, params object[] valores)
         {
             using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+                contexto.Database.ExecuteSqlCommand(sql, valores);
+        }
+
+        public static void Criar(int codigo)
+        {
+            Sql(@"
 insert into logradouro (log_id, log_logradouro) values ({0}, 'RUA A') on conflict do nothing;
 insert into logradourocidade (lcd_id, log_id) values ({0}, {0}) on conflict do nothing;
 insert into usuario (usu_id, usu_email, usu_senha, usu_nome, usu_datainclusao, usu_ultimologin, usu_ativo, usu_admin, usu_usuariopdv, usu_suporte, usu_sac)
@@ -23,8 +29,7 @@ insert into local (loc_id, emp_id, loc_cnpj, loc_cpf, lcd_id, loc_email, loc_sub
 
         public static void Produto(int empresa, long codigo, string descricao)
         {
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            Sql(@"
 insert into cstorigemmercadoria (orm_id, orm_descricao) values ('0', 'NACIONAL') on conflict do nothing;
 insert into unidademedida (ump_id, ump_descricao, ump_casasdecimais) values ('UN', 'UNIDADE', 0) on conflict do nothing;
 insert into produto (pro_id, emp_id, orm_id, ump_id, pro_codigo, pro_descricao, pro_produto, pro_servico, pro_materiaprima, pro_usabalanca, pro_ativo, pro_usagrade, pro_eaninvalido, pro_fabricacaopropria, pro_naocontrolaestoque)
@@ -35,8 +40,7 @@ insert into produto (pro_id, emp_id, orm_id, ump_id, pro_codigo, pro_descricao, 
         /// <summary>Uma pessoa física da empresa, ainda sem cadastro de cliente.</summary>
         public static void Pessoa(int empresa, long codigo, string nome)
         {
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            Sql(@"
 insert into pessoa (pes_id, emp_id, pes_nome, pes_fisicajuridica, pes_datainclusao, pes_ativo, pes_cliente, pes_fornecedor, pes_vendedor, pes_transportador, pes_funcionario, pes_motorista, pes_orgaopublico, pes_contato, pes_parceiro)
   values ({1}, {0}, {2}, 1, {3}, true, true, false, false, false, false, false, false, false, false) on conflict do nothing;",
                     empresa, codigo, nome, DateTime.Now);

@@ -19,8 +19,7 @@ namespace MelbeTro.Tests.Application
         {
             EmpresaTeste.Criar(9804);
             EmpresaTeste.Pessoa(9804, 980401, "ANA COSTA");
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado, cpr_numerodocumento)
   values (980401, 9804, 980401, 1, 1, {0}, false, '777') on conflict do nothing;
 insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado, prc_codigobarras)

@@ -1,27 +1,19 @@
-using MelbeTro.Data.Context;
-
 namespace MelbeTro.Tests.Cadastros
 {
     /// <summary>Linhas de apoio dos testes de cadastro, além das de EmpresaTeste.</summary>
     internal static class CadastrosTeste
     {
-        public static void Sql(string sql, params object[] valores)
-        {
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(sql, valores);
-        }
-
         /// <summary>Um produto de EmpresaTeste.Produto, completo para ser lido pela entidade (kit de composição falso).</summary>
         public static void Produto(int empresa, long codigo, string descricao)
         {
             Application.EmpresaTeste.Produto(empresa, codigo, descricao);
-            Sql("update produto set pro_kitcomposicao = false where pro_id = {0};", codigo);
+            Application.EmpresaTeste.Sql("update produto set pro_kitcomposicao = false where pro_id = {0};", codigo);
         }
 
         /// <summary>Põe o local (de EmpresaTeste.Criar) em São Paulo, SP: país, estado, cidade e CEP.</summary>
         public static void LocalEmSaoPaulo(int codigo)
         {
-            Sql(@"
+            Application.EmpresaTeste.Sql(@"
 insert into pais (pse_id, pse_nome, pse_sigla, pse_codigoiso, pse_codigobacen, pse_status) values (33, 'BRASIL', 'BR', 76, '1058', true) on conflict do nothing;
 insert into estado (est_id, pse_id, est_sigla, est_descricao, est_status) values (35, 33, 'SP', 'SAO PAULO', true) on conflict do nothing;
 insert into cidade (cid_id, est_id, cid_descricao, cid_capitalestado, cid_capitalpais, cid_ibge, cid_numcepinicial, cid_numcepfinal, cid_status)

@@ -21,7 +21,7 @@ namespace MelbeTro.Tests.Cadastros
             CadastrosTeste.Produto(9309, 930901, "CAFE 500G");
             CadastrosTeste.Produto(9309, 930902, "XICARA");
             CadastrosTeste.Produto(9309, 930903, "PIRES");
-            CadastrosTeste.Sql(@"
+            EmpresaTeste.Sql(@"
 insert into pessoa (pes_id, emp_id, pes_nome, pes_fisicajuridica, pes_datainclusao, pes_ativo, pes_cliente, pes_fornecedor, pes_vendedor, pes_transportador, pes_funcionario, pes_motorista, pes_orgaopublico, pes_contato, pes_parceiro)
   values (930901, 9309, 'TORREFACAO LTDA', 2, {0}, true, false, true, false, false, false, false, false, false, false) on conflict do nothing;
 insert into pessoajuridica (pej_id, pes_id, pej_cnpj, pej_baixadoreceita, pej_naoimprimirduplicatas) values (930901, 930901, '93093093000127', false, false) on conflict do nothing;

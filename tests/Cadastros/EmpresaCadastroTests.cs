@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using MelbeTro.Application;
 using MelbeTro.Data.Context;
+using MelbeTro.Tests.Application;
 using Newtonsoft.Json.Linq;
 using Xunit;
 using Entidades = MelbeTro.Domain.Entities;
@@ -15,7 +16,7 @@ namespace MelbeTro.Tests.Cadastros
         public EmpresaCadastroTests()
         {
             CadastrosTeste.LocalEmSaoPaulo(9701);
-            CadastrosTeste.Sql(@"
+            EmpresaTeste.Sql(@"
 insert into plano (pla_id, pla_nome, pla_descricao, pla_valor, pla_numeropdvs, pla_matrizfilial, pla_ativo, pla_textocontrato, pla_possuiteste, pla_nivel)
   values (9701, 'PLANO CADASTRO 9701', 'PLANO CADASTRO', 79.90, 3, true, true, 'CONTRATO', true, 1) on conflict do nothing;");
         }

@@ -21,7 +21,7 @@ namespace MelbeTro.Tests.Cadastros
             EmpresaTeste.Criar(9305);
             EmpresaTeste.Criar(9316);
             CadastrosTeste.LocalEmSaoPaulo(9305);
-            CadastrosTeste.Sql(@"
+            EmpresaTeste.Sql(@"
 insert into plano (pla_id, pla_nome, pla_descricao, pla_valor, pla_numeropdvs, pla_matrizfilial, pla_ativo, pla_textocontrato, pla_possuiteste, pla_nivel)
   values (9305, 'PLANO LOJA', 'PLANO LOJA', 99.90, 2, true, true, 'CONTRATO', false, 1) on conflict do nothing;
 insert into localplano (lcp_id, pla_id, loc_id, lcp_ativo, lcp_periodoteste, lcp_datainclusao, lcp_validadeplano, lcp_numeropdvs, lcp_periodoassinatura)

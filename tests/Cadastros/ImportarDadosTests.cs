@@ -18,7 +18,7 @@ namespace MelbeTro.Tests.Cadastros
         public ImportarDadosTests()
         {
             EmpresaTeste.Criar(9314);
-            CadastrosTeste.Sql(@"
+            EmpresaTeste.Sql(@"
 insert into cstorigemmercadoria (orm_id, orm_descricao) values ('0', 'NACIONAL') on conflict do nothing;
 insert into unidademedida (ump_id, ump_descricao, ump_casasdecimais) values ('UN', 'UNIDADE', 0) on conflict do nothing;
 insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_consideradescontopgto) values (931401, 9314, 'PADRAO', true, true, false) on conflict do nothing;");

@@ -18,7 +18,7 @@ namespace MelbeTro.Tests.Cadastros
             EmpresaTeste.Criar(9303);
             EmpresaTeste.Produto(9303, 930301, "ARROZ");
             EmpresaTeste.Produto(9303, 930302, "FEIJAO");
-            CadastrosTeste.Sql(@"
+            EmpresaTeste.Sql(@"
 insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_consideradescontopgto) values (930301, 9303, 'PADRAO', true, true, false) on conflict do nothing;
 insert into listaprecoitem (lpi_id, ltp_id, pro_id, lpi_valorvenda, lpi_naocalculacomissao) values (930301, 930301, 930301, 20, false), (930302, 930301, 930302, 8, false) on conflict do nothing;");
         }

@@ -20,7 +20,7 @@ namespace MelbeTro.Tests.Cadastros
             EmpresaTeste.Produto(9308, 930801, "MESA");
             EmpresaTeste.Pessoa(9308, 930801, "ANA SOUZA");
             EmpresaTeste.Pessoa(9308, 930802, "VENDEDOR");
-            CadastrosTeste.Sql(@"insert into vendedor (ven_id, pes_id, loc_id, ven_externo, ven_consideradesconto, ven_ativo) values (930801, 930802, 9308, false, false, true) on conflict do nothing;
+            EmpresaTeste.Sql(@"insert into vendedor (ven_id, pes_id, loc_id, ven_externo, ven_consideradesconto, ven_ativo) values (930801, 930802, 9308, false, false, true) on conflict do nothing;
 insert into cliente (cli_id, pes_id, cli_codigo, cli_naoprotestar, cli_ativo, cli_datainclusao, cli_dataalteracao, cli_vendasomenteavista, cli_clientecontribuinteicms, cli_prospect)
   values (930802, 930802, 930802, false, true, {0}, {0}, false, false, false) on conflict do nothing;", DateTime.Now);
         }

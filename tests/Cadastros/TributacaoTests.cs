@@ -22,7 +22,7 @@ namespace MelbeTro.Tests.Cadastros
             CadastrosTeste.LocalEmSaoPaulo(9315);
             CadastrosTeste.Produto(9315, 931501, "MESA DE CENTRO");
             CadastrosTeste.Produto(9313, 931301, "CADEIRA");
-            CadastrosTeste.Sql(@"
+            EmpresaTeste.Sql(@"
 insert into csticms (cst_id, cst_descricao) values ('00', 'TRIBUTADA INTEGRALMENTE'), ('20', 'COM REDUCAO DE BASE') on conflict do nothing;
 insert into cstpiscofins (cpc_id, cpc_descricao) values ('01', 'ALIQUOTA BASICA'), ('50', 'CREDITO') on conflict do nothing;
 update empresa set emp_regimetributario = 3 where emp_id = 9315;

@@ -8,7 +8,6 @@ using MelbeTro.Application;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Tests.Application;
-using MelbeTro.Data.Context;
 using Newtonsoft.Json.Linq;
 using OctadeskServer;
 using SoftdeskServer;
@@ -116,8 +115,7 @@ namespace MelbeTro.Tests.Externos
         public void ChamadoDeFilialSemCadastroMasDeUsuarioCadastradoVaiParaOClienteDoUsuario()
         {
             EmpresaTeste.Criar(9404);
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand("update local set loc_cnpj = '94049404000113' where loc_id = 9404");
+            EmpresaTeste.Sql("update local set loc_cnpj = '94049404000113' where loc_id = 9404");
             var cliente = _servidores.CadastrarNoSoftdesk("cliente", new { codigo_integracao = "MelbeTro_9404", nome = "LOJA LTDA" });
             var filial = _servidores.CadastrarNoSoftdesk("filial", new { codigo_integracao = "MelbeTro_9404_1", cliente = new { codigo = cliente } });
             _servidores.CadastrarNoSoftdesk("usuario", new { codigo_integracao = "MelbeTro_9404", login = "u9404@teste.com.br", senha = "1", confirmacao_senha = "1", cliente = new { codigo = cliente }, filial = new { codigo = filial } });
@@ -136,8 +134,7 @@ namespace MelbeTro.Tests.Externos
         public void ChamadoDeFilialSemCadastroNoSoftdeskAvisaOSuportePorEmail()
         {
             EmpresaTeste.Criar(9403);
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand("update local set loc_cnpj = '94039403000198' where loc_id = 9403");
+            EmpresaTeste.Sql("update local set loc_cnpj = '94039403000198' where loc_id = 9403");
 
             var erro = Assert.Throws<Exception>(() => new HelpDeskAppService().AbrirChamado(SistemaHelpDesk.SoftDesk, new AberturaChamadoDTO
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Application;
-using MelbeTro.Data.Context;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Tests.Application;
 using Xunit;
@@ -18,8 +17,7 @@ namespace MelbeTro.Tests.Financeiro
         {
             EmpresaTeste.Criar(9606);
             EmpresaTeste.Pessoa(9606, 960601, "CARLOS ANTECIPADO");
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into notafiscal (ntf_id, loc_id, pes_id, ntf_nroinutilizadosefaz, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao,
   ntf_numero, ntf_identificadordestino, ntf_tipoemissao, ntf_codigoibgemundest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_tiponota, ntf_docfiscal,
   ntf_indicadorpresenca, ntf_consumidorfinal, ntf_modelo, ntf_cepdest)

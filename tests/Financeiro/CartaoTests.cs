@@ -19,8 +19,7 @@ namespace MelbeTro.Tests.Financeiro
         {
             EmpresaTeste.Criar(9608);
             EmpresaTeste.Pessoa(9608, 960801, "CLIENTE CARTAO");
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
 insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9608, 9608, 9608, 1, 'CARTOES', true, {0}, '') on conflict do nothing;
 insert into bandeiracartao (bnd_id, bnd_nome, bnd_tbandnfe, bnd_ativo) values (9608, 'VISA', '01', true) on conflict do nothing;

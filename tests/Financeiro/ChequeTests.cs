@@ -20,8 +20,7 @@ namespace MelbeTro.Tests.Financeiro
             EmpresaTeste.Criar(9605);
             EmpresaTeste.Criar(9615);
             EmpresaTeste.Pessoa(9605, 960501, "MARIA CHEQUE");
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto) values ('001', '9', 'BANCO DO BRASIL', true) on conflict do nothing;
 insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
 insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values

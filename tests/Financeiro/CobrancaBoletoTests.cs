@@ -22,8 +22,7 @@ namespace MelbeTro.Tests.Financeiro
         {
             EmpresaTeste.Criar(9609);
             EmpresaTeste.Pessoa(9609, 960901, "PAULO PAGADOR");
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into pais (pse_id, pse_nome, pse_sigla, pse_codigoiso, pse_status) values (1058, 'BRASIL', 'BR', 76, true) on conflict do nothing;
 insert into estado (est_id, pse_id, est_sigla, est_status) values (35, 1058, 'SP', true) on conflict do nothing;
 insert into cidade (cid_id, est_id, cid_descricao, cid_capitalestado, cid_capitalpais, cid_numcepinicial, cid_numcepfinal, cid_status) values (3550308, 35, 'SAO PAULO', true, false, 1000000, 5999999, true) on conflict do nothing;
@@ -67,8 +66,7 @@ insert into parcelaboleto (prb_id, prc_id, bol_id, rem_id, isp_id) values (96090
         public void RemessaCnab400TemOCabecalhoEUmDetalhePorBoleto()
         {
             // ParcelaBoleto nunca recebe isp_id (fica 0) e a coluna referencia instrucaoboleto: a remessa precisa dessa linha 0.
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand("insert into instrucaoboleto (isp_id, isp_descricao) values (0, 'SEM INSTRUCAO') on conflict do nothing;");
+            EmpresaTeste.Sql("insert into instrucaoboleto (isp_id, isp_descricao) values (0, 'SEM INSTRUCAO') on conflict do nothing;");
             var dados = JArray.FromObject(new[] { new { bol_id = 960901, pes_id = 960901, cpr_id = 9609, isp_codigo = "01" } });
 
             var arquivo = Encoding.ASCII.GetString(new RemessaBoletoAppService().GerarRemessa(9609, 9609, dados).ToArray());
@@ -105,8 +103,7 @@ insert into parcelaboleto (prb_id, prc_id, bol_id, rem_id, isp_id) values (96090
         [Fact]
         public void RetornoCnab240ComTituloPagoQuitaAParcelaDoBoleto()
         {
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 update banco set ban_padraoarquivoremessa = {1} where ban_id = '001';
 insert into gruporetornoremessa (grr_id, grr_descricao) values (9609, 'LIQUIDADO') on conflict do nothing;
 insert into motivoretorno (mvr_id, ban_id, grr_id, mvr_codigo, mvr_descricao) values (9609, '001', 9609, '6', 'LIQUIDACAO') on conflict do nothing;

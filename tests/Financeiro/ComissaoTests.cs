@@ -18,8 +18,7 @@ namespace MelbeTro.Tests.Financeiro
             EmpresaTeste.Criar(9611);
             EmpresaTeste.Pessoa(9611, 961101, "CLIENTE");
             EmpresaTeste.Pessoa(9611, 961102, "VENDEDOR");
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into vendedor (ven_id, pes_id, loc_id, ven_externo, ven_perccomissaoavista, ven_perccomissaoaprazo, ven_consideradesconto, ven_ativo) values (9611, 961102, 9611, false, 2, 3, false, true) on conflict do nothing;
 insert into notafiscal (ntf_id, loc_id, pes_id, ven_id, ntf_nroinutilizadosefaz, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao,
   ntf_numero, ntf_identificadordestino, ntf_tipoemissao, ntf_codigoibgemundest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_tiponota, ntf_docfiscal,

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using MelbeTro.Application;
-using MelbeTro.Data.Context;
 using MelbeTro.Tests.Application;
 using Xunit;
 
@@ -14,8 +13,7 @@ namespace MelbeTro.Tests.Financeiro
         public ContaCorrenteTests()
         {
             EmpresaTeste.Criar(9602);
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
 insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9602, 9602, 9602, 1, 'CAIXA PDV', true, {0}, '') on conflict do nothing;
 insert into saldoscontacorrente (scc_id, ctc_id, scc_datahora, scc_saldo) values (9602, 9602, {0}, 100) on conflict do nothing;

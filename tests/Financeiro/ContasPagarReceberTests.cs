@@ -18,8 +18,7 @@ namespace MelbeTro.Tests.Financeiro
         {
             EmpresaTeste.Criar(9607);
             EmpresaTeste.Pessoa(9607, 960701, "FORNECEDOR LTDA");
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
 insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9607, 9607, 9607, 1, 'CAIXA', true, {0}, '') on conflict do nothing;
 insert into categoriacontagerencial (ctc_id, emp_id, ctc_descricao, ctc_receitadespesa, ctc_ativa) values (9607, 9607, 'DESPESAS', 1, true) on conflict do nothing;

@@ -1,6 +1,5 @@
 using System;
 using MelbeTro.Application;
-using MelbeTro.Data.Context;
 using MelbeTro.Domain.DTO;
 using MelbeTro.Tests.Application;
 using Xunit;
@@ -14,8 +13,7 @@ namespace MelbeTro.Tests.Financeiro
         public ControleCaixaTests()
         {
             EmpresaTeste.Criar(9604);
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into pdv (pdv_id, loc_id, usu_id, pdv_configuracao, pdv_registro, pdv_dataregistro, pdv_ativado, pdv_nomecomputador, pdv_ipredelocal, pdv_cpu, pdv_ram, pdv_disco, pdv_resolucaotela, pdv_sistemaoperacional, pdv_nroprevenda, pdv_nrocondicional, pdv_nropedido, pdv_nroorcamento)
   values (9604, 9604, 9604, 0, 'REG9604', {0}, true, 'CAIXA1', '127.0.0.1', 'x', 4096, 500, '1024x768', 'LINUX', 0, 0, 0, 0) on conflict do nothing;", DateTime.Now);
         }

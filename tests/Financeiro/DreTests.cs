@@ -1,6 +1,5 @@
 using System.Linq;
 using MelbeTro.Application;
-using MelbeTro.Data.Context;
 using MelbeTro.Tests.Application;
 using Xunit;
 
@@ -13,8 +12,7 @@ namespace MelbeTro.Tests.Financeiro
         public DreTests()
         {
             EmpresaTeste.Criar(9601);
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into dre (dre_id, emp_id, dre_pai, dre_codigoestruturado, dre_descricao, dre_analiticosintetico) values
   (960101, 9601, null, '3', 'RECEITAS', 1), (960102, 9601, 960101, '3.1', 'RECEITA BRUTA', 1),
   (960103, 9601, 960102, '3.1.1', 'VENDAS DE MERCADORIAS', 0), (960104, 9601, 960102, '3.1.2', 'SERVICOS PRESTADOS', 0) on conflict do nothing;");

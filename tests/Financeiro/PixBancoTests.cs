@@ -7,7 +7,6 @@ using MelbeTro.Application.Cobranca;
 using MelbeTro.Application.Cobranca.Auth;
 using MelbeTro.Application.Cobranca.Bancos;
 using MelbeTro.Application.Cobranca.Provedor;
-using MelbeTro.Data.Context;
 using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities.Cobranca.Configurar;
 using MelbeTro.Domain.Enuns;
@@ -33,8 +32,7 @@ namespace MelbeTro.Tests.Financeiro
         {
             var urlBase = new BancoServicoConfig("041", TipoAmbiente.taHomologacao).GetPix().BaseUrl;
             EmpresaTeste.Criar(9651);
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto) values ('041', '8', 'BANRISUL', true) on conflict do nothing;
 insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (2, 'BANCO', 2) on conflict do nothing;
 insert into contacorrente (ctc_id, emp_id, loc_id, ban_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values

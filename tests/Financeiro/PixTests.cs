@@ -1,7 +1,6 @@
 using System;
 using MelbeTro.Application;
 using MelbeTro.Application.Cobranca.Provedor;
-using MelbeTro.Data.Context;
 using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Tests.Application;
@@ -20,8 +19,7 @@ namespace MelbeTro.Tests.Financeiro
         {
             EmpresaTeste.Criar(9610);
             EmpresaTeste.Criar(9620);
-            using (var contexto = new MelbeTroContext())
-                contexto.Database.ExecuteSqlCommand(@"
+            EmpresaTeste.Sql(@"
 insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto) values ('041', '8', 'BANRISUL', true) on conflict do nothing;
 insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (2, 'BANCO', 2) on conflict do nothing;
 insert into contacorrente (ctc_id, emp_id, loc_id, ban_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values
