@@ -1,4 +1,4 @@
-// The listener loop the HTTP stand-ins share (linked into each of their projects): listens on the prefix, hands
+// The listener loop the HTTP stand-ins share (library stubs/Comum, referenced by each of them): listens on the prefix, hands
 // each request on a pool thread to the stand-in's handler and writes back the status it returns, with the body
 // it set; a handler that throws gets the stand-in's own error body, with status 500.
 using System;
@@ -9,7 +9,7 @@ using System.Threading;
 
 namespace Stubs.Comum
 {
-    internal sealed class ServidorHttp : IDisposable
+    public sealed class ServidorHttp : IDisposable
     {
         public delegate int Tratador(HttpListenerRequest requisicao, out string resposta);
 
