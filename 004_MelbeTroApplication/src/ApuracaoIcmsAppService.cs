@@ -373,11 +373,11 @@ namespace MelbeTro.Application
             ApuracaoIcmsRepository repository = new ApuracaoIcmsRepository(new MelbeTroContext());
             ApuracaoIcms apuracaoIcms = null;
 
-            // This filter uses only the dates. A stored record is removed only when its whole
-            // period lies inside dataInicial..dataFinal, whatever its branch. Records that
+            // A stored record of this branch is removed only when its whole
+            // period lies inside dataInicial..dataFinal. Records that
             // straddle a range edge are kept. The list is materialised first so that deleting does
             // not disturb the query being enumerated.
-            foreach (var item in repository.Consultar(a => a.icm_datainicioapuracao >= dataInicial && a.icm_datafinalapuracao <= dataFinal).ToList())
+            foreach (var item in repository.Consultar(a => a.loc_id == codigoLocal && a.icm_datainicioapuracao >= dataInicial && a.icm_datafinalapuracao <= dataFinal).ToList())
             {
                 repository.Deletar(item);
                 // Each delete is committed on its own, so the removals stay in place even if a

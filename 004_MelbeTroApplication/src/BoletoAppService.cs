@@ -400,7 +400,7 @@ namespace MelbeTro.Application
 
                 var numeroParcelas = parcelas.Count();
 
-                IncluirBoleto(boletoBancario, dadosNota.loc_id, tpe_id, codigoPessoa, dadosNota.ntf_numero, contaCorrente.ctc_id, dadosNota.ope_id, dadosNota.ntf_id, numeroParcelas, parcela.prc_numeroparcela);
+                IncluirBoleto(boletoBancario, dadosNota.loc_id, tpe_id, codigoPessoa, dadosNota.ntf_numero, contaCorrente.ctc_id, dadosNota.ope_id, dadosNota.ntf_id, numeroParcelas, parcela.prc_numeroparcela, definicaoBoleto.dbl_id);
                 if (definicaoBoleto != null)
                 {
                     definicaoBoleto.SetDbl_nossoNumeroFinal(nossoNumero.ToString());
@@ -482,7 +482,7 @@ namespace MelbeTro.Application
             return parcelaDTOs;
         }
 
-        public void IncluirBoleto(BoletoBancario dadosBoleto, long codigoLocal, string tipoPessoa, long codigoPessoa, long numeroNotaFiscal, long codigoContaCorrente, long? codigoOperacaoFiscal, long idNotaFiscal, int numeroParcelas, int numeroParcela)
+        public void IncluirBoleto(BoletoBancario dadosBoleto, long codigoLocal, string tipoPessoa, long codigoPessoa, long numeroNotaFiscal, long codigoContaCorrente, long? codigoOperacaoFiscal, long idNotaFiscal, int numeroParcelas, int numeroParcela, long codigoDefinicaoBoleto)
         {
             string boletoHistorico = "";
             string boletoEndereco = "";
@@ -523,7 +523,7 @@ namespace MelbeTro.Application
                 tipoPessoa,
                 cep
             );
-
+            boletoERP.dbl_id = codigoDefinicaoBoleto;
 
             boletoRep.Inserir(boletoERP);
             boletoRep.Commit();
@@ -581,6 +581,7 @@ namespace MelbeTro.Application
             contaPagarReceber.cpr_contaestornadarelacionada = null;
             contaPagarReceber.pessoaAutorizadaId = null;
             contaPagarReceber.ntf_id = dadosParcelas.ntf_id;
+            contaPagarReceber.nfp_id = null;
 
             dynamic boleto = new ExpandoObject();
             List<Object> parcelas = new List<object>();
@@ -612,8 +613,8 @@ namespace MelbeTro.Application
 
             DateTime vencDt = DateTime.Parse(dataVencimento.ToString());
 
-            //retorna o total de dias entre os dois
-            return vencDt.Subtract(baseData).Days; 
+            //retorna o total de dias entre os dois; passado 9999 (21/02/2025) recomeça em 1000
+            return (vencDt.Subtract(baseData).Days - 1000) % 9000 + 1000;
         }
 
         public void LerRetorno(System.IO.Stream arquivo)

@@ -122,7 +122,7 @@ namespace MelbeTro.Application
             RepositoryBase<NotaFiscalDTO> rep = new RepositoryBase<NotaFiscalDTO>(new Data.Context.MelbeTroContext());
             // The status, local and seller are written into the SQL text; only the two dates go in
             // as parameters {0} and {1}.
-            string query = " Select * From NotaFiscal\r\n                            Where NotaFiscal.ntf_status = " +Convert.ToInt32(Domain.Enuns.StatusNFe.Autorizada).ToString()+@"and cast(NotaFiscal.ntf_dataemissao as date) between {0} and {1} " +
+            string query = " Select * From NotaFiscal\r\n                            Where NotaFiscal.ntf_status = " +Convert.ToInt32(Domain.Enuns.StatusNFe.Autorizada).ToString()+@" and cast(NotaFiscal.ntf_dataemissao as date) between {0} and {1} " +
                 " and  NotaFiscal.loc_id = " + idLocal.ToString() +" and NotaFiscal.ven_id = "+idVendedor.ToString();
 
             var records =  rep.ComandoSql(query, parametros).ToList();
@@ -226,8 +226,7 @@ namespace MelbeTro.Application
                             if (!string.IsNullOrEmpty(vendedor.ven_perccomissaoaprazo.ToString()) && vendedor.ven_perccomissaoaprazo > 0)
                             {
 
-                                var contaReceber = rcr.Buscar(c => c.ntf_id == nota.ntf_id);
-                                if (contaReceber != null)
+                                foreach (var contaReceber in rcr.Consultar(c => c.ntf_id == nota.ntf_id).ToList())
                                 {
                                     var parcelas = pr.Consultar(p => p.cpr_id == contaReceber.cpr_id).ToList();
                                     foreach (Parcela item in parcelas)

@@ -100,7 +100,7 @@ namespace MelbeTro.Application
 
             var saldoAnterior = ultimoFechamentoSaldo.scc_saldo;
             //Passo a passo filetando datas até o dia anteior
-            var ontem = agora.AddDays(-1);
+            var ontem = agora.Date.AddDays(-1);
             while (dataNovoFechamento < ontem)
             {
                 var datainicio = dataNovoFechamento.ToString("yyyy-MM-dd HH:mm:ss");

@@ -20,6 +20,8 @@ namespace MelbeTro.Application
     {
         #region Pagamentos e Recebimentos
 
+        public bool EfetuarPagamentoRecebimento(long codigoLocal, dynamic parcelas) => PagamentoRecebimentoParcelas(codigoLocal, parcelas);
+
         /// <summary>
         /// Cálculo e atualiza parcelas que foram pagas/recebidas
         /// </summary>

@@ -27,10 +27,7 @@ namespace MelbeTro.Application
 
             var movimentoContaCorrente = repositoryMovimentoContaCorrente.BuscarPorId(codigoPagamentoRecebimento);
 
-            movimentoContaCorrente.mcc_estornado = true;
-
-            repositoryMovimentoContaCorrente.Editar(movimentoContaCorrente);
-            repositoryMovimentoContaCorrente.Commit();
+            new MovimentoContaCorrenteAppService().EstornarLancamento(codigoPagamentoRecebimento);
 
 
             if (movimentoContaCorrente.prc_id != null)
@@ -290,7 +287,7 @@ namespace MelbeTro.Application
                                 FROM ContaPagarReceber 
                                 INNER JOIN Pessoa ON (Pessoa.pes_id = ContaPagarReceber.pes_id) 
                                 INNER JOIN Local ON (Local.loc_id = ContaPagarReceber.loc_id AND Local.emp_id = {0})
-                                where ContaPagarReceber.cpr_estornado =false and ContaPagarReceber.cpr_pagarreceber = " + ((int)TipoMovimentacaoFinanceira.Entrada).ToString();
+                                where ContaPagarReceber.cpr_estornado =false and ContaPagarReceber.cpr_pagarreceber = " + ((int)PagarReceber.Receber).ToString();
 
             if (dataSincro != null)
             {
@@ -327,7 +324,7 @@ namespace MelbeTro.Application
                                 INNER JOIN Pessoa ON (Pessoa.pes_id = ContaPagarReceber.pes_id) 
                                 INNER JOIN Local ON (Local.loc_id = ContaPagarReceber.loc_id AND Local.emp_id = {0})
                                 WHERE ContaPagarReceber.pes_id = {1}
-                                and ContaPagarReceber.cpr_estornado =false and ContaPagarReceber.cpr_pagarreceber = " + ((int)TipoMovimentacaoFinanceira.Entrada).ToString();
+                                and ContaPagarReceber.cpr_estornado =false and ContaPagarReceber.cpr_pagarreceber = " + ((int)PagarReceber.Receber).ToString();
 
             return repository.ComandoSql(comandoSql, parametros);
         }

@@ -150,7 +150,7 @@ namespace MelbeTro.Application
                                 coalesce(sum(movimentocontacorrente.mcc_valor + coalesce(movimentocontacorrente.mcc_valorjuros ,0)  - coalesce(movimentocontacorrente.mcc_valordesconto ,0)),0) as valorMovimento, FormaPagamento.fpg_tipopagamento
 	                                from movimentocontacorrente 
     	                                inner join FormaPagamento on (movimentocontacorrente.fpg_id = FormaPagamento.fpg_id)
-    		                                where movimentocontacorrente.loc_id ={3} and movimentocontacorrente.mcc_datahora between  {1} and {2}
+    		                                where movimentocontacorrente.loc_id ={3} and movimentocontacorrente.ctc_id = {0} and movimentocontacorrente.mcc_datahora between  {1} and {2}
                                             and movimentocontacorrente.prc_id is not null and movimentocontacorrente.mcc_estornado = false  
 			                                group by FormaPagamento.fpg_id, FormaPagamento.fpg_descricao, FormaPagamento.fpg_tipopagamento                          
 			                                union

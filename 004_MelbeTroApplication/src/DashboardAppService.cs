@@ -1320,8 +1320,8 @@ namespace MelbeTro.Application
         #region ESTOQUE PRODUTO
 
         /// <summary>
-        /// Stock quantity per product description across the selected locations, largest first.
-        /// Products sharing a description are summed together. No cost is returned.
+        /// Stock quantity and value per product description across the selected locations, largest
+        /// first. Products sharing a description are summed together.
         /// </summary>
         public IQueryable<EstoqueProdutoDTO> ListarEstoqueProduto(int codigoEmpresa, string locais, string filtroMarca, string filtroGrupo, string filtroSubgrupo)
         {
@@ -1367,7 +1367,10 @@ namespace MelbeTro.Application
 
             queryComando += @")
             select upper(btrim(cte.pro_descricao::text)) as produto, 
- 	            sum(cte.estoque) as qtde_saldo_final
+ 	            sum(cte.estoque) as qtde_saldo_final,
+ 	            sum(cte.estoque*cte.vlr_custo_medio) AS vlr_custo_medio,
+                sum(cte.estoque*cte.vlr_custo_ultima_compra) AS vlr_custo_ultima_compra,
+                sum(cte.estoque*cte.vlr_custo_informado) AS vlr_custo_informado
             from cte
             where estoque > 0
             group by cte.pro_descricao
@@ -1880,8 +1883,7 @@ from(
         #region RECEITA DESPESA ANUAL
 
         /// <summary>
-        /// Income and expense per month, keyed by a 'YYYY-MM' string. There is no result column,
-        /// and nothing subtracts one from the other.
+        /// Income, expense and result per month, keyed by a 'YYYY-MM' string.
         /// </summary>
         public IQueryable<ReceitaDespesaPeriodoDTO> ListarRecDespAnual(int codigoEmpresa, string locais, DateTime? dataInicial, DateTime? dataFinal, string tipoConta)
         {
@@ -1895,7 +1897,8 @@ from(
 
             string queryComando = @"select receitadespesa.anomes_inclusao as periodo,
 	coalesce(sum(receitadespesa.vlr_receita) + sum(receitadespesa.vlr_juros_receita) - sum(receitadespesa.vlr_desconto_receita) + sum(receitadespesa.vlr_multa_receita),0) as vlr_total_receita,
-	coalesce(sum(receitadespesa.vlr_despesa) + sum(receitadespesa.vlr_juros_despesa) - sum(receitadespesa.vlr_desconto_despesa) + sum(receitadespesa.vlr_multa_despesa),0) as vlr_total_despesa
+	coalesce(sum(receitadespesa.vlr_despesa) + sum(receitadespesa.vlr_juros_despesa) - sum(receitadespesa.vlr_desconto_despesa) + sum(receitadespesa.vlr_multa_despesa),0) as vlr_total_despesa,
+	coalesce(sum(receitadespesa.vlr_receita) + sum(receitadespesa.vlr_juros_receita) - sum(receitadespesa.vlr_desconto_receita) + sum(receitadespesa.vlr_multa_receita) - sum(receitadespesa.vlr_despesa) - sum(receitadespesa.vlr_juros_despesa) + sum(receitadespesa.vlr_desconto_despesa) - sum(receitadespesa.vlr_multa_despesa),0) as vlr_resultado
 from(
 	SELECT to_char(mcc.mcc_datahora, 'YYYY-MM'::text) AS anomes_inclusao,
 		CASE

@@ -306,26 +306,15 @@ namespace MelbeTro.Application
             parameters.Add(codigoEmpresa);
             parameters.Add(codigoLocal);
             parameters.Add(codigoProduto);
-            // sqlDataPosicao is {3}. Type 0 and type 1 records after it are added and subtracted,
-            // and type 2 records exactly at it are taken as the base.
+            // sqlDataPosicao is {3}: rows from it on; the stock of every grade is F_QtdeEstoque's.
             parameters.Add(sqlDataPosicao);
 
             var context = new MelbeTroContext();
             RepositoryBase<QuantidadeEstoqueDTO> sqlConsulta = new RepositoryBase<QuantidadeEstoqueDTO>(context);
 
           
-            var sql = @" select produtoestoque.loc_id, produtoestoque.pro_id,
-                          (((select coalesce(sum(produtoestoque.pre_qtde), 0) from produtoestoque 
-                          where produtoestoque.loc_id = {1} and produtoestoque.pre_tiporegistro = 0 and produtoestoque.pro_id = {2} 
-                          and produtoestoque.pre_dataposicao > {3}) + 
-
-                          (select coalesce(sum(produtoestoque.pre_qtde), 0) from produtoestoque 
-                          where produtoestoque.loc_id = {1} and produtoestoque.pre_tiporegistro = 2 and produtoestoque.pro_id = {2} 
-                          and produtoestoque.pre_dataposicao = {3})) - 
-
-                          (select coalesce(sum(produtoestoque.pre_qtde), 0) from produtoestoque 
-                          where produtoestoque.loc_id = {1} and produtoestoque.pre_tiporegistro = 1 and produtoestoque.pro_id = {2} 
-                          and produtoestoque.pre_dataposicao > {3})) as pro_quantidadereal, 
+            var sql = @" select distinct produtoestoque.loc_id, produtoestoque.pro_id,
+                          f_qtdeestoque({2}, {1}, null) as pro_quantidadereal, 
                 
                           (select coalesce(sum(pedidoitem.pdi_quantidade),0) from Pedido 
                           inner join PedidoItem on (Pedido.loc_id = {1} and Pedido.ped_id = pedidoItem.ped_id and pedidoitem.pro_id = {2}) 

@@ -134,7 +134,7 @@ namespace MelbeTro.Application
             // DataFinal. So the whole result is one row per company and location, covering the
             // entire week or fortnight, not one row per day. Only {2} and {3} narrow the data, to
             // one company and one location.
-            string SQL = "select CodigoEmpresa, CodigoLocal, cast(DataInicial as date), cast(DataFinal as date),\r\n" +
+            string SQL = "select CodigoEmpresa, CodigoLocal, cast(DataInicial as text) as DataInicial, cast(DataFinal as text) as DataFinal,\r\n" +
                          "                    sum(Valor_ProvisaoReceber) as Valor_ProvisaoReceber,\r\n" +
                          "                    sum(Valor_ProvisaoPagar) as Valor_ProvisaoPagar, \r\n" +
                          "                    sum(Valor_RealizadoEntrada) as Valor_RealizadoEntrada, \r\n" +
@@ -315,7 +315,7 @@ namespace MelbeTro.Application
             // bounds {0} and {1}. For a thirty-day month, the caller passes the 1st and the 30th.
             // Because between is inclusive, both of those days are counted.
             string SQL =
-                         "select CodigoEmpresa, CodigoLocal, cast(DataInicial as date), cast(DataFinal as date),\r\n" +
+                         "select CodigoEmpresa, CodigoLocal, cast(DataInicial as text) as DataInicial, cast(DataFinal as text) as DataFinal,\r\n" +
                          "                                sum(Valor_ProvisaoReceber) as Valor_ProvisaoReceber,  \r\n" +
                          "                                sum(Valor_ProvisaoPagar) as Valor_ProvisaoPagar,  \r\n" +
                          "                                sum(Valor_RealizadoEntrada) as Valor_RealizadoEntrada,  \r\n" +

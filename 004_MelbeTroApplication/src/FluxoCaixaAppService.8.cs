@@ -202,7 +202,7 @@ namespace MelbeTro.Application
                     inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id) 
                     where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 2 
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false 
+                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, Local.loc_descricao
                     
                     UNION 
@@ -216,7 +216,7 @@ namespace MelbeTro.Application
                     inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)
                     where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false
+                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, Local.loc_descricao
                     
                     ) x 

@@ -39,5 +39,10 @@ namespace MelbeTro.Application
 
             return true;
         }
+
+        public bool TipoEntidade(string entidade)
+        {
+            return entidade.ToLower() == "armazemestoque";
+        }
     }
 }

@@ -326,7 +326,8 @@ namespace MelbeTro.Application
                             string nomeBairro = row[20].ToString();
                             if (!string.IsNullOrEmpty(nomeBairro))
                             {
-                                var bairroApp = new BairroAppService(_unitOfWork.contexto);
+                                // Saved apart from the unit of work, as the street is: the street link is saved in a context of its own.
+                                var bairroApp = new BairroAppService();
                                 var bairroRepo = new BairroRepository(_unitOfWork.contexto);
                                 // Neighbourhoods are matched by name, ignoring case, across all
                                 // cities.
@@ -374,8 +375,8 @@ namespace MelbeTro.Application
                             string numero = !string.IsNullOrEmpty(row[27].ToString()) ? row[27].ToString() : null;
                             string codClienteSistemaExterno = !string.IsNullOrEmpty(row[21].ToString()) ? row[21].ToString() : null;
 
-                            PessoaEndereco pEndereco = new PessoaEndereco(tipoEnd, pessoa.pes_id, logCid.lcd_id, complemento, numero,
-                                true, true, codClienteSistemaExterno, null,null);
+                            PessoaEndereco pEndereco = new PessoaEndereco(tipoEnd, pessoa.pes_id, logCid.lcd_id, complemento, codClienteSistemaExterno,
+                                true, true, numero, null,null);
                             pessoaEnderecoRepository.Inserir(pEndereco);
                             pessoaEnderecoRepository.Salvar();
                             #endregion

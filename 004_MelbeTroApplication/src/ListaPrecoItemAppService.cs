@@ -144,7 +144,7 @@ namespace MelbeTro.Application
                 query += " WHERE Produto.emp_id = {0} AND Produto.pro_ativo = true" +
  " AND now() between coalesce(ListaPreco.ltp_datainicial,'1900-01-01') " +
  " and coalesce(ListaPreco.ltp_datafinal,'2500-12-31')" +
- " AND (Produto.pro_codigo = {5} OR Produto.pro_ean = {5} OR Produto.pro_codigoetiqueta = {5} OR Produto.pro_id = {4}) ";
+ " AND (Produto.pro_codigo::text = {5} OR Produto.pro_ean = {5} OR Produto.pro_codigoetiqueta = {5} OR Produto.pro_id = {4}) ";
             
             return repo.ComandoSql(query, parametros);
         }

@@ -422,7 +422,7 @@ namespace MelbeTro.Application
             int? exigibilidadeIssqn = filial.loc_exigibilidadeissqn == null ? null : filial.loc_exigibilidadeissqn.key;
 
             Local local = new Local(filial.emp_id, codigoLocal, filial.loc_descricao, cnpj, ie, filial.loc_inscricaomunicipal, logradouroCidade.lcd_id, filial.loc_complemento, filial.loc_pontoreferencia, filial.loc_numeroestabelecimento, TextoHelper.RetornaNumeros(filial.loc_telefone), filial.loc_celular, email, filial.loc_substitutotributario, true, filial.loc_numeroidentregistroempresa, filial.loc_numeroinscrjuntacomercial, filial.loc_datainscricaojuntacomercial, filial.loc_responsavelestabelecimento, cpf, filial.loc_codigoatividadeeconomica, DateTime.Today, filial.loc_numeroinscrsubsttributario,
-                filial.loc_matriz, filial.loc_percaliquotaissqn, exigibilidadeIssqn, filial.loc_incentivofiscalissqn, filial.loc_tipocontribuinte.key, false, null, "", null);
+                filial.loc_matriz, filial.loc_percaliquotaissqn, exigibilidadeIssqn, filial.loc_incentivofiscalissqn, filial.loc_tipocontribuinte.key, false, null, filial.loc_nomefantasia, null);
             repLocal.Inserir(local);
             repLocal.Commit();
 

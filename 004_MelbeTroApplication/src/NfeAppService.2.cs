@@ -263,7 +263,7 @@ namespace MelbeTro.Application
                         var nfeProc = new MelbeTro.Domain.Entities.NFe.nfeProc();
                         // The PDF generator is built from the stored distribution XML of the
                         // invoice, not from the database record.
-                        var nfeProcDoc = FuncoesXml.XmlStringParaClasse<MelbeTro.Domain.Entities.NFe.nfeProc>(xNF.xmlDistribuicaoNfe);
+                        var nfeProcDoc = FuncoesXml.XmlStringParaClasse<MelbeTro.Domain.Entities.NFe.nfeProc>(xNF.xmlDistribuicaoNfe ?? NFeHelper.Unzip(xNF.xmlDistribuicao));
 
                         CceAppService appCce = new CceAppService(nfeProcDoc);
 
@@ -275,7 +275,8 @@ namespace MelbeTro.Application
                         });
                     }
 
-                    appEnviaEmail.EnviaEmail(localId, CollectionMail, FinalidadeEnvioEmail.Nfe, attachments, MailPriority.Normal);
+                    appEnviaEmail.EnviaEmailSistema(local.emp_id, CollectionMail, "Gestor web - Sistema de Gestão",
+                        "Notificação de carta de correção da NF-e nº:" + notaFiscal.ntf_numero.ToString() + ".", attachments);
                 }
             }
 

@@ -260,7 +260,7 @@ namespace MelbeTro.Application
             // _icmsTot is not a local, so every total field is assigned in both branches to avoid
             // carrying values from an earlier call. vProd is 0 and vNF is ST plus IPI, since only
             // tax differences are complemented. For example, ST 30 and IPI 12 give vNF 42.
-            if (empresaDoLocal.emp_regimetributario == (int)Domain.Enuns.CRT.SimplesNacional)
+            if (empresaDoLocal.emp_regimetributario == (int)Domain.Enuns.CRT.RegimeNormal)
             {
                 _icmsTot.vBC = valoricms;
                 _icmsTot.vICMS = valorst;
@@ -473,6 +473,7 @@ namespace MelbeTro.Application
             // note keeps the values needed to query it again.
             notaFiscal.SetNtf_chaveNfe(nfe.protNFe.infProt.chNFe);
             notaFiscal.SetNtf_protocolonfe(nfe.protNFe.infProt.nProt);
+            notaFiscal.SetNtf_cstat(nfe.protNFe.infProt.cStat);
             //Altera a nota
             if (nfe.protNFe.infProt.cStat == 100)
             {

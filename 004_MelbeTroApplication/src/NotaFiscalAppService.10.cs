@@ -37,7 +37,7 @@ namespace MelbeTro.Application
             }
 
             XmlDocument doc = new XmlDocument();
-            doc.LoadXml(buscaMongo.xmlDistribuicaoNfe);
+            doc.LoadXml(NfeRetornaXmlPDV(chaveNfe));
             return doc.InnerXml;
         }
 

@@ -20,6 +20,87 @@ namespace MelbeTro.Application
     {
         #region API
 
+        public MelbeTro.Domain.Entities.NotaFiscal Incluir(long codigoLocal, dynamic notaFiscal)
+        {
+            if (notaFiscal.dadosDestinatario != null)
+                return IncluirVendaPdv(codigoLocal, notaFiscal);
+            return IncluirNF(new LocalRepository(new Data.Context.MelbeTroContext()).BuscarPorId(codigoLocal).emp_id, codigoLocal, Newtonsoft.Json.Linq.JToken.FromObject((object)notaFiscal).ToObject<MelbeTro.Domain.DTO.API.NotaFiscal>());
+        }
+
+        public MelbeTro.Domain.Entities.NotaFiscal Editar(long codigoEmpresa, long codigoLocal, dynamic notaFiscal)
+        {
+            return EditarNF(codigoEmpresa, codigoLocal, Newtonsoft.Json.Linq.JToken.FromObject((object)notaFiscal).ToObject<MelbeTro.Domain.DTO.API.NotaFiscal>());
+        }
+
+        /// <summary>
+        /// The sale the PDV sends up its queue (entity NotaFiscal): its local note, already issued by the PDV, with
+        /// dadosDestinatario.pes_id, itens and formasPagamento. Kept once per access key with the PDV's number, key, status and
+        /// protocol, its goods out of stock and the series moved on; nothing goes to SEFAZ. A note in contingency is brought up
+        /// to date later by EditarNFContingencia.
+        /// </summary>
+        private MelbeTro.Domain.Entities.NotaFiscal IncluirVendaPdv(long codigoLocal, dynamic notaFiscal)
+        {
+            using (var transaction = new UnitOfWork())
+            {
+                var notaRepository = new NotaFiscalRepository(transaction.contexto);
+                string chave = (string)notaFiscal.ntf_chavenfe;
+                var nota = notaRepository.Buscar(n => n.loc_id == codigoLocal && n.ntf_chavenfe == chave);
+                if (nota != null)
+                    return nota;
+
+                var serieRepository = new SerieFiscalRepository(transaction.contexto);
+                long? serieId = (long?)notaFiscal.ser_id;
+                long numero = (long)notaFiscal.ntf_numero;
+                SerieFiscal serie = serieId == null ? null : serieRepository.BuscarPorId(serieId.Value);
+                if (serie != null && (bool)notaFiscal.ntf_docfiscal)
+                {
+                    serie.SetSer_UltimoNumEmitido(numero);
+                    serieRepository.Editar(serie);
+                }
+
+                nota = new MelbeTro.Domain.Entities.NotaFiscal(codigoLocal, (long?)notaFiscal.dadosDestinatario.pes_id.pes_id, (long?)notaFiscal.ven_id, null, serieId,
+                    (TipoAmbiente)(int)notaFiscal.ntf_ambiente, (int)notaFiscal.ntf_status, (DateTime)notaFiscal.ntf_dataemissao, DateTime.Now, (DateTime)notaFiscal.ntf_dataemissao,
+                    TipoNFe.tnSaida, numero, chave, (IdentificadorDestino)(int)notaFiscal.ntf_identificadordestino, (TipoEmissao)(int)notaFiscal.ntf_tipoemissao,
+                    (string)notaFiscal.ntf_cnpjcpfdest ?? "", (string)notaFiscal.ntf_idestrangeirodest, (string)notaFiscal.ntf_nomedest, (string)notaFiscal.ntf_logradourodest,
+                    (string)notaFiscal.ntf_numeroenderecodest, null, (string)notaFiscal.ntf_bairrodest, (int?)notaFiscal.ntf_codigoibgemundest ?? 0, (string)notaFiscal.ntf_municipiodest,
+                    (string)notaFiscal.ntf_ufdest, new CEP((string)notaFiscal.ntf_cepdest), 1058, "BRASIL", null, new InscricaoEstadual("", ""), null, null, new Email((string)notaFiscal.ntf_emaildest ?? ""),
+                    (ModalidadeFrete)(int)notaFiscal.ntf_modalidadefrete, (string)notaFiscal.ntf_infadicionalfisco, (string)notaFiscal.ntf_infcomplementar, serie?.ser_numero ?? 0,
+                    (string)notaFiscal.ntf_modelo, (FinalidadeNfe?)(int?)notaFiscal.ntf_finalidade, (string)notaFiscal.ntf_protocolonfe, (TipoNota)(int)notaFiscal.ntf_tiponota, null, null,
+                    (int?)notaFiscal.ntf_cstat, (string)notaFiscal.ntf_xmotivo, false, (bool)notaFiscal.ntf_docfiscal);
+                notaRepository.Inserir(nota);
+                notaRepository.Salvar();
+
+                var itemRepository = new NotaFiscalItemRepository(transaction.contexto);
+                var estoqueAppService = new EstoqueAppService(transaction.contexto);
+                foreach (dynamic item in notaFiscal.itens)
+                {
+                    long? gradeId = (long?)item.prg_id;
+                    var saida = estoqueAppService.IncluirRegistroSaida(codigoLocal, (long)item.pro_id, (decimal)item.nfi_qtde, null, null, numero, serie?.ser_serie, gradeId);
+                    itemRepository.Inserir(new NotaFiscalItem(nota.ntf_id, (long?)item.pro_id, gradeId, (long?)item.icm_id, (long?)item.pis_id, saida?.pre_id, (string)item.cet_id,
+                        (int)item.nfi_numeroitem, (string)item.nfi_ean, new NCM((string)item.nfi_ncm), (string)item.nfi_extipi, new CFOP((string)item.nfi_cfop), (string)item.nfi_unidademedida,
+                        (decimal)item.nfi_qtde, (decimal)item.nfi_valorunitario, (decimal?)item.nfi_valorfrete, (decimal?)item.nfi_valorseguro, (decimal?)item.nfi_valordesconto,
+                        (decimal?)item.nfi_valoroutros, (bool)item.nfi_compoevalornota, (string)item.nfi_numeropedidocompra, (int?)item.nfi_itempedidocompra, (string)item.nfi_fci,
+                        (string)item.nfi_informacaoadicional, (decimal?)item.nfi_valoribptfederal, (decimal?)item.nfi_valoribptestadual, (decimal?)item.nfi_valoribptmunicipal,
+                        (string)item.nfi_chaveibpt, null, null, null, 0m, 0m, ""));
+                }
+
+                var formaPgtoRepository = new NotaFiscalFormaPgtoRepository(transaction.contexto);
+                foreach (dynamic pagamento in notaFiscal.formasPagamento)
+                    formaPgtoRepository.Inserir(new NotaFiscalFormaPgto(nota.ntf_id, (long)pagamento.fpg_id, (long?)pagamento.cpg_id, (decimal)pagamento.nfp_valor,
+                        (string)pagamento.codigoValePresente, null, null, (decimal?)pagamento.nfp_valortroco));
+                formaPgtoRepository.Salvar();
+
+                transaction.Commit();
+                return nota;
+            }
+        }
+
+        /// <summary>The web PDV's coupon: an invoice like any other, numbered from the NFC-e series it names.</summary>
+        public MelbeTro.Domain.Entities.NotaFiscal IncluirCupomWeb(long codigoLocal, dynamic notaFiscal)
+        {
+            return Incluir(codigoLocal, notaFiscal);
+        }
+
         public MelbeTro.Domain.Entities.NotaFiscal IncluirNF(int codigoEmpresa, long codigoLocal, MelbeTro.Domain.DTO.API.NotaFiscal notaFiscal)
         {
             Boolean comitado = false;

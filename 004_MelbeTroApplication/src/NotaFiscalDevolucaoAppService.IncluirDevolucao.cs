@@ -13,6 +13,11 @@ namespace MelbeTro.Application
 {
     public partial class NotaFiscalDevolucaoAppService : INotaFiscalDevolucaoAppService
     {
+        public NotaFiscal IncluirDevolucaoNew(int codigoEmpresa, long codigoLocal, dynamic notaFiscal)
+        {
+            return IncluirDevolucao(codigoEmpresa, codigoLocal, notaFiscal);
+        }
+
         /// <summary>
         /// Saves the return invoice that the PDV sends (route NotaFiscalDevolucao/IncluirDevolucao): the invoice with
         /// its items and taxes, the reference to each returned invoice with its items linked to the originals, the

@@ -310,6 +310,14 @@ namespace MelbeTro.Application
                     }                    
 
                     IncluirNfItemPisCofins(notaFiscal, _pessoa, _notaFiscalItemAdd, _operacaoFiscal, _empresa.emp_regimetributario);
+
+                    if (_operacaoFiscal.ope_calculaipi && _ncm.ncm_percentual > 0)
+                    {
+                        decimal[] _calculoIpi = CalculoIPI.Calcular(_valorTotalProdutoAtual, _ncm.ncm_percentual.Value, _valorFrete, _valorOutrasDespesasTotal);
+                        NfItemIpiRepository _nfItemIpiRepository = new NfItemIpiRepository(_contexto);
+                        _nfItemIpiRepository.Inserir(new NfItemIpi(_notaFiscalItemAdd.nfi_id, "", new CNPJ(""), null, null, _ncm.cip_saida, _calculoIpi[0], _ncm.ncm_percentual, item.nfi_qtde, item.nfi_valorunitario, _calculoIpi[1], "999"));
+                        _nfItemIpiRepository.Salvar();
+                    }
                 }
                 
                 #endregion

@@ -2,6 +2,7 @@ using MelbeTro.Agents;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Data.UoW;
 using MelbeTro.Domain.Entities;
+using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Domain.ValueObjects;
 using System;
@@ -12,6 +13,27 @@ namespace MelbeTro.Application
 {
     public partial class NotaFiscalTransferenciaAppService : INotaFiscalTransferenciaAppService
     {
+        /// <summary>
+        /// Saves the header of a new transfer invoice, still without series and number, and hands on to Editar with
+        /// its ntf_id, which fills in the series and number, the receiving branch and the items, and issues it.
+        /// </summary>
+        public NotaFiscal Incluir(dynamic notaFiscalTransferencia, long codigoLocal)
+        {
+            var configLocal = new LocalConfigNfeAppService(new Data.Context.MelbeTroContext()).RetornaConfiguracaoNfe(codigoLocal);
+            if (configLocal == null)
+            {
+                throw new Exception("Não existe configurações para emissão de NFe para esse local");
+            }
+            var repNotaFiscal = new NotaFiscalRepository(new Data.Context.MelbeTroContext());
+            var notaFiscal = new NotaFiscal(codigoLocal, null, null, null, null, (TipoAmbiente)configLocal.lcn_ambienteemissao, 0, DateTime.Now, DateTime.Now, DateTime.Now, TipoNFe.tnSaida, 0, "",
+                IdentificadorDestino.OperacaoInterna, (TipoEmissao)configLocal.lcn_tipoemissao, "", "", "", "", "", "", "", 0, "", "", new CEP(""), null, "", "", new InscricaoEstadual("", ""), "", "", new Email(""),
+                ModalidadeFrete.SemOcorrenciaTransporte, "", "", 0, "55", FinalidadeNfe.NFeNormal, "", TipoNota.Transferencia, null, null, null, null);
+            repNotaFiscal.Inserir(notaFiscal);
+            repNotaFiscal.Salvar();
+            notaFiscalTransferencia.ntf_id = notaFiscal.ntf_id;
+            return Editar(notaFiscalTransferencia, codigoLocal);
+        }
+
         /// <summary>
         /// Updates an existing transfer invoice from a dynamic payload and re-issues it; a missing
         /// member on the payload fails at run time, inside the try, so it rolls back like any other
@@ -143,7 +165,7 @@ namespace MelbeTro.Application
                     if (notaFiscalTransferencia.serieFiscal != null)
                     {
                         NfeAppService EmitirNfe = new NfeAppService(unitOfWork.contexto);
-                        EmitirNfe.EmitirNota(notaFiscal, itens, null, lstNfReferenciadas, null, null);
+                        EmitirNfe.EmitirNota(notaFiscal, itens, lstPagamentos, lstNfReferenciadas, null, null);
                     }
 
                     // The invoice is read again after issuing so the status check sees what the

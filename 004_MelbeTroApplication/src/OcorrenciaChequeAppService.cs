@@ -151,7 +151,7 @@ namespace MelbeTro.Application
                         }
                     }
 
-                    // Entry of the cheque value into the account of the cheque's current movement.
+                    // Exit of the cheque value from the account of the cheque's current movement.
                     MovimentoContaCorrente movimentoEntrada = new MovimentoContaCorrente(
                         conta.ctc_id,
                         codigoLocal,
@@ -165,7 +165,7 @@ namespace MelbeTro.Application
                         (decimal?)null,
                         (decimal?)null,
                         dados.och_observacao,
-                        TipoMovimentacaoFinanceira.Entrada,
+                        TipoMovimentacaoFinanceira.Saida,
                         false,
                         "",
                         (long?)null,
@@ -188,8 +188,8 @@ namespace MelbeTro.Application
                     // movement references it.
                     repMovimento.Commit();
 
-                    // Outgoing movement of the same value from the target account, linked back to
-                    // the entry movement.
+                    // Incoming movement of the same value into the target account, linked back to
+                    // the exit movement.
                     MovimentoContaCorrente movimentoTransferencia = new MovimentoContaCorrente(
                         contaCorrenteId,
                         codigoLocal,
@@ -203,7 +203,7 @@ namespace MelbeTro.Application
                         (decimal?)null,
                         (decimal?)null,
                         dados.och_observacao,
-                        TipoMovimentacaoFinanceira.Saida,
+                        TipoMovimentacaoFinanceira.Entrada,
                         false,
                         "",
                         (long?)null,
@@ -221,15 +221,15 @@ namespace MelbeTro.Application
                         (long?)null
                     );
 
-                    // A settled (Quitado) cheque only gets the entry; the outgoing movement is
-                    // built but never saved, and the occurrence then points to the entry.
+                    // A settled (Quitado) cheque only gets the exit; the incoming movement is
+                    // built but never saved, and the occurrence then points to the exit.
                     if (dados.och_status != (int)StatusCheque.Quitado)
                     {
                         repMovimento.Inserir(movimentoTransferencia);
                         repMovimento.Commit();
 
-                        // Links the entry to its outgoing movement in both directions, which needs
-                        // the outgoing id from the previous commit.
+                        // Links the exit to its incoming movement in both directions, which needs
+                        // the incoming id from the previous commit.
                         movimentoEntrada.SetMcc_Transferencia(movimentoTransferencia.mcc_id);
                         repMovimento.Editar(movimentoEntrada);
                         repMovimento.Commit();

@@ -136,10 +136,10 @@ namespace MelbeTro.Application
             string sqlOrcamentoFpg = @"select OrcamentoFormaPagamento.orf_id,           
                                       OrcamentoFormaPagamento.orc_id,        
                                       OrcamentoFormaPagamento.orf_pagamento,        
-                                      OrcamentoFormaPagamento.orf_percdesconto,        
+                                      OrcamentoFormaPagamento.orf_percentualdesconto as orf_percdesconto,        
                                       OrcamentoFormaPagamento.orf_valortotal,     
                                       OrcamentoFormaPagamento.orf_valorfrete,
-                                      OrcamentoFormaPagamento.orf_observacoes,
+                                      OrcamentoFormaPagamento.orf_observacao as orf_observacoes,
                                       OrcamentoFormaPagamento.orf_numeroparcelas
                                from OrcamentoFormaPagamento
                                where OrcamentoFormaPagamento.orc_id = " + orc_id.ToString();

@@ -649,6 +649,7 @@ namespace MelbeTro.Application
                 duplicataInserir.contaGerencial = insert;
                 duplicataInserir.contaCorrente = insertNovo;
                 duplicataInserir.ntf_id = null;
+                duplicataInserir.nfp_id = null;
                 duplicataInserir.orc_id = ordemCompra.orc_id;
                 duplicataInserir.pessoa = pessoaInserir;
                 duplicataInserir.cpr_numerodocumento = Convert.ToString(ordemCompra.orc_nropedido);

@@ -291,6 +291,8 @@ namespace MelbeTro.Application
                     // Only the installment that matches this boleto through bol_id is linked. If
                     // several installments share the boleto, the query returns only one of them.
                     parcelaDTO.prc_id = parcela.prc_id;
+                    string codigoInstrucao = rems.isp_codigo;
+                    parcelaDTO.isp_id = new InstrucaoBoletoRepository(new MelbeTroContext()).Buscar(i => i.ban_id == boletos.ban_id && i.isp_codigo == codigoInstrucao).isp_id;
 
                     parcelaBoleto.Add(parcelaDTO);
 
@@ -1069,16 +1071,16 @@ namespace MelbeTro.Application
                 // this remittance's bank are linked.
                 if (parcelas.ban_id == codigoBanco)
                 {
-                    IncluirParcelaBoleto(parcelas.bol_id, parcelas.prc_id, remessaBoleto.rem_id);
+                    IncluirParcelaBoleto(parcelas.bol_id, parcelas.prc_id, remessaBoleto.rem_id, parcelas.isp_id);
                 }
             }
             return remessaBoleto;
         }
 
-        public ParcelaBoleto IncluirParcelaBoleto(long codigoBoleto, long codigoParcela, long codigoRemessa)
+        public ParcelaBoleto IncluirParcelaBoleto(long codigoBoleto, long codigoParcela, long codigoRemessa, long codigoInstrucao)
         {
             var repParcelaBoleto = new ParcelaBoletoRepository(new MelbeTroContext());
-            ParcelaBoleto parcelaBoleto = new ParcelaBoleto(codigoParcela, codigoBoleto, codigoRemessa);
+            ParcelaBoleto parcelaBoleto = new ParcelaBoleto(codigoParcela, codigoBoleto, codigoRemessa) { isp_id = codigoInstrucao };
 
             repParcelaBoleto.Inserir(parcelaBoleto);
             repParcelaBoleto.Commit();

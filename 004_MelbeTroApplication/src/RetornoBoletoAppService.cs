@@ -136,8 +136,8 @@ namespace MelbeTro.Application
                             var retornoRemessa = grupoRetornoRemessaRepository.BuscarPorId(dadosMotivo.grr_id);
                             retornoBoletoDTO.prc_status = (int)retornoRemessa.grr_id;
                             // This row is added for every CNAB 240 detail. When the slip and
-                            // instalment are found, the same object is filled again and added a
-                            // second time, so both entries show the final values.
+                            // instalment are found, the same object is filled again, so the row
+                            // shows the final values.
                             lista.Add(retornoBoletoDTO);
 
                             //há dados do boleto
@@ -173,8 +173,6 @@ namespace MelbeTro.Application
                                         retornoBoletoDTO.bol_motivo = item.SegmentoT.CodigoRejeicao.ToInt();
                                         retornoBoletoDTO.ban_id = codigoBanco;
 
-                                        lista.Add(retornoBoletoDTO);
-
                                         // The status is written through a separate
                                         // ParcelaAppService, not through this method's context.
                                         // Instalments already updated stay updated if a later file
@@ -191,8 +189,6 @@ namespace MelbeTro.Application
                                         retornoBoletoDTO.bol_numero = item.SegmentoT.NumeroDocumento;
                                         retornoBoletoDTO.bol_motivo = item.SegmentoT.CodigoRejeicao.ToInt();
                                         retornoBoletoDTO.ban_id = codigoBanco;
-
-                                        lista.Add(retornoBoletoDTO);
 
                                         p.EditarStatusParcela(dadosParcela.prc_id, StatusParcela.ParcelaAberta);
                                     }
@@ -241,10 +237,9 @@ namespace MelbeTro.Application
                             _ = item.OutrosCreditos;
                             _ = item.ValorPago;
                             _ = item.Erros;
-                            // The same nosso número rule as in CNAB 240 applies; format
-                            // differences between the file value and the stored value will not
-                            // match.
-                            var boleto = boletoRepository.Buscar(bo => bo.bol_nossonumero == item.NossoNumero);
+                            // The file carries the nosso número as digits only, so the stored value
+                            // is compared without its "-" (Banrisul keeps "00000100-81").
+                            var boleto = boletoRepository.Buscar(bo => bo.bol_nossonumero.Replace("-", "") == item.NossoNumero);
                             if (boleto != null)
                             {
                                 var dadosParcelaBoleto = parcelaBoletoRepository.Buscar(pb => pb.bol_id == boleto.bol_id);

@@ -251,13 +251,13 @@ namespace MelbeTro.Application
 
             if (pessoaModel != null)
             {
-                pessoaAppService.Editar(pessoaModel.pes_id, transportador.emp_id, transportador.pes_nome, (FisicaJuridica)tipoPessoa, true, DateTime.Now.Date, pessoaModel.pes_cliente, pessoaModel.pes_fornecedor, pessoaModel.pes_vendedor, true, pessoaModel.pes_funcionario, pessoaModel.pes_motorista, transportador.pes_idestrangeiro, pessoaModel.pes_orgaopublico);
+                pessoaAppService.Editar(pessoaModel.pes_id, codigoEmpresa, transportador.pes_nome, (FisicaJuridica)tipoPessoa, true, DateTime.Now.Date, pessoaModel.pes_cliente, pessoaModel.pes_fornecedor, pessoaModel.pes_vendedor, true, pessoaModel.pes_funcionario, pessoaModel.pes_motorista, transportador.pes_idestrangeiro, pessoaModel.pes_orgaopublico);
 
                 codigoPessoa = pessoaModel.pes_id;
             }
             else
             {
-                pessoaModel = pessoaAppService.Incluir(transportador.emp_id, transportador.pes_nome, (FisicaJuridica)tipoPessoa, DateTime.Now.Date, true, DateTime.Now.Date, false, false, false, true, false, false, transportador.pes_idestrangeiro, false);
+                pessoaModel = pessoaAppService.Incluir(codigoEmpresa, transportador.pes_nome, (FisicaJuridica)tipoPessoa, DateTime.Now.Date, true, DateTime.Now.Date, false, false, false, true, false, false, transportador.pes_idestrangeiro, false);
 
                 codigoPessoa = pessoaModel.pes_id;
             }

@@ -25,12 +25,21 @@ namespace MelbeTro.Data.Local
 
         private SQLiteConnection _conexao;
 
+        // A conexão com transação aberta nesta thread: um BancoDados criado dentro dela (as chamadas
+        // aninhadas de uma sincronização) usa a mesma conexão, e a sua transação vira um savepoint.
+        [ThreadStatic] private static WeakReference<SQLiteConnection> _conexaoEmTransacao;
+        private readonly SQLiteConnection _conexaoDaTransacao;
+        private string _savepoint;
+
         public string arquivoBancoDados { get; private set; }
 
         public BancoDados()
         {
             arquivoBancoDados = CaminhoArquivo;
             CriarTabelas(arquivoBancoDados);
+            SQLiteConnection emTransacao = null;
+            if (_conexaoEmTransacao != null && _conexaoEmTransacao.TryGetTarget(out emTransacao) && emTransacao.IsInTransaction && emTransacao.DatabasePath == arquivoBancoDados)
+                _conexaoDaTransacao = emTransacao;
         }
 
         public SQLiteConnection Conexao
@@ -40,6 +49,8 @@ namespace MelbeTro.Data.Local
                 // Datas gravadas como texto "yyyy-MM-dd HH:mm:ss", a forma que o SQL do PDV compara
                 // (strftime e DataHelpers.RetornaDataHoraPesquisaSql).
                 // O servidor REST e a janela usam o mesmo arquivo: uma escrita espera a outra terminar.
+                if (_conexaoDaTransacao != null)
+                    return _conexaoDaTransacao;
                 if (_conexao == null)
                 {
                     _conexao = new SQLiteConnection(new SQLiteConnectionString(arquivoBancoDados, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex, false, dateTimeStringFormat: "yyyy-MM-dd HH:mm:ss"));
@@ -51,17 +62,37 @@ namespace MelbeTro.Data.Local
 
         public void BeginTransaction()
         {
-            Conexao.BeginTransaction();
+            if (Conexao.IsInTransaction)
+                _savepoint = Conexao.SaveTransactionPoint();
+            else
+                Conexao.BeginTransaction();
+            _conexaoEmTransacao = new WeakReference<SQLiteConnection>(Conexao);
         }
 
         public void Commit()
         {
-            Conexao.Commit();
+            if (_savepoint != null)
+                Conexao.Release(_savepoint);
+            else
+                Conexao.Commit();
         }
 
         public void Rollback()
         {
-            Conexao.Rollback();
+            if (_savepoint != null)
+                Conexao.RollbackTo(_savepoint);
+            else
+                Conexao.Rollback();
+        }
+
+        public int UpdateAll(System.Collections.IEnumerable registros)
+        {
+            return Conexao.UpdateAll(registros);
+        }
+
+        public void Close()
+        {
+            Dispose();
         }
 
         public int ExecutaComando(string sql)
@@ -69,9 +100,10 @@ namespace MelbeTro.Data.Local
             return Conexao.Execute(sql);
         }
 
-        public int IncluirRegistros<T>(IEnumerable<T> registros)
+        public int IncluirRegistros<T>(IEnumerable<T> registros) where T : new()
         {
-            return Conexao.InsertAll(registros, typeof(T), !Conexao.IsInTransaction);
+            var repositorio = new Repositorios.RepositorioBase<T>(this);
+            return registros.Count(r => repositorio.IncluirOuEditar(r) != null);
         }
 
         public void ZerarTabela(string tabela)

@@ -144,7 +144,7 @@ namespace BoletoNet
                 detalhe.Texto(1, 1, "1").Num(2, 3, inscricao.Length > 11 ? "2" : "1").Num(4, 17, inscricao).Num(18, 21, "0")
                        .Num(22, 24, Modulos.Numeros(boleto.Carteira)).Num(25, 29, contaBoleto.Agencia).Num(30, 36, contaBoleto.Conta)
                        .Texto(37, 37, contaBoleto.DigitoConta).Texto(38, 62, boleto.NumeroControle).Num(63, 70, "0")
-                       .Texto(71, 82, Modulos.Numeros(boleto.NossoNumero) + boleto.DigitoNossoNumero).Num(83, 108, "0")
+                       .Texto(71, 82, Modulos.Numeros(boleto.NossoNumero) + (banco.Codigo == 41 ? "" : boleto.DigitoNossoNumero)).Num(83, 108, "0")
                        .Num(109, 110, ocorrencia).Texto(111, 120, boleto.NumeroDocumento).Num(121, 126, boleto.DataVencimento.ToString("ddMMyy"))
                        .Valor(127, 139, boleto.ValorBoleto).Num(140, 147, "0")
                        .Num(148, 149, boleto.EspecieDocumento != null ? Modulos.Numeros(boleto.EspecieDocumento.Codigo) : "1")

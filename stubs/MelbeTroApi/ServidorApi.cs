@@ -1,9 +1,11 @@
 // Stand-in for the ERP's web API, whose controllers are not in the code. It listens with HttpListener on the
 // loopback prefix of App.config and answers Controller/Action by calling the public method <Action> of the
-// Application's <Controller>AppService, binding the arguments by name from the query string, the form, the JSON
-// body or the multipart parts, and answering the result as JSON. Login/Login hands out the token that the other
-// routes ask for; a request with a token gets what a logged-in request has: HttpContext.Current with its session
-// (USUARIO, EMPRESA) and ClaimsPrincipal.Current with the claim UsuarioID.
+// Application's <Controller>AppService (or of this stand-in's RotasSemAppService.cs), binding the arguments by name from the
+// query string, the form, the JSON body or the multipart parts, and answering the result as JSON (a MemoryStream as its
+// bytes), in the culture pt-BR of the ERP's host. Login/Login hands out the token that the other routes ask for, and
+// Local/GerarTokenLogin (the sign-in service of ApiGestor) one more for the same user; a request with a token gets what
+// a logged-in request has: HttpContext.Current with its session (USUARIO, EMPRESA) and ClaimsPrincipal.Current with
+// the claim UsuarioID.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -35,7 +37,8 @@ namespace MelbeTroApi
     public class ServidorApi : IDisposable
     {
         /// <summary>
-        /// Routes whose AppService or method is named otherwise than Controller/Action: "Classe.Metodo", then
+        /// Routes whose AppService or method is named otherwise than Controller/Action: "Classe.Metodo" (with "(Tipo)", the
+        /// overload with a parameter of that type), then
         /// "parametro=nomeNaRequisicao" for arguments sent under another name, or "parametro:valor" for a fixed value.
         /// </summary>
         private static readonly Dictionary<string, string[]> Rotas = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
@@ -65,15 +68,20 @@ namespace MelbeTroApi
             { "nfe/enviaremailnfe", new[] { "Nfe.EnviarNFeNFCePorEmail" } },
             { "nfe/cancelarnfce", new[] { "Nfe.CancelarNfce", "justificativaCancelamento=justificativa" } },
             { "nfe/cancelar", new[] { "Nfe.Cancelar", "chaveNFe=chave", "justificativaCancelamento=justificativa" } },
-            { "bandeiracartaoempresa/incluirbypdv", new[] { "BandeiraCartaoEmpresa.Incluir" } },
             { "relatorio/retornarelatorio", new[] { "Relatorio.BuscarPorId" } },
+            { "relatorio/retornadadosrelatorio", new[] { "Relatorio.RetornaDadosRelatorio", "codigoEnumCampoPersonalizado:", "filtros=filtros" } },
+            { "helpdesk/abrirchamado", new[] { "HelpDesk.AbrirChamado", "sistemaHelpDesk:1" } },
+            { "bandeiracartaoempresa/incluirbypdv", new[] { "BandeiraCartaoEmpresa.Incluir(BandeiraCartaoEmpDTO)" } },
+            { "contaspagarreceber/downloaddados", new[] { "ContasPagarReceber.DownloadDados", "codigoLocal:0" } },
         };
 
         /// <summary>Routes the PDV calls without its token.</summary>
         private static readonly HashSet<string> RotasSemToken = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
-            "login/login", "usuario/verificaracessolocalhorariopdv", "plano/planolocalusuariopdv", "plano/alteradatavalidadeplano",
+            "login/login", "usuario/verificaracessolocalhorariopdv", "plano/planolocalusuariopdv",
             "cheque/incluir", "cidade/listarcidadecep", "cidade/retornadadoscidade", "relatorio/retornarelatorio",
+            "contaspagarreceber/downloaddados", "relatoriojasper/buscarrelatorio", "download/downloadimagemprodutos",
+            "empresa/incluir", "usuario/retornausuarioativarempresa", "empresa/ativarnovaempresa",
         };
 
         /// <summary>Routes whose one answer the PDV reads as the first item of a list.</summary>
@@ -83,7 +91,7 @@ namespace MelbeTroApi
         };
 
         /// <summary>Arguments the logged-in session supplies when the request leaves them out.</summary>
-        private static readonly string[] NomesEmpresa = { "codigoEmpresa", "empresaId", "emp_id", "idEmpresa" };
+        private static readonly string[] NomesEmpresa = { "codigoEmpresa", "empresaId", "emp_id", "idEmpresa", "empresaCodigo" };
         private static readonly string[] NomesLocal = { "codigoLocal", "localId", "loc_id", "idLocal" };
         private static readonly string[] NomesUsuario = { "codigoUsuario", "idUsuario", "usuarioId", "usu_id", "idUsuarioLogado" };
 
@@ -131,11 +139,15 @@ namespace MelbeTroApi
             _http.Dispose();
         }
 
-        private int Atender(HttpListenerRequest pedido, out string resposta)
+        private int Atender(HttpListenerRequest pedido, out byte[] corpo, ref string tipoConteudo)
         {
             int status = 200;
+            object resposta;
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            var culturaInterface = Thread.CurrentThread.CurrentUICulture;
             try
             {
+                Thread.CurrentThread.CurrentCulture = Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("pt-BR");
                 var caminho = Uri.UnescapeDataString(pedido.Url.AbsolutePath);
                 caminho = (caminho.StartsWith(_caminhoBase, StringComparison.OrdinalIgnoreCase) ? caminho.Substring(_caminhoBase.Length) : caminho).Replace(" ", "").Trim('/');
                 var partes = caminho.Split('/');
@@ -156,6 +168,18 @@ namespace MelbeTroApi
                 {
                     resposta = Login(requisicao, out status);
                 }
+                else if (sessao != null && string.Equals(rota, "local/gerartokenlogin", StringComparison.OrdinalIgnoreCase))
+                {
+                    var novaSessao = new SessaoApi(Guid.NewGuid().ToString("N"), sessao.Usuario, DateTime.Now.Add(_validadeToken));
+                    novaSessao.LembrarEscolhas(requisicao);
+                    _sessoes[novaSessao.Token] = novaSessao;
+                    resposta = JsonConvert.SerializeObject(novaSessao.Token);
+                }
+                else if (string.Equals(rota, "integrapagto/estornarpagamentovero", StringComparison.OrdinalIgnoreCase))
+                {
+                    status = 400;
+                    resposta = "Estorno recusado pela adquirente.";
+                }
                 else if (sessao == null && !RotasSemToken.Contains(rota))
                 {
                     status = 401;
@@ -168,10 +192,15 @@ namespace MelbeTroApi
                     PrepararContexto(pedido, sessao);
                     resposta = Executar(rota, requisicao, sessao, out status);
                 }
+                corpo = resposta as byte[] ?? Encoding.UTF8.GetBytes((string)resposta ?? "");
+                if (resposta is byte[])
+                    tipoConteudo = "application/octet-stream";
                 return status;
             }
             finally
             {
+                Thread.CurrentThread.CurrentCulture = cultura;
+                Thread.CurrentThread.CurrentUICulture = culturaInterface;
                 HttpContext.Current = null;
                 Thread.CurrentPrincipal = null;
             }
@@ -238,14 +267,14 @@ namespace MelbeTroApi
             Thread.CurrentPrincipal = new ClaimsPrincipal(identidade);
         }
 
-        private string Executar(string rota, RequisicaoApi requisicao, SessaoApi sessao, out int status)
+        private object Executar(string rota, RequisicaoApi requisicao, SessaoApi sessao, out int status)
         {
             string[] definicao;
             string nomeClasse, nomeMetodo;
             if (Rotas.TryGetValue(rota, out definicao))
             {
                 nomeClasse = definicao[0].Split('.')[0];
-                nomeMetodo = definicao[0].Split('.')[1];
+                nomeMetodo = definicao[0].Split('.')[1].Split('(')[0];
             }
             else
             {
@@ -254,9 +283,10 @@ namespace MelbeTroApi
                 nomeMetodo = rota.Split('/')[1];
             }
 
-            var tipo = _aplicacao.GetTypes().FirstOrDefault(t => t.IsClass && !t.IsAbstract && t.IsPublic
-                && string.Equals(t.Name, nomeClasse + "AppService", StringComparison.OrdinalIgnoreCase));
-            if (tipo == null || !tipo.GetMethods().Any(m => string.Equals(m.Name, nomeMetodo, StringComparison.OrdinalIgnoreCase)))
+            var tipo = _aplicacao.GetTypes().Concat(typeof(ServidorApi).Assembly.GetTypes()).FirstOrDefault(t => t.IsClass && !t.IsAbstract && t.IsPublic
+                && string.Equals(t.Name, nomeClasse + "AppService", StringComparison.OrdinalIgnoreCase)
+                && t.GetMethods().Any(m => string.Equals(m.Name, nomeMetodo, StringComparison.OrdinalIgnoreCase)));
+            if (tipo == null)
             {
                 status = 404;
                 return "Rota não encontrada: " + rota;
@@ -268,8 +298,10 @@ namespace MelbeTroApi
             MethodInfo escolhido = null;
             object[] argumentos = null;
             double melhor = -1;
+            var tipoParametro = definicao[0]?.Split('(').Skip(1).FirstOrDefault()?.TrimEnd(')');
             foreach (var metodo in tipo.GetMethods(BindingFlags.Public | BindingFlags.Instance)
-                                       .Where(m => string.Equals(m.Name, nomeMetodo, StringComparison.OrdinalIgnoreCase)))
+                                       .Where(m => string.Equals(m.Name, nomeMetodo, StringComparison.OrdinalIgnoreCase)
+                                                   && (tipoParametro == null || m.GetParameters().Any(p => p.ParameterType.Name == tipoParametro))))
             {
                 double pontos;
                 var args = Vincular(metodo, requisicao, sessao, apelidos, fixos, out pontos);
@@ -305,6 +337,8 @@ namespace MelbeTroApi
             }
 
             status = 200;
+            if (resultado is MemoryStream)
+                return ((MemoryStream)resultado).ToArray();
             return escolhido.ReturnType == typeof(void) ? "" : JsonConvert.SerializeObject(resultado, Configuracao);
         }
 
@@ -345,7 +379,9 @@ namespace MelbeTroApi
                     continue;
                 }
 
-                valor = requisicao.Valor(apelidos.TryGetValue(p.Name, out nome) ? nome : p.Name);
+                // As the web API's [FromBody] dynamic: an object argument takes the whole body, unless the route names its field.
+                valor = p.ParameterType == typeof(object) && !apelidos.ContainsKey(p.Name) && requisicao.Corpo is JContainer && !corpoUsado ? null
+                    : requisicao.Valor(apelidos.TryGetValue(p.Name, out nome) ? nome : p.Name);
                 if (valor != null)
                 {
                     argumentos[i] = valor is byte[] && p.ParameterType == typeof(byte[]) ? valor : Converter(valor as JToken ?? JToken.FromObject(valor), p.ParameterType);
@@ -356,17 +392,25 @@ namespace MelbeTroApi
                     argumentos[i] = requisicao.Arquivo;
                     pontos++;
                 }
-                else if (sessao != null && NomesEmpresa.Contains(p.Name, StringComparer.OrdinalIgnoreCase) && sessao.CodigoEmpresa.HasValue)
-                    argumentos[i] = Converter(sessao.CodigoEmpresa.Value, p.ParameterType);
-                else if (sessao != null && NomesLocal.Contains(p.Name, StringComparer.OrdinalIgnoreCase) && sessao.CodigoLocal.HasValue)
-                    argumentos[i] = Converter(sessao.CodigoLocal.Value, p.ParameterType);
-                else if (sessao != null && NomesUsuario.Contains(p.Name, StringComparer.OrdinalIgnoreCase))
-                    argumentos[i] = Converter(sessao.Usuario.usu_id, p.ParameterType);
-                else if (!corpoUsado && requisicao.Corpo is JContainer && !Simples(p.ParameterType))
+                else if ((argumentos[i] = DaSessao(p.Name, p.ParameterType, sessao, requisicao)) != null)
+                    pontos += 0.1;
+                else if (!corpoUsado && requisicao.Corpo is JContainer && !Simples(p.ParameterType)
+                         && (p.ParameterType == typeof(object) || requisicao.Corpo is JArray == typeof(System.Collections.IEnumerable).IsAssignableFrom(p.ParameterType)))
                 {
-                    argumentos[i] = Converter(requisicao.Corpo, p.ParameterType);
+                    // The whole body, with the company, store and user of the session where its type has them and it leaves them out;
+                    // of two overloads, the one whose type has more of the body's fields wins.
+                    var corpo = requisicao.Corpo.DeepClone();
+                    var membros = p.ParameterType.GetProperties().Select(m => m.Name).ToList();
+                    foreach (var membro in membros.Where(m => corpo is JObject && corpo[m] == null))
+                    {
+                        var daSessao = DaSessao(membro, typeof(long?), sessao, requisicao);
+                        if (daSessao != null)
+                            corpo[membro] = JToken.FromObject(daSessao);
+                    }
+                    argumentos[i] = Converter(corpo, p.ParameterType);
                     corpoUsado = true;
-                    pontos += p.ParameterType == typeof(object) ? 1 : 1.5;
+                    var campos = (requisicao.Corpo as JObject)?.Properties().Select(c => c.Name).ToList() ?? new List<string>();
+                    pontos += p.ParameterType == typeof(object) ? 1 : 1.5 + 0.25 * campos.Count(membros.Contains) / Math.Max(1, campos.Count);
                 }
                 else if (p.IsOptional)
                     argumentos[i] = p.DefaultValue is DBNull ? null : p.DefaultValue;
@@ -374,6 +418,25 @@ namespace MelbeTroApi
                     return null;
             }
             return argumentos;
+        }
+
+        /// <summary>
+        /// The company, store or user of the session for an argument so named; without a token, the company of the person the
+        /// request asks about (codigoPessoa). Null when none.
+        /// </summary>
+        private static object DaSessao(string nome, Type tipo, SessaoApi sessao, RequisicaoApi requisicao)
+        {
+            long codigoPessoa;
+            var pessoa = requisicao.Valor("codigoPessoa") as JToken;
+            if (NomesEmpresa.Contains(nome, StringComparer.OrdinalIgnoreCase) && sessao == null && pessoa != null && long.TryParse((string)pessoa, out codigoPessoa))
+                return new MelbeTroContext().Set<Pessoa>().Where(x => x.pes_id == codigoPessoa).Select(x => (int?)x.emp_id).FirstOrDefault() is int empresa ? Converter(empresa, tipo) : null;
+            if (sessao != null && NomesEmpresa.Contains(nome, StringComparer.OrdinalIgnoreCase) && sessao.CodigoEmpresa.HasValue)
+                return Converter(sessao.CodigoEmpresa.Value, tipo);
+            if (sessao != null && NomesLocal.Contains(nome, StringComparer.OrdinalIgnoreCase) && sessao.CodigoLocal.HasValue)
+                return Converter(sessao.CodigoLocal.Value, tipo);
+            if (sessao != null && NomesUsuario.Contains(nome, StringComparer.OrdinalIgnoreCase))
+                return Converter(sessao.Usuario.usu_id, tipo);
+            return null;
         }
 
         private static bool Simples(Type tipo)
@@ -395,8 +458,9 @@ namespace MelbeTroApi
         }
 
         /// <summary>
-        /// Skips the virtual navigation properties of the entities (lazy loading would walk the whole database) and
-        /// writes the names in camel case, as the PDV reads them.
+        /// Skips the virtual navigation properties of the entities loaded from the database (lazy loading would walk the
+        /// whole database), keeping the collections an entity made by the AppService carries, and writes the names in
+        /// camel case, as the PDV reads them.
         /// </summary>
         private class ResolvedorContrato : DefaultContractResolver
         {
@@ -409,9 +473,13 @@ namespace MelbeTroApi
             {
                 var propriedade = base.CreateProperty(membro, serializacao);
                 var leitor = (membro as PropertyInfo)?.GetGetMethod();
-                if ((leitor != null && leitor.IsVirtual && !leitor.IsFinal && !Simples(((PropertyInfo)membro).PropertyType))
-                    || membro.Name == "_entityWrapper")
+                if (membro.Name == "_entityWrapper")
                     propriedade.ShouldSerialize = _ => false;
+                else if (leitor != null && leitor.IsVirtual && !leitor.IsFinal && !Simples(((PropertyInfo)membro).PropertyType))
+                {
+                    var colecao = typeof(System.Collections.IEnumerable).IsAssignableFrom(((PropertyInfo)membro).PropertyType);
+                    propriedade.ShouldSerialize = o => colecao && o.GetType().Namespace != "System.Data.Entity.DynamicProxies";
+                }
                 return propriedade;
             }
         }
@@ -466,7 +534,10 @@ namespace MelbeTroApi
         }
     }
 
-    /// <summary>The values of a request: query string, form fields, the JSON body (and its top-level fields), multipart parts.</summary>
+    /// <summary>
+    /// The values of a request: query string (an empty value is null, as the web API hands it), form fields, the JSON body
+    /// (and its top-level fields), multipart parts.
+    /// </summary>
     public class RequisicaoApi
     {
         private readonly Dictionary<string, object> _valores = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
@@ -533,7 +604,7 @@ namespace MelbeTroApi
         private void Adicionar(NameValueCollection colecao)
         {
             foreach (string chave in colecao.AllKeys.Where(k => !string.IsNullOrEmpty(k)))
-                _valores[chave] = new JValue(colecao[chave]);
+                _valores[chave] = colecao[chave] == "" ? JValue.CreateNull() : new JValue(colecao[chave]);
         }
 
         private void LerMultipart(byte[] corpo, string fronteira)

@@ -22,6 +22,8 @@ namespace MelbeTro.Tests.Application
             var boleto = new BoletoAppService();
             Assert.Equal(1000, boleto.calculaFatorVencimento(new DateTime(2000, 7, 3)));
             Assert.Equal(9712, boleto.calculaFatorVencimento(new DateTime(2024, 5, 10)));
+            // Passado 9999 (21/02/2025), o fator recomeça em 1000.
+            Assert.Equal(1690, boleto.calculaFatorVencimento(new DateTime(2027, 1, 13)));
         }
     }
 }

@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using MelbeTro.Application;
 using MelbeTro.Application.EfdIcmsIpi;
 using MelbeTro.Data.Context;
+using MelbeTro.Domain.Entities.SPED.SpedFiscal;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -73,6 +75,92 @@ insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_
             }
             Assert.Equal(linhas.Select(l => l.Split('|')[1]).Distinct().Count(), linhas.Count(l => l.StartsWith("|9900|")));
             Assert.Equal("|9999|" + linhas.Length + "|", linhas.Last());
+        }
+
+        /// <summary>
+        /// A company of the Regime Normal with, in March 2024, a sale whose item has non-taxed IPI (CST 53, no base) and an
+        /// ICMS adjustment NF-e of an operation with an adjustment code of table 5.3.
+        /// </summary>
+        private static void EmpresaComVendaEAjuste(int codigo)
+        {
+            EmpresaTeste.Criar(codigo);
+            EmpresaTeste.Produto(codigo, codigo, "CANETA AZUL");
+            EmpresaTeste.Sql(@"
+insert into pais (pse_id, pse_nome, pse_sigla, pse_codigoiso, pse_status) values (9002, 'BRASIL', 'BR', 76, true) on conflict do nothing;
+insert into estado (est_id, pse_id, est_descricao, est_sigla, est_status) values (9002, 9002, 'SAO PAULO', 'SP', true) on conflict do nothing;
+insert into cidade (cid_id, est_id, cid_descricao, cid_capitalestado, cid_capitalpais, cid_ibge, cid_numcepinicial, cid_numcepfinal, cid_status)
+  values (9002, 9002, 'SAO PAULO', true, false, 3550308, '01000000', '05999999', true) on conflict do nothing;
+insert into cep (cep_id, cep_cep, cid_id) values (9002, '01310200', 9002) on conflict do nothing;
+insert into bairro (bai_id, bai_nome, bai_ativo) values (9002, 'BELA VISTA', true) on conflict do nothing;
+update logradourocidade set cep_id = 9002, cid_id = 9002, bai_id = 9002 where lcd_id = {0};
+update empresa set emp_regimetributario = 3 where emp_id = {0};
+update produto set pro_kitcomposicao = false where pro_id = {0};
+update local set loc_inscricaoestadual = '110042490114', loc_inscricaoestadual_ufestado = 'SP', loc_tipocontribuinte = 1, loc_numeroestabelecimento = '1000' where loc_id = {0};
+insert into pessoa (pes_id, emp_id, pes_nome, pes_fisicajuridica, pes_datainclusao, pes_ativo, pes_cliente, pes_fornecedor, pes_vendedor, pes_transportador, pes_funcionario,
+  pes_motorista, pes_orgaopublico, pes_contato, pes_parceiro) values ({0}, {0}, 'CLIENTE SA', 2, now(), true, true, false, false, false, false, false, false, false, false);
+insert into modelodocfiscal (mdf_id, mdf_descricao, mdf_ativa) values ('55', 'NF-e', true) on conflict do nothing;
+insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocumento, ser_numero, ser_ativo) values ({0}, '55', {0}, '1', 0, 1, true);
+insert into versaosped (ver_id, ver_tiposped, ver_datainicio, ver_datafim, ver_layout, ver_versao) values (9002, 1, '2024-01-01', '2024-12-31', '018', '3.1.5') on conflict do nothing;
+insert into tabelaajuste53 (taj_id, taj_uf, taj_codigoajuste, taj_descricao, taj_datainicio) values (9001, 'SP', 'SP10090718', 'ESTORNO DE CREDITO', '2020-01-01') on conflict do nothing;
+insert into operacaodebitocredito (odc_id, emp_id, odc_descricao, odc_tipoimposto, odc_cfop, taj_id) values ({0}, {0}, 'ESTORNO DE CREDITO', 1, '5949', 9001);
+insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, pes_id, ser_id, odc_id, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao, ntf_numero,
+  ntf_chavenfe, ntf_identificadordestino, ntf_tipoemissao, ntf_cnpjcpfdest, ntf_nomedest, ntf_codigoibgemundest, ntf_cepdest, ntf_ufdest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_modelo,
+  ntf_finalidade, ntf_tiponota, ntf_docfiscal, ntf_indicadorpresenca, ntf_consumidorfinal)
+  values ({0} * 10 + 1, false, {0}, {0}, {0}, null, 1, 2, 1, '2024-03-15 10:00', '2024-03-15 10:00', 1, 1, '35240311222333000181550010000000011000000011', 1, 1, '11444777000161', 'CLIENTE SA', 3550308,
+  '01001000', 'SP', 1058, 9, '55', 1, 0, true, 1, 0),
+  ({0} * 10 + 2, false, {0}, null, {0}, {0}, 1, 2, 1, '2024-03-20 10:00', '2024-03-20 10:00', 1, 2, '35240311222333000181550010000000021000000021', 1, 1, '11222333000181', 'LOJA', 3550308,
+  '01001000', 'SP', 1058, 9, '55', 3, 3, true, 1, 0);
+insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi_cfop, nfi_unidademedida, nfi_qtde, nfi_valorunitario, nfi_compoevalornota)
+  values ({0} * 10 + 1, {0} * 10 + 1, {0}, 1, '96081000', '5102', 'UN', 10, 2.50, true), ({0} * 10 + 2, {0} * 10 + 2, null, 1, '00000000', '5949', 'UN', 1, 0, true);
+insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_percicms, nig_valoricms, nig_valoricmsst, nig_valoricmsdiferimento)
+  values ({0} * 10 + 1, 0, '00', 25, 18, 4.50, 0, 0), ({0} * 10 + 2, 0, '90', 100, 0, 18, 0, 0);
+insert into nfitemipi (nfi_id, npi_cnpjprodutor, npi_cstipi, npi_codigoenquadramento) values ({0} * 10 + 1, '', '53', '999');", codigo);
+        }
+
+        private static string[] Arquivo(int codigo, string dataInicial, string dataFinal)
+        {
+            var spedFiscal = JObject.Parse(@"{ loc_id: " + codigo + ", dataInicial: '" + dataInicial + "', dataFinal: '" + dataFinal + @"', finalidadeArquivo: { key: 0 },
+                perfilContribuinte: { key: 0 }, periodoApuracao: { key: 1 }, tir: { tir_codigorecolhimento: '000' }, tcr: { tcr_codigoreceita: '046-2' }, dataVencimento1: '2024-04-09' }");
+            return new EfdIcmsIpiAppService().GerarEfdIcmsIpi(codigo, spedFiscal).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        [Fact]
+        public void MesComIpiNaoTributadoEAjusteTrazC195EC197()
+        {
+            EmpresaComVendaEAjuste(9002);
+
+            var linhas = Arquivo(9002, "2024-03-01", "2024-03-31");
+
+            Assert.Equal(2, linhas.Count(l => l.StartsWith("|C100|")));
+            Assert.Contains("|0460|9002|ESTORNO DE CREDITO|", linhas);
+            Assert.Contains("|C195|9002|ESTORNO DE CREDITO|", linhas);
+            Assert.Contains("|C197|SP10090718|||100,00||18,00||", linhas);
+            Assert.Contains("|9900|C197|1|", linhas);
+        }
+
+        [Fact]
+        public void MesSemNotasTrazE100EE110Zerados()
+        {
+            EmpresaComVendaEAjuste(9003);
+
+            var linhas = Arquivo(9003, "2024-04-01", "2024-04-30");
+
+            Assert.Equal(new[] { "|E001|0|", "|E100|01042024|30042024|", "|E110|0,00|0,00|0,00|0,00|0,00|0,00|0,00|0,00|0,00|0,00|0,00|0,00|0,00|0,00|", "|E990|4|" },
+                linhas.Where(l => l.StartsWith("|E")));
+        }
+
+        [Fact]
+        public void ApuracoesDeDuasEmpresasFicamLadoALado()
+        {
+            EmpresaComVendaEAjuste(9004);
+            EmpresaComVendaEAjuste(9005);
+            var apuracao = new ApuracaoIcmsAppService();
+
+            apuracao.BuscarIcms(9004, 1, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
+            apuracao.BuscarIcms(9005, 1, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
+
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal(new long[] { 9004, 9005 }, contexto.Set<ApuracaoIcms>().Where(a => a.loc_id == 9004 || a.loc_id == 9005).Select(a => a.loc_id).OrderBy(l => l).ToList());
         }
     }
 }

@@ -10,7 +10,7 @@ using Entidades = MelbeTro.Domain.Entities;
 
 namespace MelbeTro.Tests.Cadastros
 {
-    /// <summary>A ordem de compra recebida pela nota de entrada, com um item da nota desmembrado em dois produtos.</summary>
+    /// <summary>A ordem de compra recebida pela nota de entrada, com um item da nota desmembrado em dois produtos; e recebida com duplicatas a pagar.</summary>
     [Collection("BancoDados")]
     public class CompraTests
     {
@@ -87,6 +87,37 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ce
                 Assert.Equal(3, contexto.Set<Entidades.NotaFiscalItem>().Count(i => i.ntf_id == nota.ntf_id && i.nfi_cfop.CodigoCfop == "1102"));
                 Assert.Equal((int)MelbeTro.Domain.Enuns.StatusOrdemCompra.RecebimentoTotal, contexto.Set<Entidades.OrdemCompra>().Single(o => o.orc_id == ordem.orc_id).orc_status);
                 Assert.Equal(76m, contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.ntf_id == nota.ntf_id).mcc_valor);
+            }
+        }
+
+        [Fact]
+        public void OrdemRecebidaComDuplicatasGeraAsParcelasAPagar()
+        {
+            CadastrosTeste.Produto(9309, 930904, "FILTRO");
+            var servico = new OrdemCompraAppService();
+            var ordem = servico.Incluir(9309, 9309, 9309, new OrdemCompra
+            {
+                for_id = 930901, orc_nropedido = "PED-930904", orc_valortotal = 40m, itens = new List<OrdemCompraItem> { new OrdemCompraItem { pro_id = 930904, ocp_quantidade = 8, ocp_valorun = 5m } }
+            });
+            long item;
+            using (var contexto = new MelbeTroContext())
+                item = contexto.Set<Entidades.OrdemCompraItem>().Single(i => i.orc_id == ordem.orc_id).ocp_id;
+
+            Assert.True(servico.ReceberOrdemDeCompra(9309, 9309, new ReceberOrdemCompra
+            {
+                orc_id = ordem.orc_id, for_id = 930901, orc_nropedido = "PED-930904", gerarMovimentacaoFinanceira = true, contaGerencial = new ReceberOrdemCompraContaGerencial(),
+                faturamento = new ReceberOrdemCompraFaturamento { duplicatas = new List<FaturamentoDuplicatas>
+                {
+                    new FaturamentoDuplicatas { vDup = 15m, dVenc = DateTime.Today.AddDays(30), duplicata = "1" }, new FaturamentoDuplicatas { vDup = 25m, dVenc = DateTime.Today.AddDays(60), duplicata = "2" }
+                } },
+                itens = new List<ReceberOrdemCompraItem> { new ReceberOrdemCompraItem { ocp_id = item, pro_id = 930904, ocp_quantidade = 8, ocp_valorun = 5m, ocp_faltareceber = 8 } }
+            }));
+
+            using (var contexto = new MelbeTroContext())
+            {
+                Assert.Equal((int)MelbeTro.Domain.Enuns.StatusOrdemCompra.RecebimentoTotal, contexto.Set<Entidades.OrdemCompra>().Single(o => o.orc_id == ordem.orc_id).orc_status);
+                var conta = contexto.Set<Entidades.ContaPagarReceber>().Single(c => c.loc_id == 9309 && c.cpr_numerodocumento == "PED-930904");
+                Assert.Equal(new[] { 15m, 25m }, contexto.Set<Entidades.Parcela>().Where(p => p.cpr_id == conta.cpr_id).OrderBy(p => p.prc_numeroparcela).Select(p => p.prc_valor).ToArray());
             }
         }
     }

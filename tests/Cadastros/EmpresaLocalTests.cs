@@ -35,7 +35,7 @@ insert into usuario_local (usu_id, loc_id) select 9316, 9316 where not exists (s
         {
             return new Filial
             {
-                emp_id = 9305, loc_descricao = "LOJA CENTRO", loc_cnpj = new CNPJ("11222333009308"), loc_email = new Email("centro@loja.com.br"),
+                emp_id = 9305, loc_descricao = "LOJA CENTRO", loc_nomefantasia = "CENTRO", loc_cnpj = new CNPJ("11222333009308"), loc_email = new Email("centro@loja.com.br"),
                 loc_numeroestabelecimento = "200", loc_telefone = "(11) 3333-4444", loc_tipocontribuinte = new MelbeTro.Domain.DTO.API.ChaveTipoContribuinte { key = 1 },
                 endereco = new MelbeTro.Domain.DTO.Endereco { cep_cep = "01393-001", est_sigla = "SP", cid_descricao = "Sao Paulo", log_logradouro = "AVENIDA PAULISTA", bai_nome = "BELA VISTA" }
             };
@@ -58,6 +58,7 @@ insert into usuario_local (usu_id, loc_id) select 9316, 9316 where not exists (s
 
             Assert.Equal("0093", filial.loc_codigo);
             Assert.False(filial.loc_matriz);
+            Assert.Equal("CENTRO", new LocalAppService().BuscarLocal(filial.loc_id).loc_nomefantasia);
             Assert.Equal("SP", new LocalAppService().RetornaUfLocal(filial.loc_id));
             var plano = new LocalPlanoAppService().RetornaPlanoAtual(filial.loc_id);
             Assert.Equal(9305, plano.pla_id);

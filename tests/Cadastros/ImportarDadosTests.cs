@@ -11,7 +11,7 @@ using Entidades = MelbeTro.Domain.Entities;
 
 namespace MelbeTro.Tests.Cadastros
 {
-    /// <summary>A importação de produtos por planilha xlsx, como a tela envia (data URL em base 64).</summary>
+    /// <summary>A importação por planilha xlsx, como a tela envia (data URL em base 64): produtos, clientes e as outras entidades.</summary>
     [Collection("BancoDados")]
     public class ImportarDadosTests
     {
@@ -28,7 +28,7 @@ insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_
         private static string Planilha(params string[][] linhas)
         {
             var celulas = string.Concat(new[] { new[] { "CABECALHO" }, new[] { "" }, new[] { "" } }.Concat(linhas).Select((l, i) => "<row r=\"" + (i + 1) + "\">"
-                + string.Concat(l.Select((v, c) => "<c r=\"" + (char)('A' + c) + (i + 1) + "\" t=\"inlineStr\"><is><t>" + SecurityElement.Escape(v) + "</t></is></c>")) + "</row>"));
+                + string.Concat(l.Select((v, c) => "<c r=\"" + (c < 26 ? "" : ((char)('A' + c / 26 - 1)).ToString()) + (char)('A' + c % 26) + (i + 1) + "\" t=\"inlineStr\"><is><t>" + SecurityElement.Escape(v) + "</t></is></c>")) + "</row>"));
             using (var zip = new ZipFile())
             using (var saida = new MemoryStream())
             {
@@ -62,6 +62,31 @@ insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_
                 var precos = contexto.Set<Entidades.ListaPrecoItem>().Where(i => i.ltp_id == 931401).OrderBy(i => i.lpi_valorvenda).Select(i => i.lpi_valorvenda).ToArray();
                 Assert.Equal(new[] { 7.5m, 12.9m }, precos);
             }
+        }
+
+        [Fact]
+        public void PlanilhaDeClientesGravaONumeroDoEndereco()
+        {
+            CadastrosTeste.LocalEmSaoPaulo(9314);
+            EmpresaTeste.Sql("insert into tipoendereco (tpe_id, tpe_descricao, tpe_ativo) values (2, 'RESIDENCIAL', true) on conflict do nothing;");
+            // Colunas: A tipo (1 física), B CPF, D nome, T logradouro, U bairro, W complemento, X CEP, AB número (até AQ).
+            var linha = Enumerable.Repeat("", 43).ToArray();
+            linha[0] = "1"; linha[1] = "93149314046"; linha[3] = "MARIA DA SILVA"; linha[19] = "RUA DAS FLORES"; linha[20] = "CENTRO"; linha[22] = "APTO 1"; linha[23] = "01393001"; linha[27] = "123";
+
+            Assert.False(new ImportarDadosEntidadeAppService().Importar(9314, 9314, "Cliente", Planilha(linha)).possuiErro);
+            using (var contexto = new MelbeTroContext())
+            {
+                var endereco = contexto.Set<Entidades.PessoaEndereco>().Single(e => e.Pessoa.emp_id == 9314 && e.Pessoa.pes_nome == "MARIA DA SILVA");
+                Assert.Equal(new[] { "123", null, "APTO 1" }, new[] { endereco.pee_numero, endereco.pee_localreferencia, endereco.pee_complemento });
+            }
+        }
+
+        [Fact]
+        public void PlanilhaDeOutraEntidadeChegaAoSeuImportador()
+        {
+            Assert.False(new ImportarDadosEntidadeAppService().Importar(9314, 9314, "Grupo", Planilha(new[] { "BEBIDAS", "SIM" })).possuiErro);
+            using (var contexto = new MelbeTroContext())
+                Assert.True(contexto.Set<Entidades.Grupo>().Single(g => g.emp_id == 9314 && g.gru_nome == "BEBIDAS").gru_ativo);
         }
     }
 }

@@ -9,7 +9,7 @@ using ItemContado = MelbeTro.Domain.DTO.API.InventarioItem;
 
 namespace MelbeTro.Tests.Cadastros
 {
-    /// <summary>A contagem de inventário: leituras somadas por produto, e o estoque contado gravado ao finalizar.</summary>
+    /// <summary>A contagem de inventário: produtos carregados com o estoque atual, leituras somadas por produto, e o estoque contado gravado ao finalizar (e consultado).</summary>
     [Collection("BancoDados")]
     public class InventarioTests
     {
@@ -37,6 +37,40 @@ namespace MelbeTro.Tests.Cadastros
             using (var contexto = new MelbeTroContext())
                 Assert.Equal(5m, contexto.Database.SqlQuery<decimal>("select f_qtdeestoque(930201, 9302, null)").Single());
             Assert.Throws<Exception>(() => servico.AdicionarItem(9302, 9302, 9302, new ItemContado { inv_id = inventario.inv_id, pro_id = 930201, qtde = 1m }));
+        }
+
+        [Fact]
+        public void CarregarProdutosTrazOEstoqueAtualDeCadaProduto()
+        {
+            EmpresaTeste.Criar(9318);
+            EmpresaTeste.Produto(9318, 931801, "CHA");
+            new EstoqueAppService().IncluirRegistroInventario(9318, 931801, 7m, null, null, 5m, 5m, 5m, 5m, DateTime.Now.AddDays(-1), "Saldo anterior", 6m);
+            var servico = new InventarioAppService();
+            var inventario = servico.Incluir(9318, 9318, new Inventario());
+
+            Assert.True(servico.CarregarProdutosInventario(9318, 9318, inventario.inv_id));
+            using (var contexto = new MelbeTroContext())
+            {
+                var item = contexto.Set<InventarioItem>().Single(i => i.inv_id == inventario.inv_id);
+                Assert.Equal(new decimal?[] { 7m, 6m }, new[] { item.ivi_estoqueanterior, item.ivi_valorcustoinformado });
+            }
+        }
+
+        [Fact]
+        public void EstoqueConsultadoSomaAsGradesContadasEmMomentosDiferentes()
+        {
+            EmpresaTeste.Criar(9319);
+            EmpresaTeste.Produto(9319, 931901, "CAMISETA");
+            EmpresaTeste.Sql("update produto set pro_usagrade = true where pro_id = 931901; insert into produtograde (prg_id, pro_id, prg_ean, prg_ativa) values (931901, 931901, '7890000931901', true), (931902, 931901, '7890000931902', true) on conflict do nothing;");
+            // Uma grade recebe 15 numa entrada; depois a outra é contada num inventário (14) e vende 1.
+            new EstoqueAppService().IncluirRegistroEntrada(9319, 931901, 15m, null, null, 1, "1", 5m, 5m, 5m, 5m, 931901);
+            var servico = new InventarioAppService();
+            var inventario = servico.Incluir(9319, 9319, new Inventario());
+            servico.AdicionarItem(9319, 9319, 9319, new ItemContado { inv_id = inventario.inv_id, pro_id = 931901, prg_id = 931902, qtde = 14m });
+            servico.Finalizar(9319, inventario.inv_id);
+            new EstoqueAppService().IncluirRegistroSaida(9319, 931901, 1m, null, null, 2, "1", 931902);
+
+            Assert.Equal(28m, new EstoqueAppService().ConsultarEstoque(9319, 9319, 931901).Single().pro_quantidadereal);
         }
     }
 }

@@ -9,7 +9,7 @@ using Entidades = MelbeTro.Domain.Entities;
 
 namespace MelbeTro.Tests.Cadastros
 {
-    /// <summary>Uma lista de preço nova que importa os itens da lista padrão e os reajusta em percentual.</summary>
+    /// <summary>Uma lista de preço nova que importa os itens da lista padrão e os reajusta em percentual; o preço de um produto consultado para o cliente.</summary>
     [Collection("BancoDados")]
     public class ListaPrecoTests
     {
@@ -40,6 +40,13 @@ insert into listaprecoitem (lpi_id, ltp_id, pro_id, lpi_valorvenda, lpi_naocalcu
                 // A lista de origem fica como estava.
                 Assert.Equal(20m, contexto.Set<Entidades.ListaPrecoItem>().Single(i => i.lpi_id == 930301).lpi_valorvenda);
             }
+        }
+
+        [Fact]
+        public void PrecoDoProdutoConsultadoParaOCliente()
+        {
+            var precos = new ListaPrecoItemAppService().ListarListaPrecoItem(9303, 9303, 930301, null, 930301).ToList();
+            Assert.Equal(20m, precos.Single(p => p.ltp_id == 930301).lpi_valorvenda);
         }
 
         [Fact]

@@ -10,7 +10,7 @@ using Entidades = MelbeTro.Domain.Entities;
 
 namespace MelbeTro.Tests.Cadastros
 {
-    /// <summary>O orçamento (numerado no local, cliente criado para a pessoa, itens gravados; e o cancelamento) e a venda condicional (consignação ao cliente).</summary>
+    /// <summary>O orçamento (numerado no local, cliente criado para a pessoa, itens gravados, carregado; e o cancelamento) e a venda condicional (consignação ao cliente).</summary>
     [Collection("BancoDados")]
     public class OrcamentoTests
     {
@@ -28,10 +28,13 @@ insert into cliente (cli_id, pes_id, cli_codigo, cli_naoprotestar, cli_ativo, cl
         [Fact]
         public void OrcamentoGanhaNumeroEClienteECancelarApaga()
         {
+            EmpresaTeste.Sql(@"insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
+  values (930801, 9308, 'DINHEIRO', true, false, 1, true, false, 0, false, false, 1) on conflict do nothing;");
             var servico = new OrcamentoAppService();
             var orcamento = servico.IncluirOrcamento(9308, 9308, new Orcamento
             {
-                pes_id = 930801, ven_id = 930801, orc_responsavelorcamento = "MARIA", orc_datainclusao = DateTime.Now, orc_datavalidade = DateTime.Now.AddDays(7), fatura = new List<FaturaOrcamento>(),
+                pes_id = 930801, ven_id = 930801, orc_responsavelorcamento = "MARIA", orc_datainclusao = DateTime.Now, orc_datavalidade = DateTime.Now.AddDays(7),
+                fatura = new List<FaturaOrcamento> { new FaturaOrcamento { fpg_id = 930801, orf_percentualdesconto = 5m } },
                 itensOrcamento = new List<ItemOrcamento> { new ItemOrcamento { pro_id = 930801, oit_qtde = 2, oit_valorunitario = 150m } }
             });
 
@@ -43,6 +46,11 @@ insert into cliente (cli_id, pes_id, cli_codigo, cli_naoprotestar, cli_ativo, cl
                 var item = contexto.Set<Entidades.OrcamentoItem>().Single(i => i.orc_id == orcamento.orc_id);
                 Assert.Equal(0m, item.oit_desconto);
             }
+
+            // Carregado (para virar pedido): itens e forma de pagamento.
+            var carregado = servico.OrcamentoDTO(9308, orcamento.orc_id).Single();
+            Assert.Equal(300m, carregado.orc_valortotal);
+            Assert.Equal(5m, carregado.OrcamentoFormaPagamento.Single().orf_percdesconto);
 
             servico.CancelarOrcamento(orcamento.orc_id);
             using (var contexto = new MelbeTroContext())

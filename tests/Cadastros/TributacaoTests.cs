@@ -37,6 +37,9 @@ insert into tipooperacao (tip_id, tip_descricao, tip_ativo, tip_finalidadenfe, t
 insert into operacaofiscal (ope_id, loc_id, tip_id, ctg_id, ope_descricao, ope_ativo, ope_calculaicms, ope_calculaissqn, ope_calculapiscofins, ope_calculaipi, ope_calculaicmsst, ope_indicadorpresenca,
   ope_alteracontagerencial, ope_calculacomissao, ope_tipoprecoutilizar, ope_calcularetencao, ope_notaimportacao, ope_notaprodutorrural, ope_codigo)
   values (931501, 9315, 1, 0, 'VENDA', true, true, false, true, false, false, 1, false, false, 0, false, false, false, 1) on conflict do nothing;
+insert into cstipincm (cip_id, cip_descricao) values ('50', 'SAIDA TRIBUTADA') on conflict do nothing;
+update ncm set ncm_percentual = 10, cip_saida = '50' where ncm_id = 931501;
+update operacaofiscal set ope_calculaipi = true where ope_id = 931501;
 insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, ope_id, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao, ntf_numero, ntf_identificadordestino,
   ntf_tipoemissao, ntf_codigoibgemundest, ntf_cepdest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_tiponota, ntf_docfiscal, ntf_indicadorpresenca, ntf_consumidorfinal, ntf_ufdest, ntf_modelo)
   values (931501, false, 9315, 931501, 1, 2, 0, {0}, {0}, 1, 1, 1, 1, 3550308, '01310100', 1058, 9, 0, true, 1, 1, 'SP', '55') on conflict do nothing;", DateTime.Now);
@@ -80,6 +83,9 @@ insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, ope_id, ntf_ser
                 Assert.Equal(new object[] { "20", 99m, 17.82m }, new object[] { icms.nig_cst, icms.nig_valorbc, icms.nig_valoricms });
                 Assert.Equal(1.815m, contexto.Set<Entidades.NfItemPis>().Single(i => i.nfi_id == item.nfi_id).nps_valorpis);
                 Assert.Equal(8.36m, contexto.Set<Entidades.NfItemCofins>().Single(i => i.nfi_id == item.nfi_id).nco_valorcofins);
+                // IPI a 10% (a alíquota do NCM) sobre 100 + 10 de frete.
+                var ipi = contexto.Set<Entidades.NfItemIpi>().Single(i => i.nfi_id == item.nfi_id);
+                Assert.Equal(new object[] { "50", 110m, 11m }, new object[] { ipi.npi_cstipi, ipi.npi_valorbcipi, ipi.npi_valoripi });
             }
         }
 

@@ -22,9 +22,9 @@ namespace MelbeTro.Tests.Financeiro
             EmpresaTeste.Pessoa(9605, 960501, "MARIA CHEQUE");
             EmpresaTeste.Sql(@"
 insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto) values ('001', '9', 'BANCO DO BRASIL', true) on conflict do nothing;
-insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
+insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1), (2, 'BANCO', 2) on conflict do nothing;
 insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values
-  (9605, 9605, 9605, 1, 'CAIXA', true, {0}, ''), (9615, 9615, 9615, 1, 'OUTRA EMPRESA', true, {0}, '') on conflict do nothing;", DateTime.Today);
+  (9605, 9605, 9605, 1, 'CAIXA', true, {0}, ''), (9615, 9615, 9615, 1, 'OUTRA EMPRESA', true, {0}, ''), (9625, 9605, 9605, 2, 'BANCO', true, {0}, '') on conflict do nothing;", DateTime.Today);
         }
 
         private static API.Cheque Cheque(string numero)
@@ -54,6 +54,25 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_at
             {
                 Assert.Equal((int)StatusCheque.Devolvido, contexto.Set<Entidades.Cheque>().Single(c => c.chq_id == cheque).chq_status);
                 Assert.Equal(2, contexto.Set<Entidades.OcorrenciaCheque>().Count(o => o.chq_id == cheque));
+                // O cheque entra no caixa com o status 0, aguardando depósito.
+                Assert.Contains("Modificado o status de Aguardando depósito para Devolvido pelo banco", contexto.Set<Entidades.OcorrenciaCheque>().Where(o => o.chq_id == cheque).Select(o => o.och_observacao).ToList());
+            }
+        }
+
+        [Fact]
+        public void ChequeDepositadoSaiDoCaixaEEntraNoBanco()
+        {
+            Assert.True(new ChequeAppService().IncluirCheques(new List<API.Cheque> { Cheque("000103") }, 9605, 9605));
+            using (var contexto = new MelbeTroContext())
+            {
+                var cheque = contexto.Set<Entidades.Cheque>().Single(c => c.chq_numero == "000103").chq_id;
+                new OcorrenciaChequeAppService().Incluir(9605, new Entidades.OcorrenciaCheque(cheque, null, null, 9605, DateTime.Now, "DEPOSITO", StatusCheque.AguardandoDeposito), 9625);
+
+                var banco = contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.ctc_id == 9625);
+                Assert.Equal((int)TipoMovimentacaoFinanceira.Entrada, banco.mcc_entradasaida);
+                var caixa = contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.mcc_id == banco.mcc_transferencia);
+                Assert.Equal(9605, caixa.ctc_id);
+                Assert.Equal((int)TipoMovimentacaoFinanceira.Saida, caixa.mcc_entradasaida);
             }
         }
 

@@ -58,15 +58,27 @@ insert into parcela (prc_id, cpr_id, bol_id, prc_numeroparcela, prc_valor, prc_d
   (960901, 9609, 960901, 1, 150, {1}, 0, false), (960902, 9609, 960902, 2, 150, {1}, 0, false), (960903, 9609, 960903, 3, 150, {1}, 0, false) on conflict do nothing;
 insert into instrucaoboleto (isp_id, ban_id, isp_codigo, isp_descricao) values (9609, '001', '01', 'REGISTRO DE TITULOS') on conflict do nothing;
 insert into remessaboleto (rem_id, loc_id, ban_id, usu_id, rem_sequencia, rem_datageracao, rem_padraoarquivoremessa, rem_valortotal, rem_qtdeboletos) values (9609, 9609, '001', 9609, 1, {0}, {2}, 300, 2) on conflict do nothing;
-insert into parcelaboleto (prb_id, prc_id, bol_id, rem_id, isp_id) values (960902, 960902, 960902, 9609, 9609), (960903, 960903, 960903, 9609, 9609) on conflict do nothing;",
+insert into parcelaboleto (prb_id, prc_id, bol_id, rem_id, isp_id) values (960902, 960902, 960902, 9609, 9609), (960903, 960903, 960903, 9609, 9609) on conflict do nothing;
+insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto, ban_padraoarquivoremessa) values ('041', '8', 'BANRISUL', true, {2}) on conflict do nothing;
+insert into contacorrente (ctc_id, emp_id, loc_id, ban_id, tcc_id, ctc_descricao, ctc_numeroagencia, ctc_digitoverificadoragencia, ctc_numeroconta, ctc_digitoverificadorconta, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia)
+  values (9619, 9609, 9609, '041', 2, 'BANRISUL COBRANCA', '0100', '0', '1234567', '0', true, {0}, '') on conflict do nothing;
+insert into formapagamento (fpg_id, emp_id, ctc_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
+  values (9619, 9609, 9619, 'BOLETO BANRISUL', true, true, {3}, false, false, 1, false, false, 19) on conflict do nothing;
+insert into boletocarteira (crt_id, ban_id, crt_descricao, crt_codigo, crt_ativo) values (9619, '041', 'SIMPLES', '1', true) on conflict do nothing;
+insert into definicaoboleto (dbl_id, fpg_id, crt_id, dbl_tipojuromora, dbl_percjuromora, dbl_formatonossonumero, dbl_numeroconvenio, dbl_numerocontrato, dbl_formaemissao, dbl_distribuicao, dbl_aceite,
+  dbl_codigoprotesto, dbl_codigomulta, dbl_diasaplicarmulta, dbl_valormulta, dbl_codigobaixa, dbl_msglocalpagamento, dbl_nossonumeroinicial, dbl_nossonumerofinal, dbl_boletosfaltantes, dbl_padraoarquivoremessa, dbl_modeloimpressao, dbl_especiedocumento)
+  values (9619, 9619, 9619, 1, 0.5, 1, '', '1', 1, 1, 'N', 3, 2, 1, 2, 1, 'PAGAVEL EM QUALQUER BANCO', '1', '100', 100, {2}, 1, 2) on conflict do nothing;
+insert into boleto (bol_id, loc_id, ban_id, bol_moeda, bol_tiporegistro, bol_tipocarteira, bol_nossonumero, bol_agencia, bol_cedente, bol_status, bol_fatorvencimento, bol_valor, bol_valordeducoes,
+  bol_dataemissao, bol_datavencimento, bol_nomesacado, bol_cepsacado, dbl_id) values
+  (960904, 9609, '041', '9', '1', '1', '00000100-81', '0100', '1234567', true, '1000', 150, 0, {0}, {1}, 'PAULO PAGADOR', '01009609', 9619) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, bol_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (960904, 9609, 960904, 4, 150, {1}, 0, false) on conflict do nothing;
+insert into instrucaoboleto (isp_id, ban_id, isp_codigo, isp_descricao) values (9619, '041', '01', 'REMESSA') on conflict do nothing;",
                     DateTime.Today, Vencimento, (int)PadraoArquivoRemessa.CNAB_400, (int)FormaPagamento.BoletoBancario);
         }
 
         [Fact]
         public void RemessaCnab400TemOCabecalhoEUmDetalhePorBoleto()
         {
-            // ParcelaBoleto nunca recebe isp_id (fica 0) e a coluna referencia instrucaoboleto: a remessa precisa dessa linha 0.
-            EmpresaTeste.Sql("insert into instrucaoboleto (isp_id, isp_descricao) values (0, 'SEM INSTRUCAO') on conflict do nothing;");
             var dados = JArray.FromObject(new[] { new { bol_id = 960901, pes_id = 960901, cpr_id = 9609, isp_codigo = "01" } });
 
             var arquivo = Encoding.ASCII.GetString(new RemessaBoletoAppService().GerarRemessa(9609, 9609, dados).ToArray());
@@ -85,6 +97,7 @@ insert into parcelaboleto (prb_id, prc_id, bol_id, rem_id, isp_id) values (96090
             using (var contexto = new MelbeTroContext())
             {
                 var ligacao = contexto.Set<Entidades.ParcelaBoleto>().Single(p => p.prc_id == 960901);
+                Assert.Equal(9609, ligacao.isp_id);
                 var remessa = contexto.Set<Entidades.RemessaBoleto>().Single(r => r.rem_id == ligacao.rem_id);
                 Assert.Equal(150m, remessa.rem_valortotal);
                 Assert.Equal(1, remessa.rem_qtdeboletos);
@@ -117,10 +130,10 @@ insert into motivoretorno (mvr_id, ban_id, grr_id, mvr_codigo, mvr_descricao) va
 
             var linhas = new RetornoBoletoAppService().LerRetorno(new[] { retorno.EncodeTo64() }).ToList();
 
-            Assert.NotEmpty(linhas);
-            Assert.All(linhas, l => Assert.Equal(2, l.prc_numeroparcela));
-            Assert.Equal("1", linhas.Last().ser_serie);
-            Assert.Equal(9609, linhas.Last().prc_status);
+            var linha = Assert.Single(linhas);
+            Assert.Equal(2, linha.prc_numeroparcela);
+            Assert.Equal("1", linha.ser_serie);
+            Assert.Equal(9609, linha.prc_status);
             using (var contexto = new MelbeTroContext())
                 Assert.Equal((int)StatusParcela.Liquidada, contexto.Set<Entidades.Parcela>().Single(p => p.prc_id == 960902).prc_status);
         }
@@ -139,6 +152,51 @@ insert into motivoretorno (mvr_id, ban_id, grr_id, mvr_codigo, mvr_descricao) va
             Assert.Equal(3, linha.prc_numeroparcela);
             using (var contexto = new MelbeTroContext())
                 Assert.Equal((int)StatusParcela.Liquidada, contexto.Set<Entidades.Parcela>().Single(p => p.prc_id == 960903).prc_status);
+        }
+
+        [Fact]
+        public void BanrisulMandaONossoNumeroComOsDoisDigitosUmaVezEORetornoQuitaAParcela()
+        {
+            var dados = JArray.FromObject(new[] { new { bol_id = 960904, pes_id = 960901, cpr_id = 9609, isp_codigo = "01" } });
+            var detalhe = Encoding.ASCII.GetString(new RemessaBoletoAppService().GerarRemessa(9609, 9609, dados).ToArray()).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries)[1];
+            Assert.Equal("0000010081", detalhe.Substring(70, 12).Trim());
+
+            var retorno = string.Join("\r\n",
+                Linha(400, Tuple.Create(1, "02RETORNO01COBRANCA"), Tuple.Create(77, "041BANRISUL")),
+                Linha(400, Tuple.Create(1, "1"), Tuple.Create(71, detalhe.Substring(70, 12)), Tuple.Create(109, "06"), Tuple.Create(117, "000123"),
+                    Tuple.Create(153, "0000000015000"), Tuple.Create(254, "0000000015000")),
+                Linha(400, Tuple.Create(1, "9")));
+            Assert.Equal(4, Assert.Single(new RetornoBoletoAppService().LerRetorno(new[] { retorno.EncodeTo64() }).ToList()).prc_numeroparcela);
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal((int)StatusParcela.Liquidada, contexto.Set<Entidades.Parcela>().Single(p => p.prc_id == 960904).prc_status);
+        }
+
+        [Fact]
+        public void BoletoGeradoParaANotaGuardaSuaDefinicao()
+        {
+            EmpresaTeste.Sql(@"
+insert into categoriacontagerencial (ctc_id, emp_id, ctc_descricao, ctc_receitadespesa, ctc_ativa) values (9609, 9609, 'RECEITAS', 2, true) on conflict do nothing;
+insert into contagerencial (ctg_id, emp_id, ctc_id, ctg_descricao, ctg_ativo) values (9609, 9609, 9609, 'VENDAS', true) on conflict do nothing;
+insert into tipooperacao (tip_id, tip_descricao, tip_ativo, tip_finalidadenfe, tip_entradasaida) values (9609, 'VENDA', true, 1, 1) on conflict do nothing;
+insert into operacaofiscal (ope_id, loc_id, tip_id, ctg_id, ope_descricao, ope_ativo, ope_calculaicms, ope_calculaissqn, ope_calculapiscofins, ope_calculaipi, ope_calculaicmsst,
+  ope_indicadorpresenca, ope_alteracontagerencial, ope_calculacomissao, ope_tipoprecoutilizar, ope_calcularetencao, ope_notaimportacao, ope_notaprodutorrural, ope_codigo)
+  values (9609, 9609, 9609, 9609, 'VENDA', true, false, false, false, false, false, 1, false, false, 1, false, false, false, 1) on conflict do nothing;
+insert into condicaopagamento (cpg_id, emp_id, cpg_descricao, cpg_ativo, cpg_codigo) values (9609, 9609, '30 DIAS', true, 1) on conflict do nothing;
+insert into parcelamento (pcl_id, cpg_id, pcl_numeroparcela, pcl_numerodias, pcl_percparcela) values (9609, 9609, 1, 30, 100) on conflict do nothing;
+insert into notafiscal (ntf_id, loc_id, pes_id, ser_id, ope_id, ntf_nroinutilizadosefaz, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao,
+  ntf_numero, ntf_identificadordestino, ntf_tipoemissao, ntf_codigoibgemundest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_tiponota, ntf_docfiscal,
+  ntf_indicadorpresenca, ntf_consumidorfinal, ntf_modelo, ntf_cepdest, ntf_cnpjcpfdest, ntf_nomedest, ntf_logradourodest, ntf_numeroenderecodest, ntf_bairrodest, ntf_municipiodest, ntf_ufdest)
+  values (9619, 9609, 960901, 9609, 9609, false, 1, 2, 1, {0}, {0}, 1, 124, 1, 1, 0, 1058, 9, 0, true, 1, 1, '55', '01009609', '52998224725', 'PAULO PAGADOR', 'RUA B', '10', 'CENTRO', 'SAO PAULO', 'SP') on conflict do nothing;
+insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, cpg_id, nfp_valor) values (9619, 9619, 9609, 9609, 200) on conflict do nothing;", DateTime.Today);
+
+            Assert.NotEmpty(new BoletoAppService().GerarBoleto(9609, "9619".EncodeTo64()));
+
+            using (var contexto = new MelbeTroContext())
+            {
+                var conta = contexto.Set<Entidades.ContaPagarReceber>().Single(c => c.ntf_id == 9619).cpr_id;
+                var boleto = contexto.Set<Entidades.Parcela>().Single(p => p.cpr_id == conta).bol_id;
+                Assert.Equal(9609, contexto.Set<Entidades.Boleto>().Single(b => b.bol_id == boleto).dbl_id);
+            }
         }
     }
 }

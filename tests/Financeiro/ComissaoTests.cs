@@ -43,5 +43,25 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
                 Assert.Equal(new int?[] { (int)TipoFormaPagamento.AVista, (int)TipoFormaPagamento.APrazo }, comissoes.Select(c => c.com_tipoavistaaprazo));
             }
         }
+
+        [Fact]
+        public void RecalculoDoPeriodoPagaComissaoSobreCadaContaAReceberDaVenda()
+        {
+            EmpresaTeste.Sql(@"
+insert into notafiscal (ntf_id, loc_id, pes_id, ven_id, ntf_nroinutilizadosefaz, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao,
+  ntf_numero, ntf_identificadordestino, ntf_tipoemissao, ntf_codigoibgemundest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_tiponota, ntf_docfiscal,
+  ntf_indicadorpresenca, ntf_consumidorfinal, ntf_modelo, ntf_cepdest, ntf_dhsaient)
+  values (9621, 9611, 961101, 9611, false, 1, 2, 1, {0}, {0}, 1, 9621, 1, 1, 0, 1058, 9, 0, true, 1, 1, '55', '01001000', {0}) on conflict do nothing;
+update notafiscal set ntf_dhsaient = ntf_dataemissao where ntf_id = 9611;
+insert into contapagarreceber (cpr_id, loc_id, pes_id, ntf_id, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values
+  (9621, 9611, 961101, 9621, 1, 1, {0}, false), (9631, 9611, 961101, 9621, 1, 1, {0}, false) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values
+  (962101, 9621, 1, 300, {0}, 0, false), (963101, 9631, 2, 200, {1}, 0, false) on conflict do nothing;", DateTime.Now, DateTime.Today.AddDays(30));
+
+            Assert.True(new ComissaoAppService().recalcularComissao(9611, 9611, DateTime.Today, DateTime.Today));
+
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal(new[] { 6.00m, 6.00m }, contexto.Set<Entidades.Comissao>().Where(c => c.ntf_id == 9621).OrderBy(c => c.prc_id).Select(c => c.com_valorcomissao).ToList());
+        }
     }
 }

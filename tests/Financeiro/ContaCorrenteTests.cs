@@ -30,5 +30,18 @@ insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_va
             // 100 + 50 (entrada) - 20 (saída); o movimento que não movimenta caixa fica de fora.
             Assert.Equal(130m, conta.saldo);
         }
+
+        [Fact]
+        public void FechamentoNoDiaDoPrimeiroMovimentoNaoEscondeOsLancamentosSeguintes()
+        {
+            EmpresaTeste.Sql(@"
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9612, 9602, 9602, 1, 'BANCO', true, {0}, '') on conflict do nothing;
+insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa) values (961201, 9612, 9602, {1}, 500, 2, false, false, false) on conflict do nothing;",
+                new DateTime(1753, 1, 1), DateTime.Today);
+            new ContaCorrenteAppService().MontarSaldoContaCorrente(9612);
+            EmpresaTeste.Sql("insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa) values (961202, 9612, 9602, {0}, 10, 2, false, false, false) on conflict do nothing;", DateTime.Now);
+
+            Assert.Equal(510m, new ContaCorrenteAppService().RetornaSaldoPdv(9602, 9602, 9612).Single().saldo);
+        }
     }
 }

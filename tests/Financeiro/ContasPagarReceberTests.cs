@@ -3,6 +3,7 @@ using System.Linq;
 using MelbeTro.Application;
 using MelbeTro.Data.Context;
 using MelbeTro.Domain.Enuns;
+using MelbeTro.Domain.Interfaces.Application;
 using MelbeTro.Tests.Application;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -55,6 +56,68 @@ insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteb
                 Assert.Equal(50m, movimento.mcc_valor);
                 Assert.Equal((int)TipoMovimentacaoFinanceira.Saida, movimento.mcc_entradasaida);
             }
+        }
+
+        [Fact]
+        public void ContaAReceberComPrimeiraParcelaPagaNaCriacaoEntraNoCaixa()
+        {
+            var conta = JObject.FromObject(new
+            {
+                pessoa = new { pes_id = 960701 }, contaGerencial = new { ctg_id = 9607 }, contaCorrente = new { ctc_id = 9607 }, ntf_id = (long?)null, nfp_id = (long?)null,
+                cpr_numerodocumento = "VENDA1", cpr_numeroparcelas = (int?)null, cpr_pagarreceber = (int)PagarReceber.Receber, cpr_observacao = "", prc_periodicidade = (int?)null,
+                cpr_intervalodias = 30, cpr_dataprimeiropagamento = DateTime.Today, cpr_descricao = "VENDA", cpr_datainclusao = DateTime.Now, pessoaAutorizadaId = (long?)null,
+                parcelas = new[] { new { prc_numeroparcela = 1, prc_valor = 150m, prc_datavencimento = DateTime.Today, fpg_id = (long?)9607 } }
+            });
+
+            var cpr = new ContasPagarReceberAppService().IncluirParcelas(9607, conta);
+
+            using (var contexto = new MelbeTroContext())
+            {
+                var parcela = contexto.Set<Entidades.Parcela>().Single(p => p.cpr_id == cpr.cpr_id).prc_id;
+                Assert.Equal((int)TipoMovimentacaoFinanceira.Entrada, contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.prc_id == parcela).mcc_entradasaida);
+            }
+        }
+
+        [Fact]
+        public void PagamentoEfetuadoEEstornadoDeixaOSaldoComoEstava()
+        {
+            EmpresaTeste.Sql(@"
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9617, 9607, 9607, 1, 'CAIXA 2', true, {0}, '') on conflict do nothing;
+insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numerodocumento, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values (9617, 9607, 960701, 'NF9617', 1, 1, {0}, false) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (961701, 9617, 1, 150, {0}, 0, false) on conflict do nothing;", DateTime.Today);
+            var pagamento = JObject.FromObject(new
+            {
+                valorPago = 150m, valorAReceber = 150m, valorAPagar = (decimal?)null, dataPagamentoRecebimento = DateTime.Now, ctc_id = 9617, ctg_id = 9607, fpg_id = 9607, cpg_id = (long?)null,
+                formaPagamento = new { fpg_tipopagamento = 1 },
+                parcelas = new[] { new { cpr_id = 9617, prc_id = 961701, cpr_numerodocumento = "NF9617", prc_numeroparcela = 1, valorPago = 150m, valorDesconto = 0m, valorJuros = 0m } }
+            });
+            IContasPagarReceberAppService servico = new ContasPagarReceberAppService();
+
+            Assert.True(servico.EfetuarPagamentoRecebimento(9607, pagamento));
+            Assert.Equal(150m, new ContaCorrenteAppService().ConsultarSaldo(9607, 9617, null, null));
+            long movimento;
+            using (var contexto = new MelbeTroContext())
+                movimento = contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.prc_id == 961701).mcc_id;
+
+            Assert.True(servico.EstornarPagamentoRecebimento(movimento));
+            Assert.Equal(0m, new ContaCorrenteAppService().ConsultarSaldo(9607, 9617, null, null));
+        }
+
+        [Fact]
+        public void ContaAReceberVaiParaODownloadDoPdv()
+        {
+            var conta = JObject.FromObject(new
+            {
+                pessoa = new { pes_id = 960701 }, contaGerencial = new { ctg_id = 9607 }, contaCorrente = new { ctc_id = 9607 }, ntf_id = (long?)null, nfp_id = (long?)null,
+                cpr_numerodocumento = "V-9", cpr_numeroparcelas = (int?)null, cpr_pagarreceber = (int)PagarReceber.Receber, cpr_observacao = "", prc_periodicidade = (int?)null,
+                cpr_intervalodias = 30, cpr_dataprimeiropagamento = DateTime.Today.AddDays(30), cpr_descricao = "VENDA", cpr_datainclusao = DateTime.Now, pessoaAutorizadaId = (long?)null,
+                parcelas = new[] { 1, 2, 3 }.Select(n => new { prc_numeroparcela = n, prc_valor = 40m, prc_datavencimento = DateTime.Today.AddDays(30 * n), fpg_id = (long?)null })
+            });
+            var cpr = new ContasPagarReceberAppService().IncluirParcelas(9607, conta);
+
+            // O que o PDV pede ao listar as parcelas do cliente (ContasPagarReceber/DownloadDados?codigoPessoa=).
+            var contas = new ContasPagarReceberAppService().DownloadDados(9607, 9607, 960701).Cast<MelbeTro.Domain.DTO.PdvSincro.ContaPagarReceberDTO>().ToList();
+            Assert.Equal(120m, contas.Single(c => c.cpr_id == cpr.cpr_id).cpr_valorpagarreceber);
         }
     }
 }

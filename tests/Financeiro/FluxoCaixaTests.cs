@@ -21,6 +21,9 @@ insert into saldoscontacorrente (scc_id, ctc_id, scc_datahora, scc_saldo) values
 insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa) values
   (960301, 9603, 9603, {1}, 50, 2, false, false, false), (960302, 9603, 9603, {1}, 20, 1, false, false, false),
   (960303, 9603, 9603, {1}, 500, 2, false, true, false) on conflict do nothing;
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9613, 9603, 9603, 1, 'BANCO', true, {0}, '') on conflict do nothing;
+insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa, mcc_movimentoestornado) values
+  (960304, 9613, 9603, {1}, 700, 2, false, true, false, null), (960305, 9613, 9603, {1}, 700, 1, false, false, false, 960304) on conflict do nothing;
 insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values
   (960301, 9603, 960301, 1, 1, {1}, false), (960302, 9603, 960301, 1, 0, {1}, false) on conflict do nothing;
 insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values
@@ -36,12 +39,23 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
             var local = fluxo.Single(f => f.CodigoLocal == 9603);
             Assert.Equal(80m, local.Valor_ProvisaoReceber);
             Assert.Equal(30m, local.Valor_ProvisaoPagar);
-            // O movimento estornado não conta.
+            // O movimento estornado e o seu registro de estorno não contam.
             Assert.Equal(50m, local.Valor_RealizadoEntrada);
             Assert.Equal(20m, local.Valor_RealizadoSaida);
             var saldo = fluxo[0].listaFluxoSaldos.Single(s => s.ContaCorrente == 9603);
             Assert.Equal(100m, saldo.SaldoInicial);
             Assert.Equal(130m, saldo.Saldo);
+        }
+
+        [Fact]
+        public void SinteticoPorLocalSemanalEMensalSomaORealizado()
+        {
+            foreach (var periodo in new[] { 2, 4 })
+            {
+                var fluxo = new FluxoCaixaAppService().ListarDiarioLocal(9603, 9603, periodo, DateTime.Today, DateTime.Today.AddDays(6), 2, 1).ToList();
+
+                Assert.Equal(50m, fluxo[0].listaFluxoItens.Where(i => i.CodigoLocal == 9603).Sum(i => i.Valor_RealizadoEntrada));
+            }
         }
     }
 }

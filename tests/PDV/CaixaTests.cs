@@ -1,5 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Threading;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Enum;
@@ -8,6 +12,7 @@ using MelbeTro.PDV.Desktop;
 using MelbeTro.Tests.DataLocal;
 using MelbeTro.PDV.Desktop.AppServices;
 using MelbeTro.PDV.Desktop.DTO;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace MelbeTro.Tests.PDV
@@ -42,6 +47,49 @@ namespace MelbeTro.Tests.PDV
 
             Assert.True(controleCaixa.FecharCaixa());
             Assert.Equal(0, controleCaixa.ListaControleCaixaAberto());
+        }
+
+        /// <summary>
+        /// Caixa aberto, suprido e sangrado (comprovantes na impressora padrão, cups-pdf) e fechado: o resumo mostra
+        /// suprimento e sangria, a sangria sem conta vai à conta de sangria, e abertura e fechamento sobem ao ERP.
+        /// </summary>
+        [Fact]
+        public void CaixaComSuprimentoESangriaImprimeResumeESobeAoErp()
+        {
+            var bd = new BancoDados();
+            new RepositorioBase<Empresa>(bd).Incluir(new Empresa { emp_id = 1, emp_razaosocial = "LOJA TESTE LTDA" });
+            new RepositorioBase<LocaisEmpresa>(bd).Incluir(new LocaisEmpresa { loc_id = 2, loc_cnpj = "11222333000181" });
+            new RepositorioBase<ParametrosEmpresa>(bd).Incluir(new ParametrosEmpresa { emp_id = 1, par_contagerencialsuprimentopdv = 21, par_contagerencialsangriapdv = 22 });
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            try
+            {
+                using (var erp = new ApiErpLocal(HttpStatusCode.OK, "{\"ctx_id\":31}"))
+                {
+                    var controleCaixa = new ControleCaixaAppService();
+                    var idCaixa = controleCaixa.AbrirCaixa(100m);
+                    var suprimentoSangria = new SuprimentoSangriaAppService();
+                    Assert.True(suprimentoSangria.Suprimento("50.00", "0", null));
+                    Assert.True(suprimentoSangria.Sangria("30.00", "0", null));
+
+                    var valores = JObject.Parse(new MovimentoCaixaAppService().RetornaValoresCaixa());
+                    Assert.Equal(50m, (decimal)valores["suprimento"]);
+                    Assert.Equal(30m, (decimal)valores["sangria"]);
+                    Assert.True(controleCaixa.FecharCaixa());
+
+                    Assert.Equal(31, new RepositorioBase<ControleCaixa>(new BancoDados()).BuscarPorId(idCaixa).ctx_id);
+                    Func<string, JObject> corpo = rota => JObject.Parse(erp.Recebidos.Last(r => r.Contains(rota)).Split(new[] { ' ' }, 3)[2]);
+                    Assert.Equal(22, (long)corpo("IncluirLancamentoCaixa")["ctg_id"]);
+                    Assert.Equal(100m, (decimal)corpo("ControleCaixa/RealizarAbertura")["ctx_valorabertura"]);
+                    var fechamento = corpo("ControleCaixa/RealizarFechamento");
+                    Assert.Equal(31, (long)fechamento["ctx_id"]);
+                    Assert.Equal(120m, (decimal)fechamento["ctx_valorfechamento"]);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
+            }
         }
     }
 }

@@ -39,7 +39,7 @@ namespace MelbeTro.Tests.PDV
             var orcamento = new OrcamentoAppService().Incluir(
                 "{\"ClienteId\":" + _cliente.Id + ",\"ven_id\":5,\"orc_datainclusao\":\"2026-12-14T10:00:00\",\"orc_datavalidade\":\"2026-12-24T10:00:00\"," +
                 "\"itens\":[{\"pro_id\":10,\"pro_descricao\":\"CAMISETA\",\"oit_qtde\":3,\"oit_valorunitario\":10,\"oit_desconto\":2}]," +
-                "\"formasPagamento\":[{\"orf_pagamento\":1,\"orf_valortotal\":28,\"orf_numeroparcelas\":1}]}");
+                "\"formasPagamento\":[{\"orf_pagamento\":1,\"fpg_id\":1,\"cpg_id\":2,\"orf_valortotal\":28,\"orf_numeroparcelas\":1}]}");
 
             Assert.Equal(orcamento.Id + "3P", orcamento.orc_numero);
             Assert.Equal("MARIA", orcamento.orc_responsavelorcamento);
@@ -49,24 +49,46 @@ namespace MelbeTro.Tests.PDV
             var conteudo = JObject.Parse(envio.conteudo);
             Assert.Equal(77, (long)conteudo["cli_id"]);
             Assert.Equal(28m, (decimal)conteudo["itensOrcamento"][0]["oit_valortotal"]);
+            Assert.Equal(1, (long)conteudo["fatura"][0]["fpg_id"]);
+            Assert.Equal(2, (long)conteudo["fatura"][0]["cpg_id"]);
         }
 
         [Fact]
-        public void PedidoGuardaItensComFreteRateado()
+        public void PedidoGuardaItensComFreteRateadoEVaiInteiroAoErp()
         {
-            new RepositorioBase<StatusPedido>(new BancoDados()).Incluir(new StatusPedido { stp_id = 1, stp_ativo = true });
-
-            Assert.True(new PedidoAppService().Incluir(
+            var bd = new BancoDados();
+            new RepositorioBase<StatusPedido>(bd).Incluir(new StatusPedido { stp_id = 1, stp_ativo = true });
+            foreach (var produto in new long[] { 10, 11, 12 })
+                new RepositorioBase<Produto>(bd).Incluir(new Produto { pro_id = produto, pro_descricao = "PRODUTO " + produto });
+            var pedidoAppService = new PedidoAppService();
+            Func<long, string> pedidoJson = segundoProduto =>
                 "{\"ClienteId\":" + _cliente.Id + ",\"cli_id\":77,\"ven_id\":5,\"ped_datainclusao\":\"2026-12-14T10:00:00\",\"valorFrete\":10," +
                 "\"itens\":[{\"pro_id\":10,\"quantidade\":1,\"valorUnitario\":60,\"valorTotalItem\":60,\"pdi_valoricms\":0}," +
-                "{\"pro_id\":11,\"quantidade\":2,\"valorUnitario\":20,\"valorTotalItem\":40,\"pdi_valoricms\":0}]," +
-                "\"formasPagamento\":[{\"fpg_id\":1,\"cpg_id\":2,\"valorPagamento\":110}]}"));
+                "{\"pro_id\":" + segundoProduto + ",\"quantidade\":2,\"valorUnitario\":20,\"valorTotalItem\":40,\"pdi_valoricms\":0}]," +
+                "\"formasPagamento\":[{\"fpg_id\":1,\"cpg_id\":2,\"valorPagamento\":110}]}";
+            Assert.True(pedidoAppService.Incluir(pedidoJson(11)));
+            Assert.True(pedidoAppService.Incluir(pedidoJson(12)));
 
-            var pedido = new RepositorioBase<Pedido>(new BancoDados()).ListarTodos().Single();
+            var pedido = new RepositorioBase<Pedido>(new BancoDados()).ListarTodos().OrderBy(p => p.Id).First();
             Assert.Equal(pedido.Id + "3P", pedido.ped_numero);
             Assert.Equal(1, pedido.stp_id);
             var fretes = new RepositorioBase<PedidoItem>(new BancoDados()).Consultar(i => i.PedidoId == pedido.Id).OrderBy(i => i.pdi_numeroitem).Select(i => i.pdi_valorfrete).ToList();
-            Assert.Equal(new decimal?[] { 6m, 2m }, fretes);
+            Assert.Equal(new decimal?[] { 6m, 4m }, fretes);
+            Assert.All(JArray.Parse(pedidoAppService.ListarTodos(null, null)), p => Assert.Equal(110m, (decimal)p["valorTotalPedido"]));
+            var aberto = JObject.Parse(pedidoAppService.RetornaPedido(pedido.Id.Value));
+            Assert.Equal(new long[] { 10, 11 }, aberto["itens"].Select(i => (long)i["pro_id"]));
+            Assert.Equal(110m, (decimal)Assert.Single(aberto["formasPagamento"])["pfp_valor"]);
+
+            using (var erp = new ApiErpLocal(System.Net.HttpStatusCode.OK, "{\"ped_id\":501}"))
+            {
+                Assert.True(pedidoAppService.EnviarPedidoMelbetro(pedido.Id.Value));
+                var enviado = JObject.Parse(erp.Recebidos.Single().Split(new[] { ' ' }, 3)[2]);
+                Assert.Equal(new long[] { 10, 11 }, enviado["itensPedido"].Select(i => (long)i["pro_id"]));
+                Assert.Equal(1, (long)enviado["fatura"][0]["fpg_id"]);
+                Assert.Equal(2, (long)enviado["fatura"][0]["cpg_id"]);
+                Assert.Equal(88, (long)enviado["pes_id"]);
+                Assert.Equal(7, (long)enviado["usu_id"]);
+            }
         }
 
         [Fact]

@@ -82,5 +82,40 @@ namespace MelbeTro.Tests.PDV
                 Thread.CurrentThread.CurrentCulture = cultura;
             }
         }
+
+        [Fact]
+        public void CartaoRecusadoPeloPayerNaoGuardaIntegracao()
+        {
+            using (var payer = new PayerServer.ServidorPayer("http://localhost:6060/"))
+            {
+                payer.Iniciar();
+                var payerAppService = new PayerPagamentoAppService();
+
+                Assert.Equal("payment", payerAppService.EfetuarPagamento("{\"value\":50,\"paymentMethod\":\"CARD\",\"paymentType\":\"CREDIT\",\"installments\":\"1\"}").command);
+                var resposta = payerAppService.ConsultarPagamento();
+
+                Assert.Equal("REJECTED", resposta.statusTransaction);
+                Assert.Null(resposta.Id);
+                Assert.Empty(new RepositorioBase<IntegraPagto>(new BancoDados()).ListarTodos());
+            }
+        }
+
+        [Fact]
+        public void CartaoGuardaBandeiraComCnpjEDataDeLancamento()
+        {
+            var bd = new BancoDados();
+            new RepositorioBase<BandeiraCartao>(bd).Incluir(new BandeiraCartao { bnd_id = 1, bnd_nome = "VISA", bnd_tbandnfe = 1 });
+            new RepositorioBase<BandeiraCartao>(bd).Incluir(new BandeiraCartao { bnd_id = 7, bnd_nome = "HIPER CARD", bnd_tbandnfe = 7 });
+            new RepositorioBase<FormaPagamento>(bd).Incluir(new FormaPagamento { fpg_id = 3, fpg_descricao = "CARTAO", fpg_ativo = true, fpg_tipopagamento = 3 });
+
+            var bandeira = new BandeiraCartaoEmpresaAppService().Incluir("HIPERCARD", "01425787000104");
+            Assert.Equal(7, bandeira.bnd_id);
+            Assert.Equal("01425787000104", (string)JObject.Parse(new RepositorioBase<SincronizacaoDadosPendentes>(new BancoDados()).ListarTodos().Last().conteudo)["bce_cnpjcredenciadora"]);
+
+            var recebimentos = new JavaScriptSerializer().Deserialize<List<Dictionary<string, object>>>(
+                "[ { bce_id: " + bandeira.bce_id + ", rcc_parcelarecebimento: 1, rcc_valor: 50, rcc_nsu: '123', rcc_previsaorecebimento: '" + DateTime.Today.AddDays(30).ToString("yyyy-MM-dd") + "' } ]");
+            var recebimento = Assert.Single(new RecebimentoCartaoAppService().Incluir(recebimentos, 3, null));
+            Assert.Equal(DateTime.Today, recebimento.rcc_datalancamento?.Date);
+        }
     }
 }

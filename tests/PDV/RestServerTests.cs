@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -119,6 +120,27 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "login", errada).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "clientes?filtro=ANA&nroRegistros=10&pagina=1", errada).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "produtos?nroRegistros=10&pagina=1", null).StatusCode);
+        }
+
+        [Fact]
+        public void EstadoBaixadoDoErpVemComONome()
+        {
+            using (new ApiErpLocal(HttpStatusCode.OK, "{\"dados\":[{\"est_id\":43,\"est_descricao\":\"RIO GRANDE DO SUL\",\"est_sigla\":\"RS\",\"pse_id\":1058}]}"))
+                new SincronizaDadosAppService().AtualizarDados("Estado");
+
+            var estados = JArray.Parse(Enviar(HttpMethod.Get, "estado?pse_id=1058", Autorizacao("maria@loja.com", "segredo")).Content.ReadAsStringAsync().Result);
+            Assert.Equal("RIO GRANDE DO SUL", (string)Assert.Single(estados)["est_nome"]);
+        }
+
+        [Fact]
+        public void CondicionalFicaComOClienteDoCpfInformado()
+        {
+            var bia = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "BIA LIMA", pef_cpf = "11144477735", pes_fisicajuridica = 1 });
+            var condicional = @"{ usu_id: 7, numero: 'C-1', cliente: { pes_nome: 'BIA LIMA', pef_cpf: '11144477735' }, dataRetorno: '2026-12-20T12:00:00Z',
+                                  itens: [ { pro_id: 10, quantidade: 1, valorvenda: 59.90 } ] }";
+
+            Assert.Equal(HttpStatusCode.OK, Enviar(HttpMethod.Post, "condicional", Autorizacao("maria@loja.com", "segredo"), condicional).StatusCode);
+            Assert.Equal((long)bia.Id, new RepositorioBase<VendaCondicional>(new BancoDados()).ListarTodos().Single().ClienteId);
         }
     }
 }

@@ -70,3 +70,57 @@ namespace MelbeTro.Tests.PDV
         }
     }
 }
+
+namespace MelbeTro.Tests.PDV
+{
+    /// <summary>
+    /// Download do ERP (aqui ApiErpLocal, o mesmo corpo para toda entidade) gravado no banco local: cada linha do ERP
+    /// uma vez, ligada ao seu cliente, e o banco livre depois de uma sincronização que falha.
+    /// </summary>
+    [Collection("BancoDadosLocal")]
+    public class DownloadDadosTests : PdvLogadoTemporario
+    {
+        private const string Dados = "{\"dados\":[{\"cli_id\":5,\"pes_id\":9,\"pes_nome\":\"ANA SOUZA\",\"pee_id\":3,\"psc_id\":4,\"psc_numero\":\"51999990000\",\"loc_id\":-1,\"ban_id\":\"041\",\"cst_id\":\"000\",\"mdf_id\":\"65\",\"ump_id\":\"UN\"}]}";
+
+        public DownloadDadosTests()
+            : base(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 })
+        {
+        }
+
+        [Fact]
+        public void SincronizarDuasVezesGuardaCadaLinhaUmaVezLigadaAoCliente()
+        {
+            using (new ApiErpLocal(HttpStatusCode.OK, Dados))
+            {
+                Assert.Equal("success|Download de Dados Realizado com Sucesso!", new SincronizaDadosAppService().Sincronizar());
+                Assert.Equal("success|Download de Dados Realizado com Sucesso!", new SincronizaDadosAppService().Sincronizar());
+            }
+
+            var cliente = new RepositorioBase<Cliente>(new BancoDados()).ListarTodos().Single();
+            Assert.Equal(cliente.Id, new RepositorioBase<ClienteEndereco>(new BancoDados()).ListarTodos().Single().ClienteId);
+            Assert.Equal(cliente.Id, new RepositorioBase<ClienteTelefone>(new BancoDados()).ListarTodos().Single().ClienteId);
+        }
+
+        [Fact]
+        public void ParcelasListadasDeNovoNaoSeRepetem()
+        {
+            var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { cli_id = 5, pes_id = 9, pes_nome = "ANA SOUZA" });
+
+            using (new ApiErpLocal(HttpStatusCode.OK, "[{\"cpr_id\":6,\"pes_id\":9,\"prc_id\":7,\"prc_valor\":10.0,\"prc_status\":1}]"))
+            {
+                new ParcelaAppService().ListarParcelas(cliente.Id.ToString());
+                Assert.Single(Newtonsoft.Json.Linq.JArray.Parse(new ParcelaAppService().ListarParcelas(cliente.Id.ToString())));
+            }
+        }
+
+        [Fact]
+        public void SincronizacaoQueFalhaNaoDeixaOBancoTravado()
+        {
+            using (new ApiErpLocal(HttpStatusCode.OK, "{\"dados\":[{\"pes_id\":9,\"vnc_situacao\":\"x\"}]}"))
+                Assert.Contains("VENDACONDICIONAL", new SincronizaDadosAppService().Sincronizar());
+
+            // O servidor REST grava de outra thread.
+            Task.Run(() => new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "BIA" })).Wait();
+        }
+    }
+}

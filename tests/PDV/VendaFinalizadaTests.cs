@@ -89,6 +89,57 @@ namespace MelbeTro.Tests.PDV
         }
 
         [Fact]
+        public void VendaComDescontoEntraNosMaisVendidosPeloValorLiquido()
+        {
+            new ControleCaixaAppService().AbrirCaixa(0m);
+            new RepositorioBase<UnidadeMedida>(new BancoDados()).Incluir(new UnidadeMedida { ump_id = "UN", ump_casasdecimais = 0 });
+            var venda = VendaDeUmaCamiseta();
+            venda.AplicaDescontoVenda("5");
+            var dinheiro = "{\"valorPago\":45,\"formaPagamento\":{\"fpg_id\":1,\"fpg_descricao\":\"DINHEIRO\",\"fpg_tipopagamento\":1,\"fpg_tipointegracao\":null}}";
+            venda.AplicarFormaPagamento(dinheiro);
+            Assert.True((bool)JObject.Parse(venda.FinalizaVenda(false, "[" + dinheiro + "]"))["vendaRealizada"]);
+
+            var hoje = DateTime.Today.ToString("yyyy-MM-dd");
+            Assert.Equal(45m, (decimal)JArray.Parse(new ProdutoAppService().RetornaProdutosMaisMenosVendidos(null, hoje, hoje)).Single()["valor"]);
+        }
+
+        [Fact]
+        public void DevolucaoDaVendaAceitaPeloErpFicaNoPdvComOClienteEOReembolso()
+        {
+            new ControleCaixaAppService().AbrirCaixa(100m);
+            var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88, cli_id = 77, pef_cpf = "52998224725" });
+            var venda = VendaDeUmaCamiseta();
+            var dinheiro = "{\"valorPago\":50,\"formaPagamento\":{\"fpg_id\":1,\"fpg_descricao\":\"DINHEIRO\",\"fpg_tipopagamento\":1,\"fpg_tipointegracao\":null}}";
+            venda.AplicarFormaPagamento(dinheiro);
+            var idVenda = (int)JObject.Parse(venda.FinalizaVenda(false, "[" + dinheiro + "]"))["idNotaFiscal"];
+            var item = new RepositorioBase<NotaFiscalItem>(new BancoDados()).Buscar(i => i.NotaFiscalId == idVenda);
+            var dados = new Dictionary<string, object>
+            {
+                { "serieFiscal", new Dictionary<string, object> { { "ser_id", null } } }, { "ven_id", null }, { "ntf_status", 1 }, { "ntf_dataemissao", DateTime.Now.ToString("s") }, { "valorTotal", 50m },
+                { "dadosReferenciada", new Dictionary<string, object> { { "ntf_chavenfe", new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(idVenda).ntf_chavenfe } } },
+                { "dadosContribuinte", new Dictionary<string, object> { { "emp_regimetributario", 1 }, { "loc_uf", "SP" }, { "loc_id", 2 }, { "loc_tipocontribuinte", 1 }, { "emp_id", 1 }, { "loc_percaliquotaissqn", null }, { "loc_cep", "" } } },
+                { "dadosDestinatario", new Dictionary<string, object>
+                {
+                    { "cliente", new Dictionary<string, object> { { "pes_id", 88 }, { "ntf_cnpjcpfdest", "52998224725" }, { "ntf_nomedest", "ANA SOUZA" }, { "ntf_emaildest", "" } } },
+                    { "endereco", new Dictionary<string, object> { { "pais", new Dictionary<string, object>() }, { "ntf_logradourodest", "RUA A" }, { "ntf_numeroenderecodest", "1" }, { "ntf_bairrodest", "CENTRO" },
+                        { "ntf_codigoibgemundest", 3550308 }, { "ntf_municipiodest", "SAO PAULO" }, { "ntf_ufdest", "SP" }, { "ntf_cepdest", "01001000" } } },
+                    { "telefone", new Dictionary<string, object> { { "psc_numero", "" } } }, { "antecipacao", false }
+                } },
+                { "itens", new object[] { new Dictionary<string, object>
+                {
+                    { "Id", item.Id }, { "nfi_numeroitem", 1 }, { "pro_id", 10 }, { "prg_id", 0 }, { "icm_id", 3 }, { "pis_id", 0 }, { "pre_id", 0 }, { "cet_codigo", "" }, { "nfi_ean", "" }, { "nfi_ncm", "61091000" },
+                    { "nfi_extipi", "" }, { "nfi_cfop", "5102" }, { "nfi_unidademedida", "UN" }, { "qtdeOriginal", 1m }, { "qtdeRestante", 1m }, { "nfi_valorunitario", 50m }, { "nfi_valordesconto", 0m },
+                    { "nfi_valoroutros", 0m }, { "nfi_valorfrete", 0m }, { "nfi_valorseguro", 0m }, { "nfi_compoevalornota", true }, { "nfi_numeropedidocompra", "" }, { "nfi_itempedidocompra", 0 }, { "nfi_fci", "" }, { "nfi_informacaoadicional", "" }
+                } } }
+            };
+
+            using (new ApiErpLocal(HttpStatusCode.OK, "{\"ntf_id\":700,\"ntf_numero\":1,\"ntf_status\":1,\"ntf_chavenfe\":\"99000000000000000000000000000000000000000001\",\"ntf_infcomplementar\":\"\"}"))
+                Assert.Equal(cliente.Id, (int?)new NotaFiscalDevolucaoAppService().IncluirDevolucao(dados)?.ClienteId);
+
+            Assert.Equal(50m, new RepositorioBase<MovimentoCaixa>(new BancoDados()).Buscar(m => m.mvx_tipomovimento == 2 && m.ntf_id == 700).mvx_valormovimento);
+        }
+
+        [Fact]
         public void VendaNoCartaoPeloTefGuardaORecebimentoDoCartao()
         {
             new ControleCaixaAppService().AbrirCaixa(0m);

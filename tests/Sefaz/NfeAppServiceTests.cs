@@ -5,6 +5,8 @@ using MelbeTro.Agents.NFe;
 using MelbeTro.Application;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
+using MelbeTro.Domain.DTO;
+using MelbeTro.Domain.DTO.API;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Entities.NFe;
 using MelbeTro.Domain.Entities.NFe.Servicos.Autorizacao;
@@ -13,8 +15,13 @@ using MelbeTro.Domain.Entities.NFe.Servicos.Status;
 using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Services;
 using MelbeTro.Domain.Services.NFe;
+using MelbeTro.Domain.ValueObjects;
 using MelbeTro.Helpers;
+using MelbeTro.Tests.Application;
+using Newtonsoft.Json.Linq;
 using Xunit;
+using NotaFiscal = MelbeTro.Domain.Entities.NotaFiscal;
+using NotaFiscalItem = MelbeTro.Domain.Entities.NotaFiscalItem;
 
 namespace MelbeTro.Tests.Sefaz
 {
@@ -43,8 +50,8 @@ insert into cep (cep_id, cep_cep, cid_id) values (9201, '01009201', 9201) on con
 insert into bairro (bai_id, bai_nome, bai_ativo) values (9201, 'CENTRO', true) on conflict do nothing;
 insert into logradouro (log_id, log_logradouro) values (9201, 'PRACA DA SE') on conflict do nothing;
 insert into logradourocidade (lcd_id, cep_id, log_id, cid_id, bai_id) values (9201, 9201, 9201, 9201, 9201) on conflict do nothing;
-insert into usuario (usu_id, usu_nome, usu_datainclusao, usu_ultimologin, usu_ativo, usu_admin, usu_usuariopdv, usu_suporte, usu_sac)
-  values (9201, 'FISCAL', {0}, {0}, true, false, false, false, false) on conflict do nothing;
+insert into usuario (usu_id, usu_email, usu_nome, usu_datainclusao, usu_ultimologin, usu_ativo, usu_admin, usu_usuariopdv, usu_suporte, usu_sac)
+  values (9201, 'fiscal@papelariase.com.br', 'FISCAL', {0}, {0}, true, false, false, false, false) on conflict do nothing;
 insert into empresa (emp_id, usu_id, emp_nomefantasia, emp_razaosocial, emp_ativa, emp_datainclusao, emp_regimetributario, emp_enquadramentofiscal, emp_usasac)
   values (9201, 9201, 'PAPELARIA SE', 'PAPELARIA SE LTDA', true, {0}, 1, 1, false) on conflict do nothing;
 insert into local (loc_id, emp_id, loc_cnpj, loc_cpf, loc_inscricaoestadual, loc_inscricaoestadual_ufestado, lcd_id, loc_numeroestabelecimento, loc_telefone, loc_substitutotributario, loc_ativo,
@@ -162,13 +169,22 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0},
         {
             Emitir(9203);
             string chave = Nota(9203).ntf_chavenfe;
+            // A destinatária recebe cada CC-e por e-mail (stand-in do MailGun).
+            Application.EmpresaTeste.Pessoa(9201, 9203, "ANA SOUZA");
+            Application.EmpresaTeste.Sql(@"update notafiscal set pes_id = 9203 where ntf_id = 9203;
+insert into pessoaemail (pes_id, pem_email, pem_enviarnfe, pem_enviarboleto, pem_enviarpromocao, pem_enviarcobranca, pem_enviarvencparcela, pem_emailprincipal, pem_ativo)
+  values (9203, 'ana@teste.com.br', true, false, false, false, false, true, true);");
+            var mailGun = new MailGunServer.ServidorMailGun(System.Configuration.ConfigurationManager.AppSettings["MailGun.UrlBase"].TrimEnd('/') + "/");
+            mailGun.Iniciar();
 
             var primeira = (retEnvEvento)new NfeAppService().EmitirCartaCorrecao(Local, chave, "Numero do endereco do destinatario e 52");
             var segunda = (retEnvEvento)new NfeAppService().EmitirCartaCorrecao(Local, chave, "Bairro do destinatario e SE, nao CENTRO");
+            mailGun.Dispose();
 
             Assert.Equal(135, primeira.retEvento[0].infEvento.cStat);
             Assert.Equal(135, segunda.retEvento[0].infEvento.cStat);
             Assert.Equal(new[] { 1, 2 }, new MongoDbRepository<XmlCartaCorrecaoNfe>().BuscarPor(x => x.chaveNfe == chave).Select(x => x.sequenciaEvento).OrderBy(s => s));
+            Assert.Equal(2, mailGun.Mensagens.Count(m => m.Para.Contains("ana@teste.com.br") && m.Assunto == "Gestor web - Sistema de Gestão" && m.Html.Contains("carta de correção da NF-e nº:9203")));
         }
 
         [Fact]
@@ -189,6 +205,102 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0},
             Assert.StartsWith("<nfeProc", new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == chave).Single().xmlDistribuicaoNfe);
         }
 
+        /// <summary>
+        /// O que a nota pela rota precisa além do fixture: a cliente, o NCM do caderno (IPI de 10%), o ICMS do Simples (CSOSN 102)
+        /// de SP para SP, a forma "outros" e a série 1 com o último número dado.
+        /// </summary>
+        private static void CadastrosDaNota(int ultimoNumero)
+        {
+            EmpresaTeste.Sql(@"
+insert into pessoa (pes_id, emp_id, pes_nome, pes_fisicajuridica, pes_datainclusao, pes_ativo, pes_cliente, pes_fornecedor, pes_vendedor, pes_transportador, pes_funcionario, pes_motorista, pes_orgaopublico, pes_contato, pes_parceiro)
+  values (9201, 9201, 'ANA SOUZA', 1, {0}, true, true, false, false, false, false, false, false, false, false) on conflict do nothing;
+insert into cstipincm (cip_id, cip_descricao) values ('50', 'SAIDA TRIBUTADA') on conflict do nothing;
+insert into ncm (ncm_id, emp_id, ncm_codigo, ncm_descricao, ncm_percentual, cip_saida, ncm_ativo) values (9201, 9201, '48202000', 'CADERNOS', 10, '50', true) on conflict do nothing;
+update operacaofiscal set ope_calculaipi = true where ope_id = 9201;
+insert into tributacaoicms (icm_id, emp_id, icm_descricao, icm_ativo) values (9201, 9201, 'PAPELARIA', true) on conflict do nothing;
+insert into csosn (cso_id, cso_descricao) values ('102', 'TRIBUTADA SEM PERMISSAO DE CREDITO') on conflict do nothing;
+insert into icmsorigemdestino (iod_id, icm_id, cso_id, iod_uforigem, iod_ufdestino, iod_percicms, iod_percicmsreducaobc, iod_percdiferimentoicms) values (9201, 9201, '102', 'SP', 'SP', 0, 0, 0) on conflict do nothing;
+insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
+  values (9202, 9201, 'OUTROS', true, false, 99, false, false, 0, false, false, 2) on conflict do nothing;
+update seriefiscal set ser_ultimonumemitido = {1} where ser_id = 9201;", DateTime.Now, ultimoNumero);
+        }
+
+        /// <summary>O local 9202, da empresa 9202, do Regime Normal, com o mesmo CNPJ e certificado do 9201 e a série 3 do modelo 55.</summary>
+        private static void LocalDoRegimeNormal()
+        {
+            EmpresaTeste.Sql(@"
+insert into empresa (emp_id, usu_id, emp_nomefantasia, emp_razaosocial, emp_ativa, emp_datainclusao, emp_regimetributario, emp_enquadramentofiscal, emp_usasac)
+  values (9202, 9201, 'PAPELARIA SE', 'PAPELARIA SE LTDA', true, {0}, 3, 1, false) on conflict do nothing;
+insert into local (loc_id, emp_id, loc_cnpj, loc_cpf, loc_descricao, loc_inscricaoestadual, loc_inscricaoestadual_ufestado, lcd_id, loc_numeroestabelecimento, loc_telefone, loc_substitutotributario, loc_ativo,
+  loc_cpfresponsavel, loc_datainclusao, loc_matriz, loc_incentivofiscalissqn, loc_centrodistribuicao, loc_tipoemissao, ""loc_ModoCoexistencia"", loc_regimetributario)
+  select 9202, 9202, loc_cnpj, '', 'PAPELARIA SE', loc_inscricaoestadual, 'SP', 9201, '100', '1133334444', false, true, '', {0}, true, false, false, 1, false, 3 from local where loc_id = 9201 on conflict do nothing;
+insert into localconfignfe (lcn_id, loc_id, lcn_certificadoa1, lcn_senhacertificado, lcn_validadecertificado, lcn_ambienteemissao, lcn_tipoemissao, lcn_tipoemissaonfce)
+  select 9202, 9202, lcn_certificadoa1, '1234', lcn_validadecertificado, 2, 1, 1 from localconfignfe where loc_id = 9201 on conflict do nothing;
+insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocumento, ser_numero, ser_ultimonumemitido, ser_ativo) values (9203, '55', 9202, '3', 0, 3, 0, true) on conflict do nothing;", DateTime.Now);
+        }
+
+        /// <summary>A NF-e de ajuste (débito de ICMS) que a rota NotaFiscalDebitoCredito/Incluir emite para o local 9202.</summary>
+        private static NotaFiscal NotaDeAjuste()
+        {
+            LocalDoRegimeNormal();
+            EmpresaTeste.Sql("insert into operacaodebitocredito (odc_id, emp_id, odc_descricao, odc_tipoimposto, odc_cfop) values (9201, 9202, 'ESTORNO DE CREDITO', 1, '1949') on conflict do nothing;");
+            return new NotaFiscalDebitoCreditoAppService().Incluir(new NotaFiscalDebitoCredito
+            {
+                ntf_dataemissao = DateTime.Now, emitirNfe = true, tiponota = 1, baseCalculo = 100m, valorDebitoCredito = 18m, informacao = "ESTORNO DE CREDITO DE ICMS",
+                dadosContribuinte = new DadosContribuinteDTO { loc_id = 9202, emp_regimetributario = 3, est_sigla = "SP" },
+                operacao = new OperacaoDebitoCreditoDTO { odc_id = 9201, odc_tipoImposto = 1, cfo_cfop = "1949" },
+                serieFiscal = new MelbeTro.Domain.DTO.API.SerieFiscal { ser_id = 9203, ser_numero = 3 }
+            });
+        }
+
+        [Fact]
+        public void NotaDeAjusteDoRegimeNormalLevaOIcms90()
+        {
+            var nota = NotaDeAjuste();
+
+            Assert.Equal(new object[] { 100, (int)StatusNFe.Autorizada }, new object[] { nota.ntf_cstat, nota.ntf_status });
+            string xml = new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == nota.ntf_chavenfe).Single().xmlDistribuicaoNfe;
+            Assert.Contains("<ICMS90>", xml);
+            Assert.DoesNotContain("ICMSSN", xml);
+        }
+
+        [Fact]
+        public void NotaDeAjusteCanceladaNaSefaz()
+        {
+            var nota = NotaDeAjuste();
+
+            var retorno = new NotaFiscalAppService().Cancelar(JObject.FromObject(new { nota.ntf_id, justificativa = "Ajuste lancado em duplicidade no periodo" }));
+
+            Assert.Equal(135, Assert.IsType<retEnvEvento>(retorno).retEvento[0].infEvento.cStat);
+            Assert.Equal((int)StatusNFe.Cancelada, Nota(nota.ntf_id).ntf_status);
+        }
+
+        [Fact]
+        public void TransferenciaIncluidaNumeradaPelaSerieEAutorizada()
+        {
+            CadastrosDaNota(9220);
+            LocalDoRegimeNormal();
+            EmpresaTeste.Sql("update produto set ncm_id = 9201 where pro_id = 9201;");
+            var corpo = JObject.Parse(@"{ ntf_dataemissao: '" + DateTime.Now.ToString("s") + @"', serieFiscal: { ser_id: 9201, ser_numero: 1 }, transporte: { ntf_modalidadefrete: 9 },
+                dadosContribuinte: { loc_id: 9201, est_sigla: 'SP', emp_regimetributario: 1, emp_enquadramentofiscal: 1 },
+                dadosDestinatario: { loc_id: { loc_id: 9202, loc_cnpj: { numero: '92019201000159' }, loc_descricao: 'PAPELARIA SE', loc_numeroestabelecimento: '100', loc_telefone: '1133334444',
+                    loc_inscricaoestadual: { numeroInscricaoEstadual: '110042490114' }, loc_email: { endereco: null }, endereco: { pse_codigobacen: '1058', pse_nome: 'BRASIL', est_sigla: 'SP',
+                    log_logradouro: 'PRACA DA SE', bai_nome: 'CENTRO', cid_ibge: 3550308, cid_descricao: 'SAO PAULO', cep_cep: '01009201' } } },
+                listaItemNotaFiscal: [ { pro_id: 9201, icm_id: { icm_id: 9201 }, ump_id: 'UN', nfi_qtde: 3, nfi_valorunitario: 10, nfi_cfop: '5152' } ] }");
+
+            var nota = new NotaFiscalTransferenciaAppService().Incluir(corpo, Local);
+
+            Assert.Equal(new object[] { 9221L, (int)StatusNFe.Autorizada }, new object[] { nota.ntf_numero, nota.ntf_status });
+        }
+
+        [Fact]
+        public void XmlDaNotaExportado()
+        {
+            Emitir(9208);
+
+            Assert.StartsWith("<nfeProc", new NotaFiscalAppService().ExportarXml(Local, Nota(9208).ntf_chavenfe));
+        }
+
         [Fact]
         public void StatusDoServico()
         {
@@ -207,6 +319,20 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0},
 
             Assert.Equal(253, retorno.protNFe.Single().infProt.cStat);
             Assert.Empty(new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == nfe.infNFe.Id.Substring(3)));
+        }
+
+        [Fact]
+        public void FaixaInutilizadaNaSefazMarcaANotaEGuardaOProtocolo()
+        {
+            NotaDoPedido(9241, "55");
+            var faixa = new MelbeTro.Domain.DTO.NFe.InutilizacaoNFeDTO { ser_id = 9201, numeroInicial = 9240, numeroFinal = 9242 };
+
+            var retorno = new NfeAppService().InutilizarNumeracao(Local, 9201, new List<MelbeTro.Domain.DTO.NFe.InutilizacaoNFeDTO> { faixa }).Single();
+
+            Assert.Equal(102, retorno.infInut.cStat);
+            Assert.True(Nota(9241).ntf_nroinutilizadosefaz);
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal(retorno.infInut.nProt, contexto.Set<InutilizacaoNfe>().Single(i => i.loc_id == Local).inn_protocoloinutilizacao);
         }
     }
 }

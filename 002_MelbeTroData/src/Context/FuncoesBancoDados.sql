@@ -115,6 +115,70 @@ RETURNS TABLE (vlrbcstretido numeric, percstretido numeric, vlrstretido numeric,
     limit 1
 $$;
 
+-- Análise de inadimplência dos clientes (AnaliseInadimplenciaClientesAppService), uma linha por local da empresa entre os
+-- dados em filiais ('1, 2'): o saldo em aberto na data base (texto 'aaaa-mm-dd') por dias de atraso do vencimento (a vencer,
+-- até 30, 60, 90, 120, 150 e 180 dias, acima de 180), o vencido, o total e, por faixa, o percentual do total vencido há mais
+-- dias que ela. Cheques: os não quitados, repassados nem renegociados, vencendo no bom para; crediário: o saldo das parcelas a
+-- receber em aberto ou pagas em parte; cartões: os recebimentos não conciliados nem estornados, vencendo na previsão.
+DO $$ BEGIN
+    CREATE TYPE inadimplencia AS ("CodigoLocal" text, "NomeLocal" text, "CnpjLocal" text, "Vlr_AVencer" numeric, "Vlr_Ate30dias" numeric,
+        "Vlr_Ate60dias" numeric, "Vlr_Ate90dias" numeric, "Vlr_Ate120dias" numeric, "Vlr_Ate150dias" numeric, "Vlr_Ate180dias" numeric,
+        "Vlr_Acima180dias" numeric, "Vlr_Vencidos" numeric, "Vlr_Total" numeric, "Vlr_Indicador_Acima30dias" numeric,
+        "Vlr_Indicador_Acima60dias" numeric, "Vlr_Indicador_Acima90dias" numeric, "Vlr_Indicador_Acima120dias" numeric,
+        "Vlr_Indicador_Acima150dias" numeric, "Vlr_Indicador_Acima180dias" numeric);
+EXCEPTION WHEN duplicate_object THEN NULL;
+END $$;
+
+CREATE OR REPLACE FUNCTION f_inadimplencia(codigo_empresa integer, filiais text, data_base text, cheques boolean, crediario boolean, cartoes boolean)
+RETURNS SETOF inadimplencia LANGUAGE sql STABLE AS $$
+    with titulo as (
+        select chq.loc_id, chq.chq_valor as valor, coalesce(chq.chq_bompara, chq.chq_dataemissao) as vencimento
+        from cheque as chq where cheques and chq.chq_status not in (3, 4, 6)
+        union all
+        select cpr.loc_id, parcela.prc_valor - f_valorpagoparcela(parcela.prc_id), parcela.prc_datavencimento
+        from parcela inner join contapagarreceber as cpr on (cpr.cpr_id = parcela.cpr_id)
+        where crediario and cpr.cpr_pagarreceber = 1 and cpr.cpr_estornado = false and parcela.prc_estornado = false and parcela.prc_status in (0, 1)
+        union all
+        select rcc.loc_id, rcc.rcc_valor, rcc.rcc_previsaorecebimento from recebimentocartao as rcc
+        where cartoes and rcc.rcc_conciliado = false and coalesce(rcc.rcc_estornado, false) = false
+    ), saldo as (
+        select local.loc_id, local.loc_descricao, local.loc_cnpj, coalesce(sum(titulo.valor), 0) as total,
+               coalesce(sum(titulo.valor) filter (where dias.dias <= 0), 0) as avencer,
+               coalesce(sum(titulo.valor) filter (where dias.dias between 1 and 30), 0) as ate30,
+               coalesce(sum(titulo.valor) filter (where dias.dias between 31 and 60), 0) as ate60,
+               coalesce(sum(titulo.valor) filter (where dias.dias between 61 and 90), 0) as ate90,
+               coalesce(sum(titulo.valor) filter (where dias.dias between 91 and 120), 0) as ate120,
+               coalesce(sum(titulo.valor) filter (where dias.dias between 121 and 150), 0) as ate150,
+               coalesce(sum(titulo.valor) filter (where dias.dias between 151 and 180), 0) as ate180,
+               coalesce(sum(titulo.valor) filter (where dias.dias > 180), 0) as acima180
+        from local
+        left join titulo on (titulo.loc_id = local.loc_id)
+        left join lateral (select cast(data_base as date) - cast(titulo.vencimento as date) as dias) as dias on true
+        where local.emp_id = codigo_empresa and local.loc_id = any (string_to_array(replace(filiais, ' ', ''), ',')::bigint[])
+        group by local.loc_id, local.loc_descricao, local.loc_cnpj
+    )
+    select loc_id::text, loc_descricao, loc_cnpj, avencer, ate30, ate60, ate90, ate120, ate150, ate180, acima180, total - avencer, total,
+           round(coalesce((ate60 + ate90 + ate120 + ate150 + ate180 + acima180) * 100 / nullif(total, 0), 0), 2),
+           round(coalesce((ate90 + ate120 + ate150 + ate180 + acima180) * 100 / nullif(total, 0), 0), 2),
+           round(coalesce((ate120 + ate150 + ate180 + acima180) * 100 / nullif(total, 0), 0), 2),
+           round(coalesce((ate150 + ate180 + acima180) * 100 / nullif(total, 0), 0), 2),
+           round(coalesce((ate180 + acima180) * 100 / nullif(total, 0), 0), 2),
+           round(coalesce(acima180 * 100 / nullif(total, 0), 0), 2)
+    from saldo order by loc_id
+$$;
+
+CREATE OR REPLACE FUNCTION p_inadimplenciacheque(codigo_empresa integer, filiais text, data_base text)
+RETURNS SETOF inadimplencia LANGUAGE sql STABLE AS $$ select * from f_inadimplencia(codigo_empresa, filiais, data_base, true, false, false) $$;
+
+CREATE OR REPLACE FUNCTION p_inadimplenciacrediario(codigo_empresa integer, filiais text, data_base text)
+RETURNS SETOF inadimplencia LANGUAGE sql STABLE AS $$ select * from f_inadimplencia(codigo_empresa, filiais, data_base, false, true, false) $$;
+
+CREATE OR REPLACE FUNCTION p_inadimplenciacartao(codigo_empresa integer, filiais text, data_base text)
+RETURNS SETOF inadimplencia LANGUAGE sql STABLE AS $$ select * from f_inadimplencia(codigo_empresa, filiais, data_base, false, false, true) $$;
+
+CREATE OR REPLACE FUNCTION p_inadimplenciatodos(codigo_empresa integer, filiais text, data_base text)
+RETURNS SETOF inadimplencia LANGUAGE sql STABLE AS $$ select * from f_inadimplencia(codigo_empresa, filiais, data_base, true, true, true) $$;
+
 -- Cadastro de uma empresa nova (EmpresaAppService.Incluir): o usuário (inativo e sem senha até ativar pela chave
 -- do e-mail), a empresa (inativa até a ativação), o local matriz com seu endereço (CEP, logradouro, bairro e
 -- logradouro da cidade, reaproveitados quando já existem; a cidade pelo nome, dado em p_loc_descricao, e a UF, ou pela

@@ -9,5 +9,6 @@ namespace MelbeTro.Domain.DTO
         public long bol_id { get; set; }
         public long rem_id { get; set; }
         public string ban_id { get; set; }
+        public long isp_id { get; set; }
     }
 }

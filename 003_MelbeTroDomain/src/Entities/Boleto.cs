@@ -89,7 +89,7 @@ namespace MelbeTro.Domain.Entities
         public string bol_numeroenderecosacado { get; private set; }
        
         [DataMember]
-        public long dbl_id { get; private set; }
+        public long dbl_id { get; set; }
         [DataMember]
         public string bol_linhadigitavel { get; private set; }
         [DataMember]

@@ -7,8 +7,7 @@ namespace MelbeTro.Domain.Entities
     using System.Runtime.Serialization;
 
     /// <summary>
-    /// Payment method owned by one company. Only members marked DataMember travel in sync;
-    /// emission, TEF, default-discount and integration settings stay local.
+    /// Payment method owned by one company. Only members marked DataMember travel in sync.
     /// </summary>
     [DataContract]
     public class FormaPagamento : EntidadeSincro
@@ -25,19 +24,29 @@ namespace MelbeTro.Domain.Entities
         public string fpg_descricao { get; private set; }
         [DataMember]
         public bool fpg_ativo { get; private set; }
+        [DataMember]
         public bool fpg_emiteboleto { get; private set; }
+        [DataMember]
         public int fpg_tipopagamento { get; private set; }
+        [DataMember]
         public int? fpg_condicaopadrao { get; private set; }
+        [DataMember]
         public bool? fpg_usatef { get; private set; }
+        [DataMember]
         public int? fpg_codigofuncaotef { get; private set; }
+        [DataMember]
         public bool fpg_principal { get; private set; }
         [DataMember]
         public bool fpg_imprimecarne { get; private set; }
+        [DataMember]
         public int fpg_tipoavistaaprazo { get; private set; }
+        [DataMember]
         public decimal? fpg_descontopadrao { get; private set; }
+        [DataMember]
         public bool fpg_padraosistema { get; private set; }
         [DataMember]
         public bool fpg_quitacaoantecipacao { get; private set; }
+        [DataMember]
         public int? fpg_tipointegracao { get; private set; }
         [DataMember]
         public long fpg_codigo { get; private set; }

@@ -8,6 +8,6 @@ namespace MelbeTro.Domain.Entities
     {
         public string Nome { get; set; }
         public int emp_id { get; set; }
-        public long loc_id { get; set; }
+        public long? loc_id { get; set; }
     }
 }

@@ -7,6 +7,7 @@ namespace MelbeTro.Domain.Entities
     /// </summary>
     public abstract class MongoEntityIbptBase
     {
+        [System.Web.Script.Serialization.ScriptIgnore] // o JavaScriptSerializer do Mono escreve o ObjectId sem aspas
         public ObjectId _id { get; set; }
     }
 }

@@ -426,8 +426,8 @@ namespace MelbeTro.Domain.Entities
 
         public void SetNtf_numero(long numeroNotaFiscal)
         {
-            // Zero and negatives throw, so a header always carries a number of at least 1.
-            Guard.ParaValorPositivoMaiorZero(numeroNotaFiscal, "O número da nota fiscal deve ser informado!");
+            // Negatives throw; zero is the number of a header not yet numbered (IncluirNF).
+            Guard.ParaValorNegativo(numeroNotaFiscal, "O número da nota fiscal deve ser informado!");
             this.ntf_numero = numeroNotaFiscal;
         }
 

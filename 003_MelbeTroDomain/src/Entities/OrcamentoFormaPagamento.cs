@@ -32,6 +32,15 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public decimal? orf_percentualacrescimo { get; private set; }
 
+        [DataMember]
+        public int orf_pagamento { get; private set; }
+        [DataMember]
+        public decimal orf_valortotal { get; private set; }
+        [DataMember]
+        public decimal orf_valorfrete { get; private set; }
+        [DataMember]
+        public int orf_numeroparcelas { get; private set; }
+
         /// <summary>
         /// This property has no [DataMember], so it is not serialized, and no setter in this class
         /// assigns it.

@@ -20,7 +20,7 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public long rem_id { get; private set; }
         [DataMember]
-        public long isp_id { get; private set; }
+        public long isp_id { get; set; }
 
         public virtual Parcela Parcela { get; set; }
         public virtual InstrucaoBoleto InstrucaoBoleto { get; set; }

@@ -6,7 +6,7 @@ namespace MelbeTro.Domain.Enuns
     public enum StatusCheque
     {
         [Description("Aguardando depósito")]
-        AguardandoDeposito = 1,
+        AguardandoDeposito = 0,
         [Description("Disponível")]
         Disponivel = 2,
         [Description("Quitado")]

@@ -75,9 +75,12 @@ namespace MelbeTro.Application.EfdIcmsIpi
             }
 
             // Bloco E: the ICMS settlement of the period and the interstate difference (DIFAL) per state.
+            // E100 and E110 are required even for a period without invoices: then the settlement is all zeros.
             var apuracaoIcmsAppService = new ApuracaoIcmsAppService();
-            List<RegistroE100DTO> listaE100 = MontaRegistroE100AppService.MontaRegistroE100(new List<RegistroE100DTO>(), apuracaoIcmsAppService.BuscarIcms(codigoLocal, periodo, dataInicial, dataFinal),
-                dataInicial.ToString("MMyyyy"), spedFiscal);
+            var apuracao = apuracaoIcmsAppService.BuscarIcms(codigoLocal, periodo, dataInicial, dataFinal);
+            if (apuracao.Count == 0)
+                apuracao.Add(new Domain.Entities.SPED.SpedFiscal.ApuracaoIcms(codigoLocal, dataInicial, dataFinal, 0m, 0m, 0m, 0m, 0m, 0m, 0m, 0m, 0m, 0m, 0m, 0m, 0m, 0m));
+            List<RegistroE100DTO> listaE100 = MontaRegistroE100AppService.MontaRegistroE100(new List<RegistroE100DTO>(), apuracao, dataInicial.ToString("MMyyyy"), spedFiscal);
             List<RegistroE300DTO> listaE300 = MontaRegistroE300AppService.MontaRegistroE300(new List<RegistroE300DTO>(), apuracaoIcmsAppService.BuscarDifal(codigoLocal, dataInicial, dataFinal), dataInicial, dataFinal);
 
             // Bloco H: the inventory, when asked for; its builder adds the units and items to block 0.
@@ -127,6 +130,10 @@ namespace MelbeTro.Application.EfdIcmsIpi
             {
                 Escrever(linhas, "0450", r.CodInf, r.Txt);
             }
+            foreach (var r in listaC100.SelectMany(c => c.regC195).GroupBy(c => c.regC195.CodObs).Select(g => g.First().regC195))
+            {
+                Escrever(linhas, "0460", r.CodObs, r.TxtCompl);
+            }
             Fechar(linhas, "0", 0);
 
             Fechar(linhas, "B", Abrir(linhas, "B", false));
@@ -171,6 +178,14 @@ namespace MelbeTro.Application.EfdIcmsIpi
                 foreach (var r in regC100.regC190)
                 {
                     Escrever(linhas, "C190", r.CstIcms, r.Cfop, r.AliqIcms, r.VlOpr, r.VlBcIcms, r.VlIcms, r.VlBcIcmsSt, r.VlIcmsSt, r.VlRedBc, r.VlIpi, r.CodObs);
+                }
+                foreach (var r in regC100.regC195)
+                {
+                    Escrever(linhas, "C195", r.regC195.CodObs, r.regC195.TxtCompl);
+                    foreach (var a in r.regC197)
+                    {
+                        Escrever(linhas, "C197", a.CodAj, a.DescrComplAj, a.CodItem, a.VlBcIcms, "", a.VlIcms, "");
+                    }
                 }
             }
             Fechar(linhas, "C", inicioBloco);

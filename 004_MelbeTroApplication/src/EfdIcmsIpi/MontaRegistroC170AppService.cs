@@ -35,7 +35,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
                     if (dadosOdc.taj_id != null)
                     {
                         listaRegistros0460 = MontaRegistro0460AppService.MontaRegistro0460(dadosOdc.odc_id, dadosOdc.odc_descricao);
-                        listaRegistrosC190 = MontaRegistroC195AppService.MontaRegistroC195(listaRegistrosC190, dadosOdc, dadosNfItemIcms.nig_valorbc, dadosNfItemIcms.nig_valoricms, dadosNfItemIcms.nig_valorbcst, dadosNfItemIcms.nig_valoricmsst);
+                        MontaRegistroC195AppService.MontaRegistroC195(registroC100Dto.regC195, dadosOdc, dadosNfItemIcms.nig_valorbc, dadosNfItemIcms.nig_valoricms, dadosNfItemIcms.nig_valorbcst, dadosNfItemIcms.nig_valoricmsst);
                     }
                     else
                     {
@@ -46,7 +46,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
                     registroC170.NumItem = registroC170.NumItem + nroItem;
 
-                    registroC170.CodItem = dadosOdc.odc_tipoImposto.ToString();
+                    registroC170.CodItem = dadosOdc.odc_tipoimposto.ToString();
                     registroC170.DescrCompl = dadosOdc.odc_descricao;
 
                     registroC170.Qtd = 1;
@@ -158,9 +158,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
                 if (dadosNfItemIpi != null)
                 {
-                    // npi_valorbcipi is cast without a null check, so the IPI base must be present
-                    // whenever an IPI row exists.
-                    registroC170.VlBcIpi = (decimal)dadosNfItemIpi.npi_valorbcipi;
+                    registroC170.VlBcIpi = dadosNfItemIpi.npi_valorbcipi != null ? (decimal)dadosNfItemIpi.npi_valorbcipi : 0;
                     registroC170.AliqIpi = dadosNfItemIpi.npi_percaliquotaipi != null ? (decimal)dadosNfItemIpi.npi_percaliquotaipi : 0;
                     registroC170.VlIpi = dadosNfItemIpi.npi_valoripi != null ? (decimal)dadosNfItemIpi.npi_valoripi : 0;
 

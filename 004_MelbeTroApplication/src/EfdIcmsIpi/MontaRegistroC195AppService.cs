@@ -31,6 +31,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
                 RegistroC195DTO regC195DTO = new RegistroC195DTO();
                 regC195DTO.regC195 = regC195;
+                regC195DTO.regC197 = listRegC197;
                 listaRegistroC195.Add(regC195DTO);
             }
             return listaRegistroC195;

@@ -12,7 +12,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
         public static List<RegistroC197> MontaRegistroC197(List<RegistroC197> listaRegistroC197, dynamic dadosAjuste, decimal? valorBcIcms, decimal? valorIcms, decimal? valorBcST, decimal? valorIcmsST)
         {
             var tabela53Repository = new TabelaAjuste53Repository(new UnitOfWork().contexto);
-            // dadosAjuste is dynamic, so taj_id and odc_tipoImposto are resolved only at run time
+            // dadosAjuste is dynamic, so taj_id and odc_tipoimposto are resolved only at run time
             // and a missing member throws then.
             TabelaAjuste53 tabela53 = tabela53Repository.BuscarPorId(dadosAjuste.taj_id);
 
@@ -23,7 +23,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
             // Type 1 takes the normal base and tax and type 2 the substitution ones; .Value throws
             // when the chosen pair is null.
-            if (dadosAjuste.odc_tipoImposto == 1)
+            if (dadosAjuste.odc_tipoimposto == 1)
             {
                 regC197.VlBcIcms = valorBcIcms.Value;
                 regC197.VlIcms = valorIcms.Value;
@@ -34,7 +34,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
             {
                 // Any type other than 1 or 2 still adds the entry, leaving VlBcIcms and VlIcms at
                 // their defaults.
-                if (dadosAjuste.odc_tipoImposto == 2)
+                if (dadosAjuste.odc_tipoimposto == 2)
                 {
                     regC197.VlBcIcms = valorBcST.Value;
                     regC197.VlIcms = valorIcmsST.Value;

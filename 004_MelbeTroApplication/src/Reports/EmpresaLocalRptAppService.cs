@@ -32,9 +32,9 @@ namespace MelbeTro.Application.Reports
                                 left join Cidade on(LogradouroCidade.cid_id = Cidade.cid_id)
                                 left join Estado on(Cidade.est_id = Estado.est_id)
                                 left join Pais on(Pais.pse_id = Estado.pse_id)
-                                where Local.emp_id = " + codigoEmpresa.ToString() + " and Local.loc_matriz = 1";
+                                where Local.emp_id = " + codigoEmpresa.ToString() + " and Local.loc_matriz = true";
 
-            // First throws when the company has no Local with loc_matriz = 1, so the report fails
+            // First throws when the company has no Local with loc_matriz true, so the report fails
             // before the branch is read rather than returning the blank row.
             var enderecoEmpresa = repEmpresaEndereco.ComandoSql(strSelectEmpresa).First();
 

@@ -15,7 +15,7 @@ namespace MelbeTro.Application.Reports
         public IQueryable<RetornoPedidoFormaPagtoRptDTO> Listar(long codigoLocal, dynamic filtros)
         {
             var repositorio = new RepositoryBase<PedidoFormaPagtoRptDTO>(new MelbeTroContext());
-            var parametros = new List<object>();
+            var parametros = new List<object> { codigoLocal };
             var clausulas = "";
 
             foreach (var item in filtros)
@@ -28,11 +28,12 @@ namespace MelbeTro.Application.Reports
             }
 
             var sql = @" select PedidoFormaPgto.ped_id, PedidoFormaPgto.fpg_id, FormaPagamento.fpg_descricao,
-                         coalesce(PedidoFormaPgto.cpg_id, 0) as cpg_id, cast(0 as bigint) as cpg_descricao, PedidoFormaPgto.pfp_valor
+                         coalesce(PedidoFormaPgto.cpg_id, 0) as cpg_id, CondicaoPagamento.cpg_descricao, PedidoFormaPgto.pfp_valor
                          from PedidoFormaPgto
                          inner join Pedido on (Pedido.ped_id = PedidoFormaPgto.ped_id)
                          inner join FormaPagamento on (FormaPagamento.fpg_id = PedidoFormaPgto.fpg_id)
-                         where Pedido.loc_id = " + codigoLocal + clausulas;
+                         left join CondicaoPagamento on (CondicaoPagamento.cpg_id = PedidoFormaPgto.cpg_id)
+                         where Pedido.loc_id = {0}" + clausulas;
 
             var linhas = new List<RetornoPedidoFormaPagtoRptDTO>();
             foreach (var item in repositorio.ComandoSql(sql, parametros))

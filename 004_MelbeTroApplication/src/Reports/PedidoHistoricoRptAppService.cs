@@ -15,7 +15,7 @@ namespace MelbeTro.Application.Reports
         public IQueryable<RetornoPedidoHistoricoRptDTO> Listar(long codigoLocal, dynamic filtros)
         {
             var repositorio = new RepositoryBase<PedidoHistoricoRptDTO>(new MelbeTroContext());
-            var parametros = new List<object>();
+            var parametros = new List<object> { codigoLocal };
             var clausulas = "";
 
             foreach (var item in filtros)
@@ -32,7 +32,7 @@ namespace MelbeTro.Application.Reports
                          from PedidoHistorico
                          inner join Pedido on (Pedido.ped_id = PedidoHistorico.ped_id)
                          inner join StatusPedido on (StatusPedido.stp_id = PedidoHistorico.stp_id)
-                         where Pedido.loc_id = " + codigoLocal + clausulas + " order by PedidoHistorico.ped_id, PedidoHistorico.peh_datahora";
+                         where Pedido.loc_id = {0}" + clausulas + " order by PedidoHistorico.ped_id, PedidoHistorico.peh_datahora";
 
             var linhas = new List<RetornoPedidoHistoricoRptDTO>();
             foreach (var item in repositorio.ComandoSql(sql, parametros))

@@ -23,7 +23,7 @@ namespace MelbeTro.Application.Reports
                          @" select PedidoItem.ped_id, PedidoItem.pro_id, PedidoItem.pdi_quantidade, PedidoItem.pdi_valorunitario, PedidoItem.pdi_valoracrescimo, PedidoItem.pdi_valordesconto, 
                          PedidoItem.pdi_valortotal, PedidoItem.pdi_custoatual, PedidoItem.pdi_customedio, PedidoItem.pdi_nroordemcompra, PedidoItem.pdi_nroitemordemcompra, 
                          PedidoItem.pdi_basecalculoicms, PedidoItem.pdi_percentualicms, PedidoItem.pdi_valoricms, PedidoItem.pdi_basecalculoicmsst, PedidoItem.pdi_percentualicmsst, PedidoItem.pdi_valoricmsst, 
-                         PedidoItem.pdi_basecalculoipi, PedidoItem.pdi_percentualipi, PedidoItem.pdi_valoripi, PedidoItem.pdi_ncm, PedidoItem.pdi_ncmext, PedidoItem.pdi_valorfrete, 
+                         PedidoItem.pdi_basecalculoipi, PedidoItem.pdi_percentualipi, PedidoItem.pdi_valoripi, PedidoItem.pdi_ncm, PedidoItem.pdi_valorfrete, 
                          PedidoItem.pdi_valorseguro, PedidoItem.pdi_valoroutrasdespesas, PedidoItem.pdi_observacao
                          from PedidoItem
                          inner join Pedido on (PedidoItem.ped_id = Pedido.ped_id)

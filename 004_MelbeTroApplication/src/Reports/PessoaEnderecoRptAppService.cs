@@ -63,7 +63,7 @@ namespace MelbeTro.Application.Reports
                                  left join LogradouroCidade on(LogradouroCidade.lcd_id = PessoaEndereco.lcd_id) 
                                  left join Logradouro on(LogradouroCidade.log_id = Logradouro.log_id) 
                                  left join Cep on(LogradouroCidade.cep_id = Cep.cep_id) 
-                                 left join Cidade on(Logradouro.cid_id = Cidade.cid_id) 
+                                 left join Cidade on(LogradouroCidade.cid_id = Cidade.cid_id) 
                                  left join Estado on(Cidade.est_id = Estado.est_id) 
                                  left join Bairro on(LogradouroCidade.bai_id = Bairro.bai_id) 
                                  left join Pais on(Pais.pse_id = Estado.pse_id) 

@@ -30,7 +30,7 @@ namespace MelbeTro.Application.Reports
                     {
                         case "codigoBarras":
                             {
-                                if (!!item.model.Value)
+                                if (!String.IsNullOrEmpty((string)item.model.Value))
                                 {
                                     parametros.Add(item.model.Value);
                                     // Each placeholder index is the position of the value just
@@ -46,7 +46,7 @@ namespace MelbeTro.Application.Reports
 
                         case "descricaoProduto":
                             {
-                                if (!!item.model.Value)
+                                if (!String.IsNullOrEmpty((string)item.model.Value))
                                 {
                                     // The text is wrapped in % wildcards so ilike matches it
                                     // anywhere in the description, ignoring case. For example,

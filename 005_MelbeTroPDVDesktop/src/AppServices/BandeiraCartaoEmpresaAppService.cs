@@ -79,10 +79,11 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 var service = new BandeiraCartaoAppService();
                 var bandeiraRetorno = service.Listar();
-                // Id 99 is the "other" brand used for acquirers that match no listed brand. If it
-                // is absent, the first listed brand is used, and First() throws when the list is
-                // empty.
-                bandeira = bandeiraRetorno.Where(b => b.bnd_id == 99).FirstOrDefault();
+                // The brand of the same NF-e code (bnd_tbandnfe) as the name; else id 99, the "other"
+                // brand used for acquirers that match no listed brand. If both are absent, the first
+                // listed brand is used, and First() throws when the list is empty.
+                var tBand = (int)BandeiraCartaoAppService.RetornaBandeira(nomeCredenciadoraBandeira);
+                bandeira = bandeiraRetorno.Where(b => b.bnd_tbandnfe == tBand).FirstOrDefault() ?? bandeiraRetorno.Where(b => b.bnd_id == 99).FirstOrDefault();
                 //buscando a bandeira de outros. 99 outros registros que não estao listados.
                 if (bandeira == null)
                 {
@@ -107,7 +108,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // The new record takes its location and ctc from the PDV data and stores the acquirer
             // name in upper case. The remaining arguments are fixed defaults, including 30 for the
             // credit settlement days, and the record is created active.
-            var bandeiraCartaoEmpresa = new BandeiraCartaoEmpresa(max1, dadosPdv.loc_id, bandeira.bnd_id, dadosPdv.ctc_id, string.Empty, nomeCredenciadoraBandeira.ToUpper(), 1, 0, 30, 0, true);
+            var bandeiraCartaoEmpresa = new BandeiraCartaoEmpresa(max1, dadosPdv.loc_id, bandeira.bnd_id, dadosPdv.ctc_id, cnpjAdquirinteCredenciadora, nomeCredenciadoraBandeira.ToUpper(), 1, 0, 30, 0, true);
             // The record is saved locally before it is queued, so the pending sync refers to a row
             // that already exists.
             _repositorio.Incluir(bandeiraCartaoEmpresa);

@@ -98,7 +98,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 lsDocsCarne.Add(new LinhaImpressaoSpooler($"Nº da NFC-e: {notaFiscal.ntf_numero}", null, StringFormatFlags.DisplayFormatControl));
                 // Series is right-aligned on the same line as the invoice number and closes that
                 // line.
-                lsDocsCarne.Add(new LinhaImpressaoSpooler($"Série: {notaFiscal.ntf_serie}", null, StringFormatFlags.DirectionRightToLeft, positionPerc: 100, quebrarLinha: true));
+                lsDocsCarne.Add(new LinhaImpressaoSpooler($"Série: {notaFiscal.ntf_serie}", null, StringFormatFlags.DirectionRightToLeft, tamanho: 100, quebrarLinha: true));
                 lsDocsCarne.Add(new LinhaImpressaoSpooler("Data/Hora de Emissão:"));
                 lsDocsCarne.Add(new LinhaImpressaoSpooler($"{notaFiscal.ntf_dataemissao.RetornaDataHoraInvertida()}", null, StringFormatFlags.DirectionRightToLeft));
                 lsDocsCarne.Add(new LinhaImpressaoSpooler("Valor Total R$:"));
@@ -145,8 +145,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         // due date; the next column, width 100 with a break, ends the row. The
                         // installment rows below use the same widths so they line up under these
                         // headers.
-                        lsDocsCarne.Add(new LinhaImpressaoSpooler($"Parcela", null, StringFormatFlags.DirectionRightToLeft, positionPerc: 50, quebrarLinha: false));
-                        lsDocsCarne.Add(new LinhaImpressaoSpooler($"Valor", null, StringFormatFlags.DirectionRightToLeft, positionPerc: 100, quebrarLinha: true));
+                        lsDocsCarne.Add(new LinhaImpressaoSpooler($"Parcela", null, StringFormatFlags.DirectionRightToLeft, tamanho: 50, quebrarLinha: false));
+                        lsDocsCarne.Add(new LinhaImpressaoSpooler($"Valor", null, StringFormatFlags.DirectionRightToLeft, tamanho: 100, quebrarLinha: true));
                         lsDocsCarne.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.LinhaHorizontal));
 
                         var repParcela = new RepositorioBase<Parcela>(new BancoDados());

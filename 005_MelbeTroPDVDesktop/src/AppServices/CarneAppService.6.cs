@@ -94,7 +94,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // at the paper width.
             foreach (var linhacliente in DataHelpers.QuebrarPalavras("Cliente: " + (string)dadosPagamento.cliente))
             {
-                linhas.Add(new LinhaImpressaoSpooler(linhacliente.Value, formatFlags: StringFormatFlags.DisplayFormatControl));
+                linhas.Add(new LinhaImpressaoSpooler(linhacliente.Value, drawStyle: StringFormatFlags.DisplayFormatControl));
             }
 
             linhas.Add(new LinhaImpressaoSpooler());
@@ -103,49 +103,49 @@ namespace MelbeTro.PDV.Desktop.AppServices
             if (!String.IsNullOrEmpty((string)dadosPagamento.cpf))
             {
                 var cpf = new CPF((string)dadosPagamento.cpf);
-                linhas.Add(new LinhaImpressaoSpooler("CPF: " + cpf.RetornaCpfFormatado(), formatFlags: StringFormatFlags.DisplayFormatControl));
+                linhas.Add(new LinhaImpressaoSpooler("CPF: " + cpf.RetornaCpfFormatado(), drawStyle: StringFormatFlags.DisplayFormatControl));
             }
             else if (!String.IsNullOrEmpty((string)dadosPagamento.cnpj))
             {
                 var cnpjcliente = new CNPJ((string)dadosPagamento.cnpj);
-                linhas.Add(new LinhaImpressaoSpooler("CNPJ: " + cnpjcliente.RetornaCnpjFormatado(), formatFlags: StringFormatFlags.DisplayFormatControl));
+                linhas.Add(new LinhaImpressaoSpooler("CNPJ: " + cnpjcliente.RetornaCnpjFormatado(), drawStyle: StringFormatFlags.DisplayFormatControl));
             }
 
             linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.Tracejado));
             linhas.Add(new LinhaImpressaoSpooler("PARCELA"));
-            linhas.Add(new LinhaImpressaoSpooler("Documento: " + dadosPagamento.cpr_numerodocumento + " Parcela: " + dadosPagamento.prc_numeroparcela, formatFlags: StringFormatFlags.DisplayFormatControl));
+            linhas.Add(new LinhaImpressaoSpooler("Documento: " + dadosPagamento.cpr_numerodocumento + " Parcela: " + dadosPagamento.prc_numeroparcela, drawStyle: StringFormatFlags.DisplayFormatControl));
             // The amount paid appears twice, here under the instalment and again under VALOR PAGO.
             // Both copies come from valorPago, formatted to 2 decimals.
-            linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado((decimal)dadosPagamento.valorPago, 2), formatFlags: StringFormatFlags.DirectionRightToLeft));
+            linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado((decimal)dadosPagamento.valorPago, 2), drawStyle: StringFormatFlags.DirectionRightToLeft));
             linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.Tracejado));
-            linhas.Add(new LinhaImpressaoSpooler("Forma de Pagamento:", formatFlags: StringFormatFlags.DisplayFormatControl));
+            linhas.Add(new LinhaImpressaoSpooler("Forma de Pagamento:", drawStyle: StringFormatFlags.DisplayFormatControl));
             // Labels use DisplayFormatControl and values use DirectionRightToLeft, so each label
             // and its value print as a pair on the receipt.
-            linhas.Add(new LinhaImpressaoSpooler(dadosPagamento.formaPagamento, formatFlags: StringFormatFlags.DirectionRightToLeft));
+            linhas.Add(new LinhaImpressaoSpooler(dadosPagamento.formaPagamento, drawStyle: StringFormatFlags.DirectionRightToLeft));
 
             dynamic condicaoPagamento = dadosPagamento.condicaoPagamento;
             // The payment terms block is printed only when a condition was supplied. When it is
             // null, the section is left out.
             if (condicaoPagamento != null)
             {
-                linhas.Add(new LinhaImpressaoSpooler("Condição de Pagamento:", formatFlags: StringFormatFlags.DisplayFormatControl));
-                linhas.Add(new LinhaImpressaoSpooler(condicaoPagamento, formatFlags: StringFormatFlags.DirectionRightToLeft));
+                linhas.Add(new LinhaImpressaoSpooler("Condição de Pagamento:", drawStyle: StringFormatFlags.DisplayFormatControl));
+                linhas.Add(new LinhaImpressaoSpooler(condicaoPagamento, drawStyle: StringFormatFlags.DirectionRightToLeft));
             }
 
             linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.Tracejado));
-            linhas.Add(new LinhaImpressaoSpooler("VALOR PAGO R$:", formatFlags: StringFormatFlags.DisplayFormatControl));
+            linhas.Add(new LinhaImpressaoSpooler("VALOR PAGO R$:", drawStyle: StringFormatFlags.DisplayFormatControl));
             decimal valorPago = (decimal)dadosPagamento.valorPago;
-            linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(valorPago, 2), formatFlags: StringFormatFlags.DirectionRightToLeft));
+            linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(valorPago, 2), drawStyle: StringFormatFlags.DirectionRightToLeft));
 
             linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.Tracejado));
-            linhas.Add(new LinhaImpressaoSpooler("Data/Hora:", formatFlags: StringFormatFlags.DisplayFormatControl));
+            linhas.Add(new LinhaImpressaoSpooler("Data/Hora:", drawStyle: StringFormatFlags.DisplayFormatControl));
             // The receipt time is taken at print time, not at payment time.
-            linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaDataHoraInvertida(DateTime.Now), formatFlags: StringFormatFlags.DirectionRightToLeft));
+            linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaDataHoraInvertida(DateTime.Now), drawStyle: StringFormatFlags.DirectionRightToLeft));
 
-            linhas.Add(new LinhaImpressaoSpooler("Caixa Nº:", formatFlags: StringFormatFlags.DisplayFormatControl));
-            linhas.Add(new LinhaImpressaoSpooler(pdv.NroCaixa.ToString(), formatFlags: StringFormatFlags.DirectionRightToLeft));
-            linhas.Add(new LinhaImpressaoSpooler("Operador do Caixa:", formatFlags: StringFormatFlags.DisplayFormatControl));
-            linhas.Add(new LinhaImpressaoSpooler(Program.DadosLogin.nome, formatFlags: StringFormatFlags.DirectionRightToLeft));
+            linhas.Add(new LinhaImpressaoSpooler("Caixa Nº:", drawStyle: StringFormatFlags.DisplayFormatControl));
+            linhas.Add(new LinhaImpressaoSpooler(pdv.NroCaixa.ToString(), drawStyle: StringFormatFlags.DirectionRightToLeft));
+            linhas.Add(new LinhaImpressaoSpooler("Operador do Caixa:", drawStyle: StringFormatFlags.DisplayFormatControl));
+            linhas.Add(new LinhaImpressaoSpooler(Program.DadosLogin.nome, drawStyle: StringFormatFlags.DirectionRightToLeft));
 
             linhas.Add(new LinhaImpressaoSpooler());
             var impressao = new ImpressaoNaoFiscalSpooler();

@@ -62,18 +62,18 @@ namespace MelbeTro.PDV.Desktop.AppServices
 		
 						
 						linhas.Add(new LinhaImpressaoSpooler("DEMONSTRATIVO DE VENDA A PRAZO"));
-						linhas.Add(new LinhaImpressaoSpooler("Nº da NFC-e: " + notaFiscal.ntf_numero.ToString(), formatFlags: StringFormatFlags.DisplayFormatControl));
+						linhas.Add(new LinhaImpressaoSpooler("Nº da NFC-e: " + notaFiscal.ntf_numero.ToString(), displayFormatFlags: StringFormatFlags.DisplayFormatControl));
 						// The series is right-aligned on the same row as the NFC-e number.
 						// addLinha appears to end the row that the preceding DisplayFormatControl
 						// item started.
-						linhas.Add(new LinhaImpressaoSpooler("Série: " + notaFiscal.ntf_serie.ToString(), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 100, quebrarLinha: true));						
-						linhas.Add(new LinhaImpressaoSpooler("Data/Hora de Emissão:", formatFlags: StringFormatFlags.DisplayFormatControl));
-						linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaDataHoraInvertida(notaFiscal.ntf_dataemissao), formatFlags: StringFormatFlags.DirectionRightToLeft));
+						linhas.Add(new LinhaImpressaoSpooler("Série: " + notaFiscal.ntf_serie.ToString(), displayFormatFlags: StringFormatFlags.DirectionRightToLeft, addPalavra: 100, addLinha: true));						
+						linhas.Add(new LinhaImpressaoSpooler("Data/Hora de Emissão:", displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+						linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaDataHoraInvertida(notaFiscal.ntf_dataemissao), displayFormatFlags: StringFormatFlags.DirectionRightToLeft));
 						
-						linhas.Add(new LinhaImpressaoSpooler("Valor Total R$:", formatFlags: StringFormatFlags.DisplayFormatControl));
-						linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(notaFiscal.ntf_valortotal), formatFlags: StringFormatFlags.DirectionRightToLeft));
-						linhas.Add(new LinhaImpressaoSpooler("Valor à Receber R$:", formatFlags: StringFormatFlags.DisplayFormatControl));
-						linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(contaPagarReceber.cpr_valorpagarreceber), formatFlags: StringFormatFlags.DirectionRightToLeft));
+						linhas.Add(new LinhaImpressaoSpooler("Valor Total R$:", displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+						linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(notaFiscal.ntf_valortotal), displayFormatFlags: StringFormatFlags.DirectionRightToLeft));
+						linhas.Add(new LinhaImpressaoSpooler("Valor à Receber R$:", displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+						linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(contaPagarReceber.cpr_valorpagarreceber), displayFormatFlags: StringFormatFlags.DirectionRightToLeft));
 						
 						// These start as the values stored on the note and are replaced below by
 						// data from the customer record when one is found.
@@ -118,12 +118,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
 							// into the first list, which is discarded at line 158.
 							if(cpfCnpjDest.Length == 11)
 							{
-						    	linhas.Add(new LinhaImpressaoSpooler("CPF: " + new CPF(cpfCnpjDest).RetornaCpfFormatado(), formatFlags: StringFormatFlags.DisplayFormatControl));
+						    	linhas.Add(new LinhaImpressaoSpooler("CPF: " + new CPF(cpfCnpjDest).RetornaCpfFormatado(), displayFormatFlags: StringFormatFlags.DisplayFormatControl));
 							}	   
 							
 							if(cpfCnpjDest.Length == 14)
 							{
-						    	linhas.Add(new LinhaImpressaoSpooler("CNPJ: " + new CNPJ(cpfCnpjDest).RetornaCnpjFormatado(), formatFlags: StringFormatFlags.DisplayFormatControl));
+						    	linhas.Add(new LinhaImpressaoSpooler("CNPJ: " + new CNPJ(cpfCnpjDest).RetornaCnpjFormatado(), displayFormatFlags: StringFormatFlags.DisplayFormatControl));
 							}	   
 						}
 						
@@ -139,11 +139,11 @@ namespace MelbeTro.PDV.Desktop.AppServices
 							// is skipped.
 							if (formaPgto.fpg_tipopagamento == 5)
 							{
-								linhas.Add(new LinhaImpressaoSpooler("Forma de Pagamento: " + notaFiscalFormaPgto.fpg_descricao, formatFlags: StringFormatFlags.DisplayFormatControl));
-								linhas.Add(new LinhaImpressaoSpooler("Cond. de Pagamento: " + notaFiscalFormaPgto.cpg_descricao, formatFlags: StringFormatFlags.DisplayFormatControl));
-								linhas.Add(new LinhaImpressaoSpooler("Vencimento", formatFlags: StringFormatFlags.DisplayFormatControl));
-								linhas.Add(new LinhaImpressaoSpooler("Parcela", formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 50));
-								linhas.Add(new LinhaImpressaoSpooler("Valor", formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 100, quebrarLinha: true));
+								linhas.Add(new LinhaImpressaoSpooler("Forma de Pagamento: " + notaFiscalFormaPgto.fpg_descricao, displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+								linhas.Add(new LinhaImpressaoSpooler("Cond. de Pagamento: " + notaFiscalFormaPgto.cpg_descricao, displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+								linhas.Add(new LinhaImpressaoSpooler("Vencimento", displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+								linhas.Add(new LinhaImpressaoSpooler("Parcela", displayFormatFlags: StringFormatFlags.DirectionRightToLeft, addPalavra: 50));
+								linhas.Add(new LinhaImpressaoSpooler("Valor", displayFormatFlags: StringFormatFlags.DirectionRightToLeft, addPalavra: 100, addLinha: true));
 								
 								linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.LinhaHorizontal));
 
@@ -161,9 +161,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
 								// the query returned them, for example 1/3, 2/3, 3/3.
 								foreach (var parcela in parcelas.OrderBy(p => p.prc_numeroparcela))
 								{
-									linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaData(parcela.prc_datavencimento).ToString(), formatFlags: StringFormatFlags.DisplayFormatControl));
-									linhas.Add(new LinhaImpressaoSpooler(parcela.prc_numeroparcela.ToString() + "/" + contaPagarReceber.cpr_numeroparcelas.ToString(), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 50));
-									linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(parcela.prc_valor), formatFlags: StringFormatFlags.DirectionRightToLeft));
+									linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaData(parcela.prc_datavencimento).ToString(), displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+									linhas.Add(new LinhaImpressaoSpooler(parcela.prc_numeroparcela.ToString() + "/" + contaPagarReceber.cpr_numeroparcelas.ToString(), displayFormatFlags: StringFormatFlags.DirectionRightToLeft, addPalavra: 50));
+									linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(parcela.prc_valor), displayFormatFlags: StringFormatFlags.DirectionRightToLeft));
 									
 									// The date is compared by day only against the local date, so
 									// a due date of today at any hour triggers the receipt. The
@@ -216,18 +216,18 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                                 // In this copy the label has no space before the number, unlike
                                 // the first layout.
-                                linhas.Add(new LinhaImpressaoSpooler("Nº da NFC-e:" + notaFiscal.ntf_numero.ToString(), formatFlags: StringFormatFlags.DisplayFormatControl));
-                                linhas.Add(new LinhaImpressaoSpooler("Série: " + notaFiscal.ntf_serie.ToString(), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 100, quebrarLinha: true));
-                                linhas.Add(new LinhaImpressaoSpooler("Data/Hora de Emissão:", formatFlags: StringFormatFlags.DisplayFormatControl));
-                                linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaDataHoraInvertida(notaFiscal.ntf_dataemissao), formatFlags: StringFormatFlags.DirectionRightToLeft));
-                                linhas.Add(new LinhaImpressaoSpooler("Valor Total R$:", formatFlags: StringFormatFlags.DisplayFormatControl));
-                                linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(notaFiscal.ntf_valortotal), formatFlags: StringFormatFlags.DirectionRightToLeft));
-                                linhas.Add(new LinhaImpressaoSpooler("Valor à Receber R$:", formatFlags: StringFormatFlags.DisplayFormatControl));
-                                linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(contaPagarReceber.cpr_valorpagarreceber), formatFlags: StringFormatFlags.DirectionRightToLeft));
+                                linhas.Add(new LinhaImpressaoSpooler("Nº da NFC-e:" + notaFiscal.ntf_numero.ToString(), displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+                                linhas.Add(new LinhaImpressaoSpooler("Série: " + notaFiscal.ntf_serie.ToString(), displayFormatFlags: StringFormatFlags.DirectionRightToLeft, addPalavra: 100, addLinha: true));
+                                linhas.Add(new LinhaImpressaoSpooler("Data/Hora de Emissão:", displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+                                linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaDataHoraInvertida(notaFiscal.ntf_dataemissao), displayFormatFlags: StringFormatFlags.DirectionRightToLeft));
+                                linhas.Add(new LinhaImpressaoSpooler("Valor Total R$:", displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+                                linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(notaFiscal.ntf_valortotal), displayFormatFlags: StringFormatFlags.DirectionRightToLeft));
+                                linhas.Add(new LinhaImpressaoSpooler("Valor à Receber R$:", displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+                                linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(contaPagarReceber.cpr_valorpagarreceber), displayFormatFlags: StringFormatFlags.DirectionRightToLeft));
 
                                 // Payment form and condition are combined on one line, joined by "
                                 // - ".
-                                linhas.Add(new LinhaImpressaoSpooler("Forma de Pagamento: " + notaFiscalFormaPgto.fpg_descricao + " - " + notaFiscalFormaPgto.cpg_descricao, formatFlags: StringFormatFlags.DisplayFormatControl));
+                                linhas.Add(new LinhaImpressaoSpooler("Forma de Pagamento: " + notaFiscalFormaPgto.fpg_descricao + " - " + notaFiscalFormaPgto.cpg_descricao, displayFormatFlags: StringFormatFlags.DisplayFormatControl));
 
                                 var clienteQuebra1 = DataHelpers.QuebrarPalavras(dadosCliente);
                                 // The customer line is split into several lines, presumably to fit
@@ -235,14 +235,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                 // returned it.
                                 foreach (var c in clienteQuebra1)
                                 {
-                                    linhas.Add(new LinhaImpressaoSpooler(c.Value, formatFlags: StringFormatFlags.DisplayFormatControl));
+                                    linhas.Add(new LinhaImpressaoSpooler(c.Value, displayFormatFlags: StringFormatFlags.DisplayFormatControl));
                                 }
 
                                 // Column order is instalment, due date, value, which is the
                                 // reverse of the first layout's first two columns.
-                                linhas.Add(new LinhaImpressaoSpooler("Parcela", formatFlags: StringFormatFlags.DisplayFormatControl));
-                                linhas.Add(new LinhaImpressaoSpooler("Vencimento", formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 50));
-                                linhas.Add(new LinhaImpressaoSpooler("Valor", formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 100, quebrarLinha: true));
+                                linhas.Add(new LinhaImpressaoSpooler("Parcela", displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+                                linhas.Add(new LinhaImpressaoSpooler("Vencimento", displayFormatFlags: StringFormatFlags.DirectionRightToLeft, addPalavra: 50));
+                                linhas.Add(new LinhaImpressaoSpooler("Valor", displayFormatFlags: StringFormatFlags.DirectionRightToLeft, addPalavra: 100, addLinha: true));
 
                                 foreach (var parcela in parcelas.OrderBy(p => p.prc_numeroparcela))
                                 {
@@ -250,9 +250,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                     // and its barcode form one separate block.
                                     linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.LinhaHorizontal));
 
-                                    linhas.Add(new LinhaImpressaoSpooler(parcela.prc_numeroparcela.ToString() + "/" + contaPagarReceber.cpr_numeroparcelas.ToString(), formatFlags: StringFormatFlags.DisplayFormatControl));
-                                    linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaData(parcela.prc_datavencimento).ToString(), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 50));
-                                    linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(parcela.prc_valor), formatFlags: StringFormatFlags.DirectionRightToLeft));
+                                    linhas.Add(new LinhaImpressaoSpooler(parcela.prc_numeroparcela.ToString() + "/" + contaPagarReceber.cpr_numeroparcelas.ToString(), displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+                                    linhas.Add(new LinhaImpressaoSpooler(DataHelpers.RetornaData(parcela.prc_datavencimento).ToString(), displayFormatFlags: StringFormatFlags.DirectionRightToLeft, addPalavra: 50));
+                                    linhas.Add(new LinhaImpressaoSpooler(ValorHelper.RetornarFormatado(parcela.prc_valor), displayFormatFlags: StringFormatFlags.DirectionRightToLeft));
 
                                     // Each instalment's barcode is printed in Code 128 straight
                                     // from prc_codigobarras.

@@ -110,7 +110,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
         public void AtualizarIdCliente()
         {
-            using (var conn = new SQLite.SQLiteConnection(new BancoDados().arquivoBancoDados))
+            using (var conn = new BancoDados())
             {
                 conn.BeginTransaction();
 
@@ -120,7 +120,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var enderecos = repoEndereco.ComandoSql(@"select ClienteEndereco.*, Cliente.Id as ClienteId
                                                                                                        from ClienteEndereco 
                                                                                                        left join Cliente on (ClienteEndereco.pes_id = Cliente.pes_id)
-                                                                                                       where cliente.cli_id is not null and Cliente.Id <> ClienteEndereco.ClienteId");
+                                                                                                       where cliente.cli_id is not null and ClienteEndereco.ClienteId IS NOT Cliente.Id");
 
                 #endregion
 
@@ -130,7 +130,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var telefones = repoTelefone.ComandoSql(@"select ClienteTelefone.*, Cliente.Id as ClienteId                                                                                             
                                                                                                        from ClienteTelefone 
                                                                                                        left join Cliente on (ClienteTelefone.pes_id = Cliente.pes_id)
-                                                                                                       where cliente.cli_id is not null and Cliente.Id <> ClienteTelefone.ClienteId");
+                                                                                                       where cliente.cli_id is not null and ClienteTelefone.ClienteId IS NOT Cliente.Id");
                 #endregion
 
                 #region Campo Adicional

@@ -55,7 +55,7 @@ namespace MelbeTro.PDV.Desktop.AppServices {
         /// left join.
         /// </summary>
         public void AtualizarIdCliente() {
-           using (var banco = new SQLiteConnection(new BancoDados().arquivoBancoDados, false)) {
+           using (var banco = new BancoDados()) {
                 banco.BeginTransaction();
 
                 var contasPagarReceber = repositorio.ComandoSql(@"select ContaPagarReceber.*, Cliente.Id as ClienteId, Cliente.pes_nome, NotaFiscal.Id

@@ -4,6 +4,8 @@ using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Enum;
 using MelbeTro.Data.Local.Repositorios;
+using MelbeTro.Domain.DTO;
+using Newtonsoft.Json;
 
 namespace MelbeTro.PDV.Desktop.AppServices
 {
@@ -63,6 +65,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 valorAbertura,
                 null, null, DateTime.Now, null, null, null, null));
 
+            EnviarAoErp("ControleCaixa/RealizarAbertura", controleCaixa, valorAbertura, null);
             return (long)controleCaixa.Id;
         }
 
@@ -74,7 +77,26 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             controleCaixa.ctx_datahorafechamento = DateTime.Now;
             _repositorioControleCaixa.Editar(controleCaixa);
+            EnviarAoErp("ControleCaixa/RealizarFechamento", controleCaixa, 0, new MovimentoCaixaAppService().SaldoCaixa(controleCaixa.Id));
             return true;
+        }
+
+        /// <summary>
+        /// Abertura e fechamento sobem ao ERP pela fila de envio, como os outros movimentos do PDV; a resposta da
+        /// abertura traz o ctx_id do ERP, que o fechamento leva.
+        /// </summary>
+        private void EnviarAoErp(string url, ControleCaixa controleCaixa, decimal valorAbertura, decimal? valorFechamento)
+        {
+            var dados = new ControleCaixaDTO
+            {
+                ctx_id = controleCaixa.ctx_id, pdv_id = controleCaixa.pdv_id, usu_id = controleCaixa.usu_id,
+                ctx_datahoraabertura = controleCaixa.ctx_datahoraabertura, ctx_valorabertura = valorAbertura,
+                ctx_datahorafechamento = controleCaixa.ctx_datahorafechamento, ctx_valorfechamento = valorFechamento
+            };
+            var syncDadosAppService = new SincronizaDadosAppService();
+            var sincronizacaoDados = new SincronizacaoDadosPendentes(url, "POST", JsonConvert.SerializeObject(dados), nameof(ControleCaixa), (long)controleCaixa.Id, "ctx_id");
+            syncDadosAppService.Incluir(sincronizacaoDados);
+            syncDadosAppService.Enviar(sincronizacaoDados.Id);
         }
     }
 }

@@ -115,7 +115,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     { "senha", Program.SenhaUsuario },
                 };
 
-                api.GeraTokenAutenticacaoAsync(dadosLogin);
+                // O download do login que segue precisa do token: espera a resposta.
+                api.GeraTokenAutenticacaoAsync(dadosLogin).Wait();
             }
         }
 

@@ -49,7 +49,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             return false;
         }
 
-        public void GeraTokenAutenticacaoAsync(Dictionary<string, Object> dados)
+        public Task GeraTokenAutenticacaoAsync(Dictionary<string, Object> dados)
         {
 
             var valoresRequisicao =
@@ -65,7 +65,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             Task<Tuple<HttpStatusCode, String>> retorno = new Http().PostAsync(Program.ApiMelbeTro + "Login/Login", valoresRequisicao, false);
             // The continuation runs on a pool thread, not the UI thread, so anything it touches
             // must not belong to a form.
-            retorno.ContinueWith(x =>
+            return retorno.ContinueWith(x =>
             {
                 if (retorno.IsCompleted)
                 {

@@ -8,6 +8,11 @@ namespace MelbeTro.PDV.Desktop.AppServices
     public partial class MovimentoCaixaAppService
     {
         /// <summary>
+        /// Controle de acesso ao repositório de MovimentoCaixa
+        /// </summary>
+        // (_repositorioMovimentoCaixa é declarado em MovimentoCaixaAppService.6.cs)
+
+        /// <summary>
         /// The payment types (fpg_tipopagamento) whose money enters this till: 1, 2, 16, 17, 18 and 20.
         /// A sale and an instalment receipt paid with one of them write a cash movement; cards (3, 4)
         /// and store credit do not.

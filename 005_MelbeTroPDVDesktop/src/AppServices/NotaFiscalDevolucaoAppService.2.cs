@@ -256,7 +256,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 // if none is found the constructor below throws.
                 LocalConfigNFe configNFe = repConfigNFe.Buscar(c => c.loc_id == _pdv.loc_id);
 
-                NotaFiscal notaFiscal = new NotaFiscal(null, idCliente, idVendaReferenciada, idSerie, numeroGerado, configNFe.lcn_ambienteemissao,
+                NotaFiscal notaFiscal = new NotaFiscal((cliente ?? new RepositorioBase<Cliente>(new BancoDados()).Buscar(c => c.pes_id == idCliente))?.Id, idCliente, idVendaReferenciada, idSerie, numeroGerado, configNFe.lcn_ambienteemissao,
                     Convert.ToInt32(dadosNota["ntf_status"].ToString()),
                     Convert.ToDateTime(dadosNota["ntf_dataemissao"].ToString()),
                     Convert.ToDateTime(dadosNota["ntf_dataemissao"].ToString()),

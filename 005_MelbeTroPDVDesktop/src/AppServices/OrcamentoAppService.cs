@@ -266,6 +266,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     objOrcFormaPgto.pfp_valor = it.orf_valortotal;
                     objOrcFormaPgto.orf_observacoes = it.orf_observacoes;
                     objOrcFormaPgto.orf_numeroparcelas = it.orf_numeroparcelas;
+                    // The ERP reads the payment method and condition and the discount under these names.
+                    objOrcFormaPgto.fpg_id = it.fpg_id;
+                    objOrcFormaPgto.cpg_id = it.cpg_id;
+                    objOrcFormaPgto.orf_percentualdesconto = it.orf_percdesconto;
 
                     listaOrcamentoFormaPgto.Add(objOrcFormaPgto);
 

@@ -107,18 +107,18 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // The five header cells and the five value cells below share the same positionPerc
             // values (none, 42, 59, 75, 100), so each value sits under its title. A column moved
             // in one group must move in the other.
-            linhasImpressao.Add(new LinhaImpressaoSpooler("Doc/Nº", formatFlags: StringFormatFlags.DisplayFormatControl, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: null, quebrarLinha: false));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("Juros", formatFlags: StringFormatFlags.DirectionRightToLeft, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: 42, quebrarLinha: false));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("Multa", formatFlags: StringFormatFlags.DirectionRightToLeft, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: 59, quebrarLinha: false));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("Vlr Liq", formatFlags: StringFormatFlags.DirectionRightToLeft, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: 75, quebrarLinha: false));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("Vlr Total", formatFlags: StringFormatFlags.DirectionRightToLeft, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: 100, quebrarLinha: true));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("Doc/Nº", formatFlags: StringFormatFlags.DisplayFormatControl, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: null, noWordWrap: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("Juros", formatFlags: StringFormatFlags.DirectionRightToLeft, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: 42, noWordWrap: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("Multa", formatFlags: StringFormatFlags.DirectionRightToLeft, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: 59, noWordWrap: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("Vlr Liq", formatFlags: StringFormatFlags.DirectionRightToLeft, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: 75, noWordWrap: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("Vlr Total", formatFlags: StringFormatFlags.DirectionRightToLeft, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: 100, noWordWrap: true));
             // contaPagarReceber may be null, and then only "/" and the installment number are
             // printed. The dynamic concatenation is cast back to string so the constructor
             // overload resolves to the text one.
-            linhasImpressao.Add(new LinhaImpressaoSpooler((string)(contaPagarReceber?.cpr_numerodocumento + "/" + dadosPagamento["prc_numeroparcela"]), formatFlags: StringFormatFlags.DisplayFormatControl, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: null, quebrarLinha: false));
-            linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado((decimal)dadosPagamento["valorJuros"], qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 42, quebrarLinha: false));
-            linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado((decimal)dadosPagamento["valorMulta"], qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 59, quebrarLinha: false));
-            linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado(valorTotalSemDescontos, qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 75, quebrarLinha: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler((string)(contaPagarReceber?.cpr_numerodocumento + "/" + dadosPagamento["prc_numeroparcela"]), formatFlags: StringFormatFlags.DisplayFormatControl, textAlignment: StringAlignment.Near, lineAlignment: StringAlignment.Near, positionPerc: null, noWordWrap: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado((decimal)dadosPagamento["valorJuros"], qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 42, applyBold: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado((decimal)dadosPagamento["valorMulta"], qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 59, applyBold: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado(valorTotalSemDescontos, qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft, positionPerc: 75, applyBold: false));
             // No positionPerc is passed, so this value takes the constructor default, which lines
             // it up under "Vlr Total" at 100.
             linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado(valorJurosMulta, qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft));
@@ -128,7 +128,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // without an fpg_id is not shown.
             if(parcela.fpg_id != null)
             {
-                linhasImpressao.Add(new LinhaImpressaoSpooler("Forma de Pagamento:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+                linhasImpressao.Add(new LinhaImpressaoSpooler("Forma de Pagamento:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
 
                 var repositorioBaseFormaPagamento = new RepositorioBase<FormaPagamento>(new BancoDados());
                 var formaPagamento = repositorioBaseFormaPagamento.Buscar(fpg => fpg.fpg_id == parcela.fpg_id);
@@ -140,34 +140,34 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     var repositorioBaseCondicaoPagamento = new RepositorioBase<CondicaoPagamento>(new BancoDados());
                     var condicaoPagamento = repositorioBaseCondicaoPagamento.Buscar(cpg => cpg.cpg_id == parcela.cpg_id);
 
-                    linhasImpressao.Add(new LinhaImpressaoSpooler("Condição de Pagamento:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+                    linhasImpressao.Add(new LinhaImpressaoSpooler("Condição de Pagamento:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
                     linhasImpressao.Add(new LinhaImpressaoSpooler(text: condicaoPagamento.cpg_descricao, formatFlags: StringFormatFlags.DirectionRightToLeft));
                 }
 
                 linhasImpressao.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.Separador));
             }
 
-            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR PARCELAS R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR PARCELAS R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
             // The "VALOR PARCELAS" line shows the gross paid value before discounts. The discount
             // is printed separately below it, so the lines read as gross, interest, fine,
             // discount, then the total paid.
             linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado((decimal)dadosPagamento["valorQuitado"], qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR JUROS R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR JUROS R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
             linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado(valorJuros, qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR MULTA R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR MULTA R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
             linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado(valorMulta, qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR DESCONTOS R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR DESCONTOS R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
             linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado((decimal)dadosPagamento["valordescontos"], qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft));
 
             linhasImpressao.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.Separador));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR PAGO R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("VALOR PAGO R$:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
             linhasImpressao.Add(new LinhaImpressaoSpooler(text: ValorHelper.RetornarFormatado(valorJurosMulta, qtdCasasDecimais: 2), formatFlags: StringFormatFlags.DirectionRightToLeft));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("Data/Hora:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("Data/Hora:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
             // The time is taken when the receipt is reprinted, not when the payment was made.
             linhasImpressao.Add(new LinhaImpressaoSpooler(text: DataHelpers.RetornaDataHoraInvertida(System.DateTime.Now), formatFlags: StringFormatFlags.DirectionRightToLeft));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("Caixa Nº:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("Caixa Nº:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
             linhasImpressao.Add(new LinhaImpressaoSpooler(text: pdv.NroCaixa.ToString(), formatFlags: StringFormatFlags.DirectionRightToLeft));
-            linhasImpressao.Add(new LinhaImpressaoSpooler("Operador do Caixa:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, quebrarLinha: false));
+            linhasImpressao.Add(new LinhaImpressaoSpooler("Operador do Caixa:", formatFlags: StringFormatFlags.DisplayFormatControl, positionPerc: null, applyBold: false));
             // The operator comes from the current login session, so a reprint shows whoever is
             // logged in now.
             linhasImpressao.Add(new LinhaImpressaoSpooler(text: Program.DadosLogin.nome, formatFlags: StringFormatFlags.DirectionRightToLeft));

@@ -139,20 +139,23 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                     observacao += registraObservacao((int)formapagamento.fpg_tipopagamento, par.cpr_numerodocumento, par.prc_numeroparcela);
 
+                    // The amount due: the open balance plus interest and fine, less the discount.
+                    decimal valorDevido = CheckValue.CheckDecimal(par.valorOriginal, 0) - CheckValue.CheckDecimal(par.valorQuitado, 0) + CheckValue.CheckDecimal(par.valorJuros, 0) + CheckValue.CheckDecimal(par.valorMulta, 0) - CheckValue.CheckDecimal(par.valorDesconto, 0);
+
                     if (par.valorJuros > 0)
                     {
-                        // Interest and fine are prorated by the share of the installment actually
-                        // paid: (charge / prc_valor) * valorPago, rounded to 2 places. Example:
-                        // prc_valor 200, valorJuros 10, valorPago 100 gives 10/200*100 = 5.00. A
-                        // zero prc_valor here throws, which the outer catch turns into a false
+                        // Interest and fine are prorated by the share of the amount due actually
+                        // paid: (charge / valorDevido) * valorPago, rounded to 2 places. Example:
+                        // 100 due plus 3 interest, valorPago 103 gives 3/103*103 = 3.00. A
+                        // zero valorDevido here throws, which the outer catch turns into a false
                         // return.
-                        valorJurosPercentual = ValorHelper.Arredondar(((par.valorJuros * porcentagem) / par.prc_valor) / porcentagem * par.valorPago, 2).Value;
+                        valorJurosPercentual = ValorHelper.Arredondar(((par.valorJuros * porcentagem) / valorDevido) / porcentagem * par.valorPago, 2).Value;
                         valorRecebido -= valorJurosPercentual;
                     }
 
                     if (par.valorMulta > 0)
                     {
-                        valorMultaPercentual = ValorHelper.Arredondar(((par.valorMulta * porcentagem) / par.prc_valor) / porcentagem * par.valorPago, 2).Value;
+                        valorMultaPercentual = ValorHelper.Arredondar(((par.valorMulta * porcentagem) / valorDevido) / porcentagem * par.valorPago, 2).Value;
                         valorRecebido -= valorMultaPercentual;
                     }
 
@@ -180,7 +183,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                     // These payment types write a cash movement per installment and accumulate the
                     // data later sent to the server as a cash receipt.
-                    if (MovimentoCaixaAppService.TipoPagamentoEntraNoCaixa(formapagamento.fpg_tipopagamento))
+                    if (formapagamento.fpg_tipopagamento == 1 || formapagamento.fpg_tipopagamento == 20
+                    || formapagamento.fpg_tipopagamento == 17 || formapagamento.fpg_tipopagamento == 18
+                    || formapagamento.fpg_tipopagamento == 16 || formapagamento.fpg_tipopagamento == 2)
                     {
                         movimentoCaixa = movimentoCaixaAppService.Incluir(valorRecebido, formaPagamento["fpg_id"], cpg_id, par.ntf_id, par.prc_id, par.notaFiscalId, par.parcelaId, valorDescontoPercentual,
                         valorJurosPercentual, valorMultaPercentual, parametrosEmpresa.par_ctgrecebimentoparcela, observacao, recibo.Id);

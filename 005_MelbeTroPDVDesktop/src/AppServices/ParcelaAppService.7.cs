@@ -74,7 +74,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             // Types 1, 2, 16, 17, 18 and 20 set gerarEntrada; every other type, such as 3 and 4,
             // leaves it false.
-            if (MovimentoCaixaAppService.TipoPagamentoEntraNoCaixa(formapgto.fpg_tipopagamento))
+            if (formapgto.fpg_tipopagamento == 1 || formapgto.fpg_tipopagamento == 2 || formapgto.fpg_tipopagamento == 17 ||
+                formapgto.fpg_tipopagamento == 20 || formapgto.fpg_tipopagamento == 16 || formapgto.fpg_tipopagamento == 18)
             {
                 movCaixa.gerarEntrada = true;
             }

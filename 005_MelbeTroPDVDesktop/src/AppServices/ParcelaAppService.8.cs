@@ -101,7 +101,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 linhasItens.Add(new LinhaImpressaoSpooler("Juros", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 42));
                 linhasItens.Add(new LinhaImpressaoSpooler("Multa", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 59));
                 linhasItens.Add(new LinhaImpressaoSpooler("Vlr Liq", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 75));
-                linhasItens.Add(new LinhaImpressaoSpooler("Vlr Total", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 100, quebrarLinha: true));
+                linhasItens.Add(new LinhaImpressaoSpooler("Vlr Total", null, System.Drawing.StringFormatFlags.DirectionRightToLeft, System.Drawing.StringAlignment.Near, StringAlignment.Near, 100, temTokenQuebraLinha: true));
 
                 // Installments with nothing paid are left off the receipt and out of the totals.
                 foreach (var parc in parcelas.Where(p => p.valorPago > 0))

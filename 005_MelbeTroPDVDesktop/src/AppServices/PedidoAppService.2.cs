@@ -34,7 +34,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             foreach (PedidoItem pi in _repositorioPedidoItem.ComandoSql("SELECT * from PedidoItem WHERE PedidoId = " + pedido.Id.ToString()))
             {
                 dynamic itempedido = new JObject();
-                itempedido.pro_id = pi.Id;
+                itempedido.pro_id = pi.pro_id;
                 itempedido.pdi_valortotal = pi.pdi_valortotal;
                 itempedido.pdi_valordesconto = pi.pdi_valordesconto;
                 itempedido.pdi_valoracrescimo = pi.pdi_valoracrescimo;
@@ -64,8 +64,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             foreach (PedidoFormaPgto pf in _repositorioFormaPgto.ComandoSql("SELECT * from PedidoFormaPgto WHERE PedidoId = " + pedido.Id.ToString()))
             {
                 dynamic fatura = new JObject();
-                fatura.fpg_id = 102;
-                fatura.cpg_id = 59;
+                fatura.fpg_id = pf.fpg_id;
+                fatura.cpg_id = pf.cpg_id;
                 fatura.pfp_valor = pf.pfp_valor;
                 listaFatura.Add(fatura);
             }
@@ -73,8 +73,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             dynamic JsonEnviar = new JObject();
             JsonEnviar.loc_id = pdv.loc_id;
             JsonEnviar.emp_id = pdv.emp_id;
-            JsonEnviar.usu_id = 1;
-            JsonEnviar.pes_id = 5713;
+            JsonEnviar.usu_id = Program.DadosLogin.codigo;
+            JsonEnviar.pes_id = new Data.Local.Repositorios.RepositorioBase<Cliente>(new Data.Local.BancoDados()).BuscarPorId(pedido.ClienteId)?.pes_id;
 
             JsonEnviar.ped_valorTotalitens = valoroutras;
             JsonEnviar.ped_valorTotalDesc = somadesconto;
@@ -100,7 +100,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             JsonEnviar.itensPedido.Add(listaPedidoitem);
             JsonEnviar.fatura = new JArray();
             JsonEnviar.fatura.Add(listaFatura);
-            JsonEnviar.trn_id = 35;
+            JsonEnviar.trn_id = null;
             JsonEnviar.trv_id = 0;
             JsonEnviar.stp_id = 1;
             var conteudo = new StringContent(JsonEnviar.ToString(), Encoding.UTF8, "application/json");

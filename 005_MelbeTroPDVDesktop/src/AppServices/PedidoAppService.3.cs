@@ -47,9 +47,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 foreach (var p in _repositorioPedidoItem.ComandoSql($"SELECT * from PedidoItem WHERE PedidoId = {item.Id}"))
                 {
                     dynamic tagsItem = new JObject();
-                    // This field is filled from the order's Id, not from a product column of the
-                    // item.
-                    tagsItem.pro_id = item.Id;
+                    tagsItem.pro_id = p.pro_id;
                     tagsItem.pdi_valortotal = p.pdi_valortotal;
                     tagsItem.pdi_valordesconto = p.pdi_valordesconto;
                     tagsItem.pdi_valoracrescimo = p.pdi_valoracrescimo;

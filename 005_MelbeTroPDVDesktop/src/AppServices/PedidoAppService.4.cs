@@ -19,12 +19,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
         private RepositorioBase<StatusPedido> _repositorioStatusPedido = new RepositorioBase<StatusPedido>(new BancoDados());
 
         /// <summary>
-        /// The query runs through the repository's own connection, while UpdateAll writes through a
-        /// separate connection opened here; only those writes fall inside this transaction.
+        /// The query runs through the repository's connection and UpdateAll through the one opened
+        /// here; inside a transaction already open on this thread (a sync) both join it.
         /// </summary>
         public void AtualizarIdCliente()
         {
-            using (SQLite.SQLiteConnection sqLiteAtt = new SQLite.SQLiteConnection(new BancoDados().arquivoBancoDados, false))
+            using (var sqLiteAtt = new BancoDados())
             {
                 sqLiteAtt.BeginTransaction();
 

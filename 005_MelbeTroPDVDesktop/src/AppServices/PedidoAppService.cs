@@ -73,7 +73,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                  (select sum(((coalesce(PedidoItem.pdi_valorunitario,0) * PedidoItem.pdi_quantidade) + coalesce(PedidoItem.pdi_valoracrescimo,0) -coalesce(PedidoItem.pdi_valordesconto,0)) 
                                 + coalesce(PedidoItem.pdi_valorfrete,0) + coalesce(PedidoItem.pdi_valoroutrasdespesas,0) 
                                 + coalesce(PedidoItem.pdi_valorseguro,0)) 
-                                from PedidoItem where Pedido.ped_id = PedidoItem.ped_id) as valorTotalPedido                          
+                                from PedidoItem where Pedido.Id = PedidoItem.PedidoId) as valorTotalPedido                          
                         FROM Pedido pedido 
                         LEFT JOIN Cliente cliente on(pedido.cli_id == cliente.cli_id) 
                         LEFT JOIN Vendedor vendedor on (pedido.ven_id == vendedor.ven_id)
@@ -142,7 +142,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                   (select sum(((coalesce(PedidoItem.pdi_valorunitario,0) + coalesce(PedidoItem.pdi_valoracrescimo,0) -coalesce(PedidoItem.pdi_valordesconto,0)) * PedidoItem.pdi_quantidade) 
                                 + coalesce(PedidoItem.pdi_valorfrete,0) + coalesce(PedidoItem.pdi_valoroutrasdespesas,0) 
                                 + coalesce(PedidoItem.pdi_valorseguro,0)) 
-                                from PedidoItem where Pedido.ped_id = PedidoItem.ped_id) as valorTotalPedido  
+                                from PedidoItem where Pedido.Id = PedidoItem.PedidoId) as valorTotalPedido  
                         FROM Pedido pedido 
                         INNER JOIN Cliente cliente on(pedido.cli_id == cliente.cli_id) 
                         LEFT JOIN StatusPedido statusPedido on (pedido.stp_id = statusPedido.stp_id)";
@@ -423,7 +423,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                     AND PedidoItem.pdi_quantidade > (
                                         COALESCE(PedidoItem.pdi_qtdeentregue, 0) + COALESCE(PedidoItem.pdi_qtdedevolvido, 0)
                                     )
-                                    AND PedidoItem.ped_id =" + pedido.ped_id;
+                                    AND PedidoItem.PedidoId =" + pedido.Id;
             
             // Only non-service products that still have a quantity left to deliver are returned.
             // Each row's quantity is the remaining amount computed in the query.
@@ -438,7 +438,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                                           + CheckValue.CheckDecimal(x.pdi_valoroutrasdespesas)
                                                           - CheckValue.CheckDecimal(x.pdi_valordesconto));
 
-            resultado.formasPagamento = _repositorioFormaPgto.Consultar<PedidoFormaPgto>(ped => ped.ped_id == pedido.ped_id).ToList();
+            resultado.formasPagamento = _repositorioFormaPgto.Consultar<PedidoFormaPgto>(ped => ped.PedidoId == pedido.Id).ToList();
 
             // A single payment method always receives the whole open total, whatever value was
             // stored for it.

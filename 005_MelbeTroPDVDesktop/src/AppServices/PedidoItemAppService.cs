@@ -30,7 +30,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             foreach (PedidoItemPdvDTO item in dados)
             {
                 //Calculo do frete
-                decimal freteItem = (decimal)Math.Round((decimal.ToDouble(frete) / decimal.ToDouble(valorAux)) * decimal.ToDouble(item.valorUnitario), 3);
+                decimal freteItem = (decimal)Math.Round((decimal.ToDouble(frete) / decimal.ToDouble(valorAux)) * decimal.ToDouble(item.valorTotalItem), 3);
 
                 // pdi_valoricms is read with .Value, so a null value throws partway through, after
                 // earlier items are already saved.

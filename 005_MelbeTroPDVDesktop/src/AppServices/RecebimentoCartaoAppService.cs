@@ -574,7 +574,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                                                   _controleCaixaId,
                                                                   fpg_id,
                                                                   cpg_id,
-                                                                  null,
+                                                                  DateTime.Now,
                                                                   null,
                                                                   null
                                                                  );

@@ -26,13 +26,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
         public string Sincronizar()
         {
             string retorno = "warning|Download de dados não realizado corretamente, Possível queda de Internet/Conexão com API ao atualizar os dados do ";
+            BancoDados bancoDados = null;
             try
             {
 
                 string retorno2 = "warning|Download de dados realizado parcialmente, pois o PDV possui notas em contingência não aprovadas ou dados pendentes de sincronização, Tente novamente dentro de alguns minutos, ou entre em contato com o Suporte!";
                 if (Internet.Conectado() && Program.connectionApi == true)
                 {
-                    var bancoDados = new BancoDados();
+                    bancoDados = new BancoDados();
 
                     bancoDados.BeginTransaction();
                     var downloadDados = new DownloadDadosService(bancoDados);
@@ -291,6 +292,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             }
             catch (Exception ex)
             {
+                bancoDados?.Rollback();
+                bancoDados?.Dispose();
                 // Entidade still holds the name of the entity being downloaded when the exception
                 // was thrown, so the message names that entity.
                 return retorno + Entidade?.ToUpper() + "Tente novamente dentro de alguns minutos!";

@@ -113,12 +113,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                 long? codigoContaGerencial = null;
 
-                // Without an explicit account this falls back to par_contagerencialsuprimentopdv,
-                // the same company default field that cash-in uses.
+                // Without an explicit account this falls back to par_contagerencialsangriapdv,
+                // the company's default cash-out account.
                 if (!string.IsNullOrEmpty(idContaGerencial) && idContaGerencial != "0")
                     codigoContaGerencial = Convert.ToInt64(idContaGerencial);
                 else if (paramentrosEmpresa != null)
-                    codigoContaGerencial = paramentrosEmpresa.par_contagerencialsuprimentopdv == null ? null : (long?)paramentrosEmpresa.par_contagerencialsuprimentopdv;
+                    codigoContaGerencial = paramentrosEmpresa.par_contagerencialsangriapdv == null ? null : (long?)paramentrosEmpresa.par_contagerencialsangriapdv;
 
                 valorSangria = valorSangria.Replace(".", ",");
                 decimal valorFormatado = Convert.ToDecimal(valorSangria);

@@ -543,7 +543,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
         public void AtualizarIdCliente()
         {           
-            using (SQLiteConnection conexao = new SQLiteConnection(new BancoDados().arquivoBancoDados, false))
+            using (var conexao = new BancoDados())
             {
 
                 conexao.BeginTransaction();
@@ -567,7 +567,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
         public void AtualizarIdCondicional()
         {
-            using (SQLiteConnection conexao = new SQLiteConnection(new BancoDados().arquivoBancoDados, false))
+            using (var conexao = new BancoDados())
             {
                 conexao.BeginTransaction();
 

@@ -50,6 +50,8 @@ namespace MelbeTro.PDV.Desktop.DTO
     public class OrcamentoFormaPagamentoDTO
     {
         public int orf_pagamento { get; set; }
+        public long fpg_id { get; set; }
+        public long? cpg_id { get; set; }
         public decimal orf_valortotal { get; set; }
         public decimal? orf_valorfrete { get; set; }
         public decimal? orf_percdesconto { get; set; }

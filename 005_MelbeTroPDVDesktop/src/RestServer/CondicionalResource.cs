@@ -61,7 +61,7 @@ namespace MelbeTro.PDV.Desktop.RestServer
                 vendaCondicional.ven_id = vendedor.ven_id;
 
                 var repositorioCliente = new RepositorioBase<Cliente>(bd);
-                var cliente = repositorioCliente.Buscar(c => c.pef_cpf == dadosCondicional.cliente.pef_cpf || c.pej_cnpj == dadosCondicional.cliente.pej_cnpj);
+                var cliente = !string.IsNullOrEmpty(dadosCondicional.cliente.pef_cpf) ? repositorioCliente.Buscar(c => c.pef_cpf == dadosCondicional.cliente.pef_cpf) : repositorioCliente.Buscar(c => c.pej_cnpj == dadosCondicional.cliente.pej_cnpj);
                 vendaCondicional.ClienteId = (long)cliente.Id;
 
                 if (cliente.cli_id != null)

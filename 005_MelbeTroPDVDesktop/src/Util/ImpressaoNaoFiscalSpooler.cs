@@ -34,7 +34,7 @@ namespace MelbeTro.PDV.Desktop.Util
             for (; indice < linhas.Count; indice++)
             {
                 var linha = linhas[indice];
-                var fonte = linha.Fonte ?? _fontePadrao;
+                var fonte = linha.Negrito ? new Font(linha.Fonte ?? _fontePadrao, FontStyle.Bold) : linha.Fonte ?? _fontePadrao;
                 var altura = fonte.GetHeight(g);
                 if (y + altura > e.PageBounds.Height)
                 {

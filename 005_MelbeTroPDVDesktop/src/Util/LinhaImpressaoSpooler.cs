@@ -18,8 +18,9 @@ namespace MelbeTro.PDV.Desktop.Util
     }
 
     /// <summary>
-    /// Uma linha de um comprovante não fiscal. Um texto com positionPerc termina na posição (em % da largura)
-    /// informada; com quebrarLinha false, a linha seguinte é impressa na mesma altura (rótulo e valor lado a lado).
+    /// Uma linha de um comprovante não fiscal. Um texto com positionPerc (addPalavra, tamanho) termina na posição
+    /// (em % da largura) informada; com noWordWrap (addLinha, quebrarLinha, temTokenQuebraLinha) false, a linha
+    /// seguinte é impressa na mesma altura (rótulo e valor lado a lado); applyBold imprime o texto em negrito.
     /// </summary>
     public class LinhaImpressaoSpooler
     {
@@ -32,6 +33,7 @@ namespace MelbeTro.PDV.Desktop.Util
         public StringAlignment AlinhamentoLinha { get; private set; }
         public int? PosicaoPerc { get; private set; }
         public bool QuebrarLinha { get; private set; } = true;
+        public bool Negrito { get; private set; }
 
         public LinhaImpressaoSpooler() : this("")
         {
@@ -50,7 +52,7 @@ namespace MelbeTro.PDV.Desktop.Util
         }
 
         public LinhaImpressaoSpooler(string text, Font font = null, StringFormatFlags formatFlags = StringFormatFlags.DisplayFormatControl,
-            StringAlignment textAlignment = StringAlignment.Near, StringAlignment lineAlignment = StringAlignment.Near, int? positionPerc = null, bool? quebrarLinha = null)
+            StringAlignment textAlignment = StringAlignment.Near, StringAlignment lineAlignment = StringAlignment.Near, int? positionPerc = null, bool? noWordWrap = null, bool applyBold = false)
         {
             TipoConteudo = TipoConteudoImpressaoSpooler.Texto;
             Texto = text ?? "";
@@ -60,16 +62,32 @@ namespace MelbeTro.PDV.Desktop.Util
             AlinhamentoLinha = lineAlignment;
             PosicaoPerc = positionPerc;
             // Sem indicação, uma coluna (positionPerc abaixo de 100) continua a linha e o resto a termina.
-            QuebrarLinha = quebrarLinha ?? (positionPerc == null || positionPerc >= 100);
+            QuebrarLinha = noWordWrap ?? (positionPerc == null || positionPerc >= 100);
+            Negrito = applyBold;
         }
 
-        public LinhaImpressaoSpooler(string text, Font font, StringFormatFlags formatFlags, int? positionPerc, bool? quebrarLinha = null)
-            : this(text, font, formatFlags, StringAlignment.Near, StringAlignment.Near, positionPerc, quebrarLinha)
+        public LinhaImpressaoSpooler(string text, Font font, StringFormatFlags formatFlags, StringAlignment textAlignment, StringAlignment lineAlignment, int? positionPerc, bool temTokenQuebraLinha)
+            : this(text, font, formatFlags, textAlignment, lineAlignment, positionPerc, (bool?)temTokenQuebraLinha)
+        {
+        }
+
+        public LinhaImpressaoSpooler(string text, Font font, StringFormatFlags formatFlags, int? tamanho, bool? quebrarLinha = null)
+            : this(text, font, formatFlags, StringAlignment.Near, StringAlignment.Near, tamanho, quebrarLinha)
         {
         }
 
         public LinhaImpressaoSpooler(string text, Font font, StringAlignment textAlignment, StringAlignment lineAlignment, int? positionPerc, bool? quebrarLinha = null)
             : this(text, font, StringFormatFlags.DisplayFormatControl, textAlignment, lineAlignment, positionPerc, quebrarLinha)
+        {
+        }
+
+        public LinhaImpressaoSpooler(string text, StringFormatFlags displayFormatFlags, int? addPalavra = null, bool? addLinha = null)
+            : this(text, null, displayFormatFlags, addPalavra, addLinha)
+        {
+        }
+
+        public LinhaImpressaoSpooler(string text, StringFormatFlags drawStyle)
+            : this(text, null, drawStyle, null)
         {
         }
     }

@@ -9,6 +9,7 @@ namespace MelbeTro.Data.Local.Entidades
         [PrimaryKey, AutoIncrement]
         public int? Id { get; set; }
         public string adq_cnpj { get; set; }
+        [Indexed]
         public long? adq_id { get; set; }
         public string adq_nome { get; set; }
         public bool adq_ativo { get; set; }

@@ -10,6 +10,7 @@ namespace MelbeTro.Data.Local.Entidades
         public int? Id { get; set; }
         public int? ClienteId { get; set; }
         public DateTime anc_datainclusao { get; set; }
+        [Indexed]
         public long anc_id { get; set; }
         public decimal? anc_valorlimitecredito { get; set; }
         public long? cli_id { get; set; }

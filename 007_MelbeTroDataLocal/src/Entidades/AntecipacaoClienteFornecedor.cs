@@ -13,6 +13,7 @@ namespace MelbeTro.Data.Local.Entidades
         public DateTime? acf_datavalidade { get; set; }
         public int acf_entradasaida { get; set; }
         public bool? acf_estornado { get; set; }
+        [Indexed]
         public long? acf_id { get; set; }
         public string acf_nomepresenteado { get; set; }
         public string acf_observacao { get; set; }

@@ -15,6 +15,7 @@ namespace MelbeTro.Data.Local.Entidades
         public decimal anm_valor { get; set; }
         public int id_Antecipacao { get; set; }
         public long? ntf_id { get; set; }
+        [Indexed]
         public long? anm_id { get; set; }
     }
 }

@@ -22,6 +22,7 @@ namespace MelbeTro.Data.Local.Entidades
         public string chq_cpfcnpjemissor { get; set; }
         public DateTime chq_dataemissao { get; set; }
         public int? chq_emissorclientedesde { get; set; }
+        [Indexed]
         public long chq_id { get; set; }
         public string chq_nomeemissor { get; set; }
         public string chq_numero { get; set; }

@@ -10,6 +10,7 @@ namespace MelbeTro.Data.Local.Entidades
         public int? Id { get; set; }
         public long? cli_codigo { get; set; }
         public DateTime? cli_dataalteracao { get; set; }
+        [Indexed]
         public long? cli_id { get; set; }
         public bool? cli_naogerardadosfiscais { get; set; }
         public bool? cli_naoprotestar { get; set; }

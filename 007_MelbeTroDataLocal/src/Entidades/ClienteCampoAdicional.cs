@@ -10,6 +10,7 @@ namespace MelbeTro.Data.Local.Entidades
         public int? Id { get; set; }
         public int? ClienteId { get; set; }
         public long cac_id { get; set; }
+        [Indexed]
         public long? cca_id { get; set; }
         public string cca_valor { get; set; }
         public long? cli_id { get; set; }

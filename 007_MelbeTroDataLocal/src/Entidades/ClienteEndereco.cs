@@ -16,6 +16,7 @@ namespace MelbeTro.Data.Local.Entidades
         public string pee_complemento { get; set; }
         public string pee_endereco { get; set; }
         public bool pee_enderecoprincipal { get; set; }
+        [Indexed]
         public long? pee_id { get; set; }
         public string pee_numero { get; set; }
         public string pee_referencia { get; set; }

@@ -10,6 +10,7 @@ namespace MelbeTro.Data.Local.Entidades
         public int? Id { get; set; }
         public int? ClienteId { get; set; }
         public long? pes_id { get; set; }
+        [Indexed]
         public long? psc_id { get; set; }
         public string psc_numero { get; set; }
         public string psc_observacao { get; set; }

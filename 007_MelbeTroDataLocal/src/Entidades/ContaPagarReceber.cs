@@ -14,6 +14,7 @@ namespace MelbeTro.Data.Local.Entidades
         public DateTime cpr_datainclusao { get; set; }
         public string cpr_descricao { get; set; }
         public bool cpr_estornado { get; set; }
+        [Indexed]
         public long? cpr_id { get; set; }
         public string cpr_numerodocumento { get; set; }
         public int cpr_numeroparcelas { get; set; }

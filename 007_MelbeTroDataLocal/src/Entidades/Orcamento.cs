@@ -12,6 +12,7 @@ namespace MelbeTro.Data.Local.Entidades
         public long? cli_id { get; set; }
         public DateTime orc_datainclusao { get; set; }
         public DateTime orc_datavalidade { get; set; }
+        [Indexed]
         public long orc_id { get; set; }
         public string orc_numero { get; set; }
         public string orc_observacao { get; set; }

@@ -13,6 +13,7 @@ namespace MelbeTro.Data.Local.Entidades
         public DateTime? orc_dataconclusao { get; set; }
         public DateTime orc_datainclusao { get; set; }
         public string orc_formapagamento { get; set; }
+        [Indexed]
         public long orc_id { get; set; }
         public string orc_nropedido { get; set; }
         public string orc_observacao { get; set; }

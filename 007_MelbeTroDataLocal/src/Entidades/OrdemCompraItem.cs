@@ -11,6 +11,7 @@ namespace MelbeTro.Data.Local.Entidades
         public string mgp_descricao { get; set; }
         public decimal? ocp_desconto { get; set; }
         public decimal? ocp_frete { get; set; }
+        [Indexed]
         public long? ocp_id { get; set; }
         public decimal? ocp_quantidade { get; set; }
         public decimal? ocp_valortotal { get; set; }

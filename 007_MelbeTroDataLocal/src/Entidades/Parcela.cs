@@ -18,6 +18,7 @@ namespace MelbeTro.Data.Local.Entidades
         public DateTime? prc_dataprorrogacao { get; set; }
         public DateTime prc_datavencimento { get; set; }
         public bool prc_estornado { get; set; }
+        [Indexed]
         public long? prc_id { get; set; }
         public int prc_numeroparcela { get; set; }
         public int prc_status { get; set; }

@@ -15,6 +15,7 @@ namespace MelbeTro.Data.Local.Entidades
         public DateTime ped_datainclusao { get; set; }
         public DateTime? ped_dataprevisaoentrega { get; set; }
         public DateTime? ped_datavalidade { get; set; }
+        [Indexed]
         public long ped_id { get; set; }
         public string ped_numero { get; set; }
         public string ped_observacao { get; set; }

@@ -9,6 +9,7 @@ namespace MelbeTro.Data.Local.Entidades
         [PrimaryKey, AutoIncrement]
         public int? Id { get; set; }
         public decimal? pdi_basecalculoicms { get; set; }
+        [Indexed]
         public long pdi_id { get; set; }
         public decimal? pdi_percentualicms { get; set; }
         public decimal? pdi_qtdeentregue { get; set; }

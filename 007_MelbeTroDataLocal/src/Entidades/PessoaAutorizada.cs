@@ -12,6 +12,7 @@ namespace MelbeTro.Data.Local.Entidades
         public long? grp_id { get; set; }
         public bool pea_ativo { get; set; }
         public string pea_codigodigital { get; set; }
+        [Indexed]
         public long? pea_id { get; set; }
         public string pes_nome { get; set; }
         public long ClienteId { get; set; }

@@ -19,6 +19,7 @@ namespace MelbeTro.Data.Local.Entidades
         public long? ntf_id { get; set; }
         public bool rcc_conciliado { get; set; }
         public DateTime? rcc_datalancamento { get; set; }
+        [Indexed]
         public long? rcc_id { get; set; }
         public string rcc_nsu { get; set; }
         public int rcc_parcelarecebimento { get; set; }

@@ -17,6 +17,7 @@ namespace MelbeTro.Data.Local.Entidades
         public long? rcc_id { get; set; }
         public int? ParcelaId { get; set; }
         public int? ReciboId { get; set; }
+        [Indexed]
         public long? rcp_id { get; set; }
 
         public RecebimentoCartaoParcela()

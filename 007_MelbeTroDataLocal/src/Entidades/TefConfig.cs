@@ -12,6 +12,7 @@ namespace MelbeTro.Data.Local.Entidades
         public long pdv_id { get; set; }
         public bool tef_devolvestringqrcode { get; set; }
         public string tef_enderecoservidor { get; set; }
+        [Indexed]
         public long tef_id { get; set; }
         public string tef_idloja { get; set; }
         public string tef_idterminal { get; set; }

@@ -14,6 +14,7 @@ namespace MelbeTro.Data.Local.Entidades
         public DateTime vnc_datalancamento { get; set; }
         public string vnc_enderecoentrega { get; set; }
         public DateTime? vnc_entregaagendada { get; set; }
+        [Indexed]
         public long? vnc_id { get; set; }
         public byte[] vnc_imagemassinaturacliente { get; set; }
         public bool vnc_levarparacliente { get; set; }

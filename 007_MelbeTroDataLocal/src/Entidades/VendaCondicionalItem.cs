@@ -12,6 +12,7 @@ namespace MelbeTro.Data.Local.Entidades
         public long? prg_id { get; set; }
         public long pro_id { get; set; }
         public decimal vci_devolvido { get; set; }
+        [Indexed]
         public long? vci_id { get; set; }
         public decimal vci_quantidade { get; set; }
         public int vci_sequencia { get; set; }

@@ -62,7 +62,12 @@ namespace MelbeTro.Data.Local.Repositorios
 
         public T IncluirOuEditar(T entidade)
         {
-            var chave = Conexao.GetMapping<T>().PK;
+            var mapa = Conexao.GetMapping<T>();
+            var chave = mapa.PK;
+            // A linha baixada do ERP sem Id local edita a linha local de mesma chave do ERP (a coluna [Indexed]).
+            var chaveErp = mapa.Columns.FirstOrDefault(c => c.Indices.Any());
+            if (chave != null && chave.IsAutoInc && Convert.ToInt64(chave.GetValue(entidade)) == 0 && Convert.ToInt64(chaveErp?.GetValue(entidade)) != 0)
+                chave.SetValue(entidade, Conexao.ExecuteScalar<int?>("SELECT \"" + chave.Name + "\" FROM \"" + mapa.TableName + "\" WHERE \"" + chaveErp.Name + "\" = ?", chaveErp.GetValue(entidade)));
             if (chave != null && chave.IsAutoInc && Convert.ToInt64(chave.GetValue(entidade)) == 0)
                 Conexao.Insert(entidade);
             else

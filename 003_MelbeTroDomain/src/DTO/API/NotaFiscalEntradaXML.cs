@@ -175,6 +175,32 @@ namespace MelbeTro.Domain.DTO.API
             /// </summary>
             public int ump_casasdecimais { get; set; }
         }
+
+        /// <summary>
+        /// Nested type that the Parcelas name used in other DTOs may not resolve to, since it is
+        /// nested here.
+        /// </summary>
+        public class Parcelas
+        {
+            public int prc_numeroparcela { get; set; }
+            public DateTime prc_datavencimento { get; set; }
+            public string prc_numeroduplicata { get; set; }
+            public decimal prc_valor { get; set; }
+
+            public Parcelas()
+            {
+
+            }
+        }
+
+        public class Antecipacoes
+        {
+            public long acf_id { get; set; }
+            /// <summary>
+            /// Part of the advance payment applied to this invoice, not its full balance.
+            /// </summary>
+            public decimal valorUtilizado { get; set; }
+        }
     }
 
 }

@@ -12,7 +12,7 @@ namespace MelbeTro.Domain.DTO.Reports
         public long cli_id { get; set; }
 
         [Display(Name = "Cod.: Interno")]
-        public string cli_codigo { get; set; }
+        public long cli_codigo { get; set; }
 
         /// <summary>
         /// The caption reads "Protestar" while the field is cli_naoprotestar, so a true value means

@@ -12,11 +12,7 @@ namespace MelbeTro.Domain.DTO.Reports
         public Int64 fpg_id { get; set; }
         public string fpg_descricao { get; set; }
         public Int64 cpg_id { get; set; }
-        /// <summary>
-        /// Description typed as Int64 here and in the return row, while the schema declares the
-        /// matching column "string".
-        /// </summary>
-        public Int64 cpg_descricao { get; set; }
+        public string cpg_descricao { get; set; }
         public decimal pfp_valor { get; set; }
     }
 
@@ -29,7 +25,7 @@ namespace MelbeTro.Domain.DTO.Reports
         public Int64 codigo_Forma_Pagamento { get; set; }
         public string descricao_Forma_Pagamento { get; set; }
         public Int64 codigo_Condicao_Pagamento { get; set; }
-        public Int64 descricao_Condicao_Pagamento { get; set; }
+        public string descricao_Condicao_Pagamento { get; set; }
         public decimal valor_Pago { get; set; }
 
         public List<SchemaDTO> squemaRetorno { get; set; }

@@ -27,7 +27,7 @@ namespace MelbeTro.Domain.DTO.Reports
         /// type: Number
         /// </summary>
         /// 
-        public string codigo_Interno_Cliente { get; set; }
+        public long codigo_Interno_Cliente { get; set; }
 
         /// <summary>
         /// Nao Protestar
@@ -175,7 +175,6 @@ namespace MelbeTro.Domain.DTO.Reports
             squemaRetorno.Add(a);
 
             a = new SchemaDTO();
-            // Declared as "number" even though the property is a string.
             a.name = "codigo_Interno_Cliente";
             a.type = "number";
             squemaRetorno.Add(a);

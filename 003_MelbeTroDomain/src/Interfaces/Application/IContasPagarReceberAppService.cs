@@ -39,6 +39,8 @@ namespace MelbeTro.Domain.Interfaces.Application
         /// </summary>
         IQueryable<ParcelaDTO> ListarPagamentoRecebimento(int codigoEmpresa, long codigoLocal, int tipoMovimentacao, DateTime? dataInicial, DateTime? dataFinal, string statusParcela, string filtro, string filtroSinal);
 
+        bool EfetuarPagamentoRecebimento(long codigoLocal, dynamic parcelas);
+
         bool EstornarPagamentoRecebimento(long codigoPagamentoRecebimento);
 
         IQueryable<ParcelaDTO> ListarParcelas(long codigoConta);

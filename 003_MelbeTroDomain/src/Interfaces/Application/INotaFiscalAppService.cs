@@ -49,6 +49,12 @@ namespace MelbeTro.Domain.Interfaces.Application
         NotaFiscal IncluirNF(int codigoEmpresa, long codigoLocal, DTO.API.NotaFiscal notaFiscal);
         NotaFiscal EditarNF(long codigoEmpresa, long codigoLocal, DTO.API.NotaFiscal notaFiscal);
         
+        /// <summary>
+        /// Dynamic input, so missing fields show up only at run time.
+        /// </summary>
+        NotaFiscal Incluir(long codigoLocal, dynamic notaFiscal);
+
+        NotaFiscal Editar(long codigoEmpresa, long codigoLocal, dynamic notaFiscal);
 
         /// <summary>
         /// The dynamic note must carry what SEFAZ cancellation needs.
@@ -130,6 +136,7 @@ namespace MelbeTro.Domain.Interfaces.Application
                                                             long idNotaFiscal,
                                                             long codigoListaPreco);
 
+        NotaFiscal IncluirCupomWeb(long codigoLocal, dynamic notaFiscal);
 
         byte[] ImprimeDAV(long idNota);
         

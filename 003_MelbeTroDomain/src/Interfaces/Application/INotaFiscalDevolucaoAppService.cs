@@ -11,6 +11,7 @@ namespace MelbeTro.Domain.Interfaces.Application
     public interface INotaFiscalDevolucaoAppService
     {
         NotaFiscal IncluirDevolucao(int codigoEmpresa, long codigoLocal, dynamic notaFiscal);
+        NotaFiscal IncluirDevolucaoNew(int codigoEmpresa, long codigoLocal, dynamic notaFiscal);
 
         /// <summary>
         /// docFiscal and tipoOperacao pick which source notes may be returned; the selected list

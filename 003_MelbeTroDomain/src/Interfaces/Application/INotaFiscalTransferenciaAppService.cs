@@ -13,6 +13,7 @@ namespace MelbeTro.Domain.Interfaces.Application
     /// </summary>
     public interface INotaFiscalTransferenciaAppService
     {
+        NotaFiscal Incluir(object notaFiscalTransferencia, long codigoLocal);
         NotaFiscal Editar(object notaFiscalTransferencia, long codigoLocal);
         /// <summary>
         /// Listar and TotalRegistros take the same filters; keep them in step so the page count

@@ -88,7 +88,15 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         /// </summary>
         protected void IniciaVenda(string cpfCnpj, string nomeCliente)
         {
-            _ide = new ide();
+            // O cabeçalho e o emitente vêm da loja deste PDV (Local, LocalConfigNFe); série, número, modelo e data, da venda.
+            var homologacao = configNfe?.lcn_ambienteemissao != 1;
+            _ide = local == null ? new ide() : new ide
+            {
+                cUF = EnumHelper.ToEnum<EstadoIBGE>(local.loc_uf), cNF = new Random().Next(100000000).ToString("D8"), natOp = "VENDA", tpNF = TipoNFe.tnSaida,
+                idDest = DestinoOperacao.doInterna, cMunFG = local.loc_cidibge, tpEmis = TipoEmissao.Normal, tpAmb = homologacao ? TipoAmbiente.taHomologacao : TipoAmbiente.taProducao,
+                finNFe = FinalidadeNfe.NFeNormal, indFinal = ConsumidorFinal.cfConsumidorFinal, indPres = PresencaComprador.Presencial,
+                indIntermed = IndicadorIntermediador.indSemIntermediador, procEmi = ProcessoEmissao.AplicativoContribuinte, verProc = "MelbeTro"
+            };
             _icmsTot = new ICMSTot();
             _issqnTot = null;
             _retTrib = null;
@@ -100,7 +108,20 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             valorTroco = 0;
             _infNFe = new infNFe
             {
+                versao = Domain.Services.NFe.Auxiliar.VersaoServicoParaString(_versaoServico),
                 ide = _ide,
+                emit = local == null ? null : new Domain.Entities.NFe.Informacoes.Emitente.emit
+                {
+                    CNPJ = local.loc_cnpj, IE = local.loc_inscricaoestadual, CRT = (CRT)(empresa?.emp_regimetributario ?? 1),
+                    xNome = homologacao ? "NF-E EMITIDA EM AMBIENTE DE HOMOLOGACAO - SEM VALOR FISCAL" : TextoHelper.RemoverAcentos(empresa?.emp_razaosocial),
+                    xFant = TextoHelper.RemoverAcentos(string.IsNullOrEmpty(local.loc_nomefantasia) ? empresa?.emp_nomefantasia : local.loc_nomefantasia),
+                    enderEmit = new Domain.Entities.NFe.Informacoes.Emitente.enderEmit
+                    {
+                        xLgr = TextoHelper.RemoverAcentos(local.loc_logradouro), nro = local.loc_numeroestabelecimento, xCpl = TextoHelper.RemoverAcentos(local.loc_complemento),
+                        xBairro = TextoHelper.RemoverAcentos(local.loc_bairro), cMun = local.loc_cidibge, xMun = TextoHelper.RemoverAcentos(local.loc_cidade), UF = local.loc_uf,
+                        CEP = local.loc_cep, cPais = 1058, xPais = "BRASIL", fone = long.TryParse(TextoHelper.RetornaNumeros(local.loc_telefone), out var fone) ? fone : (long?)null
+                    }
+                },
                 det = new List<det>(),
                 total = new total { ICMSTot = _icmsTot },
                 transp = _transp,
@@ -155,6 +176,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     nfi_qtde = item.prod.qCom,
                     nfi_valorunitario = item.prod.vUnCom,
                     nfi_valordesconto = item.prod.vDesc,
+                    nfi_valorfrete = item.prod.vFrete ?? 0, nfi_valorseguro = item.prod.vSeg ?? 0, nfi_valoroutros = item.prod.vOutro ?? 0,
                     nfi_compoevalornota = true,
                     nfi_informacaoadicional = item.infAdProd
                 });
@@ -208,6 +230,19 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 serie.ser_ultimonumemitido = ide.nNF;
                 _repositorioSerie.Editar(serie);
             }
+
+            // A venda sobe ao ERP pela fila (entidade NotaFiscal, rota NotaFiscal/Incluir): a nota como gravada aqui, já emitida
+            // pelo PDV (emitirNfe falso), com o destinatário, os itens e os pagamentos; a resposta dá à nota local o ntf_id do ERP.
+            long idNota = (long)notaFiscal.Id;
+            var conteudo = Newtonsoft.Json.Linq.JObject.FromObject(notaFiscal);
+            conteudo["emitirNfe"] = false;
+            conteudo["dadosDestinatario"] = Newtonsoft.Json.Linq.JObject.FromObject(new { pes_id = new { pes_id = notaFiscal.pes_id, pef_cpf = cliente?.pef_cpf, pej_cnpj = cliente?.pej_cnpj } });
+            conteudo["itens"] = Newtonsoft.Json.Linq.JArray.FromObject(repositorioItem.Consultar(i => i.NotaFiscalId == idNota).ToList());
+            conteudo["formasPagamento"] = Newtonsoft.Json.Linq.JArray.FromObject(pagamentos);
+            var envio = new SincronizacaoDadosPendentes("NotaFiscal/Incluir", "POST", conteudo.ToString(), "NotaFiscal", idNota, "ntf_id");
+            var sincronizaDados = new SincronizaDadosAppService();
+            sincronizaDados.Incluir(envio);
+            sincronizaDados.Enviar(envio.Id);
 
             return new RetornoGravarNotaFiscalDTO(true, notaFiscal.Id);
         }
