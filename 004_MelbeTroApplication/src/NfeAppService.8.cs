@@ -1339,8 +1339,7 @@ namespace MelbeTro.Application
                 var IPIItem = NfItemIpiRepository.Buscar(i => i.nfi_id == codigoItem);
                 // Returned IPI is sent only when ntf_finalidade is 4 and the item's IPI value is
                 // positive. It is added to both the invoice total and the returned IPI total.
-                // Otherwise the item carries no impostoDevol group, and IPI adds nothing to any
-                // total.
+                // Any other item with an IPI row carries the IPI group, added to the IPI and invoice totals.
                 if (notaFiscal.ntf_finalidade == 4 && IPIItem != null)
                 {
                     if (IPIItem.npi_valoripi != null && IPIItem.npi_valoripi > 0)
@@ -1358,6 +1357,14 @@ namespace MelbeTro.Application
 
                         _det.impostoDevol = impostoDevol;
                     }
+                }
+                else if (IPIItem != null)
+                {
+                    var cstIpi = (CSTIPI)Convert.ToInt32(IPIItem.npi_cstipi);
+                    Imposto.IPI = new IPI { cEnq = Convert.ToInt32(IPIItem.npi_codigoenquadramento), TipoIPI = new[] { "00", "49", "50", "99" }.Contains(IPIItem.npi_cstipi)
+                        ? (IPIBasico)new IPITrib { CST = cstIpi, vBC = IPIItem.npi_valorbcipi, pIPI = IPIItem.npi_percaliquotaipi, vIPI = IPIItem.npi_valoripi.CheckDecimal() } : new IPINT { CST = cstIpi } };
+                    _icmsTot.vIPI += IPIItem.npi_valoripi.CheckDecimal();
+                    _icmsTot.vNF += IPIItem.npi_valoripi.CheckDecimal();
                 }
 
                 // The DIFAL technical standard is looked up once per item. The interstate ICMS

@@ -214,6 +214,7 @@ insert into pessoaemail (pes_id, pem_email, pem_enviarnfe, pem_enviarboleto, pem
             EmpresaTeste.Sql(@"
 insert into pessoa (pes_id, emp_id, pes_nome, pes_fisicajuridica, pes_datainclusao, pes_ativo, pes_cliente, pes_fornecedor, pes_vendedor, pes_transportador, pes_funcionario, pes_motorista, pes_orgaopublico, pes_contato, pes_parceiro)
   values (9201, 9201, 'ANA SOUZA', 1, {0}, true, true, false, false, false, false, false, false, false, false) on conflict do nothing;
+insert into pessoafisica (pef_id, pes_id, pef_cpf, pef_produtorrural) values (9201, 9201, '92019201992', false) on conflict do nothing;
 insert into cstipincm (cip_id, cip_descricao) values ('50', 'SAIDA TRIBUTADA') on conflict do nothing;
 insert into ncm (ncm_id, emp_id, ncm_codigo, ncm_descricao, ncm_percentual, cip_saida, ncm_ativo) values (9201, 9201, '48202000', 'CADERNOS', 10, '50', true) on conflict do nothing;
 update operacaofiscal set ope_calculaipi = true where ope_id = 9201;
@@ -291,6 +292,25 @@ insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocument
             var nota = new NotaFiscalTransferenciaAppService().Incluir(corpo, Local);
 
             Assert.Equal(new object[] { 9221L, (int)StatusNFe.Autorizada }, new object[] { nota.ntf_numero, nota.ntf_status });
+        }
+
+        [Fact]
+        public void NotaIncluidaPelaRotaComIpiAutorizada()
+        {
+            CadastrosDaNota(9230);
+            var corpo = JObject.Parse(@"{ ope_id: 9201, ser_id: 9201, ntf_docfiscal: true, ntf_dataemissao: '" + DateTime.Now.ToString("s") + @"', ntf_indicadorpresenca: 1, ntf_consumidorfinal: 1,
+                notaFiscalDestinatario: { pes_id: 9201, pes_fisicajuridica: 1, ntf_nomedest: 'ANA SOUZA', ntf_cnpjcpfdest: '92019201992', ntf_logradourodest: 'RUA DIREITA',
+                    ntf_numeroenderecodest: '50', ntf_bairrodest: 'CENTRO', ntf_cepdest: { cep: '01009201' }, ntf_ufdest: 'SP' },
+                notaFiscalTransportadora: { ntf_modalidadefrete: 9, ntf_dhsaient: '" + DateTime.Now.ToString("s") + @"' },
+                notaFiscalItem: [ { pro_id: 9201, nfi_numeroitem: 1, nfi_qtde: 2, nfi_valorunitario: 25, nfi_cfop: { cfop: '5102' }, icm_id: 9201, nfi_ncm: { ncm: '48202000' } } ],
+                notaFiscalFaturamento: [ { fpg_id: 9202, nfp_valor: 55 } ] }");
+
+            var nota = new NotaFiscalAppService().IncluirNF(9201, Local, corpo.ToObject<MelbeTro.Domain.DTO.API.NotaFiscal>());
+
+            Assert.Equal(new object[] { 9231L, (int)StatusNFe.Autorizada }, new object[] { nota.ntf_numero, Nota(nota.ntf_id).ntf_status });
+            string xml = NFeHelper.Unzip(new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == nota.ntf_chavenfe).Single().xmlDistribuicao);
+            Assert.Contains("<IPITrib><CST>50</CST><vBC>50.00</vBC><pIPI>10.0000</pIPI><vIPI>5.00</vIPI></IPITrib>", xml);
+            Assert.Contains("<vNF>55.00</vNF>", xml);
         }
 
         [Fact]
