@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using MelbeTro.Application;
 using MelbeTro.Tests.Application;
 using Xunit;
@@ -45,16 +47,33 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
             var saldo = fluxo[0].listaFluxoSaldos.Single(s => s.ContaCorrente == 9603);
             Assert.Equal(100m, saldo.SaldoInicial);
             Assert.Equal(130m, saldo.Saldo);
+            Assert.Equal(0m, fluxo[0].listaFluxoSaldos.Single(s => s.ContaCorrente == 9613).Saldo);
+            Assert.Equal(130m, new FluxoCaixaAppService().ListaDiarioLocalSintetico(9603, 9603, DateTime.Today, DateTime.Today.AddDays(30)).Single(f => f.CodigoLocal == 9603).Valor_SaldoFinal);
         }
 
         [Fact]
-        public void SinteticoPorLocalSemanalEMensalSomaORealizado()
+        public void SinteticoPorLocalDemaisPeriodosNaoContamEstornos()
         {
-            foreach (var periodo in new[] { 2, 4 })
+            // Na cultura do host da API (o anual lê "31/12/aaaa").
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            try
             {
-                var fluxo = new FluxoCaixaAppService().ListarDiarioLocal(9603, 9603, periodo, DateTime.Today, DateTime.Today.AddDays(6), 2, 1).ToList();
-
-                Assert.Equal(50m, fluxo[0].listaFluxoItens.Where(i => i.CodigoLocal == 9603).Sum(i => i.Valor_RealizadoEntrada));
+                var servico = new FluxoCaixaAppService();
+                var hoje = DateTime.Today;
+                foreach (var fluxo in new[] { servico.ListarDiarioLocal(9603, 9603, 2, hoje, hoje.AddDays(6), 2, 1), servico.ListarDiarioLocal(9603, 9603, 3, hoje, hoje.AddDays(29), 2, 1),
+                    servico.ListarDiarioLocal(9603, 9603, 4, hoje, hoje, 2, 1), servico.ListarAnualLocal(9603, 9603, 5, hoje.Year, hoje.Year, 2, 1) }.Select(f => f.ToList()))
+                {
+                    // O estorno de 700 e o seu original ficam fora do realizado e do saldo da conta BANCO.
+                    var itens = fluxo[0].listaFluxoItens.Where(i => i.CodigoLocal == 9603).ToList();
+                    Assert.Equal(50m, itens.Sum(i => i.Valor_RealizadoEntrada));
+                    Assert.Equal(20m, itens.Sum(i => i.Valor_RealizadoSaida));
+                    Assert.Equal(0m, fluxo[0].listaFluxoSaldos.Single(s => s.ContaCorrente == 9613).Saldo);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
             }
         }
     }
