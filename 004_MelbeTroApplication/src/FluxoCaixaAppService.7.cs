@@ -71,7 +71,7 @@ namespace MelbeTro.Application
                                 where contaCorrente.ctc_id = scc.ctc_id and scc.scc_datahora <={4} order by scc.scc_datahora desc limit 1),0) as SaldosConta
                                 from contaCorrente 
                                 left join SaldosContaCorrente on (ContaCorrente.ctc_id = SaldosContaCorrente.ctc_id)
-                                WHERE contaCorrente.emp_id = {0} and contaCorrente.loc_id = {1}
+                                WHERE contaCorrente.emp_id = {1} and contaCorrente.loc_id = {0}
                                 group by contaCorrente.loc_id, contaCorrente.ctc_id, contaCorrente.ctc_descricao";
 
 
@@ -117,7 +117,7 @@ namespace MelbeTro.Application
 
                                from contaCorrente
                                left join SaldosContaCorrente on (ContaCorrente.ctc_id = SaldosContaCorrente.ctc_id)
-                               WHERE contaCorrente.emp_id = {0}  and contaCorrente.loc_id = {1}
+                               WHERE contaCorrente.emp_id = {1}  and contaCorrente.loc_id = {0}
                                group by contaCorrente.loc_id, contaCorrente.ctc_id, contaCorrente.ctc_descricao";
 
 
