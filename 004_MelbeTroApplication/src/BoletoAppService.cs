@@ -594,6 +594,10 @@ namespace MelbeTro.Application
             boleto.dataPrevisao = null;
             boleto.statusParcela = null;
             boleto.prc_numeroduplicata = null;
+            boleto.formaPagamento = null;
+            boleto.fpg_id = null;
+            boleto.condicaoPagamento = null;
+            boleto.cpg_id = null;
 
             parcelas.Add(boleto);
 

@@ -400,9 +400,8 @@ namespace MelbeTro.Application
                             Cliente _cliente = new Cliente(pessoa.pes_id, cliVo, cliId, clubeVantagens, 0, DateTime.Now, null, row[42].ToString(), rtf, true, System.DateTime.Today, System.DateTime.Today, consumidorFinal, banSub, false, null, null, false, null);
                             clienteRepository.Inserir(_cliente);
                             clienteRepository.Salvar();
-                            // Column P is the credit limit, 0 when blank, parsed with the server's
-                            // current culture.
-                            decimal cliLimiteCredito = !string.IsNullOrEmpty(row[15].ToString()) ? Convert.ToDecimal(row[15].ToString()) : 0;
+                            // Column P is the credit limit, 0 when blank.
+                            decimal cliLimiteCredito = !string.IsNullOrEmpty(row[15].ToString()) ? Convert.ToDecimal(row[15].ToString(), System.Globalization.CultureInfo.InvariantCulture) : 0;
 
                             AnaliseCredito analiseCredito = new AnaliseCredito(_cliente.cli_id, DateTime.Now, cliLimiteCredito);
 

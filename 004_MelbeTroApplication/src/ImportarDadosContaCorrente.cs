@@ -25,9 +25,9 @@ namespace MelbeTro.Application
                 // a bad value throws and stops the import, keeping the rows already committed.
                 var ultimoCheque = Convert.ToInt32(row[2]);
                 var dataSaldo = Convert.ToDateTime(row[11]);
-                var limite = Convert.ToDecimal(row[12]);
+                var limite = Convert.ToDecimal(row[12], System.Globalization.CultureInfo.InvariantCulture);
                 var aplicacaoAutomatica = Convert.ToInt32(row[9]);
-                var saldoSiscopar = Convert.ToDecimal(row[10]);
+                var saldoSiscopar = Convert.ToDecimal(row[10], System.Globalization.CultureInfo.InvariantCulture);
                 var cheDoc = row[20].ToString();
                 var cheOpe = row[21].ToString();
                 var movObz = row[22].ToString();

@@ -238,15 +238,14 @@ namespace MelbeTro.Application
                             var quantidadeVezesPreco = !string.IsNullOrEmpty(item[46].ToString()) ? Convert.ToInt32(item[46].ToString()) : 1;
                             decimal icmsSt = 0;
 
-                            // An unparsable value leaves 0. The parse uses the current culture's
-                            // decimal separator.
+                            // An unparsable value leaves 0.
                             if (!string.IsNullOrEmpty(item[17].ToString())) 
-                                decimal.TryParse(item[17].ToString(), out icmsSt);
+                                decimal.TryParse(item[17].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out icmsSt);
 
                             decimal percentualVerbaMercadologica = 0;
 
                             if (!string.IsNullOrEmpty(item[20].ToString()))
-                                decimal.TryParse(item[20].ToString(), out percentualVerbaMercadologica);
+                                decimal.TryParse(item[20].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out percentualVerbaMercadologica);
 
                             var movimentaEstoque = !string.IsNullOrEmpty(item[21].ToString()) ? Convert.ToInt32(item[21].ToString()) : 0;
                             var ncm = !string.IsNullOrEmpty(item[23].ToString()) ? item[23].ToString() : null;

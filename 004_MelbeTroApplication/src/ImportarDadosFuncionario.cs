@@ -291,13 +291,13 @@ namespace MelbeTro.Application
                             DateTime? dataDemissao = null;
 
                             decimal? multa13 = null;
-                            if (decimal.TryParse(item[9].ToString(), out decimal valor))
+                            if (decimal.TryParse(item[9].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out decimal valor))
                             {
                                 multa13 = valor;
                             }
 
                             decimal? percentual = null;
-                            if (decimal.TryParse(item[10].ToString(), out valor))
+                            if (decimal.TryParse(item[10].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out valor))
                             {
                                 percentual = valor;
                             }

@@ -27,7 +27,7 @@ namespace MelbeTro.Application
                                                     ncmCodigo,
                                                     linha[2].ToString(), 
                                                     linha[1].ToString(),
-                                                    System.Convert.ToDecimal(linha[5]) / 100,
+                                                    System.Convert.ToDecimal(linha[5], System.Globalization.CultureInfo.InvariantCulture) / 100,
                                                     linha[3].ToString(),
                                                     linha[4].ToString(),
                                                     true);

@@ -287,9 +287,7 @@ namespace MelbeTro.Application
                         repositorioListaPrecoItem.Salvar();
 
 
-                         // This column uses the current culture, unlike the sale and replacement
-                         // price columns.
-                         custoMedio = !String.IsNullOrEmpty(linha[19].ToString()) ? Convert.ToDecimal(linha[19].ToString()) : decimal.Zero;
+                         custoMedio = !String.IsNullOrEmpty(linha[19].ToString()) ? Convert.ToDecimal(linha[19].ToString(), CultureInfo.InvariantCulture) : decimal.Zero;
 
                         custoRepos = !String.IsNullOrEmpty(linha[18].ToString()) ? decimal.Parse(linha[18].ToString(), CultureInfo.InvariantCulture) : decimal.Zero;
 

@@ -394,11 +394,11 @@ namespace MelbeTro.Application
 
                             if (!String.IsNullOrEmpty(item[19].ToString()))
                             {
-                                Decimal.TryParse(item[19].ToString(), out traValorCombustivelFrete);
+                                Decimal.TryParse(item[19].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out traValorCombustivelFrete);
                             }
                             if (!String.IsNullOrEmpty(item[18].ToString()))
                             {
-                                Decimal.TryParse(item[18].ToString(), out traKmTransprotadorFrete);
+                                Decimal.TryParse(item[18].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out traKmTransprotadorFrete);
                             }
 
                             int trn_transp_internacional = 7;

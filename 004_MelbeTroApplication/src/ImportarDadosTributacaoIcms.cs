@@ -39,7 +39,7 @@ namespace MelbeTro.Application
                 // Rates are entered as percentages, so 18 becomes 0.18; a blank or non-numeric
                 // cell throws.
                 var icms = new IcmsOrigemDestino(t.icm_id, trbDestino, trbORigem, item[3].ToString(), item[4].ToString(),
-                    Convert.ToDecimal(item[5]) / 100, Convert.ToDecimal(item[6]) / 100, Convert.ToDecimal(item[7]) / 100, item[8].ToString());
+                    Convert.ToDecimal(item[5], System.Globalization.CultureInfo.InvariantCulture) / 100, Convert.ToDecimal(item[6], System.Globalization.CultureInfo.InvariantCulture) / 100, Convert.ToDecimal(item[7], System.Globalization.CultureInfo.InvariantCulture) / 100, item[8].ToString());
                 repIcms.Inserir(icms);
                 repIcms.Commit();
             }

@@ -193,19 +193,18 @@ namespace MelbeTro.Application
                             decimal nfr_filtro1 = 0;
                             if (!string.IsNullOrEmpty(item[11].ToString()))
                             {
-                                // Blank or unparsable amounts stay 0; parsing follows the server's
-                                // current culture for decimal separators.
-                                decimal.TryParse(item[11].ToString(), out nfr_filtro1);
+                                // Blank or unparsable amounts stay 0.
+                                decimal.TryParse(item[11].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out nfr_filtro1);
                             }
                             decimal nfr_filtro2 = 0;
                             if (!string.IsNullOrEmpty(item[12].ToString()))
                             {
-                                decimal.TryParse(item[12].ToString(), out nfr_filtro2);
+                                decimal.TryParse(item[12].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out nfr_filtro2);
                             }
                             decimal nfr_perBuscaFiscal = 0;
                             if (!string.IsNullOrEmpty(item[13].ToString()))
                             {
-                                decimal.TryParse(item[13].ToString(), out nfr_perBuscaFiscal);
+                                decimal.TryParse(item[13].ToString(), System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out nfr_perBuscaFiscal);
                             }
                             var nfr_ridicularControle = true;
                             var nfr_observacao = (string)null;

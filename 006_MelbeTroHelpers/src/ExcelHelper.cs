@@ -1,4 +1,5 @@
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using ExcelDataReader;
@@ -12,7 +13,8 @@ namespace MelbeTro.Helpers
 
         /// <summary>
         /// Reads the first sheet of a spreadsheet (xlsx or xls) into a table: one row per data row
-        /// below the template's heading rows, columns by position, blank rows left out.
+        /// below the template's heading rows, columns by position, blank rows left out; a number cell
+        /// as its invariant text ("7.25"), as the importers read a typed one.
         /// </summary>
         public static DataTable PlanilhaParaDataTable(byte[] planilha)
         {
@@ -32,7 +34,7 @@ namespace MelbeTro.Helpers
 
                     var valores = new object[tabela.Columns.Count];
                     for (var i = 0; i < leitor.FieldCount; i++)
-                        valores[i] = leitor.GetValue(i);
+                        valores[i] = leitor.GetValue(i) is double numero ? numero.ToString(CultureInfo.InvariantCulture) : leitor.GetValue(i);
 
                     if (valores.All(v => v == null || string.IsNullOrWhiteSpace(v.ToString())))
                         continue;

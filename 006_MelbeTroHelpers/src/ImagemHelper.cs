@@ -34,7 +34,6 @@ namespace MelbeTro.Helpers
             var altura = Math.Max(1, (int)Math.Round(imagem.Height * escala));
 
             var resultado = new Bitmap(largura, altura);
-            resultado.SetResolution(imagem.HorizontalResolution, imagem.VerticalResolution);
             using (var grafico = Graphics.FromImage(resultado))
             {
                 grafico.CompositingQuality = CompositingQuality.HighQuality;

@@ -39,7 +39,7 @@ namespace MelbeTroApi
         /// <summary>
         /// Routes whose AppService or method is named otherwise than Controller/Action: "Classe.Metodo" (with "(Tipo)", the
         /// overload with a parameter of that type), then
-        /// "parametro=nomeNaRequisicao" for arguments sent under another name, or "parametro:valor" for a fixed value.
+        /// "parametro=nomeNaRequisicao" for arguments sent under another name, or "parametro:valor" for a value the request leaves out.
         /// </summary>
         private static readonly Dictionary<string, string[]> Rotas = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase)
         {
@@ -373,7 +373,7 @@ namespace MelbeTroApi
                 var p = parametros[i];
                 string nome;
                 object valor;
-                if (fixos.TryGetValue(p.Name, out valor))
+                if (fixos.TryGetValue(p.Name, out valor) && requisicao.Valor(p.Name) == null)
                 {
                     argumentos[i] = Converter(JToken.FromObject(valor), p.ParameterType);
                     continue;

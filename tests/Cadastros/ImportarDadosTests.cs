@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security;
+using System.Threading;
 using Ionic.Zip;
 using MelbeTro.Application;
 using MelbeTro.Data.Context;
@@ -24,11 +26,11 @@ insert into unidademedida (ump_id, ump_descricao, ump_casasdecimais) values ('UN
 insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_consideradescontopgto) values (931401, 9314, 'PADRAO', true, true, false) on conflict do nothing;");
         }
 
-        /// <summary>Uma planilha xlsx mínima: três linhas de cabeçalho e as linhas dadas, com textos em linha.</summary>
+        /// <summary>Uma planilha xlsx mínima: três linhas de cabeçalho e as linhas dadas, com textos em linha ("#7.25" é a célula numérica 7.25).</summary>
         private static string Planilha(params string[][] linhas)
         {
             var celulas = string.Concat(new[] { new[] { "CABECALHO" }, new[] { "" }, new[] { "" } }.Concat(linhas).Select((l, i) => "<row r=\"" + (i + 1) + "\">"
-                + string.Concat(l.Select((v, c) => "<c r=\"" + (c < 26 ? "" : ((char)('A' + c / 26 - 1)).ToString()) + (char)('A' + c % 26) + (i + 1) + "\" t=\"inlineStr\"><is><t>" + SecurityElement.Escape(v) + "</t></is></c>")) + "</row>"));
+                + string.Concat(l.Select((v, c) => "<c r=\"" + (c < 26 ? "" : ((char)('A' + c / 26 - 1)).ToString()) + (char)('A' + c % 26) + (i + 1) + (v.StartsWith("#") ? "\"><v>" + v.Substring(1) + "</v></c>" : "\" t=\"inlineStr\"><is><t>" + SecurityElement.Escape(v) + "</t></is></c>"))) + "</row>"));
             using (var zip = new ZipFile())
             using (var saida = new MemoryStream())
             {
@@ -42,10 +44,10 @@ insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_
             }
         }
 
-        // Colunas da planilha de produtos: 0 código, 1 EAN, 2 etiqueta, 3 referência, 4 descrição, 9 unidade, 10 origem, 11 NCM, 17 preço, 18 custo.
-        private static string[] Linha(string ean, string descricao, string preco)
+        // Colunas da planilha de produtos: 0 código, 1 EAN, 2 etiqueta, 3 referência, 4 descrição, 9 unidade, 10 origem, 11 NCM, 17 preço, 18 custo, 19 quantidade.
+        private static string[] Linha(string ean, string descricao, string preco, string custo = "4.50", string quantidade = "")
         {
-            return new[] { "", ean, "", "", descricao, "", "", "", "", "UNIDADE", "0 - NACIONAL", "09012100", "NAO", "NAO", "NAO", "", "SP", preco, "4.50", "", "", "", "" };
+            return new[] { "", ean, "", "", descricao, "", "", "", "", "UNIDADE", "0 - NACIONAL", "09012100", "NAO", "NAO", "NAO", "", "SP", preco, custo, quantidade, "", "", "" };
         }
 
         [Fact]
@@ -78,6 +80,38 @@ insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_
             {
                 var endereco = contexto.Set<Entidades.PessoaEndereco>().Single(e => e.Pessoa.emp_id == 9314 && e.Pessoa.pes_nome == "MARIA DA SILVA");
                 Assert.Equal(new[] { "123", null, "APTO 1" }, new[] { endereco.pee_numero, endereco.pee_localreferencia, endereco.pee_complemento });
+            }
+        }
+
+        /// <summary>Na cultura pt-BR do servidor da API, preço, custo, quantidade e limite de crédito são lidos como digitados, em texto ou em célula numérica.</summary>
+        [Fact]
+        public void NumerosDaPlanilhaLidosDoMesmoModoEmTodaColuna()
+        {
+            EmpresaTeste.Criar(9315);
+            CadastrosTeste.LocalEmSaoPaulo(9315);
+            EmpresaTeste.Sql(@"
+insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_consideradescontopgto) values (931501, 9315, 'PADRAO', true, true, false) on conflict do nothing;
+insert into tipoendereco (tpe_id, tpe_descricao, tpe_ativo) values (2, 'RESIDENCIAL', true) on conflict do nothing;");
+            var cliente = Enumerable.Repeat("", 43).ToArray();
+            cliente[0] = "1"; cliente[1] = "93159315053"; cliente[3] = "JOSE LIMITE"; cliente[15] = "1500.00"; cliente[19] = "RUA DAS FLORES"; cliente[20] = "CENTRO"; cliente[23] = "01393001"; cliente[27] = "5";
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            try
+            {
+                var produtos = Planilha(Linha("7891000000035", "ACUCAR", "#7.25", "#3.1", "25.5"), Linha("7891000000042", "SAL", "7.25", "3.1", "#25.5"));
+                Assert.False(new ImportarDadosEntidadeAppService().Importar(9315, 9315, "Produto", produtos).possuiErro);
+                Assert.False(new ImportarDadosEntidadeAppService().Importar(9315, 9315, "Cliente", Planilha(cliente)).possuiErro);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
+            }
+            using (var contexto = new MelbeTroContext())
+            {
+                Assert.Equal(new[] { 7.25m, 7.25m }, contexto.Set<Entidades.ListaPrecoItem>().Where(i => i.ltp_id == 931501).Select(i => i.lpi_valorvenda).ToArray());
+                var estoques = contexto.Set<Entidades.ProdutoEstoque>().Where(e => e.loc_id == 9315).Select(e => new { e.pre_qtde, e.pre_custoultimacompra }).ToList();
+                Assert.Equal(2, estoques.Count(e => e.pre_qtde == 25.5m && e.pre_custoultimacompra == 3.1m));
+                Assert.Equal(1500m, contexto.Set<Entidades.AnaliseCredito>().Single(a => a.Cliente.Pessoa.pes_nome == "JOSE LIMITE").anc_valorlimitecredito);
             }
         }
 

@@ -171,8 +171,8 @@ insert into motivoretorno (mvr_id, ban_id, grr_id, mvr_codigo, mvr_descricao) va
                 Assert.Equal((int)StatusParcela.Liquidada, contexto.Set<Entidades.Parcela>().Single(p => p.prc_id == 960904).prc_status);
         }
 
-        [Fact]
-        public void BoletoGeradoParaANotaGuardaSuaDefinicao()
+        /// <summary>A nota de venda de código nota, paga com R$ 200 no boleto BB na condição de pagamento (também de código nota) de um boleto a dias dias.</summary>
+        private static void NotaEmBoleto(int nota, int dias)
         {
             EmpresaTeste.Sql(@"
 insert into categoriacontagerencial (ctc_id, emp_id, ctc_descricao, ctc_receitadespesa, ctc_ativa) values (9609, 9609, 'RECEITAS', 2, true) on conflict do nothing;
@@ -181,13 +181,19 @@ insert into tipooperacao (tip_id, tip_descricao, tip_ativo, tip_finalidadenfe, t
 insert into operacaofiscal (ope_id, loc_id, tip_id, ctg_id, ope_descricao, ope_ativo, ope_calculaicms, ope_calculaissqn, ope_calculapiscofins, ope_calculaipi, ope_calculaicmsst,
   ope_indicadorpresenca, ope_alteracontagerencial, ope_calculacomissao, ope_tipoprecoutilizar, ope_calcularetencao, ope_notaimportacao, ope_notaprodutorrural, ope_codigo)
   values (9609, 9609, 9609, 9609, 'VENDA', true, false, false, false, false, false, 1, false, false, 1, false, false, false, 1) on conflict do nothing;
-insert into condicaopagamento (cpg_id, emp_id, cpg_descricao, cpg_ativo, cpg_codigo) values (9609, 9609, '30 DIAS', true, 1) on conflict do nothing;
-insert into parcelamento (pcl_id, cpg_id, pcl_numeroparcela, pcl_numerodias, pcl_percparcela) values (9609, 9609, 1, 30, 100) on conflict do nothing;
+insert into condicaopagamento (cpg_id, emp_id, cpg_descricao, cpg_ativo, cpg_codigo) values ({1}, 9609, 'PRAZO', true, {1}) on conflict do nothing;
+insert into parcelamento (pcl_id, cpg_id, pcl_numeroparcela, pcl_numerodias, pcl_percparcela) values ({1}, {1}, 1, {2}, 100) on conflict do nothing;
 insert into notafiscal (ntf_id, loc_id, pes_id, ser_id, ope_id, ntf_nroinutilizadosefaz, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao,
   ntf_numero, ntf_identificadordestino, ntf_tipoemissao, ntf_codigoibgemundest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_tiponota, ntf_docfiscal,
   ntf_indicadorpresenca, ntf_consumidorfinal, ntf_modelo, ntf_cepdest, ntf_cnpjcpfdest, ntf_nomedest, ntf_logradourodest, ntf_numeroenderecodest, ntf_bairrodest, ntf_municipiodest, ntf_ufdest)
-  values (9619, 9609, 960901, 9609, 9609, false, 1, 2, 1, {0}, {0}, 1, 124, 1, 1, 0, 1058, 9, 0, true, 1, 1, '55', '01009609', '52998224725', 'PAULO PAGADOR', 'RUA B', '10', 'CENTRO', 'SAO PAULO', 'SP') on conflict do nothing;
-insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, cpg_id, nfp_valor) values (9619, 9619, 9609, 9609, 200) on conflict do nothing;", DateTime.Today);
+  values ({1}, 9609, 960901, 9609, 9609, false, 1, 2, 1, {0}, {0}, 1, {1} - 9495, 1, 1, 0, 1058, 9, 0, true, 1, 1, '55', '01009609', '52998224725', 'PAULO PAGADOR', 'RUA B', '10', 'CENTRO', 'SAO PAULO', 'SP') on conflict do nothing;
+insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, cpg_id, nfp_valor) values ({1}, {1}, 9609, {1}, 200) on conflict do nothing;", DateTime.Today, nota, dias);
+        }
+
+        [Fact]
+        public void BoletoGeradoParaANotaGuardaSuaDefinicao()
+        {
+            NotaEmBoleto(9619, 30);
 
             Assert.NotEmpty(new BoletoAppService().GerarBoleto(9609, "9619".EncodeTo64()));
 
@@ -197,6 +203,16 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, cpg_id, nfp_valor) valu
                 var boleto = contexto.Set<Entidades.Parcela>().Single(p => p.cpr_id == conta).bol_id;
                 Assert.Equal(9609, contexto.Set<Entidades.Boleto>().Single(b => b.bol_id == boleto).dbl_id);
             }
+        }
+
+        [Fact]
+        public void BoletoQueVenceHojeSaiEmPdf()
+        {
+            NotaEmBoleto(9629, 0);
+
+            var pdf = new BoletoAppService().GerarBoleto(9609, "9629".EncodeTo64());
+
+            Assert.Equal("%PDF", Encoding.ASCII.GetString(pdf, 0, 4));
         }
     }
 }
