@@ -140,9 +140,9 @@ namespace MelbeTro.Application
 
         public BandeiraCartaoEmpresa Incluir(BandeiraCartaoEmpDTO dados)
         {
-            // This overload always stores an empty CNPJ and creates the record as active. Its two
-            // day counts are passed through as given, without defaulting to 0.
-            CNPJ cnpj = new CNPJ("");
+            // This overload creates the record as active. Its two day counts are passed through as
+            // given, without defaulting to 0.
+            CNPJ cnpj = new CNPJ(dados.bce_cnpjcredenciadora);
             var db = new BandeiraCartaoEmpresaRepository(new MelbeTroContext());
             var bandeiraCartaoEmpresa = new BandeiraCartaoEmpresa(dados.loc_id, dados.bnd_id, dados.ctc_id, cnpj, dados.bce_nomecredenciadora, dados.bce_nrodiasrecebimentodebito, dados.bce_taxapadraodebito.HasValue ? dados.bce_taxapadraodebito.Value : 0, dados.bce_nrodiasrecebimentocredito, dados.bce_taxapadraocredito.HasValue ? dados.bce_taxapadraocredito.Value : 0, true);
             db.Inserir(bandeiraCartaoEmpresa);

@@ -269,6 +269,7 @@ namespace MelbeTro.Application
             {
                 OrcamentoFormaPagamentoRepository repf = new OrcamentoFormaPagamentoRepository(new MelbeTroContext());
                 var facturaItem = new OrcamentoFormaPagamento(orc.orc_id, itemFatura.fpg_id, itemFatura.cpg_id, itemFatura.orf_percentualdesconto, itemFatura.orf_percentualacrescimo);
+                facturaItem.SetOrf_Pagamento(itemFatura.orf_pagamento, itemFatura.pfp_valor, itemFatura.orf_valorfrete, itemFatura.orf_numeroparcelas);
                 repf.Inserir(facturaItem);
                 repf.Commit();
             }
@@ -363,6 +364,7 @@ namespace MelbeTro.Application
             foreach (var itemFatura in orcamento.fatura)
             {   
                 var facturaItem = new OrcamentoFormaPagamento(orc.orc_id, itemFatura.fpg_id, itemFatura.cpg_id, itemFatura.orf_percentualdesconto, itemFatura.orf_percentualacrescimo);
+                facturaItem.SetOrf_Pagamento(itemFatura.orf_pagamento, itemFatura.pfp_valor, itemFatura.orf_valorfrete, itemFatura.orf_numeroparcelas);
                 repf.Inserir(facturaItem);
                 repf.Commit();
             }

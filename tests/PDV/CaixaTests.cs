@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -69,7 +70,12 @@ namespace MelbeTro.Tests.PDV
                     var controleCaixa = new ControleCaixaAppService();
                     var idCaixa = controleCaixa.AbrirCaixa(100m);
                     var suprimentoSangria = new SuprimentoSangriaAppService();
+                    var impressoDesde = DateTime.Now.AddSeconds(-1);
                     Assert.True(suprimentoSangria.Suprimento("50.00", "0", null));
+                    var comprovante = Impresso(impressoDesde, "SUPRIMENTO R$:");
+                    Assert.NotNull(comprovante);
+                    foreach (var linha in new[] { "50,00", "Saldo Caixa R$:", "150,00", "Data/Hora:", "Caixa Nº:", "Operador do Caixa:", "MARIA" })
+                        Assert.Contains(linha, comprovante);
                     Assert.True(suprimentoSangria.Sangria("30.00", "0", null));
 
                     var valores = JObject.Parse(new MovimentoCaixaAppService().RetornaValoresCaixa());
@@ -90,6 +96,26 @@ namespace MelbeTro.Tests.PDV
             {
                 Thread.CurrentThread.CurrentCulture = cultura;
             }
+        }
+
+        /// <summary>
+        /// O texto (pdftotext) do comprovante que a impressora padrão (cups-pdf) gravou em ~/PDF desde o momento dado e
+        /// que traz o texto dado; null se nenhum aparece em 30 s.
+        /// </summary>
+        private static string Impresso(DateTime desde, string contendo)
+        {
+            var pasta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
+            for (var limite = DateTime.Now.AddSeconds(30); DateTime.Now < limite; Thread.Sleep(500))
+                foreach (var pdf in Directory.Exists(pasta) ? Directory.GetFiles(pasta, "*.pdf").Where(a => File.GetLastWriteTime(a) >= desde) : new string[0])
+                {
+                    var pdftotext = Process.Start(new ProcessStartInfo("pdftotext", "-layout \"" + pdf + "\" -")
+                        { UseShellExecute = false, RedirectStandardOutput = true, StandardOutputEncoding = System.Text.Encoding.UTF8 });
+                    var texto = pdftotext.StandardOutput.ReadToEnd();
+                    pdftotext.WaitForExit();
+                    if (texto.Contains(contendo))
+                        return texto;
+                }
+            return null;
         }
     }
 }

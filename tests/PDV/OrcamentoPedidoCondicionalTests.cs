@@ -88,6 +88,12 @@ namespace MelbeTro.Tests.PDV
                 Assert.Equal(2, (long)enviado["fatura"][0]["cpg_id"]);
                 Assert.Equal(88, (long)enviado["pes_id"]);
                 Assert.Equal(7, (long)enviado["usu_id"]);
+
+                // Os pedidos ainda não enviados, em lote: com o operador logado e sem transportadora, como o pedido avulso.
+                Assert.True(pedidoAppService.EnviarPedidosMelbetro());
+                var lote = JObject.Parse(erp.Recebidos.Last().Split(new[] { ' ' }, 3)[2]);
+                Assert.Equal(7, (long)lote["usu_id"]);
+                Assert.Equal(JTokenType.Null, lote["trn_id"].Type);
             }
         }
 

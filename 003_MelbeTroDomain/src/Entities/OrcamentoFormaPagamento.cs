@@ -92,5 +92,13 @@ namespace MelbeTro.Domain.Entities
         {
             orf_percentualacrescimo = percentualAcrescimo;
         }
+
+        public void SetOrf_Pagamento(int pagamento, decimal valorTotal, decimal? valorFrete, int numeroParcelas)
+        {
+            orf_pagamento = pagamento;
+            orf_valortotal = valorTotal;
+            orf_valorfrete = valorFrete ?? 0;
+            orf_numeroparcelas = numeroParcelas;
+        }
     }
 }

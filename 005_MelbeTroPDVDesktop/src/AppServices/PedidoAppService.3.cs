@@ -84,7 +84,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 dynamic tags = new JObject();
                 tags.loc_id = pdv.loc_id;
                 tags.emp_id = pdv.emp_id;
-                tags.usu_id = 1;
+                tags.usu_id = Program.DadosLogin.codigo;
                 tags.pes_id = item.cli_id;
                 tags.ped_valorTotalitens = totalItens;
                 tags.ped_valorTotalDesc = totalDesconto;
@@ -108,7 +108,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 tags.pes_telefone = item.pes_telefone;
                 tags.itensPedido = new JArray();
                 tags.fatura = new JArray();
-                tags.trn_id = 35;
+                tags.trn_id = null;
                 tags.trv_id = 0;
 
                 // Adding the whole list puts it inside one element of the array, not one element

@@ -63,7 +63,7 @@ namespace MelbeTro.PDV.Desktop.Util
                     case TipoConteudoImpressaoSpooler.BarCode128:
                     case TipoConteudoImpressaoSpooler.CODIGO_BARRAS:
                     case TipoConteudoImpressaoSpooler.centralizado:
-                        g.DrawString(linha.Texto ?? "", fonte, Brushes.Black, new RectangleF(margem, y, largura, altura), new StringFormat { Alignment = StringAlignment.Center });
+                        g.DrawString(linha.Texto ?? "", fonte, Brushes.Black, new RectangleF(margem, y, largura, altura), new StringFormat(StringFormatFlags.NoClip) { Alignment = StringAlignment.Center });
                         y += altura;
                         break;
                     case TipoConteudoImpressaoSpooler.Texto:
@@ -72,7 +72,7 @@ namespace MelbeTro.PDV.Desktop.Util
                         var area = new RectangleF(margem + inicioColuna, y, System.Math.Max(1f, fimColuna - inicioColuna), altura);
                         if (linha.QuebrarLinha && linha.PosicaoPerc == null && alinhamento != StringAlignment.Far)
                             area = new RectangleF(margem, y, largura, 1000f);
-                        var formato = new StringFormat { Alignment = alinhamento, LineAlignment = linha.AlinhamentoLinha };
+                        var formato = new StringFormat(StringFormatFlags.NoClip) { Alignment = alinhamento, LineAlignment = linha.AlinhamentoLinha };
                         var medida = g.MeasureString(linha.Texto, fonte, (int)area.Width, formato);
                         g.DrawString(linha.Texto, fonte, Brushes.Black, area, formato);
                         if (linha.QuebrarLinha)

@@ -46,5 +46,8 @@ namespace MelbeTro.Domain.DTO.API
         public Int64? cpg_id { get; set; }
         public Decimal? orf_percentualdesconto { get; set; }
         public Decimal? orf_percentualacrescimo { get; set; }
+        public Int32 orf_pagamento { get; set; }
+        public Decimal? orf_valorfrete { get; set; }
+        public Int32 orf_numeroparcelas { get; set; }
     }
 }
