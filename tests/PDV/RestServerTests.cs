@@ -132,6 +132,23 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal("RIO GRANDE DO SUL", (string)Assert.Single(estados)["est_nome"]);
         }
 
+        /// <summary>O cliente que o aplicativo acha no ERP (Cliente/ListaCliente) e edita: o telefone volta ao ERP com o seu código, não como um novo.</summary>
+        [Fact]
+        public void ClienteDoErpEditadoPeloAplicativoLevaOCodigoDoTelefone()
+        {
+            var auth = Autorizacao("maria@loja.com", "segredo");
+            using (var erp = new ApiErpLocal(HttpStatusCode.OK, "{ cli_id: 5, pes_id: 9, pes_nome: 'CLARA', pes_fisicajuridica: 1, pef_cpf: '39053344705', enderecos: [], telefones: [ { psc_id: 4, tpt_id: 2, psc_numero: '11999990000', psc_principal: true } ] }"))
+            {
+                var cliente = (JObject)JArray.Parse(Enviar(HttpMethod.Get, "clientes?filtro=39053344705&nroRegistros=10&pagina=1", auth).Content.ReadAsStringAsync().Result).Single();
+                cliente["telefone"] = JArray.Parse(Enviar(HttpMethod.Get, "telefonecliente?ClienteId=" + cliente["Id"], auth).Content.ReadAsStringAsync().Result);
+                cliente["endereco"] = new JArray();
+                Assert.Equal(HttpStatusCode.OK, Enviar(HttpMethod.Post, "alterar", auth, cliente.ToString()).StatusCode);
+
+                var edicao = erp.Recebidos.Single(r => r.StartsWith("POST /api/Cliente/Editar"));
+                Assert.Equal(4, (long)JObject.Parse(edicao.Substring(edicao.IndexOf('{')))["listaTelefones"].Single()["psc_id"]);
+            }
+        }
+
         [Fact]
         public void CondicionalFicaComOClienteDoCpfInformado()
         {

@@ -80,7 +80,7 @@ namespace MelbeTro.Tests.PDV
     [Collection("BancoDadosLocal")]
     public class DownloadDadosTests : PdvLogadoTemporario
     {
-        private const string Dados = "{\"dados\":[{\"cli_id\":5,\"pes_id\":9,\"pes_nome\":\"ANA SOUZA\",\"pee_id\":3,\"psc_id\":4,\"psc_numero\":\"51999990000\",\"loc_id\":-1,\"ban_id\":\"041\",\"cst_id\":\"000\",\"mdf_id\":\"65\",\"ump_id\":\"UN\"}]}";
+        private const string Dados = "{\"dados\":[{\"cli_id\":5,\"pes_id\":9,\"pes_nome\":\"ANA SOUZA\",\"pee_id\":3,\"psc_id\":4,\"psc_numero\":\"51999990000\",\"fpg_id\":1,\"cpg_id\":2,\"cca_id\":6,\"cac_id\":7,\"cca_valor\":\"SANTOS\",\"loc_id\":-1,\"ban_id\":\"041\",\"cst_id\":\"000\",\"mdf_id\":\"65\",\"ump_id\":\"UN\"}]}";
 
         public DownloadDadosTests()
             : base(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 })
@@ -99,6 +99,8 @@ namespace MelbeTro.Tests.PDV
             var cliente = new RepositorioBase<Cliente>(new BancoDados()).ListarTodos().Single();
             Assert.Equal(cliente.Id, new RepositorioBase<ClienteEndereco>(new BancoDados()).ListarTodos().Single().ClienteId);
             Assert.Equal(cliente.Id, new RepositorioBase<ClienteTelefone>(new BancoDados()).ListarTodos().Single().ClienteId);
+            Assert.Single(new RepositorioBase<FormaPgtoCondicaoPgto>(new BancoDados()).ListarTodos());
+            Assert.Equal("SANTOS", (string)Newtonsoft.Json.Linq.JArray.Parse(new ClienteCampoAdicionalAppService().Listar(cliente.Id.Value)).Single()["cca_valor"]);
         }
 
         [Fact]

@@ -108,7 +108,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
         public bool Excluir(int codigoCliente)
         {
-            string s = "DELETE from AnaliseCredito where cli_id = " + codigoCliente;
+            string s = "DELETE from AnaliseCredito where ClienteId = " + codigoCliente;
             _repositorioAnaliseCredito.ComandoSql(s);
             return true;
         }

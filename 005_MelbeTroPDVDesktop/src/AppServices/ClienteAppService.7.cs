@@ -139,7 +139,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var camposAdicionais = repoCampoAdicional.ComandoSql(@"select ClienteCampoAdicional.*, Cliente.Id as ClienteId 
                                                                                                                             from ClienteCampoAdicional
                                                                                                                             left join Cliente on (ClienteCampoAdicional.cli_id = Cliente.cli_id)
-                                                                                                                            where cliente.cli_id is not null and Cliente.Id <> ClienteCampoAdicional.ClienteId");
+                                                                                                                            where cliente.cli_id is not null and Cliente.Id IS NOT ClienteCampoAdicional.ClienteId");
 
                 #endregion
 

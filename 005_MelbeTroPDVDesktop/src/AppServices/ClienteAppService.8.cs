@@ -61,6 +61,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                 pee_complemento = item["pee_complemento"],
                                 pee_endereco = item["log_logradouro"],
                                 pee_enderecoprincipal = item["pee_enderecoprincipal"],
+                                pee_id = item["pee_id"],
                                 pee_numero = item["pee_numero"],
                                 pee_referencia = item["pee_localreferencia"],
                                 pee_uf = item["est_sigla"],
@@ -110,6 +111,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         {
                             ClienteTelefoneDTO telNovo = new ClienteTelefoneDTO()
                             {
+                                psc_id = item["psc_id"],
                                 psc_numero = item["psc_numero"],
                                 psc_observacao = item["psc_observacao"],
                                 psc_principal = item["psc_principal"],

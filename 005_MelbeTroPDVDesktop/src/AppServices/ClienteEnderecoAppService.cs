@@ -30,7 +30,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     item.cid_ibge = new CidadeAppService().BuscarDadoCidade(item.pee_cep)?.cid_ibge;
                 }
 
-                repositorio.IncluirOuEditar(new ClienteEndereco(null,ClienteId,item.tpe_id,item.pse_id, item.pee_cep, item.pee_cidade,item.pee_bairro,item.pee_endereco,item.pee_numero,item.pee_complemento,item.pee_referencia,item.pee_uf, item.pie_inscricaoestadual, item.pee_enderecoprincipal, item.cid_ibge));
+                repositorio.IncluirOuEditar(new ClienteEndereco(item.pee_id,ClienteId,item.tpe_id,item.pse_id, item.pee_cep, item.pee_cidade,item.pee_bairro,item.pee_endereco,item.pee_numero,item.pee_complemento,item.pee_referencia,item.pee_uf, item.pie_inscricaoestadual, item.pee_enderecoprincipal, item.cid_ibge));
             }
             return true;
         }

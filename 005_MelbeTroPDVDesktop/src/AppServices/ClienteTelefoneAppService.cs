@@ -23,7 +23,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 // Only the digits of the number are stored.
                 repositorio.IncluirOuEditar(new ClienteTelefone(codigoCliente, item.tpt_id, item.psc_numero.RetornaNumeros(),
-                                                                item.psc_ramal, item.psc_principal, item.psc_observacao, item.psc_whatsapp));
+                                                                item.psc_ramal, item.psc_principal, item.psc_observacao, item.psc_whatsapp) { psc_id = item.psc_id });
             }
             return true;
         }

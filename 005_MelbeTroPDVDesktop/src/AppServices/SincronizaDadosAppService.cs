@@ -69,6 +69,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         // downloads, before accounts and conditional sales that reference them are
                         // downloaded.
                         clienteAppService.AtualizarIdCliente();
+                        ApagarLinhasFeitasNoPdvJaBaixadas(bancoDados, "ClienteEndereco", "ClienteTelefone", "ClienteCampoAdicional", "PessoaAutorizada");
 
                         Entidade = "ContaPagarReceber";
                         downloadDados.Download<ContaPagarReceber>();
@@ -103,6 +104,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                     Entidade = "AnaliseCredito";
                     downloadDados.Download<AnaliseCredito>();
+                    ApagarLinhasFeitasNoPdvJaBaixadas(bancoDados, "AnaliseCredito");
                     
                     Entidade = "Banco";
                     downloadDados.Download<Banco>();
@@ -863,6 +865,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         var tabelaAliquotasReferencia = downloadDados.DownloadAtualizacaoDados<TabelaAliquotasReferencia>(dataDados).Result;
                         break;
                 }
+                ApagarLinhasFeitasNoPdvJaBaixadas(bancoDados, _entidade);
 
                 bancoDados.Commit();
             }
@@ -1457,6 +1460,26 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     return "No momento não foi possível sincronizar os dados, Sem conexão com a API. Tente novamente mais tarde!";
                 }
             }
+        }
+
+        /// <summary>
+        /// As linhas de um cliente feitas neste PDV não têm a chave do ERP: o ERP responde à inclusão ou edição do
+        /// cliente só com as chaves do cliente, e as suas linhas desse cliente chegam pelo download, com as suas chaves.
+        /// Quando o cliente já tem as do ERP, elas ficam no lugar das feitas aqui.
+        /// </summary>
+        private static readonly Dictionary<string, string> LinhasFeitasNoPdvJaBaixadas = new Dictionary<string, string>
+        {
+            { "ClienteEndereco", "pee_id IS NULL AND ClienteId IN (SELECT ClienteId FROM ClienteEndereco WHERE pee_id IS NOT NULL)" },
+            { "ClienteTelefone", "psc_id IS NULL AND ClienteId IN (SELECT ClienteId FROM ClienteTelefone WHERE psc_id IS NOT NULL)" },
+            { "ClienteCampoAdicional", "cca_id IS NULL AND ClienteId IN (SELECT ClienteId FROM ClienteCampoAdicional WHERE cca_id IS NOT NULL)" },
+            { "PessoaAutorizada", "pea_id IS NULL AND ClienteId IN (SELECT ClienteId FROM PessoaAutorizada WHERE pea_id IS NOT NULL)" },
+            { "AnaliseCredito", "anc_id = 0 AND ClienteId IN (SELECT Cliente.Id FROM Cliente INNER JOIN AnaliseCredito a ON a.cli_id = Cliente.cli_id)" },
+        };
+
+        private static void ApagarLinhasFeitasNoPdvJaBaixadas(BancoDados bancoDados, params string[] entidades)
+        {
+            foreach (var entidade in entidades.Where(LinhasFeitasNoPdvJaBaixadas.ContainsKey))
+                bancoDados.ExecutaComando("DELETE FROM " + entidade + " WHERE " + LinhasFeitasNoPdvJaBaixadas[entidade]);
         }
 
         /// <summary>

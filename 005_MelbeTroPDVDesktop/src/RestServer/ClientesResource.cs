@@ -340,7 +340,7 @@ namespace MelbeTro.PDV.Desktop.RestServer
             string clienteId = context.Request.QueryString.Get("ClienteId");
             string pes_id = context.Request.QueryString.Get("pes_id");
 
-            string comandoSql = $@" SELECT ClienteTelefone.Id, ClienteTelefone.ClienteId, ClienteTelefone.pes_id,
+            string comandoSql = $@" SELECT ClienteTelefone.Id, ClienteTelefone.psc_id, ClienteTelefone.ClienteId, ClienteTelefone.pes_id,
                             ClienteTelefone.tpt_id, ClienteTelefone.psc_numero, ClienteTelefone.psc_ramal, ClienteTelefone.psc_principal, ClienteTelefone.psc_observacao
                             FROM ClienteTelefone ";
             if (!string.IsNullOrEmpty(clienteId))

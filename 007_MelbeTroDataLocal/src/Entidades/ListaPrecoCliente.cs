@@ -8,7 +8,9 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey, AutoIncrement]
         public int? Id { get; set; }
+        [Indexed]
         public long? cli_id { get; set; }
+        [Indexed]
         public long ltp_id { get; set; }
     }
 }

@@ -8,6 +8,8 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey, AutoIncrement]
         public int? Id { get; set; }
+        [Indexed]
+        public long? och_id { get; set; }
         public long ChequeId { get; set; }
         public int? cmc_id { get; set; }
         public long? usu_id { get; set; }

@@ -8,6 +8,8 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey, AutoIncrement]
         public int? Id { get; set; }
+        [Indexed]
+        public long? orf_id { get; set; }
         public int idOrcamento { get; set; }
         public int orf_numeroparcelas { get; set; }
         public string orf_observacoes { get; set; }

@@ -8,6 +8,8 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey, AutoIncrement]
         public int? Id { get; set; }
+        [Indexed]
+        public long? pfp_id { get; set; }
         public decimal pfp_valor { get; set; }
         public long ped_id { get; set; }
         public int? PedidoId { get; set; }

@@ -8,7 +8,9 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey, AutoIncrement]
         public int? Id { get; set; }
+        [Indexed]
         public long mgp_id { get; set; }
+        [Indexed]
         public long? prg_id { get; set; }
     }
 }

@@ -8,5 +8,7 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey, AutoIncrement]
         public int? Id { get; set; }
+        [Indexed]
+        public int? csv_id { get; set; }
     }
 }

@@ -64,10 +64,10 @@ namespace MelbeTro.Data.Local.Repositorios
         {
             var mapa = Conexao.GetMapping<T>();
             var chave = mapa.PK;
-            // A linha baixada do ERP sem Id local edita a linha local de mesma chave do ERP (a coluna [Indexed]).
-            var chaveErp = mapa.Columns.FirstOrDefault(c => c.Indices.Any());
-            if (chave != null && chave.IsAutoInc && Convert.ToInt64(chave.GetValue(entidade)) == 0 && Convert.ToInt64(chaveErp?.GetValue(entidade)) != 0)
-                chave.SetValue(entidade, Conexao.ExecuteScalar<int?>("SELECT \"" + chave.Name + "\" FROM \"" + mapa.TableName + "\" WHERE \"" + chaveErp.Name + "\" = ?", chaveErp.GetValue(entidade)));
+            // A linha baixada do ERP sem Id local edita a linha local de mesma chave do ERP (as colunas [Indexed]: as duas chaves de um vínculo).
+            var chavesErp = mapa.Columns.Where(c => c.Indices.Any()).ToList();
+            if (chave != null && chave.IsAutoInc && Convert.ToInt64(chave.GetValue(entidade)) == 0 && chavesErp.Any() && chavesErp.All(c => Convert.ToInt64(c.GetValue(entidade)) != 0))
+                chave.SetValue(entidade, Conexao.ExecuteScalar<int?>("SELECT \"" + chave.Name + "\" FROM \"" + mapa.TableName + "\" WHERE " + string.Join(" AND ", chavesErp.Select(c => "\"" + c.Name + "\" = ?")), chavesErp.Select(c => c.GetValue(entidade)).ToArray()));
             if (chave != null && chave.IsAutoInc && Convert.ToInt64(chave.GetValue(entidade)) == 0)
                 Conexao.Insert(entidade);
             else
