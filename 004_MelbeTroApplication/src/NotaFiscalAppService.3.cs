@@ -35,8 +35,8 @@ namespace MelbeTro.Application
         /// <summary>
         /// The sale the PDV sends up its queue (entity NotaFiscal): its local note, already issued by the PDV, with
         /// dadosDestinatario.pes_id, itens and formasPagamento. Kept once per access key with the PDV's number, key, status and
-        /// protocol, its goods out of stock and the series moved on; nothing goes to SEFAZ. A note in contingency is brought up
-        /// to date later by EditarNFContingencia.
+        /// protocol, its goods out of stock, a credit payment's instalments receivable and the series moved on; nothing goes to
+        /// SEFAZ. A note in contingency is brought up to date later by EditarNFContingencia.
         /// </summary>
         private MelbeTro.Domain.Entities.NotaFiscal IncluirVendaPdv(long codigoLocal, dynamic notaFiscal)
         {
@@ -85,9 +85,20 @@ namespace MelbeTro.Application
                 }
 
                 var formaPgtoRepository = new NotaFiscalFormaPgtoRepository(transaction.contexto);
+                var formaPagamentoRepository = new FormaPagamentoRepository(transaction.contexto);
                 foreach (dynamic pagamento in notaFiscal.formasPagamento)
-                    formaPgtoRepository.Inserir(new NotaFiscalFormaPgto(nota.ntf_id, (long)pagamento.fpg_id, (long?)pagamento.cpg_id, (decimal)pagamento.nfp_valor,
-                        (string)pagamento.codigoValePresente, null, null, (decimal?)pagamento.nfp_valortroco));
+                {
+                    var formaPgto = new NotaFiscalFormaPgto(nota.ntf_id, (long)pagamento.fpg_id, (long?)pagamento.cpg_id, (decimal)pagamento.nfp_valor,
+                        (string)pagamento.codigoValePresente, null, null, (decimal?)pagamento.nfp_valortroco);
+                    formaPgtoRepository.Inserir(formaPgto);
+                    // The credit sale's instalments become the note's receivable, as NotaFiscalFormaPgtoAppService.Incluir makes them.
+                    if (formaPagamentoRepository.BuscarPorId(formaPgto.fpg_id).fpg_tipopagamento == 5)
+                    {
+                        formaPgtoRepository.Salvar();
+                        new ContasPagarReceberAppService(transaction.contexto).IncluirContaReceber(nota,
+                            Newtonsoft.Json.Linq.JToken.FromObject((object)pagamento).ToObject<MelbeTro.Domain.DTO.API.NotaFiscalFaturamento>(), formaPgto.nfp_id, null);
+                    }
+                }
                 formaPgtoRepository.Salvar();
 
                 transaction.Commit();

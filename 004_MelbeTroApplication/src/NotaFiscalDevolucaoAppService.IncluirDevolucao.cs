@@ -171,7 +171,7 @@ namespace MelbeTro.Application
                         CFOP cfop = new CFOP(correlacaoCFOPAppService.CorrelacaoCFOP((int)TipoNFe.tnSaida, (int)TipoNotaCorrelacaoCFOP.Devolucao, (string)item.nfi_cfop, codigoLocal));
 
                         // No IBPT values, no values outside the invoice and no packaging on a return item.
-                        NotaFiscalItem notaFiscalItem = new NotaFiscalItem(devolucao.ntf_id, produtoId, gradeId, (long?)item.icm_id,
+                        NotaFiscalItem notaFiscalItem = new NotaFiscalItem(devolucao.ntf_id, produtoId, gradeId, (long?)item.icm_id > 0 ? (long?)item.icm_id : null,
                             (long?)item.pis_id > 0 ? (long?)item.pis_id : null, entrada?.pre_id, (string)item.cet_codigo, numeroItem,
                             (string)item.nfi_ean, new NCM((string)item.nfi_ncm), (string)item.nfi_extipi, cfop, (string)item.nfi_unidademedida,
                             quantidade, valorUnitario, frete, seguro, desconto, outros, (bool)item.nfi_compoevalornota,

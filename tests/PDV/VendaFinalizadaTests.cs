@@ -103,40 +103,60 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(45m, (decimal)JArray.Parse(new ProdutoAppService().RetornaProdutosMaisMenosVendidos(null, hoje, hoje)).Single()["valor"]);
         }
 
+        /// <summary>A devolução como a página a manda a incluirDevolucao: a venda da chave dada, a série, o destinatário (ANA SOUZA) e os itens escolhidos.</summary>
+        internal static Dictionary<string, object> DadosDevolucao(string chaveVenda, int? idSerie, long pesId, decimal valorTotal, params Dictionary<string, object>[] itens)
+        {
+            return new Dictionary<string, object>
+            {
+                { "serieFiscal", new Dictionary<string, object> { { "ser_id", idSerie } } }, { "ven_id", null }, { "ntf_status", 1 }, { "ntf_dataemissao", DateTime.Now.ToString("s") }, { "valorTotal", valorTotal },
+                { "dadosReferenciada", new Dictionary<string, object> { { "ntf_chavenfe", chaveVenda } } },
+                { "dadosContribuinte", new Dictionary<string, object> { { "emp_regimetributario", 1 }, { "loc_uf", "SP" }, { "loc_id", Program.CodigoLocal }, { "loc_tipocontribuinte", 1 }, { "emp_id", Program.CodigoEmpresa }, { "loc_percaliquotaissqn", null }, { "loc_cep", "" } } },
+                { "dadosDestinatario", new Dictionary<string, object>
+                {
+                    { "cliente", new Dictionary<string, object> { { "pes_id", pesId }, { "ntf_cnpjcpfdest", "52998224725" }, { "ntf_nomedest", "ANA SOUZA" }, { "ntf_emaildest", "" } } },
+                    { "endereco", new Dictionary<string, object> { { "pais", new Dictionary<string, object>() }, { "ntf_logradourodest", "RUA A" }, { "ntf_numeroenderecodest", "1" }, { "ntf_bairrodest", "CENTRO" },
+                        { "ntf_codigoibgemundest", 3550308 }, { "ntf_municipiodest", "SAO PAULO" }, { "ntf_ufdest", "SP" }, { "ntf_cepdest", "01001000" } } },
+                    { "telefone", new Dictionary<string, object> { { "psc_numero", "" } } }, { "antecipacao", false }
+                } },
+                { "itens", itens }
+            };
+        }
+
+        /// <summary>Um item da venda como listarNotaFiscalDevolucao o dá à página, inteiro a devolver.</summary>
+        private static Dictionary<string, object> ItemDevolvido(NotaFiscalItem item)
+        {
+            return new Dictionary<string, object>
+            {
+                { "Id", item.Id }, { "nfi_numeroitem", item.nfi_numeroitem }, { "pro_id", item.pro_id }, { "prg_id", 0 }, { "icm_id", 3 }, { "pis_id", 0 }, { "pre_id", 0 }, { "cet_codigo", "" }, { "nfi_ean", "" },
+                { "nfi_ncm", "61091000" }, { "nfi_extipi", "" }, { "nfi_cfop", "5102" }, { "nfi_unidademedida", "UN" }, { "qtdeOriginal", 1m }, { "qtdeRestante", 1m }, { "nfi_valorunitario", item.nfi_valorunitario },
+                { "nfi_valordesconto", item.nfi_valordesconto }, { "nfi_valoroutros", 0m }, { "nfi_valorfrete", 0m }, { "nfi_valorseguro", 0m }, { "nfi_compoevalornota", true }, { "nfi_numeropedidocompra", "" },
+                { "nfi_itempedidocompra", 0 }, { "nfi_fci", "" }, { "nfi_informacaoadicional", "" }, { "nig_origemmercadoria", 0 }, { "nis_csosn", "102" }
+            };
+        }
+
+        /// <summary>Devolvido só o segundo item da venda (CADERNO 15,90 − 0,08), o seu valor sai do caixa.</summary>
         [Fact]
         public void DevolucaoDaVendaAceitaPeloErpFicaNoPdvComOClienteEOReembolso()
         {
             new ControleCaixaAppService().AbrirCaixa(100m);
             var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88, cli_id = 77, pef_cpf = "52998224725" });
+            new RepositorioBase<Produto>(new BancoDados()).Incluir(new Produto { pro_id = 11, pro_codigo = 11, pro_descricao = "CADERNO", pro_ncm = "48202000", ump_id = "UN", pro_ativo = true, orm_id = "0" });
+            new RepositorioBase<IcmsUfProduto>(new BancoDados()).Incluir(new IcmsUfProduto { iup_id = 2, iup_uf = "SP", pro_id = 11, icm_id = 3 });
             var venda = VendaDeUmaCamiseta();
-            var dinheiro = "{\"valorPago\":50,\"formaPagamento\":{\"fpg_id\":1,\"fpg_descricao\":\"DINHEIRO\",\"fpg_tipopagamento\":1,\"fpg_tipointegracao\":null}}";
+            venda.AdicionaItem(new Dictionary<string, object>
+            {
+                { "nItem", 2 }, { "pro_id", 11L }, { "ean", "" }, { "quantidade", 1m }, { "valorUnitario", 15.90m }, { "vlrDesconto", 0.08m }, { "vlrFrete", 0m }, { "vlrOutro", 0m }
+            });
+            var dinheiro = "{\"valorPago\":65.82,\"formaPagamento\":{\"fpg_id\":1,\"fpg_descricao\":\"DINHEIRO\",\"fpg_tipopagamento\":1,\"fpg_tipointegracao\":null}}";
             venda.AplicarFormaPagamento(dinheiro);
             var idVenda = (int)JObject.Parse(venda.FinalizaVenda(false, "[" + dinheiro + "]"))["idNotaFiscal"];
-            var item = new RepositorioBase<NotaFiscalItem>(new BancoDados()).Buscar(i => i.NotaFiscalId == idVenda);
-            var dados = new Dictionary<string, object>
-            {
-                { "serieFiscal", new Dictionary<string, object> { { "ser_id", null } } }, { "ven_id", null }, { "ntf_status", 1 }, { "ntf_dataemissao", DateTime.Now.ToString("s") }, { "valorTotal", 50m },
-                { "dadosReferenciada", new Dictionary<string, object> { { "ntf_chavenfe", new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(idVenda).ntf_chavenfe } } },
-                { "dadosContribuinte", new Dictionary<string, object> { { "emp_regimetributario", 1 }, { "loc_uf", "SP" }, { "loc_id", 2 }, { "loc_tipocontribuinte", 1 }, { "emp_id", 1 }, { "loc_percaliquotaissqn", null }, { "loc_cep", "" } } },
-                { "dadosDestinatario", new Dictionary<string, object>
-                {
-                    { "cliente", new Dictionary<string, object> { { "pes_id", 88 }, { "ntf_cnpjcpfdest", "52998224725" }, { "ntf_nomedest", "ANA SOUZA" }, { "ntf_emaildest", "" } } },
-                    { "endereco", new Dictionary<string, object> { { "pais", new Dictionary<string, object>() }, { "ntf_logradourodest", "RUA A" }, { "ntf_numeroenderecodest", "1" }, { "ntf_bairrodest", "CENTRO" },
-                        { "ntf_codigoibgemundest", 3550308 }, { "ntf_municipiodest", "SAO PAULO" }, { "ntf_ufdest", "SP" }, { "ntf_cepdest", "01001000" } } },
-                    { "telefone", new Dictionary<string, object> { { "psc_numero", "" } } }, { "antecipacao", false }
-                } },
-                { "itens", new object[] { new Dictionary<string, object>
-                {
-                    { "Id", item.Id }, { "nfi_numeroitem", 1 }, { "pro_id", 10 }, { "prg_id", 0 }, { "icm_id", 3 }, { "pis_id", 0 }, { "pre_id", 0 }, { "cet_codigo", "" }, { "nfi_ean", "" }, { "nfi_ncm", "61091000" },
-                    { "nfi_extipi", "" }, { "nfi_cfop", "5102" }, { "nfi_unidademedida", "UN" }, { "qtdeOriginal", 1m }, { "qtdeRestante", 1m }, { "nfi_valorunitario", 50m }, { "nfi_valordesconto", 0m },
-                    { "nfi_valoroutros", 0m }, { "nfi_valorfrete", 0m }, { "nfi_valorseguro", 0m }, { "nfi_compoevalornota", true }, { "nfi_numeropedidocompra", "" }, { "nfi_itempedidocompra", 0 }, { "nfi_fci", "" }, { "nfi_informacaoadicional", "" }
-                } } }
-            };
+            var caderno = new RepositorioBase<NotaFiscalItem>(new BancoDados()).Buscar(i => i.NotaFiscalId == idVenda && i.nfi_numeroitem == 2);
+            var dados = DadosDevolucao(new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(idVenda).ntf_chavenfe, null, 88, 15.82m, ItemDevolvido(caderno));
 
             using (new ApiErpLocal(HttpStatusCode.OK, "{\"ntf_id\":700,\"ntf_numero\":1,\"ntf_status\":1,\"ntf_chavenfe\":\"99000000000000000000000000000000000000000001\",\"ntf_infcomplementar\":\"\"}"))
                 Assert.Equal(cliente.Id, (int?)new NotaFiscalDevolucaoAppService().IncluirDevolucao(dados)?.ClienteId);
 
-            Assert.Equal(50m, new RepositorioBase<MovimentoCaixa>(new BancoDados()).Buscar(m => m.mvx_tipomovimento == 2 && m.ntf_id == 700).mvx_valormovimento);
+            Assert.Equal(15.82m, new RepositorioBase<MovimentoCaixa>(new BancoDados()).Buscar(m => m.mvx_tipomovimento == 2 && m.ntf_id == 700).mvx_valormovimento);
         }
 
         [Fact]

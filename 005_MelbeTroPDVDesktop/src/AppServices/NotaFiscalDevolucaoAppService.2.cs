@@ -433,15 +433,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         decimal valorDevolvidoPdv = 0;
 
 
-                        // The local items are matched to the submitted items by item number. Each
-                        // match links the return item to the original and adds that item's refund
-                        // to valorDevolvidoPdv, so duplicate item numbers in the request are
-                        // counted again.
+                        // The local items are matched to the submitted items by position: the return
+                        // numbers its items from 1 in the order submitted. Each match links the return
+                        // item to the original and adds that item's refund to valorDevolvidoPdv.
                         foreach (NotaFiscalItem itemReferenciada in repNotaFiscalItem.ComandoSql(query))
                         {
                             foreach (dynamic itemPdv in novoObj.itensPdv)
                             {
-                                if (itemReferenciada.nfi_numeroitem == itemPdv["nfi_numeroitem"])
+                                if (itemReferenciada.nfi_numeroitem == Array.IndexOf((object[])novoObj.itensPdv, (object)itemPdv) + 1)
                                 {
                                     long? notaFiscalItemReferenciadaId = null;
                                     long nfeCteReferenciadaId = _nfeCteReferenciada.Id.Value;

@@ -200,6 +200,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     Convert.ToString(item["nfi_informacaoadicional"]),
                     (decimal?)null, (decimal?)null, (decimal?)null, (string)null, (long?)null);
                 repositorioNotaFiscalItem.Incluir(notaFiscalItem);
+                // The item's ICMS, which the return's NF-e (DocumentoFiscalNfce.GetItens) reads.
+                new NfItemIcmsAppService().IncluirDevolucao(item, notaFiscalItem.Id.Value, regimeTributario);
             }
 
             return true;

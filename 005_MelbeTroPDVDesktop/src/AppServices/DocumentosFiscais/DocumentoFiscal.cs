@@ -163,7 +163,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             var repositorioItem = new RepositorioBase<NotaFiscalItem>(new BancoDados());
             foreach (var item in nfe.infNFe.det)
             {
-                repositorioItem.Incluir(new NotaFiscalItem
+                var itemNota = repositorioItem.Incluir(new NotaFiscalItem
                 {
                     NotaFiscalId = (long)notaFiscal.Id,
                     pro_id = item.prod.pro_id,
@@ -180,6 +180,9 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     nfi_compoevalornota = true,
                     nfi_informacaoadicional = item.infAdProd
                 });
+                // O CSOSN do item, que a devolução (listarNotaFiscalDevolucao) leva para a sua nota.
+                if (item.imposto?.ICMS?.TipoICMS is Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSimplesNacional simples)
+                    new RepositorioBase<NfItemIcmsSimples>(new BancoDados()).Incluir(new NfItemIcmsSimples(itemNota.Id, (int)simples.orig, ((int)simples.CSOSN).ToString()));
             }
 
             // Cada forma de pagamento da página ({ formaPagamento, condicaoPagamento, valorPago, ... }) vira a linha da nota;

@@ -219,15 +219,14 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 {
                     var icmsItem = new RepositorioBase<NfItemIcmsSimples>(new BancoDados())
                         .Buscar(ic => ic.NotaFiscalItemId == notaFiscalItemId);
-                    // nis_valorbcicms and nis_valoricms are read with .Value, so a null in either
-                    // throws InvalidOperationException before any CSOSN is examined.
-                    _icmsTot.vBC += icmsItem.nis_valorbcicms.Value;
+                    // A missing nis_valorbcicms or nis_valoricms (a return item's row holds none) adds 0.
+                    _icmsTot.vBC += icmsItem.nis_valorbcicms ?? 0;
                     _icmsTot.vDesc += nfItem.nfi_valordesconto ?? 0;
                     // Adding 0 leaves these totals unchanged. Only the reset at the top and the
                     // other branch decide their values.
                     _icmsTot.vFCPUFDest += 0;
                     _icmsTot.vFrete += nfItem.nfi_valorfrete ?? 0;
-                    _icmsTot.vICMS += icmsItem.nis_valoricms.Value;
+                    _icmsTot.vICMS += icmsItem.nis_valoricms ?? 0;
                     _icmsTot.vICMSDeson += 0;
                     _icmsTot.vICMSUFDest += 0;
                     _icmsTot.vICMSUFRemet += 0;

@@ -187,9 +187,9 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
         private retEnviNFe EfetuarRequisicaoNfe(string xmlNfe)
         {
-            // The XML is encoded as ASCII, so any non-ASCII character becomes '?' in the payload.
-            var ascii = new ASCIIEncoding();
-            byte[] stringToArray = ascii.GetBytes(xmlNfe);
+            // The XML goes as UTF-8, as the API reads it (NfeAppService.EmitirNFePdv), so its signature holds.
+            var utf8 = new UTF8Encoding();
+            byte[] stringToArray = utf8.GetBytes(xmlNfe);
 
             MultipartFormDataContent form = new MultipartFormDataContent();
             ByteArrayContent TMP = new ByteArrayContent(stringToArray);
