@@ -42,14 +42,14 @@ namespace MelbeTro.Application
             // without a taj_id. Adjustments are operations linked to a taj_id. ntf_tipooperacao 0
             // feeds the credit columns and 1 feeds the debit columns, and only invoices with
             // ntf_status 1 are counted. The credit column sums ICMS only when the branch's
-            // contributor type is 2 and the item CST is not 10, 30 or 70; every other group
+            // contributor type is 2 and the item CST is not 10, 30 or 70; every other row
             // contributes 0. The regular debit here subtracts the deferred ICMS from each item.
             // Dates are cast to Date, so every invoice issued on the final day counts whatever its
             // time.
             if (periodo == 1)
             {
                 var comandoSql = "select NotaFiscal.loc_id, 'Mensal' as Periodo, " +
-                                 "           coalesce((select case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in ('10','30','70')) then sum(coalesce(nfitemicms.nig_valoricms,0)) else 0 end " +
+                                 "           coalesce((select sum(case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in ('10','30','70')) then coalesce(nfitemicms.nig_valoricms,0) else 0 end) " +
                                  "           from NotaFiscal as NfCred " +
                                  "           left join NotaFiscalItem on(NfCred.ntf_id = notafiscalitem.ntf_id) " +
                                  "           left join NfItemIcms on(NotaFiscalItem.nfi_id = NfItemIcms.nfi_id) " +
@@ -58,7 +58,7 @@ namespace MelbeTro.Application
                                  "           inner join Local on(local.loc_id = notafiscal.loc_id) " +
                                  "           where NfCred.ntf_tipooperacao = 0 and NfCred.loc_id = NotaFiscal.loc_id and NfCred.ntf_status = 1 " +
                                  "           and OperacaoDebitoCredito.taj_id is null" +
-                                 "           and cast(NfCred.ntf_dataemissao as Date) between {1} and {2} group by Local.loc_tipocontribuinte, NfItemIcms.nig_cst),0) as valorCredito1, " +
+                                 "           and cast(NfCred.ntf_dataemissao as Date) between {1} and {2}),0) as valorCredito1, " +
                                  " " +
                                  " " +
                                  "           coalesce((select sum(coalesce(nfitemicms.nig_valoricms,0))" +
@@ -118,7 +118,7 @@ namespace MelbeTro.Application
                 parametros.Add(dt4);
 
                 var comandoSql = "select NotaFiscal.loc_id, 'Quinzenal' as Periodo, " +
-                                "                           coalesce((select case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in (10,30,70)) then sum(coalesce(nfitemicms.nig_valoricms,0)) else 0 end" +
+                                "                           coalesce((select sum(case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in ('10','30','70')) then coalesce(nfitemicms.nig_valoricms,0) else 0 end)" +
                                 "                           from NotaFiscal as NfCred" +
                                 "                           left join NotaFiscalItem on(NfCred.ntf_id = notafiscalitem.ntf_id) " +
                                 "                           left join NfItemIcms on(NotaFiscalItem.nfi_id = NfItemIcms.nfi_id) " +
@@ -127,7 +127,7 @@ namespace MelbeTro.Application
                                 "                           inner join Local on(local.loc_id = notafiscal.loc_id) " +
                                 "                           where NfCred.ntf_tipooperacao = 0 and NfCred.loc_id = NotaFiscal.loc_id and NfCred.ntf_status = 1" +
                                 "                           and OperacaoDebitoCredito.taj_id is null" +
-                                "                           and NfCred.ntf_dataemissao between {3} and {4} group by Local.loc_tipocontribuinte, NfItemIcms.nig_cst),0) as valorCredito1, " +
+                                "                           and NfCred.ntf_dataemissao between {3} and {4}),0) as valorCredito1, " +
                                 "   " +
                                 "                           coalesce((select sum(coalesce(nfitemicms.nig_valoricms, 0))" +
                                 "                           from NotaFiscal as NfAjusteCred" +
@@ -160,7 +160,7 @@ namespace MelbeTro.Application
                                 "                           and(NfAjusteDeb.ntf_dataemissao between {3} and {4})),0) as AjusteDebito1," +
                                 "        " +
 
-                                "                           coalesce((select case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in (10,30,70)) then sum(coalesce(nfitemicms.nig_valoricms,0)) else 0 end" +
+                                "                           coalesce((select sum(case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in ('10','30','70')) then coalesce(nfitemicms.nig_valoricms,0) else 0 end)" +
                                 "                           from NotaFiscal as NfCred" +
                                 "                           left join NotaFiscalItem on(NfCred.ntf_id = notafiscalitem.ntf_id) " +
                                 "                           left join NfItemIcms on(NotaFiscalItem.nfi_id = NfItemIcms.nfi_id) " +
@@ -169,7 +169,7 @@ namespace MelbeTro.Application
                                 "                           inner join Local on(local.loc_id = notafiscal.loc_id) " +
                                 "                           where NfCred.ntf_tipooperacao = 0 and NfCred.loc_id = NotaFiscal.loc_id and NfCred.ntf_status = 1" +
                                 "                           and OperacaoDebitoCredito.taj_id is null" +
-                                "                           and NfCred.ntf_dataemissao between {5} and {6} group by Local.loc_tipocontribuinte, NfItemIcms.nig_cst),0) as valorCredito2, " +
+                                "                           and NfCred.ntf_dataemissao between {5} and {6}),0) as valorCredito2, " +
                                 "         " +
                                 "                           coalesce((select sum(coalesce(nfitemicms.nig_valoricms, 0))" +
                                 "                           from NotaFiscal as NfAjusteCred" +
@@ -231,7 +231,7 @@ namespace MelbeTro.Application
                 parametros.Add(dt6);
 
                 var comandoSql = "select NotaFiscal.loc_id, 'Dezenal' as Periodo, " +
-                                 "            coalesce((select case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in (10,30,70)) then sum(coalesce(nfitemicms.nig_valoricms,0)) else 0 end" +
+                                 "            coalesce((select sum(case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in ('10','30','70')) then coalesce(nfitemicms.nig_valoricms,0) else 0 end)" +
                                  "            from NotaFiscal as NfCred" +
                                  "            left join NotaFiscalItem on(NfCred.ntf_id = notafiscalitem.ntf_id) " +
                                  "            left join NfItemIcms on(NotaFiscalItem.nfi_id = NfItemIcms.nfi_id) " +
@@ -239,7 +239,7 @@ namespace MelbeTro.Application
                                  "            left join TabelaAjuste53 on(OperacaoDebitoCredito.taj_id = TabelaAjuste53.taj_id) " +
                                  "            inner join Local on(local.loc_id = notafiscal.loc_id) " +
                                  "            where NfCred.ntf_tipooperacao = 0 and NfCred.loc_id = NotaFiscal.loc_id and NfCred.ntf_status = 1  and OperacaoDebitoCredito.taj_id is null" +
-                                 "            and NfCred.ntf_dataemissao between {3} and {4} group by Local.loc_tipocontribuinte, NfItemIcms.nig_cst),0) as valorCredito1, " +
+                                 "            and NfCred.ntf_dataemissao between {3} and {4}),0) as valorCredito1, " +
                                  " " +
                                  "            coalesce((select sum(coalesce(nfitemicms.nig_valoricms,0))" +
                                  "            from NotaFiscal as NfAjusteCred" +
@@ -270,7 +270,7 @@ namespace MelbeTro.Application
                                  "            and OperacaoDebitoCredito.taj_id is not null" +
                                  "            and (NfAjusteDeb.ntf_dataemissao between {3} and {4})),0) as AjusteDebito1," +
 
-                                 "           coalesce((select case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in (10,30,70)) then sum(coalesce(nfitemicms.nig_valoricms,0)) else 0 end" +
+                                 "           coalesce((select sum(case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in ('10','30','70')) then coalesce(nfitemicms.nig_valoricms,0) else 0 end)" +
                                  "            from NotaFiscal as NfCred" +
                                  "            left join NotaFiscalItem on(NfCred.ntf_id = notafiscalitem.ntf_id) " +
                                  "            left join NfItemIcms on(NotaFiscalItem.nfi_id = NfItemIcms.nfi_id) " +
@@ -278,7 +278,7 @@ namespace MelbeTro.Application
                                  "            left join TabelaAjuste53 on(OperacaoDebitoCredito.taj_id = TabelaAjuste53.taj_id) " +
                                  "            inner join Local on(local.loc_id = notafiscal.loc_id) " +
                                  "            where NfCred.ntf_tipooperacao = 0 and NfCred.loc_id = NotaFiscal.loc_id and NfCred.ntf_status = 1 and OperacaoDebitoCredito.taj_id is null" +
-                                 "            and NfCred.ntf_dataemissao between {5} and {6} group by Local.loc_tipocontribuinte, NfItemIcms.nig_cst),0) as valorCredito2, " +
+                                 "            and NfCred.ntf_dataemissao between {5} and {6}),0) as valorCredito2, " +
                                  "         " +
                                  "            coalesce((select sum(coalesce(nfitemicms.nig_valoricms,0))" +
                                  "            from NotaFiscal as NfAjusteCred" +
@@ -310,7 +310,7 @@ namespace MelbeTro.Application
                                  "            and OperacaoDebitoCredito.taj_id is not null" +
                                  "            and (NfAjusteDeb.ntf_dataemissao between {5} and {6})),0) as AjusteDebito2," +
 
-                                 "            coalesce((select case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in (10,30,70)) then sum(coalesce(nfitemicms.nig_valoricms,0)) else 0 end" +
+                                 "            coalesce((select sum(case when (Local.loc_tipocontribuinte = 2 and NfItemIcms.nig_cst not in ('10','30','70')) then coalesce(nfitemicms.nig_valoricms,0) else 0 end)" +
                                  "            from NotaFiscal as NfCred" +
                                  "            left join NotaFiscalItem on(NfCred.ntf_id = notafiscalitem.ntf_id) " +
                                  "            left join NfItemIcms on(NotaFiscalItem.nfi_id = NfItemIcms.nfi_id) " +
@@ -318,7 +318,7 @@ namespace MelbeTro.Application
                                  "            left join TabelaAjuste53 on(OperacaoDebitoCredito.taj_id = TabelaAjuste53.taj_id) " +
                                  "            inner join Local on(local.loc_id = notafiscal.loc_id) " +
                                  "            where NfCred.ntf_tipooperacao = 0 and NfCred.loc_id = NotaFiscal.loc_id and NfCred.ntf_status = 1 and OperacaoDebitoCredito.taj_id is null" +
-                                 "            and NfCred.ntf_dataemissao between {7} and {8} group by Local.loc_tipocontribuinte, NfItemIcms.nig_cst),0) as valorCredito3, " +
+                                 "            and NfCred.ntf_dataemissao between {7} and {8}),0) as valorCredito3, " +
                                  " " +
                                  "            coalesce((select sum(coalesce(nfitemicms.nig_valoricms,0))" +
                                  "            from NotaFiscal as NfAjusteCred" +

@@ -770,10 +770,11 @@ SELECT " + inventarioId + @" AS inv_id, Produto.pro_id, ProdutoGrade.prg_id, coa
     (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, ProdutoGrade.prg_id, 5)) as ivi_valorcustoinformado from produto 
  INNER JOIN ProdutoGrade ON (ProdutoGrade.pro_id = Produto.pro_id) where produto.emp_id = {1} and produto.pro_usagrade = true";
 
-            string sqlSemGrade = @"INSERT INTO InventarioItem(inv_id, pro_id, prg_id, ivi_estoqueanterior, ivi_estoqueatual, ivi_dataposicao, ivi_diferencaestoque, ivi_customedio, ivi_custoultimacompra, ivi_valorcustoinformado) 
+            string sqlSemGrade = @"INSERT INTO InventarioItem(inv_id, pro_id, prg_id, ivi_estoqueanterior, ivi_estoqueatual, ivi_dataposicao, ivi_diferencaestoque, ivi_customedio, ivi_custoultimacompra, ivi_custocomicms, ivi_custosemicms, ivi_valorcustoinformado) 
 SELECT " + inventarioId + @" AS inv_id, Produto.pro_id, null AS prg_id, coalesce((SELECT F_QtdeEstoque(Produto.pro_id, {0}, null)),0) as ivi_estoqueanterior, 0 as ivi_estoqueatual, 
          null as ivi_dataposicao, (SELECT F_QtdeEstoque(Produto.pro_id, {0}, null)) as ivi_diferencaestoque, 
 	    (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 1)) as ivi_customedio, (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 2)) as ivi_custoultimacompra, 
+	    (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 3)) as ivi_custocomicms, (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 4)) as ivi_custosemicms, 
 	    (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 5)) as ivi_custogerencial from produto where produto.emp_id = {1} and produto.pro_usagrade = false";
 
             //Adicionando filtros

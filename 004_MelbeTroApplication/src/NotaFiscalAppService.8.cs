@@ -185,12 +185,12 @@ namespace MelbeTro.Application
 
         var listitens =   IncluirItensEstorno(notaFiscalEstornar.ntf_id, notaFiscalEstorno.ntf_id, ind_oper, notaFiscalEstorno.loc_id, notanumero, serie, ndfref);
 
-           IncluirFormaPagamentoEstorno(notaFiscalEstornar.ntf_id, notaFiscalEstorno.ntf_id);
+           var formasPgto = IncluirFormaPagamentoEstorno(notaFiscalEstornar.ntf_id, notaFiscalEstorno.ntf_id);
         
             var notaFiscalAppService = new NfeAppService(null);
             // The justification comes from the dynamic input, and the cast means a missing or
             // non-string value fails at run time.
-            return notaFiscalAppService.EmitirNota(notaFiscalEstorno, listitens, null, ntfref, null, informacaoAdicionalFisco: (string)notaFiscal.justificativa);
+            return notaFiscalAppService.EmitirNota(notaFiscalEstorno, listitens, formasPgto, ntfref, null, informacaoAdicionalFisco: (string)notaFiscal.justificativa);
             
             
         }

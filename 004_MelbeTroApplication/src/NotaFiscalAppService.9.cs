@@ -163,12 +163,9 @@ namespace MelbeTro.Application
                 var itemIcms = itemIcmsRepository.Buscar(icms => icms.nfi_id == item.nfi_id);
                 if (itemIcms != null)
                 {
-                    // The Value reads here assume the original ICMS row has base-calculation
-                    // modalities and an exemption reason filled in; a null in any of them throws
-                    // and stops the remaining items.
-                    var novoItemIcms = new NfItemIcms(notaFiscalItem.nfi_id, (OrigemMercadoria)itemIcms.nig_origemmercadoria, itemIcms.nig_cst, ((ModalidadeBaseCalculo)itemIcms.nig_modalidadebc.Value), itemIcms.nig_valorbc,
-                        itemIcms.nig_percicms, itemIcms.nig_valoricms, ((ModalidadeBaseCalculoST)itemIcms.nig_modalidadebcst.Value), itemIcms.nig_percmvast, itemIcms.nig_percreducaobcst, itemIcms.nig_valorbcst, itemIcms.nig_percicmsst, itemIcms.nig_valoricmsst, itemIcms.nig_percreducaobc,
-                        itemIcms.nig_valoricmsdesonerado, ((MotivoDesoneracao)itemIcms.nig_motivodesoneracao.Value), itemIcms.nig_valoricmsoperacao, itemIcms.nig_percicmsdiferimento, itemIcms.nig_valoricmsdiferimento, itemIcms.nig_valorbcicmsstretido, itemIcms.nig_valoricmsstretido, null, null);
+                    var novoItemIcms = new NfItemIcms(notaFiscalItem.nfi_id, (OrigemMercadoria)itemIcms.nig_origemmercadoria, itemIcms.nig_cst, (ModalidadeBaseCalculo?)itemIcms.nig_modalidadebc, itemIcms.nig_valorbc,
+                        itemIcms.nig_percicms, itemIcms.nig_valoricms, (ModalidadeBaseCalculoST?)itemIcms.nig_modalidadebcst, itemIcms.nig_percmvast, itemIcms.nig_percreducaobcst, itemIcms.nig_valorbcst, itemIcms.nig_percicmsst, itemIcms.nig_valoricmsst, itemIcms.nig_percreducaobc,
+                        itemIcms.nig_valoricmsdesonerado, (MotivoDesoneracao?)itemIcms.nig_motivodesoneracao, itemIcms.nig_valoricmsoperacao, itemIcms.nig_percicmsdiferimento, itemIcms.nig_valoricmsdiferimento, itemIcms.nig_valorbcicmsstretido, itemIcms.nig_valoricmsstretido, null, null);
                     itemIcmsRepository.Inserir(novoItemIcms);
                     itemIcmsRepository.Commit();
                 }
@@ -177,10 +174,10 @@ namespace MelbeTro.Application
                 var itemIcmsSimples = itemIcmsSimplesRepository.Buscar(IcmsSimples => IcmsSimples.nfi_id == item.nfi_id);
                 if (itemIcmsSimples != null)
                 {
-                    // As with ICMS, both modality fields must be set on the Simples Nacional row
-                    // or the Value read throws.
+                    // The base-calculation modality must be set on the Simples Nacional row or the
+                    // Value read throws.
                     var novoItemIcmsSimples = new NfItemIcmsSimples(notaFiscalItem.nfi_id, (OrigemMercadoria)itemIcmsSimples.nis_origemmercadoria, itemIcmsSimples.nis_csosn, itemIcmsSimples.nis_perccreditosn,
-                        itemIcmsSimples.nis_valorcreditoicmssn, ((ModalidadeBaseCalculoST)itemIcmsSimples.nis_modalidadebcst.Value), itemIcmsSimples.nis_percmvast, itemIcmsSimples.nis_percreducaobcst, itemIcmsSimples.nis_valorbcst, itemIcmsSimples.nis_percicmsst,
+                        itemIcmsSimples.nis_valorcreditoicmssn, (ModalidadeBaseCalculoST?)itemIcmsSimples.nis_modalidadebcst, itemIcmsSimples.nis_percmvast, itemIcmsSimples.nis_percreducaobcst, itemIcmsSimples.nis_valorbcst, itemIcmsSimples.nis_percicmsst,
                         itemIcmsSimples.nis_valoricmsst, itemIcmsSimples.nis_valoricmsstretido, itemIcmsSimples.nis_valorbcstretido, ((ModalidadeBaseCalculo)itemIcmsSimples.nis_modalidadebc.Value), itemIcmsSimples.nis_valorbcicms, itemIcmsSimples.nis_percreducaobcicms, itemIcmsSimples.nis_percicms,
                         itemIcmsSimples.nis_valoricms, null, null);
                     itemIcmsSimplesRepository.Inserir(novoItemIcmsSimples);

@@ -3,6 +3,7 @@ using System.Linq;
 using MelbeTro.Application;
 using MelbeTro.Application.EfdIcmsIpi;
 using MelbeTro.Data.Context;
+using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -68,7 +69,12 @@ insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_
                 Assert.Single(linhas, l => l.StartsWith("|C100|")));
             Assert.Equal("|C190|000|5102|18,00|25,00|25,00|4,50|0,00|0,00|0,00|0,00||", Assert.Single(linhas, l => l.StartsWith("|C190|")));
             Assert.Contains("|E116|000|4,50|09042024|046-2|||||032024|", linhas);
-            // Each 9900 counts the lines of its record, and 9999 counts them all.
+            ContagensCertas(linhas);
+        }
+
+        /// <summary>Each 9900 counts the lines of its record, and 9999 counts them all.</summary>
+        private static void ContagensCertas(string[] linhas)
+        {
             foreach (var registro in linhas.Where(l => l.StartsWith("|9900|")).Select(l => l.Split('|')))
             {
                 Assert.Equal(int.Parse(registro[3]), linhas.Count(l => l.StartsWith("|" + registro[2] + "|")));
@@ -94,7 +100,9 @@ insert into cep (cep_id, cep_cep, cid_id) values (9002, '01310200', 9002) on con
 insert into bairro (bai_id, bai_nome, bai_ativo) values (9002, 'BELA VISTA', true) on conflict do nothing;
 update logradourocidade set cep_id = 9002, cid_id = 9002, bai_id = 9002 where lcd_id = {0};
 update empresa set emp_regimetributario = 3 where emp_id = {0};
-update produto set pro_kitcomposicao = false where pro_id = {0};
+insert into tipoprodutosped (tpi_id, tpi_descricao) values ('00', 'MERCADORIA PARA REVENDA') on conflict do nothing;
+insert into ncm (ncm_id, emp_id, ncm_codigo, ncm_descricao, ncm_percentual, ncm_ativo) values ({0}, {0}, '96081000', 'CANETAS', 0, true);
+update produto set pro_kitcomposicao = false, ncm_id = {0}, tpi_id = '00' where pro_id = {0};
 update local set loc_inscricaoestadual = '110042490114', loc_inscricaoestadual_ufestado = 'SP', loc_tipocontribuinte = 1, loc_numeroestabelecimento = '1000' where loc_id = {0};
 insert into pessoa (pes_id, emp_id, pes_nome, pes_fisicajuridica, pes_datainclusao, pes_ativo, pes_cliente, pes_fornecedor, pes_vendedor, pes_transportador, pes_funcionario,
   pes_motorista, pes_orgaopublico, pes_contato, pes_parceiro) values ({0}, {0}, 'CLIENTE SA', 2, now(), true, true, false, false, false, false, false, false, false, false);
@@ -117,10 +125,12 @@ insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_
 insert into nfitemipi (nfi_id, npi_cnpjprodutor, npi_cstipi, npi_codigoenquadramento) values ({0} * 10 + 1, '', '53', '999');", codigo);
         }
 
-        private static string[] Arquivo(int codigo, string dataInicial, string dataFinal)
+        private static string[] Arquivo(int codigo, string dataInicial, string dataFinal, string dataInventario = null)
         {
             var spedFiscal = JObject.Parse(@"{ loc_id: " + codigo + ", dataInicial: '" + dataInicial + "', dataFinal: '" + dataFinal + @"', finalidadeArquivo: { key: 0 },
                 perfilContribuinte: { key: 0 }, periodoApuracao: { key: 1 }, tir: { tir_codigorecolhimento: '000' }, tcr: { tcr_codigoreceita: '046-2' }, dataVencimento1: '2024-04-09' }");
+            if (dataInventario != null)
+                spedFiscal.Merge(JObject.Parse("{ dataInventario: '" + dataInventario + "', motivoInventario: { key: 1 }, custoInventario: { key: 1 } }"));
             return new EfdIcmsIpiAppService().GerarEfdIcmsIpi(codigo, spedFiscal).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
         }
 
@@ -161,6 +171,100 @@ insert into nfitemipi (nfi_id, npi_cnpjprodutor, npi_cstipi, npi_codigoenquadram
 
             using (var contexto = new MelbeTroContext())
                 Assert.Equal(new long[] { 9004, 9005 }, contexto.Set<ApuracaoIcms>().Where(a => a.loc_id == 9004 || a.loc_id == 9005).Select(a => a.loc_id).OrderBy(l => l).ToList());
+        }
+
+        /// <summary>
+        /// The note that OrdemCompra/GerarEntradaOrdemCompra writes on receiving a purchase order: an entry, not a fiscal
+        /// document (model 00), whose item has no ICMS row.
+        /// </summary>
+        [Fact]
+        public void NotaDeEntradaDaOrdemDeCompraSemIcmsEntraComIcmsZerado()
+        {
+            EmpresaComVendaEAjuste(9006);
+            EmpresaTeste.Sql(@"
+insert into tipooperacao (tip_id, tip_descricao, tip_ativo, tip_finalidadenfe, tip_entradasaida) values (2, 'COMPRA', true, 1, 0) on conflict do nothing;
+insert into operacaofiscal (ope_id, loc_id, tip_id, ctg_id, ope_descricao, ope_ativo, ope_calculaicms, ope_calculaissqn, ope_calculapiscofins, ope_calculaipi, ope_calculaicmsst,
+  ope_indicadorpresenca, ope_alteracontagerencial, ope_calculacomissao, ope_tipoprecoutilizar, ope_calcularetencao, ope_notaimportacao, ope_notaprodutorrural, ope_codigo)
+  values ({0}, {0}, 2, 0, 'COMPRA', true, true, false, false, false, false, 1, false, false, 1, false, false, false, 1);
+insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, pes_id, ope_id, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_dhsaient, ntf_tipooperacao,
+  ntf_numero, ntf_chavenfe, ntf_identificadordestino, ntf_tipoemissao, ntf_cnpjcpfdest, ntf_nomedest, ntf_codigoibgemundest, ntf_cepdest, ntf_ufdest, ntf_bacenpaisdest,
+  ntf_modalidadefrete, ntf_modelo, ntf_finalidade, ntf_tiponota, ntf_docfiscal, ntf_indicadorpresenca, ntf_consumidorfinal)
+  values ({0} * 10 + 3, false, {0}, {0}, {0}, 0, 2, 1, '2024-03-25 10:00', '2024-03-25 10:00', '2024-03-25 10:00', 0, {0} * 10 + 3, '99000000000000000000000000000000000000090063', 1, 1,
+  '11444777000161', 'CLIENTE SA', 3550308, '01001000', 'SP', 1058, 9, '00', 1, 0, false, 0, 0);
+insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi_cfop, nfi_unidademedida, nfi_qtde, nfi_valorunitario, nfi_compoevalornota)
+  values ({0} * 10 + 3, {0} * 10 + 3, {0}, 1, '96081000', '1102', 'UN', 4, 5, true);", 9006);
+
+            var linhas = Arquivo(9006, "2024-03-01", "2024-03-31");
+
+            Assert.Contains("|C170|1|9006|CANETA AZUL|4|UN|20,00|0,00|0|0|1102|9006|0,00|0,00|0,00|0,00|0,00|0,00|0|||0,00|0,00|0,00|00|0,00|0,00|||0,00|00|0,00|0,00|||0,00|||", linhas);
+            Assert.Contains("|C190||1102|0,00|20,00|0,00|0,00|0,00|0,00|0,00|0,00||", linhas);
+            ContagensCertas(linhas);
+        }
+
+        /// <summary>
+        /// An inventory whose product (without grades) was loaded by CarregarProdutosInventario, then counted and closed: the
+        /// H005 values the count at the cost with ICMS of the product's last entry.
+        /// </summary>
+        [Fact]
+        public void InventarioCarregadoEFechadoValeOCustoComIcmsNoH005()
+        {
+            EmpresaComVendaEAjuste(9007);
+            new EstoqueAppService().IncluirRegistroEntrada(9007, 9007, 10m, null, null, 1, "1", 3m, 2m, 2.2m, 2.5m, null);
+            var inventarios = new InventarioAppService();
+            var inventario = inventarios.Incluir(9007, 9007, new Inventario());
+            inventarios.CarregarProdutosInventario(9007, 9007, inventario.inv_id);
+            inventarios.AdicionarItem(9007, 9007, 9007, new MelbeTro.Domain.DTO.API.InventarioItem { inv_id = inventario.inv_id, pro_id = 9007, qtde = 4m });
+            inventarios.Finalizar(9007, inventario.inv_id);
+
+            var linhas = Arquivo(9007, "2024-03-01", "2024-03-31", DateTime.Today.ToString("yyyy-MM-dd"));
+
+            Assert.Contains("|H005|" + DateTime.Today.ToString("ddMMyyyy") + "|10,00|01|", linhas);
+            Assert.Contains("|H010|9007|UN|4|2,5|10,00|0|||||", linhas);
+            ContagensCertas(linhas);
+        }
+
+        /// <summary>
+        /// A contributor (type 2) with entry notes of CST 00, 20 and 10 in the month: the credit of the apuração is one figure,
+        /// the ICMS of the rows the case admits (not CST 10, 30 or 70).
+        /// </summary>
+        [Fact]
+        public void CreditoDaApuracaoSomaAsNotasDeEntradaDeVariosCst()
+        {
+            EmpresaComVendaEAjuste(9008);
+            EmpresaTeste.Sql(@"
+update local set loc_tipocontribuinte = 2 where loc_id = {0};
+insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, pes_id, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao, ntf_numero, ntf_chavenfe,
+  ntf_identificadordestino, ntf_tipoemissao, ntf_cnpjcpfdest, ntf_nomedest, ntf_codigoibgemundest, ntf_cepdest, ntf_ufdest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_modelo,
+  ntf_finalidade, ntf_tiponota, ntf_docfiscal, ntf_indicadorpresenca, ntf_consumidorfinal)
+  values ({0} * 10 + 3, false, {0}, {0}, 1, 2, 1, '2024-03-10 10:00', '2024-03-10 10:00', 0, 77, '35240311444777000161550010000000771000000771', 1, 1, '11444777000161', 'CLIENTE SA',
+  3550308, '01001000', 'SP', 1058, 9, '55', 1, 1, true, 1, 0);
+insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi_cfop, nfi_unidademedida, nfi_qtde, nfi_valorunitario, nfi_compoevalornota)
+  values ({0} * 10 + 3, {0} * 10 + 3, {0}, 1, '96081000', '1102', 'UN', 1, 100, true), ({0} * 10 + 4, {0} * 10 + 3, {0}, 2, '96081000', '1102', 'UN', 1, 100, true),
+  ({0} * 10 + 5, {0} * 10 + 3, {0}, 3, '96081000', '1403', 'UN', 1, 100, true);
+insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_percicms, nig_valoricms, nig_valoricmsdiferimento)
+  values ({0} * 10 + 3, 0, '00', 100, 18, 18, 0), ({0} * 10 + 4, 0, '20', 50, 18, 9, 0), ({0} * 10 + 5, 0, '10', 100, 18, 18, 0);", 9008);
+
+            var apuracao = new ApuracaoIcmsAppService().BuscarIcms(9008, 1, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
+
+            Assert.Equal(27m, Assert.Single(apuracao).icm_valortotalcreditos);
+        }
+
+        /// <summary>Three files in a row leave no connection of the database idle in a transaction.</summary>
+        [Fact]
+        public void TresArquivosNaoDeixamConexaoAbertaEmTransacao()
+        {
+            EmpresaComVendaEAjuste(9009);
+            Func<int> emTransacao = () =>
+            {
+                using (var contexto = new MelbeTroContext())
+                    return contexto.Database.SqlQuery<int>("select count(*)::int from pg_stat_activity where datname = current_database() and state = 'idle in transaction'").Single();
+            };
+            int antes = emTransacao();
+
+            for (int i = 0; i < 3; i++)
+                Arquivo(9009, "2024-03-01", "2024-03-31");
+
+            Assert.Equal(antes, emTransacao());
         }
     }
 }

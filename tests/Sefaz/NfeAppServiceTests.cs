@@ -276,6 +276,65 @@ insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocument
             Assert.Equal((int)StatusNFe.Cancelada, Nota(nota.ntf_id).ntf_status);
         }
 
+        /// <summary>
+        /// A supplier's NF-e taken in from its XML at the local 9202 (Regime Normal) by NotaFiscalEntrada/Incluir: an item of
+        /// CST 00, with neither ST nor relief, paid from the till.
+        /// </summary>
+        private static NotaFiscal NotaDeEntradaDoXml()
+        {
+            LocalDoRegimeNormal();
+            EmpresaTeste.Sql(@"
+insert into pessoa (pes_id, emp_id, pes_nome, pes_fisicajuridica, pes_datainclusao, pes_ativo, pes_cliente, pes_fornecedor, pes_vendedor, pes_transportador, pes_funcionario, pes_motorista, pes_orgaopublico, pes_contato, pes_parceiro)
+  values (9202, 9202, 'TORREFACAO LTDA', 2, {0}, true, false, true, false, false, false, false, false, false, false) on conflict do nothing;
+insert into pessoajuridica (pej_id, pes_id, pej_cnpj, pej_baixadoreceita, pej_naoimprimirduplicatas) values (9202, 9202, '93093093000127', false, false) on conflict do nothing;
+insert into fornecedor (for_id, pes_id, for_codigo, for_ativo, for_datainclusao, for_dataalteracao) values (9202, 9202, 1, true, {0}, {0}) on conflict do nothing;
+insert into tipoendereco (tpe_id, tpe_descricao, tpe_ativo) values (1, 'COMERCIAL', true) on conflict do nothing;
+insert into pais (pse_id, pse_nome, pse_sigla, pse_codigoiso, pse_codigobacen, pse_status) values (33, 'BRASIL', 'BR', 76, '1058', true) on conflict do nothing;
+insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_cepagencia, ctc_ativo, ctc_dataultimofechamento) values (9202, 9202, 9202, 1, 'CAIXA', '', true, {0}) on conflict do nothing;
+insert into correlacaocfop (crr_id, cfop_entrada, cfop_saida, crr_tiponota) values (920201, '1102', '5102', 1), (920202, '1102', '5202', 3) on conflict do nothing;", DateTime.Today.AddDays(-1));
+            return new NotaFiscalEntradaAppService().Incluir(9202, 9202, new NotaFiscalEntrada
+            {
+                ctc_id = 9202, ntf_ambiente = 2, ntf_identificadordestino = 1, ntf_tipoemissao = 1, ntf_modelo = "55", ntf_protocolonfe = "135260000099999", dataautorizacao = DateTime.Now,
+                transportadora = new NotaFiscalTransportadora { ntf_modalidadefrete = 9 },
+                dadosFornecedor = new DadosFornecedorEntrada
+                {
+                    nomeEmpresa = "TORREFACAO LTDA", ntf_nomefantasiaemitente = "TORREFACAO", ntf_cnpjcpfemit = "93093093000127", ntf_ieemitente = "110042490114", ntf_ufemitente = "SP", ntf_codigoibgemunemitente = 3550308,
+                    endereco = new EnderecoFornecedorEntrada { ntf_logradouroemitente = "RUA DO CAFE", ntf_numeroenderecoemitente = "5", ntf_bairroemitente = "CENTRO", ntf_municipioemitente = "SAO PAULO", est_sigla = "SP", ntf_cepemitente = "01009201", ntf_bacenpaisemitente = 1058, ntf_paisemitente = "BRASIL" }
+                },
+                dadosDestinatario = new DadosNotaEntrada { ntf_chavenfe = "35261293093093000127550010000043211000043210", ntf_numero = 4321, ser_id = 9203, ser_serie = "1", ntf_dataemissao = DateTime.Today, ntf_datainclusao = DateTime.Today, ntf_dhsaient = DateTime.Now },
+                itensNf = new List<ItemNotaEntrada>
+                {
+                    new ItemNotaEntrada
+                    {
+                        nfi_ncm = "48202000", nfi_cfop = "5102", nfi_unidademedida = "UN", nfi_qtde = 2, nfi_valorunitario = 25m, cet_codigo = "9999999", nfi_qtdeembalagem = 2, nfi_vlrunitembalagem = 25m,
+                        nfi_undmedembalagem = "UN", produtoMelbeTro = new ProdutoMelbeTro { pro_id = 9201 }, listaDeItens = new List<ListaDeItens>(),
+                        nig_origemmercadoria = 0, nig_cst = 0, nig_valorbc = 50m, nig_percicms = 18m, nig_valoricms = 9m
+                    }
+                },
+                faturamento = new FaturamentoEntrada { duplicatas = new List<DuplicataEntrada>(), formaPgto = new List<NotaFiscalFaturamento>() },
+                totaisNf = new TotaisNotaEntrada { vlrTotalNfe = 50m }
+            });
+        }
+
+        [Fact]
+        public void EstornoDaNotaDeEntradaDoXmlGuardadoEAutorizado()
+        {
+            var entrada = NotaDeEntradaDoXml();
+
+            var retorno = new NotaFiscalAppService().Estorno(JObject.FromObject(new { entrada.ntf_id, justificativa = "Mercadoria devolvida ao fornecedor" }));
+
+            var protocolo = retorno.protNFe.Single().infProt;
+            Assert.Equal(100, protocolo.cStat);
+            using (var contexto = new MelbeTroContext())
+            {
+                var estorno = contexto.Set<NotaFiscal>().Single(n => n.ntf_chavenfe == protocolo.chNFe);
+                Assert.Equal(new object[] { (int)StatusNFe.Autorizada, (int)TipoNota.Devolucao }, new object[] { estorno.ntf_status, estorno.ntf_tiponota });
+                var item = contexto.Set<NotaFiscalItem>().Single(i => i.ntf_id == estorno.ntf_id);
+                Assert.Equal("00", contexto.Set<NfItemIcms>().Single(i => i.nfi_id == item.nfi_id).nig_cst);
+            }
+        }
+
         [Fact]
         public void TransferenciaIncluidaNumeradaPelaSerieEAutorizada()
         {

@@ -1,30 +1,42 @@
 using MelbeTro.Data.Context;
 using System;
+using System.Data.Entity.Infrastructure;
 
 namespace MelbeTro.Data.UoW
 {
     /// <summary>
-    /// One context with a transaction begun at once: repositories built on contexto save into it,
-    /// and Commit or Rollback ends it.
+    /// One context whose transaction begins at its first save: repositories built on contexto save into it,
+    /// and Commit or Rollback ends it (later saves commit on their own). A unit that only reads holds no
+    /// transaction open.
     /// </summary>
     public class UnitOfWork : IDisposable
     {
         public MelbeTroContext contexto { get; private set; }
 
+        private bool encerrada;
+
         public UnitOfWork()
         {
             contexto = new MelbeTroContext();
-            contexto.BeginTransaction();
+            ((IObjectContextAdapter)contexto).ObjectContext.SavingChanges += (sender, e) =>
+            {
+                if (!encerrada)
+                    contexto.BeginTransaction();
+            };
         }
 
         public void Commit()
         {
-            contexto.Commit();
+            encerrada = true;
+            if (contexto.Database.CurrentTransaction != null)
+                contexto.Commit();
         }
 
         public void Rollback()
         {
-            contexto.Rollback();
+            encerrada = true;
+            if (contexto.Database.CurrentTransaction != null)
+                contexto.Rollback();
         }
 
         public void Dispose()

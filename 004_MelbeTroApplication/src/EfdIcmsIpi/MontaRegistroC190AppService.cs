@@ -58,8 +58,9 @@ namespace MelbeTro.Application.EfdIcmsIpi
 
             // Lines are grouped by the remapped CST, the CFOP and the ICMS rate. An item whose
             // original CST differs can still merge into an existing line once remapped.
-            registroC190 = registroC100Dto.regC190.Where(i => i.CstIcms == codigoCST && i.Cfop == codigoCfop && i.AliqIcms == itemIcms.nig_percicms).FirstOrDefault();
-            // Missing monetary fields count as zero, so null values never break the totals.
+            decimal aliq_icms = itemIcms.nig_percicms == null ? 0 : itemIcms.nig_percicms;
+            registroC190 = registroC100Dto.regC190.Where(i => i.CstIcms == codigoCST && i.Cfop == codigoCfop && i.AliqIcms == aliq_icms).FirstOrDefault();
+            // Missing monetary fields and rate count as zero, so null values never break the totals.
             decimal vl_desconto = item.nfi_valordesconto == null ? 0 : item.nfi_valordesconto;
             decimal vl_desp_aces = item.nfi_valoroutros == null ? 0 : item.nfi_valoroutros;
             decimal vl_frete = item.nfi_valorfrete == null ? 0 : item.nfi_valorfrete;
@@ -91,7 +92,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
                     }
                     else
                     {
-                        registroC190.AliqIcms = itemIcms.nig_percicms;
+                        registroC190.AliqIcms = aliq_icms;
                         registroC190.VlBcIcms = vl_bc_icms;
                         // ICMS is reported net of the deferred ICMS amount.
                         registroC190.VlIcms = vl_icms - icms_red_bc;
@@ -127,7 +128,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
                 registroC190.Cfop = Convert.ToInt32(item.nfi_cfop.CodigoCfop);
                 // The rate is rewritten on every merge, and the remapped-60 case then sets it back
                 // to zero.
-                registroC190.AliqIcms = itemIcms.nig_percicms;
+                registroC190.AliqIcms = aliq_icms;
                 var p=registroC190;
                 p.VlOpr += item.nfi_qtde * item.nfi_valorunitario + vl_icms_st + valorIpi - vl_desconto + vl_desp_aces + vl_frete + vl_seguro;
                 if (dadosOdc == null)
@@ -167,10 +168,11 @@ namespace MelbeTro.Application.EfdIcmsIpi
             }
 
             // Substring(1,2) reads the two CST digits after the one-character origin, so codigoCST
-            // must be at least three characters long or this throws. Items whose CST ends in 20 or
+            // must be at least three characters long or null (an item without ICMS row has no CST)
+            // or this throws. Items whose CST ends in 20 or
             // 70 get a reduced-base value: for example, 2 × 10 + 3 ST + 1 IPI − 2 discount with a
             // base of 15 gives 22 − 15 = 7.
-            if(codigoCST.Substring(1,2)=="20" || codigoCST.Substring(1, 2) == "70")
+            if(codigoCST?.Substring(1,2)=="20" || codigoCST?.Substring(1, 2) == "70")
             {
                 registroC190.VlRedBc = item.nfi_qtde * item.nfi_valorunitario + vl_icms_st + valorIpi - vl_desconto + vl_desp_aces + vl_frete + vl_seguro - itemIcms.nig_valorbc;
             }
