@@ -40,8 +40,8 @@ namespace MelbeTro.Application.EfdIcmsIpi
                     else
                     {
                         // Campos de preenchimento obrigatório
-                        registroC170.VlBcIcms = dadosNfItemIcms.nig_valorbc == null ? 0 : (decimal)dadosNfItemIcms.nig_valorbc;
-                        registroC170.VlIcms   = dadosNfItemIcms.nig_valoricms == null ? 0 : (decimal)dadosNfItemIcms.nig_valoricms;
+                        registroC170.VlBcIcms = dadosNfItemIcms?.nig_valorbc == null ? 0 : (decimal)dadosNfItemIcms.nig_valorbc;
+                        registroC170.VlIcms   = dadosNfItemIcms?.nig_valoricms == null ? 0 : (decimal)dadosNfItemIcms.nig_valoricms;
                     }
 
                     registroC170.NumItem = registroC170.NumItem + nroItem;
@@ -132,8 +132,8 @@ namespace MelbeTro.Application.EfdIcmsIpi
             else
             {
                 // Campos de preenchimento obrigatório                    
-                registroC170.VlBcIcms = dadosNfItemIcms.nig_valorbc == null ? 0 : (decimal)dadosNfItemIcms.nig_valorbc;
-                registroC170.VlIcms   = dadosNfItemIcms.nig_valoricms == null ? 0 : (decimal)dadosNfItemIcms.nig_valoricms;
+                registroC170.VlBcIcms = dadosNfItemIcms?.nig_valorbc == null ? 0 : (decimal)dadosNfItemIcms.nig_valorbc;
+                registroC170.VlIcms   = dadosNfItemIcms?.nig_valoricms == null ? 0 : (decimal)dadosNfItemIcms.nig_valoricms;
 
                 // Campos de preenchimento obrigatório
                 registroC170.VlBcIcmsSt = dadosNfItemIcms.nig_valorbcst != null ? (decimal)dadosNfItemIcms.nig_valorbcst : 0;
