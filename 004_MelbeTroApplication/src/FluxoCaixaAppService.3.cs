@@ -89,7 +89,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 2 
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, cast(MovimentoContaCorrente.mcc_dataHora as date), MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
@@ -110,7 +110,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, cast(MovimentoContaCorrente.mcc_dataHora as date), MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
@@ -200,7 +200,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 2 
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
@@ -221,7 +221,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
@@ -292,7 +292,7 @@ public string BuscaFluxoCaixaDiarioLocalSintetico(List<object> parametrosSql)
                     inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)
                     where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 2
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, cast(MovimentoContaCorrente.mcc_dataHora as date)
                     
                     UNION
@@ -307,7 +307,7 @@ public string BuscaFluxoCaixaDiarioLocalSintetico(List<object> parametrosSql)
                     inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)
                     where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, cast(MovimentoContaCorrente.mcc_dataHora as date)
                     
                     ) x

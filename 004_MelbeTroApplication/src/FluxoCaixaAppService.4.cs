@@ -86,7 +86,7 @@ namespace MelbeTro.Application
                           "\t\t\t\t\t            inner join CategoriaContaGerencial on(ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)\r\n" +
                           "                                where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 2\r\n" +
                           "                                and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}\r\n" +
-                          "                                and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null \r\n" +
+                          "                                and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) \r\n" +
                           "                                group by Local.emp_id, MovimentoContaCorrente.loc_id,\r\n" +
                           "                                cast(MovimentoContaCorrente.mcc_dataHora as date), MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,\r\n" +
                           "                                CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa\r\n" +
@@ -107,7 +107,7 @@ namespace MelbeTro.Application
                           "                                inner join CategoriaContaGerencial on (ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)\r\n" +
                           "                                where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 1\r\n" +
                           "                                and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}\r\n" +
-                          "                                and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null \r\n" +
+                          "                                and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) \r\n" +
                           "                                group by Local.emp_id, MovimentoContaCorrente.loc_id,\r\n" +
                           "                                cast(MovimentoContaCorrente.mcc_dataHora as date), MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,\r\n" +
                           "                                CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa\r\n" +
@@ -181,7 +181,7 @@ namespace MelbeTro.Application
                          "                    inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id) \r\n" +
                          "                    where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 2 \r\n" +   //EmpresaId, LocalId
                          "                    and cast(MovimentoContaCorrente.mcc_dataHora as date) between cast({0} as date) and cast({1} as date)\r\n" +        //DataInicial, DataFinal
-                         "                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null \r\n" +
+                         "                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between cast({0} as date) and cast({1} as date)) \r\n" +
                          "                    group by Local.emp_id, MovimentoContaCorrente.loc_id \r\n" +
                          "\r\n" +
                          "                    UNION \r\n" +
@@ -196,7 +196,7 @@ namespace MelbeTro.Application
                          "                    inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)\r\n" +
                          "                    where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1\r\n" +  //EmpresaId, LocalId
                          "                    and cast(MovimentoContaCorrente.mcc_dataHora as date) between cast({0} as date) and cast({1} as date)\r\n" +//DataInicial, DataFinal
-                         "                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null\r\n" +
+                         "                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between cast({0} as date) and cast({1} as date))\r\n" +
                          "                    group by Local.emp_id, MovimentoContaCorrente.loc_id\r\n" +
                          "\r\n" +
                          "                    ) x \r\n" +
@@ -273,7 +273,7 @@ namespace MelbeTro.Application
                          "                    inner join ContaGerencial on (MovimentoContaCorrente.ctg_id = ContaGerencial.ctg_id)\r\n" +
                          "                    where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 2 \r\n" +                                     //EmpresaId
                          "                    and cast(MovimentoContaCorrente.mcc_dataHora as date) between cast({0} as date) and cast({1} as date)\r\n" +          //DataInicial, DataFinal
-                         "                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null \r\n" +
+                         "                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between cast({0} as date) and cast({1} as date)) \r\n" +
                          "                    group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao\r\n" +
                          "\r\n" +
                          "                    UNION \r\n" +
@@ -290,7 +290,7 @@ namespace MelbeTro.Application
                          "                    inner join ContaGerencial on (MovimentoContaCorrente.ctg_id = ContaGerencial.ctg_id)\r\n" +
                          "                    where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 1\r\n" +                                     //EmpresaId
                          "                    and cast(MovimentoContaCorrente.mcc_dataHora as date) between cast({0} as date) and cast({1} as date)\r\n" +       //DataInicial, DataFinal
-                         "                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null\r\n" +
+                         "                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between cast({0} as date) and cast({1} as date))\r\n" +
                          "                    group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao\r\n" +
                          "\r\n" +
                          "                    ) x \r\n" +
@@ -348,7 +348,7 @@ namespace MelbeTro.Application
                          "                                inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)  \r\n" +
                          "                                where Local.emp_id = {2} and Local.loc_id = {3} and \r\n" +
                          "                                MovimentoContaCorrente.mcc_entradasaida = 2  and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0}\r\n" +
-                         "                                and {1} and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null  \r\n" +
+                         "                                and {1} and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})  \r\n" +
                          "                                group by Local.emp_id, MovimentoContaCorrente.loc_id\r\n" +
                          "                                UNION  \r\n" +
                          "                                select Local.emp_id as CodigoEmpresa, MovimentoContaCorrente.loc_id as CodigoLocal, {0} as DataInicial, {1} as DataFinal,  \r\n" +
@@ -359,7 +359,7 @@ namespace MelbeTro.Application
                          "                                from MovimentoContaCorrente  \r\n" +
                          "                                inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)  \r\n" +
                          "                                where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1  and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} \r\n" +
-                         "                                and {1} and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null \r\n" +
+                         "                                and {1} and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) \r\n" +
                          "                                group by Local.emp_id, MovimentoContaCorrente.loc_id\r\n" +
                          "                                \r\n" +
                          "                                 ) x  group by CodigoEmpresa, CodigoLocal, DataInicial, DataFinal";

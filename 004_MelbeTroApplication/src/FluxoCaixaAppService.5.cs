@@ -24,7 +24,7 @@ namespace MelbeTro.Application
         public string BuscaFluxoCaixaMensalLocalAnalitico(List<object> parametros)
         {
             string sql =
-                @"select CodigoEmpresa, CodigoLocal, cast(DataInicial as date), cast(DataFinal as date), CodigoContaGerencial, DescricaoContaGerencial,
+                @"select CodigoEmpresa, CodigoLocal, cast(DataInicial as text) as DataInicial, cast(DataFinal as text) as DataFinal, CodigoContaGerencial, DescricaoContaGerencial,
 					CodigoCategoria, DescricaoCategoria, ReceitaDespesaCategoria,
                     sum(Valor_ProvisaoReceber) as Valor_ProvisaoReceber,
                     sum(Valor_ProvisaoPagar) as Valor_ProvisaoPagar, 
@@ -89,7 +89,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 2 
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between  {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
@@ -110,7 +110,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between  {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
@@ -206,7 +206,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (CategoriaContaGerencial.ctc_id = ContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 2
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, cast(MovimentoContaCorrente.mcc_dataHora as date),
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao,CategoriaContaGerencial.ctc_receitadespesa 
                     UNION
@@ -225,7 +225,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (CategoriaContaGerencial.ctc_id = ContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, cast(MovimentoContaCorrente.mcc_dataHora as date),
 				    CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa 
                     
@@ -306,7 +306,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (CategoriaContaGerencial.ctc_id = ContaGerencial.ctc_id)
                     where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 2
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, 
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
                     UNION
@@ -323,7 +323,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (CategoriaContaGerencial.ctc_id = ContaGerencial.ctc_id)
                     where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, 
 					CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
                     ) x

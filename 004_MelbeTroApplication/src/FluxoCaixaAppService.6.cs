@@ -10,7 +10,7 @@ namespace MelbeTro.Application
         //SEMANAL/CONSOLIDADO/SINTETICO
         public string BuscaFluxoCaixaSemanalCategoriaSintetico(List<object> parametros)
         {
-            return @"select CodigoEmpresa, CodigoLocal, cast(DataInicial as date), cast(DataFinal as date), CodigoCategoria, DescricaoCategoria, ReceitaDespesaCategoria,
+            return @"select CodigoEmpresa, CodigoLocal, cast(DataInicial as text) as DataInicial, cast(DataFinal as text) as DataFinal, CodigoCategoria, DescricaoCategoria, ReceitaDespesaCategoria,
                     sum(Valor_ProvisaoReceber) as Valor_ProvisaoReceber,
                     sum(Valor_ProvisaoPagar) as Valor_ProvisaoPagar, 
                     sum(Valor_RealizadoEntrada) as Valor_RealizadoEntrada, 
@@ -63,7 +63,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (CategoriaContaGerencial.ctc_id = ContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 2 
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
                     UNION 
@@ -80,7 +80,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (CategoriaContaGerencial.ctc_id = ContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
                     ) x 

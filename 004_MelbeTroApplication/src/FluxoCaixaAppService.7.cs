@@ -59,13 +59,13 @@ namespace MelbeTro.Application
                                 ((select coalesce(sum(coalesce(MovimentoContaCorrente.mcc_valor,0)+coalesce(MovimentoContaCorrente.mcc_valorjuros,0)+coalesce(MovimentoContaCorrente.mcc_valormulta,0)-coalesce(MovimentoContaCorrente.mcc_valordesconto,0)),0) 
                                 from MovimentoContaCorrente where MovimentoContaCorrente.mcc_entradasaida = 2 
                                 and MovimentoContaCorrente.ctc_id = contaCorrente.ctc_id 
-                                and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
-                                and MovimentoContaCorrente.mcc_dataHora between {3} and {4}) 
+                                and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {3} and {4}) 
+                                and cast(MovimentoContaCorrente.mcc_dataHora as date) between {3} and {4}) 
                                 -
                                 (select coalesce(sum(coalesce(MovimentoContaCorrente.mcc_valor,0)+coalesce(MovimentoContaCorrente.mcc_valorjuros,0)+coalesce(MovimentoContaCorrente.mcc_valormulta,0)-coalesce(MovimentoContaCorrente.mcc_valordesconto,0)),0) 
                                 from movimentoContaCorrente 
-                                where mcc_entradasaida = 1 and ctc_id = contaCorrente.ctc_id and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
-                                and MovimentoContaCorrente.mcc_dataHora between {3} and {4}))) as Saldo,
+                                where mcc_entradasaida = 1 and ctc_id = contaCorrente.ctc_id and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {3} and {4})
+                                and cast(MovimentoContaCorrente.mcc_dataHora as date) between {3} and {4}))) as Saldo,
 
                                 coalesce((select coalesce(scc.scc_saldo,0) from SaldosContaCorrente as scc
                                 where contaCorrente.ctc_id = scc.ctc_id and scc.scc_datahora <={4} order by scc.scc_datahora desc limit 1),0) as SaldosConta
@@ -89,7 +89,7 @@ namespace MelbeTro.Application
                                from MovimentoContaCorrente 
                                 where MovimentoContaCorrente.mcc_entradasaida = 2
                                and MovimentoContaCorrente.ctc_id = contaCorrente.ctc_id
-                               and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                               and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and orig.mcc_dataHora >= (select SaldosContaCorrente.scc_datahora from SaldosContaCorrente where ContaCorrente.ctc_id = SaldosContaCorrente.ctc_id and cast(SaldosContaCorrente.scc_datahora as date) < {3} order by SaldosContaCorrente.scc_datahora desc limit 1))
                                and MovimentoContaCorrente.mcc_dataHora >= (select SaldosContaCorrente.scc_datahora
                                from SaldosContaCorrente
                                where ContaCorrente.ctc_id = SaldosContaCorrente.ctc_id and cast(SaldosContaCorrente.scc_datahora as date) < {3}
@@ -97,7 +97,7 @@ namespace MelbeTro.Application
                                -
                                (select coalesce(sum(coalesce(MovimentoContaCorrente.mcc_valor,0)+coalesce(MovimentoContaCorrente.mcc_valorjuros,0)+coalesce(MovimentoContaCorrente.mcc_valormulta,0)-coalesce(MovimentoContaCorrente.mcc_valordesconto,0)),0)
                                from movimentoContaCorrente
-                               where mcc_entradasaida = 1 and ctc_id = contaCorrente.ctc_id and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                               where mcc_entradasaida = 1 and ctc_id = contaCorrente.ctc_id and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and orig.mcc_dataHora >= (select SaldosContaCorrente.scc_datahora from SaldosContaCorrente where ContaCorrente.ctc_id = SaldosContaCorrente.ctc_id order by SaldosContaCorrente.scc_datahora desc limit 1))
                                and MovimentoContaCorrente.mcc_dataHora >= (select SaldosContaCorrente.scc_datahora
                                from SaldosContaCorrente where ContaCorrente.ctc_id = SaldosContaCorrente.ctc_id
                                order by SaldosContaCorrente.scc_datahora desc limit 1)))) as Saldo,

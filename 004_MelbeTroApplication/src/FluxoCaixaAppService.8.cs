@@ -56,7 +56,7 @@ namespace MelbeTro.Application
                                 where Local.emp_id = {2} and Local.loc_id = {3} and
                                 MovimentoContaCorrente.mcc_entradasaida = 2  and EXTRACT(YEAR FROM cast(MovimentoContaCorrente.mcc_dataHora as date))
                                 between EXTRACT(YEAR FROM cast({0} as date))
-                                and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null  
+                                and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and EXTRACT(YEAR FROM cast(orig.mcc_dataHora as date)) between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)))  
                                 group by Local.emp_id, MovimentoContaCorrente.loc_id
                                 UNION  
                                 select Local.emp_id as CodigoEmpresa, MovimentoContaCorrente.loc_id as CodigoLocal, cast({0} as date) as DataInicial, cast({1} as date) as DataFinal,  
@@ -67,7 +67,7 @@ namespace MelbeTro.Application
                                 from MovimentoContaCorrente  
                                 inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)  
                                 where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1 and EXTRACT(YEAR FROM cast(MovimentoContaCorrente.mcc_dataHora as date))  
-                                between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null  
+                                between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and EXTRACT(YEAR FROM cast(orig.mcc_dataHora as date)) between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)))  
                                 group by Local.emp_id, MovimentoContaCorrente.loc_id
                                 
                                  ) x  group by CodigoEmpresa, CodigoLocal, DataInicial, DataFinal";
@@ -126,7 +126,7 @@ namespace MelbeTro.Application
                                 where Local.emp_id = {2} and 
                                 MovimentoContaCorrente.mcc_entradasaida = 2 and EXTRACT(YEAR FROM cast(MovimentoContaCorrente.mcc_dataHora as date))   
                                 between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date))
-                                and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null  
+                                and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and EXTRACT(YEAR FROM cast(orig.mcc_dataHora as date)) between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)))  
                                 group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao
                                 UNION  
                                 select Local.emp_id as CodigoEmpresa, MovimentoContaCorrente.loc_id as CodigoLocal, cast({0} as date) as DataInicial, cast({1} as date) as DataFinal,  
@@ -139,7 +139,7 @@ namespace MelbeTro.Application
                                 inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)  
                                 inner join ContaGerencial on (MovimentoContaCorrente.ctg_id = ContaGerencial.ctg_id)
                                 where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 1 and EXTRACT(YEAR FROM cast(MovimentoContaCorrente.mcc_dataHora as date))  
-                                between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null  
+                                between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and EXTRACT(YEAR FROM cast(orig.mcc_dataHora as date)) between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)))  
                                 group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao
                                 
                                  ) x  group by CodigoEmpresa, CodigoLocal, DataInicial, DataFinal, CodigoContaGerencial, DescricaoContaGerencial";
@@ -202,7 +202,7 @@ namespace MelbeTro.Application
                     inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id) 
                     where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 2 
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, Local.loc_descricao
                     
                     UNION 
@@ -216,7 +216,7 @@ namespace MelbeTro.Application
                     inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)
                     where Local.emp_id = {2} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, Local.loc_descricao
                     
                     ) x 

@@ -56,7 +56,7 @@ namespace MelbeTro.Application
                     titular, numeroConta,
                     situacao, saldoSiscopar,
                     dataSaldo, limite, cheDoc, cheOpe, movObz,nrEventoE2, convenio, renUrl, boletoInstrucao4,boletoInstrucao3,
-                    arquivoNomeRemessa, arquivoSequencial, arquivoId, true, plano, aplicacaoAutomatica, 0, data);
+                    arquivoNomeRemessa, arquivoSequencial, arquivoId, true, plano, aplicacaoAutomatica, null, data);
 
                 contaRepository.Inserir(entidade);
 

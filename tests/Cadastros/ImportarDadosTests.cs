@@ -119,8 +119,16 @@ insert into tipoendereco (tpe_id, tpe_descricao, tpe_ativo) values (2, 'RESIDENC
         public void PlanilhaDeOutraEntidadeChegaAoSeuImportador()
         {
             Assert.False(new ImportarDadosEntidadeAppService().Importar(9314, 9314, "Grupo", Planilha(new[] { "BEBIDAS", "SIM" })).possuiErro);
+            // Contas correntes, de nenhum PDV: A banco, C tipo de conta, I descrição, J a M números e a data do saldo (até X).
+            EmpresaTeste.Sql(@"insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
+insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto) values ('001', '9', 'BANCO DO BRASIL', true) on conflict do nothing;");
+            Func<string, string[]> conta = descricao => new[] { "001", "", "#1", "", "", "", "", "", descricao, "#0", "#0", "2026-01-01", "#0", "", "", "", "", "", "", "", "", "", "", "" };
+            Assert.False(new ImportarDadosEntidadeAppService().Importar(9314, 9314, "ContaCorrente", Planilha(conta("BANCO A"), conta("BANCO B"))).possuiErro);
             using (var contexto = new MelbeTroContext())
+            {
                 Assert.True(contexto.Set<Entidades.Grupo>().Single(g => g.emp_id == 9314 && g.gru_nome == "BEBIDAS").gru_ativo);
+                Assert.Equal(new[] { "BANCO A", "BANCO B" }, contexto.Set<Entidades.ContaCorrente>().Where(c => c.emp_id == 9314).OrderBy(c => c.ctc_descricao).Select(c => c.ctc_descricao).ToArray());
+            }
         }
     }
 }

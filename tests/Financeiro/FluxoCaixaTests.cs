@@ -26,6 +26,9 @@ insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_va
 insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9613, 9603, 9603, 1, 'BANCO', true, {0}, '') on conflict do nothing;
 insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa, mcc_movimentoestornado) values
   (960304, 9613, 9603, {1}, 700, 2, false, true, false, null), (960305, 9613, 9603, {1}, 700, 1, false, false, false, 960304) on conflict do nothing;
+insert into categoriacontagerencial (ctc_id, emp_id, ctc_descricao, ctc_receitadespesa, ctc_ativa) values (9603, 9603, 'RECEITAS', 2, true) on conflict do nothing;
+insert into contagerencial (ctg_id, emp_id, ctc_id, ctg_descricao, ctg_ativo) values (9603, 9603, 9603, 'VENDAS', true) on conflict do nothing;
+update movimentocontacorrente set ctg_id = 9603 where mcc_id = 960301;
 insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values
   (960301, 9603, 960301, 1, 1, {1}, false), (960302, 9603, 960301, 1, 0, {1}, false) on conflict do nothing;
 insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values
@@ -51,8 +54,27 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
             Assert.Equal(130m, new FluxoCaixaAppService().ListaDiarioLocalSintetico(9603, 9603, DateTime.Today, DateTime.Today.AddDays(30)).Single(f => f.CodigoLocal == 9603).Valor_SaldoFinal);
         }
 
+        /// <summary>Ontem fechado em 345 (+300 e +45); hoje −20 e o estorno dos 300. O estorno conta onde o seu original já está no fechamento: a conta tem 25.</summary>
         [Fact]
-        public void SinteticoPorLocalDemaisPeriodosNaoContamEstornos()
+        public void SaldoAposEstornoDeMovimentoDeDiaFechado()
+        {
+            EmpresaTeste.Criar(9623);
+            EmpresaTeste.Sql(@"
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9623, 9623, 9623, 1, 'COFRE', true, {0}, '') on conflict do nothing;
+insert into saldoscontacorrente (scc_id, ctc_id, scc_datahora, scc_saldo) values (9623, 9623, {0}, 345) on conflict do nothing;
+insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa, mcc_movimentoestornado) values
+  (962301, 9623, 9623, {1}, 300, 2, false, true, false, null), (962302, 9623, 9623, {1}, 45, 2, false, false, false, null),
+  (962303, 9623, 9623, {2}, 20, 1, false, false, false, null), (962304, 9623, 9623, {2}, 300, 1, false, false, false, 962301) on conflict do nothing;",
+                DateTime.Today.AddSeconds(-1), DateTime.Today.AddHours(-12), DateTime.Now);
+            var servico = new FluxoCaixaAppService();
+            var hoje = DateTime.Today;
+            // De hoje (diário e sintético, que conta os movimentos de hoje) e, no sintético, de ontem a hoje, com o original e o estorno no período.
+            foreach (var fluxo in new[] { servico.ListarDiarioLocal(9623, 9623, 1, hoje, hoje, 2, 1), servico.ListaDiarioLocalSintetico(9623, 9623, hoje, hoje), servico.ListaDiarioLocalSintetico(9623, 9623, hoje.AddDays(-1), hoje) })
+                Assert.Equal(25m, fluxo.First().listaFluxoSaldos.Single(s => s.ContaCorrente == 9623).Saldo);
+        }
+
+        [Fact]
+        public void DemaisPeriodosPorLocalCategoriaEContaGerencial()
         {
             // Na cultura do host da API (o anual lê "31/12/aaaa").
             var cultura = Thread.CurrentThread.CurrentCulture;
@@ -70,6 +92,10 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
                     Assert.Equal(20m, itens.Sum(i => i.Valor_RealizadoSaida));
                     Assert.Equal(0m, fluxo[0].listaFluxoSaldos.Single(s => s.ContaCorrente == 9613).Saldo);
                 }
+                // Por categoria (semanal, mensal e anual) e por conta gerencial (quinzenal): os 50 da conta gerencial VENDAS.
+                foreach (var fluxo in new[] { servico.ListarDiarioLocal(9603, 9603, 2, hoje, hoje.AddDays(6), 1, 2), servico.ListarDiarioLocal(9603, 9603, 3, hoje, hoje.AddDays(29), 1, 3),
+                    servico.ListarDiarioLocal(9603, 9603, 4, hoje, hoje, 1, 2), servico.ListarAnualLocal(9603, 9603, 5, hoje.Year, hoje.Year, 1, 2) }.Select(f => f.First()))
+                    Assert.Equal(50m, fluxo.listaFluxoItens.Concat(fluxo.listaFluxoCategoria.SelectMany(c => c.listaFluxoItens)).SelectMany(i => i.listaFluxoContaGerencial).Sum(v => v.Valor_RealizadoEntrada));
             }
             finally
             {
