@@ -11,7 +11,7 @@ using Xunit;
 namespace MelbeTro.Tests.Application
 {
     /// <summary>
-    /// The EFD ICMS/IPI file of a company with one NF-e (a sale) in March 2024, generated from PostgreSQL.
+    /// The EFD ICMS/IPI file of a company with one NF-e (a sale with IPI, PIS and COFINS) in March 2024, generated from PostgreSQL.
     /// </summary>
     [Collection("BancoDados")]
     public class EfdIcmsIpiArquivoTests
@@ -57,7 +57,10 @@ insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, pes_id, ser_id,
   1, 1, '11444777000161', 'CLIENTE SA', 'RUA A', '10', 'CENTRO', 3550308, '01001000', 'SP', 1058, '111111111111', 9, '55', 1, 0, true, 1, 0);
 insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi_cfop, nfi_unidademedida, nfi_qtde, nfi_valorunitario, nfi_compoevalornota)
   values (9001, 9001, 9001, 1, '96081000', '5102', 'UN', 10, 2.50, true);
-insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_percicms, nig_valoricms, nig_valoricmsdiferimento) values (9001, 0, '00', 25, 18, 4.50, 0);");
+insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_percicms, nig_valoricms, nig_valoricmsdiferimento) values (9001, 0, '00', 25, 18, 4.50, 0);
+insert into nfitemipi (nfi_id, npi_cnpjprodutor, npi_cstipi, npi_codigoenquadramento, npi_valorbcipi, npi_percaliquotaipi, npi_valoripi) values (9001, '', '50', '999', 25, 10, 2.50);
+insert into nfitempis (nfi_id, nps_cstpis, nps_valorbcpis, nps_percpis, nps_valorpis) values (9001, '01', 25, 1.65, 0.41);
+insert into nfitemcofins (nfi_id, nco_cstcofins, nco_valorbccofins, nco_perccofins, nco_valorcofins) values (9001, '01', 25, 7.60, 1.90);");
             }
             var spedFiscal = JObject.Parse(@"{ loc_id: 9001, dataInicial: '2024-03-01', dataFinal: '2024-03-31', finalidadeArquivo: { key: 0 }, perfilContribuinte: { key: 0 },
                 periodoApuracao: { key: 1 }, tir: { tir_codigorecolhimento: '000' }, tcr: { tcr_codigoreceita: '046-2' }, dataVencimento1: '2024-04-09' }");
@@ -65,9 +68,9 @@ insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_
             var linhas = new EfdIcmsIpiAppService().GerarEfdIcmsIpi(9001, spedFiscal).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
 
             Assert.Equal("|0000|018|0|01032024|31032024|LOJA SPED LTDA|11222333000181||SP|110042490114|3550308|||A|1|", linhas[0]);
-            Assert.Equal("|C100|1|0|9001|55|00|1|123|35240311222333000181550010000001231000001230|15032024|15032024|25,00||0,00|0,00|25,00|9|0,00|0,00|0,00|25,00|4,50|0,00|0,00|0,00|0,00|0,00|0,00|0,00|",
+            Assert.Equal("|C100|1|0|9001|55|00|1|123|35240311222333000181550010000001231000001230|15032024|15032024|27,50||0,00|0,00|25,00|9|0,00|0,00|0,00|25,00|4,50|0,00|0,00|2,50|0,41|1,90|0,00|0,00|",
                 Assert.Single(linhas, l => l.StartsWith("|C100|")));
-            Assert.Equal("|C190|000|5102|18,00|25,00|25,00|4,50|0,00|0,00|0,00|0,00||", Assert.Single(linhas, l => l.StartsWith("|C190|")));
+            Assert.Equal("|C190|000|5102|18,00|27,50|25,00|4,50|0,00|0,00|0,00|2,50||", Assert.Single(linhas, l => l.StartsWith("|C190|")));
             Assert.Contains("|E116|000|4,50|09042024|046-2|||||032024|", linhas);
             ContagensCertas(linhas);
         }
@@ -175,10 +178,10 @@ insert into nfitemipi (nfi_id, npi_cnpjprodutor, npi_cstipi, npi_codigoenquadram
 
         /// <summary>
         /// The note that OrdemCompra/GerarEntradaOrdemCompra writes on receiving a purchase order: an entry, not a fiscal
-        /// document (model 00), whose item has no ICMS row.
+        /// document (model 00), whose item has no ICMS row. It stays out of the file.
         /// </summary>
         [Fact]
-        public void NotaDeEntradaDaOrdemDeCompraSemIcmsEntraComIcmsZerado()
+        public void NotaDeEntradaDaOrdemDeCompraFicaForaDoArquivo()
         {
             EmpresaComVendaEAjuste(9006);
             EmpresaTeste.Sql(@"
@@ -196,20 +199,21 @@ insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi
 
             var linhas = Arquivo(9006, "2024-03-01", "2024-03-31");
 
-            Assert.Contains("|C170|1|9006|CANETA AZUL|4|UN|20,00|0,00|0|0|1102|9006|0,00|0,00|0,00|0,00|0,00|0,00|0|||0,00|0,00|0,00|00|0,00|0,00|||0,00|00|0,00|0,00|||0,00|||", linhas);
-            Assert.Contains("|C190||1102|0,00|20,00|0,00|0,00|0,00|0,00|0,00|0,00||", linhas);
+            Assert.Equal(2, linhas.Count(l => l.StartsWith("|C100|")));
             ContagensCertas(linhas);
         }
 
         /// <summary>
-        /// An inventory whose product (without grades) was loaded by CarregarProdutosInventario, then counted and closed: the
-        /// H005 values the count at the cost with ICMS of the product's last entry.
+        /// An inventory whose product (without grades, nor item type, as the sheet import leaves it) was loaded by
+        /// CarregarProdutosInventario, then counted and closed: the H005 values the count at the cost its registration gave
+        /// (the registration's stock row carries no cost with ICMS), and its 0200 has no item type.
         /// </summary>
         [Fact]
-        public void InventarioCarregadoEFechadoValeOCustoComIcmsNoH005()
+        public void InventarioCarregadoEFechadoValeOCustoDoCadastroNoH005()
         {
             EmpresaComVendaEAjuste(9007);
-            new EstoqueAppService().IncluirRegistroEntrada(9007, 9007, 10m, null, null, 1, "1", 3m, 2m, 2.2m, 2.5m, null);
+            EmpresaTeste.Sql("update produto set tpi_id = null where pro_id = 9007");
+            new EstoqueAppService().IncluirRegistroEntrada(9007, 9007, 10m, null, null, 0, null, 2.5m, null, null, null, null, 2.5m, "Cadastro de Produto", false);
             var inventarios = new InventarioAppService();
             var inventario = inventarios.Incluir(9007, 9007, new Inventario());
             inventarios.CarregarProdutosInventario(9007, 9007, inventario.inv_id);
@@ -220,6 +224,7 @@ insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi
 
             Assert.Contains("|H005|" + DateTime.Today.ToString("ddMMyyyy") + "|10,00|01|", linhas);
             Assert.Contains("|H010|9007|UN|4|2,5|10,00|0|||||", linhas);
+            Assert.Contains("|0200|9007|CANETA AZUL|||UN||96081000||96||0,00||", linhas);
             ContagensCertas(linhas);
         }
 
@@ -249,22 +254,28 @@ insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_
             Assert.Equal(27m, Assert.Single(apuracao).icm_valortotalcreditos);
         }
 
-        /// <summary>Three files in a row leave no connection of the database idle in a transaction.</summary>
+        /// <summary>
+        /// Three files in a row leave no connection idle in a transaction begun during them (others' transactions, begun
+        /// before or still at work after, don't count).
+        /// </summary>
         [Fact]
         public void TresArquivosNaoDeixamConexaoAbertaEmTransacao()
         {
             EmpresaComVendaEAjuste(9009);
-            Func<int> emTransacao = () =>
+            Func<DateTime> agora = () =>
             {
                 using (var contexto = new MelbeTroContext())
-                    return contexto.Database.SqlQuery<int>("select count(*)::int from pg_stat_activity where datname = current_database() and state = 'idle in transaction'").Single();
+                    return contexto.Database.SqlQuery<DateTime>("select clock_timestamp()::timestamp").Single();
             };
-            int antes = emTransacao();
+            DateTime inicio = agora();
 
             for (int i = 0; i < 3; i++)
                 Arquivo(9009, "2024-03-01", "2024-03-31");
 
-            Assert.Equal(antes, emTransacao());
+            DateTime fim = agora();
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal(0, contexto.Database.SqlQuery<int>("select count(*)::int from pg_stat_activity where datname = current_database() and state = 'idle in transaction' " +
+                    "and xact_start >= {0} and state_change <= {1}", inicio, fim).Single());
         }
     }
 }

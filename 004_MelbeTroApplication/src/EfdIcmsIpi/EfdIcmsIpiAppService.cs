@@ -42,8 +42,9 @@ namespace MelbeTro.Application.EfdIcmsIpi
                 new LogradouroRepository(uow.contexto).BuscarPorId(endereco.log_id), new BairroRepository(uow.contexto).BuscarPorId((long)endereco.bai_id), local);
             Registro0100 reg0100 = empresa.con_id == null ? null : MontaRegistro0100AppService.MontaRegistro0100(new ContadorRepository(uow.contexto).BuscarPorId((long)empresa.con_id));
 
-            // Bloco C: authorised, cancelled and denied notes issued in the period. The participants, units, items
-            // and natures of operation they refer to go to block 0.
+            // Bloco C: authorised, cancelled and denied fiscal documents issued in the period (not the notes kept
+            // as ntf_docfiscal false, such as a purchase order's entry). The participants, units, items and natures
+            // of operation they refer to go to block 0.
             var lista0150 = new List<Registro0150>();
             var lista0190 = new List<Registro0190>();
             var lista0200 = new List<Registro0200>();
@@ -51,7 +52,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
             var lista0450 = new List<Registro0450>();
             var listaC100 = new List<RegistroC100DTO>();
             DateTime fimPeriodo = dataFinal.Date.AddDays(1);
-            var notas = new NotaFiscalRepository(uow.contexto).Consultar(n => n.loc_id == codigoLocal && n.ntf_dataemissao >= dataInicial && n.ntf_dataemissao < fimPeriodo
+            var notas = new NotaFiscalRepository(uow.contexto).Consultar(n => n.loc_id == codigoLocal && n.ntf_dataemissao >= dataInicial && n.ntf_dataemissao < fimPeriodo && n.ntf_docfiscal
                 && (n.ntf_status == (int)StatusNFe.Autorizada || n.ntf_status == (int)StatusNFe.Cancelada || n.ntf_status == (int)StatusNFe.Denegada))
                 .OrderBy(n => n.ntf_dataemissao).ToList();
             foreach (NotaFiscal nota in notas)

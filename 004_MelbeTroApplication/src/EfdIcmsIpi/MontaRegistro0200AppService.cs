@@ -56,7 +56,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
                 registro.DescrItem = descricaoItem;
                 registro.CodBarra = dadosProduto.pro_ean;
                 registro.UnidInv = unidadeMedida;
-                registro.TipoItem = dadosProduto.tpi_id.ToString();
+                registro.TipoItem = dadosProduto.tpi_id?.ToString();
                 // ncm is used without a null check, so a product whose ncm_id finds no NCM record
                 // fails here.
                 registro.CodNcm = ncm.ncm_codigo.CodigoNcm.ToString();

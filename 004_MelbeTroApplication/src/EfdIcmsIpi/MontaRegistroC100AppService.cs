@@ -216,10 +216,18 @@ namespace MelbeTro.Application.EfdIcmsIpi
                         decimal valorFrete = notaItem.nfi_valorfrete != null ? (decimal)notaItem.nfi_valorfrete : 0;
                         decimal valorOutros = notaItem.nfi_valoroutros != null ? (decimal)notaItem.nfi_valoroutros : 0;
 
+                        // The item's IPI, PIS and COFINS are read from its tax rows as C170 reads them.
+                        decimal valorIpi = nfItemIpiRepository.Buscar(np => np.nfi_id == idNotaFiscalItem)?.npi_valoripi ?? 0;
+                        var dadosNfItemPis = nfItemPisRepository.Buscar(ns => ns.nfi_id == idNotaFiscalItem);
+                        var dadosNfItemCofins = nfItemCofinsRepository.Buscar(nc => nc.nfi_id == idNotaFiscalItem);
+                        vlIpi = vlIpi + valorIpi;
+                        vlPis = vlPis + (dadosNfItemPis?.nps_percpis != null ? dadosNfItemPis.nps_valorpis ?? 0 : 0);
+                        vlCofins = vlCofins + (dadosNfItemCofins?.nco_perccofins != null ? dadosNfItemCofins.nco_valorcofins ?? 0 : 0);
+
                         // The document value adds per item: unit price times quantity, plus
                         // freight, other costs, insurance and ICMS ST, minus discount, plus the
-                        // running IPI total. For example, 10 × 3 + 5 + 2 + 1 − 4 + 6 + 0 = 40.
-                        valorNota = valorNota + ((decimal)notaItem.nfi_valorunitario * notaItem.nfi_qtde + valorFrete + valorOutros + (decimal)valorSeguro - (decimal)valorDesconto + (decimal)valorIcmsSt + (decimal)vlIpi);
+                        // item's IPI. For example, 10 × 3 + 5 + 2 + 1 − 4 + 6 + 0 = 40.
+                        valorNota = valorNota + ((decimal)notaItem.nfi_valorunitario * notaItem.nfi_qtde + valorFrete + valorOutros + (decimal)valorSeguro - (decimal)valorDesconto + (decimal)valorIcmsSt + valorIpi);
                         // When the purpose is 3, discount, freight, insurance and other costs
                         // still enter the document value but stay out of the header totals.
                         if (nota.ntf_finalidade != 3)
