@@ -274,8 +274,8 @@ namespace MelbeTro.Application
                 null, null, null,
                 "",
                 DateTime.Now.ToLocalTime(),
-                notaFiscalFormaPagamentoId,
-                null, null, null, null);
+                null, notaFiscalFormaPagamentoId,
+                null, null, null);
 
 
             contaPagarReceberRepository.Inserir(contaPagarReceber);
@@ -321,8 +321,8 @@ namespace MelbeTro.Application
                 null, null, null,
                 "",
                 DateTime.Now.ToLocalTime(),
-                NotaFiscalFormaPagamentoId,
-                null, null, notaFiscalFaturamento.pea_id, null);
+                null, NotaFiscalFormaPagamentoId,
+                null, null, notaFiscalFaturamento.pea_id);
 
             contaPagarReceberRepository.Inserir(contaPagarReceber);
             contaPagarReceberRepository.Salvar();

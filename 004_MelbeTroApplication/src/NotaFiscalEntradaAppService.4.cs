@@ -643,6 +643,7 @@ namespace MelbeTro.Application
                 par.contaGerencial = conta;
                 par.contaCorrente = contaG;
                 par.ntf_id = notaF.ntf_id;
+                par.nfp_id = null;
                 par.pessoa = pag;
                 par.cpr_numerodocumento = Convert.ToString(codigoNota);
                 // The instalment count equals the number of duplicates. Each duplicate becomes one
@@ -659,10 +660,6 @@ namespace MelbeTro.Application
                 par.cpr_datainclusao = DateTime.Now;
                 par.cpr_contaestornadarelacionada = null;
                 par.pessoaAutorizadaId = null;
-                par.formaPagamento = null;
-                par.fpg_id = null;
-                par.cpg_id = null;
-                par.condicaoPagamento = null;
 
                 bool salvaP = false;
                 bool tem_pago = false;
@@ -684,6 +681,10 @@ namespace MelbeTro.Application
                     item.prc_codigobarras = null;
                     item.prc_numeroduplicata = numDup;
                     item.statusParcela = 0;
+                    item.formaPagamento = null;
+                    item.fpg_id = null;
+                    item.cpg_id = null;
+                    item.condicaoPagamento = null;
 
                     if (f.quitar == true)
                     {

@@ -10,7 +10,7 @@ using Entidades = MelbeTro.Domain.Entities;
 
 namespace MelbeTro.Tests.Cadastros
 {
-    /// <summary>A ordem de compra recebida pela nota de entrada, com um item da nota desmembrado em dois produtos; e recebida com duplicatas a pagar.</summary>
+    /// <summary>A ordem de compra recebida pela nota de entrada, com um item da nota desmembrado em dois produtos; notas de entrada digitada e do XML com a conta a pagar; e a ordem recebida com duplicatas a pagar.</summary>
     [Collection("BancoDados")]
     public class CompraTests
     {
@@ -43,6 +43,28 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ce
             };
         }
 
+        /// <summary>A nota de entrada digitada (NotaFiscalEntrada/Incluir) do fornecedor 930901, paga pelo caixa 930901.</summary>
+        private static Entidades.NotaFiscal NotaDeEntrada(long numero, OrdemDeCompra ordem, List<DuplicataEntrada> duplicatas, decimal total, params ItemNotaEntrada[] itens)
+        {
+            return new NotaFiscalEntradaAppService().Incluir(9309, 9309, new NotaFiscalEntrada
+            {
+                ctc_id = 930901, ntf_ambiente = 2, ntf_identificadordestino = 1, ntf_tipoemissao = 1, ntf_tipooperacao = 1, ntf_status = 100, ntf_modelo = "55", ntf_protocolonfe = "135260000012345",
+                dataautorizacao = DateTime.Now, ordemDeCompra = ordem,
+                transportadora = new NotaFiscalTransportadora { ntf_modalidadefrete = 9 },
+                dadosFornecedor = new DadosFornecedorEntrada
+                {
+                    nomeEmpresa = "TORREFACAO LTDA", ntf_nomefantasiaemitente = "TORREFACAO", ntf_cnpjcpfemit = "93093093000127", ntf_ufemitente = "SP", ntf_codigoibgemunemitente = 3550308,
+                    endereco = new EnderecoFornecedorEntrada { ntf_logradouroemitente = "RUA DO CAFE", ntf_numeroenderecoemitente = "5", ntf_bairroemitente = "CENTRO", ntf_municipioemitente = "SAO PAULO", est_sigla = "SP", ntf_cepemitente = "01393001", ntf_bacenpaisemitente = 1058, ntf_paisemitente = "BRASIL" }
+                },
+                dadosDestinatario = new DadosNotaEntrada { ntf_chavenfe = Chave(numero), ntf_numero = numero, ser_serie = "1", ntf_dataemissao = DateTime.Today, ntf_datainclusao = DateTime.Today, ntf_dhsaient = DateTime.Now },
+                itensNf = itens.ToList(),
+                faturamento = new FaturamentoEntrada { duplicatas = duplicatas, formaPgto = new List<NotaFiscalFaturamento>() },
+                totaisNf = new TotaisNotaEntrada { vlrTotalNfe = total }
+            });
+        }
+
+        private static string Chave(long numero) => "3526129309309300012755001" + numero.ToString("D9") + "1000012345";
+
         [Fact]
         public void NotaDeEntradaRecebeAOrdemDeCompraInteira()
         {
@@ -56,30 +78,14 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ce
                 }
             });
 
-            var nota = new NotaFiscalEntradaAppService().Incluir(9309, 9309, new NotaFiscalEntrada
-            {
-                ctc_id = 930901, ntf_ambiente = 2, ntf_identificadordestino = 1, ntf_tipoemissao = 1, ntf_tipooperacao = 1, ntf_status = 100, ntf_modelo = "55", ntf_protocolonfe = "135260000012345",
-                dataautorizacao = DateTime.Now, ordemDeCompra = new OrdemDeCompra { orc_id = ordem.orc_id },
-                transportadora = new NotaFiscalTransportadora { ntf_modalidadefrete = 9 },
-                dadosFornecedor = new DadosFornecedorEntrada
+            var nota = NotaDeEntrada(1234, new OrdemDeCompra { orc_id = ordem.orc_id }, new List<DuplicataEntrada>(), 76m,
+                Item("7891000000011", 10, 5m, 930901),
+                // Um jogo de xícaras com pires na nota, que entra como dois produtos.
+                Item("7891000000028", 2, 13m, 930902, new List<ListaDeItens>
                 {
-                    nomeEmpresa = "TORREFACAO LTDA", ntf_nomefantasiaemitente = "TORREFACAO", ntf_cnpjcpfemit = "93093093000127", ntf_ufemitente = "SP", ntf_codigoibgemunemitente = 3550308,
-                    endereco = new EnderecoFornecedorEntrada { ntf_logradouroemitente = "RUA DO CAFE", ntf_numeroenderecoemitente = "5", ntf_bairroemitente = "CENTRO", ntf_municipioemitente = "SAO PAULO", est_sigla = "SP", ntf_cepemitente = "01393001", ntf_bacenpaisemitente = 1058, ntf_paisemitente = "BRASIL" }
-                },
-                dadosDestinatario = new DadosNotaEntrada { ntf_chavenfe = "35261293093093000127550010000012341000012345", ntf_numero = 1234, ser_serie = "1", ntf_dataemissao = DateTime.Today, ntf_datainclusao = DateTime.Today, ntf_dhsaient = DateTime.Now },
-                itensNf = new List<ItemNotaEntrada>
-                {
-                    Item("7891000000011", 10, 5m, 930901),
-                    // Um jogo de xícaras com pires na nota, que entra como dois produtos.
-                    Item("7891000000028", 2, 13m, 930902, new List<ListaDeItens>
-                    {
-                        new ListaDeItens { pro_id = 930902, nfi_qtde = 2, nfi_custoinformado = 6m },
-                        new ListaDeItens { pro_id = 930903, nfi_qtde = 4, nfi_custoinformado = 3.5m },
-                    }),
-                },
-                faturamento = new FaturamentoEntrada { duplicatas = new List<DuplicataEntrada>(), formaPgto = new List<NotaFiscalFaturamento>() },
-                totaisNf = new TotaisNotaEntrada { vlrTotalNfe = 76m }
-            });
+                    new ListaDeItens { pro_id = 930902, nfi_qtde = 2, nfi_custoinformado = 6m },
+                    new ListaDeItens { pro_id = 930903, nfi_qtde = 4, nfi_custoinformado = 3.5m },
+                }));
 
             using (var contexto = new MelbeTroContext())
             {
@@ -88,6 +94,52 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ce
                 Assert.Equal((int)MelbeTro.Domain.Enuns.StatusOrdemCompra.RecebimentoTotal, contexto.Set<Entidades.OrdemCompra>().Single(o => o.orc_id == ordem.orc_id).orc_status);
                 Assert.Equal(76m, contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.ntf_id == nota.ntf_id).mcc_valor);
             }
+        }
+
+        [Fact]
+        public void NotaDeEntradaComDuplicatasGeraAContaAPagar()
+        {
+            CadastrosTeste.Produto(9309, 930905, "COADOR");
+
+            // A primeira duplicata vence hoje e a segunda, a 30 dias, entra paga: as duas ficam liquidadas.
+            var nota = NotaDeEntrada(1235, null, new List<DuplicataEntrada>
+            {
+                new DuplicataEntrada { vDup = 20m, dVenc = DateTime.Today }, new DuplicataEntrada { vDup = 26m, dVenc = DateTime.Today.AddDays(30), quitar = true }
+            }, 46m, Item("7891000000035", 4, 11.5m, 930905));
+
+            using (var contexto = new MelbeTroContext())
+            {
+                var conta = contexto.Set<Entidades.ContaPagarReceber>().Single(c => c.ntf_id == nota.ntf_id);
+                Assert.Equal(new[] { 2, 2 }, contexto.Set<Entidades.Parcela>().Where(p => p.cpr_id == conta.cpr_id).OrderBy(p => p.prc_numeroparcela).Select(p => p.prc_status).ToArray());
+            }
+        }
+
+        [Fact]
+        public void NotaDeEntradaDoXmlGeraAContaAPagarComOPagamento()
+        {
+            EmpresaTeste.Sql(@"insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
+  values (930901, 9309, 'BOLETO', true, false, 5, false, false, 1, false, false, 2) on conflict do nothing;
+insert into modelodocfiscal (mdf_id, mdf_descricao, mdf_ativa) values ('55', 'NF-e', true) on conflict do nothing;
+insert into categoriacontagerencial (ctc_id, emp_id, ctc_descricao, ctc_receitadespesa, ctc_ativa) values (930901, 9309, 'DESPESAS', 1, true) on conflict do nothing;
+insert into contagerencial (ctg_id, emp_id, ctc_id, ctg_descricao, ctg_ativo) values (930901, 9309, 930901, 'COMPRAS', true) on conflict do nothing;
+insert into tipooperacao (tip_id, tip_descricao, tip_ativo, tip_finalidadenfe, tip_entradasaida) values (930901, 'COMPRA', true, 1, 0) on conflict do nothing;
+insert into operacaofiscal (ope_id, loc_id, tip_id, ctg_id, ope_descricao, ope_ativo, ope_calculaicms, ope_calculaissqn, ope_calculapiscofins, ope_calculaipi, ope_calculaicmsst,
+  ope_indicadorpresenca, ope_alteracontagerencial, ope_calculacomissao, ope_tipoprecoutilizar, ope_calcularetencao, ope_notaimportacao, ope_notaprodutorrural, ope_codigo)
+  values (930901, 9309, 930901, 930901, 'COMPRA', true, false, false, false, false, false, 1, false, false, 1, false, false, false, 1) on conflict do nothing;");
+            string xml = "<nfeProc versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><NFe><infNFe versao=\"4.00\" Id=\"NFe" + Chave(1236) + "\"><ide><idDest>1</idDest><cMunFG>3550308</cMunFG><tpEmis>1</tpEmis><tpAmb>2</tpAmb>"
+                + "</ide><emit><enderEmit><cPais>1058</cPais></enderEmit></emit></infNFe></NFe><protNFe versao=\"4.00\"><infProt><nProt>135260000012346</nProt></infProt></protNFe></nfeProc>";
+
+            var nota = new NotaFiscalEntradaAppService().IncluirNotaEntrada(9309, 9309, new NotaFiscalEntradaXML
+            {
+                xml = xml, ntf_chavenfe = Chave(1236), ntf_numero = 1236, mdf_id = "55", ope_id = 930901, ntf_dataemissao = DateTime.Today, ntf_datainclusao = DateTime.Today, ntf_modalidadefrete = 9,
+                dadosRemetente = new NotaFiscalEntradaXML.RemetenteDTO { cnpjcpf = "93093093000127", pes_nome = "TORREFACAO LTDA", cep_cep = "01393001", est_sigla = "SP" },
+                dadosItens = new List<NotaFiscalEntradaXML.ItensNotaEntradaDTO>(),
+                dadosFaturamento = new List<NotaFiscalEntradaXML.FaturamentoNotaEntradaDTO> { new NotaFiscalEntradaXML.FaturamentoNotaEntradaDTO { fpg_id = 930901, nfp_valor = 50m,
+                    parcelas = new List<NotaFiscalEntradaXML.Parcelas> { new NotaFiscalEntradaXML.Parcelas { prc_numeroparcela = 1, prc_valor = 50m, prc_datavencimento = DateTime.Today.AddDays(30) } } } }
+            });
+
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal(contexto.Set<Entidades.NotaFiscalFormaPgto>().Single(f => f.ntf_id == nota.ntf_id).nfp_id, contexto.Set<Entidades.ContaPagarReceber>().Single(c => c.ntf_id == nota.ntf_id).nfp_id);
         }
 
         [Fact]
