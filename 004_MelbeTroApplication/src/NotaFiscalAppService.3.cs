@@ -91,8 +91,9 @@ namespace MelbeTro.Application
                     var formaPgto = new NotaFiscalFormaPgto(nota.ntf_id, (long)pagamento.fpg_id, (long?)pagamento.cpg_id, (decimal)pagamento.nfp_valor,
                         (string)pagamento.codigoValePresente, null, null, (decimal?)pagamento.nfp_valortroco);
                     formaPgtoRepository.Inserir(formaPgto);
-                    // The credit sale's instalments become the note's receivable, as NotaFiscalFormaPgtoAppService.Incluir makes them.
-                    if (formaPagamentoRepository.BuscarPorId(formaPgto.fpg_id).fpg_tipopagamento == 5)
+                    // The credit sale's instalments become the note's receivable, as NotaFiscalFormaPgtoAppService.Incluir makes them,
+                    // where the note has a customer (the PDV makes none without one).
+                    if (formaPagamentoRepository.BuscarPorId(formaPgto.fpg_id).fpg_tipopagamento == 5 && nota.pes_id.HasValue)
                     {
                         formaPgtoRepository.Salvar();
                         new ContasPagarReceberAppService(transaction.contexto).IncluirContaReceber(nota,

@@ -190,19 +190,19 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
             infNfe.emit = GetEmitente(notaFiscal);
             infNfe.dest = GetDestinatario(notaFiscal);
+            // The totals start anew, as a sale's do: GetItens adds the return's items into them.
+            _icmsTot = new ICMSTot();
             infNfe.det = GetItens(idNotaFiscal);
             
             // infNfe.Id is read before the document is signed, so this key comes from the Id as it
             // stands at that point.
             string chaveNfe = DFeHelper.ExtrairChaveAcesso(infNfe.Id);
 
-            // The totals come from the existing _nfe and _icmsTot fields, not from the det list
-            // built just above.
             infNfe.total = new total()
             {
                 ICMSTot = _icmsTot,
-                ISTot = this.GetTotalizadoresIS(_nfe.infNFe.det),
-                IBSCBSTot = this.GetTotalizadoresIbsCbs(_nfe.infNFe.det)
+                ISTot = this.GetTotalizadoresIS(infNfe.det),
+                IBSCBSTot = this.GetTotalizadoresIbsCbs(infNfe.det)
             };
 
             transp transp = new transp();
@@ -326,8 +326,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             // Four random bytes reduced modulo 100000000 and zero-padded, so cNF always has
             // exactly eight digits; for example 4294967295 % 100000000 = 94967295.
             ide.cNF = (BitConverter.ToUInt32(bytesAleatorios, 0) % 100000000).ToString("D8");
-            // The return's own number, which IncluirDevolucao took from the series (and moved it to).
-            ide.nNF = notaFiscal.ntf_numero;
+            // The return's own number: IncluirDevolucao moved the series' last issued number to it.
+            ide.nNF = serie.ser_ultimonumemitido.Value;
             ide.natOp = "DEVOLUCAO";
             ide.mod = ModeloDocumentoNFe.NFe;
             ide.serie = serie.ser_numero;

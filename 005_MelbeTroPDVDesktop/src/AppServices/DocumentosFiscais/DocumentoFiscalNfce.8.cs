@@ -233,10 +233,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     _icmsTot.vII += 0;
                     _icmsTot.vIPI += 0;
                     _icmsTot.vProd += nfItem.nfi_valorunitario * (int)nfItem.nfi_qtde;
-                    // In this branch vNF adds the full item value without taking off the discount,
-                    // though vDesc still adds the discount. For example, 30.00 with a 2.00
-                    // discount adds 30.00 to vNF and 2.00 to vDesc.
-                    _icmsTot.vNF += nfItem.nfi_valorunitario * (int)nfItem.nfi_qtde;
+                    // As in the other branch, vNF adds the item value minus its discount.
+                    _icmsTot.vNF += nfItem.nfi_valorunitario * (int)nfItem.nfi_qtde - (nfItem.nfi_valordesconto ?? 0);
                     // A CSOSN not listed here leaves tipoIcms null, in the same way as the CST
                     // switch above.
                     switch (icmsItem.nis_csosn)
