@@ -378,8 +378,8 @@ namespace MelbeTro.Application
                 null, null, null,
                 "",
                 DateTime.Now.ToLocalTime(),
-                NotaFiscalFormaPagamentoId,
-                null, null, notaFiscalFaturamento.pea_id, null);
+                null, NotaFiscalFormaPagamentoId,
+                null, null, notaFiscalFaturamento.pea_id);
 
             contaPagarReceberRepository.Inserir(contaReceber);
             contaPagarReceberRepository.Salvar();
