@@ -17,8 +17,8 @@ namespace MelbeTro.Application
 
             // The {0} and {1} placeholders are bound to parametros by position, so the list order
             // must match them.
-            var sql = @"select OrcamentoItem.orc_id,OrcamentoItem.pro_id,Produto.pro_descricao,OrcamentoItem.oit_qtde,OrcamentoItem.oit_valorunitario,
-                                    OrcamentoItem.oit_observacao, OrcamentoItem.prg_id,
+            var sql = @"select OrcamentoItem.oit_id,OrcamentoItem.orc_id,OrcamentoItem.pro_id,Produto.pro_descricao,OrcamentoItem.oit_qtde,OrcamentoItem.oit_valorunitario,
+                                    OrcamentoItem.oit_desconto, OrcamentoItem.oit_observacao, OrcamentoItem.prg_id,
                                     coalesce((select STRING_AGG(ModalidadeGrade.mgp_descricao, ', ' order by ModalidadeGrade.mgp_descricao asc) 
                                     FROM ModalidadeGrade 
                                     WHERE EXISTS (SELECT * FROM produto_modalidadegrade where produto_modalidadegrade.prg_id = OrcamentoItem.prg_id 

@@ -89,11 +89,14 @@ namespace MelbeTro.Tests.PDV
                 Assert.Equal(88, (long)enviado["pes_id"]);
                 Assert.Equal(7, (long)enviado["usu_id"]);
 
-                // Os pedidos ainda não enviados, em lote: com o operador logado e sem transportadora, como o pedido avulso.
+                // Os pedidos ainda não enviados, em lote: com o operador logado, sem transportadora e a pessoa do cliente, como o
+                // pedido avulso; aceito, não fica na fila (que o mandaria de novo).
                 Assert.True(pedidoAppService.EnviarPedidosMelbetro());
                 var lote = JObject.Parse(erp.Recebidos.Last().Split(new[] { ' ' }, 3)[2]);
                 Assert.Equal(7, (long)lote["usu_id"]);
                 Assert.Equal(JTokenType.Null, lote["trn_id"].Type);
+                Assert.Equal(88, (long)lote["pes_id"]);
+                Assert.Equal(0, new RepositorioBase<SincronizacaoDadosPendentes>(new BancoDados()).TotalRegistros());
             }
         }
 

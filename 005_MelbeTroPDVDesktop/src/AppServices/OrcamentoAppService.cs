@@ -592,7 +592,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // Recomputes each quote's local ClienteId from its server cli_id and writes all rows
             // back in one transaction. Rows without a matching customer get a null ClienteId
             // through the left join.
-            using (var conn = new SQLiteConnection(new BancoDados().arquivoBancoDados, false))
+            using (var conn = new BancoDados())
             {
                 conn.BeginTransaction();
 
@@ -617,13 +617,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
         {
             // Recomputes each item's local idOrcamento from the server orc_id, so items are linked
             // to their quote again by local key.
-            using (var conn = new SQLiteConnection(new BancoDados().arquivoBancoDados, false))
+            using (var conn = new BancoDados())
             {
                 conn.BeginTransaction();
 
                 var query = _repositorioOrcamentoItem.ComandoSql(
                     @"select  Orcamento.Id as idOrcamento, OrcamentoItem.orc_id, OrcamentoItem.pro_id, OrcamentoItem.prg_id, OrcamentoItem.pro_descricao, 
-                                                                                                    OrcamentoItem.mgp_descricao, OrcamentoItem.oit_qtde, OrcamentoItem.oit_valorunitario, OrcamentoItem.oit_desconto, OrcamentoItem.oit_observacao, OrcamentoItem.Id
+                                                                                                    OrcamentoItem.mgp_descricao, OrcamentoItem.oit_qtde, OrcamentoItem.oit_valorunitario, OrcamentoItem.oit_desconto, OrcamentoItem.oit_observacao, OrcamentoItem.oit_id, OrcamentoItem.Id
                                                                                                     from OrcamentoItem 
                                                                                                     left join Orcamento on (OrcamentoItem.orc_id = Orcamento.orc_id)");
 
@@ -638,13 +638,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
         {
             // Does the same for payment terms: idOrcamento is recomputed from orc_id, and each row
             // is written back by its own Id.
-            using (var conn = new SQLiteConnection(new BancoDados().arquivoBancoDados, false))
+            using (var conn = new BancoDados())
             {
                 conn.BeginTransaction();
 
                 var query = _repositorioOrcamentoFormaPagamento.ComandoSql(
                     @"select  Orcamento.Id as idOrcamento, OrcamentoFormaPagamento.orc_id, OrcamentoFormaPagamento.orf_pagamento, OrcamentoFormaPagamento.orf_valortotal, 
-                                                                                                                        OrcamentoFormaPagamento.orf_valorfrete, OrcamentoFormaPagamento.orf_percdesconto, OrcamentoFormaPagamento.orf_numeroparcelas, OrcamentoFormaPagamento.Id 
+                                                                                                                        OrcamentoFormaPagamento.orf_valorfrete, OrcamentoFormaPagamento.orf_percdesconto, OrcamentoFormaPagamento.orf_numeroparcelas, OrcamentoFormaPagamento.orf_observacoes, OrcamentoFormaPagamento.orf_id, OrcamentoFormaPagamento.Id 
                                                                                                                         from OrcamentoFormaPagamento
                                                                                                                         left join Orcamento on (OrcamentoFormaPagamento.orc_id = Orcamento.orc_id)");
 

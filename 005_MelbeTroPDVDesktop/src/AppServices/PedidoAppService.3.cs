@@ -85,7 +85,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 tags.loc_id = pdv.loc_id;
                 tags.emp_id = pdv.emp_id;
                 tags.usu_id = Program.DadosLogin.codigo;
-                tags.pes_id = item.cli_id;
+                tags.pes_id = new RepositorioBase<Cliente>(new BancoDados()).BuscarPorId(item.ClienteId)?.pes_id;
                 tags.ped_valorTotalitens = totalItens;
                 tags.ped_valorTotalDesc = totalDesconto;
                 tags.ped_valorTotalAcre = totalAcre;
@@ -121,8 +121,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     Http http = new Http();
                     var data = new StringContent(tags.ToString(), Encoding.UTF8, "application/json");
                     
-                    // The request is queued for later synchronization before the POST, so it is
-                    // queued even when the API accepts it.
+                    // The request is queued for later synchronization before the POST; the queue
+                    // row is removed once the API accepts it.
                     SincronizacaoDadosPendentes sincro = new SincronizacaoDadosPendentes("pedido/IncluirPedido", "POST", tags.ToString(), "Pedido", (int)item.Id, "ped_id");
                     new RepositorioBase<SincronizacaoDadosPendentes>(new BancoDados())
                             .Incluir(sincro);
@@ -135,6 +135,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     {
                         var resultObjeto = JObject.Parse(result.Item2);
                         Editar((int)item.Id, resultObjeto);
+                        new RepositorioBase<SincronizacaoDadosPendentes>(new BancoDados()).Deletar(sincro);
                     }
                     else
                     {

@@ -41,6 +41,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     ClienteAppService clienteAppService = new ClienteAppService();
                     ContaPagarReceberAppService contaPagarReceberAppService = new ContaPagarReceberAppService();
                     PedidoAppService pedidoAppService = new PedidoAppService();
+                    OrcamentoAppService orcamentoAppService = new OrcamentoAppService();
 
                     // Customer and financial data are downloaded only when no unblocked pending
                     // upload and no recent contingency invoice exist, so local changes that are
@@ -222,6 +223,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     downloadDados.Download<OrcamentoItem>();
                     Entidade = "OrcamentoFormaPagamento";
                     downloadDados.Download<OrcamentoFormaPagamento>();
+                    ApagarLinhasFeitasNoPdvJaBaixadas(bancoDados, "OrcamentoItem", "OrcamentoFormaPagamento");
+                    orcamentoAppService.AtualizarIdCliente();
+                    orcamentoAppService.AtualizarIdOrcamento();
+                    orcamentoAppService.AtualizarIdOrcamentoPgto();
                     //parametros
                     Entidade = "ParametrosEmpresa";
                     downloadDados.Download<ParametrosEmpresa>();
@@ -751,12 +756,17 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         break;
                     case "Orcamento":
                         downloadDados.Download<Orcamento>(dataDados);
+                        new OrcamentoAppService().AtualizarIdCliente();
                         break;
                     case "OrcamentoItem":
                         downloadDados.Download<OrcamentoItem>(dataDados);
+                        ApagarLinhasFeitasNoPdvJaBaixadas(bancoDados, _entidade);
+                        new OrcamentoAppService().AtualizarIdOrcamento();
                         break;
                     case "OrcamentoFormaPagamento":
                         downloadDados.Download<OrcamentoFormaPagamento>(dataDados);
+                        ApagarLinhasFeitasNoPdvJaBaixadas(bancoDados, _entidade);
+                        new OrcamentoAppService().AtualizarIdOrcamentoPgto();
                         break;
                     case "ParametrosEmpresa":
                         downloadDados.Download<ParametrosEmpresa>(dataDados);
@@ -1463,9 +1473,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
         }
 
         /// <summary>
-        /// As linhas de um cliente feitas neste PDV não têm a chave do ERP: o ERP responde à inclusão ou edição do
-        /// cliente só com as chaves do cliente, e as suas linhas desse cliente chegam pelo download, com as suas chaves.
-        /// Quando o cliente já tem as do ERP, elas ficam no lugar das feitas aqui.
+        /// As linhas de um cliente (ou de um orçamento) feitas neste PDV não têm a chave do ERP: o ERP responde à inclusão ou
+        /// edição só com as chaves do cliente (do orçamento), e as suas linhas chegam pelo download, com as suas chaves.
+        /// Quando o cliente (o orçamento) já tem as do ERP, elas ficam no lugar das feitas aqui.
         /// </summary>
         private static readonly Dictionary<string, string> LinhasFeitasNoPdvJaBaixadas = new Dictionary<string, string>
         {
@@ -1474,6 +1484,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             { "ClienteCampoAdicional", "cca_id IS NULL AND ClienteId IN (SELECT ClienteId FROM ClienteCampoAdicional WHERE cca_id IS NOT NULL)" },
             { "PessoaAutorizada", "pea_id IS NULL AND ClienteId IN (SELECT ClienteId FROM PessoaAutorizada WHERE pea_id IS NOT NULL)" },
             { "AnaliseCredito", "anc_id = 0 AND ClienteId IN (SELECT Cliente.Id FROM Cliente INNER JOIN AnaliseCredito a ON a.cli_id = Cliente.cli_id)" },
+            { "OrcamentoItem", "oit_id IS NULL AND idOrcamento IN (SELECT Orcamento.Id FROM Orcamento INNER JOIN OrcamentoItem i ON i.orc_id = Orcamento.orc_id WHERE i.oit_id IS NOT NULL)" },
+            { "OrcamentoFormaPagamento", "orf_id IS NULL AND idOrcamento IN (SELECT Orcamento.Id FROM Orcamento INNER JOIN OrcamentoFormaPagamento f ON f.orc_id = Orcamento.orc_id WHERE f.orf_id IS NOT NULL)" },
         };
 
         private static void ApagarLinhasFeitasNoPdvJaBaixadas(BancoDados bancoDados, params string[] entidades)

@@ -8,6 +8,8 @@ namespace MelbeTro.Data.Local.Entidades
     {
         [PrimaryKey, AutoIncrement]
         public int? Id { get; set; }
+        [Indexed]
+        public long? oit_id { get; set; }
         public int idOrcamento { get; set; }
         public string mgp_descricao { get; set; }
         public decimal oit_desconto { get; set; }

@@ -6,6 +6,7 @@ namespace MelbeTro.Domain.DTO.PdvSincro
     public class OrcamentoItemDTO
     {
 
+        public long oit_id { get; set; }
         public long orc_id { get; set; }
         public long pro_id { get; set; }
         public string pro_descricao { get; set; }
