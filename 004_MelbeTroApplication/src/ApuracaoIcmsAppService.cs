@@ -71,7 +71,7 @@ namespace MelbeTro.Application
                                  "           and OperacaoDebitoCredito.taj_id is not null" +
                                  "           and cast(NfAjusteCred.ntf_dataemissao as Date) between {1} and {2}),0) as AjusteCredito1," +
 
-                                 "           coalesce((select sum(coalesce((nfitemicms.nig_valoricms - nfitemicms.nig_valoricmsdiferimento),0)) " +
+                                 "           coalesce((select sum(coalesce((nfitemicms.nig_valoricms - coalesce(nfitemicms.nig_valoricmsdiferimento,0)),0)) " +
                                  "           from NotaFiscal as NfDeb" +
                                  "           left join NotaFiscalItem on(NfDeb.ntf_id = notafiscalitem.ntf_id) " +
                                  "           left join NfItemIcms on(NotaFiscalItem.nfi_id = NfItemIcms.nfi_id) " +

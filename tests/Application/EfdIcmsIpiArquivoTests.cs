@@ -255,6 +255,44 @@ insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_
         }
 
         /// <summary>
+        /// The reversal NF-e of an entry note (NotaFiscal/Estorno), whose ICMS row copies the entry's missing deferred ICMS:
+        /// the month's debits and E110 count its 874.80 beside the sale's 4.50.
+        /// </summary>
+        [Fact]
+        public void EstornoDaNotaDeEntradaEntraNosDebitosDoE110()
+        {
+            EmpresaComVendaEAjuste(9014);
+            EmpresaTeste.Sql(@"
+insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, pes_id, ser_id, ntf_serie, ntf_ambiente, ntf_status, ntf_dataemissao, ntf_datainclusao, ntf_tipooperacao, ntf_numero,
+  ntf_chavenfe, ntf_identificadordestino, ntf_tipoemissao, ntf_cnpjcpfdest, ntf_nomedest, ntf_codigoibgemundest, ntf_cepdest, ntf_ufdest, ntf_bacenpaisdest, ntf_modalidadefrete, ntf_modelo,
+  ntf_finalidade, ntf_tiponota, ntf_docfiscal, ntf_indicadorpresenca, ntf_consumidorfinal)
+  values ({0} * 10 + 3, false, {0}, {0}, {0}, 1, 2, 1, '2024-03-22 10:00', '2024-03-22 10:00', 1, 3, '35240311222333000181550010000000031000000031', 1, 1, '11444777000161', 'CLIENTE SA',
+  3550308, '01001000', 'SP', 1058, 9, '55', 4, 4, true, 1, 0);
+insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi_cfop, nfi_unidademedida, nfi_qtde, nfi_valorunitario, nfi_compoevalornota)
+  values ({0} * 10 + 3, {0} * 10 + 3, {0}, 1, '96081000', '5202', 'UN', 1, 4860, true);
+insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_percicms, nig_valoricms) values ({0} * 10 + 3, 0, '00', 4860, 18, 874.80);
+insert into nfectereferenciada (dfr_id, dfr_chave, ntf_id, dfr_tipo) values ({0}, '35240393093093000127550010000010011000010010', {0} * 10 + 3, 0);", 9014);
+
+            Assert.StartsWith("|E110|879,30|", Assert.Single(Arquivo(9014, "2024-03-01", "2024-03-31"), l => l.StartsWith("|E110|")));
+        }
+
+        /// <summary>
+        /// A product without NCM (as Produto/Incluir leaves it when none is given) bought in the month (the month's first note
+        /// taken as a supplier's NF-e): the file comes out, its 0200 with no NCM nor genre.
+        /// </summary>
+        [Fact]
+        public void ProdutoSemNcmGanhaO0200SemNcm()
+        {
+            EmpresaComVendaEAjuste(9015);
+            EmpresaTeste.Sql("update produto set ncm_id = null where pro_id = {0}; update notafiscal set ntf_tipooperacao = 0, ntf_tiponota = 1, ser_id = null where ntf_id = {0} * 10 + 1;", 9015);
+
+            var linhas = Arquivo(9015, "2024-03-01", "2024-03-31");
+
+            Assert.Equal("|0200|9015|CANETA AZUL|||UN|00|||||18,00||", Assert.Single(linhas, l => l.StartsWith("|0200|")));
+            ContagensCertas(linhas);
+        }
+
+        /// <summary>
         /// Three files in a row leave no connection idle in a transaction begun during them (others' transactions, begun
         /// before or still at work after, don't count).
         /// </summary>

@@ -32,6 +32,23 @@ namespace MelbeTro.Tests.Cadastros
             Assert.Equal(12m, totais.vlr_custo_ultima_compra);
         }
 
+        /// <summary>
+        /// CAFE registered at 11 (its informed cost), then bought at 15 (average 13) by an entry note, whose row carries no
+        /// informed cost: each cost is the last one stored for it.
+        /// </summary>
+        [Fact]
+        public void PainelValorizaCadaCustoPeloUltimoGravado()
+        {
+            EmpresaTeste.Criar(9324);
+            EmpresaTeste.Produto(9324, 932401, "CAFE");
+            var estoque = new EstoqueAppService();
+            estoque.IncluirRegistroEntrada(9324, 932401, 10m, null, null, 0, null, 11m, null, null, null, null, 11m, "Cadastro de Produto", false);
+            estoque.IncluirRegistroEntrada(9324, 932401, 10m, null, null, 1, "1", 15m, 13m, 12.3m, 15m);
+
+            var totais = new DashboardAppService().ListarTotalizadoresEstoque(9324, "9324", null, null, null).Single();
+            Assert.Equal(new[] { 260m, 300m, 220m }, new[] { totais.vlr_custo_medio, totais.vlr_custo_ultima_compra, totais.vlr_custo_informado });
+        }
+
         [Fact]
         public void BuscaGlobalAchaProdutoEPessoaPeloTexto()
         {

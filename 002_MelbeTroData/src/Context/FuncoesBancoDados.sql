@@ -24,15 +24,15 @@ $$;
 
 -- Último custo do produto no local (na grade, quando informada) do tipo pedido: 1 custo médio, 2 custo da última
 -- compra, 3 custo com ICMS, 4 custo sem ICMS, 5 custo informado; 0 quando não há. O registro que não traz o custo
--- desse tipo (o do cadastro do produto, o do recebimento da ordem de compra, o da importação da planilha) vale pelo
--- custo da última compra que traz.
+-- com ou sem ICMS (o do cadastro do produto, o do recebimento da ordem de compra, o da importação da planilha) vale
+-- pelo custo da última compra que traz; o custo médio e o informado são os do último registro que os traz.
 CREATE OR REPLACE FUNCTION f_ultimocustoprodutoestoque(codigo_produto bigint, codigo_local bigint, codigo_grade bigint, tipo_custo integer)
 RETURNS numeric LANGUAGE sql STABLE AS $$
     select coalesce((select custo.valor
                      from (select pre.pre_dataposicao, pre.pre_id,
                                   coalesce(case tipo_custo when 1 then pre.pre_valorcustomedio when 2 then pre.pre_custoultimacompra
                                                            when 3 then pre.pre_custocomicms when 4 then pre.pre_custosemicms
-                                                           when 5 then pre.pre_valorcustoinformado end, pre.pre_custoultimacompra) as valor
+                                                           when 5 then pre.pre_valorcustoinformado end, case when tipo_custo in (3, 4) then pre.pre_custoultimacompra end) as valor
                            from produtoestoque as pre
                            where pre.pro_id = codigo_produto and pre.loc_id = codigo_local
                              and (codigo_grade is null or pre.prg_id = codigo_grade)) as custo

@@ -35,13 +35,13 @@ namespace MelbeTro.Application.EfdIcmsIpi
             if (listaRegistro0200.Where(p=>p.CodItem == codigoItem).ToList().Count == 0 )
             {
                 // Pegando Codigo do Ncm
-                long codigoNcm = dadosProduto.ncm_id;
+                long? codigoNcm = dadosProduto.ncm_id;
 
                 // Instaciando Repositorio Ncm
                 var ncmRepository = new NcmRepository(uow.contexto);
 
                 // Localiza o Ncm
-                var ncm = ncmRepository.BuscarPorId(codigoNcm);
+                var ncm = codigoNcm == null ? null : ncmRepository.BuscarPorId(codigoNcm.Value);
 
                 // Instaciando Classe de Registro0200
                 var registro = new Registro0200();
@@ -57,13 +57,12 @@ namespace MelbeTro.Application.EfdIcmsIpi
                 registro.CodBarra = dadosProduto.pro_ean;
                 registro.UnidInv = unidadeMedida;
                 registro.TipoItem = dadosProduto.tpi_id?.ToString();
-                // ncm is used without a null check, so a product whose ncm_id finds no NCM record
-                // fails here.
-                registro.CodNcm = ncm.ncm_codigo.CodigoNcm.ToString();
-                registro.ExIpi = ncm.ncm_extipi;
+                // A product without NCM (or whose ncm_id finds no NCM record) gets empty NCM fields.
+                registro.CodNcm = ncm?.ncm_codigo.CodigoNcm.ToString();
+                registro.ExIpi = ncm?.ncm_extipi;
                 // The genre code is the first two digits of the NCM code; a code shorter than two
                 // characters makes Substring throw.
-                registro.CodGen = ncm.ncm_codigo.CodigoNcm.ToString().Substring(0, 2);
+                registro.CodGen = ncm?.ncm_codigo.CodigoNcm.ToString().Substring(0, 2);
                 // A null service list id becomes an empty string here, so items that are not
                 // services get an empty field.
                 registro.CodLst = codigoListaServico.ToString();
