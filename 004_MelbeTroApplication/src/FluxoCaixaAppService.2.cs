@@ -65,6 +65,9 @@ namespace MelbeTro.Application
             paramentros.Add(fluxoCaixaPeriodo);
             paramentros.Add(fluxoCaixaApresentacao);
             paramentros.Add(fluxoCaixaOrganizacao);
+            // {7} and {8} repeat the report's range: the bucket queries below, whose {0} and {1} are
+            // the bucket's, leave out a counter-entry whose original lies in it.
+            paramentros.AddRange(paramentros.GetRange(0, 2));
 
             // Each repository gets its own new context, so the queries below do not share a
             // connection or change tracking.
@@ -534,8 +537,8 @@ namespace MelbeTro.Application
             }
 
 
-            // Each weekly, fortnightly or monthly bucket queries with its own four-item list. Only
-            // {0}..{3} are used by those queries.
+            // Each weekly, fortnightly or monthly bucket queries with its own list: {0}..{3} of the
+            // bucket, then paramentros from {4} on, so that {7} and {8} stay the report's range.
             List<object> parametrosS = new List<object>();
 
             if (fluxoCaixaPeriodo == 2 || fluxoCaixaPeriodo == 3)
@@ -616,6 +619,7 @@ namespace MelbeTro.Application
                     parametrosS.Add(ultimoDiaSemana);
                     parametrosS.Add(codigoEmpresa);
                     parametrosS.Add(codigoLocal);
+                    parametrosS.AddRange(paramentros.Skip(4));
 
                     if (fluxoCaixaOrganizacao == 1)
                     {
@@ -1082,6 +1086,7 @@ namespace MelbeTro.Application
                         parametrosS.Add(ultimaDataMes);
                         parametrosS.Add(codigoEmpresa);
                         parametrosS.Add(codigoLocal);
+                        parametrosS.AddRange(paramentros.Skip(4));
 
                         if (fluxoCaixaOrganizacao == 1)
                         {

@@ -129,6 +129,7 @@ namespace MelbeTro.Application
         /// This returns SQL text with the placeholders {0} to {3} still in place, filled by the
         /// caller: {0} and {1} are the date range, {2} the company and {3} the location. The method
         /// never reads parametros.
+        /// {7} and {8} are the whole report's range: a counter-entry whose original lies in it is left out.
         /// </summary>
         public string FluxoCaixaGerencialMensal(List<Object> parametros)
         {
@@ -200,7 +201,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 2 
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {7} and {8}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
@@ -221,7 +222,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (ContaGerencial.ctc_id = CategoriaContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {7} and {8})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, MovimentoContaCorrente.ctg_id, ContaGerencial.ctg_descricao,
                     CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 

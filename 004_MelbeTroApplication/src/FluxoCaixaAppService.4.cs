@@ -125,6 +125,7 @@ namespace MelbeTro.Application
         /// serves both period lengths, because the length comes only from the bounds passed in {0}
         /// and {1}. The placeholders are {0} start date, {1} end date, {2} company id and {3}
         /// location id. The caller fills them. The parameter list is not read here.
+        /// {7} and {8} are the whole report's range: a counter-entry whose original lies in it is left out.
         /// </summary>
         public string FluxoCaixaSemanalQuinzenalLocalSintetico(List<object> parametros)
         {
@@ -181,7 +182,7 @@ namespace MelbeTro.Application
                          "                    inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id) \r\n" +
                          "                    where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 2 \r\n" +   //EmpresaId, LocalId
                          "                    and cast(MovimentoContaCorrente.mcc_dataHora as date) between cast({0} as date) and cast({1} as date)\r\n" +        //DataInicial, DataFinal
-                         "                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between cast({0} as date) and cast({1} as date)) \r\n" +
+                         "                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between cast({7} as date) and cast({8} as date)) \r\n" +
                          "                    group by Local.emp_id, MovimentoContaCorrente.loc_id \r\n" +
                          "\r\n" +
                          "                    UNION \r\n" +
@@ -196,7 +197,7 @@ namespace MelbeTro.Application
                          "                    inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)\r\n" +
                          "                    where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1\r\n" +  //EmpresaId, LocalId
                          "                    and cast(MovimentoContaCorrente.mcc_dataHora as date) between cast({0} as date) and cast({1} as date)\r\n" +//DataInicial, DataFinal
-                         "                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between cast({0} as date) and cast({1} as date))\r\n" +
+                         "                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between cast({7} as date) and cast({8} as date))\r\n" +
                          "                    group by Local.emp_id, MovimentoContaCorrente.loc_id\r\n" +
                          "\r\n" +
                          "                    ) x \r\n" +
@@ -305,6 +306,7 @@ namespace MelbeTro.Application
         /// Returns the monthly summary query for one location. The placeholders are {0} start date,
         /// {1} end date, {2} company id and {3} location id. The caller fills them. The parameter
         /// list is not read here.
+        /// {7} and {8} are the whole report's range: a counter-entry whose original lies in it is left out.
         /// </summary>
         public string BuscaFluxoCaixaMensalLocalSintetico(List<object> parametros)
         { 
@@ -348,7 +350,7 @@ namespace MelbeTro.Application
                          "                                inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)  \r\n" +
                          "                                where Local.emp_id = {2} and Local.loc_id = {3} and \r\n" +
                          "                                MovimentoContaCorrente.mcc_entradasaida = 2  and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0}\r\n" +
-                         "                                and {1} and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})  \r\n" +
+                         "                                and {1} and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {7} and {8})  \r\n" +
                          "                                group by Local.emp_id, MovimentoContaCorrente.loc_id\r\n" +
                          "                                UNION  \r\n" +
                          "                                select Local.emp_id as CodigoEmpresa, MovimentoContaCorrente.loc_id as CodigoLocal, {0} as DataInicial, {1} as DataFinal,  \r\n" +
@@ -359,7 +361,7 @@ namespace MelbeTro.Application
                          "                                from MovimentoContaCorrente  \r\n" +
                          "                                inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)  \r\n" +
                          "                                where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1  and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} \r\n" +
-                         "                                and {1} and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) \r\n" +
+                         "                                and {1} and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {7} and {8}) \r\n" +
                          "                                group by Local.emp_id, MovimentoContaCorrente.loc_id\r\n" +
                          "                                \r\n" +
                          "                                 ) x  group by CodigoEmpresa, CodigoLocal, DataInicial, DataFinal";

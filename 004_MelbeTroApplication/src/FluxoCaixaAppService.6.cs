@@ -8,6 +8,7 @@ namespace MelbeTro.Application
     public partial class FluxoCaixaAppService : IFluxoCaixaAppService
     {
         //SEMANAL/CONSOLIDADO/SINTETICO
+        // {7} and {8} are the whole report's range: a counter-entry whose original lies in it is left out.
         public string BuscaFluxoCaixaSemanalCategoriaSintetico(List<object> parametros)
         {
             return @"select CodigoEmpresa, CodigoLocal, cast(DataInicial as text) as DataInicial, cast(DataFinal as text) as DataFinal, CodigoCategoria, DescricaoCategoria, ReceitaDespesaCategoria,
@@ -63,7 +64,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (CategoriaContaGerencial.ctc_id = ContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 2 
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1}) 
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {7} and {8}) 
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
                     UNION 
@@ -80,7 +81,7 @@ namespace MelbeTro.Application
                     inner join CategoriaContaGerencial on (CategoriaContaGerencial.ctc_id = ContaGerencial.ctc_id)
                     where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1
                     and cast(MovimentoContaCorrente.mcc_dataHora as date) between {0} and {1}
-                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {0} and {1})
+                    and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and cast(orig.mcc_dataHora as date) between {7} and {8})
                     group by Local.emp_id, MovimentoContaCorrente.loc_id, CategoriaContaGerencial.ctc_id, CategoriaContaGerencial.ctc_descricao, CategoriaContaGerencial.ctc_receitadespesa
 
                     ) x 

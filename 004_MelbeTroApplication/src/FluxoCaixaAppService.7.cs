@@ -135,6 +135,8 @@ namespace MelbeTro.Application
 
             // The item queries expect a different order from param: start date, end date, empresa,
             // then local. The SQL builders below are handed this same list.
+            // Each list then takes param after it, so that its {7} and {8} are dtInicial and dtFinal,
+            // the report's range, in which the queries look for a counter-entry's original.
             var paramNew = new List<object>();
 
             //Tratando o retorno para busca do fluxo de caixa anual.
@@ -164,6 +166,7 @@ namespace MelbeTro.Application
                 paramNew.Add(dtFinal);
                 paramNew.Add(codigoEmpresa);
                 paramNew.Add(codigoLocal);
+                paramNew.AddRange(param);
 
                 sql = FluxoCaixaGerencialMensal(paramNew);
 
@@ -301,6 +304,7 @@ namespace MelbeTro.Application
                     paramNew.Add(ultimoMesAno);
                     paramNew.Add(codigoEmpresa);
                     paramNew.Add(codigoLocal);
+                    paramNew.AddRange(param);
 
 
                     if (fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorLocal)

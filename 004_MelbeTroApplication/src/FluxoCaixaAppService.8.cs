@@ -15,6 +15,7 @@ namespace MelbeTro.Application
         /// per company and location. {0} and {1} are the start and end dates, {2} the company and
         /// {3} the location. These placeholders are substituted into the SQL text that is returned,
         /// so whatever fills them must yield valid date and id literals.
+        /// {7} and {8} are the whole report's range: a counter-entry whose original lies in it is left out.
         /// </summary>
         public string BuscaFluxoCaixaAnualLocalSintetico(List<object> parametros)
         {
@@ -56,7 +57,7 @@ namespace MelbeTro.Application
                                 where Local.emp_id = {2} and Local.loc_id = {3} and
                                 MovimentoContaCorrente.mcc_entradasaida = 2  and EXTRACT(YEAR FROM cast(MovimentoContaCorrente.mcc_dataHora as date))
                                 between EXTRACT(YEAR FROM cast({0} as date))
-                                and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and EXTRACT(YEAR FROM cast(orig.mcc_dataHora as date)) between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)))  
+                                and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and EXTRACT(YEAR FROM cast(orig.mcc_dataHora as date)) between EXTRACT(YEAR FROM cast({7} as date)) and EXTRACT(YEAR FROM cast({8} as date)))  
                                 group by Local.emp_id, MovimentoContaCorrente.loc_id
                                 UNION  
                                 select Local.emp_id as CodigoEmpresa, MovimentoContaCorrente.loc_id as CodigoLocal, cast({0} as date) as DataInicial, cast({1} as date) as DataFinal,  
@@ -67,7 +68,7 @@ namespace MelbeTro.Application
                                 from MovimentoContaCorrente  
                                 inner join Local on (MovimentoContaCorrente.loc_id = Local.loc_id)  
                                 where Local.emp_id = {2} and Local.loc_id = {3} and MovimentoContaCorrente.mcc_entradasaida = 1 and EXTRACT(YEAR FROM cast(MovimentoContaCorrente.mcc_dataHora as date))  
-                                between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and EXTRACT(YEAR FROM cast(orig.mcc_dataHora as date)) between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)))  
+                                between EXTRACT(YEAR FROM cast({0} as date)) and EXTRACT(YEAR FROM cast({1} as date)) and MovimentoContaCorrente.mcc_estornado = false and not exists (select 1 from MovimentoContaCorrente orig where orig.mcc_id = MovimentoContaCorrente.mcc_movimentoestornado and EXTRACT(YEAR FROM cast(orig.mcc_dataHora as date)) between EXTRACT(YEAR FROM cast({7} as date)) and EXTRACT(YEAR FROM cast({8} as date)))  
                                 group by Local.emp_id, MovimentoContaCorrente.loc_id
                                 
                                  ) x  group by CodigoEmpresa, CodigoLocal, DataInicial, DataFinal";

@@ -63,6 +63,9 @@ namespace MelbeTro.Application
                 // Each account is committed on its own, so earlier rows stay saved if a later row
                 // fails.
                 contaRepository.Commit();
+                // The start balance ContaCorrente/Incluir writes, from which the balance queries count
+                // the account's movements.
+                new ContaCorrenteAppService().IncluirSaldosContaCorrente(entidade.ctc_id, data, 0);
             }
 
 

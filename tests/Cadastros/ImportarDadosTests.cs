@@ -129,6 +129,10 @@ insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto
                 Assert.True(contexto.Set<Entidades.Grupo>().Single(g => g.emp_id == 9314 && g.gru_nome == "BEBIDAS").gru_ativo);
                 Assert.Equal(new[] { "BANCO A", "BANCO B" }, contexto.Set<Entidades.ContaCorrente>().Where(c => c.emp_id == 9314).OrderBy(c => c.ctc_descricao).Select(c => c.ctc_descricao).ToArray());
             }
+            // O saldo da conta importada anda com os seus movimentos, como o de uma incluída por ContaCorrente/Incluir.
+            var banco = new ContaCorrenteAppService().ListarContaCorrente(9314, 9314).ToList().Single(c => c.ctc_descricao == "BANCO A").ctc_id;
+            EmpresaTeste.Sql("insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa) values (931401, {0}, 9314, {1}, 100, 2, false, false, false);", banco, DateTime.Now);
+            Assert.Equal(100m, new ContaCorrenteAppService().ListarContaCorrente(9314, 9314).ToList().Single(c => c.ctc_id == banco).saldo);
         }
     }
 }

@@ -73,6 +73,39 @@ insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_va
                 Assert.Equal(25m, fluxo.First().listaFluxoSaldos.Single(s => s.ContaCorrente == 9623).Saldo);
         }
 
+        /// <summary>+50 no COFRE no sábado 31/12, estornado na segunda 02/01 (outra semana, quinzena, mês e ano), e +30: cada período e organização soma 30 de entrada e nada de saída, como o diário, e fecha com o saldo.</summary>
+        [Fact]
+        public void EstornoDeOutroPeriodoFicaForaComoNoDiario()
+        {
+            EmpresaTeste.Criar(9633);
+            EmpresaTeste.Sql(@"
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9633, 9633, 9633, 1, 'COFRE', true, '1753-01-01', '') on conflict do nothing;
+insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, ctg_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa, mcc_movimentoestornado) values
+  (963301, 9633, 9633, 9603, '2022-12-31 10:00', 50, 2, false, true, false, null), (963302, 9633, 9633, 9603, '2023-01-02 09:00', 50, 1, false, false, false, 963301),
+  (963303, 9633, 9633, 9603, '2023-01-03 09:00', 30, 2, false, false, false, null) on conflict do nothing;");
+            var cultura = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("pt-BR");
+            try
+            {
+                var servico = new FluxoCaixaAppService();
+                DateTime inicio = new DateTime(2022, 12, 18), fim = new DateTime(2023, 1, 10);
+                foreach (var (apresentacao, organizacao) in new[] { (2, 1), (1, 1), (1, 2), (1, 3) })
+                    foreach (var fluxo in new[] { 2, 3, 4 }.Select(p => servico.ListarDiarioLocal(9633, 9633, p, inicio, fim, apresentacao, organizacao))
+                        .Append(servico.ListarAnualLocal(9633, 9633, 5, 2022, 2023, apresentacao, organizacao)).Select(f => f.First()))
+                    {
+                        var itens = fluxo.listaFluxoItens.Concat(fluxo.listaFluxoCategoria.SelectMany(c => c.listaFluxoItens)).ToList();
+                        var valores = itens.SelectMany(i => i.listaFluxoContaGerencial).ToList();
+                        Assert.Equal(30m, itens.Sum(i => i.Valor_RealizadoEntrada) + valores.Sum(v => v.Valor_RealizadoEntrada));
+                        Assert.Equal(0m, itens.Sum(i => i.Valor_RealizadoSaida) + valores.Sum(v => v.Valor_RealizadoSaida));
+                        Assert.Equal(30m, fluxo.listaFluxoSaldos.Single(s => s.ContaCorrente == 9633).Saldo);
+                    }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = cultura;
+            }
+        }
+
         [Fact]
         public void DemaisPeriodosPorLocalCategoriaEContaGerencial()
         {
