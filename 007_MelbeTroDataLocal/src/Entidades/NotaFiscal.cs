@@ -52,19 +52,19 @@ namespace MelbeTro.Data.Local.Entidades
         {
         }
 
-        public NotaFiscal(int? ClienteId, long? pes_id, long? ven_id, long? ser_id, long ntf_numero, int ntf_ambiente, int ntf_status, DateTime ntf_dataemissao, DateTime ntf_datainclusao, int ntf_tipooperacao, long? ntf_id, string ntf_chavenfe, int ntf_identificadordestino, int ntf_tipoemissao, string ntf_cnpjcpfdest, string ntf_idestrangeirodest, string ntf_nomedest, string ntf_logradourodest, string ntf_numeroenderecodest, string ntf_bairrodest, int? ntf_codigoibgemundest, string ntf_municipiodest, string ntf_ufdest, string ntf_cepdest, string ntf_emaildest, int ntf_modalidadefrete, string ntf_infadicionalfisco, string ntf_infcomplementar, string ntf_modelo, int? ntf_finalidade, string ntf_protocolonfe, int ntf_tiponota, decimal ntf_valortotal, bool ntf_docfiscal, int? ntf_cstat, string ntf_xmotivo)
+        public NotaFiscal(int? ClienteId, long? pes_id, long? ven_id, long? ser_id, int ntf_serie, int ntf_ambiente, int ntf_status, DateTime ntf_dataemissao, DateTime ntf_datainclusao, int ntf_tipooperacao, long ntf_numero, string ntf_chavenfe, int ntf_identificadordestino, int ntf_tipoemissao, string ntf_cnpjcpfdest, string ntf_idestrangeirodest, string ntf_nomedest, string ntf_logradourodest, string ntf_numeroenderecodest, string ntf_bairrodest, int? ntf_codigoibgemundest, string ntf_municipiodest, string ntf_ufdest, string ntf_cepdest, string ntf_emaildest, int ntf_modalidadefrete, string ntf_infadicionalfisco, string ntf_infcomplementar, string ntf_modelo, int? ntf_finalidade, string ntf_protocolonfe, int ntf_tiponota, decimal ntf_valortotal, bool ntf_docfiscal, int? ntf_cstat, string ntf_xmotivo)
         {
             this.ClienteId = ClienteId;
             this.pes_id = pes_id;
             this.ven_id = ven_id;
             this.ser_id = ser_id;
-            this.ntf_numero = ntf_numero;
+            this.ntf_serie = ntf_serie;
             this.ntf_ambiente = ntf_ambiente;
             this.ntf_status = ntf_status;
             this.ntf_dataemissao = ntf_dataemissao;
             this.ntf_datainclusao = ntf_datainclusao;
             this.ntf_tipooperacao = ntf_tipooperacao;
-            this.ntf_id = ntf_id;
+            this.ntf_numero = ntf_numero;
             this.ntf_chavenfe = ntf_chavenfe;
             this.ntf_identificadordestino = ntf_identificadordestino;
             this.ntf_tipoemissao = ntf_tipoemissao;

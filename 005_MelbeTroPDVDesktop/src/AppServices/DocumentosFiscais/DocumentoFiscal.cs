@@ -152,8 +152,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             var vendedor = vendedorId.HasValue ? new RepositorioBase<Vendedor>(new BancoDados()).Buscar(v => v.ven_id == vendedorId) : null;
             var dest = nfe.infNFe.dest;
 
-            var notaFiscal = new NotaFiscal(cliente?.Id, cliente?.pes_id, vendedor?.ven_id, serie?.ser_id, ide.nNF, (int)ide.tpAmb,
-                contingencia ? 5 : 1, Convert.ToDateTime(ide.dhEmi), DateTime.Now, 0, null, DFeHelper.ExtrairChaveAcesso(nfe.infNFe.Id), 1, contingencia ? 9 : 1,
+            var notaFiscal = new NotaFiscal(cliente?.Id, cliente?.pes_id, vendedor?.ven_id, serie?.ser_id, ide.serie, (int)ide.tpAmb,
+                contingencia ? 5 : 1, Convert.ToDateTime(ide.dhEmi), DateTime.Now, 0, ide.nNF, DFeHelper.ExtrairChaveAcesso(nfe.infNFe.Id), 1, contingencia ? 9 : 1,
                 dest?.CPF ?? dest?.CNPJ, dest?.idEstrangeiro, dest?.xNome ?? nomeCliente, dest?.enderDest?.xLgr, dest?.enderDest?.nro, dest?.enderDest?.xBairro,
                 null, dest?.enderDest?.xMun, dest?.enderDest?.UF.ToString(), dest?.enderDest?.CEP, null, 9, null, nfe.infNFe.infAdic?.infCpl,
                 ((int)ide.mod).ToString(), 1, protocolo?.nProt, 0, nfe.infNFe.total.ICMSTot.vNF, emitirDocFiscal, protocolo?.cStat, protocolo?.xMotivo);

@@ -326,8 +326,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             // Four random bytes reduced modulo 100000000 and zero-padded, so cNF always has
             // exactly eight digits; for example 4294967295 % 100000000 = 94967295.
             ide.cNF = (BitConverter.ToUInt32(bytesAleatorios, 0) % 100000000).ToString("D8");
-            // The return's own number: IncluirDevolucao moved the series' last issued number to it.
-            ide.nNF = serie.ser_ultimonumemitido.Value;
+            // The return's own number, which IncluirDevolucao stored on its row and sent to the ERP.
+            ide.nNF = notaFiscal.ntf_numero;
             ide.natOp = "DEVOLUCAO";
             ide.mod = ModeloDocumentoNFe.NFe;
             ide.serie = serie.ser_numero;
