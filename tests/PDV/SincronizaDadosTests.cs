@@ -103,6 +103,30 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal("SANTOS", (string)Newtonsoft.Json.Linq.JArray.Parse(new ClienteCampoAdicionalAppService().Listar(cliente.Id.Value)).Single()["cca_valor"]);
         }
 
+        /// <summary>Orçamentos feitos com o ERP parado, ainda sem as suas chaves (cli_id, orc_id 0): a sincronização os deixa como estão.</summary>
+        [Fact]
+        public void OrcamentosAindaNaoEnviadosGuardamClienteItensEPagamento()
+        {
+            new RepositorioBase<Vendedor>(new BancoDados()).Incluir(new Vendedor { ven_id = 5, ven_nome = "PEDRO" });
+            var orcamentos = new OrcamentoAppService();
+            var nomes = new[] { "JOAO", "ANA" };
+            var feitos = nomes.Select((nome, i) => orcamentos.Incluir("{\"ClienteId\":" + new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = nome }).Id +
+                ",\"ven_id\":5,\"orc_datainclusao\":\"2026-12-14T10:00:00\",\"orc_datavalidade\":\"2026-12-24T10:00:00\",\"itens\":[{\"pro_id\":" + (10 + i) + ",\"oit_qtde\":1,\"oit_valorunitario\":10}]," +
+                "\"formasPagamento\":[{\"orf_pagamento\":1,\"fpg_id\":1,\"orf_valortotal\":" + (10 + i) + "}]}")).ToList();
+
+            using (new ApiErpLocal(HttpStatusCode.OK, "{\"dados\":[]}"))
+                new SincronizaDadosAppService().Sincronizar();
+
+            for (var i = 0; i < 2; i++)
+            {
+                var aberto = Newtonsoft.Json.Linq.JObject.Parse(orcamentos.RetornaOrcamento(feitos[i].Id.Value));
+                Assert.Equal(nomes[i], (string)aberto["pes_nome"]);
+                Assert.Equal(10 + i, (long)Assert.Single(aberto["itens"])["pro_id"]);
+                Assert.Equal(10 + i, (decimal)Assert.Single(aberto["formasPagamento"])["orf_valortotal"]);
+            }
+            Assert.Equal(2, Newtonsoft.Json.Linq.JArray.Parse(orcamentos.ListarTodos(null, null)).Count);
+        }
+
         [Fact]
         public void ParcelasListadasDeNovoNaoSeRepetem()
         {

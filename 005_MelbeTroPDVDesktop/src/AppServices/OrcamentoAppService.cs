@@ -206,6 +206,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 obj.orc_datainclusao = orcamento.orc_datainclusao;
                 obj.orc_datavalidade = orcamento.orc_datavalidade;
                 obj.orc_numero = orcamento.orc_numero;
+                obj.orc_observacao = orcamento.orc_observacao;
                 // A new quote has no server id yet, so 0 is sent. The server's orc_id is later
                 // used by Editar, Excluir and Imprimir.
                 obj.orc_id = 0;
@@ -235,6 +236,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                     dynamic objOrcItem = new System.Dynamic.ExpandoObject();
                     objOrcItem.pro_id = it.pro_id;
+                    objOrcItem.prg_id = it.prg_id;
                     objOrcItem.oit_qtde = it.oit_qtde;
                     objOrcItem.oit_desconto = it.oit_desconto;
                     objOrcItem.oit_valorunitario = it.oit_valorunitario;
@@ -340,6 +342,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 obj.orc_datainclusao = orcamento.orc_datainclusao;
                 obj.orc_datavalidade = orcamento.orc_datavalidade;
                 obj.orc_numero = orcamento.orc_numero;
+                obj.orc_observacao = orcamento.orc_observacao;
                 // orc_id is the server id stored on the quote and may still be 0 if the insert was
                 // never synchronised.
                 obj.orc_id = orcamento.orc_id;
@@ -372,6 +375,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                     dynamic objOrcItem = new System.Dynamic.ExpandoObject();
                     objOrcItem.pro_id = it.pro_id;
+                    objOrcItem.prg_id = it.prg_id;
                     objOrcItem.oit_qtde = it.oit_qtde;
                     objOrcItem.oit_desconto = it.oit_desconto;
                     objOrcItem.oit_valorunitario = it.oit_valorunitario;
@@ -406,6 +410,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     objOrcFormaPgto.pfp_valor = fp.orf_valortotal;
                     objOrcFormaPgto.orf_observacoes = fp.orf_observacoes;
                     objOrcFormaPgto.orf_numeroparcelas = fp.orf_numeroparcelas;
+                    objOrcFormaPgto.fpg_id = fp.fpg_id;
+                    objOrcFormaPgto.cpg_id = fp.cpg_id;
+                    objOrcFormaPgto.orf_percentualdesconto = fp.orf_percdesconto;
 
                     listaOrcamentoFormaPgto.Add(objOrcFormaPgto);
 
@@ -590,8 +597,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
         public void AtualizarIdCliente()
         {
             // Recomputes each quote's local ClienteId from its server cli_id and writes all rows
-            // back in one transaction. Rows without a matching customer get a null ClienteId
-            // through the left join.
+            // back in one transaction. Quotes whose cli_id matches no customer (NULL until the
+            // ERP's row comes down) keep their own ClienteId.
             using (var conn = new BancoDados())
             {
                 conn.BeginTransaction();
@@ -601,7 +608,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                                                                  Orcamento.orc_id, Orcamento.cli_id, Orcamento.ven_id, Orcamento.orc_datainclusao, 
                                                                                  Orcamento.orc_datavalidade, Orcamento.orc_responsavelorcamento, Orcamento.orc_observacao, Orcamento.orc_numero
                                                                                  from Orcamento 
-                                                                                 left join Cliente on (Orcamento.cli_id = Cliente.cli_id)");
+                                                                                 left join Cliente on (Orcamento.cli_id = Cliente.cli_id)
+                                                                                 where Cliente.cli_id is not null");
 
                 // UpdateAll writes every mapped column by primary key Id. The select must
                 // therefore list every column to keep, because a column left out would be written
@@ -616,7 +624,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         public void AtualizarIdOrcamento()
         {
             // Recomputes each item's local idOrcamento from the server orc_id, so items are linked
-            // to their quote again by local key.
+            // to their quote again by local key. Items not yet in the ERP (orc_id 0) keep theirs.
             using (var conn = new BancoDados())
             {
                 conn.BeginTransaction();
@@ -625,7 +633,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     @"select  Orcamento.Id as idOrcamento, OrcamentoItem.orc_id, OrcamentoItem.pro_id, OrcamentoItem.prg_id, OrcamentoItem.pro_descricao, 
                                                                                                     OrcamentoItem.mgp_descricao, OrcamentoItem.oit_qtde, OrcamentoItem.oit_valorunitario, OrcamentoItem.oit_desconto, OrcamentoItem.oit_observacao, OrcamentoItem.oit_id, OrcamentoItem.Id
                                                                                                     from OrcamentoItem 
-                                                                                                    left join Orcamento on (OrcamentoItem.orc_id = Orcamento.orc_id)");
+                                                                                                    left join Orcamento on (OrcamentoItem.orc_id = Orcamento.orc_id)
+                                                                                                    where OrcamentoItem.orc_id <> 0");
 
                 conn.UpdateAll(query);
                 conn.Commit();
@@ -637,7 +646,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         public void AtualizarIdOrcamentoPgto()
         {
             // Does the same for payment terms: idOrcamento is recomputed from orc_id, and each row
-            // is written back by its own Id.
+            // is written back by its own Id; rows not yet in the ERP (orc_id 0) keep theirs.
             using (var conn = new BancoDados())
             {
                 conn.BeginTransaction();
@@ -646,7 +655,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     @"select  Orcamento.Id as idOrcamento, OrcamentoFormaPagamento.orc_id, OrcamentoFormaPagamento.orf_pagamento, OrcamentoFormaPagamento.orf_valortotal, 
                                                                                                                         OrcamentoFormaPagamento.orf_valorfrete, OrcamentoFormaPagamento.orf_percdesconto, OrcamentoFormaPagamento.orf_numeroparcelas, OrcamentoFormaPagamento.orf_observacoes, OrcamentoFormaPagamento.orf_id, OrcamentoFormaPagamento.Id 
                                                                                                                         from OrcamentoFormaPagamento
-                                                                                                                        left join Orcamento on (OrcamentoFormaPagamento.orc_id = Orcamento.orc_id)");
+                                                                                                                        left join Orcamento on (OrcamentoFormaPagamento.orc_id = Orcamento.orc_id)
+                                                                                                                        where OrcamentoFormaPagamento.orc_id <> 0");
 
                 conn.UpdateAll(query);
                 conn.Commit();

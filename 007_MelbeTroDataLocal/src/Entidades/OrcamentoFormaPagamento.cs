@@ -14,6 +14,7 @@ namespace MelbeTro.Data.Local.Entidades
         public int orf_numeroparcelas { get; set; }
         public string orf_observacoes { get; set; }
         public int orf_pagamento { get; set; }
+        [Newtonsoft.Json.JsonProperty("orf_percentualdesconto")]
         public decimal? orf_percdesconto { get; set; }
         public decimal? orf_valorfrete { get; set; }
         public decimal orf_valortotal { get; set; }
