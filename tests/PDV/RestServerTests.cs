@@ -159,5 +159,19 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(HttpStatusCode.OK, Enviar(HttpMethod.Post, "condicional", Autorizacao("maria@loja.com", "segredo"), condicional).StatusCode);
             Assert.Equal((long)bia.Id, new RepositorioBase<VendaCondicional>(new BancoDados()).ListarTodos().Single().ClienteId);
         }
+
+        /// <summary>A condicional de quem não é vendedor falha (500) sem deixar transação aberta: a pré-venda seguinte fica gravada.</summary>
+        [Fact]
+        public void PreVendaGravadaDepoisDaCondicionalQueFalha()
+        {
+            new RepositorioBase<Usuario>(new BancoDados()).Incluir(new Usuario { usu_id = 8, usu_nome = "JOSE", usu_email = "jose@loja.com", usu_senha = CriptografiaHelper.Sha1("segredo"), usu_ativo = true });
+            var auth = Autorizacao("jose@loja.com", "segredo");
+            var condicional = @"{ usu_id: 8, numero: 'C-2', cliente: { pef_cpf: '52998224725' }, dataRetorno: '2026-12-20T12:00:00Z', itens: [ { pro_id: 10, quantidade: 1, valorvenda: 59.90 } ] }";
+            Assert.Equal(HttpStatusCode.InternalServerError, Enviar(HttpMethod.Post, "condicional", auth, condicional).StatusCode);
+
+            Assert.Equal(HttpStatusCode.OK, Enviar(HttpMethod.Post, "prevenda", auth, @"{ usuario: { usu_id: 8 }, data: '2026-12-10T12:00:00Z', formaPagamento: {}, condicaoPagamento: {}, cliente: {},
+                valorTotal: 59.90, numeroPreVenda: 'PV-2', itens: [ { pro_id: 10, quantidade: 1, valorvenda: 59.90 } ] }").StatusCode);
+            Assert.Single(JArray.Parse(new PreVendaAppService().ListarTodos("PV-2", null)));
+        }
     }
 }

@@ -11,6 +11,7 @@ using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop;
 using MelbeTro.Tests.DataLocal;
 using MelbeTro.PDV.Desktop.AppServices;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace MelbeTro.Tests.PDV
@@ -101,6 +102,39 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(cliente.Id, new RepositorioBase<ClienteTelefone>(new BancoDados()).ListarTodos().Single().ClienteId);
             Assert.Single(new RepositorioBase<FormaPgtoCondicaoPgto>(new BancoDados()).ListarTodos());
             Assert.Equal("SANTOS", (string)Newtonsoft.Json.Linq.JArray.Parse(new ClienteCampoAdicionalAppService().Listar(cliente.Id.Value)).Single()["cca_valor"]);
+        }
+
+        /// <summary>
+        /// O pedido feito no ERP abre com os seus itens, pagamento e cliente, pela sincronização dos pedidos e pela completa; o
+        /// feito no PDV e ainda não enviado guarda os seus.
+        /// </summary>
+        [Fact]
+        public void PedidoFeitoNoErpAbreComItensETotal()
+        {
+            var bd = new BancoDados();
+            var cliente = new RepositorioBase<Cliente>(bd).Incluir(new Cliente { cli_id = 5, pes_id = 9, pes_nome = "ANA SOUZA" });
+            new RepositorioBase<Produto>(bd).Incluir(new Produto { pro_id = 10 });
+            var doPdv = new RepositorioBase<Pedido>(bd).Incluir(new Pedido { cli_id = 5, ClienteId = cliente.Id.Value, ped_datavalidade = new DateTime(2026, 12, 24) });
+            new RepositorioBase<PedidoItem>(bd).Incluir(new PedidoItem { PedidoId = doPdv.Id, pro_id = 10, pdi_quantidade = 1, pdi_valorunitario = 50 });
+            var pedidos = new PedidoAppService();
+
+            using (new ApiErpLocal(HttpStatusCode.OK, Dados.Replace("\"loc_id\"", "\"ped_id\":6,\"pdi_id\":11,\"pro_id\":10,\"pdi_quantidade\":2,\"pdi_valorunitario\":30,\"pfp_id\":12,\"pfp_valor\":60,\"loc_id\"")))
+                for (var completa = 0; completa < 2; completa++)
+                {
+                    if (completa == 0)
+                        for (pedidos.SincronizarPedidos(); pedidos.SincronizandoPedidos();)
+                            System.Threading.Thread.Sleep(50);
+                    else
+                        new SincronizaDadosAppService().Sincronizar();
+
+                    var doErp = new RepositorioBase<Pedido>(new BancoDados()).Buscar(p => p.ped_id == 6);
+                    Assert.Equal(cliente.Id, doErp.ClienteId);
+                    Assert.Equal(new DateTime(2026, 12, 24), new RepositorioBase<Pedido>(new BancoDados()).BuscarPorId(doPdv.Id).ped_datavalidade);
+                    var aberto = JObject.Parse(pedidos.RetornaPedido(doErp.Id.Value));
+                    Assert.Equal(2m, (decimal)Assert.Single(aberto["itens"])["pdi_quantidade"]);
+                    Assert.Equal(60m, (decimal)Assert.Single(aberto["formasPagamento"])["pfp_valor"]);
+                    Assert.Equal(new[] { 50m, 60m }, JArray.Parse(pedidos.ListarTodos(null, null)).Select(p => (decimal)p["valorTotalPedido"]).OrderBy(v => v));
+                }
         }
 
         [Fact]

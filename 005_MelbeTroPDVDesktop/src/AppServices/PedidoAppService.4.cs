@@ -31,7 +31,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 // The inner join keeps only orders whose cli_id matches a stored customer; orders
                 // without a match are neither read nor updated. Cliente.Id is returned as
                 // ClienteId, so each row carries the local customer key.
-                var identificao = _repositorioPedido.ComandoSql(@"select Pedido.ped_id,Pedido.loc_id,Pedido.ped_numero,Pedido.cli_id,Cliente.Id as ClienteId, Pedido.ven_id,Pedido.ped_datainclusao,Pedido.ped_dataprevisaoentrega,Pedido.ped_observacao,
+                var identificao = _repositorioPedido.ComandoSql(@"select Pedido.ped_id,Pedido.loc_id,Pedido.ped_numero,Pedido.cli_id,Cliente.Id as ClienteId, Pedido.ven_id,Pedido.ped_datainclusao,Pedido.ped_dataprevisaoentrega,Pedido.ped_datavalidade,Pedido.ped_observacao,
                                                                             Pedido.ped_responsavelpedido,Pedido.pes_cep,Pedido.pes_cidade,Pedido.pes_uf,Pedido.pes_bairro,Pedido.pes_nroestabelecimento,Pedido.pes_endereco,Pedido.pes_telefone,Pedido.stp_id,Pedido.ped_ativo,Pedido.Id from Pedido
                                                                             inner join Cliente on (Cliente.cli_id = Pedido.cli_id)");
 
@@ -43,6 +43,22 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 sqLiteAtt.Commit();
 
                 sqLiteAtt.Close();
+            }
+        }
+
+        /// <summary>
+        /// Liga os itens e pagamentos baixados do ERP ao seu pedido pelo ped_id. Os feitos neste PDV (ped_id 0) guardam o seu
+        /// PedidoId até o pedido ter os do ERP, que ficam no lugar deles. Numa sincronização, entra na transação dela.
+        /// </summary>
+        public void AtualizarIdPedido()
+        {
+            using (var banco = new BancoDados())
+            {
+                foreach (var tabela in new[] { "PedidoItem", "PedidoFormaPgto" })
+                {
+                    banco.ExecutaComando("UPDATE " + tabela + " SET PedidoId = (SELECT Pedido.Id FROM Pedido WHERE Pedido.ped_id = " + tabela + ".ped_id) WHERE ped_id <> 0");
+                    banco.ExecutaComando("DELETE FROM " + tabela + " WHERE ped_id = 0 AND PedidoId IN (SELECT PedidoId FROM " + tabela + " WHERE ped_id <> 0)");
+                }
             }
         }
     }

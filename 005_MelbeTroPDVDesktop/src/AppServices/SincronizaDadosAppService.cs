@@ -182,6 +182,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     downloadDados.Download<PedidoFormaPgto>();
                     Entidade = "PedidoItem";
                     downloadDados.Download<PedidoItem>();
+                    pedidoAppService.AtualizarIdPedido();
                     Entidade = "Produto";
                     downloadDados.Download<Produto>();
                     Entidade = "ProdutoGrade";
@@ -706,12 +707,15 @@ namespace MelbeTro.PDV.Desktop.AppServices
                             bancoDados.ExecutaComando($"DELETE from PedidoItem where pedidoitem.ped_id =  {pedido.ped_id}");
                             bancoDados.ExecutaComando($"DELETE from PedidoFormaPgto where PedidoFormaPgto.ped_id =  {pedido.ped_id}");
                         }
+                        new PedidoAppService().AtualizarIdCliente();
                         break;
                     case "PedidoFormaPgto":
                         var pedidosFormaPgto = downloadDados.DownloadAtualizacaoDados<PedidoFormaPgto>(dataDados).Result;
+                        new PedidoAppService().AtualizarIdPedido();
                         break;
                     case "PedidoItem":
                         var pedidosItens = downloadDados.DownloadAtualizacaoDados<PedidoItem>(dataDados).Result;
+                        new PedidoAppService().AtualizarIdPedido();
                         break;
                     case "QuestaoLimiteCredito":
                         downloadDados.Download<QuestaoLimiteCredito>(dataDados);

@@ -52,6 +52,9 @@ namespace MelbeTro.PDV.Desktop.RestServer
 
                 var bd = new BancoDados();
                 (bd).BeginTransaction();
+                // Numa falha (vendedor ou cliente não achado) a transação é desfeita: aberta, prenderia o banco e a requisição seguinte nesta thread entraria nela.
+                try
+                {
 
 
                 var vendaCondicional = new VendaCondicional();
@@ -167,6 +170,12 @@ namespace MelbeTro.PDV.Desktop.RestServer
                 context.Response.ContentType = ContentType.JSON;
                 context.Response.SendResponse(HttpStatusCode.OK, "Ok");
                 return context;
+                }
+                catch (Exception)
+                {
+                    bd.Rollback();
+                    throw;
+                }
             }
 
             context.Response.StatusCode = HttpStatusCode.NotFound;

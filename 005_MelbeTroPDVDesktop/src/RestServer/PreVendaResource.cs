@@ -70,6 +70,8 @@ namespace MelbeTro.PDV.Desktop.RestServer
                 var bd = new BancoDados();
 
                 bd.BeginTransaction();
+                try
+                {
 
                 var repositorioBase = new RepositorioBase<PreVenda>(bd);
 
@@ -111,6 +113,12 @@ namespace MelbeTro.PDV.Desktop.RestServer
                 }
 
                 bd.Commit();
+                }
+                catch (Exception)
+                {
+                    bd.Rollback();
+                    throw;
+                }
 
                 context.Response.ContentType = Grapevine.Shared.ContentType.TEXT;
                 context.Response.SendResponse(Grapevine.Shared.HttpStatusCode.Ok, "Ok");
