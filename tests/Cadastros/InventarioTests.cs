@@ -56,6 +56,27 @@ namespace MelbeTro.Tests.Cadastros
             }
         }
 
+        /// <summary>
+        /// CANECA registered at 9,00 (its row carries no average), never bought, loaded and counted 28: the count takes 9,00
+        /// as average, and 50 bought at 9,50 onto it average (28 x 9,00 + 50 x 9,50) / 78.
+        /// </summary>
+        [Fact]
+        public void ProdutoAindaNaoCompradoEntraNoInventarioComOCustoDaCompraComoMedio()
+        {
+            EmpresaTeste.Criar(9341);
+            EmpresaTeste.Produto(9341, 934101, "CANECA");
+            var estoque = new EstoqueAppService();
+            estoque.IncluirRegistroEntrada(9341, 934101, 10m, null, null, 0, null, 9m, null, null, null, null, 9m, "Cadastro de Produto", false);
+            var servico = new InventarioAppService();
+            var inventario = servico.Incluir(9341, 9341, new Inventario());
+            servico.CarregarProdutosInventario(9341, 9341, inventario.inv_id);
+            servico.AdicionarItem(9341, 9341, 9341, new ItemContado { inv_id = inventario.inv_id, pro_id = 934101, qtde = 28m });
+            servico.Finalizar(9341, inventario.inv_id);
+
+            Assert.Equal(9m, estoque.BuscaCustosProduto(934101, 9341).pre_valorcustomedio);
+            Assert.Equal(9.320513m, Math.Round(estoque.CalcularCustoMedio(9341, 50m, 9.5m, 934101, null, null, null, null, 9341, null, null, null, null, null, null, null, null, null, null), 6));
+        }
+
         [Fact]
         public void EstoqueConsultadoSomaAsGradesContadasEmMomentosDiferentes()
         {

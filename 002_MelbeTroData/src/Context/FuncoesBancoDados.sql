@@ -25,19 +25,21 @@ $$;
 -- Último custo do produto no local (na grade, quando informada) do tipo pedido: 1 custo médio, 2 custo da última
 -- compra, 3 custo com ICMS, 4 custo sem ICMS, 5 custo informado; 0 quando não há. O registro que não traz o custo
 -- com ou sem ICMS (o do cadastro do produto, o do recebimento da ordem de compra, o da importação da planilha) vale
--- pelo custo da última compra que traz; o custo médio e o informado são os do último registro que os traz.
+-- pelo custo da última compra que traz; o custo médio e o informado são os do último registro que os traz, e o custo
+-- médio do produto que só o registro de estoque inicial zerado traz é o custo da última compra.
 CREATE OR REPLACE FUNCTION f_ultimocustoprodutoestoque(codigo_produto bigint, codigo_local bigint, codigo_grade bigint, tipo_custo integer)
 RETURNS numeric LANGUAGE sql STABLE AS $$
     select coalesce((select custo.valor
                      from (select pre.pre_dataposicao, pre.pre_id,
-                                  coalesce(case tipo_custo when 1 then pre.pre_valorcustomedio when 2 then pre.pre_custoultimacompra
+                                  coalesce(case tipo_custo when 1 then nullif(pre.pre_valorcustomedio, case pre.pre_tiporegistro when 3 then 0 end) when 2 then pre.pre_custoultimacompra
                                                            when 3 then pre.pre_custocomicms when 4 then pre.pre_custosemicms
                                                            when 5 then pre.pre_valorcustoinformado end, case when tipo_custo in (3, 4) then pre.pre_custoultimacompra end) as valor
                            from produtoestoque as pre
                            where pre.pro_id = codigo_produto and pre.loc_id = codigo_local
                              and (codigo_grade is null or pre.prg_id = codigo_grade)) as custo
                      where custo.valor is not null
-                     order by custo.pre_dataposicao desc, custo.pre_id desc limit 1), 0)
+                     order by custo.pre_dataposicao desc, custo.pre_id desc limit 1),
+                    case when tipo_custo = 1 then f_ultimocustoprodutoestoque(codigo_produto, codigo_local, codigo_grade, 2) end, 0)
 $$;
 
 -- Valor da parcela.
