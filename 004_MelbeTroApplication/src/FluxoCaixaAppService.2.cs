@@ -538,7 +538,8 @@ namespace MelbeTro.Application
 
 
             // Each weekly, fortnightly or monthly bucket queries with its own list: {0}..{3} of the
-            // bucket, then paramentros from {4} on, so that {7} and {8} stay the report's range.
+            // bucket, then paramentros from {4} on, so that {7} and {8} stay the report's range
+            // (a first week or fortnight ending past it widens {8} to its end).
             List<object> parametrosS = new List<object>();
 
             if (fluxoCaixaPeriodo == 2 || fluxoCaixaPeriodo == 3)
@@ -620,6 +621,7 @@ namespace MelbeTro.Application
                     parametrosS.Add(codigoEmpresa);
                     parametrosS.Add(codigoLocal);
                     parametrosS.AddRange(paramentros.Skip(4));
+                    if (ultimoDiaSemana > dataFinal) parametrosS[8] = ultimoDiaSemana;
 
                     if (fluxoCaixaOrganizacao == 1)
                     {
