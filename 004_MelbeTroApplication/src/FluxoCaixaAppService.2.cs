@@ -539,7 +539,8 @@ namespace MelbeTro.Application
 
             // Each weekly, fortnightly or monthly bucket queries with its own list: {0}..{3} of the
             // bucket, then paramentros from {4} on, so that {7} and {8} stay the report's range
-            // (a first week or fortnight ending past it widens {8} to its end).
+            // (a bucket ending past it, a first week or fortnight or the one month of the summary by
+            // category and account, widens {8} to its end).
             List<object> parametrosS = new List<object>();
 
             if (fluxoCaixaPeriodo == 2 || fluxoCaixaPeriodo == 3)
@@ -1089,6 +1090,7 @@ namespace MelbeTro.Application
                         parametrosS.Add(codigoEmpresa);
                         parametrosS.Add(codigoLocal);
                         parametrosS.AddRange(paramentros.Skip(4));
+                        if (ultimaDataMes > (DateTime)paramentros[1]) parametrosS[8] = ultimaDataMes;
 
                         if (fluxoCaixaOrganizacao == 1)
                         {

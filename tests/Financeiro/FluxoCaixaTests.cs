@@ -106,7 +106,7 @@ insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, ctg_id, mcc_datahora
             }
         }
 
-        /// <summary>+30 na sexta 08/12; +35 no sábado 09/12, após a data final, estornado no mesmo dia: a semana 08..09/12 e a quinzena 01..15/12 somam 30 de entrada e nada de saída, como sem o par.</summary>
+        /// <summary>+30 na sexta 08/12; +35 no sábado 09/12, após a data final, estornado no mesmo dia: a semana 08..09/12, a quinzena 01..15/12 e o mês resumido por categoria (01/12..07/01, com outro par em 05/01) somam 30 de entrada e nada de saída, como sem os pares.</summary>
         [Fact]
         public void EstornoAposADataFinalNaPrimeiraSemanaEQuinzenaFicaFora()
         {
@@ -115,11 +115,13 @@ insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, ctg_id, mcc_datahora
 insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9643, 9643, 9643, 1, 'BANCO', true, '1753-01-01', '') on conflict do nothing;
 insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, ctg_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa, mcc_movimentoestornado) values
   (964301, 9643, 9643, 9603, '2023-12-08 10:00', 30, 2, false, false, false, null), (964302, 9643, 9643, 9603, '2023-12-09 10:00', 35, 2, false, true, false, null),
-  (964303, 9643, 9643, 9603, '2023-12-09 11:00', 35, 1, false, false, false, 964302) on conflict do nothing;");
+  (964303, 9643, 9643, 9603, '2023-12-09 11:00', 35, 1, false, false, false, 964302), (964304, 9643, 9643, 9603, '2024-01-05 10:00', 35, 2, false, true, false, null),
+  (964305, 9643, 9643, 9603, '2024-01-05 11:00', 35, 1, false, false, false, 964304) on conflict do nothing;");
             var servico = new FluxoCaixaAppService();
             foreach (var (apresentacao, organizacao) in new[] { (2, 1), (1, 1), (1, 2), (1, 3) })
                 foreach (var fluxo in new[] { servico.ListarDiarioLocal(9643, 9643, 2, new DateTime(2023, 12, 8), new DateTime(2023, 12, 8), apresentacao, organizacao),
-                    servico.ListarDiarioLocal(9643, 9643, 3, new DateTime(2023, 12, 1), new DateTime(2023, 12, 8), apresentacao, organizacao) }.Select(f => f.First()))
+                    servico.ListarDiarioLocal(9643, 9643, 3, new DateTime(2023, 12, 1), new DateTime(2023, 12, 8), apresentacao, organizacao),
+                    servico.ListarDiarioLocal(9643, 9643, 4, new DateTime(2023, 12, 1), new DateTime(2023, 12, 8), 2, 3) }.Select(f => f.First()))
                 {
                     var itens = fluxo.listaFluxoItens.Concat(fluxo.listaFluxoCategoria.SelectMany(c => c.listaFluxoItens)).ToList();
                     var valores = itens.SelectMany(i => i.listaFluxoContaGerencial).ToList();
