@@ -257,6 +257,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         (MelbeTro.Data.Local.Enum.TipoPagamentoOrcamento)(it.orf_pagamento), it.orf_valortotal,
                         it.orf_valorfrete, it.orf_percdesconto,
                         it.orf_observacoes, it.orf_numeroparcelas);
+                    orcamentoFormaPgto.fpg_id = it.fpg_id;
+                    orcamentoFormaPgto.cpg_id = it.cpg_id;
 
                     _repositorioOrcamentoFormaPagamento.Incluir(orcamentoFormaPgto);
 
@@ -400,6 +402,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         (MelbeTro.Data.Local.Enum.TipoPagamentoOrcamento)(fp.orf_pagamento), fp.orf_valortotal,
                         fp.orf_valorfrete, fp.orf_percdesconto,
                         fp.orf_observacoes, fp.orf_numeroparcelas);
+                    orcamentoFormaPgto.fpg_id = fp.fpg_id;
+                    orcamentoFormaPgto.cpg_id = fp.cpg_id;
 
                     _repositorioOrcamentoFormaPagamento.Incluir(orcamentoFormaPgto);
 
@@ -584,6 +588,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 formasPagto.orf_percdesconto = i.orf_percdesconto;
                 formasPagto.orf_valorfrete = i.orf_valorfrete;
                 formasPagto.orf_valortotal = i.orf_valortotal;
+                formasPagto.fpg_id = i.fpg_id;
+                formasPagto.cpg_id = i.cpg_id;
                 orc.formasPagamento.Add(formasPagto);
             }
 
@@ -653,7 +659,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                 var query = _repositorioOrcamentoFormaPagamento.ComandoSql(
                     @"select  Orcamento.Id as idOrcamento, OrcamentoFormaPagamento.orc_id, OrcamentoFormaPagamento.orf_pagamento, OrcamentoFormaPagamento.orf_valortotal, 
-                                                                                                                        OrcamentoFormaPagamento.orf_valorfrete, OrcamentoFormaPagamento.orf_percdesconto, OrcamentoFormaPagamento.orf_numeroparcelas, OrcamentoFormaPagamento.orf_observacoes, OrcamentoFormaPagamento.orf_id, OrcamentoFormaPagamento.Id 
+                                                                                                                        OrcamentoFormaPagamento.orf_valorfrete, OrcamentoFormaPagamento.orf_percdesconto, OrcamentoFormaPagamento.orf_numeroparcelas, OrcamentoFormaPagamento.orf_observacoes, OrcamentoFormaPagamento.orf_id, OrcamentoFormaPagamento.Id, OrcamentoFormaPagamento.fpg_id, OrcamentoFormaPagamento.cpg_id 
                                                                                                                         from OrcamentoFormaPagamento
                                                                                                                         left join Orcamento on (OrcamentoFormaPagamento.orc_id = Orcamento.orc_id)
                                                                                                                         where OrcamentoFormaPagamento.orc_id <> 0");

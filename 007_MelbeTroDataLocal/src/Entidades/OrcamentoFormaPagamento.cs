@@ -18,6 +18,8 @@ namespace MelbeTro.Data.Local.Entidades
         public decimal? orf_percdesconto { get; set; }
         public decimal? orf_valorfrete { get; set; }
         public decimal orf_valortotal { get; set; }
+        public long fpg_id { get; set; }
+        public long? cpg_id { get; set; }
         public long orc_id { get; set; }
         public long OrcamentoId { get; set; }
 
