@@ -539,8 +539,8 @@ namespace MelbeTro.Application
 
             // Each weekly, fortnightly or monthly bucket queries with its own list: {0}..{3} of the
             // bucket, then paramentros from {4} on, so that {7} and {8} stay the report's range
-            // (a bucket ending past it, a first week or fortnight or the one month of the summary by
-            // category and account, widens {8} to its end).
+            // (a bucket ending past it, a first week or fortnight or a month after the final date's,
+            // widens {8} to its end).
             List<object> parametrosS = new List<object>();
 
             if (fluxoCaixaPeriodo == 2 || fluxoCaixaPeriodo == 3)
