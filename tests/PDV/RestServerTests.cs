@@ -9,6 +9,7 @@ using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.Helpers;
+using MelbeTro.PDV.Desktop;
 using MelbeTro.PDV.Desktop.AppServices;
 using MelbeTro.PDV.Desktop.RestServer;
 using Newtonsoft.Json.Linq;
@@ -172,6 +173,36 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(HttpStatusCode.OK, Enviar(HttpMethod.Post, "prevenda", auth, @"{ usuario: { usu_id: 8 }, data: '2026-12-10T12:00:00Z', formaPagamento: {}, condicaoPagamento: {}, cliente: {},
                 valorTotal: 59.90, numeroPreVenda: 'PV-2', itens: [ { pro_id: 10, quantidade: 1, valorvenda: 59.90 } ] }").StatusCode);
             Assert.Single(JArray.Parse(new PreVendaAppService().ListarTodos("PV-2", null)));
+        }
+
+        /// <summary>O login feito com o ERP parado depois da abertura do PDV entra sem deixar transação aberta: o orçamento e a pré-venda seguintes ficam gravados.</summary>
+        [Fact]
+        public void LoginComErpParadoDeixaOrcamentoEPreVendaGravados()
+        {
+            var bd = new BancoDados();
+            new RepositorioBase<Pdv>(bd).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, NroCaixa = 3 });
+            var cliente = new RepositorioBase<Cliente>(bd).ListarTodos().Single();
+            // O PDV abriu com o ERP no ar (connectionApi) e o ERP parou: nada responde no endereço da API.
+            Program.ApiMelbeTro = "http://localhost:" + PortaLivre() + "/api/";
+            Program.connectionApi = true;
+            try
+            {
+                Assert.True((bool)JObject.Parse(new LoginAppService().EfetuarLogin("maria@loja.com", "segredo"))["login"]);
+
+                Assert.NotNull(new OrcamentoAppService().Incluir("{\"ClienteId\":" + cliente.Id + ",\"ven_id\":3,\"orc_datainclusao\":\"2026-12-14T10:00:00\",\"orc_datavalidade\":\"2026-12-24T10:00:00\"," +
+                    "\"itens\":[{\"pro_id\":10,\"oit_qtde\":1,\"oit_valorunitario\":59.90}],\"formasPagamento\":[{\"orf_pagamento\":1,\"fpg_id\":1,\"orf_valortotal\":59.90}]}"));
+                Assert.Equal("Orcamento/IncluirOrcamento", new RepositorioBase<SincronizacaoDadosPendentes>(new BancoDados()).ListarTodos().Single().url);
+                Assert.Equal(HttpStatusCode.OK, Enviar(HttpMethod.Post, "prevenda", Autorizacao("maria@loja.com", "segredo"), @"{ usuario: { usu_id: 7 }, data: '2026-12-10T12:00:00Z', formaPagamento: {}, condicaoPagamento: {}, cliente: {},
+                    valorTotal: 59.90, numeroPreVenda: 'PV-3', itens: [ { pro_id: 10, quantidade: 1, valorvenda: 59.90 } ] }").StatusCode);
+                Assert.Single(JArray.Parse(new PreVendaAppService().ListarTodos("PV-3", null)));
+            }
+            finally
+            {
+                Program.ApiMelbeTro = null;
+                Program.connectionApi = false;
+                Program.DadosLogin = null;
+                Program.VendedorUsuario = null;
+            }
         }
     }
 }

@@ -315,15 +315,23 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var bancoDados = new BancoDados();
 
                 bancoDados.BeginTransaction();
-                var downloadDados = new DownloadDadosService(bancoDados);
-                
-                downloadDados.Download<NormaTecnicaSefaz>();
+                try
+                {
+                    var downloadDados = new DownloadDadosService(bancoDados);
 
-                // Atualiza Flags de PDV Liberado/Bloqueado
-                SetupPdvAppService setupPdvAppService = new SetupPdvAppService();
-                setupPdvAppService.VerificaPdvLiberado();
+                    downloadDados.Download<NormaTecnicaSefaz>();
 
-                bancoDados.Commit();
+                    // Atualiza Flags de PDV Liberado/Bloqueado
+                    SetupPdvAppService setupPdvAppService = new SetupPdvAppService();
+                    setupPdvAppService.VerificaPdvLiberado();
+
+                    bancoDados.Commit();
+                }
+                catch (Exception)
+                {
+                    // Sem resposta do ERP o login segue com os dados locais, como quando o PDV abriu sem a API.
+                    bancoDados.Rollback();
+                }
             }
         }
 
