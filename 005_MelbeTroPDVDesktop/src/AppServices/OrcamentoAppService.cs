@@ -343,8 +343,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 obj.orc_datavalidade = orcamento.orc_datavalidade;
                 obj.orc_numero = orcamento.orc_numero;
                 obj.orc_observacao = orcamento.orc_observacao;
-                // orc_id is the server id stored on the quote and may still be 0 if the insert was
-                // never synchronised.
+                // orc_id is the server id stored on the quote; while the insert is still queued it is
+                // 0 here, and Enviar puts the quote's id in when the edit is sent.
                 obj.orc_id = orcamento.orc_id;
                 obj.orc_responsavelorcamento = orcamento.orc_responsavelorcamento;
                 obj.ven_id = orcamento.ven_id;

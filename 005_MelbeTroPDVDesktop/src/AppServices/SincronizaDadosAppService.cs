@@ -990,6 +990,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                                     this.Enviar(dadosSincronizacaoNotaFiscal.Id);
                                                 }
                                             }
+                                            else if (item.entidade.ToLower() == "orcamento" && item.url == "Orcamento/EditarOrcamento")
+                                            {
+                                                // An edit queued before the insert's answer carries orc_id 0: the
+                                                // ERP's id is taken from the PDV's quote at send time.
+                                                var conteudoJson = JObject.Parse(item.conteudo);
+                                                conteudoJson["orc_id"] = conexao.ExecuteScalar<long?>("SELECT orc_id FROM Orcamento WHERE Id = ?", item.valorentidadepk) ?? (long)conteudoJson["orc_id"];
+                                                item.conteudo = JsonConvert.SerializeObject(conteudoJson);
+                                            }
                                             else if (item.entidade.ToLower() == "notafiscal")
                                             {
                                                 var conteudoJson = JObject.Parse(item.conteudo);
