@@ -60,6 +60,24 @@ namespace MelbeTro.Data.Local
             }
         }
 
+        /// <summary>
+        /// Até o valor devolvido ser descartado, um BancoDados criado nesta thread não usa a conexão da transação
+        /// aberta nela: abre a sua, como fora de uma sincronização.
+        /// </summary>
+        public static IDisposable ForaDaTransacao()
+        {
+            var anterior = _conexaoEmTransacao;
+            _conexaoEmTransacao = null;
+            return new Restauracao(() => _conexaoEmTransacao = anterior);
+        }
+
+        private sealed class Restauracao : IDisposable
+        {
+            private readonly Action _restaurar;
+            public Restauracao(Action restaurar) { _restaurar = restaurar; }
+            public void Dispose() { _restaurar(); }
+        }
+
         public void BeginTransaction()
         {
             if (Conexao.IsInTransaction)

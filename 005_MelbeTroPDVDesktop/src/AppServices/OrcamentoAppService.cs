@@ -470,6 +470,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                 var sincroniza = new SincronizaDadosAppService();
 
+                // A quote the ERP never received (orc_id still 0) has nothing to cancel there: its queued rows go with it.
+                if (orcamento.orc_id == 0)
+                {
+                    sincroniza.RemoveDadosPendentesPkEntidade("orcamento", orcamento.Id.Value);
+                    return true;
+                }
+
                 // For a delete, the payload is just the server orc_id as text, not JSON.
                 var envio = new SincronizacaoDadosPendentes("Orcamento/CancelarOrcamento?codigoOrcamento", "DELETE", orcamento.orc_id + ""
                            , "orcamento", orcamento.Id.Value, "orc_id");

@@ -917,6 +917,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 if (Internet.Conectado() == true && Program.connectionApi == true)
                 {
                     var bancoDados = new BancoDados();
+                    // Enviar writes through its own connections: a BancoDados opened while it runs (a ticket's
+                    // error record, a queued ticket) keeps out of a transaction open on this thread (Sincronizar's),
+                    // whose lock those connections would wait on.
+                    using (BancoDados.ForaDaTransacao())
                     using (var conexao = new SQLite.SQLiteConnection(bancoDados.arquivoBancoDados, false))
                     {
                         // Only entries queued at least five minutes ago are picked up in a general
@@ -1442,8 +1446,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                     try
                                     {
                                         // A DELETE sends the stored content as the value after "="
-                                        // in the URL. Failures open a ticket at once and do not
-                                        // count attempts or block the entry.
+                                        // in the URL. Failures open a ticket at once and leave the
+                                        // entry pending again (statusEnvio 3) without counting
+                                        // attempts or blocking it.
                                         var resultDelete = http.Delete(Program.ApiMelbeTro + item.url + "=" + item.conteudo, addAutorization: true);
 
                                         if (resultDelete.Item1 == HttpStatusCode.OK)
@@ -1453,6 +1458,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                         else
                                         {
                                             item.erroapi = resultDelete.Item2;
+                                            item.statusEnvio = 3;
 
                                             if (!item.ticketSuporteAberto)
                                             {
@@ -1467,6 +1473,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                     catch (Exception ex)
                                     {
                                         item.erroapi = ex.Message;
+                                        item.statusEnvio = 3;
 
                                         if (!item.ticketSuporteAberto)
                                         {

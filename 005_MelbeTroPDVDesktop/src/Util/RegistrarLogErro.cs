@@ -43,14 +43,23 @@ namespace MelbeTro.PDV.Desktop.Util
             AbrirChamado("Erro ao gravar dados no banco do PDV em " + erro.egd_datahoraexception + ": " + erro.egd_exception + Environment.NewLine + erro.egd_json);
         }
 
+        // O ERP guarda até 255 caracteres da descrição do chamado (HelpDesk.hlp_descricaoticket). Um chamado que não
+        // abre (o ERP parado) fica no log, sem interromper o envio ou a gravação que o pediu.
         private static void AbrirChamado(string descricao)
         {
-            new HelpDeskAppService().AbrirChamadoAPI(new AberturaChamadoPdvDTO
+            try
             {
-                descricao = descricao,
-                versaoPdv = typeof(RegistrarLogErro).Assembly.GetName().Version.ToString(),
-                anexos = new List<AnexoChamadoDTO>()
-            });
+                new HelpDeskAppService().AbrirChamadoAPI(new AberturaChamadoPdvDTO
+                {
+                    descricao = descricao.Length > 255 ? descricao.Substring(0, 255) : descricao,
+                    versaoPdv = typeof(RegistrarLogErro).Assembly.GetName().Version.ToString(),
+                    anexos = new List<AnexoChamadoDTO>()
+                });
+            }
+            catch (Exception ex)
+            {
+                RegistrarErro(ex);
+            }
         }
     }
 }
