@@ -93,10 +93,7 @@ insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, ctg_id, mcc_datahora
                     foreach (var fluxo in new[] { 2, 3, 4 }.Select(p => servico.ListarDiarioLocal(9633, 9633, p, inicio, fim, apresentacao, organizacao))
                         .Append(servico.ListarAnualLocal(9633, 9633, 5, 2022, 2023, apresentacao, organizacao)).Select(f => f.First()))
                     {
-                        var itens = fluxo.listaFluxoItens.Concat(fluxo.listaFluxoCategoria.SelectMany(c => c.listaFluxoItens)).ToList();
-                        var valores = itens.SelectMany(i => i.listaFluxoContaGerencial).ToList();
-                        Assert.Equal(30m, itens.Sum(i => i.Valor_RealizadoEntrada) + valores.Sum(v => v.Valor_RealizadoEntrada));
-                        Assert.Equal(0m, itens.Sum(i => i.Valor_RealizadoSaida) + valores.Sum(v => v.Valor_RealizadoSaida));
+                        SomaRealizada30DeEntradaENadaDeSaida(fluxo);
                         Assert.Equal(30m, fluxo.listaFluxoSaldos.Single(s => s.ContaCorrente == 9633).Saldo);
                     }
             }
@@ -122,12 +119,16 @@ insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, ctg_id, mcc_datahora
                 foreach (var fluxo in new[] { servico.ListarDiarioLocal(9643, 9643, 2, new DateTime(2023, 12, 8), new DateTime(2023, 12, 8), apresentacao, organizacao),
                     servico.ListarDiarioLocal(9643, 9643, 3, new DateTime(2023, 12, 1), new DateTime(2023, 12, 8), apresentacao, organizacao),
                     servico.ListarDiarioLocal(9643, 9643, 4, new DateTime(2023, 12, 1), new DateTime(2023, 12, 8), 2, 3) }.Select(f => f.First()))
-                {
-                    var itens = fluxo.listaFluxoItens.Concat(fluxo.listaFluxoCategoria.SelectMany(c => c.listaFluxoItens)).ToList();
-                    var valores = itens.SelectMany(i => i.listaFluxoContaGerencial).ToList();
-                    Assert.Equal(30m, itens.Sum(i => i.Valor_RealizadoEntrada) + valores.Sum(v => v.Valor_RealizadoEntrada));
-                    Assert.Equal(0m, itens.Sum(i => i.Valor_RealizadoSaida) + valores.Sum(v => v.Valor_RealizadoSaida));
-                }
+                    SomaRealizada30DeEntradaENadaDeSaida(fluxo);
+        }
+
+        /// <summary>Os itens do período (soltos e nas categorias) e as suas contas gerenciais somam 30 realizados de entrada e nada de saída.</summary>
+        private static void SomaRealizada30DeEntradaENadaDeSaida(MelbeTro.Domain.DTO.FluxoCaixaDTO fluxo)
+        {
+            var itens = fluxo.listaFluxoItens.Concat(fluxo.listaFluxoCategoria.SelectMany(c => c.listaFluxoItens)).ToList();
+            var valores = itens.SelectMany(i => i.listaFluxoContaGerencial).ToList();
+            Assert.Equal(30m, itens.Sum(i => i.Valor_RealizadoEntrada) + valores.Sum(v => v.Valor_RealizadoEntrada));
+            Assert.Equal(0m, itens.Sum(i => i.Valor_RealizadoSaida) + valores.Sum(v => v.Valor_RealizadoSaida));
         }
 
         [Fact]
