@@ -49,10 +49,9 @@ namespace MelbeTro.Data.EntityConfig
             // Cascade delete is turned off on both user links, because two cascade paths from the
             // user table to this one are rejected by SQL Server and similar engines.
             HasRequired(m => m.Usuario).WithMany(u => u.ClienteRestricao).HasForeignKey(m => m.usu_id).WillCascadeOnDelete(false);
-            // HasRequired here meets an optional usu_idbaixa column; EF applies whichever
-            // nullability the final model resolves to, so check the migration when changing
-            // either.
-            HasRequired(m => m.UsuarioBaixa).WithMany(u => u.ClienteRestricaoBaixa).HasForeignKey(m => m.usu_idbaixa).WillCascadeOnDelete(false);
+            // HasOptional here matches the optional usu_idbaixa column, so check the migration
+            // when changing either.
+            HasOptional(m => m.UsuarioBaixa).WithMany(u => u.ClienteRestricaoBaixa).HasForeignKey(m => m.usu_idbaixa).WillCascadeOnDelete(false);
 
         }
     }
