@@ -22,9 +22,9 @@ namespace MelbeTro.Data.EntityConfig
             // Precision 15 with scale 4, so a value like 12.5000 keeps four decimals.
             Property(a => a.rlc_percentual).IsRequired().HasPrecision(15, 4);
 
-            // Identity key marked optional so new answers can be added before the database assigns
-            // it.
-            Property(a => a.rlc_id).HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity).IsOptional();
+            // Identity key marked required; the database assigns it when new answers are added
+            // to it.
+            Property(a => a.rlc_id).HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity).IsRequired();
 
         }
     }
