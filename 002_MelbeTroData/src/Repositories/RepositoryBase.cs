@@ -5,6 +5,7 @@ using System.Data.Common;
 using System.Data.Entity;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Threading.Tasks;
 using MelbeTro.Data.Context;
 using MelbeTro.Domain.Interfaces.Repositories;
 using MelbeTro.Domain.ValueObjects;
@@ -272,17 +273,17 @@ namespace MelbeTro.Data.Repositories
 			}
 		}
 
-		public void ExecutarSqlAsync(string comandoSql, List<object> parametros)
+		public Task<int> ExecutarSqlAsync(string comandoSql, List<object> parametros)
 		{
 			if (parametros != null)
 			{
 				object[] parametrosFinal = parametros.Cast<object>().ToArray();
 
-				BancoDados.Database.ExecuteSqlCommandAsync(comandoSql, parametrosFinal);
+				return BancoDados.Database.ExecuteSqlCommandAsync(comandoSql, parametrosFinal);
 			}
 			else
 			{
-				BancoDados.Database.ExecuteSqlCommandAsync(comandoSql);
+				return BancoDados.Database.ExecuteSqlCommandAsync(comandoSql);
 			}
 		}
 	}
