@@ -74,8 +74,8 @@ namespace MelbeTro.Domain.DTO.Reports
         public decimal percentual_Ipi { get; set; }
         public decimal valor_Ipi { get; set; }
         /// <summary>
-        /// NCM codes are strings here, but the schema declares both NCM columns "decimal", so the
-        /// report tool receives text under a numeric type.
+        /// NCM codes are strings here, and the schema declares both NCM columns "string", so the
+        /// report tool receives text under a text type.
         /// </summary>
         public string codigo_Ncm { get; set; }
         public string codigo_Ncm_Ext { get; set; }
@@ -83,7 +83,7 @@ namespace MelbeTro.Domain.DTO.Reports
         public decimal valor_Seguro { get; set; }
         public decimal valor_Outras_Despesas { get; set; }
         /// <summary>
-        /// Free-text observation is a string, while its schema entry is "decimal".
+        /// Free-text observation is a string, and its schema entry is "string".
         /// </summary>
         public string observacao_Item { get; set; }
 
@@ -200,12 +200,12 @@ namespace MelbeTro.Domain.DTO.Reports
 
             col = new SchemaDTO();
             col.name = "codigo_Ncm";
-            col.type = "decimal";
+            col.type = "string";
             squemaRetorno.Add(col);
 
             col = new SchemaDTO();
             col.name = "codigo_Ncm_Ext";
-            col.type = "decimal";
+            col.type = "string";
             squemaRetorno.Add(col);
 
             col = new SchemaDTO();
@@ -225,7 +225,7 @@ namespace MelbeTro.Domain.DTO.Reports
 
             col = new SchemaDTO();
             col.name = "observacao_Item";
-            col.type = "decimal";
+            col.type = "string";
             squemaRetorno.Add(col);
         }
     }
