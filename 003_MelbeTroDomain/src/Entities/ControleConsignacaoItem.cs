@@ -30,8 +30,9 @@ namespace MelbeTro.Domain.Entities
         public decimal cni_quantidade { get; set; }
 
         /// <summary>
-        /// Has no DataMember, so DataContractSerializer leaves it out.
+        /// Direction of the movement (out or return) for cni_quantidade.
         /// </summary>
+        [DataMember]
         public MovimentoConsignacao cni_tipomovimento { get; set; }
         #endregion Propriedades
 
