@@ -35,6 +35,7 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public Nullable<bool> cpr_gibscredpres { get; private set; }
     
+        [DataMember]
         public Nullable<System.DateTime> cpr_datainicialvigencia { get; private set; }
     
         /// <summary>
