@@ -46,7 +46,7 @@ namespace MelbeTro.Domain.Entities
         public string cta_email { get; set; }
 
         //Virtual
-        [DataMember]
+        [IgnoreDataMember]
         public virtual Cte cte { get; set; }
         [DataMember]
         public virtual Pessoa pessoa { get; set; }
