@@ -65,9 +65,10 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public int? par_custopadraonftransferencia { get; private set; }
         /// <summary>
-        /// Without [DataMember] this value is not part of the data contract, so it is dropped when
+        /// With [DataMember] this value is part of the data contract, so it is kept when
         /// the entity is serialized through DataContractSerializer.
         /// </summary>
+        [DataMember]
         public bool par_imprimirdescontocadaitem { get; private set; }
         [DataMember]
         public int? par_impressaonfce { get; private set; }
@@ -156,7 +157,7 @@ namespace MelbeTro.Domain.Entities
             SetPar_CustoPadraoNfTransferencia(tipoCustoNfTransferencia);
             SetPar_ViasImpressaoNfce(viasImpressaoNfce);
             SetPar_ViasImpressaoDavls(viasImpressaoDavLs);
-            // Stored on a property without [DataMember], so it does not travel with the serialized
+            // Stored on a property with [DataMember], so it travels with the serialized
             // entity.
             SetPar_ImprimirDescontoCadaItem(imprimirdescontocadaitem);
             SetPar_ImpressaoNfce(impressaoNfce);
