@@ -112,8 +112,9 @@ namespace MelbeTro.Domain.Entities
             SetPdv_NroOrcamento(nroOrcamento);
             SetPdv_NroPedido(nroPedido);
             SetPdv_NroPreVenda(nroPreVenda);
-            // nroUltimaDav is accepted but never applied here, so pdv_nroultimadav stays null
-            // after construction until SetPdv_NroUltimaDav is called.
+            // nroUltimaDav is applied here, so pdv_nroultimadav holds the given counter
+            // after construction.
+            SetPdv_NroUltimaDav(nroUltimaDav);
             SetCtc_Id(contaCorrenteId);
             // Defaults of 0 for the optional counters and receipt number store zero, not null;
             // pass null explicitly to leave them empty.
