@@ -13,9 +13,10 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public long poc_id { get; set; }
         /// <summary>
-        /// Has no DataMember, so the person link is not serialized and arrives as zero on the other
+        /// Id of the linked individual, serialized so the person link reaches the other
         /// side.
         /// </summary>
+        [DataMember]
         public long pef_id { get; private set; }
         [DataMember]
         public int cbo_id { get; private set; }
