@@ -25,9 +25,10 @@ namespace MelbeTro.Domain.Entities
         [DataMember]
         public string tef_mensagempinpad { get; private set; }
         /// <summary>
-        /// This property has no DataMember attribute, so the DataContract serializer leaves it out
-        /// even though the other settings are serialized.
+        /// This property has a DataMember attribute, so the DataContract serializer includes it
+        /// along with the other settings.
         /// </summary>
+        [DataMember]
         public bool tef_devolvestringqrcode { get; private set; }
 
         public virtual Pdv Pdv { get; set; }
