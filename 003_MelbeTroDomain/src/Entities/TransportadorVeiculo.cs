@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.Serialization;
 using MelbeTro.Helpers;
 
@@ -74,9 +75,8 @@ namespace MelbeTro.Domain.Entities
         {
             // The blank check runs on the raw input, before the plate is rebuilt.
             Guard.ParaNullOuEmBrancoMensagemPadrao(placa, "placa do veículo");
-            // The stored plate is the RetornaLetras result followed by the RetornaNumeros result,
-            // letters part first.
-            placa = TextoHelper.RetornaLetras(placa) + TextoHelper.RetornaNumeros(placa);
+            // The stored plate keeps only the letters and digits of the input, in their original order.
+            placa = new string(placa.Where(char.IsLetterOrDigit).ToArray());
             // The length check against 7 sees the rebuilt value, not the raw input.
             Guard.ValidarTamanhoString("placa do veículo", placa, 7);
             trv_placa = placa;
