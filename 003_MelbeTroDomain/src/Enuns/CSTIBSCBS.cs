@@ -29,7 +29,7 @@ namespace MelbeTro.Domain.Enuns
         Cst200 = 200,
         [XmlEnum("220")]
         [Description("Alíquota fixa")]
-        Cst220 = 201,
+        Cst220 = 220,
         [XmlEnum("221")]
         [Description("Alíquota fixa Proporcional")]
         Cst221 = 221,
