@@ -24,11 +24,11 @@ namespace MelbeTro.Domain.Enuns
         distritoFederal = 3,
 
         /// <summary>
-        /// This member serializes as "04", not "4" like its siblings. XML holding "4" will not map
+        /// This member serializes as "4", like its siblings. XML holding "4" maps
         /// back to municipal.
         /// </summary>
         [Description("Municipal")]
-        [XmlEnum("04")]
+        [XmlEnum("4")]
         municipal = 4
     }
 }
