@@ -61,11 +61,11 @@ namespace MelbeTro.Domain.Services.Impostos
                 if(_mvaAjustado == 0)
                     _mvaAjustado = ((1 + (mva / 100 )) * ((100 - aliquotaICMS) / 100) / ((100 - aliquotaICMSST) / 100) - 1) * 100;
 
-                // The reduction is taken off the amount raised by the plain MVA, not the adjusted
-                // one. With reduction zero the base is just the sum times (1 + adjusted MVA /
+                // The reduction is taken off the amount raised by the adjusted MVA, the same
+                // amount. With reduction zero the base is just the sum times (1 + adjusted MVA /
                 // 100). Discount is never subtracted from the ST base.
                 bcst = ValorHelper.Arredondar(((_valorItem + _valorFrete + _valorDespesas + _valorIPI) * (1 + _mvaAjustado / 100)) - 
-                        (((_valorItem + _valorFrete + _valorDespesas + _valorIPI) * (1 + (mva / 100))) * _reducaoICMSST / 100), 2);
+                        (((_valorItem + _valorFrete + _valorDespesas + _valorIPI) * (1 + (_mvaAjustado / 100))) * _reducaoICMSST / 100), 2);
 
                 valorST = ValorHelper.Arredondar(((bcst * (aliquotaICMSST / 100)) - calculoICMS[1]), 2);
 
