@@ -30,10 +30,10 @@ namespace MelbeTro.Domain.Services
                     case "inputNumber":
                     case "inputPreco":
                         double numero;
-                        // Yields null when the text is empty or does not parse with a dot decimal
-                        // separator, for example "12,5". A null filter formats as an empty string
-                        // in the SQL.
-                        filtropesquisa = string.IsNullOrEmpty((string)dyncampoPersonalizado["filtro"]) || !double.TryParse((string)dyncampoPersonalizado["filtro"], NumberStyles.Float, CultureInfo.InvariantCulture, out numero) ? null : (string)dyncampoPersonalizado["filtro"];
+                        // Yields null when the text is empty, and the SQL literal null when it does
+                        // not parse with a dot decimal separator, for example "12,5", so no row
+                        // matches. A null filter formats as an empty string in the SQL.
+                        filtropesquisa = string.IsNullOrEmpty((string)dyncampoPersonalizado["filtro"]) ? null : !double.TryParse((string)dyncampoPersonalizado["filtro"], NumberStyles.Float, CultureInfo.InvariantCulture, out numero) ? "null" : (string)dyncampoPersonalizado["filtro"];
                         break;
                     case "checkbox":
                         // Checkbox values are lowercased before quoting so that "True" is compared
@@ -76,15 +76,15 @@ namespace MelbeTro.Domain.Services
                         // The filter already has quotes and doubled quotes from the first switch.
                         // All quotes are removed here and the result is wrapped again, so "'abc'"
                         // becomes "'abc%'".
-                        filtropesquisa = "'" + filtropesquisa.Replace("'", "") + "%'";
+                        filtropesquisa = "'" + (filtropesquisa ?? "").Replace("'", "") + "%'";
                         break;
                     case CondicaoFiltroCampoAdicional.TerminaCom:
                         parametroPesquisa = " ilike ";
-                        filtropesquisa = "'%" + filtropesquisa.Replace("'", "") + "'";
+                        filtropesquisa = "'%" + (filtropesquisa ?? "").Replace("'", "") + "'";
                         break;
                     case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                         parametroPesquisa = " ilike ";
-                        filtropesquisa = "'%" + filtropesquisa.Replace("'", "") + "%'";
+                        filtropesquisa = "'%" + (filtropesquisa ?? "").Replace("'", "") + "%'";
                         break;
                 }
 
@@ -94,10 +94,10 @@ namespace MelbeTro.Domain.Services
                 string whereCampoPersonalizado = string.Format(" and campospersonalizados.cap_id = {0}  and {4} {1} {2} {3} ", (long)dyncampoPersonalizado["cap_id"], parametroPesquisa,
                     filtropesquisa, parametroPesquisa == "is null" ? "" : "", tabelaCampoPersonalizadoValor);
 
-                // Date fields replace the generic condition. Both sides are cast to date and
+                // Date fields replace the generic condition unless it tests for a missing value. Both sides are cast to date and
                 // formatted as 'YYYY-MM-DD', so the comparison uses the date text and not the time
                 // of day.
-                if ((string)dyncampoPersonalizado["cap_tipoelemento"] == "dataPicker")
+                if ((string)dyncampoPersonalizado["cap_tipoelemento"] == "dataPicker" && parametroPesquisa != "is null")
                     whereCampoPersonalizado = string.Format(" and campospersonalizados.cap_id = {0} and to_char(cast({3} as date), 'YYYY-MM-DD') {1} to_char(cast({2} as date), 'YYYY-MM-DD') ",
                     (long)dyncampoPersonalizado["cap_id"], parametroPesquisa, filtropesquisa, tabelaCampoPersonalizadoValor);
 
