@@ -232,6 +232,11 @@ namespace MelbeTro.Domain.ValueObjects
 		{
 			string inscricaoEstadual = "";
 
+			if (String.IsNullOrEmpty(NumeroInscricaoEstadual) || InscricaoEstadualIsento(NumeroInscricaoEstadual))
+			{
+				return NumeroInscricaoEstadual;
+			}
+
 			switch (UfEstado.ToUpper())
 			{
 				case "RS": /* Rio Grande do Sul */
@@ -250,11 +255,12 @@ namespace MelbeTro.Domain.ValueObjects
 					}
 					else
 					{
-						inscricaoEstadual = NumeroInscricaoEstadual.Substring(0, 1) + "-" + NumeroInscricaoEstadual.Substring(2, 8) + "." + NumeroInscricaoEstadual.Substring(8, 1) + "/" + NumeroInscricaoEstadual.Substring(9, 3);
+						inscricaoEstadual = NumeroInscricaoEstadual.Substring(0, 1) + "-" + NumeroInscricaoEstadual.Substring(1, 8) + "." + NumeroInscricaoEstadual.Substring(9, 1) + "/" + NumeroInscricaoEstadual.Substring(10, 3);
 					}
 					break;
 				case "MG": /* Minas Gerais */
-					inscricaoEstadual = NumeroInscricaoEstadual.Substring(0, 3) + "." + NumeroInscricaoEstadual.Substring(3, 3) + "." + NumeroInscricaoEstadual.Substring(6, 3) + "/" + NumeroInscricaoEstadual.Substring(9, 4);
+					string numeroMG = NumeroInscricaoEstadual.PadLeft(13, '0');
+					inscricaoEstadual = numeroMG.Substring(0, 3) + "." + numeroMG.Substring(3, 3) + "." + numeroMG.Substring(6, 3) + "/" + numeroMG.Substring(9, 4);
 					break;
 				case "RJ": /* Rio de Janeiro */
 					inscricaoEstadual = NumeroInscricaoEstadual.Substring(0, 2) + "." + NumeroInscricaoEstadual.Substring(2, 3) + "." + NumeroInscricaoEstadual.Substring(5, 2) + "-" + NumeroInscricaoEstadual.Substring(7, 1);
@@ -319,7 +325,8 @@ namespace MelbeTro.Domain.ValueObjects
 					inscricaoEstadual = NumeroInscricaoEstadual;
 					break;
 				case "MT": /* Mato Grosso */
-					inscricaoEstadual = NumeroInscricaoEstadual.Substring(0, 10) + "-" + NumeroInscricaoEstadual.Substring(10, 1);
+					string numeroMT = NumeroInscricaoEstadual.PadLeft(11, '0');
+					inscricaoEstadual = numeroMT.Substring(0, 10) + "-" + numeroMT.Substring(10, 1);
 					break;
 				case "MS": /* Mato Grosso do Sul */
 					inscricaoEstadual = NumeroInscricaoEstadual;
@@ -1037,7 +1044,7 @@ namespace MelbeTro.Domain.ValueObjects
 
 			int intRestoDiv = intResult % 11;
 			intRestoDiv = 11 - intRestoDiv;
-			int inValidacaoUm = (intRestoDiv == 10 ? 0 : intRestoDiv);
+			int inValidacaoUm = (intRestoDiv == 10 || intRestoDiv == 11 ? 0 : intRestoDiv);
 
 			if (ie == (strResult + inValidacaoUm.ToString()))
 			{
@@ -1125,7 +1132,7 @@ namespace MelbeTro.Domain.ValueObjects
 				Helpers.Guard.ValidarTamanhoString(ie, str_tamanho_ie, str_tamanho_ie, "A inscrição estadual de Pernambuco deve conter " + str_tamanho_ie.ToString() + " caracteres!");
 
 				// In the 14-digit form the first thirteen digits are weighted 5,4,3,2,1,9,8,...,2.
-				// A result above 9 is reduced by subtracting it from 10, so 10 becomes 0.
+				// A result above 9 is reduced by subtracting 10 from it, so 10 becomes 0 and 11 becomes 1.
 				int[] intFatores = { 5, 4, 3, 2, 1, 9, 8, 7, 6, 5, 4, 3, 2 };
 				string strResult = ie.Substring(0, 13);
 
@@ -1137,7 +1144,7 @@ namespace MelbeTro.Domain.ValueObjects
 
 				int intRestoDiv = intSoma % 11;
 				intRestoDiv = 11 - intRestoDiv;
-				int intValidacaoUm = (intRestoDiv > 9 ? 10 - intRestoDiv : intRestoDiv);
+				int intValidacaoUm = (intRestoDiv > 9 ? intRestoDiv - 10 : intRestoDiv);
 
 				if (ie == (strResult + intValidacaoUm.ToString()))
 				{
