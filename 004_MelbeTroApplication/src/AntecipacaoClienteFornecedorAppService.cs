@@ -1237,8 +1237,8 @@ namespace MelbeTro.Application
                 Comprovante = new Paragraph("COMPROVANTE DE CRÉDITO DO CLIENTE", new Font(FonteVale, 9, TextoNegrito));
                 Comprovante.Alignment = Element.ALIGN_CENTER;
 
-                Paragraph NomePessoa = new Paragraph("Cliente: " + pessoa.pes_nome, new Font(FonteVale, 8, TextoRegular));
-                Paragraph Cpf = new Paragraph("CPF: " + pessoaFis.pef_cpf.Numero, new Font(FonteVale, 8, TextoRegular));
+                Paragraph NomePessoa = new Paragraph("Cliente: " + pessoa?.pes_nome, new Font(FonteVale, 8, TextoRegular));
+                Paragraph Cpf = new Paragraph("CPF: " + pessoaFis?.pef_cpf.Numero, new Font(FonteVale, 8, TextoRegular));
                 Paragraph TextValorCredito = new Paragraph("VALOR DO CRÉDITO R$:                                       " + dadosAntecipacao.acf_valor.ToString(), new Font(FonteVale, 8, TextoRegular));
                 Paragraph TextCodigoBarra = null;
 
@@ -1301,8 +1301,8 @@ namespace MelbeTro.Application
                 table.AddCell(celula);
                 table.AddCell(cell2); //codigo barra
                 DocumentoPdf.Add(table);
+                DocumentoPdf.Close();
             }
-            DocumentoPdf.Close();
             return ms.ToArray();
         }
 
