@@ -19,7 +19,7 @@ namespace MelbeTro.Application
             var repository = new ArmazemEstoqueRepository(new MelbeTroContext());
             if (!string.IsNullOrEmpty(filtro))
             {
-                var idArmazemEstoqueFiltro = Convert.ToInt32(TextoHelper.RetornaNumeros(filtro));
+                int.TryParse(TextoHelper.RetornaNumeros(filtro), out int idArmazemEstoqueFiltro);
                 if (apenasAtivos)
                 {
                     return repository.Consultar(a => a.loc_id == loc_id && a.aes_ativo == true && (a.aes_descricao.ToLower().Contains(filtro.ToLower())
@@ -33,7 +33,7 @@ namespace MelbeTro.Application
             }
             else
             {
-                return repository.Consultar(a => a.loc_id == loc_id);
+                return repository.Consultar(a => a.loc_id == loc_id && (!apenasAtivos || a.aes_ativo == true));
             }
         }
         public ArmazemEstoque Incluir(MelbeTro.Domain.DTO.API.ArmazemEstoque data)
