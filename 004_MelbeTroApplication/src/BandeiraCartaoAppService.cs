@@ -118,9 +118,9 @@ namespace MelbeTro.Application
             {
                 comandoSql = comandoSql + " where " + where;
             }
-            // A null or empty ordem throws here; the first character is always read as the
-            // direction.
-            string colunaOrdem = ordem.Substring(1, ordem.Length - 1);
+            // A null or empty ordem leaves the result unordered; otherwise the first character is
+            // always read as the direction.
+            string colunaOrdem = string.IsNullOrEmpty(ordem) ? String.Empty : ordem.Substring(1, ordem.Length - 1);
             // The column name is put into the SQL text directly, so it is only appended when it
             // looks like a plain or dotted identifier; anything else leaves the result unordered.
             if (Regex.IsMatch(colunaOrdem, @"^[A-Za-z_][A-Za-z0-9_\.]*$"))
