@@ -124,7 +124,7 @@ namespace MelbeTro.Application
                 // Clauses that compare {2} with numeric codes and documents are added only when
                 // the text contains digits. Every added clause must stay inside the parenthesised
                 // OR group that is closed further down.
-                if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
+                if (string.IsNullOrEmpty(TextoHelper.RetornaLetras(pesquisa)) && !string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
                 {
                     // Payroll and IBGE codes are cut to the first nine digits before the bigint
                     // cast. For example, a 14-digit CNPJ text is compared as its first nine digits
@@ -204,7 +204,7 @@ namespace MelbeTro.Application
 											or Marca.mar_nome ilike {1}  ";
 
                 // Product code and NCM are compared only when the text contains digits.
-                if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
+                if (string.IsNullOrEmpty(TextoHelper.RetornaLetras(pesquisa)) && !string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
                 {
                     sql += " or Produto.pro_codigo = cast({3} as bigint) or ncm.ncm_codigo = {3}";
                     // The EAN is compared only when there are at least eight digits. For example,
@@ -281,7 +281,7 @@ namespace MelbeTro.Application
 											or Pessoaorgaopublico.pop_nome ilike {1}  ";
                 // Numeric clauses follow the same thresholds as the other searches: any digits for
                 // codes, more than six for documents, and eight or more for the EAN.
-                if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
+                if (string.IsNullOrEmpty(TextoHelper.RetornaLetras(pesquisa)) && !string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
                 {
                     sql += " or Produto.pro_codigo = cast({2} as bigint) or Cliente.cli_codigo = cast({2} as bigint) or Fornecedor.for_codigo = cast({2} as bigint)";
                     if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 6)
@@ -352,7 +352,7 @@ namespace MelbeTro.Application
                                         or PessoaFisica.pef_nomepai ilike {1}  or PessoaFisica.pef_nomemae ilike {1}  ";
                 // The order number is one of the numeric matches. Any digit string is tried
                 // against ped_numero, the product code and the customer code.
-                if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
+                if (string.IsNullOrEmpty(TextoHelper.RetornaLetras(pesquisa)) && !string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
                 {
                     sql += " or Pedido.ped_numero = cast({2} as bigint) or Produto.pro_codigo = cast({2} as bigint) or Cliente.cli_codigo = cast({2} as bigint) ";
                     if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 6)
@@ -418,7 +418,7 @@ namespace MelbeTro.Application
 											or PessoaJuridica.pej_nomefantasia ilike {1}  ";
                 // Numeric text is matched against the quote id itself, the product code and the
                 // customer code.
-                if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
+                if (string.IsNullOrEmpty(TextoHelper.RetornaLetras(pesquisa)) && !string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
                 {
                     sql += " or Orcamento.orc_id = cast({2} as bigint) or Produto.pro_codigo = cast({2} as bigint) or Cliente.cli_codigo = cast({2} as bigint)";
                     if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 6)
@@ -489,7 +489,7 @@ namespace MelbeTro.Application
                 // Besides ids and codes, the customer phone stored on the sale is compared with
                 // ilike against the bare digits. Because there are no wildcards, only an exact,
                 // case-insensitive match applies.
-                if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
+                if (string.IsNullOrEmpty(TextoHelper.RetornaLetras(pesquisa)) && !string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
                 {
                     sql += @" or VendaCondicional.vnc_id = cast({2} as bigint) or Produto.pro_codigo = cast({2} as bigint) or Cliente.cli_codigo = cast({2} as bigint) 
                         or VendaCondicional.vnc_telefonecliente ilike {2}";
@@ -536,8 +536,8 @@ namespace MelbeTro.Application
                                                 	Parcela.prc_dataprevisao, Parcela.prc_datavencimento, ContaPagarReceber.cpr_numerodocumento, ContaPagarReceber.cpr_numeroparcelas, ContaPagarReceber.cpr_pagarreceber,
                                                 	bpar.ban_logo as ban_logo_parcela, bmov.ban_logo as ban_logo_pagamento, MovimentoContaCorrente.mcc_id, MovimentoContaCorrente.mcc_datahora, Parcela.prc_status,
                                                 	CASE WHEN ((Parcela.prc_valor-coalesce(sum(MovimentoContaCorrente.mcc_valor),0)) = 0) THEN 'Quitada' 
-		                                                WHEN (to_char(Parcela.prc_datavencimento, 'DD/MM/YYYY') < to_char(now(), 'DD/MM/YYYY')) THEN 'Atrasada'
-		                                                WHEN (to_char(Parcela.prc_datavencimento, 'DD/MM/YYYY') > to_char(now(), 'DD/MM/YYYY')) THEN 'A Pagar'
+		                                                WHEN (to_char(Parcela.prc_datavencimento, 'YYYY/MM/DD') < to_char(now(), 'YYYY/MM/DD')) THEN 'Atrasada'
+		                                                WHEN (to_char(Parcela.prc_datavencimento, 'YYYY/MM/DD') > to_char(now(), 'YYYY/MM/DD')) THEN 'A Pagar'
 		                                                WHEN (to_char(Parcela.prc_datavencimento, 'DD/MM/YYYY') = to_char(now(), 'DD/MM/YYYY')) THEN 'Pagar Hoje'
                                                 	END as statusConta
                                                 from Parcela
@@ -562,7 +562,7 @@ namespace MelbeTro.Application
                 // Numeric text is matched against the account id, customer code and supplier code.
                 // Document numbers are compared only with more than six digits. There is no EAN
                 // clause here.
-                if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
+                if (string.IsNullOrEmpty(TextoHelper.RetornaLetras(pesquisa)) && !string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
                 {
                     sql += " or ContaPagarReceber.cpr_id = cast({2} as bigint) or Cliente.cli_codigo = cast({2} as bigint) or Fornecedor.for_codigo = cast({2} as bigint)";
                     if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 6)
@@ -605,8 +605,8 @@ namespace MelbeTro.Application
                                                 	Parcela.prc_dataprevisao, Parcela.prc_datavencimento, ContaPagarReceber.cpr_numerodocumento, ContaPagarReceber.cpr_numeroparcelas, ContaPagarReceber.cpr_pagarreceber,
                                                 	bpar.ban_logo as ban_logo_parcela, bmov.ban_logo as ban_logo_pagamento, MovimentoContaCorrente.mcc_id, MovimentoContaCorrente.mcc_datahora, Parcela.prc_status,
                                                 	CASE WHEN ((Parcela.prc_valor-coalesce(sum(MovimentoContaCorrente.mcc_valor),0)) = 0) THEN 'Recebido' 
-		                                                WHEN (to_char(Parcela.prc_datavencimento, 'DD/MM/YYYY') < to_char(now(), 'DD/MM/YYYY')) THEN 'Atrasado'
-		                                                WHEN (to_char(Parcela.prc_datavencimento, 'DD/MM/YYYY') > to_char(now(), 'DD/MM/YYYY')) THEN 'A Receber'
+		                                                WHEN (to_char(Parcela.prc_datavencimento, 'YYYY/MM/DD') < to_char(now(), 'YYYY/MM/DD')) THEN 'Atrasado'
+		                                                WHEN (to_char(Parcela.prc_datavencimento, 'YYYY/MM/DD') > to_char(now(), 'YYYY/MM/DD')) THEN 'A Receber'
 		                                                WHEN (to_char(Parcela.prc_datavencimento, 'DD/MM/YYYY') = to_char(now(), 'DD/MM/YYYY')) THEN 'Receber Hoje'
                                                 	END as statusConta
                                                 from Parcela
@@ -630,7 +630,7 @@ namespace MelbeTro.Application
 											    or PessoaJuridica.pej_pessoacontato ilike {1}  or PessoaJuridica.pej_emailpessoacontato ilike {1}  ";
                 // The numeric clauses are the same as in the payables search: account id, customer
                 // and supplier codes, and documents when there are more than six digits.
-                if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
+                if (string.IsNullOrEmpty(TextoHelper.RetornaLetras(pesquisa)) && !string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 0)
                 {
                     sql += " or ContaPagarReceber.cpr_id = cast({2} as bigint) or Cliente.cli_codigo = cast({2} as bigint) or Fornecedor.for_codigo = cast({2} as bigint)";
                     if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) && TextoHelper.RetornaNumeros(pesquisa).Length > 6)
