@@ -123,7 +123,7 @@ namespace MelbeTro.Application
                         return campoAdicionalRepository.Consultar(c => c.emp_id == codigoEmpresa && c.CampoAdicionalProduto.Where(ca => ca.cac_id == c.cac_id).FirstOrDefault() != null);
                 }
             else if (!string.IsNullOrEmpty(filtro))
-                return campoAdicionalRepository.Consultar(c => c.emp_id == codigoEmpresa && (c.cac_descricao.ToLower().Contains(filtro.ToLower()) || c.cac_nome.ToLower().Contains(filtro.ToLower()) || c.cac_titulo.ToLower().Contains(filtro.ToLower())) && c.CampoAdicionalCliente.Where(ca => ca.cac_id == c.cac_id).FirstOrDefault() != null);
+                return campoAdicionalRepository.Consultar(c => c.emp_id == codigoEmpresa && (c.cac_descricao.ToLower().Contains(filtro.ToLower()) || c.cac_nome.ToLower().Contains(filtro.ToLower()) || c.cac_titulo.ToLower().Contains(filtro.ToLower())));
 
             // With no filter and no screen, the list is reduced to one field per cac_nome, the
             // first of each group. ToList runs the query here, so anything the caller chains onto
