@@ -63,10 +63,10 @@ namespace MelbeTro.Application
             int codigoCidade;
             int cidigoCep;
             string siglaEstado;
-            // A positive cid_id sends the address through name-based resolution of state, city and
-            // postal code, creating missing rows; a zero or negative cid_id takes the ids from the
+            // A missing cid_id sends the address through name-based resolution of state, city and
+            // postal code, creating missing rows; a positive cid_id takes the ids from the
             // request as given.
-            if (dados.endereco.cid_id > 0)
+            if (!(dados.endereco.cid_id > 0))
             {
                 siglaEstado = dados.endereco.est_sigla;
                 EstadoRepository repositoryEstado = new EstadoRepository(new MelbeTroContext());
@@ -198,7 +198,7 @@ namespace MelbeTro.Application
             int codigoCidade;
             int cidigoCep;
             string siglaEstado;
-            if (dados.endereco.cid_id > 0)
+            if (!(dados.endereco.cid_id > 0))
             {
                 siglaEstado = dados.endereco.est_sigla;
                 EstadoRepository repositoryEstado = new EstadoRepository(new MelbeTroContext());
