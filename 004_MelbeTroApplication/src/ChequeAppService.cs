@@ -408,10 +408,10 @@ namespace MelbeTro.Application
                 dataInicial = new DateTime().ToLocalTime();
             parametros.Add(dataInicial);
 
-            // The same default is used for a missing end date, so leaving out dataFinal makes the
-            // date range match no cheque at all.
+            // A missing end date falls back to DateTime's maximum value, so the range has no
+            // upper limit.
             if(dataFinal == null)
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.MaxValue;
             parametros.Add(dataFinal);
 
             string sql = @"  select Pessoa.pes_id as CodigoPessoa,
