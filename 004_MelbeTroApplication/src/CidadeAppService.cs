@@ -78,6 +78,7 @@ namespace MelbeTro.Application {
                         // directly.
                         if (cidade == null) {
                             cidade = _cidAppService.Incluir(estado.est_id, enderecoPostmon.Cidade.Nome, codIbge, cep);
+                            _cep = _cepRepository.Buscar(cp => cp.cep_cep.CodigoCep == newCep.CodigoCep);
                         }
 
                         if (_cep == null) {
@@ -89,10 +90,13 @@ namespace MelbeTro.Application {
                         _logCidAppService.Incluir(_cep.cep_id, logradouro.log_id, cidade.cid_id, bairro != null ? (long?)bairro.bai_id : null);
                     } else {
                         // Without a street name, only the city is stored, along with the postal
-                        // code used as its only code. When the city already exists, no code row is
-                        // added here, so _cep can still be null when it is read below.
+                        // code used as its only code. When the city already exists, the code row is
+                        // added for it if it is still missing.
                         if (cidade == null) {
                             cidade = _cidAppService.Incluir(estado.est_id, enderecoPostmon.Cidade.Nome, codIbge, cep);
+                            _cep = _cepAppService.Incluir(cidade.cid_id, newCep.CodigoCep);
+                        }
+                        if (_cep == null) {
                             _cep = _cepAppService.Incluir(cidade.cid_id, newCep.CodigoCep);
                         }
                     }
@@ -138,6 +142,9 @@ namespace MelbeTro.Application {
                                 cidade = _cidAppService.Incluir(estado.est_id, viaCep.localidade, codIbge, cep);
                                 _cep = _cepAppService.Incluir(cidade.cid_id, viaCep.cep);
                             }
+                            if (_cep == null) {
+                                _cep = _cepAppService.Incluir(cidade.cid_id, viaCep.cep);
+                            }
                         }
                     } else {
                         // Both services failed to resolve the code, so the lookup ends with an
@@ -171,7 +178,7 @@ namespace MelbeTro.Application {
                     // The range test is appended only when the exact match returns nothing, so a
                     // code stored nowhere can still resolve to a city whose first and last code
                     // range contains it; the same parameter {0} feeds both tests.
-                    comando += "or {0} between Cidade.cid_numcepinicial and Cidade.cid_numcepfinal";
+                    comando += " or {0} between Cidade.cid_numcepinicial and Cidade.cid_numcepfinal";
                     list = _cidadeDTORepository.ComandoSql(comando, parametros).ToList();
                 }
                 return list.AsEnumerable();
