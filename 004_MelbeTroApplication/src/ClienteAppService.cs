@@ -303,7 +303,7 @@ namespace MelbeTro.Application
                 foreach (var item in cliente.listaPessoasAutorizadas)
                 {
                     var cpf = new CPF(item.pea_cpf);
-                    var tempPessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.pef_cpf.Numero == cpf.Numero);
+                    var tempPessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.Pessoa.emp_id == codigoEmpresa && pf.pef_cpf.Numero == cpf.Numero);
                     Pessoa pessoaTemp;
                     if (tempPessoaFisica == null)
                     {
@@ -597,7 +597,7 @@ namespace MelbeTro.Application
                 clienteRepository.Commit();
                 codigoCliente = clientes.cli_id;
 
-                if (cliente.listaPessoasAutorizadas.Count > 0)
+                if (cliente.listaPessoasAutorizadas != null && cliente.listaPessoasAutorizadas.Count > 0)
                 {
                     var pessoaAutorizadaRepository = new PessoaAutorizadaRepository(new MelbeTroContext());
 
@@ -673,7 +673,7 @@ namespace MelbeTro.Application
                             }
                             else
                             {
-                                PessoaFisica pessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.pef_cpf.Numero == item.pea_cpf);
+                                PessoaFisica pessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.pef_cpf.Numero == cpf.Numero);
 
                                 var pessoaAutorizada = pessoaAutorizadaRepository.Buscar(p => p.pef_id == pessoaFisica.pef_id && p.cli_id == clientes.cli_id);
                                 if (pessoaAutorizada != null)
@@ -1827,7 +1827,7 @@ namespace MelbeTro.Application
             List<object> parametros = new List<object>();
             parametros.Add(codigoEmpresa);
 
-            string sql = @"select count(cliente.cli_id) as TotalRegistros
+            string sql = @"select count(distinct cliente.cli_id) as TotalRegistros
                            from cliente
                            inner join pessoa on(pessoa.pes_id = cliente.pes_id and pessoa.emp_id = {0})
                            left join pessoafisica on(pessoafisica.pes_id = cliente.pes_id)
