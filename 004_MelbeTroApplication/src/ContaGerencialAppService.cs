@@ -174,8 +174,8 @@ namespace MelbeTro.Application
                     parametros.Add(receitaDespesa);
                     parametros.Add("%" + filtro + "%");
                     sql = sql + @" and categoriacontagerencial.ctc_receitadespesa = {0}
-                                            and contagerencial.ctg_descricao ilike {1}
-                                            and contagerencial.ctg_descricaoResumida ilike {1}";
+                                            and (contagerencial.ctg_descricao ilike {1}
+                                            or contagerencial.ctg_descricaoResumida ilike {1})";
                 }
                 else
                 {
@@ -190,8 +190,8 @@ namespace MelbeTro.Application
                 {
                     parametros = new List<Object>();
                     parametros.Add("%" + filtro + "%");
-                    sql = sql + @" and contagerencial.ctg_descricao ilike {0}
-                                            and contagerencial.ctg_descricaoResumida ilike {0}";
+                    sql = sql + @" and (contagerencial.ctg_descricao ilike {0}
+                                            or contagerencial.ctg_descricaoResumida ilike {0})";
                 }
             }
             sql = sql + " order by contagerencial.ctc_id ";
@@ -236,8 +236,8 @@ namespace MelbeTro.Application
             {
                 parametros = new List<Object>();
                 parametros.Add("%" + filtro + "%");
-                sql = sql + @" and contagerencial.ctg_descricao ilike {0}
-                                            and contagerencial.ctg_descricaoResumida ilike {0}";
+                sql = sql + @" and (contagerencial.ctg_descricao ilike {0}
+                                            or contagerencial.ctg_descricaoResumida ilike {0})";
             }
 
             sql = sql + " order by contagerencial.ctc_id ";
