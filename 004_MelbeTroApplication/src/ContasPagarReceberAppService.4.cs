@@ -77,6 +77,7 @@ namespace MelbeTro.Application
                 dataPagamentoRecebimento = dadosParcelas.dataPagamentoRecebimento;
 
                 int totalParcelas = 0;
+                int parcelasProcessadas = 0;
                 decimal valorRecebido = 0;
                 foreach (var recParcelas in dadosParcelas.parcelas)
                 {
@@ -88,6 +89,7 @@ namespace MelbeTro.Application
                     {
                         break;
                     }
+                    parcelasProcessadas += 1;
 
                     string documentoMovimentacao = "Recebimento Parcela Nº: ";
                     documentoMovimentacao += recParcelas.cpr_numerodocumento + "/" + recParcelas.prc_numeroparcela;
@@ -126,7 +128,7 @@ namespace MelbeTro.Application
                         decimal valorTotalDevido = recParcelas.valorJuros + recParcelas.valorOriginal - recParcelas.valorQuitado;
                         decimal proporcaoPrincipal = (recParcelas.valorOriginal - recParcelas.valorQuitado) / valorTotalDevido;
                         decimal proporcaoJuros = recParcelas.valorJuros / valorTotalDevido;
-                        valorParcela = ValorHelper.Arredondar((decimal)recParcelas.valorAReceber * proporcaoPrincipal, 2);
+                        valorParcela = ValorHelper.Arredondar((decimal)recParcelas.valorAReceber * proporcaoPrincipal, 2) + valorDesconto;
                         valorJurosCorrigido = ValorHelper.Arredondar((decimal)recParcelas.valorAReceber * proporcaoJuros, 2);
                     }
 
@@ -201,8 +203,14 @@ namespace MelbeTro.Application
                             _iRecebimentoCartao.Inserir(_recebimentoCartao);
                             _iRecebimentoCartao.Commit();
 
+                            int indiceParcela = 0;
                             foreach (var pf in dadosParcelas.parcelas)
                             {
+                                if (indiceParcela >= parcelasProcessadas)
+                                {
+                                    break;
+                                }
+                                indiceParcela += 1;
                                 decimal valorJuros = pf.valorJuros;
                                 decimal _TotalValorPagar = pf.valorPago - valorJuros;
 
@@ -293,8 +301,14 @@ namespace MelbeTro.Application
                     _appcc.removerSaldoContaCorrente((long)dadosParcelas.ctc_id, dataPagamentoRecebimento);
                 }
                 // verifica se a parcela foi totalmente paga, e atualiza o staus da mesma
+                int indiceStatus = 0;
                 foreach (var p in dadosParcelas.parcelas)
                 {
+                    if (indiceStatus >= parcelasProcessadas)
+                    {
+                        break;
+                    }
+                    indiceStatus += 1;
                     var par = _iParcela.BuscarPorId((long)p.prc_id);
                     // A separate context is used for this query, so it reads what was already
                     // committed. Settlements that are still pending are not included in the
