@@ -35,7 +35,9 @@ namespace MelbeTro.Application
                 //Recalcular
                 Parcela parcela = repositoryParcela.BuscarPorId(movimentoContaCorrente.prc_id.Value);
 
-                if (parcela.prc_valor == movimentoContaCorrente.mcc_valor)
+                MovimentoContaCorrente movimentoRestante = repositoryMovimentoContaCorrente.Buscar(mvc => mvc.prc_id == parcela.prc_id && mvc.mcc_estornado == false && mvc.mcc_movimentoestornado == null);
+
+                if (parcela.prc_valor == movimentoContaCorrente.mcc_valor || movimentoRestante == null)
                 {
                     _parcela.EditarStatusParcela(movimentoContaCorrente.prc_id.Value, StatusParcela.ParcelaAberta);
                 }
@@ -134,7 +136,7 @@ namespace MelbeTro.Application
         {
             RepositoryBase<object> repository = new RepositoryBase<object>(new MelbeTroContext());
 
-            DateTime data = new DateTime().ToLocalTime();
+            DateTime data = DateTime.Now;
 
             string comandoSql = @"select coalesce(sum(vlr_parcela)-sum(vlr_quitado),0) as valortotal from (
                         select coalesce(Parcela.prc_valor,0) as vlr_parcela, F_ValorPagoParcela(Parcela.prc_id) as vlr_quitado 
@@ -373,6 +375,9 @@ namespace MelbeTro.Application
 
                 if (listaParcelas.Count > 0)
                 {
+                    if (listaParcelas.Any(pc => pc.prc_status == (int)StatusParcela.Liquidada || pc.prc_status == (int)StatusParcela.PagamentoParcial))
+                        throw new Exception("Uma parcela ou mais já foi paga dessa conta, não é possivel estornar");
+
                     foreach (Parcela item in listaParcelas)
                     {
                         if (item.prc_status == (int)StatusParcela.Liquidada || item.prc_status == (int)StatusParcela.PagamentoParcial)
