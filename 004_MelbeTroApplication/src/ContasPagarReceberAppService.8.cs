@@ -32,13 +32,12 @@ namespace MelbeTro.Application
             parametros.Add(codigoPessoa);
 
             parametros.Add(dataInicial);
-            // When no end date is given, default(DateTime).ToLocalTime() is used, which is a value
-            // near year 1. The "between {3} and {4}" filter then has an upper bound before any
-            // real inclusion date.
+            // When no end date is given, DateTime.MaxValue is used, so the "between {3} and {4}"
+            // filter has no practical upper bound on the inclusion date.
             if (!dataFinal.HasValue)
             {
-                DateTime dt = default(DateTime);
-                dataFinal = dt.ToLocalTime();
+                DateTime dt = DateTime.MaxValue;
+                dataFinal = dt;
             }
             parametros.Add(dataFinal);
 
@@ -63,7 +62,7 @@ namespace MelbeTro.Application
                                            and ContaPagarReceber.pes_id = cpr.pes_id
                                            and Parcela.prc_status <> 2
                                        ) as Total_Parcelas_Atraso,
-                                      (select distinct count(MovimentoContaCorrente.prc_id) from MovimentoContaCorrente
+                                      (select count(distinct MovimentoContaCorrente.prc_id) from MovimentoContaCorrente
                                       inner join Parcela as prc on (prc.prc_id = MovimentoContaCorrente.prc_id)
                                       where MovimentoContaCorrente.prc_id is not null  and cast(MovimentoContaCorrente.mcc_dataHora as date) < cast(prc.prc_datavencimento as date)
                                       and MovimentoContaCorrente.pes_id = ContaPagarReceber.pes_id ) as Total_Parcelas_Adiantadas
