@@ -44,9 +44,8 @@ namespace MelbeTro.Application
                     RecebimentoCartaoAppService recebimentoCartaoAppService = new RecebimentoCartaoAppService(unitOfWork.contexto);
 
 
-                    // Card installments from every payment form build up in this one list, and the
-                    // list is never cleared between forms, so a second card form receives the
-                    // installments of earlier card forms as well.
+                    // Card installments of a payment form are collected in this list, which is
+                    // started anew for each payment form.
                     List<ParcelasQuitadas> parcelasCCad = new List<ParcelasQuitadas>();
                     string observaPagRec = "Pagamento ";
                     int tipoMovF = 1;
@@ -59,6 +58,7 @@ namespace MelbeTro.Application
                     foreach (FormasPgto item in dadosPgtoRec.formasPgto)
                     {
                         var formaPgto = formaPagamentoRepository.BuscarPorId(item.fpg_id);
+                        parcelasCCad = new List<ParcelasQuitadas>();
 
                         decimal somaValorPgRec = 0;
                         // Installments whose status is already PagoRecebido are skipped, both
@@ -181,6 +181,7 @@ namespace MelbeTro.Application
                             {
                                 // Once this form's value is covered, the remaining installments
                                 // are left for the next payment form.
+                                pq.valorPagoRecebido = pq.valorPagoRecebido + valorJuros - valorDesconto;
                                 break;
                             }
 
