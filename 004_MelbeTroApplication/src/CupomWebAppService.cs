@@ -128,11 +128,10 @@ namespace MelbeTro.Application {
                         // only the later size takes effect.
                         logoSistema.ScaleAbsolute(120f, 40f);
 
-                        // The final size keeps the part of each side not removed by the factor:
-                        // for a 200x100 logo, 200 - 130 = 70 wide and 100 - 65 = 35 high; a
-                        // 100x100 logo becomes 12x12.
-                        var altura = Altura - (float)logoAltura;
-                        var largura = Largura - (float)logoLargura;
+                        // The final size is each side scaled by the factor: for a 200x100 logo,
+                        // 130 wide and 65 high; a 100x100 logo becomes 88x88.
+                        var altura = (float)logoAltura;
+                        var largura = (float)logoLargura;
                         logoSistema.ScaleAbsolute(largura, altura);
 
                         celLogo = new PdfPCell(logoSistema);
