@@ -17,8 +17,9 @@ namespace MelbeTro.Application.EfdIcmsIpi
         /// </summary>
         public static List<Registro0400> MontaRegistro0400(List<Registro0400> listaRegistro0400, long? codigoOperacao, int tipoNota, dynamic dadosOdc)
         {
-            // The operation code, odc_id and the fixed codes TRANSF, DEV and ESTORNO are all
-            // matched against CodNat. Any match means nothing is added.
+            // The code this call would add (operation code, or odc_id, TRANSF, DEV or ESTORNO
+            // by note type when there is no operation code) is matched against CodNat. Any match
+            // means nothing is added.
             UnitOfWork oradb = new UnitOfWork();
             Registro0400 registro0400 = new Registro0400();
             List<Registro0400> listaRegistro0400tmp = null;
@@ -28,17 +29,17 @@ namespace MelbeTro.Application.EfdIcmsIpi
             if (dadosOdc != null)
             {
                 listaRegistro0400tmp = listaRegistro0400.Where(o => o.CodNat == codigoOperacao.ToString()
-                                                               || o.CodNat == dadosOdc.odc_id
-                                                               || o.CodNat == "TRANSF"
-                                                               || o.CodNat == "DEV"
-                                                               || o.CodNat == "ESTORNO").ToList();
+                                                               || (codigoOperacao == null && tipoNota == 3 && o.CodNat == dadosOdc.odc_id)
+                                                               || (codigoOperacao == null && tipoNota == 2 && o.CodNat == "TRANSF")
+                                                               || (codigoOperacao == null && tipoNota == 4 && o.CodNat == "DEV")
+                                                               || (codigoOperacao == null && tipoNota == 5 && o.CodNat == "ESTORNO")).ToList();
             }
             else
             {
                 listaRegistro0400tmp = listaRegistro0400.Where(o => o.CodNat == codigoOperacao.ToString()
-                                                                || o.CodNat == "TRANSF"
-                                                                || o.CodNat == "DEV"
-                                                                || o.CodNat == "ESTORNO").ToList();
+                                                                || (codigoOperacao == null && tipoNota == 2 && o.CodNat == "TRANSF")
+                                                                || (codigoOperacao == null && tipoNota == 4 && o.CodNat == "DEV")
+                                                                || (codigoOperacao == null && tipoNota == 5 && o.CodNat == "ESTORNO")).ToList();
             }
 
             //verifica se já existe TRANSF ou DEV ou ESTORNO na lista, caso não: monta o registro 0400
