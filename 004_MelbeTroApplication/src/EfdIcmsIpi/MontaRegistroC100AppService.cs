@@ -176,16 +176,20 @@ namespace MelbeTro.Application.EfdIcmsIpi
                             nfItemIcms = new NfItemIcms();
                         }
 
-                        // The product is replaced only when the item has a product id.
+                        // The item's own product, or none when the item has no product id.
                         if (notaItem.pro_id != null)
                         {
                             produto = produtoRepository.BuscarPorId((long)notaItem.pro_id);
+                        }
+                        else
+                        {
+                            produto = null;
                         }
 
                         // Interstate sharing values are looked up only when the recipient document
                         // has 11 characters and the recipient state differs from the state of the
                         // local registration.
-                        if(nota.ntf_cnpjcpfdest.Length == 11)
+                        if(nota.ntf_cnpjcpfdest != null && nota.ntf_cnpjcpfdest.Length == 11)
                         {
                             if(nota.ntf_ufdest != dadosLocal.loc_inscricaoestadual.UfEstado)
                             {
