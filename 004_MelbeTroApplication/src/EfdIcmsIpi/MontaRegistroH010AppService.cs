@@ -82,7 +82,8 @@ namespace MelbeTro.Application.EfdIcmsIpi
                     // the internal rate.
                     var dadosIcmsOrigemDestino = icmsOrigemDestino.Buscar(or => or.icm_id == dadosIcms.icm_id && or.iod_uforigem == or.iod_ufdestino);
 
-                    percIcms = dadosIcmsOrigemDestino.iod_percicms;
+                    if (dadosIcmsOrigemDestino != null)
+                        percIcms = dadosIcmsOrigemDestino.iod_percicms;
                 }
 
                 string codigo = Convert.ToString(estoque.pro_id);
