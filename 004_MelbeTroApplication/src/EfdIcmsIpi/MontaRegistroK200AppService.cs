@@ -31,9 +31,11 @@ namespace MelbeTro.Application.EfdIcmsIpi
             var produtoEstoqueRepository = new ProdutoEstoqueRepository(unitOfWork.contexto);
             var produtoRepository = new ProdutoRepository(unitOfWork.contexto);
             var icmsUfProdutoRepository = new IcmsUfProdutoRepository(unitOfWork.contexto);
-            // Only positions of one warehouse with positive quantity and record type 2 are listed;
-            // zero or negative stock yields no K200 or 0200 record.
-            foreach (var produto in produtoEstoqueRepository.Consultar(i => i.loc_id == codigoLocal && i.pre_dataposicao > startDate && i.pre_dataposicao < endDate && i.pre_tiporegistro == 2 && i.pre_qtde > 0 ).ToList())
+            // Only the latest record type 2 position of each product and grade in the window is
+            // listed, and only with positive quantity; zero or negative stock yields no K200 or
+            // 0200 record.
+            foreach (var produto in produtoEstoqueRepository.Consultar(i => i.loc_id == codigoLocal && i.pre_dataposicao > startDate && i.pre_dataposicao < endDate && i.pre_tiporegistro == 2).ToList()
+                .GroupBy(i => new { i.pro_id, i.prg_id }).Select(g => g.OrderByDescending(i => i.pre_dataposicao).First()).Where(i => i.pre_qtde > 0).ToList())
             {
                 var produtoResumo = produtoRepository.BuscarPorId(produto.pro_id);
 
@@ -64,7 +66,8 @@ namespace MelbeTro.Application.EfdIcmsIpi
                 {
                     var icmOrigemDestinoRepository = new IcmsOrigemDestinoRepository(unitOfWork.contexto);
                     var icmsOrigemDestino = icmOrigemDestinoRepository.Buscar(or => or.icm_id == dadosIcms.icm_id && or.iod_uforigem == or.iod_ufdestino);
-                    iodPercIcms = icmsOrigemDestino.iod_percicms;
+                    if (icmsOrigemDestino != null)
+                        iodPercIcms = icmsOrigemDestino.iod_percicms;
                 }
 
                 var id = Convert.ToString(produto.pro_id);
