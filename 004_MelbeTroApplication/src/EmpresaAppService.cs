@@ -231,6 +231,8 @@ namespace MelbeTro.Application {
                 string senha = senhaUsuario.DecodeFrom64();
                 Usuario usuario = usuarioRepositorio.Buscar(u => u.usu_email.Endereco == email);
                 Empresa empresa = empresaRepositorio.Buscar(e => e.usu_id == usuario.usu_id);
+                if (empresa.emp_ativa)
+                    return false;
                 bool existeLocal = false;
                 long codigoLocal = 0;
                 usuarioRepositorio.carregarDadosRelacionados(usuario, "Locais");
