@@ -40,7 +40,7 @@ namespace MelbeTro.Application
             var filtros = new List<object>();
             filtros.Add(cst);
             // Only cei_id and cei_descricao are selected, for codes joined to EnquadramentoIpiCst.
-            return bd.ComandoSql("SELECT EnquadramentoIpi.cei_id, EnquadramentoIpi.cei_descricao from EnquadramentoIpi inner join EnquadramentoIpiCst on (EnquadramentoIpi.cei_id = EnquadramentoIpiCst.cei_id and EnquadramentoIpiCst.cip_id = {0})");
+            return bd.ComandoSql("SELECT EnquadramentoIpi.cei_id, EnquadramentoIpi.cei_descricao from EnquadramentoIpi inner join EnquadramentoIpiCst on (EnquadramentoIpi.cei_id = EnquadramentoIpiCst.cei_id and EnquadramentoIpiCst.cip_id = {0})", filtros);
         }
     }
 }
