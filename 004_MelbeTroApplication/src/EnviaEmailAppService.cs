@@ -32,8 +32,7 @@ namespace MelbeTro.Application
 
         /// <summary>
         /// Looks up the active account of the store flagged for the given purpose. When none
-        /// matches, client and EnderecoEmailEnvio are left untouched, so a send then uses whatever
-        /// an earlier call on this instance set, or the central agent if nothing was set.
+        /// matches, EnderecoEmailEnvio is cleared, so a send then uses the central agent.
         /// </summary>
         private void ConfiguraContaEnvioEmail(long localId, FinalidadeEnvioEmail finalidadeEnvio)
         {
@@ -82,6 +81,10 @@ namespace MelbeTro.Application
 
                 NetworkCredential SMTPUserInfo = new NetworkCredential(conta.cel_enderecoemail.Endereco, conta.cel_senha);
                 client.Credentials = SMTPUserInfo;
+            }
+            else
+            {
+                EnderecoEmailEnvio = null;
             }
         }
 
