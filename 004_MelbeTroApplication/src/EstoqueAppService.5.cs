@@ -53,12 +53,12 @@ namespace MelbeTro.Application
 
 	                            "(select pos.pre_valorcustomedio from ProdutoEstoque as pos " +
 	                            "where pos.pre_tiporegistro in (2,3) and pos.loc_id = local.loc_id and pos.pro_id = Produto.pro_id " +
-	                            "order by pos.pre_valorcustomedio desc limit 1) as pre_valorcustomedio " +
+	                            "order by pos.pre_dataposicao desc limit 1) as pre_valorcustomedio " +
 	
                             "from Produto " +
                             "left join ProdutoEstoque on (produto.pro_id = produtoestoque.pro_id) " +
                             "inner join Empresa on (empresa.emp_id = Produto.emp_id) " +
-                            "inner join local on (local.emp_id = empresa.emp_id) " +
+                            "inner join local on (local.emp_id = empresa.emp_id and local.loc_id = {1}) " +
                             "where Produto.emp_id = {0} and ProdutoEstoque.loc_id = {1} " +
                             "group by local.loc_id, Local.loc_descricao, Produto.pro_id, Produto.pro_descricao, Produto.pro_ean";
             return repositoryValorEstoque.ComandoSql(sql, parametros);
@@ -112,12 +112,12 @@ namespace MelbeTro.Application
 
 	                                "(select pos.pre_valorcustomedio from ProdutoEstoque as pos " +
 	                                "where pos.pre_tiporegistro in (2,3) and pos.loc_id = local.loc_id and pos.pro_id = Produto.pro_id " +
-	                                "order by pos.pre_valorcustomedio desc limit 1) as pre_valorcustomedio " +
+	                                "order by pos.pre_dataposicao desc limit 1) as pre_valorcustomedio " +
 	
                                 "from Produto " +
                                 "left join ProdutoEstoque on (produto.pro_id = produtoestoque.pro_id) " +
                                 "inner join Empresa on (empresa.emp_id = Produto.emp_id) " +
-                                "inner join local on (local.emp_id = empresa.emp_id) " +
+                                "inner join local on (local.emp_id = empresa.emp_id and local.loc_id = {1}) " +
                                 "left join Grupo on(produto.gru_id = grupo.gru_id)" +
 
                                 "where Produto.emp_id = {0} and ProdutoEstoque.loc_id = {1} " +
