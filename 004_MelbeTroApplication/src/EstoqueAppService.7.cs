@@ -154,18 +154,17 @@ namespace MelbeTro.Application
                 dto.pro_codigo = item.pro_codigo;
                 dto.pro_descricao = item.pro_descricao;
 
-                // Location fields are copied only when the location differs from the previous row,
-                // starting from codigoLocal. So rows that continue the same location, including
-                // the first rows for codigoLocal itself, leave those fields unset.
+                // Location fields are copied for every row. codLocalAnterior tracks the location
+                // of the previous row, starting from codigoLocal.
+                dto.possuiGrade = item.possuiGrade;
+                dto.loc_descricao = item.loc_descricao;
+                dto.loc_codigo = item.loc_codigo;
+                dto.loc_id = item.loc_id;
+                dto.pro_codigo = item.pro_codigo;
+                dto.pro_ean = item.pro_ean;
+
                 if (item.loc_id != codLocalAnterior)
                 {
-                    dto.possuiGrade = item.possuiGrade;
-                    dto.loc_descricao = item.loc_descricao;
-                    dto.loc_codigo = item.loc_codigo;
-                    dto.loc_id = item.loc_id;
-                    dto.pro_codigo = item.pro_codigo;
-                    dto.pro_ean = item.pro_ean;
-
                     codLocalAnterior = item.loc_id;
                 }
 
@@ -354,10 +353,10 @@ namespace MelbeTro.Application
             var repositorio = new RepositoryBase<MovimentoEstoqueDTO>(new MelbeTroContext());
             var listaSqlParams = new List<object> { codigoLocal, codigoProduto};
 
-            // A missing date falls back to DateTime.MinValue converted to local time. If both
-            // dates are missing, only movements on that earliest date would match.
+            // A missing start date falls back to DateTime.MinValue converted to local time. A
+            // missing end date falls back to DateTime.MaxValue, leaving the range open.
             dataInicial = (dataInicial ?? default(DateTime).ToLocalTime());
-            dataFinal = (dataFinal ?? default(DateTime).ToLocalTime());
+            dataFinal = (dataFinal ?? DateTime.MaxValue);
 
             listaSqlParams.Add(dataInicial);
             listaSqlParams.Add(dataFinal);
@@ -365,7 +364,7 @@ namespace MelbeTro.Application
             var query = @"select 
 	                        ProdutoEstoque.pre_id as codigoMovimento, 
 	                        Local.loc_codigo codigoLocal,
-	                        NotaFiscal.ntf_numero as numeroNota,
+	                        coalesce(NotaFiscal.ntf_numero, 0) as numeroNota,
 	                        SerieFiscal.ser_serie,	
 	                        ProdutoEstoque.pre_dataposicao as dataPosicao,
 	                        OperacaoFiscal.ope_descricao,
@@ -374,8 +373,8 @@ namespace MelbeTro.Application
 	                        Produto.pro_id as codigoProduto, 
 	                        Produto.pro_descricao as descricaoProduto, 
 	                        ProdutoEstoque.pre_qtde as quantidade, 
-	                        NotaFiscalItem.nfi_valorunitario as vlrUnitario,
-	                        ProdutoEstoque.pre_qtde * NotaFiscalItem.nfi_valorunitario as vlrTotalItem,
+	                        coalesce(NotaFiscalItem.nfi_valorunitario, 0) as vlrUnitario,
+	                        coalesce(ProdutoEstoque.pre_qtde * NotaFiscalItem.nfi_valorunitario, 0) as vlrTotalItem,
 	                        coalesce(ProdutoEstoque.pre_custoultimacompra,0) as vlrCustoUltimaCompra,
 	                        case
 	                            when ProdutoEstoque.pre_tiporegistro = 0 then 'Entrada'
@@ -390,12 +389,12 @@ namespace MelbeTro.Application
                             left join SerieFiscal on (NotaFiscal.ser_id = SerieFiscal.ser_id)
                             inner join local on (ProdutoEstoque.loc_id = Local.loc_id)
                             left join OperacaoFiscal on (NotaFiscal.ope_id = OperacaoFiscal.ope_id)
-                            inner join Pessoa on(Pessoa.pes_id = NotaFiscal.pes_id)
+                            left join Pessoa on(Pessoa.pes_id = NotaFiscal.pes_id)
                             where ProdutoEstoque.loc_id = {0} and Produto.pro_id = {1} and cast(ProdutoEstoque.pre_dataposicao as date)  between {2} and {3}
                             order by pre_dataposicao desc";
 
             // The cast to date makes both ends whole days, so dataFinal includes its full day. The
-            // inner join on Pessoa through NotaFiscal drops movements without an invoice, such as
+            // left join on Pessoa through NotaFiscal keeps movements without an invoice, such as
             // inventory rows.
             return repositorio.ComandoSql(query, listaSqlParams).ToList();
 
