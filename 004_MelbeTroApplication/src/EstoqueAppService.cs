@@ -267,7 +267,7 @@ namespace MelbeTro.Application
                              from vendacondicional 
                              inner join vendacondicionalitem on (vendacondicional.vnc_id = vendacondicionalitem.vnc_id and 
                              vendacondicionalitem.pro_id = Produto.pro_id and vendacondicionalitem.vci_devolvido = 0) 
-                             where vendacondicional.loc_id = local.loc_id and vendacondicional.vnc_situacao = 0  or vendacondicional.vnc_situacao = 1) 
+                             where vendacondicional.loc_id = local.loc_id and vendacondicional.vnc_situacao in (0, 1)) 
                              as pre_qtdeCondicional 
                              from Produto 
                              left join ProdutoEstoque on (produto.pro_id = produtoestoque.pro_id) 
@@ -276,7 +276,7 @@ namespace MelbeTro.Application
                              inner join local on (local.emp_id = empresa.emp_id) 
                              left join ArmazemEstoque on (produtoestoque.aes_id = armazemestoque.aes_id) 
                              where Produto.emp_id = {0} 
-                             and armazemestoque.loc_id = {1}
+                             and armazemestoque.loc_id = {1} and local.loc_id = {1}
                              and Produto.pro_id = {2}
                              group by local.loc_id, Local.loc_descricao, Produto.pro_id,Produto.pro_codigo, Produto.pro_descricao, Produto.pro_ean, marca.mar_id, 
                              marca.mar_nome, armazemestoque.aes_id, armazemestoque.aes_descricao ";
@@ -325,7 +325,7 @@ namespace MelbeTro.Application
                           (select coalesce(sum(vendacondicionalitem.vci_quantidade),0) from vendacondicional 
                           inner join vendacondicionalitem on (vendacondicional.vnc_id = vendacondicionalitem.vnc_id and vendacondicionalitem.pro_id = {2} 
                           and vendacondicionalitem.vci_devolvido = 0) 
-                          where vendacondicional.loc_id = {1} and vendacondicional.vnc_situacao = 0 or vendacondicional.vnc_situacao = 1) as pro_quantidadeCondicional 
+                          where vendacondicional.loc_id = {1} and vendacondicional.vnc_situacao in (0, 1)) as pro_quantidadeCondicional 
 
                           from produtoestoque where produtoestoque.loc_id = {1} and produtoestoque.pro_id = {2} 
                           and produtoestoque.pre_dataposicao >= {3} ";
