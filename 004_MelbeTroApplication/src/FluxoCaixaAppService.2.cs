@@ -332,11 +332,10 @@ namespace MelbeTro.Application
 
                                     itemGerador.listaFluxoContaGerencial.Add(existeIten);
 
-                                    // The sort is on the date text, so in a dd/MM/yyyy culture
-                                    // "02/04/2024" comes before "15/03/2024". The list is
-                                    // re-sorted after each insertion, so it ends up sorted by that
-                                    // text.
-                                    itemGerador.listaFluxoContaGerencial = itemGerador.listaFluxoContaGerencial.OrderBy(x => x.DataBaseInicio).ToList();
+                                    // The sort is on the date parsed from the text, so days come
+                                    // in calendar order whatever the culture's day order. The list
+                                    // is re-sorted after each insertion.
+                                    itemGerador.listaFluxoContaGerencial = itemGerador.listaFluxoContaGerencial.OrderBy(x => Convert.ToDateTime(x.DataBaseInicio)).ToList();
                                 }
                             }
                         }
@@ -539,8 +538,7 @@ namespace MelbeTro.Application
 
             // Each weekly, fortnightly or monthly bucket queries with its own list: {0}..{3} of the
             // bucket, then paramentros from {4} on, so that {7} and {8} stay the report's range
-            // (a bucket ending past it, a first week or fortnight or a month after the final date's,
-            // widens {8} to its end).
+            // (a bucket ending past it, the month of the final date, widens {8} to its end).
             List<object> parametrosS = new List<object>();
 
             if (fluxoCaixaPeriodo == 2 || fluxoCaixaPeriodo == 3)
@@ -566,10 +564,13 @@ namespace MelbeTro.Application
                 }
                 else
                 {
-                    // A fortnightly report always has exactly two buckets, starting on the start
-                    // date and 15 days after it, whatever the length of the range.
+                    // A fortnightly report has at most two buckets, starting on the start date
+                    // and 15 days after it. The second is added only when it starts within the range.
                     datas.Add(dataInicial);
-                    datas.Add(dataInicial.AddDays(15));
+                    if (dataInicial.AddDays(15) <= dataFinal)
+                    {
+                        datas.Add(dataInicial.AddDays(15));
+                    }
                 }
 
                 foreach (var item in datas)
@@ -583,9 +584,14 @@ namespace MelbeTro.Application
                         if (ultimoDiaSemana.Year == 1)
                         {
                             // The first week ends on the Saturday of the start date's week. A
-                            // Wednesday start gives +3 days. This end is not capped at the final
+                            // Wednesday start gives +3 days. This end is capped at the final
                             // date.
                             ultimoDiaSemana = item.AddDays(6 - (int)primeiraDataSemana.DayOfWeek);
+
+                            if (ultimoDiaSemana > dataFinal)
+                            {
+                                ultimoDiaSemana = dataFinal;
+                            }
                         }
                         else
                         {
@@ -606,7 +612,7 @@ namespace MelbeTro.Application
                         // and its end becomes the final date, giving the 16th to the final date.
                         ultimoDiaSemana = item.AddDays(14);
 
-                        if (ultimoDiaSemana > dataInicial.AddDays(14))
+                        if (ultimoDiaSemana > dataInicial.AddDays(14) || ultimoDiaSemana > dataFinal)
                         {
                             ultimoDiaSemana = dataFinal;
                         }
@@ -862,6 +868,11 @@ namespace MelbeTro.Application
                         if (ultimoDiaSemana.Year == 1)
                         {
                             ultimoDiaSemana = item.AddDays(6 - (int)primeiraDataSemana.DayOfWeek);
+
+                            if (ultimoDiaSemana > dataFinal)
+                            {
+                                ultimoDiaSemana = dataFinal;
+                            }
                         }
                         else
                         {
@@ -877,7 +888,7 @@ namespace MelbeTro.Application
                     {
                         ultimoDiaSemana = item.AddDays(14);
 
-                        if (ultimoDiaSemana > dataInicial.AddDays(14))
+                        if (ultimoDiaSemana > dataInicial.AddDays(14) || ultimoDiaSemana > dataFinal)
                         {
                             ultimoDiaSemana = dataFinal;
                         }
@@ -908,9 +919,9 @@ namespace MelbeTro.Application
 
                                     itemGerador.listaFluxoItens.Add(existeIten);
 
-                                    // Sorting by the end date text orders by day first in dd/MM
-                                    // cultures.
-                                    itemGerador.listaFluxoItens = itemGerador.listaFluxoItens.OrderBy(x => x.DataFinal).ToList();
+                                    // Sorting by the date parsed from the end date text keeps the
+                                    // buckets in calendar order.
+                                    itemGerador.listaFluxoItens = itemGerador.listaFluxoItens.OrderBy(x => Convert.ToDateTime(x.DataFinal)).ToList();
 
                                 }
 
@@ -1036,9 +1047,9 @@ namespace MelbeTro.Application
                 {
                     List<DateTime> datas = new List<DateTime>();
 
-                    // One month after the raw final date, minus one day. A final date of 10/05
-                    // gives 09/06. That date is only the loop bound here, not a month end.
-                    DateTime d = fluxoCaixaDataFinal.AddMonths(1);
+                    // The first day of the month after the final date, minus one day. A final
+                    // date of 10/05 gives 31/05, the last day of the final date's month.
+                    DateTime d = new DateTime(fluxoCaixaDataFinal.Year, fluxoCaixaDataFinal.Month, 1).AddMonths(1);
                     DateTime ultimoDiaMes = d.AddDays(-1);
 
                     
@@ -1053,7 +1064,7 @@ namespace MelbeTro.Application
                     else
                     {
                         // First day of each month touched by the range. A start of 15/03 with a
-                        // bound of 09/06 gives March, April and May. 15/06 is past the bound, so
+                        // bound of 31/05 gives March, April and May. 15/06 is past the bound, so
                         // June is not added.
                         while (primeiroDiaMes <= ultimoDiaMes)
                         {
