@@ -232,7 +232,7 @@ namespace MelbeTro.Application
                     
                     ) x
                     group by CodigoEmpresa, CodigoLocal, DataPgtoVencimento, CodigoCategoria, DescricaoCategoria, ReceitaDespesaCategoria
-                    order by ReceitaDespesaCategoria asc, codigoCategoria, DataPgtoVencimento";
+                    order by ReceitaDespesaCategoria asc, codigoCategoria, x.DataPgtoVencimento";
 
             // The placeholders are left in the returned text for the caller to fill.
             return sql;
