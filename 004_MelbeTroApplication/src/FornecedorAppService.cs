@@ -463,7 +463,7 @@ namespace MelbeTro.Application
 
                 if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(filtro)))
                 {
-                    sql += " and fornecedor.for_codigo = " + Convert.ToInt64(TextoHelper.RetornaNumeros(filtro)).ToString();
+                    sql += " or fornecedor.for_codigo = " + Convert.ToInt64(TextoHelper.RetornaNumeros(filtro)).ToString();
                 }
 
                 sql += ")";
@@ -1138,6 +1138,8 @@ namespace MelbeTro.Application
                     }
                     else
                     {
+                        pessoaEnderecoDTO.cid_id = logradouroCidade.cid_id;
+
                         Cidade cidade = cidadeRepository.BuscarPorId(logradouroCidade.cid_id.Value);
                         pessoaEnderecoDTO.cid_nome = cidade.cid_descricao;
 
@@ -1263,7 +1265,7 @@ namespace MelbeTro.Application
 
                 if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(filtro)))
                 {
-                    comando+= " and fornecedor.for_codigo = " + Convert.ToInt64(TextoHelper.RetornaNumeros(filtro)).ToString();
+                    comando+= " or fornecedor.for_codigo = " + Convert.ToInt64(TextoHelper.RetornaNumeros(filtro)).ToString();
                 }
 
                 comando += ")"; 
