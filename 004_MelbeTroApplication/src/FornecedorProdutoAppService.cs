@@ -100,7 +100,7 @@ namespace MelbeTro.Application
             }
             if (String.IsNullOrEmpty(codigoProdutoFornecedor) == false)
             {
-                sql += " and fornecedorproduto.fpr_codigo ilike '%{3}%'";
+                sql += " and fornecedorproduto.fpr_codigo ilike ('%' || {3} || '%')";
             }
 
             return _repository.ComandoSql(sql, dbParameters).ToList();
@@ -136,7 +136,7 @@ namespace MelbeTro.Application
             }
             if (String.IsNullOrEmpty(codigoProdutoFornecedor) == false)
             {
-                sql += " and fornecedorproduto.fpr_codigo ilike '%{3}%'";
+                sql += " and fornecedorproduto.fpr_codigo ilike ('%' || {3} || '%')";
             }
 
             return _repository.ComandoSql(sql, dbParameters).ToList();
