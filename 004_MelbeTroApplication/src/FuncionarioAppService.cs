@@ -111,7 +111,7 @@ namespace MelbeTro.Application
                 funcionarioObjeto.SetFun_CodigoFolhaFuncionario(funcionario.fun_codigonafolha);
                 // On edit the supervisor comes from the nested supervisor object. Incluir reads
                 // codigoSupervisor instead.
-                funcionarioObjeto.SetFun_CodigoSupervisorFuncionario(funcionario.supervisor.fun_id);
+                funcionarioObjeto.SetFun_CodigoSupervisorFuncionario(funcionario.supervisor?.fun_id);
                 funcionarioObjeto.SetFun_DataAdmissaoFuncionario(funcionario.fun_dataadmissao);
                 funcionarioObjeto.SetFun_AtivoInativoFuncionario(funcionarioAtivo);
                 funcionarioObjeto.SetFun_DataDemissaoFuncionario(funcionario.fun_datademissao);
@@ -133,7 +133,7 @@ namespace MelbeTro.Application
                 // Reached when fun_id matches no row. The employee is then inserted using the
                 // DTO's fun_ativo as given, without the dismissal-date rule that the update branch
                 // applies.
-                MelbeTro.Domain.Entities.Funcionario funcionarioObjeto2 = new MelbeTro.Domain.Entities.Funcionario(codigoPessoa, funcionario.fun_dataadmissao, funcionario.fun_datademissao, funcionario.fun_valorcustohora, funcionario.fun_valorcustomes, funcionario.fun_ativo, funcionario.fun_codigonafolha, funcionario.supervisor.fun_id);
+                MelbeTro.Domain.Entities.Funcionario funcionarioObjeto2 = new MelbeTro.Domain.Entities.Funcionario(codigoPessoa, funcionario.fun_dataadmissao, funcionario.fun_datademissao, funcionario.fun_valorcustohora, funcionario.fun_valorcustomes, funcionario.fun_ativo, funcionario.fun_codigonafolha, funcionario.supervisor?.fun_id);
                 funcionarioRepository.Inserir(funcionarioObjeto2);
                 funcionarioRepository.Commit();
                 //salvar os campos adicionais de funcionário
@@ -854,7 +854,7 @@ namespace MelbeTro.Application
             FuncionarioRepository funcionarioRepository = new FuncionarioRepository(new MelbeTroContext());
             FuncionarioDTO retorno = new FuncionarioDTO();
             MelbeTro.Domain.Entities.Funcionario funcionario = funcionarioRepository.Buscar(f => f.fun_id == codigoFuncionario);
-            if (funcionario != null)
+            if (funcionario != null && new PessoaRepository(new MelbeTroContext()).Buscar(p => p.emp_id == codigoEmpresa && p.pes_id == funcionario.pes_id) != null)
             {
                 codigoPessoa = funcionario.pes_id;
                 retorno.fun_id = funcionario.fun_id;
@@ -868,7 +868,7 @@ namespace MelbeTro.Application
                 retorno.fun_codigonafolha = funcionario.fun_codigonafolha;
                 //carregar dados da pessoa
                 PessoaRepository pessoaRepository = new PessoaRepository(new MelbeTroContext());
-                // The person is looked up without checking that it belongs to codigoEmpresa.
+                // The person's company was already checked against codigoEmpresa above.
                 MelbeTro.Domain.Entities.Pessoa pessoa = pessoaRepository.Buscar(pes => pes.pes_id == codigoPessoa);
                 retorno.emp_id = pessoa.emp_id;
                 retorno.pes_nome = pessoa.pes_nome;
