@@ -104,7 +104,7 @@ namespace MelbeTro.Application
 
             var gruposRelatorios = _repositorio.BuscarPor(r => r.emp_id == codigoEmpresa && r.loc_id == codigoLocal);
 
-            var gruposRelatoriosPadrao = _repositorio.BuscarPor(r => r.emp_id == null && r.loc_id == null);
+            var gruposRelatoriosPadrao = _repositorio.BuscarPor(r => r.emp_id == 0 && r.loc_id == 0);
 
            var listaFinal = new List<GrupoRelatorio>();
 
