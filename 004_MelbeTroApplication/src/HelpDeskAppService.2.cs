@@ -139,7 +139,7 @@ namespace MelbeTro.Application
                         help.hlp_canalOrigem = helpDesk.Interactions[0].PropertiesChanges.ChannelName;
                         help.hlp_origemticket = helpDesk.CustomField.origem_ticket;
                         help.hlp_prioridade = _app.RetornaKeyEnum("PrioridadeHelpDesk", Convert.ToString(helpDesk.Interactions[0].PropertiesChanges.PriorityName));
-                        help.hlp_descricaoprioridade = ((MelbeTro.Domain.Enuns.PrioridadeHelpDesk)helpDesk.Interactions[0].PropertiesChanges.PriorityName).retornaDescricao();
+                        help.hlp_descricaoprioridade = ((MelbeTro.Domain.Enuns.PrioridadeHelpDesk)help.hlp_prioridade).retornaDescricao();
                         help.hlp_classificacao = (int)_app.RetornaKeyEnum("ClassificacaoHelpDesk", Convert.ToString(helpDesk.TypeName));
                         help.hlp_descricaoclassificacao = Convert.ToString(helpDesk.TypeName);
                         help.hlp_urlpagina = helpDesk.Interactions[0].PropertiesChanges.URL;
