@@ -22,7 +22,7 @@ namespace MelbeTro.Application
                 long idHistoricoFiltro = 0;
 
                 if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(filtro)))
-                    idHistoricoFiltro = Convert.ToInt32(TextoHelper.RetornaNumeros(filtro));
+                    long.TryParse(TextoHelper.RetornaNumeros(filtro), out idHistoricoFiltro);
 
                 return rps.Consultar(m => m.emp_id == codigoEmpresa && (m.his_descricao.ToLower().Contains(filtro.ToLower()) || m.his_id == idHistoricoFiltro));
             }
