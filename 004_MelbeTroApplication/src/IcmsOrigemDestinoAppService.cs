@@ -26,8 +26,8 @@ namespace MelbeTro.Application
 			IcmsOrigemDestinoRepository rep = new IcmsOrigemDestinoRepository(_contexto);
 			if (!string.IsNullOrEmpty(filtro))
 			{
-				// The filter text is matched as given against lower-cased state codes, so a filter
-				// with upper-case letters never matches.
+				// The filter text is lower-cased and matched against lower-cased state codes.
+				filtro = filtro.ToLower();
 				return rep.Consultar(n => n.iod_uforigem.ToLower().Contains(filtro) || n.iod_ufdestino.ToLower().Contains(filtro));
 			}
 			return rep.ListarTodos();
