@@ -443,12 +443,11 @@ namespace MelbeTro.Application
 
             //query
             ClienteRepository repo = new ClienteRepository(_contexto);
-            // Takes the customer of the person with the highest pes_id in the company, which is
-            // the latest one only when person ids grow with insertion order.
+            // Takes the customer with the highest customer code in the company.
             var sqlCliente = repo.ComandoSql("select Cliente.* "
                                             + "from Cliente "
                                             + "inner join Pessoa on (Pessoa.pes_id = Cliente.pes_id)"
-                                            + " where Pessoa.emp_id = " + codigoEmpresa + " Order by Pessoa.pes_id desc limit 1");
+                                            + " where Pessoa.emp_id = " + codigoEmpresa + " Order by Cliente.cli_codigo desc limit 1");
 
             //obtem o último registro
             Cliente cliente = sqlCliente.DefaultIfEmpty(null).LastOrDefault();
