@@ -33,8 +33,8 @@ namespace MelbeTro.Application
 
         /// <summary>
         /// On success possuiErro stays false. When a CPF or CNPJ fails, the column, row and message
-        /// are kept in retorno. Any other failure rolls back and returns with possuiErro still
-        /// false.
+        /// are kept in retorno. Any other failure rolls back and returns with possuiErro set to
+        /// true and the message kept in retorno.
         /// </summary>
         public override ValidacaoImportacaoDTO Importar(int empresa, long local, string dados)
         {
@@ -62,6 +62,7 @@ namespace MelbeTro.Application
                     // The counter is incremented before each row, so the first data row is
                     // reported as 4.
                     var linha = 3;
+                    long proximoCodigoFornecedor = 0;
                     foreach (DataRow item in dt.Rows)
                     {
                         linha++;
@@ -185,7 +186,7 @@ namespace MelbeTro.Application
                         // row.
                         if (!existeCadastro)
                         {
-                            var tipoDocumentoTelefone = !string.IsNullOrEmpty(item[35].ToString()) ? Convert.ToInt32(item[36].ToString()) : 2;
+                            var tipoDocumentoTelefone = !string.IsNullOrEmpty(item[35].ToString()) ? Convert.ToInt32(item[35].ToString()) : 2;
                             string prefixo = item[32].ToString();
                             string numero = item[33].ToString();
                             string observacao = item[36].ToString();
@@ -253,9 +254,10 @@ namespace MelbeTro.Application
                             var observacaoNota = !string.IsNullOrEmpty(item[22].ToString()) ? item[22].ToString() : null; ;
                             string observacaoRequisicao = null;
 
-                            // Computed per row, so each new supplier reads the code left by the
-                            // one before.
-                            var codigoFornecedorEmpresa = GerarCodigoFornecedorEmpresa(empresa);
+                            // Read once from the database, then incremented per new supplier in
+                            // this sheet.
+                            var codigoFornecedorEmpresa = proximoCodigoFornecedor > 0 ? proximoCodigoFornecedor : GerarCodigoFornecedorEmpresa(empresa);
+                            proximoCodigoFornecedor = codigoFornecedorEmpresa + 1;
 
                             var fornecedor = new Fornecedor(pessoa.pes_id, quantidadeVezesPreco, codigoFornecedorEmpresa, icmsSt, regimeTributarioContabil, observacaoRequisicao, 
                                                             (RegimeTributarioFiscal?)ipi, percentualVerbaMercadologica, movimentaEstoque, observacaoNota, ncm, true, 
@@ -275,6 +277,9 @@ namespace MelbeTro.Application
                     // Discards every row saved so far in this unit of work, not only the failing
                     // one.
                     uow.Rollback();
+                    retorno.possuiErro = true;
+                    if (string.IsNullOrEmpty(retorno.mensagem))
+                        retorno.mensagem = ex.Message;
                     return retorno;
                 }
             }
@@ -286,13 +291,13 @@ namespace MelbeTro.Application
         }
 
         /// <summary>
-        /// Takes the supplier of the company's person with the highest pes_id and adds one, e.g.
+        /// Takes the company's supplier with the highest for_codigo and adds one, e.g.
         /// for_codigo 41 gives 42. Returns 1 when the company has no supplier.
         /// </summary>
         private long GerarCodigoFornecedorEmpresa(int codigoEmpresa)
         {
             var codigoFornecedorEmpresa = new FornecedorRepository(_contexto)
-                                        .ComandoSql("select Fornecedor.* from Fornecedor inner join Pessoa on (Pessoa.pes_id = Fornecedor.pes_id) where Pessoa.emp_id = " + codigoEmpresa + " Order by Pessoa.pes_id desc limit 1")
+                                        .ComandoSql("select Fornecedor.* from Fornecedor inner join Pessoa on (Pessoa.pes_id = Fornecedor.pes_id) where Pessoa.emp_id = " + codigoEmpresa + " Order by Fornecedor.for_codigo desc limit 1")
                                         .DefaultIfEmpty(null).LastOrDefault();
 
             if (codigoFornecedorEmpresa == null)
