@@ -113,7 +113,9 @@ namespace MelbeTro.Application
                             string pefPai = !String.IsNullOrEmpty(item[5].ToString()) ?
                                     item[5].ToString() :
                                     null;
-                            DateTime? pefDataNascimento = DateTime.Now;
+                            DateTime? pefDataNascimento = DateTime.TryParse(item[6].ToString(), out DateTime dataNascimento) ?
+                                    dataNascimento :
+                                    (DateTime?)null;
 
 
                             string pefFoto = "";
@@ -131,14 +133,14 @@ namespace MelbeTro.Application
                             PessoaFisica pessoaFisica = new PessoaFisica(
                                 pessoa.pes_id,
                                 pefIdUsuario,
-                                pefDataTransacao,
+                                pefDataNascimento,
                                 pesIdColaborador,
                                 pefDataTransacao1,
                                 pefSexo,
                                 cpf,
                                 pefApelido,
                                 pefPai,
-                                pefDataNascimento,
+                                pefDataTransacao,
                                 pefHistorico,
                                 pefFoto,
                                 pefConjuge,
@@ -337,9 +339,14 @@ namespace MelbeTro.Application
                     unit.Commit();
                     return erro;
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
                     unit.Rollback();
+                    if (!erro.possuiErro)
+                    {
+                        erro.mensagem = ex.Message;
+                        erro.possuiErro = true;
+                    }
                     return erro;
                 }
             }
