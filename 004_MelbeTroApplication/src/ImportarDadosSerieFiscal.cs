@@ -39,7 +39,7 @@ namespace MelbeTro.Application
                                                         local,
                                                         linha[2].ToString(),
                                                         System.Convert.ToInt32(linha[3]),
-                                                        (Domain.Enuns.EmitenteDocumento)linha[4],
+                                                        (Domain.Enuns.EmitenteDocumento)System.Convert.ToInt32(linha[4]),
                                                         System.Convert.ToInt32(linha[5]),
                                                         true,
 														0);
