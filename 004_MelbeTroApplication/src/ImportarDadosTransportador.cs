@@ -350,6 +350,14 @@ namespace MelbeTro.Application
 
                             string pen_cep = item[26].ToString();
                             Cep cepVo = cepRepo.Buscar(c => c.cep_cep.CodigoCep.Equals(pen_cep));
+                            if (cepVo == null)
+                            {
+                                erro.linha = linha;
+                                erro.campo = "AA";
+                                erro.mensagem = "CEP não encontrado: " + pen_cep;
+                                erro.possuiErro = true;
+                                throw new Exception(erro.mensagem);
+                            }
 
                             LogradouroCidade lcdVo = lcdRepo.Buscar(r =>
                                 r.Cep.cep_cep.CodigoCep == cepVo.cep_cep.CodigoCep);
@@ -471,6 +479,11 @@ namespace MelbeTro.Application
                 {
 
                     unit.Rollback();
+                    if (!erro.possuiErro)
+                    {
+                        erro.mensagem = ex.Message;
+                        erro.possuiErro = true;
+                    }
                     return erro;
                 }
             }
