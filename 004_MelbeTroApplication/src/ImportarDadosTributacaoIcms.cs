@@ -25,6 +25,14 @@ namespace MelbeTro.Application
             // part way leaves earlier rows saved.
             var repTributacao = new TributacaoIcmsRepository(new MelbeTroContext());
             var repIcms = new IcmsOrigemDestinoRepository(new MelbeTroContext());
+            // Rate cells are read once before any row is saved, so a bad rate stops the import
+            // before anything is committed.
+            foreach (DataRow item in planilha.Rows)
+            {
+                Convert.ToDecimal(item[5], System.Globalization.CultureInfo.InvariantCulture);
+                Convert.ToDecimal(item[6], System.Globalization.CultureInfo.InvariantCulture);
+                Convert.ToDecimal(item[7], System.Globalization.CultureInfo.InvariantCulture);
+            }
             foreach (DataRow item in planilha.Rows)
             {
                 // Exact, case-sensitive match: only "SIM" enables base reduction.
