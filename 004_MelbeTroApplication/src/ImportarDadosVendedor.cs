@@ -53,9 +53,8 @@ namespace MelbeTro.Application
                     {
                         var nome = item[1].ToString();
                         CPF cpf = new CPF("");
-                        // An invalid CPF in column A is recorded in validacao but does not stop
-                        // the row; the import goes on with the empty CPF built above. Only the
-                        // last such error survives, and linha is always 0.
+                        // An invalid CPF in column A is recorded in validacao and the row is
+                        // skipped. Only the last such error survives, and linha is always 0.
                         try
                         {
                             cpf = new CPF(item[0].ToString());
@@ -66,6 +65,7 @@ namespace MelbeTro.Application
                             validacao.campo = "A";
                             validacao.mensagem = e.Message;
                             validacao.possuiErro = true;
+                            continue;
                         }
                         // Lookup is scoped to the company, so the same CPF under another company
                         // still creates a new person.
@@ -223,6 +223,8 @@ namespace MelbeTro.Application
                 catch (Exception e)
                 {
                     unit.Rollback();
+                    validacao.mensagem = e.Message;
+                    validacao.possuiErro = true;
                     return validacao;
                 }
             }
