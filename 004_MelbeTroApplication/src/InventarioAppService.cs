@@ -95,8 +95,8 @@ namespace MelbeTro.Application
 (select sum(pre_custosemIcms) from ProdutoEstoque where pre_dataposicao between '" + firstDay + @"' and '" + lastDay + @"' and pro_id = " + p.pro_id + @" and loc_id = " + localId + @" and
                         pre_tiporegistro = {0}) as custoSemIcms, 
 
-(select pre_custoultimacompra from ProdutoEstoque where pre_dataposicao = (select pre_dataposicao from ProdutoEstoque where pro_id = " + p.pro_id + @" and loc_id = " + localId + @"and
-                        pre_tiporegistro = {0} order by pre_dataposicao desc limit 1)) as custoUltimaCompra, 
+(select pre_custoultimacompra from ProdutoEstoque where pro_id = " + p.pro_id + @" and loc_id = " + localId + @" and
+                        pre_tiporegistro = {0} order by pre_dataposicao desc limit 1) as custoUltimaCompra, 
 
 (select sum(pre_qtde) from ProdutoEstoque where pre_dataposicao between '" + firstDay + @"' and '" + lastDay + @"' and pro_id = " + p.pro_id + @" and loc_id = " + localId + @" and
                         pre_tiporegistro = {3}) as estoqueInicial 
@@ -656,19 +656,20 @@ where ProdutoEstoque.loc_id = " + codigoLocal + " and ProdutoEstoque.pro_id = " 
 
             if (!string.IsNullOrEmpty(filtro))
             {
-                l.Add(filtro);
-                // The {1} sits inside quotes in the SQL text.
-                sql += " AND Inventario.inv_descricao ilike '%{1}%'";
+                l.Add("%" + filtro + "%");
+                // The {1} holds the description pattern with its wildcards.
+                sql += " AND (Inventario.inv_descricao ilike {1}";
 
                 var numero = TextoHelper.RetornaNumeros(filtro);
 
                 if (!string.IsNullOrEmpty(numero))
                 {
                     l.Add(int.Parse(numero));
-                    // This OR is not parenthesised, so it binds looser than the location filter
-                    // and can bring in counts from other locations.
+                    // This OR is grouped with the description filter inside parentheses, so the
+                    // location filter still applies.
                     sql += " OR Inventario.inv_numero = {2}";
                 }
+                sql += ")";
             }
 
             if (dataInclusao != null)
@@ -709,12 +710,12 @@ where ProdutoEstoque.loc_id = " + codigoLocal + " and ProdutoEstoque.pro_id = " 
 
             RepositoryBase<NroRegistrosDTO> r = new RepositoryBase<NroRegistrosDTO>(new MelbeTroContext());
 
-            string sql = @"SELECT COUNT(inv_id) FROM Inventario WHERE Inventario.loc_id = {0}";
+            string sql = @"SELECT COUNT(inv_id) AS TotalRegistros FROM Inventario WHERE Inventario.loc_id = {0}";
 
             if (!string.IsNullOrEmpty(filtro))
             {
-                l.Add(filtro);
-                sql += " AND Inventario.inv_descricao ilike '%{1}%'";
+                l.Add("%" + filtro + "%");
+                sql += " AND Inventario.inv_descricao ilike {1}";
 
                 var numero = TextoHelper.RetornaNumeros(filtro);
 
@@ -762,7 +763,7 @@ where ProdutoEstoque.loc_id = " + codigoLocal + " and ProdutoEstoque.pro_id = " 
 
             string sqlComGrade = @"INSERT INTO InventarioItem(inv_id, pro_id, prg_id, ivi_estoqueanterior, ivi_estoqueatual, ivi_dataposicao, ivi_diferencaestoque, ivi_customedio, ivi_custoultimacompra, ivi_custocomicms, ivi_custosemicms, ivi_valorcustoinformado) 
 SELECT " + inventarioId + @" AS inv_id, Produto.pro_id, ProdutoGrade.prg_id, coalesce((SELECT F_QtdeEstoque(Produto.pro_id, {0}, ProdutoGrade.prg_id)),0) as ivi_estoqueanterior,
-    0 as ivi_estoqueatual, null as ivi_dataposicao, (SELECT F_QtdeEstoque(Produto.pro_id, {0}, ProdutoGrade.prg_id)) as ivi_diferencaestoque,
+    0 as ivi_estoqueatual, null as ivi_dataposicao, 0 - coalesce((SELECT F_QtdeEstoque(Produto.pro_id, {0}, ProdutoGrade.prg_id)),0) as ivi_diferencaestoque,
     (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, ProdutoGrade.prg_id, 1)) as ivi_customedio, 
     (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, ProdutoGrade.prg_id, 2)) as ivi_custoultimacompra, 
     (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, ProdutoGrade.prg_id, 3)) as ivi_custocomicms, 
@@ -772,7 +773,7 @@ SELECT " + inventarioId + @" AS inv_id, Produto.pro_id, ProdutoGrade.prg_id, coa
 
             string sqlSemGrade = @"INSERT INTO InventarioItem(inv_id, pro_id, prg_id, ivi_estoqueanterior, ivi_estoqueatual, ivi_dataposicao, ivi_diferencaestoque, ivi_customedio, ivi_custoultimacompra, ivi_custocomicms, ivi_custosemicms, ivi_valorcustoinformado) 
 SELECT " + inventarioId + @" AS inv_id, Produto.pro_id, null AS prg_id, coalesce((SELECT F_QtdeEstoque(Produto.pro_id, {0}, null)),0) as ivi_estoqueanterior, 0 as ivi_estoqueatual, 
-         null as ivi_dataposicao, (SELECT F_QtdeEstoque(Produto.pro_id, {0}, null)) as ivi_diferencaestoque, 
+         null as ivi_dataposicao, 0 - coalesce((SELECT F_QtdeEstoque(Produto.pro_id, {0}, null)),0) as ivi_diferencaestoque, 
 	    (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 1)) as ivi_customedio, (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 2)) as ivi_custoultimacompra, 
 	    (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 3)) as ivi_custocomicms, (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 4)) as ivi_custosemicms, 
 	    (SELECT F_UltimoCustoProdutoEstoque(Produto.pro_id, {0}, null, 5)) as ivi_custogerencial from produto where produto.emp_id = {1} and produto.pro_usagrade = false";
