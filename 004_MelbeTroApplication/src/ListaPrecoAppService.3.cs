@@ -170,8 +170,8 @@ namespace MelbeTro.Application
                     // Generic clause for text and checkbox fields, compared as stored text. The
                     // date and numeric branches below replace it entirely.
                     var comandoWhere = $" and campoadicional.cac_id = {((long)item.First["cac_id"])}" +
-                        $"  and ProdutoCampoAdicional.pca_valor {CondicaoDoCampoAdicional} {valorFiltro} " +
-                        $"{(CondicaoDoCampoAdicional == "is null" ? "or ProdutoCampoAdicional.pca_valor = '' " : "")}";
+                        $"  and (ProdutoCampoAdicional.pca_valor {CondicaoDoCampoAdicional} {valorFiltro} " +
+                        $"{(CondicaoDoCampoAdicional == "is null" ? "or ProdutoCampoAdicional.pca_valor = '' " : "")})";
 
                     //Se for campo tipo data tem que converter, caso contrario não funciona
                     if ((TipoCampoAdicional)item.First["cac_tipocampo"] == TipoCampoAdicional.Data)
@@ -179,7 +179,7 @@ namespace MelbeTro.Application
                         // Style 105 reads dates as dd-mm-yyyy on both sides, so the dates compare
                         // as dates and not as text.
                         comandoWhere = $" and campoadicional.cac_id = {((long)item.First["cac_id"])}" +
-                        $"  and convert(date, ProdutoCampoAdicional.pca_valor, 105) {CondicaoDoCampoAdicional} convert(date, {valorFiltro}, 105) ";
+                        $"  and convert(date, ProdutoCampoAdicional.pca_valor, 105) {CondicaoDoCampoAdicional} {(CondicaoDoCampoAdicional == "is null" ? "" : $"convert(date, {valorFiltro}, 105)")} ";
                     }
 
                     //Se for campo tipo intiero ou decimal tem que converter, caso contrario não funciona
@@ -188,7 +188,7 @@ namespace MelbeTro.Application
                         // The stored value is cast to float so that comparisons are numeric. For
                         // example, 10 > 9 holds here, where it would fail as text.
                         comandoWhere = $" and campoadicional.cac_id = {((long)item.First["cac_id"])}" +
-                        $"  and cast(ProdutoCampoAdicional.pca_valor as float) {CondicaoDoCampoAdicional} {valorFiltro} ";
+                        $"  and cast(ProdutoCampoAdicional.pca_valor as float) {CondicaoDoCampoAdicional} {valorFiltro ?? (CondicaoDoCampoAdicional == "is null" ? "" : "null")} ";
                     }
 
                     // Each filter adds its own correlated subquery, so a product must satisfy all
