@@ -90,9 +90,9 @@ namespace MelbeTro.Application
                             break;
                         case TipoCampoAdicional.Numero:
                         case TipoCampoAdicional.ValorMonetario:
-                            // For numbers an empty filter yields null, which later leaves the
+                            // For numbers an empty filter yields an empty value, which later leaves the
                             // value position blank.
-                            filtroValor = string.IsNullOrEmpty((string)itemFiltro["filtro"]) ? null : (string)itemFiltro["filtro"];
+                            filtroValor = string.IsNullOrEmpty((string)itemFiltro["filtro"]) ? "" : (string)itemFiltro["filtro"];
                             break;
                         case TipoCampoAdicional.Marcador:
                             if (!string.IsNullOrEmpty((string)itemFiltro["filtro"]))
@@ -174,7 +174,7 @@ namespace MelbeTro.Application
 
                     // Date values are compared after converting both sides with style 105, so
                     // stored values must be in dd-mm-yyyy form.
-                    if ((TipoCampoAdicional)itemFiltro["cac_tipocampo"] == TipoCampoAdicional.Data)
+                    if ((TipoCampoAdicional)itemFiltro["cac_tipocampo"] == TipoCampoAdicional.Data && !string.IsNullOrEmpty(filtroValor))
                     {
                         var filtroValorData = @" and campoadicional.cac_id = {0} 
                               and convert(date, ProdutoCampoAdicional.pca_valor, 105) {1} convert(date, {2}, 105) ";
