@@ -61,7 +61,8 @@ namespace MelbeTro.Application
             {
                 // ilike is case-insensitive LIKE. The filter text matches either the name or the
                 // id built from the digits in the filter.
-                query += " and (ListaPreco.ltp_nome ilike {6} or ListaPreco.ltp_id = " + (Convert.ToInt32(TextoHelper.RetornaNumeros(filtro))).ToString() + ")";
+                int codigoFiltro;
+                query += " and (ListaPreco.ltp_nome ilike {6}" + (int.TryParse(TextoHelper.RetornaNumeros(filtro), out codigoFiltro) ? " or ListaPreco.ltp_id = " + codigoFiltro.ToString() : "") + ")";
             }
             return repository.ComandoSqlPaginacao(query, parametros, pagina, nroRegistros, ordem);
         }
