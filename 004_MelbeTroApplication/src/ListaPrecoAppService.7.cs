@@ -141,7 +141,7 @@ namespace MelbeTro.Application
 			var adapter = new RepositoryBase<ListaPrecoItemDTO>(new MelbeTroContext());
 			string ltp =@"select ListaPreco.ltp_id, ListaPreco.ltp_nome 
                             from ListaPreco 
-                            where ListaPreco.ltp_ativa =1 and ListaPreco.ltp_principal = true and ListaPreco.emp_id = {0} and (ListaPreco.loc_id = {1} or ListaPreco.loc_id is null)";
+                            where ListaPreco.ltp_ativa = true and ListaPreco.ltp_principal = true and ListaPreco.emp_id = {0} and (ListaPreco.loc_id = {1} or ListaPreco.loc_id is null)";
 			return adapter.ComandoSql(ltp, valores).AsQueryable();
 		}
 
