@@ -254,8 +254,8 @@ namespace MelbeTro.Application
 
                 if (localConfigNFe != null)
                 {
-                    X509KeyStorageFlags keyStorageFlags = X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet;
-                    X509Certificate2 certificado = new X509Certificate2(localConfigNFe.lcn_certificadoa1, localConfigNFe.lcn_senhacertificado, keyStorageFlags);
+                    X509KeyStorageFlags keyStorageFlags = X509KeyStorageFlags.MachineKeySet;
+                    using (X509Certificate2 certificado = new X509Certificate2(localConfigNFe.lcn_certificadoa1, localConfigNFe.lcn_senhacertificado, keyStorageFlags))
 
                     // Here expiry is checked before the tax id, which is the opposite order from
                     // Editar and Incluir.
