@@ -61,7 +61,7 @@ namespace MelbeTro.Application
             // Aqui inserimos as contas de emails para o local
             var listaDto = new List<LocalContaEmailDTO>();
 
-            var listaEmailsUtilizados = localContaEmailRepository.ComandoSql(comando, parametros);
+            var listaEmailsUtilizados = localContaEmailRepository.ComandoSql(comando, parametros).ToList();
 
             // Aqui fazemos o select que gera os provedores na lista de provedores disponíveis
             RepositoryBase<ProvedorEmailDTO> provedorEmailRepository = new RepositoryBase<ProvedorEmailDTO>(new MelbeTroContext());
@@ -71,10 +71,10 @@ namespace MelbeTro.Application
                                    from ProvedorEmail 
                                    where (ProvedorEmail.loc_id = {0} or ProvedorEmail.loc_id is null)";
 
+            LocalContaEmailDTO localContaEmail = new LocalContaEmailDTO();
+
             foreach (ProvedorEmailDTO provedor in provedorEmailRepository.ComandoSql(comandoProvedores, parametros))
             {
-                LocalContaEmailDTO localContaEmail = new LocalContaEmailDTO();
-
                 foreach (var emailUtilizado in listaEmailsUtilizados)
                 {
                     localContaEmail = emailUtilizado;
@@ -84,9 +84,9 @@ namespace MelbeTro.Application
                 }
 
                 localContaEmail.Provedores.Add(provedor);
-
-                listaDto.Add(localContaEmail);
             }
+
+            listaDto.Add(localContaEmail);
 
             return listaDto.AsQueryable();
         }
@@ -126,7 +126,7 @@ namespace MelbeTro.Application
 
             foreach (var provedor in contaEmail.listaProvedores)
             {
-                if (!((long?)contaEmail.pem_id).HasValue)
+                if (!((long?)contaEmail.pem_id).HasValue && provedor.pem_id == null)
                 {
                     codigoProvedor = provedorEmailAppService.Incluir(
                     (long)contaEmail.loc_id,
@@ -138,7 +138,7 @@ namespace MelbeTro.Application
                 }
                 else
                 {
-                    codigoProvedor = (long)contaEmail.pem_id;
+                    codigoProvedor = (long?)contaEmail.pem_id ?? (long)provedor.pem_id;
                 }
 
                 if (provedor.provedorUtilizado == true)
@@ -245,7 +245,7 @@ namespace MelbeTro.Application
                     contasEmailLocal.SetCel_Senha((string)contaEmail.cel_senha);
                     contasEmailLocal.SetCel_Usuario((string)contaEmail.cel_usuario);
                     contasEmailLocal.SetLoc_id((long)contaEmail.loc_id);
-                    contasEmailLocal.SetPem_id(provedorEmail.pem_id);
+                    contasEmailLocal.SetPem_id(provedor.pem_id != null ? (long)provedor.pem_id : provedorEmail.pem_id);
                     contasEmailLocal.SetCel_VencimentoParcela(finalidadeBoleto);
                     contasEmailLocal.SetCel_Promocao(finalidadePromocao);
                     contasEmailLocal.SetCel_Nfe(finalidadeNFe);
