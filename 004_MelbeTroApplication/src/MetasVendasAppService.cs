@@ -107,7 +107,7 @@ namespace MelbeTro.Application
 
             // Only invoices with ntf_tiponota 0 and ntf_status 1 count, matching the sold amount
             // in ListarMetas.
-            string query = @"select MetaVenda.mtv_id from MetaVenda  inner join NotaFiscal on(NotaFiscal.ntf_tiponota = 0 and NotaFiscal.ntf_status = 1 and NotaFiscal.ven_id = MetaVenda.ven_id and NotaFiscal.ntf_dataemissao between {3} and {4})
+            string query = @"select MetaVenda.mtv_id from MetaVenda  inner join NotaFiscal on(NotaFiscal.ntf_tiponota = 0 and NotaFiscal.ntf_status = 1 and NotaFiscal.ven_id = MetaVenda.ven_id and NotaFiscal.ntf_dataemissao between coalesce({3}, NotaFiscal.ntf_dataemissao) and coalesce({4}, NotaFiscal.ntf_dataemissao))
                         inner join Vendedor on(Vendedor.ven_id = MetaVenda.ven_id)  inner join Pessoa on(Pessoa.pes_id = Vendedor.pes_id)  where Pessoa.emp_id = {0} and Vendedor.loc_id = {1}";
 
             if (!string.IsNullOrEmpty(codigoVendedor.ToString()))
@@ -277,9 +277,11 @@ namespace MelbeTro.Application
                     dataFinal = am.AddDays(-1);
                 }
             }
-            // Only {0} and {1} are added here, so the parameter list holds two values.
+            // Order matters: {0} company, {1} location, {2} start date, {3} end date.
             param.Add(codigoEmpresa);
             param.Add(codigoLocal);
+            param.Add(dataInicial);
+            param.Add(dataFinal);
             string query = @"select MetaVenda.mtv_id, MetaVenda.mtv_valor, MetaVenda.ven_id, MetaVenda.mtv_datainicial, MetaVenda.mtv_datafinal,MetaVenda.mtv_observacao,
                        Pessoa.pes_nome,
                          (select coalesce(sum(F_ValorTotalNota(NotaFiscal.ntf_id)),0)
@@ -290,7 +292,8 @@ namespace MelbeTro.Application
                        inner join Vendedor on(Vendedor.ven_id = MetaVenda.ven_id)
                        inner join Pessoa on(Pessoa.pes_id = Vendedor.pes_id)
                        where Pessoa.emp_id = {0} and Vendedor.loc_id = {1}
-                       and cast(MetaVenda.mtv_datainicial as date) >= {3}";
+                       and cast(MetaVenda.mtv_datainicial as date) >= {2}
+                       and cast(MetaVenda.mtv_datainicial as date) <= {3}";
             
             var metasDTO = repositoryBd.ComandoSql(query, param);
             List<ListarMetasDTO> resultado = new List<ListarMetasDTO>();
