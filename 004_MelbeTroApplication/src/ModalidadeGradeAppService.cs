@@ -29,7 +29,7 @@ namespace MelbeTro.Application
 			{
 			foreach (var grade in modalidadeGrade.grade){           
             
-            var g = new ModalidadeGrade((int)modalidadeGrade.emp_id, id, (string)grade.mgp_descricao, (bool)grade.mgp_imprimenaetiqueta);
+            var g = new ModalidadeGrade(empresaId, id, (string)grade.mgp_descricao, (bool)grade.mgp_imprimenaetiqueta);
 
             _modalidadeGradeRepository.Inserir(g);
 
@@ -70,17 +70,16 @@ namespace MelbeTro.Application
                 var codigo = Convert.ToInt64(TextoHelper.RetornaNumeros(filtro));
                 var filter = new Filter<ModalidadeGrade>();
 
-                filter.By("emp_id", Operation.Equals, codigoEmpresa);
 
                 foreach (string p in filtro.Split(' '))
                 {
                     filter.By("mgp_descricao", Operation.StartsWith, p, FilterStatementConnector.Or);
                 }
 
-                filter.By("mgp_id", Operation.Equals, codigo);
+                filter.By("mgp_id", Operation.Equals, codigo, FilterStatementConnector.Or);
 
 
-                return _modalidadeGradeRepository.Consultar(filter.BuildExpression());
+                return _modalidadeGradeRepository.Consultar(filter.BuildExpression()).Where(m => m.emp_id == codigoEmpresa);
             }
             return _modalidadeGradeRepository.Consultar(m => m.emp_id == codigoEmpresa && m.mgp_modalidade == null);
         }
