@@ -39,7 +39,7 @@ namespace MelbeTro.Application
 
             ModeloEtiquetaRepository _modeloEtiquetaRepository = new ModeloEtiquetaRepository(new Data.Context.MelbeTroContext());
             ModeloEtiqueta modelo = _modeloEtiquetaRepository.BuscarPorId(modeloEtiqueta.met_id.Value);
-            if (modelo != null && modelo.emp_id != codigoEmpresa)
+            if (modelo == null || modelo.emp_id != codigoEmpresa)
                 return null;
             modelo.SetMet_Colunas(modeloEtiqueta.met_colunas.Value);
             modelo.SetMet_Comando(modeloEtiqueta.met_comando);
