@@ -213,7 +213,7 @@ namespace MelbeTro.Application
                 dataInicial = new DateTime().ToLocalTime();
             parametros.Add(dataInicial);
             if (dataFinal == null)
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.Now;
             parametros.Add(dataFinal);
             parametros.Add(valorInicial);
             parametros.Add(valorFinal);
@@ -259,7 +259,7 @@ namespace MelbeTro.Application
             else if (!string.IsNullOrEmpty(valorInicial) && string.IsNullOrEmpty(valorFinal))
             {
                 // With only a start value, this branch looks for an exact match on the base value.
-                sql = string.Concat(sql, " and MovimentoContaCorrente.mcc_valor = {3} ");
+                sql = string.Concat(sql, " and MovimentoContaCorrente.mcc_valor = cast({3} as numeric) ");
             }
 
             if (mostrarEstornados == false)
@@ -439,7 +439,7 @@ namespace MelbeTro.Application
             
             parametros.Add(dataInicial);
             if (dataFinal == null)            
-                dataFinal = new DateTime().ToLocalTime();            
+                dataFinal = DateTime.Now;            
             parametros.Add(dataFinal);
             parametros.Add(valorInicial);
             parametros.Add(valorFinal);
@@ -479,7 +479,7 @@ namespace MelbeTro.Application
             }
             else if (!string.IsNullOrEmpty(valorInicial) && string.IsNullOrEmpty(valorFinal))
             {
-                sql = string.Concat(sql, " and MovimentoContaCorrente.mcc_valor = {3} ");
+                sql = string.Concat(sql, " and MovimentoContaCorrente.mcc_valor = cast({3} as numeric) ");
             }
 
             if (!string.IsNullOrEmpty(tipoMovimentacao))
@@ -793,7 +793,7 @@ namespace MelbeTro.Application
                 dataInicial = new DateTime().ToLocalTime();
             parametros.Add(dataInicial);
             if (dataFinal == null)
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.Now;
             parametros.Add(dataFinal);
             parametros.Add(contaCorrente);
             parametros.Add(consultaContaGerencial);
