@@ -281,12 +281,12 @@ namespace MelbeTro.Application
                 // whatever registration the person may have.
                 infoNFe.dest.indIEDest = indIEDest.NaoContribuinte;
             }
-            else if (pessoa != null && pessoa.pes_idestrangeiro != null)
+            else if (notaFiscal.pes_id != null)
             {
                 pessoa = pessoaRepository.Buscar(pes => pes.pes_id == notaFiscal.pes_id);
-                pj = pessoaJuridicaRepository.Buscar(pej => pej.pes_id == pessoa.pes_id);
+                pj = pessoaJuridicaRepository.Buscar(pej => pej.pes_id == notaFiscal.pes_id);
 
-                if (pessoa != null)
+                if (pessoa != null && pessoa.pes_idestrangeiro != null)
                 {
                     var destEstrangeiro = new MelbeTro.Domain.Entities.NFe.Informacoes.Destinatario.dest(_versaoServico);
 
@@ -302,7 +302,7 @@ namespace MelbeTro.Application
                         {
                             destEstrangeiro.xNome = TextoHelper.RemoverAcentos(pessoa.pes_nome);
                         }
-                        if (string.IsNullOrEmpty(destEstrangeiro.xNome) && notaFiscal.ntf_cnpjcpfdest.Length == 11)
+                        if (string.IsNullOrEmpty(destEstrangeiro.xNome) && notaFiscal.ntf_cnpjcpfdest?.Length == 11)
                         {
                             destEstrangeiro.xNome = "CONSUMIDOR FINAL";
                         }
