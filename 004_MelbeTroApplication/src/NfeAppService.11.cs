@@ -122,10 +122,9 @@ namespace MelbeTro.Application
 
             var statusEmissao = StatusNFe.Rejeitada;
 
-            // The status is read from the first protocol when one came back, otherwise from the
-            // batch reply's own cStat, so a protocol found by the later query never sets the
-            // status.
-            switch (retorno.protNFe.Count > 0 ? retorno.protNFe[0].infProt.cStat : retorno.cStat)
+            // The status is read from the protocol held in nfeProc, whether it came in the batch
+            // reply or from the later query, otherwise from the batch reply's own cStat.
+            switch (nfeProc.protNFe != null && nfeProc.protNFe.infProt != null ? nfeProc.protNFe.infProt.cStat : retorno.cStat)
             {
                 // 100 and 150 both count as authorised; 110 is stored as denied and every other
                 // code stays rejected.
