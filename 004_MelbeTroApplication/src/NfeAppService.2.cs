@@ -123,12 +123,12 @@ namespace MelbeTro.Application
                 eventosNfeRepository.Inserir(EventosNfe);
                 eventosNfeRepository.Commit();
 
-                // The archived XML combines the request event, rebuilt with the protocol returned
-                // by the authority, and the authority's response, under the response version.
+                // The archived XML combines the request event, rebuilt with the invoice authorisation
+                // protocol that was sent, and the authority's response, under the response version.
                 var xmlString = FuncoesXml.ClasseParaXmlString(new NFeeEntities.Servicos.Evento.procEventoNFe()
                 {
                     versao = retorno.versao,
-                    evento = GeraObjetoEventoCancelamentoNfe(configuracaoServico, 1, retorno.retEvento[0].infEvento.nProt, notaFiscal.ntf_chavenfe, justificativaCancelamento, local.loc_cnpj.Numero, dhCancelamento),
+                    evento = GeraObjetoEventoCancelamentoNfe(configuracaoServico, 1, notaFiscal.ntf_protocolonfe, notaFiscal.ntf_chavenfe, justificativaCancelamento, local.loc_cnpj.Numero, dhCancelamento),
                     retEvento = retorno.retEvento[0]
                 });
                                 
@@ -156,13 +156,13 @@ namespace MelbeTro.Application
 
                     var attachments = new List<ArquivoAnexoEmail>();
 
-                    // The XML attachment is encoded as ASCII, so any non-ASCII character, such as
-                    // an accented justification, becomes "?" in the attached file.
+                    // The XML attachment is encoded as UTF-8, so accented characters, such as
+                    // in the justification, are kept in the attached file.
                     attachments.Add(new ArquivoAnexoEmail
                     {
                         Nome = "Can-" + chaveNFe + ".xml",
                         Tipo = "text/xml",
-                        Conteudo = System.Text.Encoding.ASCII.GetBytes(xmlString)
+                        Conteudo = System.Text.Encoding.UTF8.GetBytes(xmlString)
                     });
 
                     appEnviaEmail.EnviarEmailMelbeTro("Gestor web - Sistema de Gestão",
@@ -252,7 +252,7 @@ namespace MelbeTro.Application
                     {
                         Nome = "CCe" + chaveNFe + "_" + sequenciaEvento.ToString() + ".xml",
                         Tipo = "text/xml",
-                        Conteudo = System.Text.Encoding.ASCII.GetBytes(xmlString)
+                        Conteudo = System.Text.Encoding.UTF8.GetBytes(xmlString)
                     });
 
                     // The PDF is produced only when the authorised invoice XML is archived;
