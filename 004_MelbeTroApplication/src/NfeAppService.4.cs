@@ -529,9 +529,8 @@ namespace MelbeTro.Application
 
             }
 
-            // The protocol status takes priority over the batch status. A status code from a
-            // queried protocol is not used here.
-            int cStatRetorno = retorno.protNFe.Count > 0 ? retorno.protNFe[0].infProt.cStat : retorno.cStat;
+            // The protocol status, returned or queried, takes priority over the batch status.
+            int cStatRetorno = nPro is not null ? nPro.protNFe.infProt.cStat : retorno.cStat;
 
             var notaErpFiscal = repositoryNF.BuscarPorId(notaFiscal.ntf_id);
 
@@ -591,6 +590,11 @@ namespace MelbeTro.Application
                 var helpDesk = new HelpDeskAppService();
                 var retornoHelpDesk = helpDesk.AbrirChamado(MelbeTro.Domain.Enuns.SistemaHelpDesk.GestorAPI, abrirChamado);
                 throw new Exception($"{cStatRetorno} - {notaFiscal.ntf_xmotivo} | Ticket de suporte gerado automaticamente: {retornoHelpDesk.numeroProtocolo}");
+            }
+
+            if (nPro is null)
+            {
+                throw new Exception($"{cStatRetorno} - {retorno.xMotivo}");
             }
 
             //  Gravar Xml Distribuição Nfe
