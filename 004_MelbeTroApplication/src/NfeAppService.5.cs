@@ -541,7 +541,7 @@ namespace MelbeTro.Application
                 svcAppContaReceber.CancelarContaPagarReceber(nota.ntf_id);
 
                 // - Verifica se existem comissões
-                if (Convert.ToInt32(nota.ntf_modelo) == Convert.ToInt32(default(ModeloDocumentoNFe)))
+                if (Convert.ToInt32(nota.ntf_modelo) == 55 || Convert.ToInt32(nota.ntf_modelo) == 65)
                 {
                     var comissaoNota = new ComissaoAppService();
                     comissaoNota.cancelarComissao(nota.ntf_id);
