@@ -65,7 +65,7 @@ namespace MelbeTro.Application
             // Only the first returned event is inspected. Any of these four status codes is
             // handled as a completed cancellation; every other code skips all local bookkeeping
             // and is returned to the caller unchanged.
-            if (retornoCancelamentoSefaz.retEvento[0].infEvento.cStat == 135 || retornoCancelamentoSefaz.retEvento[0].infEvento.cStat == 101 || retornoCancelamentoSefaz.retEvento[0].infEvento.cStat == 573 || retornoCancelamentoSefaz.retEvento[0].infEvento.cStat == 218)
+            if (retornoCancelamentoSefaz.retEvento != null && retornoCancelamentoSefaz.retEvento.Any() && (retornoCancelamentoSefaz.retEvento[0].infEvento.cStat == 135 || retornoCancelamentoSefaz.retEvento[0].infEvento.cStat == 101 || retornoCancelamentoSefaz.retEvento[0].infEvento.cStat == 573 || retornoCancelamentoSefaz.retEvento[0].infEvento.cStat == 218))
             {
                 // The event is saved and committed before the XML is archived and before the note
                 // is touched, so a failure further down still leaves the sequence number used and
