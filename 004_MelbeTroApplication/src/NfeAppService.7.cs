@@ -179,12 +179,12 @@ namespace MelbeTro.Application
                 end.xCpl = notaFiscal.ntf_complementodest;
                 end.xLgr = notaFiscal.ntf_logradourodest;
                 end.xMun = notaFiscal.ntf_municipiodest;
-                // For the EX state the country is set to BRASIL with code 1058 instead of the
-                // stored country fields.
+                // For the EX state the country comes from the stored country fields of the
+                // foreign recipient.
                 if (notaFiscal.ntf_ufdest == "EX")
                 {
-                    end.xPais = "BRASIL";
-                    end.cPais = 1058;
+                    end.xPais = notaFiscal.ntf_paisdest;
+                    end.cPais = notaFiscal.ntf_bacenpaisdest;
                 }
                 else
                 {
