@@ -185,6 +185,8 @@ namespace MelbeTro.Application
 					// The protocol is fetched live, and both protNFe and versao come from that
 					// reply, not from the incoming XML.
 					var consulta = servicosNfe.NfeConsultaProtocolo(chaveNfe);
+					if (consulta.Retorno.protNFe == null)
+						return;
 
 					var nfeProc = new NFe.nfeProc()
 					{
