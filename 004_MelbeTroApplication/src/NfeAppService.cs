@@ -482,7 +482,7 @@ namespace MelbeTro.Application
                     solicitacaoInutilizacao.justificativa = "Solicitada a inutilização dos números dos documentos eletrônicos da respectiva série fiscal pois a numeração não foi utilizada por motivo de rejeição ou falha no processo de emissão do sistema.";
                 // The series must belong to this branch; the document model sent comes from the
                 // series.
-                SerieFiscal serieFiscal = serieFiscalRepository.Buscar(s => s.loc_id == localId && s.ser_id == solicitacaoInutilizacao.ser_id);
+                SerieFiscal serieFiscal = serieFiscalRepository.Buscar(s => s.loc_id == localCentral.loc_id && s.ser_id == solicitacaoInutilizacao.ser_id);
                 ModeloDocumentoNFe modeloDocumento = (ModeloDocumentoNFe)Convert.ToInt32(serieFiscal.mdf_id);
                 var config = ConfiguracaoServicoNFe(localId, (int)modeloDocumento);
                 var agente = new ServicosNFe(config);
