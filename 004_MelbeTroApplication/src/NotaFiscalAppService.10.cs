@@ -121,7 +121,8 @@ namespace MelbeTro.Application
             List<object> listaParametros = new List<object>();
             listaParametros.Add(codigoProduto);
             listaParametros.Add(dataInicial ?? new DateTime().ToLocalTime());
-            listaParametros.Add(dataFinal ?? new DateTime().ToLocalTime());
+            listaParametros.Add(dataFinal ?? DateTime.Now);
+            listaParametros.Add(codigoLocal);
 
             var _sql = " SELECT DISTINCT\r\n" +
                             "notaPai.ntf_id as codigoNota,\r\n " +
@@ -146,7 +147,7 @@ namespace MelbeTro.Application
                             "SELECT 1\r\n" +
                             "FROM produto\r\n" +
                             "WHERE NotaFiscalItem.pro_id = produto.pro_id \r\n" +
-                            "AND NotaFiscalItem.pro_id = {0} and notaPai.ntf_tiponota = " + tiponota + " AND CAST(notaPai.ntf_datainclusao AS DATE) BETWEEN {1} AND {2}) order by notaPai.ntf_datainclusao desc";
+                            "AND NotaFiscalItem.pro_id = {0} and notaPai.ntf_tiponota = " + tiponota + " AND notaPai.loc_id = {3} AND CAST(notaPai.ntf_datainclusao AS DATE) BETWEEN {1} AND {2}) order by notaPai.ntf_datainclusao desc";
 
             return repBase.ComandoSql(_sql, listaParametros).ToList();
 
@@ -236,7 +237,7 @@ namespace MelbeTro.Application
 
                     InutilizacaoNFeDTO inutilizar = new InutilizacaoNFeDTO
                     {
-                        ser_id = notaFiscal.ser_id.Value,
+                        ser_id = notaFiscal.ser_id.GetValueOrDefault(),
                         numeroInicial = (int)notaFiscal.ntf_numero,
                         numeroFinal = (int)notaFiscal.ntf_numero,
                         justificativa = justificativa
