@@ -32,7 +32,7 @@ namespace MelbeTro.Application
             parametros.Add(dataInicial);
 
             if (!dataFinal.HasValue)
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.Now;
 
             parametros.Add(dataFinal);
 
@@ -40,7 +40,7 @@ namespace MelbeTro.Application
             // them back to one row per invoice. The total comes from a correlated subquery over
             // all of that invoice's items, so the join does not multiply it.
             string query = @"select distinct notafiscal.ntf_numero, notafiscal.ntf_dataemissao, notafiscal.pes_id, ModeloDocFiscal.mdf_id, notafiscal.ntf_docfiscal,
-                        (select sum((notafiscalitem.nfi_qtde * notafiscalitem.nfi_valorunitario) + nfi_valorseguro + nfi_valorfrete + nfi_valoroutros - nfi_valordesconto) 
+                        (select sum((notafiscalitem.nfi_qtde * notafiscalitem.nfi_valorunitario) + coalesce(nfi_valorseguro,0) + coalesce(nfi_valorfrete,0) + coalesce(nfi_valoroutros,0) - coalesce(nfi_valordesconto,0)) 
                         from notafiscalitem where notafiscal.ntf_id = notafiscalitem.ntf_id) as ntf_totalnota
                         from notafiscal
                         inner join notafiscalitem on(notafiscalitem.ntf_id = notafiscal.ntf_id)
@@ -73,7 +73,7 @@ namespace MelbeTro.Application
             parametros.Add(dataInicial);
 
             if (!dataFinal.HasValue)
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.Now;
 
             parametros.Add(dataFinal);
 
@@ -113,7 +113,7 @@ namespace MelbeTro.Application
             parametros.Add(dataInicial);
 
             if (!dataFinal.HasValue)
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.Now;
 
             parametros.Add(dataFinal);
 
@@ -205,7 +205,7 @@ namespace MelbeTro.Application
             parametros.Add(dataInicial);
 
             if (!dataFinal.HasValue)
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.Now;
 
             parametros.Add(dataFinal);
 
