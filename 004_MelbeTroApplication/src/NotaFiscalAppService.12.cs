@@ -27,10 +27,13 @@ namespace MelbeTro.Application
             try
             {
                 NotaFiscalRepository notasRepository = new NotaFiscalRepository(new MelbeTroContext());
-                // The null check on dadosNota comes only after the location, company and address
-                // lookups below have already dereferenced it, so a missing invoice fails there
-                // rather than reaching the null return.
+                // A missing invoice returns null here, before the location, company and address
+                // lookups below dereference it.
                 NotaFiscal dadosNota = notasRepository.BuscarPorId(idNota);
+                if (dadosNota == null)
+                {
+                    return null;
+                }
                 LocalRepository localrepo = new LocalRepository(new MelbeTroContext());
                 Local dadosLocal = localrepo.BuscarPorId(dadosNota.loc_id);
                 EmpresaRepository empresarepo = new EmpresaRepository(new MelbeTroContext());
