@@ -44,7 +44,7 @@ namespace MelbeTro.Application
             string script;
 
             parametros.Add(dataInicial ?? new DateTime().ToLocalTime());
-            parametros.Add(dataFinal ?? new DateTime().ToLocalTime());
+            parametros.Add(dataFinal ?? DateTime.Now);
 
             var retorno = new RepositoryBase<TicketMedioDTO>(new MelbeTroContext());
             script = @" select coalesce(sum(F_ValorTotalNota (NotaFiscal.ntf_id)),0) as valorTotal, count(NotaFiscal.ntf_id) as numeroTransacoes
