@@ -170,12 +170,12 @@ namespace MelbeTro.Application
 			var sql = "SELECT NotaFiscal.*, pessoa.pes_id, pessoa.pes_nome, pessoa.pes_fisicajuridica, "
 				+ "pessoafisica.pef_cpf, pessoajuridica.pej_cnpj, "
 				+ " SerieFiscal.ser_serie, SerieFiscal.ser_id, SerieFiscal.ser_numero, SerieFiscal.ser_emitentedocumento,"
-				+ " OperacaoFiscal.ope_descricao, OperacaoFiscal.ope_calculaicmsst, cep.cid_id "
+				+ " OperacaoFiscal.ope_descricao, OperacaoFiscal.ope_calculaicmsst, coalesce(cep.cid_id, 0) as cid_id "
 				+ " FROM NotaFiscal "
 				+ " left join Pessoa on(Pessoa.pes_id = NotaFiscal.pes_id) "
 				+ " left join PessoaFisica on(PessoaFisica.pes_id = Pessoa.pes_id) "
 				+ " left join PessoaJuridica on(PessoaJuridica.pes_id = Pessoa.pes_id)"
-				+ " inner join Cep on(cep.cep_cep = NotaFiscal.ntf_cepdest) "
+				+ " left join Cep on(cep.cep_cep = NotaFiscal.ntf_cepdest) "
 				+ " left join SerieFiscal on (SerieFiscal.ser_id = NotaFiscal.ser_id)"
 				+ " left join OperacaoFiscal on (OperacaoFiscal.ope_id = NotaFiscal.ope_id)";
 			sql += " WHERE NotaFiscal.loc_id = " + codigoLocal;
