@@ -60,7 +60,7 @@ namespace MelbeTro.Application
                     // A cancellation counts as accepted on cStat 135, 573 or 218. The remaining
                     // reversals run only when one of these codes comes back, and only the first
                     // retEvento entry is checked.
-                    if (envCancelamento != null && (envCancelamento.retEvento[0].infEvento.cStat == 135 || envCancelamento.retEvento[0].infEvento.cStat == 573 || envCancelamento.retEvento[0].infEvento.cStat == 218))
+                    if (envCancelamento != null && envCancelamento.retEvento != null && envCancelamento.retEvento.Any() && (envCancelamento.retEvento[0].infEvento.cStat == 135 || envCancelamento.retEvento[0].infEvento.cStat == 573 || envCancelamento.retEvento[0].infEvento.cStat == 218))
                     {
                         retorno = true;
                     }
