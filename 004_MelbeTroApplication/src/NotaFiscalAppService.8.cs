@@ -48,13 +48,6 @@ namespace MelbeTro.Application
             LocalConfigNFeRepository localConfigNFeRepository = new LocalConfigNFeRepository(new MelbeTroContext());
             
             var localConfigNota = localConfigNFeRepository.Buscar(cn => cn.loc_id == notaFiscalEstornar.loc_id);
-            // These value objects are built from the original recipient data before the company
-            // fallback below runs. When pes_id is null the new invoice therefore still carries the
-            // original state registration, e-mail and CEP, while the other recipient fields come
-            // from the location.
-            InscricaoEstadual inscEstadual = new InscricaoEstadual(notaFiscalEstornar.ntf_iedest.NumeroInscricaoEstadual, notaFiscalEstornar.ntf_ufdest);
-            Email dest_email = new Email(notaFiscalEstornar.ntf_emaildest.Endereco);
-            CEP cep  = new CEP(notaFiscalEstornar.ntf_cepdest.CodigoCep);
             SerieFiscalRepository serieFiscalRepository = new SerieFiscalRepository(new MelbeTroContext());
             var serieFiscal  = serieFiscalRepository.BuscarPorId(notaFiscalEstornar.ser_id.Value);
             string serie = serieFiscal.ser_serie;
@@ -114,6 +107,11 @@ namespace MelbeTro.Application
                 notaFiscalEstornar.SetNtf_bacenPaisDest(1058);
                 notaFiscalEstornar.SetNtf_paisDest("BRASIL");
             }
+            // These value objects are built after the company fallback above, so the state
+            // registration and CEP match the recipient fields that are copied below.
+            InscricaoEstadual inscEstadual = new InscricaoEstadual(notaFiscalEstornar.ntf_iedest.NumeroInscricaoEstadual, notaFiscalEstornar.ntf_ufdest);
+            Email dest_email = notaFiscalEstornar.ntf_emaildest == null ? null : new Email(notaFiscalEstornar.ntf_emaildest.Endereco);
+            CEP cep  = new CEP(notaFiscalEstornar.ntf_cepdest.CodigoCep);
             // espelha nota
             notaFiscalEstorno = new NotaFiscal(notaFiscalEstornar.loc_id,
                                     notaFiscalEstornar.pes_id,
