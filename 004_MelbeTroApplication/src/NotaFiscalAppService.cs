@@ -119,9 +119,9 @@ namespace MelbeTro.Application
 
             List<object> parametros = new List<object>();
             // Both dates are always added so that the placeholders {0} and {1} keep their
-            // positions. Without a value, new DateTime() is the minimum date, not today.
+            // positions. Without a value, the start is the minimum date and the end the maximum date.
             parametros.Add(dataInicial != null ? dataInicial : new DateTime().ToLocalTime());
-            parametros.Add(dataFinal != null ? dataFinal : new DateTime().ToLocalTime());
+            parametros.Add(dataFinal != null ? dataFinal : DateTime.MaxValue.Date);
 
             // DISTINCT is needed because the join to NotaFiscalFormaPgto returns one row per
             // payment entry of an invoice.
@@ -300,9 +300,9 @@ namespace MelbeTro.Application
                 // operation is detected.
                 if (string.IsNullOrEmpty(notaFiscal.ope_id.ToString())) // verifica se tem operação fiscal relacionada. Se não tiver traz o tipo de operação do csosn/cst
                 {
-                    // ntf_tiponota.Value throws when the type is null on a row without an
-                    // operation.
-                    if (notaFiscal.ntf_tiponota.Value == (int)TipoNota.Transferencia)
+                    // A row without an operation and with a null type falls through to the
+                    // entry/exit description.
+                    if (notaFiscal.ntf_tiponota == (int)TipoNota.Transferencia)
                     {
                         if (notaFiscal.ntf_tipooperacao == 0) // verifica se é entrada ou saída e retorna texto
                         {
@@ -313,15 +313,15 @@ namespace MelbeTro.Application
                             notaFiscal.tip_descricao = "Transferência Saída";
                         }
                     }
-                    else if (notaFiscal.ntf_tiponota.Value == (int)TipoNota.Consumidor) // verifica se é nota consumidor NFCe e retorna texto
+                    else if (notaFiscal.ntf_tiponota == (int)TipoNota.Consumidor) // verifica se é nota consumidor NFCe e retorna texto
                     {
                         notaFiscal.tip_descricao = EnumHelper.retornaDescricao(TipoNota.Consumidor);
                     }
-                    else if (notaFiscal.ntf_tiponota.Value == (int)TipoNota.NenhumaNfe) // verifica se é Nenhuma Nfe(Somente impressão) e retorna texto
+                    else if (notaFiscal.ntf_tiponota == (int)TipoNota.NenhumaNfe) // verifica se é Nenhuma Nfe(Somente impressão) e retorna texto
                     {
                         notaFiscal.tip_descricao = EnumHelper.retornaDescricao(TipoNota.NenhumaNfe);
                     }
-                    else if (notaFiscal.ntf_tiponota.Value == (int)TipoNota.Produtor) // verifica se é nota produtor Nf Produtor Rural e retorna texto
+                    else if (notaFiscal.ntf_tiponota == (int)TipoNota.Produtor) // verifica se é nota produtor Nf Produtor Rural e retorna texto
                     {
                         notaFiscal.tip_descricao = EnumHelper.retornaDescricao(TipoNota.Produtor);
                     }
