@@ -190,9 +190,9 @@ namespace MelbeTro.Application
                         long ntfId = notaFiscal.ntf_id.Value;
                         nf = repNotaFiscal.BuscarPorId(ntfId);
                         nf.SetLoc_id(notaFiscal.dadosContribuinte.loc_id);
-                        // The cast requires dadosDestinatario.pes_id to have a value on update,
-                        // even when the recipient is the taxpayer's own location.
-                        nf.SetPes_id((long)notaFiscal.dadosDestinatario.pes_id);
+                        // The own-location recipient has no person id, so none is stored, as on
+                        // insert.
+                        nf.SetPes_id(pesId);
                         nf.SetVen_id(null);
                         nf.SetOpe_id(null);
                         nf.SetSer_id(notaFiscal.serieFiscal.ser_id);
@@ -246,7 +246,7 @@ namespace MelbeTro.Application
                         repNotaFiscal.Commit();
 
                         codigoNfe = nf.ntf_id;
-                        long codigoPessoa = long.Parse(nf.pes_id.ToString());
+                        long codigoPessoa = Convert.ToInt64(nf.pes_id);
 
                     }
 
