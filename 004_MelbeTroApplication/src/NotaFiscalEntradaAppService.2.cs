@@ -425,6 +425,14 @@ namespace MelbeTro.Application
                             itensNotaEntradaDTO.xOrigem = (int)_ic10.orig;
 
                         }
+                        else if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMS20))
+                        {
+
+                            ICMS20 _ic20 = (ICMS20)item.imposto.ICMS.TipoICMS;
+                            itensNotaEntradaDTO.xCstCsosn = (int)_ic20.CST;
+                            itensNotaEntradaDTO.xOrigem = (int)_ic20.orig;
+
+                        }
                         else if (item.imposto.ICMS.TipoICMS.GetType() == typeof(ICMS30))
                         {
 
