@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
@@ -29,9 +30,11 @@ namespace MelbeTro.Application
         {
             var repo = new MongoDbRepository<XmlNfe>();
 
-            // If no document matches the key, xmlNfe is null and reading xmlDistribuicaoNfe on the
-            // next line throws NullReferenceException.
+            // If no document matches the key, xmlNfe is null and a not-found exception is thrown.
             var xmlNfe = repo.BuscarPor(x => x.chaveNfe == chaveNfe).DefaultIfEmpty(null).FirstOrDefault();
+
+            if (xmlNfe == null)
+                throw new KeyNotFoundException("NF-e não encontrada para a chave " + chaveNfe + ".");
 
             return RetornaNfe(xmlNfe.xmlDistribuicaoNfe, codigoLocal);
         }
@@ -40,9 +43,11 @@ namespace MelbeTro.Application
         {
             var repo = new MongoDbRepository<XmlNfe>();
 
-            // A missing key yields null here, and the next line then throws
-            // NullReferenceException.
+            // A missing key yields null here, and a not-found exception is then thrown.
             var xmlNfe = repo.BuscarPor(x => x.chaveNfe == chaveNfe).DefaultIfEmpty(null).FirstOrDefault();
+
+            if (xmlNfe == null)
+                throw new KeyNotFoundException("NF-e não encontrada para a chave " + chaveNfe + ".");
 
             return RetornaDadosNotaEntrada(xmlNfe.xmlDistribuicaoNfe, codigoLocal);
         }
