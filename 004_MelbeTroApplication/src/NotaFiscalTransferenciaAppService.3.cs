@@ -70,7 +70,7 @@ namespace MelbeTro.Application
                     // A new number is drawn only when the series changes; keeping the same series
                     // keeps the current number, and serie stays empty for the stock exit
                     // description.
-                    if (notaFiscal.ser_id != (long)notaFiscalTransferencia.serieFiscal.ser_id)
+                    if (notaFiscalTransferencia.serieFiscal != null && notaFiscal.ser_id != (long)notaFiscalTransferencia.serieFiscal.ser_id)
                     {
                         notaFiscal.SetSer_id((long)notaFiscalTransferencia.serieFiscal.ser_id);
                         var serieFiscalAtual = repSerieFiscal.BuscarPorId((long)notaFiscalTransferencia.serieFiscal.ser_id);
