@@ -171,8 +171,8 @@ namespace MelbeTro.Application
                 decimal valorbaseicms = decimal.Zero;
                 decimal valoricms = decimal.Zero;
                 // Looks up the ICMS rule for this item's ICMS group and origin/destination state
-                // pair. The steps below read icmsOrigemDestino without a null check, so a missing
-                // pair fails on the regime branches even though this block skips it.
+                // pair. The regime-3 branch below reads icmsOrigemDestino without a null check, so a
+                // missing pair fails there even though this block skips it.
                 IcmsOrigemDestino icmsOrigemDestino = icmsOrigemDestinoRepository.Buscar(
                         ic => ic.icm_id == notaFiscalItem.icm_id
                         && ic.iod_ufdestino == ufDestino
@@ -202,6 +202,8 @@ namespace MelbeTro.Application
                     {
                         MvaOrigemDestinoRepository mvaOrigemDestinoRepository = new MvaOrigemDestinoRepository(_contexto);
                         var mvaOrigemDestino = mvaOrigemDestinoRepository.Buscar(m => m.ncm_id == produto.ncm_id && m.mva_uforigem == ufOrigem && m.mva_ufdestino == ufDestino);
+                        if (mvaOrigemDestino != null)
+                        {
                         var objetoImpostoSt = MelbeTro.Domain.Services.Impostos.CalculoICMSST.CalcularST(
                             nfi_valorbruto,
                             notaFiscalItem.nfi_valorfrete,
@@ -227,6 +229,7 @@ namespace MelbeTro.Application
                         // The FCP percentage is taken from mva_percaliquotaicmsreducao and falls
                         // back to zero when it is null.
                         iod_percfcp = mvaOrigemDestino.mva_percaliquotaicmsreducao != null ? mvaOrigemDestino.mva_percaliquotaicmsreducao.Value : decimal.Zero;
+                        }
                     }
                     if (icmsOrigemDestino.cst_id == "51")
                     {
@@ -239,11 +242,13 @@ namespace MelbeTro.Application
                 // ST under the simplified-regime path, limited to CSOSNs 201, 202, 203 and 900. It
                 // uses the same MVA lookup and the same result mapping as the CST branch.
                 if (((int)notaFiscalTransferencia.dadosContribuinte.emp_regimetributario == 1 || (int)notaFiscalTransferencia.dadosContribuinte.emp_enquadramentofiscal == 2)
-                    && (icmsOrigemDestino.cso_id == "201" || icmsOrigemDestino.cso_id == "202" || icmsOrigemDestino.cso_id == "203" || icmsOrigemDestino.cso_id == "900")
+                    && icmsOrigemDestino != null && (icmsOrigemDestino.cso_id == "201" || icmsOrigemDestino.cso_id == "202" || icmsOrigemDestino.cso_id == "203" || icmsOrigemDestino.cso_id == "900")
                     )
                 {
                     MvaOrigemDestinoRepository mvaOrigemDestinoRepository = new MvaOrigemDestinoRepository(_contexto);
                     var mvaOrigemDestino = mvaOrigemDestinoRepository.Buscar(m => m.ncm_id == produto.ncm_id && m.mva_uforigem == ufOrigem && m.mva_ufdestino == ufDestino);
+                    if (mvaOrigemDestino != null)
+                    {
                     var objetoImpostoSt = MelbeTro.Domain.Services.Impostos.CalculoICMSST.CalcularST(
                         nfi_valorbruto,
                         notaFiscalItem.nfi_valorfrete,
@@ -265,6 +270,7 @@ namespace MelbeTro.Application
                     iod_percicmsstretido = objetoImpostoSt[0];
                     iod_percaliquotafcpufdest = objetoImpostoSt[1];
                     iod_percfcp = mvaOrigemDestino.mva_percaliquotaicmsreducao != null ? mvaOrigemDestino.mva_percaliquotaicmsreducao.Value : decimal.Zero;
+                    }
                 }
 
                 // The regime decides which table gets the ICMS record: NfItemIcms for regime 3,
@@ -307,10 +313,10 @@ namespace MelbeTro.Application
                 else
                 {
                     // Looks up the same state pair again, restricted to rows with a CSOSN. If no
-                    // such row exists, reading cso_id on the null result throws.
+                    // such row exists, csosn is left null.
                     var csosn = icmsOrigemDestinoRepository.Buscar(ic => ic.icm_id == notaFiscalItem.icm_id
                         && ic.iod_ufdestino == ufDestino
-                        && ic.iod_uforigem == ufOrigem && ic.cso_id != null).cso_id;
+                        && ic.iod_uforigem == ufOrigem && ic.cso_id != null)?.cso_id;
                     NfItemIcmsSimples IcmsSimples;
                     try
                     {
@@ -332,8 +338,8 @@ namespace MelbeTro.Application
                             decimal.Zero,
                             ModalidadeBaseCalculo.ValorOperacao,
                             valoricms,
-                            icmsOrigemDestino.iod_percicmsreducaobc,
-                            icmsOrigemDestino.iod_percicms,
+                            icmsOrigemDestino?.iod_percicmsreducaobc,
+                            icmsOrigemDestino?.iod_percicms,
                             valoricms,
                             null,
                             null
