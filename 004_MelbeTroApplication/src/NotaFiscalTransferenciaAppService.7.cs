@@ -138,7 +138,7 @@ namespace MelbeTro.Application
             List<object> parametros = new List<object> { dataInicial, dataFinal == null ? Convert.ToDateTime(default(DateTime)).ToLocalTime() : dataFinal };
             // These filters must match the ones in Listar so that the count agrees with the paged
             // list.
-            var sql = "SELECT count(NotaFiscal.ntf_id) as TotalRegistros \r\n                         FROM NotaFiscal \r\n                         left join SerieFiscal on (SerieFiscal.ser_id = NotaFiscal.ser_id) \r\n                         inner join NotaFiscalTransferencia on(NotaFiscalTransferencia.ntf_id = NotaFiscal.ntf_id) \r\n                         left join Pessoa on (Pessoa.pes_id = NotaFiscal.pes_id)\r\n                         left join PessoaJuridica on(PessoaJuridica.pes_id = NotaFiscal.pes_id)\r\n                         left join TipoOperacao on(NotaFiscal.ntf_tipooperacao = TipoOperacao.tip_id) \r\n                         WHERE NotaFiscal.ntf_datainclusao between {0} and {1}";
+            var sql = "SELECT count(NotaFiscal.ntf_id) as TotalRegistros \r\n                         FROM NotaFiscal \r\n                         left join SerieFiscal on (SerieFiscal.ser_id = NotaFiscal.ser_id) \r\n                         inner join NotaFiscalTransferencia on(NotaFiscalTransferencia.ntf_id = NotaFiscal.ntf_id) \r\n                         left join Pessoa on (Pessoa.pes_id = NotaFiscal.pes_id)\r\n                         left join PessoaJuridica on(PessoaJuridica.pes_id = NotaFiscal.pes_id)\r\n                         left join TipoOperacao on(NotaFiscal.ntf_tipooperacao = TipoOperacao.tip_id) \r\n                         WHERE cast(NotaFiscal.ntf_datainclusao as date) between {0} and {1}";
 
             // trata o tipo de nota fiscal de tranferencia
             if (tipoNFTransferencia == TipoNFe.tnEntrada)
@@ -199,7 +199,7 @@ namespace MelbeTro.Application
                 var pNumeros = "{" + (parametros.Count - 2) + "}";
                 var pTexto = "{" + (parametros.Count - 1) + "}";
 
-                sql += " and (NotaFiscal.ntf_numero ilike case when " + pNumeros + " = '' then 0 else cast(substring(replace(" + pNumeros + ",'%',''),1,37) as decimal(37,0)) end or NotaFiscal.ntf_chavenfe ilike " + pTexto + " " +
+                sql += " and (NotaFiscal.ntf_numero = case when " + pNumeros + " = '' then 0 else cast(substring(replace(" + pNumeros + ",'%',''),1,37) as decimal(37,0)) end or NotaFiscal.ntf_chavenfe ilike " + pTexto + " " +
                        "or NotaFiscal.ntf_nomedest ilike " + pTexto + " or Pessoa.pes_nome ilike " + pTexto + " or PessoaJuridica.pej_nomefantasia ilike " + pTexto + " or NotaFiscal.ntf_cnpjcpfdest ilike " + pNumeros + " or PessoaJuridica.pej_cnpj ilike " + pNumeros + ")";
             }
 
@@ -237,6 +237,8 @@ namespace MelbeTro.Application
                         " where NotaFiscalItem.ntf_id = " + codigoNotaFiscal;
 
             var returno = rep.ComandoSql(sql).ToList();
+            if (returno.Count == 0)
+                return returno;
 
             foreach (var i in repIN.ComandoSql(sqlIN))
             {
