@@ -72,10 +72,11 @@ namespace MelbeTro.Application
                     }
                     else
                     {
-                        // A new vehicle needs both plate and state, and trn_id must be set or the
-                        // cast throws.
+                        // A new vehicle needs plate, state and a carrier id; without them none is
+                        // created.
                         if (!String.IsNullOrEmpty(dadosTransportadora.trv_placa) &&
-                            !String.IsNullOrEmpty(dadosTransportadora.trv_uf))
+                            !String.IsNullOrEmpty(dadosTransportadora.trv_uf) &&
+                            dadosTransportadora.trn_id != null)
                         {
                             TransportadorVeiculo = new TransportadorVeiculo((long)dadosTransportadora.trn_id, dadosTransportadora.trv_placa, dadosTransportadora.trv_uf, dadosTransportadora.trv_observacao, true, dadosTransportadora.trv_marca, dadosTransportadora.trv_modelo, dadosTransportadora.trv_rntc);
                             TransportadorVeiculoRepository.Inserir(TransportadorVeiculo);
