@@ -192,10 +192,10 @@ namespace MelbeTro.Application
                         DateTime data = Convert.ToDateTime(dataVencimento).ToLocalTime();
 
                         // This branch covers a certificate whose expiry has already passed, so
-                        // intervalo here is zero or negative.
+                        // intervalo here is the time since expiry, zero or positive.
                         if (data <= DateTime.Now.ToLocalTime())
                         {
-                            TimeSpan intervalo = data - DateTime.Now.ToLocalTime();
+                            TimeSpan intervalo = DateTime.Now.ToLocalTime() - data;
 
                             // The e-mail goes only to an active branch with a stored address; the
                             // in-app notice below is stored either way.
