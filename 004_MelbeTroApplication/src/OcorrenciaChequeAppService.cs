@@ -125,9 +125,9 @@ namespace MelbeTro.Application
                 }
 
                 // A movement is only generated when the occurrence points to a movement other than
-                // the cheque's current one; cheque.mcc_id must not be null here, since .Value is
-                // read.
-                if (cheque.mcc_id != dados.mcc_id)
+                // the cheque's current one; cheque.mcc_id is checked for null first, since .Value
+                // is read.
+                if (cheque.mcc_id.HasValue && cheque.mcc_id != dados.mcc_id)
                 {
                     ContaCorrenteAppService serviceContaCorrente = new ContaCorrenteAppService();
                     MovimentoContaCorrenteRepository repMovimento = new MovimentoContaCorrenteRepository(contexto);
