@@ -455,7 +455,7 @@ namespace MelbeTro.Application
                                 	(select COUNT(orc.orc_id) as Total from Orcamento as orc where Orcamento.cli_id = orc.cli_id
                                         and Orcamento.loc_id = orc.loc_id and cast(orc.orc_datainclusao as date) between {3} and {4}) as Qtde_Venda_Realizada,
                                 
-                                    coalesce(sum(OrcamentoItem.oit_qtde * (OrcamentoItem.oit_valorunitario + coalesce(OrcamentoItem.oit_desconto,0))),0) as Vlr_Total_Orcamentos,
+                                    coalesce(sum((OrcamentoItem.oit_qtde * OrcamentoItem.oit_valorunitario) - coalesce(OrcamentoItem.oit_desconto,0)),0) as Vlr_Total_Orcamentos,
                                     
                                     (select COUNT(orc.orc_id) as Total from Orcamento as orc where Orcamento.cli_id = orc.cli_id
                                         and Orcamento.loc_id = orc.loc_id and cast(orc.orc_datainclusao as date) between {3} and {4}) as Qtde_Orcamentos_Abertos
@@ -487,9 +487,9 @@ namespace MelbeTro.Application
             parameters.Add(dataFinal ??= default(DateTime).ToLocalTime());
 
             // oit_vlrtotalitens is quantity times unit price minus discount, summed per quote:
-            // items (2 x 10 - 1) and (1 x 5 - 0) give 24. The outer join with orcamentoitem
-            // returns one row for each item of the quote.
-            string sql = @"select orcamento.orc_id, orcamento.cli_id, orcamento.orc_datainclusao, orcamento.orc_datavalidade, orcamento.orc_numero,
+            // items (2 x 10 - 1) and (1 x 5 - 0) give 24. The join with orcamentoitem keeps
+            // only quotes that have items, returned once each.
+            string sql = @"select distinct orcamento.orc_id, orcamento.cli_id, orcamento.orc_datainclusao, orcamento.orc_datavalidade, orcamento.orc_numero,
                             (select sum((orcamentoitem.oit_qtde * orcamentoitem.oit_valorunitario)- orcamentoitem.oit_desconto) from orcamentoitem
                             inner join produto on(produto.pro_id = orcamentoitem.pro_id)
                             where orcamentoitem.orc_id = orcamento.orc_id)as oit_vlrtotalitens,
