@@ -118,20 +118,18 @@ namespace MelbeTro.Application
                 {
                     repositorioOrdemCompraItem.Deletar(itens);
                 }
-
-                repositorioOrdemCompraItem.Commit();
             }
 
             if (ordemCompra.itens.Count > 0)
             {
                 foreach (API.OrdemCompraItem item in ordemCompra.itens)
                 {
-                    repositorioOrdemCompraItem = new OrdemCompraItemRepository(new MelbeTroContext());
                     OrdemCompraItem itemOrdemCompra = new OrdemCompraItem(codigoOrdemCompra, item.pro_id, item.prg_id, item.ocp_quantidade, item.ocp_valorun, item.ocp_desconto, item.ocp_frete);
                     repositorioOrdemCompraItem.Inserir(itemOrdemCompra);
-                    repositorioOrdemCompraItem.Commit();
                 }
             }
+
+            repositorioOrdemCompraItem.Commit();
 
             return ordemcompraEditar;
 
@@ -200,10 +198,14 @@ namespace MelbeTro.Application
             RepositoryBase<ListaOrdemCompraDTO> repositorio = new RepositoryBase<ListaOrdemCompraDTO>(new MelbeTroContext());
 
             List<object> listaParametros = new List<object>();
+            if (dataInicial == null)
+            {
+                dataInicial = DateTime.MinValue;
+            }
             listaParametros.Add(dataInicial);
             if (dataFinal == null)
             {
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.MaxValue;
             }
             listaParametros.Add(dataFinal);
 
@@ -335,7 +337,7 @@ namespace MelbeTro.Application
                         }
                     }
 
-                    PessoaEnderecoDTO endereco = pessoaEnderecoApp.ListaEndereco(pessoa.pes_id).OrderBy(e => e.pee_enderecoprincipal).First();
+                    PessoaEnderecoDTO endereco = pessoaEnderecoApp.ListaEndereco(pessoa.pes_id).OrderByDescending(e => e.pee_enderecoprincipal).First();
                     destinatario.ntf_ufdest = endereco.est_sigla;
                     destinatario.ntf_numeroenderecodest = endereco.pee_numero;
                     destinatario.ntf_logradourodest = endereco.log_logradouro;
@@ -808,7 +810,7 @@ namespace MelbeTro.Application
             listaParametros.Add(dataInicial);
             if (dataFinal == null)
             {
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.MaxValue;
             }
             listaParametros.Add(dataFinal);
 
@@ -906,7 +908,7 @@ namespace MelbeTro.Application
                                 itemOrdemCompra.SetOcp_desconto(item.ocp_desconto);
                                 itemOrdemCompra.SetOcp_frete(item.ocp_frete);
                                 itemOrdemCompra.SetOcp_quantidade(item.ocp_quantidade);
-                                itemOrdemCompra.SetOcp_valortotal(item.ocp_valorun * item.ocp_quantidade);
+                                itemOrdemCompra.SetOcp_valortotal(((item.ocp_valorun + Convert.ToDecimal(item.ocp_frete)) - Convert.ToDecimal(item.ocp_desconto)) * item.ocp_quantidade);
                                 itemOrdemCompra.SetOcp_valorun(item.ocp_valorun);
                                 itemOrdemCompra.SetOrc_id(codigoOrdemCompra);
                                 itemOrdemCompra.SetOrc_produtoGradeId(item.prg_id);
@@ -931,7 +933,13 @@ namespace MelbeTro.Application
 
                     foreach (OrdemCompraItem item in Repositorio_OrdemCompraItem.Consultar(c => c.orc_id == codigoOrdemCompra).ToList())
                     {
-                        var Relacionamento = Repositorio_OrdemCompraItemProdutoEstoque.Buscar(c => c.ocp_id == item.ocp_id);
+                        var Relacionamentos = Repositorio_OrdemCompraItemProdutoEstoque.Consultar(c => c.ocp_id == item.ocp_id).ToList();
+                        var Relacionamento = Relacionamentos.FirstOrDefault();
+                        decimal quantidadeOutrasEntradas = Relacionamentos.Skip(1)
+                            .Where(r => r.pre_id.HasValue)
+                            .Select(r => Repositorio_ProdutoEstoque.BuscarPorId(r.pre_id.Value))
+                            .Where(p => p != null)
+                            .Sum(p => Convert.ToDecimal(p.pre_qtde));
 
                         if (Relacionamento != null)
                         {
@@ -939,7 +947,7 @@ namespace MelbeTro.Application
                             ProdutoEstoque Edita_ProdutoEstoque = Repositorio_ProdutoEstoque.BuscarPorId(Relacionamento.pre_id.Value);
                             if (Edita_ProdutoEstoque != null)
                             {
-                                Edita_ProdutoEstoque.SetPre_Qtde(item.ocp_quantidade);
+                                Edita_ProdutoEstoque.SetPre_Qtde(item.ocp_quantidade - quantidadeOutrasEntradas);
 
                                 Repositorio_ProdutoEstoque.Editar(Edita_ProdutoEstoque);
                                 Repositorio_ProdutoEstoque.Salvar();
