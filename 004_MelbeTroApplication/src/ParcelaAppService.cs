@@ -134,7 +134,7 @@ namespace MelbeTro.Application
 
         /// <summary>
         /// Point-of-sale lookup of installments that are not reversed, with valorQuitado as the sum
-        /// of their cash movements.
+        /// of their account movements that are neither reversed nor reversal entries.
         /// </summary>
         public IQueryable<ParcelaPdvDTO> ListarParcelas(int codigoEmpresa, string filtro, Boolean pesquisaAvancada = false)
         {
@@ -147,9 +147,9 @@ namespace MelbeTro.Application
             var sqlBusca = @"select contapagarreceber.pes_id, pessoa.pes_nome,
                            contapagarreceber.cpr_id, contapagarreceber.ntf_id, contapagarreceber.cpr_numerodocumento, contapagarreceber.cpr_numeroparcelas,
                            parcela.prc_id, parcela.prc_numeroparcela, parcela.prc_valor, parcela.prc_datavencimento,contapagarreceber.cpr_datainclusao, parcela.prc_codigobarras, parcela.prc_status,
-                           (select coalesce(sum(MovimentoCaixa.mvx_valormovimento),0)
-                                    from MovimentoCaixa
-                                    where MovimentoCaixa.prc_id = Parcela.prc_id and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null) as valorQuitado 
+                           (select coalesce(sum(MovimentoContaCorrente.mcc_valor),0)
+                                    from MovimentoContaCorrente
+                                    where MovimentoContaCorrente.prc_id = Parcela.prc_id and MovimentoContaCorrente.mcc_estornado = false and MovimentoContaCorrente.mcc_movimentoestornado is null) as valorQuitado 
                            from parcela
                            inner join contapagarreceber on (parcela.cpr_id = contapagarreceber.cpr_id)
                            left join pessoa on (contapagarreceber.pes_id = pessoa.pes_id)
@@ -168,7 +168,7 @@ namespace MelbeTro.Application
                 // Wrapped in % so ilike matches the text at any position: "silva" becomes
                 // "%silva%". It binds to {2}.
                 parametros.Add("%" + filtro + "%");
-                sqlBusca += " and (parcela.prc_codigobarras = {1}) or (pessoa.pes_nome ilike {2})";
+                sqlBusca += " and ((parcela.prc_codigobarras = {1}) or (pessoa.pes_nome ilike {2})";
 
                 // Only the digits of the filter are used as a person id: "cli-42" gives 42. It
                 // binds to {3}.
@@ -177,6 +177,7 @@ namespace MelbeTro.Application
                     parametros.Add(TextoHelper.RetornaNumeros(filtro));
                     sqlBusca += " or (ContaPagarReceber.pes_id = {3})";
                 }
+                sqlBusca += ")";
             }
 
             var dados = contexto.ComandoSql(sqlBusca, parametros);
@@ -545,11 +546,12 @@ namespace MelbeTro.Application
                 var parcela = repositoryPrc.BuscarPorId(movimentoContaCorrente.prc_id.Value);
                 if (parcela != null)
                 {
-                    // If the reversed movement covered the whole installment value, the
-                    // installment goes back to Aberto; otherwise it is marked partly paid.
-                    // Example: 100 due, 100 reversed gives Aberto; 40 reversed gives
-                    // Quitado_Parcialmente.
-                    if (parcela.prc_valor == valorMovimento)
+                    // If the reversed movement covered the whole installment value, or no paid
+                    // movement remains, the installment goes back to Aberto; otherwise it is
+                    // marked partly paid. Example: 100 due, 100 reversed gives Aberto; 40
+                    // reversed with 30 still paid gives Quitado_Parcialmente.
+                    var valorPagoRestante = repositoryMcc.Consultar(m => m.prc_id == parcela.prc_id && m.mcc_estornado == false && m.mcc_movimentoestornado == null).ToList().Sum(m => m.mcc_valor);
+                    if (parcela.prc_valor == valorMovimento || valorPagoRestante == 0)
                     {
                         parcela.SetPrc_Status(StatusParcela.ParcelaAberta);
                     }
@@ -1481,9 +1483,9 @@ namespace MelbeTro.Application
                     Paragraph objCNPJ = new Paragraph("CNPJ:" + strCnpj, new Font(arial.BaseFont, 7f, TextoNegrito));
                     Paragraph objEnde = new Paragraph("Rua: " + log.log_logradouro + ", Número: " + local.loc_numeroestabelecimento, new Font(arial.BaseFont, 7f, TextoNegrito));
                     Paragraph objBairro = new Paragraph("Bairro: " + bairro.bai_nome + ", Cidade: " + cidade.cid_descricao + "," + estado.est_sigla, new Font(arial.BaseFont, 7f, TextoNegrito));
-                    // Here the stored phone must already be digits only, and is always shown with
+                    // Only the digits of the stored phone are used, and it is always shown with
                     // the 8-digit mask.
-                    string strFone = Convert.ToUInt64(local.loc_telefone).ToString("\\(00) 0000\\-0000");
+                    string strFone = Convert.ToUInt64(TextoHelper.RetornaNumeros(local.loc_telefone)).ToString("\\(00) 0000\\-0000");
                     Paragraph objFone = new Paragraph("Fone: " + strFone, new Font(arial.BaseFont, 7f, TextoRegular));
 
                     objEmp.Alignment = Element.ALIGN_CENTER;
@@ -2084,7 +2086,7 @@ namespace MelbeTro.Application
                     Paragraph objCNPJ = new Paragraph("CNPJ:" + strCnpj, new Font(arial.BaseFont, 7f, TextoNegrito));
                     Paragraph objEnde = new Paragraph("Rua: " + log.log_logradouro + ", Número: " + local.loc_numeroestabelecimento, new Font(arial.BaseFont, 7f, TextoNegrito));
                     Paragraph objBairro = new Paragraph("Bairro: " + bairro.bai_nome + ", Cidade: " + cidade.cid_descricao + "," + estado.est_sigla, new Font(arial.BaseFont, 7f, TextoNegrito));
-                    string strFone = Convert.ToUInt64(local.loc_telefone).ToString("\\(00) 0000\\-0000");
+                    string strFone = Convert.ToUInt64(TextoHelper.RetornaNumeros(local.loc_telefone)).ToString("\\(00) 0000\\-0000");
                     Paragraph objFone = new Paragraph("Fone: " + strFone, new Font(arial.BaseFont, 7f, TextoRegular));
 
                     objEmp.Alignment = Element.ALIGN_CENTER;
