@@ -353,7 +353,8 @@ namespace MelbeTro.Application
                 comandoSql = comandoSql + " OR pdv.pdv_sistemaoperacional ilike {" + (parametros.Count() - 1) + "}";
                 // The cash register number is compared against only the digits taken from the
                 // filter text, not against a parameter.
-                comandoSql = comandoSql + " OR pdv.pdv_numerocaixa = " + TextoHelper.RetornaNumeros(filtro);
+                if (!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(filtro)))
+                    comandoSql = comandoSql + " OR pdv.pdv_numerocaixa = " + TextoHelper.RetornaNumeros(filtro);
 
                 comandoSql = comandoSql + ")";
             }
@@ -475,7 +476,7 @@ namespace MelbeTro.Application
                     serieFiscal = new Domain.Entities.SerieFiscal("65", codigoLocal, "CF" + dadosPdv.pdv_numerocaixa, 0, EmitenteDocumento.Propria, numeroCaixa, true, 0);
                     serieDao.Inserir(serieFiscal);
                     serieDao.Commit();
-                    serieFiscal = serieDao.Buscar(s => s.loc_id == codigoLocal && s.ser_numero == numeroCaixa);
+                    serieFiscal = serieDao.Buscar(s => s.loc_id == codigoLocal && s.ser_numero == numeroCaixa && s.mdf_id == "65");
                 }
 
                 serieDao.Dispose();
@@ -566,11 +567,11 @@ namespace MelbeTro.Application
                        codigoLocal,
                        null,
                        1,
-                       pdv.pdv_numerocaixa.ToString(),
+                       dadosPdv.pdv_numerocaixa.ToString(),
                        null,
                        null,
                        null,
-                       "Caixa: " + pdv.pdv_numerocaixa.ToString(), 0
+                       "Caixa: " + dadosPdv.pdv_numerocaixa.ToString(), 0
                        , DateTime.Now
                        , null
                        , ""
