@@ -237,7 +237,7 @@ namespace MelbeTro.Application
                                     pessoa.pes_cliente, pessoa.pes_fornecedor, pessoa.pes_vendedor, pessoa.pes_transportador, pessoa.pes_funcionario, pessoa.pes_motorista,
                                     pedido.pes_cidade, pedido.pes_cep, pessoafisica.pef_cpf, case when pedido.loc_id_transferencia is not null then localTransferencia.loc_cnpj else pessoajuridica.pej_cnpj end as pej_cnpj, 
                                     pedido.pes_uf, pedido.pes_nroestabelecimento, pedido.pes_endereco, pedido.pes_bairro, pedido.pes_telefone, pedido.ped_ativo, pedido.stp_id, 
-                                    (select sum(PedidoItem.pdi_valortotal + PedidoItem.pdi_valorfrete + PedidoItem.pdi_valoroutrasdespesas + PedidoItem.pdi_valorseguro+ PedidoItem.pdi_valoricmsst +PedidoItem.pdi_valoripi) from PedidoItem where Pedido.ped_id = PedidoItem.ped_id) as ped_valortotal 
+                                    (select sum(coalesce(PedidoItem.pdi_valortotal,0) + coalesce(PedidoItem.pdi_valorfrete,0) + coalesce(PedidoItem.pdi_valoroutrasdespesas,0) + coalesce(PedidoItem.pdi_valorseguro,0) + coalesce(PedidoItem.pdi_valoricmsst,0) + coalesce(PedidoItem.pdi_valoripi,0)) from PedidoItem where Pedido.ped_id = PedidoItem.ped_id) as ped_valortotal 
                                     from pedido 
                                     left join cliente on(cliente.cli_id = pedido.cli_id)
                                     left join pessoa on(pessoa.pes_id = cliente.pes_id)
@@ -273,14 +273,7 @@ namespace MelbeTro.Application
                         }
                     }
 
-                    bool ativo = false;
-
-                    if (pedidoAtivo.Substring(0, pedidoAtivo.Length - 1) == bool.TrueString)
-                    {
-                        ativo = true;
-                    }
-
-                    sql = sql + " and pedido.ped_ativo = " + ativo.ToString();
+                    sql = sql + " and pedido.ped_ativo in(" + pedidoAtivo.Substring(0, pedidoAtivo.Length - 1) + ")";
                 }
 
                 if (!string.IsNullOrEmpty(filtro))
@@ -288,7 +281,7 @@ namespace MelbeTro.Application
                     parametrosSql.Add((!string.IsNullOrEmpty(MelbeTro.Helpers.TextoHelper.RetornaNumeros(filtro)) ? MelbeTro.Helpers.TextoHelper.RetornaNumeros(filtro) + "%" : ""));
                     parametrosSql.Add("%" + filtro + "%");
 
-                    sql = sql + $@" and (Pedido.ped_numero ilike {{5}} or pessoa.pes_nome ilike {{5}} or pessoafisica.pef_cpf ilike {{4}} 
+                    sql = sql + $@" and (cast(Pedido.ped_numero as text) ilike {{5}} or pessoa.pes_nome ilike {{5}} or pessoafisica.pef_cpf ilike {{4}} 
                                     or pessoajuridica.pej_cnpj ilike {{4}} or pessoajuridica.pej_nomefantasia ilike {{5}} or pessoafisica.pef_apelido ilike {{5}} 
                                     or Cliente.cli_codigo = " + Convert.ToInt64(MelbeTro.Helpers.TextoHelper.RetornaNumeros(filtro)).ToString();
                     sql += $" or (select Pessoa.pes_nome from Vendedor, Pessoa where Vendedor.loc_id = Pedido.loc_id and Vendedor.ven_id = Pedido.ven_id and Pessoa.pes_id = Vendedor.pes_id) ilike {{5}})";
@@ -440,10 +433,11 @@ namespace MelbeTro.Application
             
             var repo = new RepositoryBase<PedidoEvolucaoDTO>(new MelbeTroContext());
             string sql = $@"select pedido.ped_datainclusao, count(pedido.ped_id) as totalPedidos 
-                         from pedido where pedido.ped_datainclusao between '{dataInicial}' and '{dataFinal}' and pedido.loc_id = {codigoLocal}
+                         from pedido where pedido.ped_datainclusao between {{0}} and {{1}} and pedido.loc_id = {{2}}
                          group by pedido.ped_datainclusao, pedido.loc_id";
                   
-            var result = repo.ComandoSql(sql);
+            List<object> parametrosSql = new List<object>() { dataInicial, dataFinal, codigoLocal };
+            var result = repo.ComandoSql(sql, parametrosSql);
             return result;
         }
 
@@ -1001,10 +995,10 @@ namespace MelbeTro.Application
                             pedidoPai.ped_datainclusao as dataPedido,
 
                             (
-                                select sum(PedidoItem.pdi_valorunitario) from Pedido pedidoFilho
+                                select sum(PedidoItem.pdi_quantidade * PedidoItem.pdi_valorunitario) from Pedido pedidoFilho
                                 join PedidoItem on (PedidoItem.ped_id = pedidoFilho.ped_id)
                                 where EXISTS (SELECT 1 FROM produto WHERE PedidoItem.pro_id = produto.pro_id) and 
-                                pedidoPai.ped_id = pedidoFilho.ped_id
+                                pedidoPai.ped_id = pedidoFilho.ped_id and PedidoItem.pro_id = {{0}}
                             ) as valorTotal
 
                             from Pedido pedidoPai
