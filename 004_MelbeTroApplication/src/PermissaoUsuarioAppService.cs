@@ -73,6 +73,10 @@ namespace MelbeTro.Application
                             }
                         }
 
+                        foreach (PermissoesUsuarioApi apiGrupo in usuarioJson.api)
+                            if (usuarioExistenteJson.api.Find(a => a.controller == apiGrupo.controller) == null)
+                                usuarioExistenteJson.api.Add(apiGrupo);
+
                         //percorrer as paginas do usuario administrador
                         foreach (PermissoesUsuarioSistema permissaoSistema in usuarioExistenteJson.sistema)
                         {
@@ -101,6 +105,10 @@ namespace MelbeTro.Application
                                 }
                             }
                         }
+
+                        foreach (PermissoesUsuarioSistema sistemaGrupo in usuarioJson.sistema)
+                            if (usuarioExistenteJson.sistema.Find(s => s.rota == sistemaGrupo.rota) == null)
+                                usuarioExistenteJson.sistema.Add(sistemaGrupo);
 
                         // The record is rebuilt from the merged user data rather than saved in
                         // place. Entries with an empty controller or route are dropped, and the
@@ -453,11 +461,11 @@ namespace MelbeTro.Application
                             // holds a backslash is changed by this step.
                             permissoesUsuario = item.pru_permissoes.Replace("\\", "");
                             // Stored JSON is read first as a quoted one-element array: after
-                            // removing backslashes, three characters come off each end. For
-                            // example, "[{...}]" wrapped in quotes becomes {...}, since the quote,
-                            // bracket and brace go from the front and the brace, bracket and quote
-                            // from the back.
-                            permissoesUsuario = permissoesUsuario.Substring(3, permissoesUsuario.Length - 6);
+                            // removing backslashes, two characters come off each end. For
+                            // example, "[{...}]" wrapped in quotes becomes {...}, since the quote
+                            // and bracket go from the front and the bracket and quote from the
+                            // back.
+                            permissoesUsuario = permissoesUsuario.Substring(2, permissoesUsuario.Length - 4);
                             permissoesUsuarioJson = JsonConvert.DeserializeObject<PermissoesUsuario>(permissoesUsuario);
 
                         }
