@@ -22,7 +22,11 @@ namespace MelbeTro.Application
         {
             var PessoaRepository = new PessoaRepository(new MelbeTroContext());
             if (!string.IsNullOrEmpty(filtro))
-                return PessoaRepository.Consultar(p => p.emp_id == codigoEmpresa && (p.pes_nome.ToLower().Contains(filtro.ToLower()) || p.pes_id == Convert.ToInt64(TextoHelper.RetornaNumeros(filtro))));
+            {
+                long codigoFiltro;
+                bool temCodigo = long.TryParse(TextoHelper.RetornaNumeros(filtro), out codigoFiltro);
+                return PessoaRepository.Consultar(p => p.emp_id == codigoEmpresa && (p.pes_nome.ToLower().Contains(filtro.ToLower()) || (temCodigo && p.pes_id == codigoFiltro)));
+            }
             else
                 return PessoaRepository.Consultar(p => p.emp_id == codigoEmpresa);
         }
@@ -220,13 +224,13 @@ namespace MelbeTro.Application
             parameters.Add(codigoEmpresa);
             parameters.Add(codigoLocal);
             parameters.Add(codigoPessoa);
-            // A missing date becomes new DateTime(), the minimum date, shifted by ToLocalTime.
-            // With both dates omitted the range is that single point, so every total comes back
-            // zero.
+            // A missing start date becomes new DateTime(), the minimum date, shifted by ToLocalTime.
+            // A missing end date becomes DateTime.MaxValue, so an omitted bound leaves that side
+            // of the range open.
             parameters.Add(dataInicial == null ? new DateTime().ToLocalTime() : dataInicial);
             // All four queries share these five parameters, so {0}..{4} mean company, location,
             // person, start and end in each.
-            parameters.Add(dataFinal == null ? new DateTime().ToLocalTime() : dataFinal);
+            parameters.Add(dataFinal == null ? DateTime.MaxValue : dataFinal);
             decimal? vendasTotais = 0;
             decimal? vendasVista = 0;
             decimal? vendasPrazo = 0;
