@@ -152,8 +152,8 @@ namespace MelbeTro.Application
             Cep cep = null;
             string siglaEstado;
             int codigoCidade;
-            // The city and postal code are resolved only when the caller sent no city id. When a
-            // city id is given, the postal code is not looked up in this method.
+            // The city is resolved only when the caller sent no city id. The postal code is
+            // resolved, or created, in both cases.
             if (endereco.cid_id == null)
             {
                 siglaEstado = endereco.uf;
@@ -162,9 +162,9 @@ namespace MelbeTro.Application
                 var cidadeRepository = new CidadeRepository(new MelbeTroContext());
                 var descricaoCidade = endereco.cid_descricao;
                 var cidade = cidadeRepository.Buscar(c => c.est_id == estado.est_id && c.cid_descricao.ToUpper() == descricaoCidade.ToUpper());
-                // A city with id 0 is treated as not yet registered and is created under the state
-                // found by abbreviation.
-                if (cidade.cid_id == 0)
+                // A missing city, or one with id 0, is treated as not yet registered and is created
+                // under the state found by abbreviation.
+                if (cidade == null || cidade.cid_id == 0)
                 {
                     CidadeAppService cidadeAppService = new CidadeAppService();
                     // The IBGE code falls back to 0 when the request carries no city details.
@@ -184,6 +184,13 @@ namespace MelbeTro.Application
             {
                 codigoCidade = (int)endereco.cid_id;
                 siglaEstado = endereco.uf;
+                var cepSoNumeros = Helpers.TextoHelper.RetornaNumeros(endereco.cep_cep);
+                cep = cepRepository.Buscar(c => c.cep_cep.CodigoCep.Equals(cepSoNumeros));
+                if (cep == null)
+                {
+                    CepAppService cepAppService = new CepAppService();
+                    cep = cepAppService.Incluir(codigoCidade, endereco.cep_cep);
+                }
             }
             var logradouroRepository = new LogradouroRepository(new MelbeTroContext());
             var descricaoLogradouro = endereco.logradouro;
@@ -252,6 +259,7 @@ namespace MelbeTro.Application
             int codPais;
             foreach (var endereco in listaEnderecos)
             {
+                codigobairro = null;
                 // A non-blank cep_cep overrides cep, so later code can read cep first.
                 if (!string.IsNullOrEmpty(endereco.cep_cep) && !string.IsNullOrWhiteSpace(endereco.cep_cep))
                 {
@@ -488,6 +496,7 @@ namespace MelbeTro.Application
             // deleted.
             foreach (var endereco in listaEnderecos)
             {
+                codigobairro = null;
                 if (!string.IsNullOrEmpty(endereco.cep_cep) && !string.IsNullOrWhiteSpace(endereco.cep_cep))
                 {
                     endereco.cep = endereco.cep_cep;
