@@ -126,51 +126,56 @@ namespace MelbeTro.Application
         {
             // Replaces the whole set of nationalities of the person: the existing rows are deleted
             // first, then one row is inserted for each item of the list.
-            var repository = new PessoaNacionalidadeRepository(new MelbeTroContext());
+            var context = new MelbeTroContext();
+            var repository = new PessoaNacionalidadeRepository(context);
 
-            var query = repository.Consultar(n => n.pef_id == codPessFisica);
-
-            // The deletes are committed before any insert, so if an insert later fails, the person
-            // is left with the old rows gone and only part of the new list saved.
-            if (query.Count() > 0)
+            using (var transacao = context.Database.BeginTransaction())
             {
-                foreach (PessoaNacionalidade pnac in query)
+                var query = repository.Consultar(n => n.pef_id == codPessFisica);
+
+                // The deletes and the inserts run in one database transaction, so if an insert
+                // fails, the old rows are kept and nothing of the new list is saved.
+                if (query.Count() > 0)
                 {
-                    repository.Deletar(pnac);
+                    foreach (PessoaNacionalidade pnac in query)
+                    {
+                        repository.Deletar(pnac);
+                    }
+
+                    // An empty listaNacionalidade therefore leaves the person with no nationality at
+                    // all.
+                    repository.Commit();
                 }
 
-                // An empty listaNacionalidade therefore leaves the person with no nationality at
-                // all.
-                repository.Commit();
-            }
-
-            foreach (Domain.DTO.API.PessoaNacionalidade nac in listaNacionalidade)
-            {
-                int idPais;
-                
-                // The country id comes from the nested pais object when it is sent, and from the
-                // flat pse_id otherwise; the nested value takes precedence.
-                if (nac.pais != null)
+                foreach (Domain.DTO.API.PessoaNacionalidade nac in listaNacionalidade)
                 {
-                    // The nested pse_id is cast to int, so a value outside the int range does not
-                    // fit here.
-                    idPais = (int)nac.pais.pse_id;
-                }
-                else
-                {
-                    idPais = nac.pse_id;
-                }
-                
-                var pNac = new PessoaNacionalidade(idPais,
-                                                   codPessFisica,
-                                                   nac.pen_dataentradapais,
-                                                   nac.pen_observacao,
-                                                   nac.pen_naturalizadobrasil);
+                    int idPais;
 
-                repository.Inserir(pNac);
-                // Each item is committed on its own, so every nationality is saved in a separate
-                // transaction.
-                repository.Commit();
+                    // The country id comes from the nested pais object when it is sent, and from the
+                    // flat pse_id otherwise; the nested value takes precedence.
+                    if (nac.pais != null)
+                    {
+                        // The nested pse_id is cast to int, so a value outside the int range does not
+                        // fit here.
+                        idPais = (int)nac.pais.pse_id;
+                    }
+                    else
+                    {
+                        idPais = nac.pse_id;
+                    }
+
+                    var pNac = new PessoaNacionalidade(idPais,
+                                                       codPessFisica,
+                                                       nac.pen_dataentradapais,
+                                                       nac.pen_observacao,
+                                                       nac.pen_naturalizadobrasil);
+
+                    repository.Inserir(pNac);
+                    // Each item is saved on its own, inside the single transaction confirmed below.
+                    repository.Commit();
+                }
+
+                transacao.Commit();
             }
         }
     }
