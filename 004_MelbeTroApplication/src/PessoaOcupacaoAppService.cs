@@ -116,6 +116,11 @@ namespace MelbeTro.Application
             // and committed first, then each item of the list is inserted.
             var repository = new PessoaOcupacaoRepository(new MelbeTroContext());
 
+            if (listaOcupacao.Any(o => (o.cbo != null ? (int?)o.cbo.cbo_id : o.cbo_id) == null))
+            {
+                throw new InvalidOperationException("Ocupação sem CBO informado.");
+            }
+
             var query = repository.Consultar(o => o.pef_id == codPessFisica);
 
             if (query.Count() > 0)
@@ -144,8 +149,8 @@ namespace MelbeTro.Application
                     idCbo = ocp.cbo_id;
                 }
 
-                // idCbo is nullable, so the cast to int throws InvalidOperationException when the
-                // chosen source is null, after the old occupations have already been deleted.
+                // idCbo is nullable; the list is checked before the old occupations are deleted,
+                // so the cast to int never receives null here.
                 var pnac = new PessoaOcupacao(codPessFisica,
                                                    (int)idCbo,
                                                    ocp.poc_principal);
