@@ -95,6 +95,8 @@ namespace MelbeTro.Application
             PessoaOutroContatoRepository _repositorio = new PessoaOutroContatoRepository(new MelbeTroContext());
             // Replaces every entry of the person. Existing rows are deleted and committed before
             // any new row is inserted, so an empty list leaves the person with no entries.
+            // Every type id is read first, so a missing one throws before any row is touched.
+            listaOutrosContatos.Select(c => c.tipo != null ? c.tipo.toc_id.Value : c.toc_id.Value).ToList();
             var existentes = _repositorio.Consultar(oc => oc.pes_id == codPessoa);
             if (existentes.Count() > 0)
             {
