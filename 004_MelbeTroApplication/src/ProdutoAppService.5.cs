@@ -64,7 +64,7 @@ namespace MelbeTro.Application
         public RetornoHttp<ListaProdutoPrecoDTO> ListaProdutoFiltro(int codigoEmpresa, long codigoLocal, string filtro, int pagina = 0
             , int nroRegistros = 0, string ordem = null)
         {
-            var parametros = new List<Object> { codigoEmpresa };
+            var parametros = new List<Object> { codigoEmpresa, codigoLocal };
 
             RepositoryBase<ListaProdutoPrecoDTO> repository = new RepositoryBase<ListaProdutoPrecoDTO>(new MelbeTroContext());
             // The inner join on ListaPreco discards rows with no item in an active main list, even
@@ -84,7 +84,8 @@ namespace MelbeTro.Application
                              left join marca on (marca.mar_id = produto.mar_id)
                              left join produtograde on(produtograde.pro_id = produto.pro_id and produtograde.prg_ativa = true)
                              left join listaprecoitem on(produto.pro_id = Listaprecoitem.pro_id and coalesce(produtograde.prg_id,0) = coalesce(Listaprecoitem.prg_id,0))
-                             inner join ListaPreco on(ListaPrecoItem.ltp_id = ListaPreco.ltp_id and ListaPreco.ltp_principal = true  and ListaPreco.ltp_ativa = true) 
+                             inner join ListaPreco on(ListaPrecoItem.ltp_id = ListaPreco.ltp_id and ListaPreco.ltp_principal = true  and ListaPreco.ltp_ativa = true
+                                 and ListaPreco.emp_id = {0} and (ListaPreco.loc_id = {1} or ListaPreco.loc_id is null)) 
                             where produto.emp_id = {0} and produto.pro_ativo = true";
 
             if (!string.IsNullOrEmpty(filtro))
@@ -93,7 +94,7 @@ namespace MelbeTro.Application
                 // ilike ignores case, so the upper-casing only matters for the
                 // UPPER(pro_descricao) match.
                 parametros.Add("%" + filtro.ToUpper() + "%");
-                sqlComandoCompleto += @" AND (cast(pro_codigo as text) ilike {1} OR pro_ean ilike {1} OR UPPER(pro_descricao) ilike {1} OR pro_codigoetiqueta ilike {1} or prg_ean ilike {1} OR pro_referencia ilike {1})";
+                sqlComandoCompleto += @" AND (cast(pro_codigo as text) ilike {2} OR pro_ean ilike {2} OR UPPER(pro_descricao) ilike {2} OR pro_codigoetiqueta ilike {2} or prg_ean ilike {2} OR pro_referencia ilike {2})";
             }
 
             // The description ordering is added only when no ordem is given. Otherwise ordem is
@@ -149,7 +150,7 @@ namespace MelbeTro.Application
         }
 
         /// <summary>
-        /// Same search without grades. Both price joins are left joins, so products with no price
+        /// Same search without grades. The price join is a left join, so products with no price
         /// still appear.
         /// </summary>
         public RetornoHttp<ListaProdutoPrecoDTO> ListaProdutoFiltroSemGrade(int codigoEmpresa, long codigoLocal, string filtro, int pagina = 0
@@ -162,8 +163,9 @@ namespace MelbeTro.Application
                 @"select distinct produto.pro_id, produto.pro_descricao, produto.pro_codigo, produto.pro_codigoetiqueta, produto.pro_ean, produto.ump_id, produto.pro_usagrade,                           								
                              listaprecoitem.lpi_valorvenda AS lpi_valorvenda
                              from produto              
-                             left join listaprecoitem on(produto.pro_id = Listaprecoitem.pro_id)
-                             left join ListaPreco on(ListaPrecoItem.ltp_id = ListaPreco.ltp_id and ListaPreco.ltp_principal = true  and ListaPreco.ltp_ativa = true) 
+                             left join (listaprecoitem
+                                 inner join ListaPreco on(ListaPrecoItem.ltp_id = ListaPreco.ltp_id and ListaPreco.ltp_principal = true  and ListaPreco.ltp_ativa = true))
+                                 on(produto.pro_id = Listaprecoitem.pro_id) 
                             where produto.emp_id = {0} and produto.pro_ativo = true";
 
             if (!string.IsNullOrEmpty(filtro))
