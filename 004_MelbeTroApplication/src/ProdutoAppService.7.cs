@@ -122,9 +122,9 @@ namespace MelbeTro.Application
                     PisCofinsProduto.mva_formulabc = null;
                     PisCofinsProduto.mva_formulast = null;
                     var mvaOrigemDestin = new MvaOrigemDestinoAppService();
-                    // The existence check uses the iod_ origin/destination states, not the mva_
-                    // states written into the entry. An existing markup entry is never updated.
-                    if (mvaOrigemDestin.RetornaMvaOrigemDestino((long)tributacaoProduto.ncm_id, (string)tributacaoProduto.iod_uforigem, (string)tributacaoProduto.iod_ufdestino) == null)
+                    // The existence check uses the same mva_ origin/destination states written
+                    // into the entry. An existing markup entry is never updated.
+                    if (mvaOrigemDestin.RetornaMvaOrigemDestino((long)tributacaoProduto.ncm_id, (string)tributacaoProduto.mva_uforigem, (string)tributacaoProduto.mva_ufdestino) == null)
                         mvaOrigemDestin.Incluir(PisCofinsProduto);
                 }
             }
