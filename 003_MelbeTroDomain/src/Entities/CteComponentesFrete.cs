@@ -21,7 +21,7 @@ namespace MelbeTro.Domain.Entities
         public decimal ccf_valor { get; set; }
 
         //Virtual
-        [DataMember]
+        [IgnoreDataMember]
         public virtual Cte cte { get; set; }
 
         [DataMember]
