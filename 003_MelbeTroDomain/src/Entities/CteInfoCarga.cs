@@ -30,7 +30,7 @@ namespace MelbeTro.Domain.Entities
         public decimal? cic_valorcargaaverbada { get; set; }
 
         //Virtual
-        [DataMember]
+        [IgnoreDataMember]
         public virtual Cte cte { get; set; }
 
         // Construtores
