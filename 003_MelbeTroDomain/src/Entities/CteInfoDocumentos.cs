@@ -55,7 +55,7 @@ namespace MelbeTro.Domain.Entities
 
         //Virtual
 
-        [DataMember]
+        [IgnoreDataMember]
         public virtual Cte cte { get; set; }
 
         // Construtores
