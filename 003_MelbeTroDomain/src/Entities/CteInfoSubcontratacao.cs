@@ -51,7 +51,7 @@ namespace MelbeTro.Domain.Entities
 
         // Virtual
 
-        [DataMember]
+        [IgnoreDataMember]
         public virtual Cte cte { get; set; }
         public CteInfoSubcontratacao(){ }
     }
