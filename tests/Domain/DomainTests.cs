@@ -25,6 +25,13 @@ namespace MelbeTro.Tests.Dominio
         }
 
         [Fact]
+        public void IcmsStInterestadualReduzBaseComMvaAjustado()
+        {
+            // MVA ajustado ~50,24 -> 150,24 menos 10% de redução = 135,22; ST = 24,34 - 12 = 12,34
+            Assert.Equal(new[] { 135.22m, 12.34m }, CalculoICMSST.CalcularST(100m, null, null, null, null, null, 12m, 10m, 40m, null, 18m, "SP", "MG", 3));
+        }
+
+        [Fact]
         public void PisCofinsSomaIpiTiraIcmsEAplicaReducao()
         {
             // (100 + 10 IPI - 10 ICMS) = 100, redução 10% = 90; 1,65% = 1,485 (sem arredondar); resultado {valor, base}
