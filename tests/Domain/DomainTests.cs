@@ -70,6 +70,14 @@ namespace MelbeTro.Tests.Dominio
         }
 
         [Fact]
+        public void InscricaoEstadualAceitaDigitoDeSomaDivisivelPorOnze()
+        {
+            // Soma ponderada divisível por 11: dígito 0 em Alagoas, 1 em Pernambuco (14 dígitos)
+            new InscricaoEstadual("24.000.008-0", "AL");
+            new InscricaoEstadual("18.1.001.0000017-1", "PE");
+        }
+
+        [Fact]
         public void CepGuardaOitoDigitos()
         {
             Assert.Equal("01310-100", new CEP("01310-100").GetCepFormatado());
