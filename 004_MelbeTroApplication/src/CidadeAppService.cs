@@ -94,7 +94,7 @@ namespace MelbeTro.Application {
                         // added for it if it is still missing.
                         if (cidade == null) {
                             cidade = _cidAppService.Incluir(estado.est_id, enderecoPostmon.Cidade.Nome, codIbge, cep);
-                            _cep = _cepAppService.Incluir(cidade.cid_id, newCep.CodigoCep);
+                            _cep = _cepRepository.Buscar(cp => cp.cep_cep.CodigoCep == newCep.CodigoCep);
                         }
                         if (_cep == null) {
                             _cep = _cepAppService.Incluir(cidade.cid_id, newCep.CodigoCep);
@@ -130,6 +130,7 @@ namespace MelbeTro.Application {
 
                             if (cidade == null) {
                                 cidade = _cidAppService.Incluir(estado.est_id, viaCep.localidade, codIbge, viaCep.cep);
+                                _cep = _cepRepository.Buscar(cp => cp.cep_cep.CodigoCep == newCep.CodigoCep);
                             }
 
                             if (_cep == null) {
@@ -140,7 +141,7 @@ namespace MelbeTro.Application {
                         } else {
                             if (cidade == null) {
                                 cidade = _cidAppService.Incluir(estado.est_id, viaCep.localidade, codIbge, cep);
-                                _cep = _cepAppService.Incluir(cidade.cid_id, viaCep.cep);
+                                _cep = _cepRepository.Buscar(cp => cp.cep_cep.CodigoCep == newCep.CodigoCep);
                             }
                             if (_cep == null) {
                                 _cep = _cepAppService.Incluir(cidade.cid_id, viaCep.cep);
@@ -203,8 +204,8 @@ namespace MelbeTro.Application {
             _cidRepository.Commit();
 
             CepAppService _cepAppService = new CepAppService();
-            // The code row is added here as well; callers in buscaCidadeCep may add another for
-            // the same code right after this returns.
+            // The code row is added here as well; callers in buscaCidadeCep read it back instead
+            // of adding another for the same code.
             _cepAppService.Incluir(cid.cid_id, cep);
             return cid;
         }
