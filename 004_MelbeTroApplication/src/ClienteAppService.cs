@@ -605,7 +605,7 @@ namespace MelbeTro.Application
                     {
                         var cpf = new CPF(item.pea_cpf);
                         var pessoaFisicaRepository = new PessoaFisicaRepository(new MelbeTroContext());
-                        var tempPessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.pef_cpf.Numero == cpf.Numero);
+                        var tempPessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.Pessoa.emp_id == codigoEmpresa && pf.pef_cpf.Numero == cpf.Numero);
                         Pessoa pessoaTemp;
 
                         if (tempPessoaFisica == null)
@@ -673,7 +673,7 @@ namespace MelbeTro.Application
                             }
                             else
                             {
-                                PessoaFisica pessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.pef_cpf.Numero == cpf.Numero);
+                                PessoaFisica pessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.Pessoa.emp_id == codigoEmpresa && pf.pef_cpf.Numero == cpf.Numero);
 
                                 var pessoaAutorizada = pessoaAutorizadaRepository.Buscar(p => p.pef_id == pessoaFisica.pef_id && p.cli_id == clientes.cli_id);
                                 if (pessoaAutorizada != null)
