@@ -1164,8 +1164,8 @@ namespace MelbeTro.Application
                         oldPercentageHeight = Math.Round(oldPercentageHeight);
                         oldPercentageWidth = Math.Round(oldPercentageWidth);
 
-                        float newPercentageHeight = newHeight - (float)oldPercentageHeight;
-                        float newPercentageWidth = newWidth - (float)oldPercentageWidth;
+                        float newPercentageHeight = (float)oldPercentageHeight;
+                        float newPercentageWidth = (float)oldPercentageWidth;
                         gif.ScaleAbsolute(newPercentageWidth, newPercentageHeight);
                         var cell = new PdfPCell(gif);
                         cell.VerticalAlignment = PdfPCell.ALIGN_CENTER;
@@ -1208,8 +1208,8 @@ namespace MelbeTro.Application
                         oldPercentageHeight = Math.Round(oldPercentageHeight);
                         oldPercentageWidth = Math.Round(oldPercentageWidth);
 
-                        float newPercentageHeight = newHeight - (float)oldPercentageHeight;
-                        float newPercentageWidth = newWidth - (float)oldPercentageWidth;
+                        float newPercentageHeight = (float)oldPercentageHeight;
+                        float newPercentageWidth = (float)oldPercentageWidth;
                         logotypeOfficial.ScaleAbsolute(newPercentageWidth, newPercentageHeight);
                         var cell = new PdfPCell(logotypeOfficial);
                         cell.VerticalAlignment = PdfPCell.ALIGN_CENTER;
