@@ -640,7 +640,7 @@ namespace MelbeTro.Application
 
             if (!dataFinal.HasValue)
             {
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.MaxValue;
             }
             parameters.Add(dataFinal);
 
