@@ -104,6 +104,34 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
         }
 
         [Fact]
+        public void EstornoDoUnicoPagamentoParcialReabreAParcela()
+        {
+            EmpresaTeste.Sql(@"
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9618, 9607, 9607, 1, 'CAIXA 3', true, {0}, '') on conflict do nothing;
+insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numerodocumento, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values (9618, 9607, 960701, 'NF9618', 1, 1, {0}, false) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (961801, 9618, 1, 150, {0}, 0, false) on conflict do nothing;", DateTime.Today);
+            var pagamento = JObject.FromObject(new
+            {
+                valorPago = 60m, valorAReceber = 150m, valorAPagar = (decimal?)null, dataPagamentoRecebimento = DateTime.Now, ctc_id = 9618, ctg_id = 9607, fpg_id = 9607, cpg_id = (long?)null,
+                formaPagamento = new { fpg_tipopagamento = 1 },
+                parcelas = new[] { new { cpr_id = 9618, prc_id = 961801, cpr_numerodocumento = "NF9618", prc_numeroparcela = 1, valorPago = 60m, valorDesconto = 0m, valorJuros = 0m } }
+            });
+            IContasPagarReceberAppService servico = new ContasPagarReceberAppService();
+
+            Assert.True(servico.EfetuarPagamentoRecebimento(9607, pagamento));
+            long movimento;
+            using (var contexto = new MelbeTroContext())
+            {
+                Assert.Equal((int)StatusParcela.PagamentoParcial, contexto.Set<Entidades.Parcela>().Single(p => p.prc_id == 961801).prc_status);
+                movimento = contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.prc_id == 961801).mcc_id;
+            }
+
+            Assert.True(servico.EstornarPagamentoRecebimento(movimento));
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal((int)StatusParcela.ParcelaAberta, contexto.Set<Entidades.Parcela>().Single(p => p.prc_id == 961801).prc_status);
+        }
+
+        [Fact]
         public void ContaAReceberVaiParaODownloadDoPdv()
         {
             var conta = JObject.FromObject(new
