@@ -58,5 +58,15 @@ namespace MelbeTro.Tests.Cadastros
             Assert.Equal(new[] { "CARLOS CANETTI" }, ((IEnumerable<dynamic>)busca["pessoas"]).Select(p => (string)p.pes_nome).ToArray());
             Assert.Empty((IEnumerable<object>)busca["notafiscal"]);
         }
+
+        [Fact]
+        public void BuscaGlobalComLetrasEDigitosAchaOProduto()
+        {
+            EmpresaTeste.Produto(9310, 931003, "LAPIS 2B");
+
+            var busca = (IDictionary<string, object>)new BuscaGlobalAppService().Buscar(9310, 9310, "produtos", "lapis 2b");
+
+            Assert.Equal(new[] { "LAPIS 2B" }, ((IEnumerable<dynamic>)busca["produtos"]).Select(p => (string)p.pro_descricao).ToArray());
+        }
     }
 }
