@@ -16,7 +16,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
                     Nome = nota.ntf_nomedest,  //NOME
                     CodPais = nota.ntf_bacenpaisdest.ToString() //COD_PAIS
                 };
-                if (nota.ntf_cnpjcpfdest.Length == 11)
+                if (nota.ntf_cnpjcpfdest != null && nota.ntf_cnpjcpfdest.Length == 11)
                     registro0150.Cpf = nota.ntf_cnpjcpfdest;
                 else
                     registro0150.Cnpj = nota.ntf_cnpjcpfdest;
