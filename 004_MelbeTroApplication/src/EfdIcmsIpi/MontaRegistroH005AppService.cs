@@ -29,12 +29,12 @@ namespace MelbeTro.Application.EfdIcmsIpi
             ProdutoEstoqueRepository produtoEstoqueRepository = new ProdutoEstoqueRepository(unitOfWork.contexto);
             // Both bounds are strict, so a position stamped exactly at midnight of the previous
             // day is left out. Positions later that day and on the inventory day itself are
-            // included.
+            // included; of each product and grade only the latest, with positive quantity.
             List<ProdutoEstoque> listaProdutoEstoque = produtoEstoqueRepository.Consultar(i => i.loc_id == codigoLocal
                                                                                             && i.pre_dataposicao > startDate
                                                                                             && i.pre_dataposicao < endDate
-                                                                                            && i.pre_tiporegistro == 2
-                                                                                            && i.pre_qtde > 0).ToList();
+                                                                                            && i.pre_tiporegistro == 2).ToList()
+                .GroupBy(i => new { i.pro_id, i.prg_id }).Select(g => g.OrderByDescending(i => i.pre_dataposicao).First()).Where(i => i.pre_qtde > 0).ToList();
             Decimal vlrInventario = 0;
             foreach (ProdutoEstoque produtoEstoque in listaProdutoEstoque)
             {
