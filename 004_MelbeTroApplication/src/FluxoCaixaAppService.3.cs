@@ -313,7 +313,7 @@ public string BuscaFluxoCaixaDiarioLocalSintetico(List<object> parametrosSql)
                     
                     ) x
                     group by CodigoEmpresa, CodigoLocal,  DataPgtoVencimento
-                    order by CodigoLocal, DataPgtoVencimento asc";
+                    order by CodigoLocal, x.DataPgtoVencimento asc";
 	
 	// The returned text still contains the {0} to {2} placeholders, so it cannot run until the
 	// caller has substituted the dates and the company.
