@@ -293,6 +293,23 @@ insert into nfectereferenciada (dfr_id, dfr_chave, ntf_id, dfr_tipo) values ({0}
         }
 
         /// <summary>
+        /// An authorised NF-e to a foreign customer, with no CPF or CNPJ stored: the file comes out with its C100 and the
+        /// participant's 0150 without a document.
+        /// </summary>
+        [Fact]
+        public void NotaParaDestinatarioSemDocumentoEntraNoArquivo()
+        {
+            EmpresaComVendaEAjuste(9016);
+            EmpresaTeste.Sql("update notafiscal set ntf_cnpjcpfdest = null, ntf_bacenpaisdest = 1600 where ntf_id = {0} * 10 + 1;", 9016);
+
+            var linhas = Arquivo(9016, "2024-03-01", "2024-03-31");
+
+            Assert.Equal(2, linhas.Count(l => l.StartsWith("|C100|")));
+            Assert.Contains("|0150|9016|CLIENTE SA|1600||||3550308||||||", linhas);
+            ContagensCertas(linhas);
+        }
+
+        /// <summary>
         /// Three files in a row leave no connection idle in a transaction begun during them (others' transactions, begun
         /// before or still at work after, don't count).
         /// </summary>
