@@ -310,6 +310,29 @@ insert into nfectereferenciada (dfr_id, dfr_chave, ntf_id, dfr_tipo) values ({0}
         }
 
         /// <summary>
+        /// An industrial establishment whose products were counted on 30/03 and one of them again on 31/03: the K200 of
+        /// 31/03 and the inventory of that day hold each product once, at its latest count.
+        /// </summary>
+        [Fact]
+        public void ContagensEmDoisDiasDaoUmK200EUmH010PorProduto()
+        {
+            EmpresaComVendaEAjuste(9017);
+            EmpresaTeste.Produto(9017, 90172, "LAPIS");
+            EmpresaTeste.Sql("update local set loc_tipocontribuinte = 2 where loc_id = {0}; update produto set pro_kitcomposicao = false where pro_id = {1};", 9017, 90172);
+            var estoque = new EstoqueAppService();
+            estoque.IncluirRegistroInventario(9017, 9017, 7m, null, null, 2m, 2m, 2m, 2m, new DateTime(2024, 3, 30, 18, 0, 0), "Inventario");
+            estoque.IncluirRegistroInventario(9017, 90172, 3m, null, null, 1m, 1m, 1m, 1m, new DateTime(2024, 3, 30, 18, 0, 0), "Inventario");
+            estoque.IncluirRegistroInventario(9017, 9017, 4m, null, null, 2m, 2m, 2m, 2m, new DateTime(2024, 3, 31, 10, 0, 0), "Inventario");
+
+            var linhas = Arquivo(9017, "2024-03-01", "2024-03-31", "2024-03-31");
+
+            Assert.Equal(new[] { "|K200|31032024|9017|4|0||", "|K200|31032024|90172|3|0||" }, linhas.Where(l => l.StartsWith("|K200|")).OrderBy(l => l));
+            Assert.Equal(new[] { "|H010|9017|UN|4|2|8,00|0|||||", "|H010|90172|UN|3|1|3,00|0|||||" }, linhas.Where(l => l.StartsWith("|H010|")).OrderBy(l => l));
+            Assert.Contains("|H005|31032024|11,00|01|", linhas);
+            ContagensCertas(linhas);
+        }
+
+        /// <summary>
         /// Three files in a row leave no connection idle in a transaction begun during them (others' transactions, begun
         /// before or still at work after, don't count).
         /// </summary>
