@@ -39,5 +39,18 @@ namespace MelbeTro.Tests.Application
         {
             Assert.Equal((30m + 5m + 3m) / 5m, CustoMedio(new EstoqueAppService(), 980502, 3));
         }
+
+        /// <summary>O inventário, que não tem nota, aparece na movimentação do produto pedida sem datas.</summary>
+        [Fact]
+        public void MovimentacaoSemDatasTrazOInventario()
+        {
+            EmpresaTeste.Produto(9805, 980503, "SAL");
+            var estoque = new EstoqueAppService();
+            estoque.IncluirRegistroInventario(9805, 980503, 8m, null, null, 4m, 4m, 4m, 4m, DateTime.Now.AddDays(-1), "Inventario");
+
+            var movimento = Assert.Single(estoque.RetornaDadosMovimentacaoEstoqueCRMProduto(9805, 980503));
+            Assert.Equal("Inventário", movimento.tipoRegistro);
+            Assert.Equal(8m, movimento.quantidade);
+        }
     }
 }
