@@ -330,17 +330,17 @@ namespace MelbeTro.Application
             }
             _cidade = repCidade.Buscar(c => c.est_id == _estado.est_id && c.cid_descricao.ToUpper() == filial.endereco.cid_descricao.ToUpper());
 
+            if (_cidade == null)
+            {
+                CidadeAppService cidadeApp = new CidadeAppService(null);
+                int codIBGE = filial.endereco.cidade_info == null ? 0 : filial.endereco.cidade_info.codigo_ibge;
+
+                _cidade = cidadeApp.Incluir(_estado.est_id, filial.endereco.cid_descricao, codIBGE, filial.endereco.cep_cep);
+            }
+
             _cep = repCep.Buscar(c => c.cep_cep.CodigoCep.Equals(cep));
             if (_cep == null)
             {
-                if (_cidade == null)
-                {
-                    CidadeAppService cidadeApp = new CidadeAppService(null);
-                    int codIBGE = filial.endereco.cidade_info == null ? 0 : filial.endereco.cidade_info.codigo_ibge;
-
-                    _cidade = cidadeApp.Incluir(_estado.est_id, filial.endereco.cid_descricao, codIBGE, filial.endereco.cep_cep);
-                }
-
                 CepAppService cepApp = new CepAppService(null);
                 _cep = cepApp.Incluir((int)_cidade.cid_id, TextoHelper.RetornaNumeros(filial.endereco.cep_cep));
             }
