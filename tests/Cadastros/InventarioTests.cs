@@ -56,6 +56,24 @@ namespace MelbeTro.Tests.Cadastros
             }
         }
 
+        [Fact]
+        public void ProdutosCarregadosFicamComFaltaDoEstoqueAtualEContagemBuscadaPelaDescricao()
+        {
+            EmpresaTeste.Criar(9342);
+            EmpresaTeste.Produto(9342, 934201, "MATE");
+            new EstoqueAppService().IncluirRegistroInventario(9342, 934201, 7m, null, null, 5m, 5m, 5m, 5m, DateTime.Now.AddDays(-1), "Saldo anterior");
+            var servico = new InventarioAppService();
+            var inventario = servico.Incluir(9342, 9342, new Inventario { inv_descricao = "GIRO MENSAL" });
+            servico.Incluir(9342, 9342, new Inventario { inv_descricao = "BALANCO" });
+
+            servico.CarregarProdutosInventario(9342, 9342, inventario.inv_id);
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal(-7m, contexto.Set<InventarioItem>().Single(i => i.inv_id == inventario.inv_id).ivi_diferencaestoque);
+
+            Assert.Equal(new[] { inventario.inv_id }, servico.Listar(9342, "mensal").ToList().Select(i => i.inv_id).ToArray());
+            Assert.Equal(1, servico.TotalRegistros(9342, "mensal"));
+        }
+
         /// <summary>
         /// CANECA registered at 9,00 (its row carries no average), never bought, loaded and counted 28: the count takes 9,00
         /// as average, and 50 bought at 9,50 onto it average (28 x 9,00 + 50 x 9,50) / 78.
