@@ -74,13 +74,12 @@ namespace MelbeTro.Application
                 repositoryEvento.Inserir(evento);
                 repositoryEvento.Commit();
 
-                // The archived document pairs a regenerated request event with the authority's
-                // response, and it uses the returned protocol number rather than the one that was
-                // sent.
+                // The archived document pairs a regenerated request event, with the invoice
+                // authorisation protocol that was sent, with the authority's response.
                 var xmlCanecelar = Domain.Services.FuncoesXml.ClasseParaXmlString(new procEventoNFe()
                 {
                     versao = retornoCancelamentoSefaz.versao,
-                    evento = GeraObjetoEventoCancelamentoNfe(configuracaoServico, 1, retornoCancelamentoSefaz.retEvento[0].infEvento.nProt, chave, justificativaCancelamento, local.loc_cnpj.Numero, dataCancelamento),
+                    evento = GeraObjetoEventoCancelamentoNfe(configuracaoServico, 1, protocolo, chave, justificativaCancelamento, local.loc_cnpj.Numero, dataCancelamento),
                     retEvento = retornoCancelamentoSefaz.retEvento[0]
                 });
 
