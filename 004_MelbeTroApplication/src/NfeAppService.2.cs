@@ -75,7 +75,7 @@ namespace MelbeTro.Application
             
             // Each of these status codes is treated as a successful cancellation; any other code
             // skips every reversal below and the response is returned unchanged to the caller.
-            if ((retorno.retEvento[0].infEvento.cStat == 135) || (retorno.retEvento[0].infEvento.cStat == 101) || (retorno.retEvento[0].infEvento.cStat == 573) || (retorno.retEvento[0].infEvento.cStat == 218))
+            if (retorno.retEvento != null && retorno.retEvento.Any() && ((retorno.retEvento[0].infEvento.cStat == 135) || (retorno.retEvento[0].infEvento.cStat == 101) || (retorno.retEvento[0].infEvento.cStat == 573) || (retorno.retEvento[0].infEvento.cStat == 218)))
             {
                 // The invoice status is committed before any linked record is reversed, so if a
                 // later reversal throws, the invoice stays marked as cancelled while some
@@ -212,7 +212,7 @@ namespace MelbeTro.Application
 
             // Only code 135 counts as a registered correction; anything else leaves no local
             // record and sends no mail.
-            if (retorno.retEvento[0].infEvento.cStat == 135)
+            if (retorno.retEvento != null && retorno.retEvento.Any() && retorno.retEvento[0].infEvento.cStat == 135)
             {
                 var eventosNfe = new EventosNfe(notaFiscal.ntf_chavenfe, Consts.TipoRecepcaoEvento.CartaCorrecao, dhCarta, sequenciaEvento, textoCorrecao, Convert.ToDateTime(retorno.retEvento[0].infEvento.dhRegEvento), retorno.retEvento[0].infEvento.nProt);                
                 eventosNfeRepository.Inserir(eventosNfe);
