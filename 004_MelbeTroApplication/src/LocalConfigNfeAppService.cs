@@ -338,10 +338,9 @@ namespace MelbeTro.Application
         {
             LocalConfigNFe localConfigNFe = RetornaConfiguracaoNfe(codigoLocal);
 
-            X509KeyStorageFlags keyStorageFlags = X509KeyStorageFlags.MachineKeySet | X509KeyStorageFlags.PersistKeySet;
-            X509Certificate2 certificado = new X509Certificate2(localConfigNFe.lcn_certificadoa1, localConfigNFe.lcn_senhacertificado, keyStorageFlags);
-
-            return Convert.ToDateTime(certificado.NotAfter);
+            X509KeyStorageFlags keyStorageFlags = X509KeyStorageFlags.MachineKeySet;
+            using (X509Certificate2 certificado = new X509Certificate2(localConfigNFe.lcn_certificadoa1, localConfigNFe.lcn_senhacertificado, keyStorageFlags))
+                return Convert.ToDateTime(certificado.NotAfter);
         }
 
         /// <summary>
