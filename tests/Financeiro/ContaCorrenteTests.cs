@@ -43,5 +43,18 @@ insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_va
 
             Assert.Equal(510m, new ContaCorrenteAppService().RetornaSaldoPdv(9602, 9602, 9612).Single().saldo);
         }
+
+        [Fact]
+        public void MovimentacaoSemDataFinalListaOsLancamentosAteHojeEFiltraPeloValor()
+        {
+            var app = new MovimentoContaCorrenteAppService();
+
+            // Sem data final, vai até hoje; o movimento que não movimenta caixa fica de fora.
+            var todos = app.ListarMovimentacao(9602, null, null, true, contas: "9602").SelectMany(g => g.Movimento).Select(m => m.mcc_id).OrderBy(i => i);
+            Assert.Equal(new long[] { 960201, 960202 }, todos);
+
+            // Só o valor inicial: o lançamento de valor igual.
+            Assert.Equal(960201, app.ListarMovimentacao(9602, null, null, true, valorInicial: "50", contas: "9602").Single().Movimento.Single().mcc_id);
+        }
     }
 }
