@@ -381,6 +381,17 @@ insert into correlacaocfop (crr_id, cfop_entrada, cfop_saida, crr_tiponota) valu
         }
 
         [Fact]
+        public void NotaComCepDoDestinatarioForaDoCadastroDeCepsAbertaPorListarNotaFiscal()
+        {
+            NotaDoPedido(9209, "55");
+            EmpresaTeste.Sql("update notafiscal set ntf_dhsaient = ntf_dataemissao where ntf_id = 9209;");
+
+            var nota = new NotaFiscalAppService().ListarNotaFiscal(Local, 9209).Single();
+
+            Assert.Equal("ANA SOUZA", nota.ntf_nomedest);
+        }
+
+        [Fact]
         public void StatusDoServico()
         {
             var retorno = (retConsStatServ)new NfeAppService().StatusServico(Local);
