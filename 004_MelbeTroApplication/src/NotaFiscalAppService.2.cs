@@ -33,9 +33,9 @@ namespace MelbeTro.Application
 
             var param = new List<object>();
             // The date range always takes slots {0} and {1}, so these two Adds must stay first. A
-            // null bound becomes the minimum DateTime shifted by ToLocalTime.
+            // null start becomes the minimum DateTime shifted by ToLocalTime, a null end the maximum date.
             param.Add(dataInicial ?? default(DateTime).ToLocalTime());
-            param.Add(dataFinal ?? default(DateTime).ToLocalTime());
+            param.Add(dataFinal ?? DateTime.MaxValue.Date);
 
             // The joins to payment forms and referenced documents can repeat an invoice row, so
             // only distinct ntf_id values are counted.
