@@ -25,7 +25,7 @@ namespace MelbeTro.Application
             LocalConfigNFeRepository locRep = new LocalConfigNFeRepository(new MelbeTroContext());
             var lt = locRep.Buscar(c => c.loc_id == codigoLocal);
 
-            List<object> parametros = new List<object> { dataInicial, dataFinal == null ? Convert.ToDateTime(default(DateTime)).ToLocalTime() : dataFinal };
+            List<object> parametros = new List<object> { dataInicial, dataFinal == null ? DateTime.MaxValue.Date : dataFinal };
             // valor_total adds, per item, unit price × quantity plus freight, insurance and other
             // charges, minus discount. It only counts items flagged nfi_compoevalornota. Example:
             // 2 × 10.00 + 5 + 0 + 1 − 3 = 23.00.
@@ -135,7 +135,7 @@ namespace MelbeTro.Application
             LocalConfigNFeRepository locRep = new LocalConfigNFeRepository(new MelbeTroContext());
             var lt = locRep.Buscar(c => c.loc_id == codigoLocal);
 
-            List<object> parametros = new List<object> { dataInicial, dataFinal == null ? Convert.ToDateTime(default(DateTime)).ToLocalTime() : dataFinal };
+            List<object> parametros = new List<object> { dataInicial, dataFinal == null ? DateTime.MaxValue.Date : dataFinal };
             // These filters must match the ones in Listar so that the count agrees with the paged
             // list.
             var sql = "SELECT count(NotaFiscal.ntf_id) as TotalRegistros \r\n                         FROM NotaFiscal \r\n                         left join SerieFiscal on (SerieFiscal.ser_id = NotaFiscal.ser_id) \r\n                         inner join NotaFiscalTransferencia on(NotaFiscalTransferencia.ntf_id = NotaFiscal.ntf_id) \r\n                         left join Pessoa on (Pessoa.pes_id = NotaFiscal.pes_id)\r\n                         left join PessoaJuridica on(PessoaJuridica.pes_id = NotaFiscal.pes_id)\r\n                         left join TipoOperacao on(NotaFiscal.ntf_tipooperacao = TipoOperacao.tip_id) \r\n                         WHERE cast(NotaFiscal.ntf_datainclusao as date) between {0} and {1}";
