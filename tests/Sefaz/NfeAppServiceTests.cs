@@ -240,15 +240,18 @@ insert into localconfignfe (lcn_id, loc_id, lcn_certificadoa1, lcn_senhacertific
 insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocumento, ser_numero, ser_ultimonumemitido, ser_ativo) values (9203, '55', 9202, '3', 0, 3, 0, true) on conflict do nothing;", DateTime.Now);
         }
 
-        /// <summary>A NF-e de ajuste (débito de ICMS) que a rota NotaFiscalDebitoCredito/Incluir emite para o local 9202.</summary>
-        private static NotaFiscal NotaDeAjuste()
+        /// <summary>
+        /// A NF-e de ajuste (débito de ICMS) que a rota NotaFiscalDebitoCredito/Incluir emite para o local 9202; com
+        /// <paramref name="editar"/>, a mesma rota grava de novo essa nota.
+        /// </summary>
+        private static NotaFiscal NotaDeAjuste(bool emitir = true, NotaFiscal editar = null)
         {
             LocalDoRegimeNormal();
             EmpresaTeste.Sql("insert into operacaodebitocredito (odc_id, emp_id, odc_descricao, odc_tipoimposto, odc_cfop) values (9201, 9202, 'ESTORNO DE CREDITO', 1, '1949') on conflict do nothing;");
             return new NotaFiscalDebitoCreditoAppService().Incluir(new NotaFiscalDebitoCredito
             {
-                ntf_dataemissao = DateTime.Now, emitirNfe = true, tiponota = 1, baseCalculo = 100m, valorDebitoCredito = 18m, informacao = "ESTORNO DE CREDITO DE ICMS",
-                dadosContribuinte = new DadosContribuinteDTO { loc_id = 9202, emp_regimetributario = 3, est_sigla = "SP" },
+                ntf_id = editar?.ntf_id, ntf_numero = editar?.ntf_numero, ntf_dataemissao = DateTime.Now, emitirNfe = emitir, tiponota = 1, baseCalculo = 100m, valorDebitoCredito = 18m, informacao = "ESTORNO DE CREDITO DE ICMS",
+                dadosContribuinte = new DadosContribuinteDTO { loc_id = 9202, emp_regimetributario = 3, est_sigla = "SP" }, dadosDestinatario = new NotaFiscalDebitoCredito.DadosDestinatario(),
                 operacao = new OperacaoDebitoCreditoDTO { odc_id = 9201, odc_tipoImposto = 1, cfo_cfop = "1949" },
                 serieFiscal = new MelbeTro.Domain.DTO.API.SerieFiscal { ser_id = 9203, ser_numero = 3 }
             });
@@ -263,6 +266,16 @@ insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocument
             string xml = new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == nota.ntf_chavenfe).Single().xmlDistribuicaoNfe;
             Assert.Contains("<ICMS90>", xml);
             Assert.DoesNotContain("ICMSSN", xml);
+        }
+
+        [Fact]
+        public void NotaDeAjusteComOProprioLocalComoDestinatarioEditada()
+        {
+            var nota = NotaDeAjuste(emitir: false);
+
+            NotaDeAjuste(emitir: false, editar: nota);
+
+            Assert.Null(Nota(nota.ntf_id).pes_id);
         }
 
         [Fact]
