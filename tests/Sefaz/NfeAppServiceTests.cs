@@ -405,6 +405,17 @@ insert into correlacaocfop (crr_id, cfop_entrada, cfop_saida, crr_tiponota) valu
         }
 
         [Fact]
+        public void TicketMedioSemDatasContaAsVendasAutorizadas()
+        {
+            NotaDoPedido(9210, "55");
+            EmpresaTeste.Sql("update notafiscal set ntf_status = 1 where ntf_id = 9210;");
+
+            var ticket = JObject.Parse(new NotaFiscalAppService().RetornaTicketMedio(Local));
+
+            Assert.NotEqual(0, (int)ticket["numeroTransacoes"]);
+        }
+
+        [Fact]
         public void StatusDoServico()
         {
             var retorno = (retConsStatServ)new NfeAppService().StatusServico(Local);
