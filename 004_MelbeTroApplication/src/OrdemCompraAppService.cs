@@ -820,14 +820,14 @@ namespace MelbeTro.Application
                             OrdemCompraPai.orc_datainclusao AS dataOrdemCompra,
 
                             (
-                                SELECT SUM(OrdemCompraItem.ocp_valorun)
+                                SELECT SUM(OrdemCompraItem.ocp_quantidade * OrdemCompraItem.ocp_valorun)
                                 FROM OrdemCompra OrdemCompraFilha
                                 JOIN OrdemCompraItem ON (OrdemCompraItem.orc_id = OrdemCompraFilha.orc_id)
                                 WHERE EXISTS (
                                 SELECT 1
                                 FROM produto
                                 WHERE OrdemCompraItem.pro_id = produto.pro_id) AND 
-                                 OrdemCompraPai.orc_id = OrdemCompraFilha.orc_id
+                                 OrdemCompraPai.orc_id = OrdemCompraFilha.orc_id AND OrdemCompraItem.pro_id = {0}
                             ) AS valorTotal
 
                             FROM OrdemCompra AS OrdemCompraPai
