@@ -1281,10 +1281,10 @@ namespace MelbeTro.Application
                             Pessoa.pes_nome as nomeCliente,
                             
                             (
-                                select sum(VendaCondicionalItem.vci_valorun) from VendaCondicional condicionalFilha
+                                select sum(VendaCondicionalItem.vci_quantidade * VendaCondicionalItem.vci_valorun) from VendaCondicional condicionalFilha
                                 join VendaCondicionalItem on (VendaCondicionalItem.vnc_id = condicionalFilha.vnc_id)
                                 where EXISTS (SELECT 1 FROM produto WHERE VendaCondicionalItem.pro_id = produto.pro_id) and 
-                                condicionalPai.vnc_id = condicionalFilha.vnc_id
+                                condicionalPai.vnc_id = condicionalFilha.vnc_id and VendaCondicionalItem.pro_id = {0}
                             ) as valorTotal
 
                             FROM VendaCondicional condicionalPai
