@@ -131,14 +131,14 @@ namespace MelbeTro.Application
                             "notaPai.ntf_dataemissao as dataEmissao,\r\n " +
                             "notaPai.ntf_datainclusao as dataInclusao,\r\n " +
                             "(\r\n " +
-                            "    SELECT SUM(NotaFiscalItem.nfi_valorunitario)\r\n" +
+                            "    SELECT SUM(NotaFiscalItem.nfi_qtde * NotaFiscalItem.nfi_valorunitario)\r\n" +
                             "    FROM NotaFiscal notaFilha\r\n" +
                             "    JOIN NotaFiscalItem ON (NotaFiscalItem.ntf_id = notaFilha.ntf_id)\r\n" +
                             "    WHERE EXISTS (\r\n" +
                             "    SELECT 1\r\n " +
                             "    FROM produto\r\n " +
                             "    WHERE NotaFiscalItem.pro_id = produto.pro_id) AND \r\n" +
-                            "    notaPai.ntf_id = notaFilha.ntf_id\r\n" +
+                            "    notaPai.ntf_id = notaFilha.ntf_id AND NotaFiscalItem.pro_id = {0}\r\n" +
                             ") AS valorTotal\r\n\r\n" +
                             "FROM NotaFiscal notaPai\r\n" +
                             "JOIN NotaFiscalItem ON (notaPai.ntf_id = NotaFiscalItem.ntf_id)\r\n" +
