@@ -439,10 +439,10 @@ namespace MelbeTro.Application
             parameters.Add(codigoEmpresa);
             parameters.Add(codigoLocal);
             parameters.Add(codigoPessoa);
-            // A missing date becomes the minimum DateTime; omitting both makes the range a single
-            // day at that minimum.
+            // A missing start date becomes the minimum DateTime and a missing end date the
+            // maximum, so an omitted bound leaves that side of the range open.
             parameters.Add(dataInicial ??= default(DateTime).ToLocalTime());
-            parameters.Add(dataFinal ??= default(DateTime).ToLocalTime());
+            parameters.Add(dataFinal ??= DateTime.MaxValue);
 
             // The inner join with OrcamentoItem means quotes without items do not count, and
             // grouping by client, location and person gives at most one row per client of that
@@ -482,9 +482,9 @@ namespace MelbeTro.Application
             List<object> parameters = new List<object>();
             parameters.Add(codigoLocal);
             parameters.Add(codigoPessoa);
-            // Missing dates default to the minimum DateTime, as in RetornaDadosOrcamentoCRM.
+            // Missing dates default as in RetornaDadosOrcamentoCRM.
             parameters.Add(dataInicial ??= default(DateTime).ToLocalTime());
-            parameters.Add(dataFinal ??= default(DateTime).ToLocalTime());
+            parameters.Add(dataFinal ??= DateTime.MaxValue);
 
             // oit_vlrtotalitens is quantity times unit price minus discount, summed per quote:
             // items (2 x 10 - 1) and (1 x 5 - 0) give 24. The join with orcamentoitem keeps
