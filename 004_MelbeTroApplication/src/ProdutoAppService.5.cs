@@ -156,7 +156,7 @@ namespace MelbeTro.Application
         public RetornoHttp<ListaProdutoPrecoDTO> ListaProdutoFiltroSemGrade(int codigoEmpresa, long codigoLocal, string filtro, int pagina = 0
             , int nroRegistros = 0, string ordem = null)
         {
-            var parametros = new List<Object> { codigoEmpresa };
+            var parametros = new List<Object> { codigoEmpresa, codigoLocal };
 
             RepositoryBase<ListaProdutoPrecoDTO> repository = new RepositoryBase<ListaProdutoPrecoDTO>(new MelbeTroContext());
             string sqlComandoCompleto =
@@ -164,7 +164,8 @@ namespace MelbeTro.Application
                              listaprecoitem.lpi_valorvenda AS lpi_valorvenda
                              from produto              
                              left join (listaprecoitem
-                                 inner join ListaPreco on(ListaPrecoItem.ltp_id = ListaPreco.ltp_id and ListaPreco.ltp_principal = true  and ListaPreco.ltp_ativa = true))
+                                 inner join ListaPreco on(ListaPrecoItem.ltp_id = ListaPreco.ltp_id and ListaPreco.ltp_principal = true  and ListaPreco.ltp_ativa = true
+                                     and ListaPreco.emp_id = {0} and (ListaPreco.loc_id = {1} or ListaPreco.loc_id is null)))
                                  on(produto.pro_id = Listaprecoitem.pro_id) 
                             where produto.emp_id = {0} and produto.pro_ativo = true";
 
@@ -173,7 +174,7 @@ namespace MelbeTro.Application
                 parametros.Add("%" + filtro.ToUpper() + "%");
                 // pro_codigo is matched with like rather than ilike. Its text form is compared
                 // against the upper-cased pattern.
-                sqlComandoCompleto += @" AND (cast(pro_codigo as text) like {1} OR pro_ean ilike {1} OR UPPER(pro_descricao) ilike {1} OR pro_codigoetiqueta ilike {1})";
+                sqlComandoCompleto += @" AND (cast(pro_codigo as text) like {2} OR pro_ean ilike {2} OR UPPER(pro_descricao) ilike {2} OR pro_codigoetiqueta ilike {2})";
             }
 
             if (string.IsNullOrEmpty(ordem))
