@@ -172,5 +172,17 @@ insert into operacaofiscal (ope_id, loc_id, tip_id, ctg_id, ope_descricao, ope_a
                 Assert.Equal(new[] { 15m, 25m }, contexto.Set<Entidades.Parcela>().Where(p => p.cpr_id == conta.cpr_id).OrderBy(p => p.prc_numeroparcela).Select(p => p.prc_valor).ToArray());
             }
         }
+
+        [Fact]
+        public void ListaDeOrdensSemDatasTrazAOrdemIncluida()
+        {
+            var servico = new OrdemCompraAppService();
+            var ordem = servico.Incluir(9309, 9309, 9309, new OrdemCompra
+            {
+                for_id = 930901, orc_nropedido = "PED-930905", orc_valortotal = 10m, itens = new List<OrdemCompraItem> { new OrdemCompraItem { pro_id = 930901, ocp_quantidade = 2, ocp_valorun = 5m } }
+            });
+
+            Assert.Contains(ordem.orc_id, servico.Listar(9309, 9309).Select(o => o.orc_id).ToList());
+        }
     }
 }
