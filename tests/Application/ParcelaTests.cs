@@ -96,6 +96,15 @@ insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteb
         }
 
         [Fact]
+        public void PesquisaAvancadaPeloNomeTrazAsParcelasDaEmpresa()
+        {
+            var parcelas = new ParcelaAppService().ListarParcelas(9804, "ANA COSTA", true).ToList();
+
+            Assert.NotEmpty(parcelas);
+            Assert.All(parcelas, p => Assert.Equal(980401L, p.cpr_id));
+        }
+
+        [Fact]
         public void CodigoDeBarrasDesconhecidoNaoGravaNada()
         {
             var erro = Assert.Throws<Exception>(() => new ContasPagarReceberAppService().RecebimentoParcelasPDVNew(9804, Recebimento("999")));
