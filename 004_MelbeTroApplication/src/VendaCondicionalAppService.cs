@@ -380,7 +380,7 @@ namespace MelbeTro.Application
 
             if (!dataFinal.HasValue)
             {
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.MaxValue;
             }
             parameters.Add(dataFinal);
             sqlInicial += " and cast(VendaCondicional.vnc_datalancamento as date) <= cast({" + (parameters.Count - 1) + "} as date)";
@@ -527,7 +527,7 @@ namespace MelbeTro.Application
 
             if (!dataFinal.HasValue)
             {
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.MaxValue;
             }
             parameters.Add(dataFinal);
             sqlInicial += " and VendaCondicional.vnc_datalancamento <= {" + (parameters.Count - 1) + "}";
@@ -1270,7 +1270,7 @@ namespace MelbeTro.Application
 
             if (!dataFinal.HasValue)
             {
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.MaxValue;
             }
             parameters.Add(dataFinal);
 
@@ -1317,7 +1317,7 @@ namespace MelbeTro.Application
 
             if (!dataFinal.HasValue)
             {
-                dataFinal = new DateTime().ToLocalTime();
+                dataFinal = DateTime.MaxValue;
             }
             parameters.Add(dataFinal);
 
