@@ -1388,12 +1388,12 @@ namespace MelbeTro.Application
             List<object> obj = new List<object>();
             obj.Add(codigoLocal);
 
-            // A missing date defaults to the start of year 1, which no real emission date equals.
-            // Both dates are compared against the date part of ntf_dataemissao, inclusive.
+            // A missing start date defaults to the start of year 1 and a missing end date to the last
+            // day. Both dates are compared against the date part of ntf_dataemissao, inclusive.
             if (dataInicial == null) dataInicial = new DateTime().ToLocalTime();
             obj.Add(dataInicial);
 
-            if (dataFinal == null) dataFinal = new DateTime().ToLocalTime();
+            if (dataFinal == null) dataFinal = DateTime.MaxValue;
             obj.Add(dataFinal);
 
             RepositoryBase<VendedorVendasDTO> repBase = new RepositoryBase<VendedorVendasDTO>(new MelbeTroContext());
