@@ -112,11 +112,11 @@ namespace MelbeTro.Application
             var filtroSeguro = (numeroFiltro ?? "").Replace("'", "''");
 
             var sql = "select codigoean from (" +
-            "  select prg_ean as codigoean from produtograde" +
+            "  (select prg_ean as codigoean from produtograde" +
             "  inner join produto on (produto.pro_id = produtograde.pro_id and produto.emp_id = " + codigoEmpresa + ") " +
-            " where prg_ean ilike '" + filtroSeguro + "%' order by codigoean desc limit 1 union all " +
-            " select Cast(pro_ean as varchar(20))  as codigoean from Produto " +
-            $" where emp_id = {codigoEmpresa} and pro_ean ilike '{filtroSeguro}%' order by codigoean desc limit 1 " +
+            " where prg_ean ilike '" + filtroSeguro + "%' order by codigoean desc limit 1) union all " +
+            " (select Cast(pro_ean as varchar(20))  as codigoean from Produto " +
+            $" where emp_id = {codigoEmpresa} and pro_ean ilike '{filtroSeguro}%' order by codigoean desc limit 1) " +
             ") as x order by codigoean desc limit 1";
 
             List<Dictionary<string, object>> dados = repository.QueryDinamica(sql);
@@ -160,7 +160,7 @@ namespace MelbeTro.Application
             var repository = new RepositoryBase<CustosProdutoCRMDTO>(new MelbeTroContext());
             var sql = @"select pre_custoultimacompra, pre_custocomicms, pre_custosemicms, pre_valorcustoinformado, pre_valorcustomedio
                         from ProdutoEstoque where pro_id = {1} and loc_id = {0} order by pre_dataposicao desc limit 1";
-            return repository.ComandoSql(sql, parametros).First();
+            return repository.ComandoSql(sql, parametros).FirstOrDefault();
         }
 
         public string RetornaProdutosMaisMenosVendidos(long codigoLocal, string ordem, DateTime? dataInicial = null, DateTime? dataFinal = null, int numeroRegistros = 10)
@@ -195,7 +195,7 @@ namespace MelbeTro.Application
 
             if (dataFinal == null)
             {
-                dataFinal = (new DateTime()).ToLocalTime();
+                dataFinal = DateTime.Now;
             }
             parametros.Add(dataFinal);
 
