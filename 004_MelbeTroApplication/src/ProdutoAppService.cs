@@ -93,14 +93,14 @@ namespace MelbeTro.Application
             var repositorio = new RepositoryBase<ProdutoDTO>(new MelbeTroContext());
 
             var sql = @"with cte_produtopreco as (                                
-                                select p.pro_id, max(coalesce(lpi_valorvenda,0)) as PrecoVendaMinimo, max(coalesce(lpi_valorvenda,0)) as PrecoVendaMaximo
+                                select p.pro_id, min(coalesce(lpi_valorvenda,0)) as PrecoVendaMinimo, max(coalesce(lpi_valorvenda,0)) as PrecoVendaMaximo
                                 from ListaPrecoItem as l 
                                 inner join Produto as p on (l.pro_id = p.pro_id)
                                 inner join ListaPreco as lp ON(lp.emp_id = p.emp_id and lp.ltp_id = l.ltp_id AND lp.ltp_principal = true and lp.ltp_ativa = true)
                                 WHERE p.emp_id = {0} and p.pro_usagrade = false
                                 group by p.pro_id)
                                 , cte_produtoprecograde as (                                
-                                select p.pro_id, max(coalesce(lpi_valorvenda,0)) as PrecoVendaMinimo, max(coalesce(lpi_valorvenda,0)) as PrecoVendaMaximo
+                                select p.pro_id, min(coalesce(lpi_valorvenda,0)) as PrecoVendaMinimo, max(coalesce(lpi_valorvenda,0)) as PrecoVendaMaximo
                                 from ListaPrecoItem as l 
                                 inner join Produto as p on (l.pro_id = p.pro_id)
                                 inner join ListaPreco as lp ON(lp.emp_id = p.emp_id and lp.ltp_id = l.ltp_id AND lp.ltp_principal = true and lp.ltp_ativa = true)
@@ -190,7 +190,7 @@ namespace MelbeTro.Application
                     valorAtivo = true;
                 }
 
-                sql = sql + " and produto.pro_ativo = " + valorAtivo.ToString();
+                sql = sql + " and " + (precoMinimo != null || precoMaximo != null ? "q." : "produto.") + "pro_ativo = " + valorAtivo.ToString();
             }
 
             if (!string.IsNullOrEmpty(ordem))
