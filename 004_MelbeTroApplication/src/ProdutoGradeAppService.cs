@@ -253,13 +253,13 @@ namespace MelbeTro.Application
                 var repLista = new RepositoryBase<ListaPrecoItem>(this._contexto);
                 grade.prg_valorvenda = grade.prg_valorvenda.HasValue ? grade.prg_valorvenda : 0;
 
-                var item = repLista.Buscar(li => li.ltp_id == listaPadrao.ltp_id && li.prg_id == grad.prg_id);
+                var item = listaPadrao == null ? null : repLista.Buscar(li => li.ltp_id == listaPadrao.ltp_id && li.prg_id == grad.prg_id);
 
-                if (item == null)
+                if (item == null && listaPadrao != null)
                 {
                     serviceItensPreco.Incluir(listaPadrao.ltp_id, grad.pro_id, grad.prg_id, (decimal)grade.prg_valorvenda, null, false);
                 }
-                else
+                else if (item != null)
                 {
                     serviceItensPreco.Editar(item.lpi_id, (decimal)grade.prg_valorvenda, item.lpi_perccomissao, item.lpi_naocalculacomissao);
                 }
@@ -313,12 +313,12 @@ namespace MelbeTro.Application
                     var serviceItensPreco = new ListaPrecoItemAppService(uow.contexto);
                     var repItens = new RepositoryBase<ListaPrecoItem>(uow.contexto);
 
-                    var item = repItens.Buscar(li => li.ltp_id == listaPadrao.ltp_id && li.prg_id == grad.prg_id);
-                    if (item == null)
+                    var item = listaPadrao == null ? null : repItens.Buscar(li => li.ltp_id == listaPadrao.ltp_id && li.prg_id == grad.prg_id);
+                    if (item == null && listaPadrao != null)
                     {
                         serviceItensPreco.Incluir(listaPadrao.ltp_id, grad.pro_id, grad.prg_id, valorVenda, null, false);
                     }
-                    else
+                    else if (item != null)
                     {
                         serviceItensPreco.Editar(item.lpi_id, valorVenda, item.lpi_perccomissao, item.lpi_naocalculacomissao);
                     }
@@ -396,7 +396,7 @@ namespace MelbeTro.Application
                 else
                 {
                     var repNewStandard = new RepositoryBase<ListaPrecoItem>(new MelbeTroContext());
-                    valorvenda = (decimal)repNewStandard.Buscar(li => li.prg_id == produtoGrade.prg_id && li.ListaPreco.ltp_principal == true && li.ListaPreco.ltp_ativa == true).lpi_valorvenda;
+                    valorvenda = (decimal?)repNewStandard.Buscar(li => li.prg_id == produtoGrade.prg_id && li.ListaPreco.ltp_principal == true && li.ListaPreco.ltp_ativa == true)?.lpi_valorvenda ?? 0;
                 
                 }
 
