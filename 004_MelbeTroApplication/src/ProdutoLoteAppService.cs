@@ -106,7 +106,7 @@ namespace MelbeTro.Application
                 // The balance condition uses no placeholder, so the value added here only keeps
                 // the list length in step with what the SQL expects.
                 parametros.Add(IdProduto);
-                sql += " AND (COALESCE(c.qtdeEntradas,0) + COALESCE(c.qtdeAjusteEntrada,0)) - (COALESCE(c.qtdeSaidas,0)   + COALESCE(c.qtdeAjusteSaida,0)) > 0";
+                sql += " AND (COALESCE(c.qtdeEntradas,0) + COALESCE(c.qtdeAjusteEntrada,0)) - (COALESCE(c.qtdeSaidas,0)   + COALESCE(c.qtdeAjusteSaida,0)) " + (comSaldo.Value ? "> 0" : "<= 0");
             }
 
             // The result is a query built from raw SQL; it runs when enumerated, not here.
