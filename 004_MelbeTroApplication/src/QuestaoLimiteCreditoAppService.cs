@@ -189,7 +189,7 @@ namespace MelbeTro.Application
             repository.Commit();
 
 
-            var questoes = repository.ListarTodos().Where(c => c.emp_id == codigoEmpresa);
+            var questoes = repository.ListarTodos().Where(c => c.emp_id == codigoEmpresa).OrderBy(c => c.qlc_ordem);
 
             int ordem = 1;
             foreach (var q in questoes.ToList())
