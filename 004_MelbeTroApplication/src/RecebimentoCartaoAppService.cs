@@ -31,9 +31,8 @@ namespace MelbeTro.Application
         public RecebimentoCartao Buscar(long codigoLocal, long recebimentoCartaoId)
         {
             var recebimentoCartaoRepository = new RecebimentoCartaoRepository(new MelbeTroContext());
-            // Filters on bce_id, not rcc_id, so the first receipt of that card-brand configuration
-            // at the location is returned.
-            return recebimentoCartaoRepository.Buscar(b => b.loc_id == codigoLocal && b.bce_id == recebimentoCartaoId);
+            // Filters on rcc_id, so the receipt with that id at the location is returned.
+            return recebimentoCartaoRepository.Buscar(b => b.loc_id == codigoLocal && b.rcc_id == recebimentoCartaoId);
         }
 
         public override RetornoSincroDTO DownloadDados(int codigoEmpresa, long codigoLocal, DateTime? dataSincro = null, int pagina = 0, int nroRegistros = 0)
@@ -230,7 +229,7 @@ namespace MelbeTro.Application
             parametros.Add(controleCaixa.ctx_datahoraabertura);
             // {1} is the session opening, {2} its end or now; both are shared with the per-brand
             // query below.
-            parametros.Add(dataFimSqlTemp.ToLocalTime());
+            parametros.Add(dataFimSqlTemp);
             RepositoryBase<ResumoBandeiraCartaoDTO> baseResumoBandeiraCartao = new RepositoryBase<ResumoBandeiraCartaoDTO>(_contexto);
             RepositoryBase<ResumoRecebimentoCartaoDTO> baseResumoRecebimentoCartao = new RepositoryBase<ResumoRecebimentoCartaoDTO>(_contexto);
 
@@ -250,13 +249,12 @@ namespace MelbeTro.Application
                 List<object> parametrosRecebimentos = new List<object>(parametros);
                 parametrosRecebimentos.Add(parcelaBandeira.bce_id);
 
-                // This query does not filter by location; the bce_id and the period narrow it
-                // instead.
+                // This query is narrowed by location, the bce_id and the period.
                 string sqlRecebimentos = @"select RecebimentoCartao.fpg_id, FormaPagamento.fpg_descricao,
                                            sum(RecebimentoCartao.rcc_valor) as rcc_valor
                                            from RecebimentoCartao
                                            inner join FormaPagamento on (RecebimentoCartao.fpg_id = FormaPagamento.fpg_id)
-                                           where RecebimentoCartao.bce_id = {3}" +
+                                           where RecebimentoCartao.loc_id = {0} and RecebimentoCartao.bce_id = {3}" +
                 " and RecebimentoCartao.rcc_datalancamento between {1} and {2}  group by RecebimentoCartao.fpg_id, FormaPagamento.fpg_descricao";
                 parcelaBandeira.recebimentos = baseResumoRecebimentoCartao.ComandoSql(sqlRecebimentos, parametrosRecebimentos).ToList();
             }
