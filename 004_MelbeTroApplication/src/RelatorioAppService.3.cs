@@ -110,14 +110,21 @@ namespace MelbeTro.Application
                                 }
                             }
                         }
+                        if (list == null)
+                        {
+                            int inicioLinhaVazia = sql.LastIndexOf("\n", sql.IndexOf("_" + item.nome));
+                            string linhaFiltroVazia = sql.Substring(inicioLinhaVazia, sql.IndexOf("_" + item.nome) - inicioLinhaVazia + (item.nome.Length + 1));
+                            sql = sql.Replace(linhaFiltroVazia, linhaFiltroVazia.IndexOf("where") != -1 ? "\n where 1 = 1 " : "");
+                            continue;
+                        }
                         stringMultiSelect = stringMultiSelect + "in (" + list.Substring(0, list.Length - 1) + ")";
                         sql = sql.Replace("= _" + item.nome, stringMultiSelect);
-                        continue;
+                        break;
                     }
                     else if (item.tipo == "string")
                     {
                         sql = sql.Replace("= _" + item.nome, " ilike '%" + EscapaAspas(Convert.ToString(model)) + "%'");
-                        continue;
+                        break;
                     }
                     else if (item.tipo == "codigoString")
                     {
@@ -129,7 +136,7 @@ namespace MelbeTro.Application
                         if (valor != null)
                         {
                             sql = sql.Replace("= _" + item.nome, " between '" + EscapaAspas(Convert.ToString(model).Substring(0, 10)) + "' and '" + EscapaAspas(Convert.ToString(valor).Substring(0, 10)) + "'");
-                            continue;
+                            break;
                         }
                         sql = sql.Replace("_" + item.nome, " '" + EscapaAspas(Convert.ToString(model).Substring(0, 10)) + "'");
                         continue;
