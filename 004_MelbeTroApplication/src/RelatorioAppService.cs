@@ -34,7 +34,7 @@ namespace MelbeTro.Application
                 if (relatorio.RelatorioCentroDistribuicao.Value == false) //Relatorios que nao foram marcados para imprimir o CD
                 {
                     var localRepository = new RepositoryBase<Local>(new MelbeTroContext());
-                    if (localRepository.BuscarPorId(codigoLocal.Value).loc_centrodistribuicao == true) //So busca o local caso o local selecionado seja um CD
+                    if (codigoLocal.HasValue && localRepository.BuscarPorId(codigoLocal.Value).loc_centrodistribuicao == true) //So busca o local caso o local selecionado seja um CD
                     {
                         var CNPJLocal = localRepository.BuscarPorId(codigoLocal.Value).loc_cnpj.Numero;
                         var local = localRepository.Buscar(c => c.emp_id == codigoEmpresa && c.loc_cnpj.Numero.Equals(CNPJLocal) && c.loc_centrodistribuicao != true);
@@ -84,7 +84,7 @@ namespace MelbeTro.Application
                     var sqlJoinAjustadoAlias = sqlJoin;
                     sqlJoinAjustadoAlias = sqlJoinAjustadoAlias.Replace("from " + entidadesInstrucaoSQL[i].Keys.First(), "from " + entidadesInstrucaoSQL[i].Keys.First() + " as " + entidadesInstrucaoSQL[i].Values.First());
                     sqlJoinAjustadoAlias = sqlJoinAjustadoAlias.Replace("join " + entidadesInstrucaoSQL[i].Keys.First(), "join " + entidadesInstrucaoSQL[i].Keys.First() + " as " + entidadesInstrucaoSQL[i].Values.First());
-                    while (sqlJoinAjustadoAlias.IndexOf(entidadesInstrucaoSQL[i].Keys.First() + ".") > -1)
+                    if (sqlJoinAjustadoAlias.IndexOf(entidadesInstrucaoSQL[i].Keys.First() + ".") > -1)
                     {
                         sqlJoinAjustadoAlias = sqlJoinAjustadoAlias.Replace(entidadesInstrucaoSQL[i].Keys.First() + ".", entidadesInstrucaoSQL[i].Values.First() + ".");
                     };
@@ -129,7 +129,7 @@ namespace MelbeTro.Application
                 {
                     var entidade = string.IsNullOrEmpty(atributo.entidadeAtributo) ? ds.Entidade : atributo.entidadeAtributo;
 
-                    if (sqlSelect.IndexOf(atributo.nomeExibir) == -1)
+                    if (sqlSelect.IndexOf("\"" + atributo.nomeExibir + "\"") == -1)
                     {
                         if (!string.IsNullOrEmpty(atributo.enumeravel))
                         {
@@ -323,7 +323,7 @@ namespace MelbeTro.Application
             if (!string.IsNullOrEmpty(join))
             {
                 var entidadeJoinValidar = join.Substring(join.IndexOf("join"), join.IndexOf("on (") - join.IndexOf("join")).Replace("join", "");
-                var nomeEntidadeJoin = entidadeJoinValidar.IndexOf("as") == -1 ? entidadeJoinValidar.Trim() : entidadeJoinValidar.Substring(entidadeJoinValidar.IndexOf("as")).Replace("as ", "").Trim();
+                var nomeEntidadeJoin = entidadeJoinValidar.IndexOf(" as ") == -1 ? entidadeJoinValidar.Trim() : entidadeJoinValidar.Substring(entidadeJoinValidar.IndexOf(" as ") + 4).Trim();
 
                 if (listaJoinReordenada.Find(j => j.Substring(j.IndexOf("join"), j.IndexOf("on (") - j.IndexOf("join")).Contains(nomeEntidadeJoin + " ")) == null)
                 {
