@@ -308,8 +308,8 @@ namespace MelbeTro.Application
 
                     if ((TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.Data)
                     {
-                        string fSelectData = " and campoadicional.cac_id = {0}  and convert(date, ProdutoCampoAdicional.pca_valor, 105) {1} convert(date, {2}, 105) ";
-                        condicao = string.Format(fSelectData, (long)campo["cac_id"], operador, parametroFiltro);
+                        string fSelectData = " and campoadicional.cac_id = {0}  and to_date(ProdutoCampoAdicional.pca_valor, 'DD-MM-YYYY') {1} {2} ";
+                        condicao = string.Format(fSelectData, (long)campo["cac_id"], operador, string.IsNullOrEmpty(parametroFiltro) ? string.Empty : "to_date(" + parametroFiltro + ", 'DD-MM-YYYY')");
                     }
 
                     if ((TipoCampoAdicional)campo["cac_tipocampo"] == TipoCampoAdicional.Numero
