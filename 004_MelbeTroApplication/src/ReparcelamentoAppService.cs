@@ -158,7 +158,8 @@ public class ReparcelamentoAppService : IReparcelamentoAppService
             // as text.
             string query = @"select max(replace(cpr_numerodocumento,'R','') ) as cpr_numerodocumento from ContaPagarReceber
                            where Substring(cpr_numerodocumento,1,1) = 'R' ";
-            return salvarDados.ComandoSql(query).First().cpr_numerodocumento.ToString();
+            var ultimo = salvarDados.ComandoSql(query).First().cpr_numerodocumento;
+            return ultimo == null ? "0" : ultimo.ToString();
         }
     }
 }
