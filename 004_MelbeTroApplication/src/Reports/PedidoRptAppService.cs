@@ -55,9 +55,12 @@ namespace MelbeTro.Application.Reports
                         {
                             param.Add(filtro.model.Value);
                         }
-                        // This condition is appended even when neither branch added a value; in
-                        // that case {Count - 1} refers to the previous filter's value, or to {-1}
-                        // when param is empty.
+                        else
+                        {
+                            break;
+                        }
+                        // This condition is appended only when one of the branches added a value,
+                        // so {Count - 1} refers to that value.
                         condicoesFiltro = condicoesFiltro + " and (Pedido.cli_id = {" + (param.Count - 1).ToString() + "}) ";
                         break;
                     case ("codigoVendedor"):
@@ -70,6 +73,10 @@ namespace MelbeTro.Application.Reports
                         else if (!!filtro.model.Value)
                         {
                             param.Add(filtro.model.Value);
+                        }
+                        else
+                        {
+                            break;
                         }
                         condicoesFiltro = condicoesFiltro + " and (Pedido.ven_id = {" + (param.Count - 1).ToString() + "}) ";
                         break;
