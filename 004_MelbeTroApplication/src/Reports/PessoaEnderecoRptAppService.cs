@@ -40,12 +40,13 @@ namespace MelbeTro.Application.Reports
                             if (String.IsNullOrEmpty(x.model.Type))
                             {
                                 listaparametros.Add(x.model.tpe_id.Value);
+                                parametrosDinamicos += " and (TipoEndereco.tpe_id = {" + (listaparametros.Count - 1).ToString() + "}) ";
                             }
                             else if (!!x.model.Value)
                             {
                                 listaparametros.Add(x.model.Value);
+                                parametrosDinamicos += " and (TipoEndereco.tpe_id = {" + (listaparametros.Count - 1).ToString() + "}) ";
                             }
-                            parametrosDinamicos += " and (TipoEndereco.tpe_id = {" + (listaparametros.Count - 1).ToString() + "}) ";
                             break;
                     }
                 }
