@@ -41,14 +41,15 @@ namespace MelbeTro.Application.Reports
                     else if ((string)(filtro.nome) == "tipoTelefone")
                     {
                         // With no Type the value is an object carrying tpt_id; otherwise the value
-                        // itself is the id. If neither branch adds, the clause still references
-                        // the last index, which may belong to another filter or not exist.
+                        // itself is the id. If neither branch adds, no clause is added.
+                        int quantidadeParametros = parametros.Count;
                         if (string.IsNullOrEmpty(filtro.model.Type))
                             parametros.Add(filtro.model.Value.tpt_id);
                         else if (!!filtro.model.Value)
                             parametros.Add(filtro.model.Value);
 
-                        where = where + " and (TipoTelefone.tpt_id = {" + (parametros.Count - 1).ToString() + "}) ";
+                        if (parametros.Count > quantidadeParametros)
+                            where = where + " and (TipoTelefone.tpt_id = {" + (parametros.Count - 1).ToString() + "}) ";
                     }
                 }
             }
