@@ -66,6 +66,8 @@ namespace MelbeTro.Application.Reports
                                     parametros.Add(item.model.pro_id.Value);
                                 else if (!!item.model.Value)
                                     parametros.Add(item.model.Value);
+                                else
+                                    break;
 
                                 filtroTemp = filtroTemp + " and (Produto.pro_id = {" + (parametros.Count - 1).ToString() + "}) ";
 
@@ -78,6 +80,8 @@ namespace MelbeTro.Application.Reports
                                     parametros.Add(item.model.sgp_id.Value);
                                 else if (!!item.model.Value)
                                     parametros.Add(item.model.Value);
+                                else
+                                    break;
 
                                 filtroTemp = filtroTemp + " and (Produto.sgp_id = {" + (parametros.Count - 1).ToString() + "}) ";
 
@@ -90,6 +94,8 @@ namespace MelbeTro.Application.Reports
                                     parametros.Add(item.model.gru_id.Value);
                                 else if (!!item.model.Value)
                                     parametros.Add(item.model.Value);
+                                else
+                                    break;
 
                                 filtroTemp = filtroTemp + " and (Produto.gru_id = {" + (parametros.Count - 1).ToString() + "}) ";
 
@@ -102,6 +108,8 @@ namespace MelbeTro.Application.Reports
                                     parametros.Add(item.model.mar_id.Value);
                                 else if (!!item.model.Value)
                                     parametros.Add(item.model.Value);
+                                else
+                                    break;
 
                                 filtroTemp = filtroTemp + " and (Produto.mar_id = {" + (parametros.Count - 1).ToString() + "}) ";
 
