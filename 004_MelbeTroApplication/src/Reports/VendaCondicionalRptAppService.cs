@@ -49,30 +49,32 @@ namespace MelbeTro.Application.Reports
                             // An empty Type means the model is the selected customer object, so
                             // its cli_id is used. Otherwise the value itself is taken.
                             _p.Add(filtro.model.cli_id.Value);
+                            _w1 += $" and ( VendaCondicional.cli_id = {{{_p.Count - 1}}}) ";
                         }
                         else
                         {
                             if (!!filtro.model.Value)
                             {
                                 _p.Add(filtro.model.Value);
+                                _w1 += $" and ( VendaCondicional.cli_id = {{{_p.Count - 1}}}) ";
                             }
                         }
-                        _w1 += $" and ( VendaCondicional.cli_id = {{{_p.Count - 1}}}) ";
                         break;
                     case "codigoVendedor":
                         if (string.IsNullOrEmpty(filtro.model.Type))
                         {
                             // Same rule as the customer filter, with the salesperson's ven_id.
                             _p.Add(filtro.model.ven_id.Value);
+                            _w1 += $" and ( VendaCondicional.ven_id = {{{_p.Count - 1}}}) ";
                         }
                         else
                         {
                             if (!!filtro.model.Value)
                             {
                                 _p.Add(filtro.model.Value);
+                                _w1 += $" and ( VendaCondicional.ven_id = {{{_p.Count - 1}}}) ";
                             }
                         }
-                        _w1 += $" and ( VendaCondicional.ven_id = {{{_p.Count - 1}}}) ";
                         break;
                 }
             }
