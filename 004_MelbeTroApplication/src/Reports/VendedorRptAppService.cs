@@ -24,7 +24,7 @@ namespace MelbeTro.Application.Reports
             // Filter entries with an empty name and names other than the two cases are skipped.
             foreach (var item in filtros)
             {
-                if (!string.IsNullOrEmpty(item.nome))
+                if (!string.IsNullOrEmpty((string)item.nome))
                 {
                     switch ((string)item.nome)
                     {
@@ -45,7 +45,7 @@ namespace MelbeTro.Application.Reports
 
             var sqlCommand = @" select * from Vendedor inner join Pessoa on (Vendedor.pes_id = Pessoa.pes_id) " +
                              " where " +
-                             "Vendedor.loc_id = " + codigoLocal;
+                             "Vendedor.loc_id = " + codigoLocal + clausulas;
 
             var relatorio = new VendedorRptAppService();
 
