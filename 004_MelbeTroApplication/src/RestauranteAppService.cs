@@ -57,7 +57,8 @@ namespace MelbeTro.Application
             {
                 p.Add(!string.IsNullOrEmpty(filtro.RetornaNumeros()) ? filtro.RetornaNumeros() + "%" : "");
                 p.Add("%" + filtro + "%");
-                sql += " and (pessoa.pes_nome ilike {2} or restaurante.res_id = " + Convert.ToInt64(filtro.RetornaNumeros()) + " or pessoajuridica.pej_nomefantasia ilike {2}";
+                long codigoFiltro;
+                sql += " and (pessoa.pes_nome ilike {2}" + (long.TryParse(filtro.RetornaNumeros(), out codigoFiltro) ? " or restaurante.res_id = " + codigoFiltro : "") + " or pessoajuridica.pej_nomefantasia ilike {2}";
 
                 if (!string.IsNullOrEmpty(filtro.RetornaNumeros()) && filtro.RetornaNumeros().Length > 6)
                 {
@@ -108,7 +109,7 @@ namespace MelbeTro.Application
             var pessoaAppService = new PessoaAppService();
             if (pessoa != null)
             {
-                pessoaAppService.Editar(pessoa.pes_id, restaurante.emp_id, restaurante.pes_nome, (FisicaJuridica)fisicaJur, true, DateTime.Today, pessoa.pes_cliente, pessoa.pes_fornecedor, pessoa.pes_vendedor,
+                pessoaAppService.Editar(pessoa.pes_id, codigoEmpresa, restaurante.pes_nome, (FisicaJuridica)fisicaJur, true, DateTime.Today, pessoa.pes_cliente, pessoa.pes_fornecedor, pessoa.pes_vendedor,
                                                 true, pessoa.pes_funcionario, pessoa.pes_motorista, restaurante.pes_idestrangeiro, pessoa.pes_orgaopublico);
 
                 codigoPessoa = pessoa.pes_id;
@@ -248,7 +249,33 @@ namespace MelbeTro.Application
             }
 
 
-            if (fisicaJur == 2)
+            if (fisicaJur == 1)
+            {
+                var pessoaFisicaCPF = new CPF(restaurante.pef_cpf);
+                var pessoaFisicaRepository = new PessoaFisicaRepository(new MelbeTroContext());
+                var pessoaFisicaAppService = new PessoaFisicaAppService();
+
+                var pessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.pes_id == codigoPessoa);
+                if (pessoaFisica != null)
+                {
+                    pessoaFisica = pessoaFisicaAppService.Editar(pessoaFisica.pef_id, codigoPessoa, restaurante.ecv_id, restaurante.pef_datanascimento, restaurante.pef_codigocidadenascimento,
+                                                           DateTime.Today, restaurante.pef_sexo, pessoaFisicaCPF, restaurante.pef_rg, restaurante.pef_rgorgaoexpedidor, restaurante.pef_rgdataexpedicao,
+                                                           restaurante.pef_rguf, restaurante.pef_apelido, restaurante.pef_nomepai, restaurante.pef_nomemae, restaurante.pef_renda,
+                                                           restaurante.pef_produtorrural);
+
+                    codigoPessoaFisica = pessoaFisica.pef_id;
+                }
+                else
+                {
+                    pessoaFisica = pessoaFisicaAppService.Incluir(codigoPessoa, restaurante.ecv_id, restaurante.pef_datanascimento, restaurante.pef_codigocidadenascimento,
+                                                                restaurante.pef_dataalteracao, restaurante.pef_sexo, pessoaFisicaCPF, restaurante.pef_rgorgaoexpedidor,
+                                                                restaurante.pef_rgdataexpedicao, restaurante.pef_rguf, restaurante.pef_apelido, restaurante.pef_nomepai,
+                                                                restaurante.pef_nomemae, restaurante.pef_renda, restaurante.pef_produtorrural, restaurante.pef_rg);
+
+                    codigoPessoaFisica = pessoaFisica.pef_id;
+                }
+            }
+            else if (fisicaJur == 2)
             {
                 var pessoaJurCNPJ = new CNPJ(restaurante.pej_cnpj);
                 var pessoaJurInscEs = new InscricaoEstadual("", "");
