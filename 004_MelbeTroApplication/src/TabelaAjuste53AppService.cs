@@ -26,7 +26,7 @@ namespace MelbeTro.Application
                 // place with no state registration makes this throw.
                 return repositoryTabelaAjuste53.Consultar(tb => tb.taj_uf == dadosLocal.loc_inscricaoestadual.UfEstado && tb.taj_descricao.ToLower().Contains(filtro.ToLower()));
             }
-            return repositoryTabelaAjuste53.ListarTodos();
+            return repositoryTabelaAjuste53.Consultar(tb => tb.taj_uf == dadosLocal.loc_inscricaoestadual.UfEstado);
         }
     }
 }
