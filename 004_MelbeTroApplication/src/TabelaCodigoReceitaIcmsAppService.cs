@@ -26,7 +26,9 @@ namespace MelbeTro.Application
                 // UfEstado throws.
                 return repositoryTabela.Consultar(tb => tb.tcr_uf == dadosLocal.loc_inscricaoestadual.UfEstado && tb.tcr_descricao.ToLower().Contains(filtro.ToLower()));
             }
-            return repositoryTabela.ListarTodos();
+            if (dadosLocal?.loc_inscricaoestadual == null)
+                return repositoryTabela.ListarTodos();
+            return repositoryTabela.Consultar(tb => tb.tcr_uf == dadosLocal.loc_inscricaoestadual.UfEstado);
         }
     }
 }
