@@ -49,7 +49,7 @@ namespace MelbeTro.Application
                 repositorio.Alterar((Guid)dadosTarefa.id, tarefa);
             }
 
-            return null;
+            return tarefa;
         }
 
         public bool Excluir(long idUsuarioLogado, Guid codigoTarefa)
@@ -88,7 +88,7 @@ namespace MelbeTro.Application
                 tarefa.trf_dataconclusao = (DateTime?)dadosTarefa.trf_dataconclusao;
                 tarefa.trf_descricao = (string)dadosTarefa.trf_descricao;
 
-                repositorio.Alterar((Guid)dadosTarefa.trf_id, tarefa);
+                repositorio.Alterar((Guid)dadosTarefa.id, tarefa);
             }
 
             return tarefa;
