@@ -50,6 +50,10 @@ namespace MelbeTro.Application
             {
                 throw new Exception("O Registro não pertence a esta filial!");
             }
+            if (bandeirCartaoEmpresaAppService.Buscar(codigoLocal, dados.bce_id) == null)
+            {
+                throw new Exception("A bandeira de cartao informada não pertence a esta filial!");
+            }
             existeTaxasBandeirasFaturamento = dados;
             taxasBandeirasFaturamentoRepository.Editar(existeTaxasBandeirasFaturamento);
             taxasBandeirasFaturamentoRepository.Commit();
@@ -74,6 +78,7 @@ namespace MelbeTro.Application
                 throw new Exception("O Registro não pertence a esta filial!");
             }
             taxasBandeirasFaturamentoRepository.Deletar(existeTaxasBandeirasFaturamento);
+            taxasBandeirasFaturamentoRepository.Commit();
             return true;
         }
 
