@@ -19,8 +19,10 @@ namespace MelbeTro.Application
 			{
 				// The filter matches either a description containing it, ignoring case, or an id
 				// equal to its digits converted to an integer.
+				int idFiltro;
+				bool temId = int.TryParse(TextoHelper.RetornaNumeros(filtro), out idFiltro);
 				return repository.Consultar(t => t.tpe_descricao.ToLower().Contains(filtro.ToLower()) ||
-                                                   t.tpe_id == Convert.ToInt32(TextoHelper.RetornaNumeros(filtro)));
+                                                   (temId && t.tpe_id == idFiltro));
 			}
 
 			return repository.ListarTodos();
