@@ -33,8 +33,8 @@ namespace MelbeTro.Application
                 Int32 idTributacaoFiltro = Convert.ToInt32(TextoHelper.RetornaNumeros(filtro));
                 return
                     repository.Consultar(
-                        r => r.emp_id == empresaCodigo && r.icm_descricao.ToLower().Contains(filtro.ToLower()) ||
-                             r.icm_id == idTributacaoFiltro);
+                        r => r.emp_id == empresaCodigo && (r.icm_descricao.ToLower().Contains(filtro.ToLower()) ||
+                             r.icm_id == idTributacaoFiltro));
             }
 
             return repository.Consultar(r => r.emp_id == empresaCodigo);
