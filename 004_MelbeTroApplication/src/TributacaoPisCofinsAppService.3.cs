@@ -33,12 +33,15 @@ namespace MelbeTro.Application
             oTributacaoPisCofins.SetPis_SaidaPercRedBCCofins((decimal?)piscofins.pis_saidapercredbccofins);
 
             if (piscofins.cpc_entradacstpispf != null)
-            {
                 oTributacaoPisCofins.SetCpc_EntradaCstPisPF((string)piscofins.cpc_entradacstpispf.cpc_id);
+            if (piscofins.cpc_entradacstpispj != null)
                 oTributacaoPisCofins.SetCpc_EntradaCstPisPJ((string)piscofins.cpc_entradacstpispj.cpc_id);
+            if (piscofins.cpc_entradacstcofinspf != null)
                 oTributacaoPisCofins.SetCpc_EntradaCstCofinsPF((string)piscofins.cpc_entradacstcofinspf.cpc_id);
+            if (piscofins.cpc_entradacstcofinspj != null)
                 oTributacaoPisCofins.SetCpc_EntradaCstCofinsPJ((string)piscofins.cpc_entradacstcofinspj.cpc_id);
 
+            {
                 oTributacaoPisCofins.SetPis_EntradaPercPisPF((decimal?)piscofins.pis_entradapercpispf);
                 oTributacaoPisCofins.SetPis_EntradaPercRedBCPisPF((decimal?)piscofins.pis_entradapercredbcpispf);
                 oTributacaoPisCofins.SetPis_EntradaPercPisPJ((decimal?)piscofins.pis_entradapercpispj);
