@@ -28,7 +28,7 @@ namespace MelbeTro.Application
             }
            
             var email = new Email((string)dadosUsuario.usu_email.endereco);
-            var senhaCriptografada = CriptografiaHelper.Sha1(email.Endereco);
+            var senhaCriptografada = CriptografiaHelper.Sha1(TextoHelper.GerarSenha());
 
             var novoUsuario = new Usuario(
                 email,
