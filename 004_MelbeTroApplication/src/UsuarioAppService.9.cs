@@ -459,14 +459,16 @@ namespace MelbeTro.Application
                         var pedido = _ctx.Pedido.FirstOrDefault(p => p.ped_id == nf.nfs_pedido);
                         var condPagto = new CondicaoPagamentoRepository(_ctx).Consultar(pedido.ped_con_id);
                         var codigoPedido = pedido.ped_id;
-                        // This counts order lines with a positive total value whatever the product
-                        // type, yet it throws the technical-device message. Under a PRAZO or
-                        // missing condition, any valued line blocks the addition.
+                        // This counts order lines with a positive total value whose product is a
+                        // technical device under special control. Under a PRAZO or missing
+                        // condition, any such line blocks the addition.
                         var produtosPeidoValor = (from ped in _ctx.Pedido
                                                   join pedp in _ctx.PedidoProduto on ped.ped_id equals pedp.ppd_ped_id
                                                   join prod in _ctx.Produto on pedp.ppd_prd_id equals prod.prd_id
                                                   where (ped.ped_id.Equals(codigoPedido) &&
-                                                            pedp.ppd_valortotal > 0)
+                                                            pedp.ppd_valortotal > 0 &&
+                                                            prod.prd_dispositivotecnico &&
+                                                            prod.prd_controleespecial)
                                                   select new
                                                   {
                                                       prd_id = prod.prd_id
@@ -477,7 +479,7 @@ namespace MelbeTro.Application
                             if (produtosPeidoValor > 0)
                                 throw new Exception("COM ESTA CONDIÇÃO DE PAGAMENTO NÃO É POSSIVEL ADICIONAR PRODUTOS COM DISPOSITIVO TÉCNICO!");
 
-                            // This query is reached only when no line has a positive value. It
+                            // This query is reached only when no such valued line exists. It
                             // then rejects any technical-device, special-control product and
                             // reports the order as a bonus order that needs a cash payment
                             // condition.
