@@ -73,14 +73,20 @@ namespace MelbeTro.Application
                 return (usuario.Locais.Where(l => l.loc_id == idEmpresaLocal && l.loc_ativo).DefaultIfEmpty(null).FirstOrDefault()) != null;
             }
 
-            if (usuario.UsuariosAcessos.Where(u => u.emp_id == 1).Count() == 0)
+            Local localAcesso = usuario.Locais.Where(l => l.loc_id == idEmpresaLocal && l.loc_ativo).DefaultIfEmpty(null).FirstOrDefault();
+            if (localAcesso == null)
+            {
+                return false;
+            }
+
+            if (usuario.UsuariosAcessos.Where(u => u.emp_id == localAcesso.emp_id).Count() == 0)
             {
                 return true;
             }
 
             int diaSemanaAtual = (int)DateTime.Today.DayOfWeek;
 
-            List<UsuarioAcesso> usuarioAcessos = usuario.UsuariosAcessos.Where(u => u.emp_id == 1 && u.uac_dia == diaSemanaAtual).ToList();
+            List<UsuarioAcesso> usuarioAcessos = usuario.UsuariosAcessos.Where(u => u.emp_id == localAcesso.emp_id && u.uac_dia == diaSemanaAtual).ToList();
             if (usuarioAcessos.Count == 0)
             {
                 return true;
@@ -103,7 +109,14 @@ namespace MelbeTro.Application
 
                     if (horaInicial.TimeOfDay > horaFinal.TimeOfDay)
                     {
-                        DataFinal = DataFinal.AddDays(1);
+                        if (DateTime.Now.TimeOfDay <= horaFinal.TimeOfDay)
+                        {
+                            DataInicial = DataInicial.AddDays(-1);
+                        }
+                        else
+                        {
+                            DataFinal = DataFinal.AddDays(1);
+                        }
                     }
 
                     permissao = (DateTime.Now >= DataInicial && DateTime.Now <= DataFinal);
