@@ -24,7 +24,8 @@ namespace MelbeTro.Application
 
             if (!String.IsNullOrEmpty(filtro))
             {
-                long nroFiltro = Convert.ToInt32(filtro.RetornaNumeros());
+                long nroFiltro;
+                long.TryParse(filtro.RetornaNumeros(), out nroFiltro);
                 return repositorio.ConsultarPaginacao(v => v.emp_id == codigoEmpresa &&
                                                             (v.vig_descricao.ToLower().Contains(filtro.ToLower()) ||
                                                             v.vig_id == nroFiltro), pagina, nroRegistros, ordem);
