@@ -84,7 +84,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             }
             else
             {
-                Incluir(idCliente, default(decimal));
+                Incluir(idCliente, valorLimiteCredito);
             }
 
             return true;
@@ -157,8 +157,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
             foreach (var _analise in _analises)
             {
                 //Sincroniza com o MelbeTro
+                var _cliente = new RepositorioBase<Cliente>(new MelbeTro.Data.Local.BancoDados()).Buscar(a => a.Id == _analise.ClienteId);
                 dynamic objMelbetro = new JObject();
-                objMelbetro.cli_id = _analise.cli_id;
+                objMelbetro.cli_id = _cliente.cli_id;
                 objMelbetro.anc_valorlimitecredito = _analise.anc_valorlimitecredito;
 
                 var content = new StringContent(objMelbetro.ToString(), Encoding.UTF8, "application/json");
