@@ -128,6 +128,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                 var repNotaFiscalFormaPgto = new RepositorioBase<NotaFiscalFormaPgto>(new BancoDados());
                 var formasPagamento = repNotaFiscalFormaPgto.Consultar(f => f.NotaFiscalId == notaFiscal.Id).ToList();
+                var totalLinhasCabecalho = lsDocsCarne.Count;
 
                 foreach (var notaFiscalFormaPgto in formasPagamento)
                 {
@@ -273,6 +274,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         }
 
                         docsCarne.Imprimir(lsDocsCarne);
+                        lsDocsCarne.RemoveRange(totalLinhasCabecalho, lsDocsCarne.Count - totalLinhasCabecalho);
                     }
                 }
 
