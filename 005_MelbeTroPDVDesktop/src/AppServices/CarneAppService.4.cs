@@ -355,8 +355,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             List<LinhaImpressaoSpooler> itensImpressaoLoja = new List<LinhaImpressaoSpooler>();
             List<LinhaImpressaoSpooler> itensImpressaoShop = new List<LinhaImpressaoSpooler>();
 
-            var formaPgto = repositorioFormaPagamento.BuscarPorId(1);
             var integraPagto = repositorioIntegraPagto.BuscarPorId(idIntegracaoPagamento);
+            var formaPgto = repositorioFormaPagamento.BuscarPorId(_notaFiscalFrmaPgtoRepositoy.Buscar(n => n.IntegraPagtoId == idIntegracaoPagamento).fpg_id);
 
             // The integration type decides which JSON shape imp_json is read as. A type that
             // matches no branch prints nothing.
