@@ -238,6 +238,19 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                     linhas.Add(new LinhaImpressaoSpooler(c.Value, displayFormatFlags: StringFormatFlags.DisplayFormatControl));
                                 }
 
+                                if (!string.IsNullOrEmpty(cpfCnpjDest))
+                                {
+                                    if (cpfCnpjDest.Length == 11)
+                                    {
+                                        linhas.Add(new LinhaImpressaoSpooler("CPF: " + new CPF(cpfCnpjDest).RetornaCpfFormatado(), displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+                                    }
+
+                                    if (cpfCnpjDest.Length == 14)
+                                    {
+                                        linhas.Add(new LinhaImpressaoSpooler("CNPJ: " + new CNPJ(cpfCnpjDest).RetornaCnpjFormatado(), displayFormatFlags: StringFormatFlags.DisplayFormatControl));
+                                    }
+                                }
+
                                 // Column order is instalment, due date, value, which is the
                                 // reverse of the first layout's first two columns.
                                 linhas.Add(new LinhaImpressaoSpooler("Parcela", displayFormatFlags: StringFormatFlags.DisplayFormatControl));
