@@ -163,9 +163,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                 }
                             }                                
                             // Existing rows are looked up by the central customer id (idCliente),
-                            // not by the local id. When idCliente is null, rows with a null cli_id
-                            // are matched.
-                            var clienteCampoAd = _repoClienteCampoAdicional.Buscar(cc => cc.cli_id == idCliente && cc.cac_id == campoAd.cac_id);
+                            // not by the local id. When idCliente is null, the row is looked up
+                            // by the local id instead.
+                            var clienteCampoAd = idCliente == null ? _repoClienteCampoAdicional.Buscar(cc => cc.ClienteId == idClientePDV && cc.cac_id == campoAd.cac_id) : _repoClienteCampoAdicional.Buscar(cc => cc.cli_id == idCliente && cc.cac_id == campoAd.cac_id);
                             if (clienteCampoAd != null)
                             {
                                 clienteCampoAd.cca_valor = valor;
