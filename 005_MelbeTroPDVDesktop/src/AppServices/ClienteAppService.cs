@@ -72,6 +72,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         {
             var _repositorioCliente = new RepositorioBase<Cliente>(new BancoDados());
             IQueryable<Data.Local.Entidades.Cliente> clientes;
+            var totalRegistros = _repositorioCliente.TotalRegistros();
             if (!string.IsNullOrEmpty(filtro))
             {
                 string filtroCpfCnpj = TextoHelper.RetornaLetrasNumeros(filtro);
@@ -82,6 +83,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
                   || c.pej_nomefantasia.Contains(filtro)
                   || c.pef_rg.Contains(filtroCpfCnpj)
                   || c.pes_idestrangeiro.Contains(filtro), c => c.pes_nome);
+                totalRegistros = _repositorioCliente.Consultar<Cliente>(c => c.pes_nome.Contains(filtro)
+                  || c.pef_apelido.Contains(filtro)
+                  || c.pef_cpf.Contains(filtroCpfCnpj)
+                  || c.pej_cnpj.Contains(filtroCpfCnpj)
+                  || c.pej_nomefantasia.Contains(filtro)
+                  || c.pef_rg.Contains(filtroCpfCnpj)
+                  || c.pes_idestrangeiro.Contains(filtro)).Count();
             }
             else
             {
@@ -90,7 +98,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             return JsonConvert.SerializeObject(new RetornoPaginacao<Cliente>
             {
                 dados = clientes,
-                total = _repositorioCliente.TotalRegistros()
+                total = totalRegistros
             });
         }
         
@@ -98,6 +106,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         {
             var _repositorioCliente = new RepositorioBase<Cliente>(new BancoDados());
             IQueryable<Data.Local.Entidades.Cliente> clientes;
+            var totalRegistros = _repositorioCliente.TotalRegistros();
             if (!string.IsNullOrEmpty(filtro))
             {
                 string filtroCpfRG = TextoHelper.RetornaLetrasNumeros(filtro);
@@ -107,15 +116,22 @@ namespace MelbeTro.PDV.Desktop.AppServices
                   || c.pej_nomefantasia.Contains(filtro)
                   || c.pef_rg.Contains(filtroCpfRG)
                   || c.pes_idestrangeiro.Contains(filtro)) && c.pes_fisicajuridica == 1, c => c.pes_nome);
+                totalRegistros = _repositorioCliente.Consultar<Cliente>(c => (c.pes_nome.Contains(filtro)
+                  || c.pef_apelido.Contains(filtro)
+                  || c.pef_cpf.Contains(filtroCpfRG)
+                  || c.pej_nomefantasia.Contains(filtro)
+                  || c.pef_rg.Contains(filtroCpfRG)
+                  || c.pes_idestrangeiro.Contains(filtro)) && c.pes_fisicajuridica == 1).Count();
             }
             else
             {
                 clientes = _repositorioCliente.ConsultarComPaginacao<Cliente>(pagina, nroRegistros, c => c.pes_fisicajuridica == 1, c => c.pes_nome);
+                totalRegistros = _repositorioCliente.Consultar<Cliente>(c => c.pes_fisicajuridica == 1).Count();
             }
             return JsonConvert.SerializeObject(new RetornoPaginacao<Cliente>
             {
                 dados = clientes,
-                total = _repositorioCliente.TotalRegistros()
+                total = totalRegistros
             });
         }
 
