@@ -58,7 +58,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         }
 
         /// <summary>
-        /// Syncs the stored addresses to the received list: items with pee_id are updated in place,
+        /// Syncs the stored addresses to the received list: items whose pee_id is stored are updated in place,
         /// the rest are replaced by new rows.
         /// </summary>
         public bool EditarEndereco(int codigoCliente, List<ClienteEnderecoDTO> dados)
@@ -72,7 +72,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             foreach (var item in dados)
             {
-                if (item.pee_id != null)
+                if (item.pee_id != null && repositorio.Buscar(x => x.pee_id == item.pee_id) != null)
                 {
                  
                     #region Editar o Endereco
@@ -95,8 +95,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 }
                 else
                 {
-                    // An item without pee_id but with a matching Id has its old row deleted, and a
-                    // new row is then inserted.
+                    // An item without a stored pee_id but with a matching Id has its old row deleted,
+                    // and a new row is then inserted.
                     ClienteEndereco endereco = repositorio.Buscar(x => x.Id == item.Id);
                     if (endereco != null)
                         repositorio.Deletar(endereco);
