@@ -117,8 +117,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
         }
 
         /// <summary>
-        /// Fills PessoaAutorizada.ClienteId from the local Cliente row whose cli_id matches, for
-        /// every stored row.
+        /// Fills PessoaAutorizada.ClienteId from the local Cliente row whose cli_id matches; rows
+        /// without a matching customer keep their ClienteId.
         /// </summary>
         public void AtualizarClienteId()
 	    {
@@ -126,15 +126,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 conn.BeginTransaction();
 
-                // Because of the left join, rows without a matching customer come back with a null
-                // ClienteId and are written back that way.
                 var query = @"SELECT PessoaAutorizada.Id, Cliente.Id AS ClienteId, PessoaAutorizada.pea_id, PessoaAutorizada.cli_id,
                                PessoaAutorizada.pef_id, PessoaAutorizada.pes_nome,
                                PessoaAutorizada.pef_cpf, PessoaAutorizada.pea_ativo,
                                PessoaAutorizada.GrauParentescoId, PessoaAutorizada.grp_id,
                                PessoaAutorizada.pea_datainclusao, PessoaAutorizada.pea_codigodigital
                                FROM PessoaAutorizada
-                               LEFT JOIN Cliente ON (PessoaAutorizada.cli_id = Cliente.cli_id)";
+                               LEFT JOIN Cliente ON (PessoaAutorizada.cli_id = Cliente.cli_id)
+                               WHERE Cliente.cli_id IS NOT NULL AND Cliente.Id <> PessoaAutorizada.ClienteId";
 
                 var r = repositorio.ComandoSql(query);
                 // UpdateAll writes each whole row back by primary key, so every column must be in
