@@ -43,9 +43,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 if(item.psc_id != null)
                 {
                     var clienteTelefoneEncontrado = repositorio.Buscar(x => x.psc_id == item.psc_id);
-                    // Unlike new rows, the number is stored as sent, without stripping to digits,
-                    // and the whatsapp flag is not updated.
+                    // Unlike new rows, the number is stored as sent, without stripping to digits.
                     clienteTelefoneEncontrado.psc_numero = item.psc_numero;
+                    clienteTelefoneEncontrado.psc_whatsapp = item.psc_whatsapp;
                     clienteTelefoneEncontrado.psc_observacao = item.psc_observacao;
                     clienteTelefoneEncontrado.psc_principal = item.psc_principal;
                     clienteTelefoneEncontrado.psc_ramal = item.psc_ramal;
@@ -109,6 +109,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             entidade.psc_principal = dados.psc_principal;
             entidade.psc_ramal = dados.psc_ramal;
             entidade.tpt_id = dados.tpt_id;
+            entidade.psc_whatsapp = dados.psc_whatsapp;
             // Incluir must run first so entidade.Id holds the new local Id that goes into the sync
             // record.
             repositorio.Incluir(entidade);
