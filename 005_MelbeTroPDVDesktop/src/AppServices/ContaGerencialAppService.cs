@@ -44,9 +44,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             RetornoPaginacao<ContaGerencial> resultado = new RetornoPaginacao<ContaGerencial>();
             resultado.dados = contasGerenciaisPaginadas;
-            // The total counts all active accounts and ignores the filter, so with a filter it can
-            // exceed the rows that actually match.
-            resultado.total = repositorioContaGerencial.Consultar<ContaGerencial>(c => c.ctg_ativo == true).Count();
+            // The total counts the active accounts that match the filter, when one is given.
+            resultado.total = (string.IsNullOrEmpty(filtro)
+                ? repositorioContaGerencial.Consultar<ContaGerencial>(c => c.ctg_ativo == true)
+                : repositorioContaGerencial.Consultar<ContaGerencial>(c => c.ctg_descricao.Contains(filtro) && c.ctg_ativo == true)).Count();
 
 
             return JsonConvert.SerializeObject(resultado);
@@ -74,12 +75,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                             from contagerencial 
                                             inner join categoriacontagerencial on (contagerencial.ctc_id = categoriacontagerencial.ctc_id)
                                             where contagerencial.ctg_ativo = 1 and categoriacontagerencial.ctc_receitadespesa = " + 1.ToString();
-            // Both LIKE conditions are joined with AND, so a row must contain the filter in the
-            // full description and also in the short description.
+            // Both LIKE conditions are joined with OR, so a row must contain the filter in the
+            // full description or in the short description.
             if (!string.IsNullOrEmpty(filtro))
             {
-                sqlExecutado = sqlExecutado + " and contagerencial.ctg_descricao like '%" + filtro.Replace("'", "''") + "%'";
-                sqlExecutado = sqlExecutado + " and contagerencial.ctg_descricaoResumida like '%" + filtro.Replace("'", "''") + "%'";
+                sqlExecutado = sqlExecutado + " and (contagerencial.ctg_descricao like '%" + filtro.Replace("'", "''") + "%'";
+                sqlExecutado = sqlExecutado + " or contagerencial.ctg_descricaoResumida like '%" + filtro.Replace("'", "''") + "%')";
             }
 
             // Rows come sorted by category id so each category's accounts follow one another;
@@ -101,9 +102,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     listaContaGerencial.Add(AdicionaContaGerencialEstruturado(conta, true));
                 }
 
-                // An account is skipped if any item, header or account, already has the same
-                // description, so an account named like its category is not listed.
-                var contConta = listaContaGerencial.Find(c => c.ctg_descricao == conta.ctg_descricao);
+                // An account is skipped only if an item with the same account id is already listed.
+                var contConta = listaContaGerencial.Find(c => c.ctg_id == conta.ctg_id);
                 if (contConta == null)
                 {
                     listaContaGerencial.Add(AdicionaContaGerencialEstruturado(conta, false));
@@ -140,12 +140,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                             from contagerencial 
                                             inner join categoriacontagerencial on (contagerencial.ctc_id = categoriacontagerencial.ctc_id)
                                             where contagerencial.ctg_ativo = 1 and categoriacontagerencial.ctc_receitadespesa = " + 2.ToString();
-            // A row must contain the filter in the full description and also in the short
+            // A row must contain the filter in the full description or in the short
             // description.
             if (!string.IsNullOrEmpty(filtro))
             {
-                sqlExecutado = sqlExecutado + " and contagerencial.ctg_descricao like '%" + filtro.Replace("'", "''") + "%'";
-                sqlExecutado = sqlExecutado + " and contagerencial.ctg_descricaoResumida like '%" + filtro.Replace("'", "''") + "%'";
+                sqlExecutado = sqlExecutado + " and (contagerencial.ctg_descricao like '%" + filtro.Replace("'", "''") + "%'";
+                sqlExecutado = sqlExecutado + " or contagerencial.ctg_descricaoResumida like '%" + filtro.Replace("'", "''") + "%')";
             }
 
             sqlExecutado = sqlExecutado + " order by contagerencial.ctc_id ";
@@ -165,9 +165,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     listaContaGerencial.Add(AdicionaContaGerencialEstruturado(conta, true));
                 }
 
-                // An account whose description is already in the list is not added again, even
-                // under a different category.
-                var contConta = listaContaGerencial.Find(c => c.ctg_descricao == conta.ctg_descricao);
+                // An account whose id is already in the list is not added again.
+                var contConta = listaContaGerencial.Find(c => c.ctg_id == conta.ctg_id);
                 if (contConta == null)
                 {
                     listaContaGerencial.Add(AdicionaContaGerencialEstruturado(conta, false));
