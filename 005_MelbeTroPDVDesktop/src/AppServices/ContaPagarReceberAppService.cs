@@ -58,7 +58,7 @@ namespace MelbeTro.PDV.Desktop.AppServices {
            using (var banco = new BancoDados()) {
                 banco.BeginTransaction();
 
-                var contasPagarReceber = repositorio.ComandoSql(@"select ContaPagarReceber.*, Cliente.Id as ClienteId, Cliente.pes_nome, NotaFiscal.Id
+                var contasPagarReceber = repositorio.ComandoSql(@"select ContaPagarReceber.*, Cliente.Id as ClienteId, Cliente.pes_nome, NotaFiscal.Id as NotaFiscalId
                                                                                                 from ContaPagarReceber 
                                                                                                 left join Cliente on (ContaPagarReceber.pes_id = Cliente.pes_id)
                                                                                                 left join NotaFiscal on (ContaPagarReceber.ntf_id = NotaFiscal.ntf_id)");
