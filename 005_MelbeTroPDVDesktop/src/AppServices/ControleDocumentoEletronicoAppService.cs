@@ -52,10 +52,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 }
                 catch (Exception x)
                 {
-                    // If emission throws before a response is assigned, this appends the
-                    // serialized null response to retorno.txt in the application folder and
-                    // emission continues with no record.
-                    var json = JsonConvert.SerializeObject(retorno);
+                    // If emission throws, this appends the exception details to retorno.txt
+                    // in the application folder and emission continues with no record.
+                    var json = x.ToString();
                     var incluir = new FileStream(AppDomain.CurrentDomain.BaseDirectory.ToString() +"retorno.txt", FileMode.Append);
                     var escrever = new StreamWriter(incluir);
                     escrever.WriteLine(json);
