@@ -17,7 +17,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             Int32 idLocal = (int)_PDV.ListarTodos().First().loc_id;
             // Only note type 2 is matched; idLocal is read but not used in the lookup.
             var crCfop = _repositorio.Buscar(c => c.crr_tiponota == 2 && c.cfop_saida == cfop);
-            return crCfop.cfop_entrada;
+            return crCfop == null ? null : crCfop.cfop_entrada;
         }
 
         RepositorioBase<CorrelacaoCfop> _repositorio = new RepositorioBase<CorrelacaoCfop>(new BancoDados());
