@@ -1035,13 +1035,12 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     if (_enviNFe.protNFe == null)
                     {
                         // When the response carries no protocol list, the whole sale is rebuilt by
-                        // calling this method again and the caller is told it went out in offline
-                        // contingency, whatever the nested call returned. Any state already set on
+                        // calling this method again in offline contingency and the caller gets the
+                        // nested call's result. Any state already set on
                         // the fields (series, number, totals, payment card data) is carried into
                         // the nested call.
-                        string retornoReenvio = FinalizaVenda(true, dadosFormaPagamento, cpfCnpj, nomeCliente, vendedorId, idEstrangeiro, idCliente, observacao, nfeContingenciaAPI, emailEnvioNota, ignorarDadosClienteDfe, dadosCliente, emitirNfeTipo2);
-                        var retornoVendaReenvio = new System.Web.Script.Serialization.JavaScriptSerializer().Deserialize<RetornoVendaDTO>(retornoReenvio);
-                        return Newtonsoft.Json.JsonConvert.SerializeObject(new RetornoVendaDTO(true, "Venda realizada em contingência offline", retornoVendaReenvio.idNotaFiscal));
+                        string retornoReenvio = FinalizaVenda(true, dadosFormaPagamento, cpfCnpj, nomeCliente, vendedorId, idEstrangeiro, idCliente, observacao, true, emailEnvioNota, ignorarDadosClienteDfe, dadosCliente, emitirNfeTipo2);
+                        return retornoReenvio;
                     }
 
                     var statusRetorno = _enviNFe.protNFe?.Count > 0
@@ -1240,8 +1239,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     {
                         tefAppService.NaoConfirmarTransacaoSiTefInterativo(Program.numeroCupom, Helpers.DataHelpers.RetornaDataInvertidaTef(DateTime.Now), Helpers.DataHelpers.RetornaHoraTef(DateTime.Now), "");
                     }
-                    // Reports success even when the save failed; only the message tells it apart.
-                    return Newtonsoft.Json.JsonConvert.SerializeObject(new RetornoVendaDTO(true, "Não foi possível emitir documento!", resDavLsSalvo.IdNotaFiscal));
+                    // Reports failure when the save failed.
+                    return Newtonsoft.Json.JsonConvert.SerializeObject(new RetornoVendaDTO(false, "Não foi possível emitir documento!", resDavLsSalvo.IdNotaFiscal));
                 }
             }
             catch (Exception ex)
