@@ -44,6 +44,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             // The post is outside the try, so an exception thrown by Post reaches the caller
             // instead of the failure message.
             var rest = _client.Post(urlSocket, cancelar);
+            var notaCancelada = false;
             try
             {
                 if (rest.Item1 == HttpStatusCode.OK)
@@ -57,9 +58,10 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         var repNotaFiscal = new RepositorioBase<NotaFiscal>(new BancoDados());
                         var notaFiscal = repNotaFiscal.Buscar(x => x.ntf_chavenfe == chave);
                         // Status 2 is written before any reversal runs. If a later step throws,
-                        // the catch still reports failure, but the invoice stays marked cancelled.
+                        // the catch reports that the invoice is cancelled but the reversal is incomplete.
                         notaFiscal.ntf_status = 2;
                         repNotaFiscal.Editar(notaFiscal);
+                        notaCancelada = true;
 
                         ContaPagarReceberAppService _contaPagarReceberAppService = new ContaPagarReceberAppService();
                         _contaPagarReceberAppService.EstornarParcelas(notaFiscal.Id.Value);
@@ -119,8 +121,12 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     return "Não conseguimos cancelar esta Nota Fiscal de Consumidor! Tente Novamente";
                 }
             }
-            catch(Exception)
+            catch(Exception ex)
             {
+                if (notaCancelada)
+                {
+                    return "Nota Fiscal de Consumidor CANCELADA, mas houve falha ao estornar os lançamentos. Não cancele novamente: " + ex.Message;
+                }
                 return "Não conseguimos cancelar esta Nota Fiscal de Consumidor! Tente Novamente";
             }                       
         }
