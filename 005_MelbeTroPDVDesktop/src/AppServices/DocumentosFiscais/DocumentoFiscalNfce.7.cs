@@ -254,8 +254,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 nfeProc proc = null;
 
                 // When the response holds no protocol, the protocol is looked up by access key.
-                // The status check below still reads the first entry of the original response
-                // list.
+                // The looked-up protocol is added to the response list, so the status check below
+                // reads it.
                 if (retorno.protNFe.Count > 0)
                 {
                     proc = new nfeProc()
@@ -274,6 +274,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         protNFe = retornoConsulta.Retorno.protNFe,
                         versao = retornoConsulta.Retorno.versao
                     };
+                    retorno.protNFe.Add(retornoConsulta.Retorno.protNFe);
                 }
 
                 var xmlCompactado = NFeHelper.Zip(FuncoesXml.ClasseParaXmlString<nfeProc>(proc));
@@ -393,9 +394,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             // recipient.
             emitente_endereco.cPais = 1058;
             emitente_endereco.xPais = "BRASIL";
-            // The phone is parsed as Int64, so a number containing any formatting characters
-            // throws FormatException, and so does an empty value.
-            emitente_endereco.fone = Int64.Parse(local.loc_telefone);
+            // Only the digits of the phone are parsed as Int64; a phone without digits is not set.
+            emitente_endereco.fone = long.TryParse(TextoHelper.RetornaNumeros(local.loc_telefone), out var fone) ? fone : (long?)null;
 
             emitente.enderEmit = emitente_endereco;
 
@@ -426,9 +426,12 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 }
             }
 
-            // The stored document number always goes into the CPF field, and the recipient is
-            // always marked as a non-taxpayer.
-            destinatario.CPF = notaFiscal.ntf_cnpjcpfdest;
+            // A 14-digit document number goes into the CNPJ field, any other into the CPF field,
+            // and the recipient is always marked as a non-taxpayer.
+            if (notaFiscal.ntf_cnpjcpfdest != null && notaFiscal.ntf_cnpjcpfdest.Length == 14)
+                destinatario.CNPJ = notaFiscal.ntf_cnpjcpfdest;
+            else
+                destinatario.CPF = notaFiscal.ntf_cnpjcpfdest;
             destinatario.indIEDest = indIEDest.NaoContribuinte;
 
             if (!String.IsNullOrEmpty(notaFiscal.ntf_emaildest))
