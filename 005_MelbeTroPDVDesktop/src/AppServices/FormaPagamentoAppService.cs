@@ -100,11 +100,11 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 v => v.fpg_descricao
                 );
 
-            // total is the count of the returned page, not of every matching row.
+            // total is the count of every matching row, not only of the returned page.
             return JsonConvert.SerializeObject(new RetornoPaginacao<FormaPagamento>
             {
                 dados = formaPagamentoLista,
-                total = formaPagamentoLista.Count()
+                total = _repositorioFormaPagamento.Consultar<FormaPagamento>(c => (c.loc_id == loc_id || c.loc_id == null) && c.fpg_ativo == true && tipos_pagamento.Contains(c.fpg_tipopagamento) && c.fpg_descricao.Contains(filtro), null).Count()
             });
         }
 
@@ -117,8 +117,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var loc_id = Program.CodigoLocal;
             IQueryable<FormaPagamento> formaPagamentoLista;
 
-            // When store credit is allowed, no store filter is applied, so methods of every store
-            // are returned.
+            // Every branch limits the list to the current store or shared methods (null loc_id).
             if (listarCreditoLoja)
             {
                 if (!string.IsNullOrEmpty(filtro))
@@ -126,14 +125,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     if (listarValePresente)
                     {
                         formaPagamentoLista = _repositorioFormaPagamento.ConsultarComPaginacao(pagina, nroRegistros,
-                        c => c.fpg_descricao.Contains(filtro) && c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false,
+                        c => (c.loc_id == loc_id || c.loc_id == null) && c.fpg_descricao.Contains(filtro) && c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false,
                         v => v.fpg_descricao
                         );
                     }
                     else
                     {
                         formaPagamentoLista = _repositorioFormaPagamento.ConsultarComPaginacao(pagina, nroRegistros,
-                        c => c.fpg_descricao.Contains(filtro) && c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false && c.fpg_tipopagamento != (int)FormaPagamento.TiposFormaPagamento.Ciashop,
+                        c => (c.loc_id == loc_id || c.loc_id == null) && c.fpg_descricao.Contains(filtro) && c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false && c.fpg_tipopagamento != (int)FormaPagamento.TiposFormaPagamento.Ciashop,
                         v => v.fpg_descricao
                         );
                     }
@@ -143,14 +142,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     if (listarValePresente)
                     {
                         formaPagamentoLista = _repositorioFormaPagamento.ConsultarComPaginacao(pagina, nroRegistros,
-                        c => c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false,
+                        c => (c.loc_id == loc_id || c.loc_id == null) && c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false,
                         v => v.fpg_descricao
                         );
                     }
                     else
                     {
                         formaPagamentoLista = _repositorioFormaPagamento.ConsultarComPaginacao(pagina, nroRegistros,
-                        c => c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false && c.fpg_tipopagamento != (int)FormaPagamento.TiposFormaPagamento.Ciashop,
+                        c => (c.loc_id == loc_id || c.loc_id == null) && c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false && c.fpg_tipopagamento != (int)FormaPagamento.TiposFormaPagamento.Ciashop,
                         v => v.fpg_descricao
                         );
                     }
@@ -201,9 +200,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var retorno = new RetornoPaginacao<FormaPagamento>();
             retorno.dados = formaPagamentoLista;
 
-            // total counts every active method regardless of store, type or filtro, so it can
-            // exceed the rows the filters allow.
-            retorno.total = _repositorioFormaPagamento.Consultar<FormaPagamento>(c => c.fpg_ativo == true, null).Count();
+            // total counts the methods that the same store, type and filtro conditions allow.
+            var semFiltro = string.IsNullOrEmpty(filtro);
+            retorno.total = _repositorioFormaPagamento.Consultar<FormaPagamento>(c => (c.loc_id == loc_id || c.loc_id == null) && (semFiltro || c.fpg_descricao.Contains(filtro)) && c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false && (listarValePresente || c.fpg_tipopagamento != (Int32)FormaPagamento.TiposFormaPagamento.Ciashop) && (listarCreditoLoja || (c.fpg_tipopagamento != (Int32)FormaPagamento.TiposFormaPagamento.CreditoLoja && c.fpg_tipopagamento != (Int32)FormaPagamento.TiposFormaPagamento.LinxPayCreditoLoja)), null).Count();
 
             return JsonConvert.SerializeObject(retorno);
         }
