@@ -92,7 +92,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     string erroGravarHelpDesk = "ERRO AO ABRIR CHAMADO NA API : ERRO 1 => Item1 :" + resultado.Item1.ToString() + "ERRO 2 => Item2 :" + resultado.Item2.ToString();
                     ErroGravacaoDadosAppService erroGravacaoService = new ErroGravacaoDadosAppService();
                     erroGravacaoService.IncluirDadosErro(erroGravarHelpDesk, erroGravarHelpDesk, DateTime.Now, false);
-                    // A failed send is only logged and is not queued for retry.
+                    // A failed send is logged and queued for a later sync.
+                    var servicoPendente = new SincronizaDadosAppService();
+                    var registroPendente = new SincronizacaoDadosPendentes("HelpDesk/AbrirChamado", "POST", JsonConvert.SerializeObject(chamado), "HelpDesk", 0, "", null, true, false, 0, 0);
+                    servicoPendente.Incluir(registroPendente);
                     return;
                 }
             }
