@@ -29,10 +29,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             if (!string.IsNullOrEmpty(filtro))
             {
-                // With a filter, the predicate is an OR, so every active entry is returned whether
-                // or not its description matches.
+                // With a filter, only active entries whose description matches are returned.
                 lstHistorico = _repositorio.ConsultarComPaginacao<Historico>(pagina, nroRegistros,
-                            h => h.his_descricao.Contains(filtro) || h.his_ativo == true,
+                            h => h.his_descricao.Contains(filtro) && h.his_ativo == true,
                             h => h.his_descricao);
             }
             else
