@@ -27,7 +27,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             // The product id is a long and goes in unquoted. The state codes are quoted, so they
             // are escaped first.
-            sql = string.Format(sql, codigoProduto, EscaparSql(ufOrigem), EscaparSql(ufDestino));
+            sql = string.Format(sql, codigoProduto, EscaparSql(ufDestino), EscaparSql(ufOrigem));
 
             var repIcmsOrigemDestino = new RepositorioBase<IcmsOrigemDestinoPdvDTO>(new BancoDados());
 
