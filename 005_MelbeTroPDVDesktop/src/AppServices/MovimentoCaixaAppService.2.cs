@@ -275,9 +275,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 idControleCaixa = (int)controleCaixaAppService.ListaControleCaixaAberto();
             }
 
-            // coalesce wraps the whole sum minus the discount. A group whose only discount is null
-            // still yields its sum, because the inner coalesce already turns the null into zero.
-            string Sql = "select MovimentoCaixa.fpg_id, FormaPagamento.fpg_descricao, coalesce(sum(MovimentoCaixa.mvx_valormovimento + coalesce(MovimentoCaixa.mvx_valorjuros,0) + coalesce(MovimentoCaixa.mvx_valormulta,0)) - coalesce(MovimentoCaixa.mvx_valordesconto,0),0) as valorMovimento, FormaPagamento.fpg_tipopagamento\r\n" +
+            // coalesce wraps the whole sum, and each row's discount is subtracted inside it. A null
+            // discount counts as zero, because the inner coalesce turns the null into zero.
+            string Sql = "select MovimentoCaixa.fpg_id, FormaPagamento.fpg_descricao, coalesce(sum(MovimentoCaixa.mvx_valormovimento + coalesce(MovimentoCaixa.mvx_valorjuros,0) + coalesce(MovimentoCaixa.mvx_valormulta,0) - coalesce(MovimentoCaixa.mvx_valordesconto,0)),0) as valorMovimento, FormaPagamento.fpg_tipopagamento\r\n" +
                             "from MovimentoCaixa\r\n" +
                             "inner join FormaPagamento on (MovimentoCaixa.fpg_id = FormaPagamento.fpg_id)\r\n" +
                             "where MovimentoCaixa.ctx_id = " + idControleCaixa;
@@ -309,8 +309,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // though it is optional in the signature.
             var dataAbCaixa = dataAberturaCaixa.Value;
             RepositorioBase<ControleCaixa> repositorioControleCaixa = new RepositorioBase<ControleCaixa>(new BancoDados());
-            // Reads the closing time with .Value, so the till must already be closed.
-            DateTime dataHoraFCaixa = repositorioControleCaixa.BuscarPorId(idControleCaixa).ctx_datahorafechamento.Value;
+            // An open till has no closing time yet, so the current time is used instead.
+            DateTime dataHoraFCaixa = repositorioControleCaixa.BuscarPorId(idControleCaixa).ctx_datahorafechamento ?? DateTime.Now;
 
 
             string Sql = "select FormaPagamento.fpg_id, FormaPagamento.fpg_descricao, \r\n" +
@@ -422,8 +422,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // Without a till record, both bounds fall back to the current time, so the window
             // covers only invoices issued at that exact second.
             string dataHoraInicialCaixa = controleCaixa != null ? DataHelpers.RetornaDataHoraPesquisaSql(controleCaixa.ctx_datahoraabertura) : DataHelpers.RetornaDataHoraPesquisaSql(dataHoraAtual);
-            // When the till exists, its closing time is read with .Value and must be set.
-            string dataHoraFinalCaixa = controleCaixa == null ? DataHelpers.RetornaDataHoraPesquisaSql(dataHoraAtual) : DataHelpers.RetornaDataHoraPesquisaSql(controleCaixa.ctx_datahorafechamento.Value);
+            // When the till exists but is still open, the current time stands in for its closing time.
+            string dataHoraFinalCaixa = controleCaixa == null ? DataHelpers.RetornaDataHoraPesquisaSql(dataHoraAtual) : DataHelpers.RetornaDataHoraPesquisaSql(controleCaixa.ctx_datahorafechamento ?? dataHoraAtual);
 
             string Sql = string.Format(
                 @"select 
