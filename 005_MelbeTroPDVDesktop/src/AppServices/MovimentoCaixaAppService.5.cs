@@ -72,7 +72,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                         // server assigned it an mcc_id is linked here rather than
                                         // duplicated. The server mcc_id and reversal flag are
                                         // copied onto it.
-                                        movimentoCaixa = repoMovimentoCaixa.Buscar(m => m.ctx_id == controleCaixa.Id && m.notaFiscalId == _notaFiscal.Id);
+                                        movimentoCaixa = repoMovimentoCaixa.Buscar(m => m.ctx_id == controleCaixa.Id && m.notaFiscalId == _notaFiscal.Id && m.mcc_id == null);
                                         if (movimentoCaixa != null)
                                         {
                                             var _estornado = movimentoCaixa.mvx_estornado;
