@@ -15,14 +15,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
         {
             RepositorioBase<NfItemIbsCbs> repositorioNfItemIbsCbs = new RepositorioBase<NfItemIbsCbs>(new BancoDados());
 
-            // Arguments are positional. nic_valorbcibscbs fills two consecutive slots, and each
+            // Arguments are positional, and each
             // null leaves that slot unset.
             NfItemIbsCbs nfItemIbsCbs = new NfItemIbsCbs(
                 codigoItem,
                 dadosItemIbsCbs.cst_codigo,
                 dadosItemIbsCbs.cct_codigo,
                 dadosItemIbsCbs.nic_valorbcibscbs,
-                dadosItemIbsCbs.nic_valorbcibscbs,
+                dadosItemIbsCbs.nic_aliqibsuf,
                 null,
                 null,
                 null,
