@@ -233,7 +233,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 var Contingencia = new MultipartFormDataContent();
                 var http = new Util.Http();
-                var result = http.Post(Program.ApiMelbeTro + "notaFiscal /NfeXmlPDV?chaveNfe=" + chave, Contingencia, true);
+                var result = http.Post(Program.ApiMelbeTro + "notaFiscal/NfeXmlPDV?chaveNfe=" + chave, Contingencia, true);
 
                 if (result.Item1 == HttpStatusCode.OK)
                 {
