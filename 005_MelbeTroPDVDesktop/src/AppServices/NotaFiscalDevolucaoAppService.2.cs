@@ -561,12 +561,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                         }
                                     }
 
-                                    // Only the part of the refund above the open receivable is
-                                    // paid in cash. Example: refund 150 against 120 open gives a
-                                    // 30 cash movement; a refund of 120 or less adds no cash.
-                                    if (valorDevolvidoPdv > valorBaixadoCR)
+                                    // Only the part of the refund not taken up by reversed
+                                    // installments is paid in cash. Example: refund 150 against
+                                    // 120 open, all reversed, gives a 30 cash movement.
+                                    if (parcelasQuitadas > 0)
                                     {
-                                        _movimentoCaixa.mvx_valormovimento = valorDevolvidoPdv - valorBaixadoCR;
+                                        _movimentoCaixa.mvx_valormovimento = parcelasQuitadas;
                                         movimentoCaixaApp.Incluir(_movimentoCaixa);
                                     }
                                 }
