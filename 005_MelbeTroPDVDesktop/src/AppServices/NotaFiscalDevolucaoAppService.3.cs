@@ -209,15 +209,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                 linhasCreditoNF.Add(new LinhaImpressaoSpooler("COMPROVANTE DE CRÉDITO DO CLIENTE"));
 
-                // cliente is dereferenced here, so printing relies on a customer having been
-                // resolved whenever a credit row was found.
-                linhasCreditoNF.Add(new LinhaImpressaoSpooler("Cliente: " + cliente.pes_nome
+                // The customer name is left blank when no customer was resolved for the credit.
+                linhasCreditoNF.Add(new LinhaImpressaoSpooler("Cliente: " + (cliente != null ? cliente.pes_nome : "")
                     , null
                     , StringFormatFlags.DisplayFormatControl));
 
                 // The CPF takes precedence over the CNPJ; with neither filled in, no document line
                 // is printed.
-                if (!string.IsNullOrEmpty(cliente.pef_cpf))
+                if (cliente != null && !string.IsNullOrEmpty(cliente.pef_cpf))
                 {
                     CPF cpfCliente =
                         new CPF(cliente.pef_cpf);
@@ -227,7 +226,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         , null
                         , StringFormatFlags.DisplayFormatControl));
                 }
-                else if (!string.IsNullOrEmpty(cliente.pej_cnpj))
+                else if (cliente != null && !string.IsNullOrEmpty(cliente.pej_cnpj))
                 {
                     CNPJ cnpjCliente =
                         new CNPJ(cliente.pej_cnpj);
