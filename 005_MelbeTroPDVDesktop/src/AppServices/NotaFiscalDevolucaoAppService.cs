@@ -205,7 +205,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     coalesce((select sum(NotaFiscalItemDev.nfi_qtde) from NotaFiscalItem as NotaFiscalItemDev
                     inner join NotaFiscal as NotaFiscalDev on (NotaFiscalDev.Id = NotaFiscalItemDev.NotaFiscalId and NotaFiscalDev.ntf_status <>  " + (int)StatusNotaFiscalPdv.Cancelada + ") inner join NfeCteReferenciadaItem on(NotaFiscalItemDev.Id = NfeCteReferenciadaItem.nfi_id_origem)" +
                     @"
-                    where NotaFiscalItem.Id = NfeCteReferenciadaItem.nfi_id_origem),0) as qtdeDevolvida
+                    where NotaFiscalItem.Id = NfeCteReferenciadaItem.NotaFiscalItemId),0) as qtdeDevolvida
 
 
                     from NotaFiscalItem
@@ -215,7 +215,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     left join NfItemIcmsSimples on(NfItemIcmsSimples.NotaFiscalItemId = NotaFiscalItem.Id)
                     left join NfItemPis on(NfItemPis.NotaFiscalItemId = NotaFiscalItem.Id)
                     left join NfItemCofins on(NfItemCofins.NotaFiscalItemId = NotaFiscalItem.Id) 
-                    left join NfItemIssqn on(NfItemIssqn.NotaFiscalItemId = NotaFiscalItem.NotaFiscalId)
+                    left join NfItemIssqn on(NfItemIssqn.NotaFiscalItemId = NotaFiscalItem.Id)
                     left join NfeCteReferenciada on(NfeCteReferenciada.ntf_id = NotaFiscal.ntf_id)
                     
                     WHERE NotaFiscalItem.NotaFiscalId = " + "" + buscarNf.Id;
@@ -226,7 +226,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     @"
                     inner join NotaFiscal as NotaFiscalDev on (NotaFiscalDev.Id = NotaFiscalItemDev.NotaFiscalId and NotaFiscalDev.ntf_status <> " + (int)StatusNotaFiscalPdv.Cancelada + ") inner join NfeCteReferenciadaItem on(NotaFiscalItemDev.Id = NfeCteReferenciadaItem.nfi_id_origem)" +
                     @"
-                    where NotaFiscalItem.Id = NfeCteReferenciadaItem.nfi_id_origem),0)";
+                    where NotaFiscalItem.Id = NfeCteReferenciadaItem.NotaFiscalItemId),0)";
 
             // GROUP BY collapses the duplicate rows that the left joins to referenced notes can
             // produce for the same item.
