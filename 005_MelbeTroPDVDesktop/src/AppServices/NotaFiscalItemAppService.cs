@@ -118,9 +118,15 @@ namespace MelbeTro.PDV.Desktop.AppServices
             }
             catch (Exception ex)
             {
-                // The tax regime is added to the payload before it is serialized, so the error
-                // record carries everything needed to replay the call.
-                dadosItens.regimeTributario = regimeTributario;
+                // The tax regime is added to the payload before it is serialized, when the payload
+                // accepts new members, so the error record carries what is needed to replay the call.
+                try
+                {
+                    dadosItens.regimeTributario = regimeTributario;
+                }
+                catch (Microsoft.CSharp.RuntimeBinder.RuntimeBinderException)
+                {
+                }
                 string sJSON = JsonConvert.SerializeObject(dadosItens);
                 var msgErro = "Metodo :  NotaFiscalItemAppService => Incluir, Message :" + ex.Message +
                               "StackTrace :" + (ex.StackTrace);
