@@ -139,7 +139,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                 Pedido.ped_datainclusao,Pedido.ped_dataprevisaoentrega,
                                 Pedido.ped_datavalidade,Pedido.stp_id,cliente.pes_nome,
                                 statusPedido.*,
-                                  (select sum(((coalesce(PedidoItem.pdi_valorunitario,0) + coalesce(PedidoItem.pdi_valoracrescimo,0) -coalesce(PedidoItem.pdi_valordesconto,0)) * PedidoItem.pdi_quantidade) 
+                                  (select sum(((coalesce(PedidoItem.pdi_valorunitario,0) * PedidoItem.pdi_quantidade) + coalesce(PedidoItem.pdi_valoracrescimo,0) -coalesce(PedidoItem.pdi_valordesconto,0)) 
                                 + coalesce(PedidoItem.pdi_valorfrete,0) + coalesce(PedidoItem.pdi_valoroutrasdespesas,0) 
                                 + coalesce(PedidoItem.pdi_valorseguro,0)) 
                                 from PedidoItem where Pedido.Id = PedidoItem.PedidoId) as valorTotalPedido  
@@ -165,9 +165,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 {
                     sql += "and ";
                 }
-                // This opens a BETWEEN whose second bound comes from the dataFinal block below.
-                // Only that block's " '{0}'" completes the BETWEEN.
-                sql += String.Format(" pedido.ped_datainclusao BETWEEN '{0}'", dataInicialFormatada);
+                // When dataFinal is set, this opens a BETWEEN whose second bound comes from the
+                // dataFinal block below. Otherwise only a lower bound is applied.
+                sql += String.Format(dadosCliente["dataFinal"] != null ? " pedido.ped_datainclusao BETWEEN '{0}'" : " pedido.ped_datainclusao >= '{0}'", dataInicialFormatada);
             }
 
             if (dadosCliente["dataFinal"] != null)
@@ -180,7 +180,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 }
                 // When dataInicial was set, "and " is added first, which supplies the BETWEEN's
                 // "and" before the end date.
-                sql += String.Format(" '{0}'", dataFinalFormatada);
+                sql += String.Format(dadosCliente["dataInicial"] != null ? " '{0}'" : " pedido.ped_datainclusao <= '{0}'", dataFinalFormatada);
             }
 
             if (dadosCliente["cli_id"] != null)
@@ -379,7 +379,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                     PedidoItem.pdi_id, 
                                     PedidoItem.pro_id, 
                                     PedidoItem.prg_id, 
-                                    PedidoItem.pdi_quantidade - COALESCE(PedidoItem.pdi_qtdeentregue, 0) + COALESCE(PedidoItem.pdi_qtdedevolvido, 0) as pdi_quantidade, 
+                                    PedidoItem.pdi_quantidade - COALESCE(PedidoItem.pdi_qtdeentregue, 0) - COALESCE(PedidoItem.pdi_qtdedevolvido, 0) as pdi_quantidade, 
                                     PedidoItem.pdi_valorunitario, 
                                     PedidoItem.pdi_valoracrescimo, 
                                     PedidoItem.pdi_valordesconto,
