@@ -120,7 +120,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 if (!UltimaPalavraSqlWhere(sql))
                 {
-                    sql += "and ";
+                    sql += " and ";
                 }
                 sql += string.Format(" ven.ven_id = {0}", Convert.ToInt64(f["ven_id"]));
             }
@@ -128,7 +128,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 if (!UltimaPalavraSqlWhere(sql))
                 {
-                    sql += "and ";
+                    sql += " and ";
                 }
                 var status = string.Join(",", f["statusPreVenda"].Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => Convert.ToInt64(s.Trim())));
                 sql += string.Format(" pv.pre_status in ({0})", status);
