@@ -228,7 +228,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 }
                 _sql += @")";
             }
-            if (string.IsNullOrEmpty(ordemCampo))
+            var _sqlTotal = "select count(*) as total from (" + _sql + ")";
+            if (!string.IsNullOrEmpty(ordem) && !string.IsNullOrEmpty(ordemCampo))
             {
                 _sql += @" order by " + ordemCampo + " " + OrdemDirecao;
             }
@@ -245,7 +246,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 dados = ret.OrderBy("pro_descricao"),
                 
-                total = TotalRegistrosFiltro(filtro)
+                total = _repositorio.ComandoSql(_sqlTotal).First().total.Value
             };
             return JsonConvert.SerializeObject(retornoPaginacao);
         }
@@ -587,7 +588,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         public string RetornaPrecoProdutoEan(string codigoEan) {
             var _codigoListaPreco = BuscaTabelaPrecoPadrao();
             string _sql = "SELECT distinct ListaPrecoItem.lpi_valorvenda, Produto.pro_id, Produto.pro_descricao, ProdutoGrade.prg_valorvenda  FROM ListaPrecoItem" +
-                            " left join ProdutoGrade on (ListaPrecoItem.pro_id = ProdutoGrade.pro_id)"+
+                            " left join ProdutoGrade on (ListaPrecoItem.pro_id = ProdutoGrade.pro_id and ListaPrecoItem.prg_id = ProdutoGrade.prg_id)"+
                             " left join Produto on (ListaPrecoItem.pro_id = Produto.pro_id)"+
                             " WHERE ListaPrecoItem.ltp_id = "+ _codigoListaPreco +
                             " and ProdutoGrade.prg_ean = '" + EscaparSql(codigoEan) + "'";
@@ -624,7 +625,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             if (codigoProduto != null)
             {
-                _sql += " WHERE Produto.pro_ativo = 1 AND date( 'now' between coalesce(ListaPreco.ltp_datainicial,'1900-01-01') and coalesce(ListaPreco.ltp_datafinal,'2500-31-12' )) AND (Produto.pro_codigo = " + codigoProduto +
+                _sql += " WHERE Produto.pro_ativo = 1 AND (date('now','localtime') between coalesce(date(ListaPreco.ltp_datainicial),'1900-01-01') and coalesce(date(ListaPreco.ltp_datafinal),'2500-31-12' )) AND (Produto.pro_codigo = " + codigoProduto +
                                 " OR Produto.pro_ean = " + codigoProduto +
                                 "  OR Produto.pro_codigoetiqueta = " + codigoProduto +
                                 "  OR Produto.pro_id = " + codigoProduto +
