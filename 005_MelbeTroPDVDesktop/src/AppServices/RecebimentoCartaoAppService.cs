@@ -647,7 +647,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
         {
             // A receipt matches when either the local invoice id or the head office invoice id is
             // equal, so a row saved with only one of the two is still found.
-            var recebimentosCartao = repositorio.Consultar<RecebimentoCartao>(rc => rc.NotaFiscalId == notaFiscalId || rc.ntf_id == ntf_id, null).ToList();
+            var recebimentosCartao = repositorio.Consultar<RecebimentoCartao>(rc => rc.NotaFiscalId == notaFiscalId || rc.ntf_id == ntf_id, null).ToList()
+                .Where(rc => (notaFiscalId != null && rc.NotaFiscalId == notaFiscalId) || (ntf_id != null && rc.ntf_id == ntf_id)).ToList();
             foreach (var rec in recebimentosCartao)
             {
                 // Links to instalments are removed before the receipt itself, so no child row
@@ -671,7 +672,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // rcc_id they already had.
             AtualizarRccId();
 
-            var recebimentosCartao = repositorio.Consultar<RecebimentoCartao>(rc => rc.NotaFiscalId == notaFiscalId || rc.ntf_id == ntf_id, null).ToList();
+            var recebimentosCartao = repositorio.Consultar<RecebimentoCartao>(rc => rc.NotaFiscalId == notaFiscalId || rc.ntf_id == ntf_id, null).ToList()
+                .Where(rc => (notaFiscalId != null && rc.NotaFiscalId == notaFiscalId) || (ntf_id != null && rc.ntf_id == ntf_id)).ToList();
             foreach (var rec in recebimentosCartao)
             {
                 // Instalment links are deleted before their parent receipt so that no
