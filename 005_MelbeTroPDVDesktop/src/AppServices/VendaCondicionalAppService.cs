@@ -150,7 +150,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 filtro = filtro.Replace("'", "");
 
-                sql += string.Format(" and cli.pes_nome like '{0}%' OR ven.ven_nome like '{0}%' OR vc.vnc_numero = '{0}' ", filtro);
+                sql += string.Format(" and (cli.pes_nome like '{0}%' OR ven.ven_nome like '{0}%' OR vc.vnc_numero = '{0}') ", filtro);
             }
 
            
@@ -481,7 +481,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 retorno.pes_nome = _vendaCondicional.cliente?.pes_nome;
                 retorno.vnc_prazoretorno = _vendaCondicional.vnc_prazoretorno;
                 retorno.vnc_levarparacliente = _vendaCondicional.vnc_levarparacliente;
-                retorno.vnc_entregaagendada = _vendaCondicional.vnc_entregaagendada;
+                retorno.vnc_entregaagendada = entregaAgendada.HasValue ? entregaAgendada.Value.ToUniversalTime() : _vendaCondicional.vnc_entregaagendada;
                 retorno.vnc_enderecoentrega = vendaCondicional.vnc_enderecoentrega;
                 retorno.ven_id = _vendaCondicional.vendedor.ven_id;
                 retorno.cli_id = _vendaCondicional.cliente?.cli_id;
