@@ -42,9 +42,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 _repositorioVendedor.ConsultarComPaginacao<Vendedor>(pagina, nroRegistros, v => v.ven_ativo == true, v => v.ven_nome);
             }
 
-            // The total counts all active salespeople and ignores the filter, so with a filter the
-            // page count can exceed the filtered results.
-            var totalVendedoresAtivostotal = _repositorioVendedor.ListarTodos().Where(v => v.ven_ativo == true).Count();
+            // The total counts the active salespeople matching the same filter as the page.
+            var totalVendedoresAtivostotal = string.IsNullOrEmpty(filtro)
+                ? _repositorioVendedor.Consultar<Vendedor>(v => v.ven_ativo == true, null).Count()
+                : _repositorioVendedor.Consultar<Vendedor>(v => v.ven_nome.Contains(filtro) && v.ven_ativo == true, null).Count();
 
             return JsonConvert.SerializeObject(new RetornoPaginacao<Vendedor>
             {
