@@ -4,6 +4,7 @@ using Grapevine.Server.Attributes;
 using Grapevine.Shared;
 using Microsoft.Win32;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
 using MelbeTro.Data.Local.Repositorios;
@@ -113,9 +114,13 @@ namespace MelbeTro.PDV.Desktop.RestServer
 
             var usuarios = repositorioUsuario.Consultar<IQueryable<Usuario>>(u => u.usu_ativo == true, null);
 
+            var usuariosJson = JArray.Parse(JsonConvert.SerializeObject(usuarios));
+            foreach (var item in usuariosJson.OfType<JObject>())
+                item.Remove("usu_senha");
+
             context.Response.ContentType = ContentType.JSON;
             context.Response.ContentEncoding = Encoding.UTF8;
-            context.Response.SendResponse(JsonConvert.SerializeObject(usuarios));
+            context.Response.SendResponse(usuariosJson.ToString(Newtonsoft.Json.Formatting.None));
 
             return context;
         }
@@ -275,7 +280,7 @@ namespace MelbeTro.PDV.Desktop.RestServer
 
             context.Response.ContentType = ContentType.TEXT;
             context.Response.ContentEncoding = Encoding.UTF8;
-            context.Response.SendResponse(JsonConvert.SerializeObject("A senha informada é INVÁLIDA! Tente novamente..."));
+            context.Response.SendResponse(HttpStatusCode.Unauthorized, JsonConvert.SerializeObject("A senha informada é INVÁLIDA! Tente novamente..."));
 
             return context;
         }
