@@ -172,12 +172,12 @@ namespace MelbeTro.Application
                                                      condicao, filtroValor,
                                                      condicao == "is null" ? "" : "");
 
-                    // Date values are compared after converting both sides with style 105, so
+                    // Date values are compared after converting both sides with to_date, so
                     // stored values must be in dd-mm-yyyy form.
                     if ((TipoCampoAdicional)itemFiltro["cac_tipocampo"] == TipoCampoAdicional.Data && !string.IsNullOrEmpty(filtroValor))
                     {
                         var filtroValorData = @" and campoadicional.cac_id = {0} 
-                              and convert(date, ProdutoCampoAdicional.pca_valor, 105) {1} convert(date, {2}, 105) ";
+                              and to_date(ProdutoCampoAdicional.pca_valor, 'DD-MM-YYYY') {1} to_date({2}, 'DD-MM-YYYY') ";
                         filtroValorData = string.Format(filtroValorData, (long)itemFiltro["cac_id"],
                                                      condicao, filtroValor);
                         sqlFiltroRetorno = filtroValorData;
