@@ -176,10 +176,10 @@ namespace MelbeTro.Application
                     //Se for campo tipo data tem que converter, caso contrario não funciona
                     if ((TipoCampoAdicional)item.First["cac_tipocampo"] == TipoCampoAdicional.Data)
                     {
-                        // Style 105 reads dates as dd-mm-yyyy on both sides, so the dates compare
+                        // to_date reads dates as dd-mm-yyyy on both sides, so the dates compare
                         // as dates and not as text.
                         comandoWhere = $" and campoadicional.cac_id = {((long)item.First["cac_id"])}" +
-                        $"  and convert(date, ProdutoCampoAdicional.pca_valor, 105) {CondicaoDoCampoAdicional} {(CondicaoDoCampoAdicional == "is null" ? "" : $"convert(date, {valorFiltro}, 105)")} ";
+                        $"  and to_date(ProdutoCampoAdicional.pca_valor, 'DD-MM-YYYY') {CondicaoDoCampoAdicional} {(CondicaoDoCampoAdicional == "is null" ? "" : $"to_date({valorFiltro}, 'DD-MM-YYYY')")} ";
                     }
 
                     //Se for campo tipo intiero ou decimal tem que converter, caso contrario não funciona
