@@ -195,14 +195,14 @@ namespace MelbeTro.Application
                                                                                 parametroValor, 
                                                                                 condicao == "is null" ? "":"");
 
-                    // Date fields replace the generic clause, converting both sides with style 105
+                    // Date fields replace the generic clause, converting both sides with to_date
                     // (dd-mm-yyyy) so they compare as dates rather than text.
                     if((TipoCampoAdicional)filtroPrincipal["cac_tipocampo"] == TipoCampoAdicional.Data)
                     {
-                        filtroCampo = String.Format(@" and campoadicional.cac_id = {0}  and convert(date, ProdutoCampoAdicional.pca_valor, 105) {1} convert(date, {2}, 105) "
+                        filtroCampo = String.Format(@" and campoadicional.cac_id = {0}  and to_date(ProdutoCampoAdicional.pca_valor, 'DD-MM-YYYY') {1} {2} "
                                         , (long)filtroPrincipal["cac_id"]
                                         , condicao
-                                        , parametroValor);
+                                        , string.IsNullOrEmpty(parametroValor) ? string.Empty : "to_date(" + parametroValor + ", 'DD-MM-YYYY')");
                     }
 
                     // Numeric and list fields replace the generic clause, casting the stored text
