@@ -65,8 +65,8 @@ namespace MelbeTro.Application
                     // filtro, condicao and cac_id. First reaches that object.
                     var filtrocampoAdicional = campoAdicional.First;
                     string valorcampoAdicional = string.Empty;
-                    // The type decides how the stored pca_valor is compared: as a date in style
-                    // 105 for DataHora, as a float for Decimais and Inteiro, and as raw text
+                    // The type decides how the stored pca_valor is compared: as a date read by
+                    // to_date for DataHora, as a float for Decimais and Inteiro, and as raw text
                     // otherwise.
                     switch ((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"])
                     {
@@ -161,7 +161,7 @@ namespace MelbeTro.Application
                                                                 {0}
                                                               )
                                                             )",
-                                                                           (((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.Data ? string.Format(@" and campoadicional.cac_id = {0}  and convert(date, ProdutoCampoAdicional.pca_valor, 105) {1} convert(date, {2}, 105) ", (long)filtrocampoAdicional["cac_id"], condicao, valorcampoAdicional) : (((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.ValorMonetario || ((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.Numero) ? string.Format(@" and campoadicional.cac_id = {0}  and cast(ProdutoCampoAdicional.pca_valor as float) {1} {2} ", (long)filtrocampoAdicional["cac_id"], condicao, valorcampoAdicional) :
+                                                                           (((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.Data ? string.Format(@" and campoadicional.cac_id = {0}  and to_date(ProdutoCampoAdicional.pca_valor, 'DD-MM-YYYY') {1} {2} ", (long)filtrocampoAdicional["cac_id"], condicao, string.IsNullOrEmpty(valorcampoAdicional) ? string.Empty : "to_date(" + valorcampoAdicional + ", 'DD-MM-YYYY')") : (((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.ValorMonetario || ((TipoCampoAdicional)filtrocampoAdicional["cac_tipocampo"]) == TipoCampoAdicional.Numero) ? string.Format(@" and campoadicional.cac_id = {0}  and cast(ProdutoCampoAdicional.pca_valor as float) {1} {2} ", (long)filtrocampoAdicional["cac_id"], condicao, valorcampoAdicional) :
                                                                            string.Format(@" and campoadicional.cac_id = {0}  and ProdutoCampoAdicional.pca_valor {1} {2} {3} ",
                                                                                                                 (long)filtrocampoAdicional["cac_id"],
                                                                                                                 condicao,
