@@ -82,5 +82,11 @@ insert into recebimentocartao (rcc_id, loc_id, bce_id, rcc_parcelarecebimento, f
                 Assert.Equal(new[] { 2, 1 }, movimentos.Select(m => m.mcc_entradasaida));
             }
         }
+
+        [Fact]
+        public void RecebimentoEhBuscadoPeloSeuId()
+        {
+            Assert.Equal(200m, new RecebimentoCartaoAppService().Buscar(9608, 960890).rcc_valor);
+        }
     }
 }
