@@ -147,5 +147,28 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
             var contas = new ContasPagarReceberAppService().DownloadDados(9607, 9607, 960701).Cast<MelbeTro.Domain.DTO.PdvSincro.ContaPagarReceberDTO>().ToList();
             Assert.Equal(120m, contas.Single(c => c.cpr_id == cpr.cpr_id).cpr_valorpagarreceber);
         }
+
+        [Fact]
+        public void PrimeiroReparcelamentoGanhaONumeroR1()
+        {
+            EmpresaTeste.Sql(@"
+insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numerodocumento, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values (9619, 9607, 960701, 'NF9619', 1, 2, {0}, false) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (961901, 9619, 1, 100, {0}, 0, false) on conflict do nothing;", DateTime.Today);
+            var dados = JObject.FromObject(new
+            {
+                pessoa = new { pes_id = 960701 }, contaGerencial = new { ctg_id = 9607 }, contaCorrente = new { ctc_id = 9607 }, ntf_id = (long?)null, nfp_id = (long?)null,
+                cpr_numerodocumento = "", cpr_numeroparcelas = (int?)null, cpr_pagarreceber = (int)PagarReceber.Receber, cpr_observacao = "", prc_periodicidade = (int?)null,
+                cpr_intervalodias = 30, cpr_dataprimeiropagamento = DateTime.Today.AddDays(30), cpr_descricao = "REPARCELAMENTO", cpr_datainclusao = DateTime.Now, pessoaAutorizadaId = (long?)null,
+                parcelas = new[] { 1, 2 }.Select(n => new { prc_numeroparcela = n, prc_valor = 50m, prc_datavencimento = DateTime.Today.AddDays(30 * n), fpg_id = (long?)null }),
+                parcelasAntigas = new[] { new { prc_id = 961901, cpr_id = 9619, valorOriginal = 100m, valorQuitado = 0m, valorJuros = 0m } }
+            });
+
+            Assert.True(new ReparcelamentoAppService().Reparcelar(9607, dados));
+            using (var contexto = new MelbeTroContext())
+            {
+                Assert.Equal((int)StatusParcela.Reparcelada, contexto.Set<Entidades.Parcela>().Single(p => p.prc_id == 961901).prc_status);
+                Assert.Single(contexto.Set<Entidades.ContaPagarReceber>().Where(c => c.cpr_numerodocumento == "R00000001"));
+            }
+        }
     }
 }
