@@ -72,6 +72,17 @@ insert into pessoaendereco (pee_id, pes_id, lcd_id, tpe_id, pee_ativo, pee_ender
         }
 
         [Fact]
+        public void RelatorioDeVendedoresFiltraPeloNome()
+        {
+            EmpresaTeste.Pessoa(9311, 931102, "ANA VENDEDORA");
+            EmpresaTeste.Pessoa(9311, 931103, "BETO VENDEDOR");
+            EmpresaTeste.Sql(@"
+insert into vendedor (ven_id, pes_id, loc_id, ven_externo, ven_consideradesconto, ven_ativo) values (931102, 931102, 9311, false, false, true), (931103, 931103, 9311, false, false, true) on conflict do nothing;");
+
+            Assert.Equal("ANA VENDEDORA", new VendedorRptAppService().Listar(9311, JArray.Parse("[{\"nome\": \"nome\", \"model\": \"ana\"}]")).Single().nome_Vendedor);
+        }
+
+        [Fact]
         public void RelatoriosDoPedidoTrazemItensCondicaoDePagamentoEHistorico()
         {
             EmpresaTeste.Sql(@"
