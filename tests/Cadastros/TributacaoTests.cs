@@ -102,5 +102,18 @@ insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, ope_id, ntf_ser
                 Assert.Equal(new object[] { null, "01", "50", "", 7.6m }, new object[] { gravada.nat_id, gravada.cpc_saidacstcofins, gravada.cpc_entradacstcofinspj, gravada.cpc_entradacstpispf, gravada.pis_saidaperccofins });
             }
         }
+
+        [Fact]
+        public void TabelaDeAjustesSemFiltroTrazSoOsDaUfDoLocal()
+        {
+            EmpresaTeste.Sql(@"
+update local set loc_inscricaoestadual = '110042490114', loc_inscricaoestadual_ufestado = 'SP' where loc_id = 9313;
+insert into tabelaajuste53 (taj_id, taj_uf, taj_codigoajuste, taj_descricao, taj_datainicio) values (931301, 'SP', 'SP10090718', 'ESTORNO DE CREDITO', '2020-01-01'),
+  (931302, 'RJ', 'RJ10000001', 'OUTROS CREDITOS', '2020-01-01') on conflict do nothing;");
+
+            var ajustes = new TabelaAjuste53AppService().ListarPorUf(9313).ToList();
+            Assert.Contains(ajustes, a => a.taj_id == 931301);
+            Assert.All(ajustes, a => Assert.Equal("SP", a.taj_uf));
+        }
     }
 }
