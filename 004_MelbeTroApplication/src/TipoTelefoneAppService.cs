@@ -19,8 +19,9 @@ namespace MelbeTro.Application
 			{
 				// The filter matches a description containing it, ignoring case, or an id equal to
 				// its digits converted to an integer.
+				int idFiltro = Convert.ToInt32(TextoHelper.RetornaNumeros(filtro));
 				return repository.Consultar(t => t.tpt_descricao.ToLower().Contains(filtro.ToLower()) ||
-                                                   t.tpt_id == Convert.ToInt32(TextoHelper.RetornaNumeros(filtro)));
+                                                   t.tpt_id == idFiltro);
 			}
 
 			return repository.ListarTodos();
