@@ -17,8 +17,9 @@ namespace MelbeTro.Application
 			{
 				// The filter matches a description containing it, ignoring case, or an id equal to
 				// its digits converted to an integer.
+				int idFiltro = Convert.ToInt32(TextoHelper.RetornaNumeros(filtro));
 				return repository.Consultar(o => o.toc_descricao.ToLower().Contains(filtro.ToLower()) ||
-				                                 o.toc_id == Convert.ToInt32(TextoHelper.RetornaNumeros(filtro)));
+				                                 o.toc_id == idFiltro);
 			}
 
 			return repository.ListarTodos();
