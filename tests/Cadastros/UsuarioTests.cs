@@ -42,5 +42,17 @@ namespace MelbeTro.Tests.Cadastros
             Assert.Equal(usuario.usu_id, logado.usu_id);
             Assert.True(logado.usu_ativo);
         }
+
+        [Fact]
+        public void DiaBloqueadoNaEmpresaDoLocalImpedeOAcesso()
+        {
+            var dia = new[] { "dom", "seg", "ter", "qua", "qui", "sex", "sab" }[(int)DateTime.Today.DayOfWeek];
+            var dados = JObject.Parse(@"{ usu_email: { endereco: 'joao.9304@loja.com.br' }, usu_nome: 'JOAO', usu_ativo: true, usu_hashalterasenha: null,
+                usu_admin: false, usu_usuariopdv: true, listaFiliais: [ { loc_id: 9304 } ], listaPermissoesPaginas: [],
+                listaDefinicaoHorario: { " + dia + @": [ { horaInicial: null, horaFinal: null, bloqueado: true } ] } }");
+            var usuario = new UsuarioAppService().Incluir(9304, dados);
+
+            Assert.False(new UsuarioAppService().VerificarAcesso(usuario.usu_id, 9304, MelbeTro.Domain.Enuns.VerificarAcesso.Local));
+        }
     }
 }
