@@ -115,5 +115,12 @@ insert into tabelaajuste53 (taj_id, taj_uf, taj_codigoajuste, taj_descricao, taj
             Assert.Contains(ajustes, a => a.taj_id == 931301);
             Assert.All(ajustes, a => Assert.Equal("SP", a.taj_uf));
         }
+
+        [Fact]
+        public void BuscaPeloCodigoNaoTrazRegraIcmsDeOutraEmpresa()
+        {
+            // 931501 é a regra MOVEIS da empresa 9315.
+            Assert.DoesNotContain(new TributacaoIcmsAppService().Listar(9313, "931501").ToList(), r => r.icm_id == 931501);
+        }
     }
 }
