@@ -88,5 +88,15 @@ insert into recebimentocartao (rcc_id, loc_id, bce_id, rcc_parcelarecebimento, f
         {
             Assert.Equal(200m, new RecebimentoCartaoAppService().Buscar(9608, 960890).rcc_valor);
         }
+
+        [Fact]
+        public void TaxaPorFaturamentoExcluidaSaiDoBanco()
+        {
+            var servico = new TaxasBandeirasFaturamentoAppService();
+            var taxa = servico.Incluir(9608, new Entidades.TaxasBandeirasFaturamento(9608, 0m, 10000m, 1, 1.2m, 30, 3m));
+
+            Assert.True(servico.Excluir(9608, taxa.tbf_id));
+            Assert.Null(servico.Buscar(9608, taxa.tbf_id));
+        }
     }
 }
