@@ -29,7 +29,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         }
 
         /// <summary>
-        /// Syncs the stored phones with the list sent: updates rows that have a psc_id, recreates
+        /// Syncs the stored phones with the list sent: updates rows whose psc_id is stored, recreates
         /// the rest, and deletes stored phones whose Id is not in the list.
         /// </summary>
         public bool EditarTelefone(int codigoCliente, List<ClienteTelefoneDTO> dados)
@@ -40,7 +40,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var idsRecebidos = dados.Select(x => (int)x.Id).ToList();
             foreach (ClienteTelefoneDTO item in dados)
             {
-                if(item.psc_id != null)
+                if(item.psc_id != null && repositorio.Buscar(x => x.psc_id == item.psc_id) != null)
                 {
                     var clienteTelefoneEncontrado = repositorio.Buscar(x => x.psc_id == item.psc_id);
                     // Unlike new rows, the number is stored as sent, without stripping to digits.
@@ -53,7 +53,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     repositorio.Editar(clienteTelefoneEncontrado);
                 } else
                 {
-                    // A row without psc_id is deleted and inserted again, so it gets a new local
+                    // A row without a stored psc_id is deleted and inserted again, so it gets a new local
                     // Id.
                     var clienteTelebone = repositorio.Buscar(x => x.Id == item.Id);
                     if(clienteTelebone != null)
