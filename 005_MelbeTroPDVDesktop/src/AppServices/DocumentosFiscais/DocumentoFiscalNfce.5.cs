@@ -194,8 +194,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             enderecoEmit.CEP = local.loc_cep;
             enderecoEmit.cPais = 1058;
             enderecoEmit.xPais = "BRASIL";
-            // This throws if the stored phone number is empty or contains anything but digits.
-            enderecoEmit.fone = long.Parse(local.loc_telefone);
+            // Only the digits of the phone are parsed; a phone without digits is not set.
+            enderecoEmit.fone = long.TryParse(TextoHelper.RetornaNumeros(local.loc_telefone), out var fone) ? fone : (long?)null;
             emitente.enderEmit = enderecoEmit;
             emitente.IE = local.loc_inscricaoestadual;
             // The tax regime code maps directly onto the CRT enum. Value 1 also selects the CSOSN
