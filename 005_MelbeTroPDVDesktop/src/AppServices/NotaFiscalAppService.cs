@@ -36,6 +36,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             dynamic body = new ExpandoObject();
             body.NotaFiscalId = notafiscal.ntf_id;
             var result = http.Post(Program.ApiMelbeTro + "nfe/CancelarNfLS", body);
+            var notaCancelada = false;
             try
             {
                 // Local reversals run only after the API confirms the cancellation. Any other
@@ -46,6 +47,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     // rows with this status.
                     notafiscal.ntf_status = 2;
                     repoNFLocal.Editar(notafiscal);
+                    notaCancelada = true;
 
                     var appb = new ContaPagarReceberAppService();
                     appb.EstornarParcelas(notafiscal.Id.Value);
@@ -78,8 +80,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 else
                     return "Não conseguimos cancelar esta Nota Fiscal de Consumidor! Tente Novamente";
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                if (notaCancelada)
+                    return "Nota Fiscal de Consumidor CANCELADA, mas houve falha ao estornar os lançamentos. Não cancele novamente: " + ex.Message;
                 return "Não conseguimos cancelar esta Nota Fiscal de Consumidor! Tente Novamente";
             }
         }
