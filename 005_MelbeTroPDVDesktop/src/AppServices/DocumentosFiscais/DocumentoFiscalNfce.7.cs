@@ -90,7 +90,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 return retorno.xMotivo;
             }
 
-            if (retorno.protNFe != null)
+            if (retorno.protNFe != null && retorno.protNFe.Count > 0)
             {
                 nfeProc proc = null; 
 
