@@ -42,12 +42,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
             }
 
 
-            // The total counts every history row, including inactive and unmatched ones, so it is
-            // not the size of the filtered set.
+            // The total counts the active rows that match the filter, when one is given.
+            var semFiltro = string.IsNullOrEmpty(filtro);
             var retorno = new RetornoPaginacao<Historico>()
             {
                 dados = lstHistorico,
-                total = _repositorio.ListarTodos().Count()
+                total = _repositorio.Consultar<Historico>(h => (semFiltro || h.his_descricao.Contains(filtro)) && h.his_ativo == true).Count()
             };
 
             string json = JsonConvert.SerializeObject(retorno);
