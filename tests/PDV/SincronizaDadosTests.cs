@@ -173,6 +173,25 @@ namespace MelbeTro.Tests.PDV
             }
         }
 
+        /// <summary>As contas a receber baixadas ficam ligadas ao seu cliente e, a da venda, à sua nota, nenhuma no lugar de outra.</summary>
+        [Fact]
+        public void ContasBaixadasLigamSeAoClienteEANota()
+        {
+            var bd = new BancoDados();
+            var cliente = new RepositorioBase<Cliente>(bd).Incluir(new Cliente { cli_id = 5, pes_id = 9, pes_nome = "ANA SOUZA" });
+            new RepositorioBase<NotaFiscal>(bd).Incluir(new NotaFiscal { ntf_id = 40 });
+            var nota = new RepositorioBase<NotaFiscal>(bd).Incluir(new NotaFiscal { ntf_id = 50 });
+            new RepositorioBase<ContaPagarReceber>(bd).Incluir(new ContaPagarReceber { cpr_id = 6, pes_id = 9, ntf_id = 50, cpr_numerodocumento = "10" });
+            new RepositorioBase<ContaPagarReceber>(bd).Incluir(new ContaPagarReceber { cpr_id = 7, pes_id = 9, cpr_numerodocumento = "20" });
+
+            new ContaPagarReceberAppService().AtualizarIdCliente();
+
+            var contas = new RepositorioBase<ContaPagarReceber>(new BancoDados()).ListarTodos().OrderBy(c => c.Id).ToList();
+            Assert.Equal(new[] { "10", "20" }, contas.Select(c => c.cpr_numerodocumento));
+            Assert.All(contas, c => Assert.Equal(cliente.Id, c.ClienteId));
+            Assert.Equal(nota.Id, contas[0].NotaFiscalId);
+        }
+
         [Fact]
         public void SincronizacaoQueFalhaNaoDeixaOBancoTravado()
         {
