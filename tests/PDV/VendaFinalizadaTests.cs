@@ -88,6 +88,18 @@ namespace MelbeTro.Tests.PDV
             Assert.True(new RepositorioBase<Parcela>(new BancoDados()).ListarTodos().Single().prc_estornado);
         }
 
+        /// <summary>A venda oferece as formas de pagamento desta loja e as de todas, não as de outra loja, e o total conta só essas.</summary>
+        [Fact]
+        public void VendaListaSoAsFormasDePagamentoDaLoja()
+        {
+            new RepositorioBase<FormaPagamento>(new BancoDados()).Incluir(new FormaPagamento { fpg_id = 7, fpg_descricao = "PIX LOJA 3", fpg_ativo = true, fpg_tipopagamento = 1, loc_id = 3 });
+
+            var formas = JObject.Parse(new FormaPagamentoAppService().ListaFormaPagamentoPaginacao(1, 10, null));
+
+            Assert.Equal(new[] { "DINHEIRO" }, formas["dados"].Select(f => (string)f["fpg_descricao"]));
+            Assert.Equal(1, (int)formas["total"]);
+        }
+
         [Fact]
         public void VendaComDescontoEntraNosMaisVendidosPeloValorLiquido()
         {
