@@ -88,6 +88,25 @@ namespace MelbeTro.Tests.PDV
             Assert.True(new RepositorioBase<Parcela>(new BancoDados()).ListarTodos().Single().prc_estornado);
         }
 
+        /// <summary>A NFC-e que a API recebe e devolve sem protocolo: a venda fica em contingência, com o XML guardado para o reenvio.</summary>
+        [Fact]
+        public void NfceSemProtocoloDaApiFicaEmContingencia()
+        {
+            var config = new RepositorioBase<LocalConfigNFe>(new BancoDados()).BuscarPorId(1);
+            config.lcn_certificadoa1 = MelbeTro.Tests.Sefaz.SefazFixture.CriarPfx("CN=LOJA:11222333000181");
+            config.lcn_senhacertificado = "1234";
+            new RepositorioBase<LocalConfigNFe>(new BancoDados()).Editar(config);
+            new ControleCaixaAppService().AbrirCaixa(0m);
+            var venda = VendaDeUmaCamiseta();
+            var dinheiro = "{\"valorPago\":50,\"formaPagamento\":{\"fpg_id\":1,\"fpg_descricao\":\"DINHEIRO\",\"fpg_tipopagamento\":1,\"fpg_tipointegracao\":null}}";
+            venda.AplicarFormaPagamento(dinheiro);
+
+            using (new ApiErpLocal(HttpStatusCode.OK, "[{\"cStat\":107}]"))
+                Assert.Equal("Venda realizada em contingência offline", (string)JObject.Parse(venda.FinalizaVenda(true, "[" + dinheiro + "]"))["detalhes"]);
+
+            Assert.True(new RepositorioBase<XmlNfe>(new BancoDados()).ListarTodos().Single().xml_contingenciaoffline);
+        }
+
         /// <summary>A venda oferece as formas de pagamento desta loja e as de todas, não as de outra loja, e o total conta só essas.</summary>
         [Fact]
         public void VendaListaSoAsFormasDePagamentoDaLoja()
