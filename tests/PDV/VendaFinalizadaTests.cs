@@ -190,6 +190,31 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(15.82m, new RepositorioBase<MovimentoCaixa>(new BancoDados()).Buscar(m => m.mvx_tipomovimento == 2 && m.ntf_id == 700).mvx_valormovimento);
         }
 
+        /// <summary>Devolvida uma de duas camisetas vendidas no crediário (uma parcela de 100), os 50, menos que a parcela, saem do caixa, e a venda oferece só a outra.</summary>
+        [Fact]
+        public void DevolucaoDeParteDaVendaNoCrediarioReembolsaEDeixaORestante()
+        {
+            new ControleCaixaAppService().AbrirCaixa(100m);
+            var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88, cli_id = 77, pef_cpf = "52998224725" });
+            new RepositorioBase<FormaPagamento>(new BancoDados()).Incluir(new FormaPagamento { fpg_id = 5, fpg_descricao = "CREDIARIO", fpg_ativo = true, fpg_tipopagamento = 5 });
+            var venda = new DocumentoFiscalNfce();
+            venda.AdicionaItem(new Dictionary<string, object> { { "nItem", 1 }, { "pro_id", 10L }, { "ean", "" }, { "quantidade", 2m }, { "valorUnitario", 50m }, { "vlrDesconto", 0m }, { "vlrFrete", 0m }, { "vlrOutro", 0m } });
+            var crediario = "{\"valorPago\":100,\"formaPagamento\":{\"fpg_id\":5,\"fpg_descricao\":\"CREDIARIO\",\"fpg_tipopagamento\":5,\"fpg_tipointegracao\":null}," +
+                "\"parcelas\":[{\"prc_numeroparcela\":1,\"prc_valor\":100,\"prc_datavencimento\":\"" + DateTime.Today.AddDays(30).ToString("yyyy-MM-dd") + "\"}]}";
+            venda.AplicarFormaPagamento(crediario);
+            var idVenda = (int)JObject.Parse(venda.FinalizaVenda(false, "[" + crediario + "]", idCliente: cliente.Id))["idNotaFiscal"];
+            var item = ItemDevolvido(new RepositorioBase<NotaFiscalItem>(new BancoDados()).Buscar(i => i.NotaFiscalId == idVenda));
+            item["qtdeOriginal"] = 2m;
+            new BancoDados().ExecutaComando("update ContaPagarReceber set cpr_id = 900");
+
+            using (new ApiErpLocal(HttpStatusCode.OK, "{\"ntf_id\":700,\"ntf_numero\":1,\"ntf_status\":1,\"ntf_chavenfe\":\"99000000000000000000000000000000000000000001\",\"ntf_infcomplementar\":\"\"}"))
+                Assert.NotNull(new NotaFiscalDevolucaoAppService().IncluirDevolucao(DadosDevolucao(new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(idVenda).ntf_chavenfe, null, 88, 50m, item)));
+
+            Assert.Equal(50m, new RepositorioBase<MovimentoCaixa>(new BancoDados()).Buscar(m => m.mvx_tipomovimento == 2 && m.ntf_id == 700)?.mvx_valormovimento);
+            new BancoDados().ExecutaComando("update NotaFiscal set ntf_id = 600 where Id = " + idVenda);
+            Assert.Equal(1m, (decimal)JObject.Parse(new NotaFiscalDevolucaoAppService().ListarNotaFiscalDevolucao(600))["ItensNf"].Single()["qtdeRestante"]);
+        }
+
         [Fact]
         public void VendaNoCartaoPeloTefGuardaORecebimentoDoCartao()
         {
