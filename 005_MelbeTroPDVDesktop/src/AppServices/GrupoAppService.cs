@@ -36,9 +36,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 v => v.gru_nome
                 );
                 retorno.dados = SubGrupoProdutoLista;
-                // total counts all groups, inactive ones included, in both branches, so it can
-                // exceed the number of rows that paging can reach.
-                retorno.total = _repositorioGrupo.ListarTodos().Count();
+                // total counts the active groups that match the filter, the rows paging can reach.
+                retorno.total = _repositorioGrupo.Consultar(v => v.gru_nome.Contains(filtro) && v.gru_ativo == true).Count();
             }
             else
             {
@@ -47,7 +46,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 v => v.gru_nome
                 );
                 retorno.dados = SubGrupoProdutoLista;
-                retorno.total = _repositorioGrupo.ListarTodos().Count();
+                retorno.total = _repositorioGrupo.Consultar(v => v.gru_ativo == true).Count();
             }
 
             return JsonConvert.SerializeObject(retorno);
