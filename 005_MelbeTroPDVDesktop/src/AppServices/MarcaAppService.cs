@@ -38,15 +38,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 dados = repositorioMarcas.ConsultarComPaginacao<Vendedor>(pagina, nroRegistros, v => v.mar_nome.Contains(filtro) && v.mar_ativa == true, v => v.mar_nome);
                 responseDTO.dados = dados;
-                // The total counts every brand from ListarTodos, not just the active or filtered
-                // ones, so it can exceed the number of pageable rows.
-                responseDTO.total = repositorioMarcas.ListarTodos().Count();
+                // The total counts the active brands that match the filter, the pageable rows.
+                responseDTO.total = repositorioMarcas.Consultar(v => v.mar_nome.Contains(filtro) && v.mar_ativa == true).Count();
             }
             else
             {
                 dados = repositorioMarcas.ConsultarComPaginacao<Vendedor>(pagina, nroRegistros, v => v.mar_ativa == true, v => v.mar_nome);
                 responseDTO.dados = dados;
-                responseDTO.total = repositorioMarcas.ListarTodos().Count();
+                responseDTO.total = repositorioMarcas.Consultar(v => v.mar_ativa == true).Count();
             }
 
 
