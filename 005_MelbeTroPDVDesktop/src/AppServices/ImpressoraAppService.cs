@@ -44,8 +44,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 lstVendedores = repImpressoras.ConsultarComPaginacao<Vendedor>(pagina, nroRegistros, v => v.imp_descricao.Contains(filtro), v => v.imp_descricao);
                 retorno.dados = lstVendedores;
-                // The total counts all printers, not only the ones that match the filter.
-                retorno.total = repImpressoras.ListarTodos().Count();
+                retorno.total = repImpressoras.Consultar(v => v.imp_descricao.Contains(filtro)).Count();
             }
             else
             {
