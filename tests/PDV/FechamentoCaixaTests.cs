@@ -45,5 +45,15 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(5m, totais.valorDescontos);
             Assert.Equal(140m, totais.valorVendaBruta);
         }
+
+        /// <summary>Com o caixa ainda aberto, os totalizadores contam as notas da abertura até agora.</summary>
+        [Fact]
+        public void TotalizadoresDoCaixaAbertoContamAsNotasAteAgora()
+        {
+            new ControleCaixaAppService().AbrirCaixa(50m);
+            new RepositorioBase<NotaFiscal>(new BancoDados()).Incluir(new NotaFiscal { ntf_numero = 101, ntf_status = 1, ntf_tipooperacao = 1, ntf_valortotal = 95m, ntf_dataemissao = DateTime.Now });
+
+            Assert.Equal(95m, new MovimentoCaixaAppService().RetornaTotalizadoresFechamentoCaixa().valorVendaLiquida);
+        }
     }
 }
