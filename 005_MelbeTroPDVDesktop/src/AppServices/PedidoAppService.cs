@@ -198,7 +198,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 if (!UltimaPalavraSqlWhere(sql))
                 {
-                    sql += "and ";
+                    sql += " and ";
                 }
                 sql += String.Format(" pedido.ven_id = {0}", Convert.ToInt64(dadosCliente["ven_id"]));
             }
