@@ -49,10 +49,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     {
                         dynamic pdv = JObject.Parse(retorno.Item2);
 
-                        long? nroUltimaDav = (long?)pdv.pdv_nroultimadav > pdvLocal.pdv_nroultimadav
+                        long? nroUltimaDav = pdvLocal.pdv_nroultimadav == null || (long?)pdv.pdv_nroultimadav > pdvLocal.pdv_nroultimadav
                             ? (long?)pdv.pdv_nroultimadav
                             : pdvLocal.pdv_nroultimadav;
-                        long? nroUltimoRecibo = (long?)pdv.pdv_nroultimorecibo > pdvLocal.pdv_nroultimorecibo
+                        long? nroUltimoRecibo = pdvLocal.pdv_nroultimorecibo == null || (long?)pdv.pdv_nroultimorecibo > pdvLocal.pdv_nroultimorecibo
                             ? (long?)pdv.pdv_nroultimorecibo
                             : pdvLocal.pdv_nroultimorecibo;
 
