@@ -79,6 +79,8 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(130m, new MovimentoCaixaAppService().SaldoCaixa());
             var conta = new RepositorioBase<ContaPagarReceber>(new BancoDados()).ListarTodos().Single();
             Assert.Equal(nota.Id, conta.NotaFiscalId);
+            // O cartão de outra venda ainda não enviada ao ERP (sem ntf_id, como esta) fica.
+            var cartaoDeOutraVenda = new RepositorioBase<RecebimentoCartao>(new BancoDados()).Incluir(new RecebimentoCartao { NotaFiscalId = nota.Id + 1, rcc_valor = 30m });
 
             using (new ApiErpLocal(HttpStatusCode.OK, "{\"retEvento\":[{\"infEvento\":{\"cStat\":135,\"xMotivo\":\"Evento registrado\",\"dhRegEvento\":\"2026-12-14T10:00:00\"}}]}"))
                 Assert.StartsWith("OK|", new DocumentoFiscalNfce().CancelarVenda(nota.ntf_chavenfe, "135260000000001", "venda lancada em duplicidade"));
@@ -86,6 +88,7 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(2, new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(nota.Id).ntf_status);
             Assert.Equal(100m, new MovimentoCaixaAppService().SaldoCaixa());
             Assert.True(new RepositorioBase<Parcela>(new BancoDados()).ListarTodos().Single().prc_estornado);
+            Assert.NotNull(new RepositorioBase<RecebimentoCartao>(new BancoDados()).BuscarPorId(cartaoDeOutraVenda.Id));
         }
 
         /// <summary>A NFC-e que a API recebe e devolve sem protocolo: a venda fica em contingência, com o XML guardado para o reenvio.</summary>
