@@ -78,6 +78,8 @@ namespace MelbeTro.Tests.PDV
             var aberto = JObject.Parse(pedidoAppService.RetornaPedido(pedido.Id.Value));
             Assert.Equal(new long[] { 10, 11 }, aberto["itens"].Select(i => (long)i["pro_id"]));
             Assert.Equal(110m, (decimal)Assert.Single(aberto["formasPagamento"])["pfp_valor"]);
+            // A busca só com a data inicial, e com o cliente e o vendedor.
+            Assert.Equal(2, JArray.Parse(pedidoAppService.Buscar("{\"dataInicial\":\"2026-12-14\",\"dataFinal\":null,\"cli_id\":\"77\",\"ven_id\":\"5\"}")).Count);
 
             using (var erp = new ApiErpLocal(System.Net.HttpStatusCode.OK, "{\"ped_id\":501}"))
             {
