@@ -63,6 +63,11 @@ namespace MelbeTro.Tests.PDV
             var conteudo = JObject.Parse(envio.conteudo);
             Assert.Equal("43", (string)conteudo["recibo"]["rec_numero"]);
             Assert.Equal(88, (long)conteudo["pes_id"]);
+
+            // O ERP, que ainda não viu estes recibos, não faz o PDV voltar a numeração.
+            using (new ApiErpLocal(System.Net.HttpStatusCode.OK, "{\"pdv_ativado\":true,\"pdv_nroultimadav\":null,\"pdv_nroultimorecibo\":41,\"ser_idnfe\":null}"))
+                Assert.True(new SetupPdvAppService().VerificaPdvLiberado());
+            Assert.Equal(43, new RepositorioBase<Pdv>(new BancoDados()).ListarTodos().Single().pdv_nroultimorecibo);
         }
 
         [Fact]
