@@ -121,6 +121,10 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "login", errada).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "clientes?filtro=ANA&nroRegistros=10&pagina=1", errada).StatusCode);
             Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "produtos?nroRegistros=10&pagina=1", null).StatusCode);
+
+            // A senha gerencial errada ("outra", cifrada como o aplicativo manda) também não.
+            new RepositorioBase<LocaisEmpresa>(new BancoDados()).Incluir(new LocaisEmpresa { loc_id = Program.CodigoLocal, loc_senhagerencial = CriptografiaHelper.Sha1("gerente") });
+            Assert.Equal(HttpStatusCode.Unauthorized, Enviar(HttpMethod.Get, "senhagerencial", null, "PUVtYzBWM2I=").StatusCode);
         }
 
         [Fact]
