@@ -68,12 +68,12 @@ namespace MelbeTro.Application
             }
 
             repositorio.carregarDadosRelacionados(usuario, "UsuariosAcessos");
+            Local localAcesso = usuario.Locais.Where(l => l.loc_id == idEmpresaLocal && l.loc_ativo).DefaultIfEmpty(null).FirstOrDefault();
             if (usuario.UsuariosAcessos.Count() == 0)
             {
-                return (usuario.Locais.Where(l => l.loc_id == idEmpresaLocal && l.loc_ativo).DefaultIfEmpty(null).FirstOrDefault()) != null;
+                return localAcesso != null;
             }
 
-            Local localAcesso = usuario.Locais.Where(l => l.loc_id == idEmpresaLocal && l.loc_ativo).DefaultIfEmpty(null).FirstOrDefault();
             if (localAcesso == null)
             {
                 return false;

@@ -76,20 +76,15 @@ namespace MelbeTro.PDV.Desktop.AppServices
             if (!string.IsNullOrEmpty(filtro))
             {
                 string filtroCpfCnpj = TextoHelper.RetornaLetrasNumeros(filtro);
-                clientes = _repositorioCliente.ConsultarComPaginacao<Cliente>(pagina, nroRegistros, c => c.pes_nome.Contains(filtro)
+                Expression<Func<Cliente, bool>> condicao = c => c.pes_nome.Contains(filtro)
                   || c.pef_apelido.Contains(filtro)
                   || c.pef_cpf.Contains(filtroCpfCnpj)
                   || c.pej_cnpj.Contains(filtroCpfCnpj)
                   || c.pej_nomefantasia.Contains(filtro)
                   || c.pef_rg.Contains(filtroCpfCnpj)
-                  || c.pes_idestrangeiro.Contains(filtro), c => c.pes_nome);
-                totalRegistros = _repositorioCliente.Consultar<Cliente>(c => c.pes_nome.Contains(filtro)
-                  || c.pef_apelido.Contains(filtro)
-                  || c.pef_cpf.Contains(filtroCpfCnpj)
-                  || c.pej_cnpj.Contains(filtroCpfCnpj)
-                  || c.pej_nomefantasia.Contains(filtro)
-                  || c.pef_rg.Contains(filtroCpfCnpj)
-                  || c.pes_idestrangeiro.Contains(filtro)).Count();
+                  || c.pes_idestrangeiro.Contains(filtro);
+                clientes = _repositorioCliente.ConsultarComPaginacao<Cliente>(pagina, nroRegistros, condicao, c => c.pes_nome);
+                totalRegistros = _repositorioCliente.Consultar<Cliente>(condicao).Count();
             }
             else
             {
@@ -106,22 +101,18 @@ namespace MelbeTro.PDV.Desktop.AppServices
         {
             var _repositorioCliente = new RepositorioBase<Cliente>(new BancoDados());
             IQueryable<Data.Local.Entidades.Cliente> clientes;
-            var totalRegistros = _repositorioCliente.TotalRegistros();
+            int totalRegistros;
             if (!string.IsNullOrEmpty(filtro))
             {
                 string filtroCpfRG = TextoHelper.RetornaLetrasNumeros(filtro);
-                clientes = _repositorioCliente.ConsultarComPaginacao<Cliente>(pagina, nroRegistros, c => (c.pes_nome.Contains(filtro)
+                Expression<Func<Cliente, bool>> condicao = c => (c.pes_nome.Contains(filtro)
                   || c.pef_apelido.Contains(filtro)
                   || c.pef_cpf.Contains(filtroCpfRG)
                   || c.pej_nomefantasia.Contains(filtro)
                   || c.pef_rg.Contains(filtroCpfRG)
-                  || c.pes_idestrangeiro.Contains(filtro)) && c.pes_fisicajuridica == 1, c => c.pes_nome);
-                totalRegistros = _repositorioCliente.Consultar<Cliente>(c => (c.pes_nome.Contains(filtro)
-                  || c.pef_apelido.Contains(filtro)
-                  || c.pef_cpf.Contains(filtroCpfRG)
-                  || c.pej_nomefantasia.Contains(filtro)
-                  || c.pef_rg.Contains(filtroCpfRG)
-                  || c.pes_idestrangeiro.Contains(filtro)) && c.pes_fisicajuridica == 1).Count();
+                  || c.pes_idestrangeiro.Contains(filtro)) && c.pes_fisicajuridica == 1;
+                clientes = _repositorioCliente.ConsultarComPaginacao<Cliente>(pagina, nroRegistros, condicao, c => c.pes_nome);
+                totalRegistros = _repositorioCliente.Consultar<Cliente>(condicao).Count();
             }
             else
             {

@@ -72,11 +72,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             foreach (var item in dados)
             {
-                if (item.pee_id != null && repositorio.Buscar(x => x.pee_id == item.pee_id) != null)
+                var enderecoGravado = item.pee_id == null ? null : repositorio.Buscar(x => x.pee_id == item.pee_id);
+                if (enderecoGravado != null)
                 {
                  
                     #region Editar o Endereco
-                    ClienteEndereco endereco = repositorio.Buscar(x => x.pee_id == item.pee_id);
+                    ClienteEndereco endereco = enderecoGravado;
                     endereco.tpe_id = item.tpe_id;
                     endereco.pse_id = item.pse_id;
                     endereco.pee_cep = item.pee_cep;

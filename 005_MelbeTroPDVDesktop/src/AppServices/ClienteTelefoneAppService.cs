@@ -40,9 +40,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var idsRecebidos = dados.Select(x => (int)x.Id).ToList();
             foreach (ClienteTelefoneDTO item in dados)
             {
-                if(item.psc_id != null && repositorio.Buscar(x => x.psc_id == item.psc_id) != null)
+                var clienteTelefoneEncontrado = item.psc_id == null ? null : repositorio.Buscar(x => x.psc_id == item.psc_id);
+                if(clienteTelefoneEncontrado != null)
                 {
-                    var clienteTelefoneEncontrado = repositorio.Buscar(x => x.psc_id == item.psc_id);
                     // Unlike new rows, the number is stored as sent, without stripping to digits.
                     clienteTelefoneEncontrado.psc_numero = item.psc_numero;
                     clienteTelefoneEncontrado.psc_whatsapp = item.psc_whatsapp;
