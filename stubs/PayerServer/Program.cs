@@ -1,5 +1,5 @@
 // Stand-in for the Payer agent (a card terminal's local service): starts ServidorPayer on the prefix given as the first
-// argument (default http://localhost:6060/, where 005 PayerPagamentoAppService calls Client/Request and Client/Response).
+// argument (default http://localhost:6060/, where the PDV's PayerPagamentoAppService calls Client/Request and Client/Response).
 using System;
 using System.Threading;
 

@@ -1,6 +1,6 @@
 // Stand-in for a bank's PIX API: starts ServidorPixBanco on the prefix given as the first argument or in
 // appSettings "PixBancoServer.Prefixo" (default http://127.0.0.1:8095/pix/homologacao/, the homologation baseUrl
-// of 004 EmissorSettings/Bancos/041.json), accepting the clients "id:segredo;..." given as the second argument or
+// of MelbeTro.Application/EmissorSettings/Bancos/041.json), accepting the clients "id:segredo;..." given as the second argument or
 // in appSettings "PixBancoServer.Clientes".
 using System;
 using System.Configuration;

@@ -1,4 +1,4 @@
-// Stand-in for a bank's PIX API (the BACEN "API Pix" of a PSP, as 004 BanrisulPixService and OAuth2Service call it):
+// Stand-in for a bank's PIX API (the BACEN "API Pix" of a PSP, as the Application's BanrisulPixService and OAuth2Service call it):
 // POST oauth/token (client_credentials with HTTP Basic client id and secret) gives a bearer token; with it,
 // POST cob creates an immediate charge (txid, revisao, location and the BR Code "pix copia e cola"),
 // GET cob/{txid} reads it and PATCH cob/{txid} removes it. POST pagar/{txid} is this stand-in's own route for
