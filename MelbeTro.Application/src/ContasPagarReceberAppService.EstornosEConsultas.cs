@@ -262,7 +262,7 @@ namespace MelbeTro.Application
 
             parametros.Add(codigoConta);
 
-            string par = @"select Parcela.prc_id, Parcela.prc_numeroparcela, Parcela.prc_datavencimento, Parcela.prc_valor,
+            string comandoSql = @"select Parcela.prc_id, Parcela.prc_numeroparcela, Parcela.prc_datavencimento, Parcela.prc_valor,
                         coalesce(sum(MovimentoContaCorrente.mcc_valor),0) as valor_quitado, 
                         (sum(Parcela.prc_valor)-coalesce(sum(MovimentoContaCorrente.mcc_valor),0)) as saldo  
                         from Parcela
@@ -270,7 +270,7 @@ namespace MelbeTro.Application
                         where cpr_id = {0} and Parcela.prc_estornado = false
                         group by Parcela.prc_numeroparcela, Parcela.prc_datavencimento, Parcela.prc_valor, Parcela.prc_id";
 
-            return repository.ComandoSql(par, parametros);
+            return repository.ComandoSql(comandoSql, parametros);
         }
 
         public override RetornoSincroDTO DownloadDados(int codigoEmpresa, long codigoLocal, DateTime? dataSincro = null, int pagina = 0, int nroRegistros = 0)

@@ -193,7 +193,7 @@ namespace MelbeTro.Application
                         }
 
                         // separação e recebimento das parcelas parceladas e cartoes
-                        int nbpr = 1;
+                        int numeroRecebimentoCartao = 1;
                         foreach (var recCartao in dadosParcelas.recebimentoCartao)
                         {
                             RecebimentoCartao _recebimentoCartao = new RecebimentoCartao(codigoLocal, (long?)null, (int)recCartao.bce_id, (int)recCartao.rcc_parcelarecebimento,
@@ -226,22 +226,22 @@ namespace MelbeTro.Application
                                 // Only the last card receipt absorbs the rounding remainder, so
                                 // the shares add back up to the installment total. Example: 3 ×
                                 // 33.33 = 99.99, so the last share becomes 33.34.
-                                if (nbpr == totalParcelas)
+                                if (numeroRecebimentoCartao == totalParcelas)
                                 {
                                     decimal truncadorValorPagar = _ValorPagarPorParcela * totalParcelas;
                                     // verifica se algum valor restou da divisão das parcelas para igualar ao valor pago na última parcela
                                     if (truncadorValorPagar != _TotalValorPagar)
                                     {
-                                        decimal VTP1 = ValorHelper.Arredondar(_TotalValorPagar - truncadorValorPagar, 2);
-                                        rcp_valor += VTP1;
+                                        decimal diferencaValor = ValorHelper.Arredondar(_TotalValorPagar - truncadorValorPagar, 2);
+                                        rcp_valor += diferencaValor;
                                     }
 
                                     decimal truncadorValorJuros = _ValorJurosPorParcela * totalParcelas;
                                     // verifica se algum valor restou da divisão das parcelas para igualar ao valor de juros pago na última parcela
                                     if (truncadorValorJuros != valorJuros)
                                     {
-                                        decimal VTP2 = ValorHelper.Arredondar(valorJuros - truncadorValorJuros, 2);
-                                        rcp_valorjuros += VTP2;
+                                        decimal diferencaJuros = ValorHelper.Arredondar(valorJuros - truncadorValorJuros, 2);
+                                        rcp_valorjuros += diferencaJuros;
                                     }
                                 }
 
@@ -252,7 +252,7 @@ namespace MelbeTro.Application
                                 _iRecebimentoCartaoParcela.Commit();
                             }
 
-                            nbpr += 1;
+                            numeroRecebimentoCartao += 1;
                         }
                     }
 
@@ -317,8 +317,8 @@ namespace MelbeTro.Application
                     // The remaining balance is prc_valor minus the total returned by
                     // F_ValorPagoParcela. prc_id is a numeric key and is concatenated into the SQL
                     // text.
-                    string valorVeendaBruta = "select (Parcela.prc_valor-F_ValorPagoParcela(" + par.prc_id + ")) as ValorTotal from parcela where prc_id =" + par.prc_id;
-                    decimal? ValorTotalCalculo = _valorTotalDTO.ComandoSql(valorVeendaBruta).First().ValorTotal;
+                    string comandoSaldoParcela = "select (Parcela.prc_valor-F_ValorPagoParcela(" + par.prc_id + ")) as ValorTotal from parcela where prc_id =" + par.prc_id;
+                    decimal? ValorTotalCalculo = _valorTotalDTO.ComandoSql(comandoSaldoParcela).First().ValorTotal;
                     // Only an exact zero closes the installment. Any other result, including a
                     // negative one from overpayment or a null, marks it as partially closed.
                     if (ValorTotalCalculo == 0)

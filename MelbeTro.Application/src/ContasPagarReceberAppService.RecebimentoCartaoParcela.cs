@@ -31,8 +31,8 @@ namespace MelbeTro.Application
                         // These direct casts on dynamic values throw when bce_id,
                         // rcc_parcelarecebimento or rcc_valor is null, and that abandons the whole
                         // batch.
-                        var suNotaBce_id = (long)item["bce_id"];
-                        var quntidadedeChamadas = (int)item["rcc_parcelarecebimento"];
+                        var idBandeiraCartaoEmpresa = (long)item["bce_id"];
+                        var numeroParcelaRecebimento = (int)item["rcc_parcelarecebimento"];
                         var valor = (decimal)item["rcc_valor"];
                         var nsu = (string)item["rcc_nsu"];
                         // These ids may be null and are passed through as they are.
@@ -44,7 +44,7 @@ namespace MelbeTro.Application
 
                         // Only the last receipt created is returned; when dados is empty nothing
                         // is inserted and null is returned after the commit.
-                        recebimentoCartao = new RecebimentoCartao(codigoLocal, null, suNotaBce_id, quntidadedeChamadas, valor, nsu, previsaoRecebimento, false, null,
+                        recebimentoCartao = new RecebimentoCartao(codigoLocal, null, idBandeiraCartaoEmpresa, numeroParcelaRecebimento, valor, nsu, previsaoRecebimento, false, null,
                             codigoFormaPagamentoTransacao, codigoCP, null, codigoAdquirente, false);
                         recebimentoCartaoRep.Inserir(recebimentoCartao);
                         // Saving here is what fills rcc_id, which the installment links below need

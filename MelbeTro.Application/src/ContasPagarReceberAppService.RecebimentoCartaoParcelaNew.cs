@@ -81,14 +81,14 @@ namespace MelbeTro.Application
                         // the work back.
                         if (ser_id != null)
                         {
-                            var uow = new SerieFiscalRepository(uof.contexto);
+                            var serieFiscalRepository = new SerieFiscalRepository(uof.contexto);
                             long? Id = recibo.ser_id;
-                            SerieFiscal objRetorno = null;
-                            objRetorno = uow.BuscarPorId(Id.Value);
-                            objRetorno.SetSer_UltimoNumEmitido(long.Parse(recibo.rec_numero));
+                            SerieFiscal serieFiscal = null;
+                            serieFiscal = serieFiscalRepository.BuscarPorId(Id.Value);
+                            serieFiscal.SetSer_UltimoNumEmitido(long.Parse(recibo.rec_numero));
 
-                            uow.Editar(objRetorno);
-                            uow.Salvar();
+                            serieFiscalRepository.Editar(serieFiscal);
+                            serieFiscalRepository.Salvar();
                         }
 
                         reciboDynamic = dados.recibo;
@@ -208,9 +208,9 @@ namespace MelbeTro.Application
                         var repoRecebimentoCartaoParcelaVT = new RepositoryBase<ValorTotalDTO>(new Data.Context.MelbeTroContext());
                         var valueQuery = repoRecebimentoCartaoParcelaVT.ComandoSql("select (Parcela.prc_valor-F_ValorPagoParcela(" + prc_id.ToString() + ")) as ValorTotal from parcela where prc_id =" + prc_id.ToString());
                         // First throws when no parcela row matches prc_id.
-                        var VT = valueQuery.First().ValorTotal;
+                        var saldoParcela = valueQuery.First().ValorTotal;
 
-                        if (VT == 0)
+                        if (saldoParcela == 0)
                         {
                             _parcela.EditarStatusParcela(prc_id, StatusParcela.Liquidada);
                         }

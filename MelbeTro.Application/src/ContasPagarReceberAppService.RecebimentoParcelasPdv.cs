@@ -40,7 +40,7 @@ namespace MelbeTro.Application
                     var datapag = DataHelpers.RetornaDataComHoraAtual(Convert.ToString(parcela.dataPagamentoRecebimento));
                     long? cod = parcela.prc_id;
                     long? fpg = parcela.fpg_id;
-                    long? ctc = parcela.cpg_id;
+                    long? cpg = parcela.cpg_id;
                     long? ntf = parcela.ntf_id;
                     if (fpg != null)
                     {
@@ -92,39 +92,39 @@ namespace MelbeTro.Application
                     // it throws and everything rolls back.
                     if ((bool)parcela.gerarEntrada)
                     {
-                        var contac = (long?)parcela.ctc_id;
+                        var idContaCorrente = (long?)parcela.ctc_id;
                         var local = codigoLocal;
-                        var formapag = (long?)parcela.ctg_id;
-                        int? usuario = null;
+                        var idContaGerencial = (long?)parcela.ctg_id;
+                        int? idTipoDocumento = null;
                         // The cast to long means pes_id must not be null when an entry is posted.
                         long? pessoa = (long)parcela.pes_id;
-                        var tecn = cod;
+                        var idParcela = cod;
                         // The date is cast directly here. datapag above is built from the same
                         // field's string form.
-                        var mes = (DateTime)parcela.dataPagamentoRecebimento;
+                        var dataHora = (DateTime)parcela.dataPagamentoRecebimento;
                         var valor = (decimal)parcela.mcc_valor;
                         var juros = (decimal?)parcela.mcc_valorjuros;
-                        decimal? valorAdicional = null;
+                        decimal? valorMulta = null;
                         var desconto = (decimal?)parcela.mcc_valordesconto;
-                        var hist = "Recebimento de Parcelas via PDV";
-                        TipoMovimentacaoFinanceira tipoTrans = TipoMovimentacaoFinanceira.Entrada;
-                        bool trans = false;
-                        var prcdoc = (string)parcela.cpr_numerodocumento;
-                        var produto = ntf;
-                        var moeda = (long?)null;
-                        var Lote = (long?)null;
-                        bool? trava = false;
-                        var otimizacao = (long?)null;
-                        var surcursal = (long?)null;
-                        var formapagT = fpg;
-                        var contacT = ctc;
-                        var AREA = (long?)null;
-                        var SETOR = (long?)null;
-                        var REV = (long?)null;
-                        var manual = false;
-                        var valorarredondamaneto = (long?)null;
-                        novoMCC = new MovimentoContaCorrente(contac, local, formapag, usuario, pessoa, tecn, mes, valor, juros, valorAdicional, desconto, hist, tipoTrans, trans, prcdoc, produto, moeda,
-                        Lote, trava, otimizacao, surcursal, formapagT, contacT, AREA, SETOR, REV, manual, valorarredondamaneto);
+                        var complemento = "Recebimento de Parcelas via PDV";
+                        TipoMovimentacaoFinanceira entradaSaida = TipoMovimentacaoFinanceira.Entrada;
+                        bool conciliado = false;
+                        var numeroDocumento = (string)parcela.cpr_numerodocumento;
+                        var idNotaFiscal = ntf;
+                        var transferencia = (long?)null;
+                        var idNotaFormaPagamento = (long?)null;
+                        bool? quitadoAntecipacao = false;
+                        var historico = (long?)null;
+                        var partida = (long?)null;
+                        var formaPagamento = fpg;
+                        var condicaoPagamento = cpg;
+                        var idOrdemCompra = (long?)null;
+                        var idMovimentoAntecipacao = (long?)null;
+                        var idMovimentoEstornado = (long?)null;
+                        var naoMovimentaCaixa = false;
+                        var idRecibo = (long?)null;
+                        novoMCC = new MovimentoContaCorrente(idContaCorrente, local, idContaGerencial, idTipoDocumento, pessoa, idParcela, dataHora, valor, juros, valorMulta, desconto, complemento, entradaSaida, conciliado, numeroDocumento, idNotaFiscal, transferencia,
+                        idNotaFormaPagamento, quitadoAntecipacao, historico, partida, formaPagamento, condicaoPagamento, idOrdemCompra, idMovimentoAntecipacao, idMovimentoEstornado, naoMovimentaCaixa, idRecibo);
 
                         // Saved before the status update, but on the same context. A later failure
                         // still reaches the rollback below.

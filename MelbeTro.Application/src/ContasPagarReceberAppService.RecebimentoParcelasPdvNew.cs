@@ -56,13 +56,13 @@ namespace MelbeTro.Application
                         long? rec_servidor = (long?)recibo["ser_id"];
                         DateTime rec_datahora = (DateTime)recibo["rec_datahora"];
                         string rec_numero = (string)recibo["rec_numero"];
-                        int? rec_statusdosse = (int?)recibo["rec_statusdoceletronico"];
+                        int? rec_statusdoceletronico = (int?)recibo["rec_statusdoceletronico"];
                         string rec_descrifinanceiro = (string)recibo["rec_decricaofinanceiro"];
-                        long? rec_ipi = cdeNovo?.cde_id;
+                        long? rec_controledocumento = cdeNovo?.cde_id;
                         long? pdv_id = (long?)recibo["pdv_id"];
 
                         reciboNovo = new Recibo(rec_local, rec_usuario, rec_servidor, rec_datahora, rec_numero,
-                                                rec_statusdosse, rec_descrifinanceiro, rec_ipi, pdv_id);
+                                                rec_statusdoceletronico, rec_descrifinanceiro, rec_controledocumento, pdv_id);
 
                         recRep.Inserir(reciboNovo);
                         recRep.Salvar();
@@ -103,8 +103,8 @@ namespace MelbeTro.Application
                     /*** GERA OS MOVIMENTOS FINANCEIROS ***/
                     foreach (dynamic movimento in dadosRecebimento["movimentoCaixa"])
                     {
-                        string descricaoDT = Convert.ToString(movimento.dataPagamentoRecebimento);
-                        DataHelpers.RetornaDataComHoraAtual(descricaoDT);
+                        string dataPagamentoTexto = Convert.ToString(movimento.dataPagamentoRecebimento);
+                        DataHelpers.RetornaDataComHoraAtual(dataPagamentoTexto);
                         long? parId = (long?)movimento.prc_id;
                         long? fpgId = (long?)movimento.fpg_id;
                         long? cpgId = (long?)movimento.cpg_id;

@@ -69,8 +69,8 @@ namespace MelbeTro.Application
 
             decimal FreteForaNota = (freteForaNota == null) ? 0 : freteForaNota.Value;
             decimal ICMSSTForaNota = (icmsSTForaNota == null) ? 0 : icmsSTForaNota.Value;
-            decimal OrdespesasForaNota = (outrasDespesasForaNota == null) ? 0 : outrasDespesasForaNota.Value;
-            decimal outrasDespesasST = (valorFcpST == null) ? 0 : valorFcpST.Value;
+            decimal OutrasDespesasForaNota = (outrasDespesasForaNota == null) ? 0 : outrasDespesasForaNota.Value;
+            decimal FcpST = (valorFcpST == null) ? 0 : valorFcpST.Value;
             decimal _valorST = (valorST == null) ? 0 : valorST.Value;
             decimal desconto = (valorDesconto == null) ? 0 : valorDesconto.Value;
             decimal outros = (valorOutros == null) ? 0 : valorOutros.Value;
@@ -87,12 +87,12 @@ namespace MelbeTro.Application
             {
                 //Se a empresa for do simples, não compõe o valor total do item, os impostos (ICMS/PIS/COFINS)
                 valorTotalVenda = ((quantidadeNf * valorUnitario) + _IPI + outros + frete + seguro + _valorST - desconto
-                        + FreteForaNota + ICMSSTForaNota + OrdespesasForaNota + outrasDespesasST - _ICM - ICMSSTForaNota);
+                        + FreteForaNota + ICMSSTForaNota + OutrasDespesasForaNota + FcpST - _ICM - ICMSSTForaNota);
             }
             else
             {
                 valorTotalVenda = ((quantidadeNf * valorUnitario) + _PIS + _COFINS + _IPI + outros + frete + seguro + _valorST - desconto
-                        + FreteForaNota + OrdespesasForaNota + outrasDespesasST - _ICM - ICMSSTForaNota);
+                        + FreteForaNota + OutrasDespesasForaNota + FcpST - _ICM - ICMSSTForaNota);
             }
 
             //Quantidade de estoque, mais quantidade inserida na nota
@@ -168,8 +168,8 @@ namespace MelbeTro.Application
             decimal _valorST = (valorST == null) ? 0 : valorST.Value;
             decimal FreteForaNota = (freteForaNota == null) ? 0 : freteForaNota.Value;
             decimal ICMSSTForaNota = (icmsSTForaNota == null) ? 0 : icmsSTForaNota.Value;
-            decimal OrdespesasForaNota = (outrasDespesasForaNota == null) ? 0 : outrasDespesasForaNota.Value;
-            decimal outrasDespesasST = (valorFcpST == null) ? 0 : valorFcpST.Value;
+            decimal OutrasDespesasForaNota = (outrasDespesasForaNota == null) ? 0 : outrasDespesasForaNota.Value;
+            decimal FcpST = (valorFcpST == null) ? 0 : valorFcpST.Value;
             decimal desconto = (valorDesconto == null) ? 0 : valorDesconto.Value;
             decimal outros = (valorOutros == null) ? 0 : valorOutros.Value;
             decimal frete = (valorFrete == null) ? 0 : valorFrete.Value;
@@ -185,12 +185,12 @@ namespace MelbeTro.Application
             {
                 //Se a empresa for do simples, não compõe o valor total do item, os impostos (ICMS/PIS/COFINS)
                 valorTotalVenda = ((quantidadeNf * valorUnitario) + _IPI + outros + frete + seguro - desconto
-                        + FreteForaNota + ICMSSTForaNota + OrdespesasForaNota + outrasDespesasST + _valorST);
+                        + FreteForaNota + ICMSSTForaNota + OutrasDespesasForaNota + FcpST + _valorST);
             }
             else
             {
                 valorTotalVenda = ((quantidadeNf * valorUnitario) + _PIS + _COFINS + _IPI + _ICM + outros + frete + seguro - desconto
-                        + _valorST + FreteForaNota + ICMSSTForaNota + OrdespesasForaNota + outrasDespesasST);
+                        + _valorST + FreteForaNota + ICMSSTForaNota + OutrasDespesasForaNota + FcpST);
             }
 
             //Quantidade de estoque, mais quantidade inserida na nota

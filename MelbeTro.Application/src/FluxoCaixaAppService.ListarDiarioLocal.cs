@@ -75,11 +75,11 @@ namespace MelbeTro.Application
             // Starts as company-wide. The conditions below narrow it to the requested location.
             // Appending " and loc_id = {3}" more than once repeats the same condition and does not
             // change the rows returned.
-            string escopoAro = "select emp_id as CodigoEmpresa, loc_id as CodigoLocal, loc_descricao as NomeLocal from local where emp_id = {2}";
+            string comandoLocais = "select emp_id as CodigoEmpresa, loc_id as CodigoLocal, loc_descricao as NomeLocal from local where emp_id = {2}";
             // Daily detailed reports and category reports are limited to the requested location.
             if (fluxoCaixaApresentacao == 1 || fluxoCaixaOrganizacao == 2)
             {
-                escopoAro += " and loc_id = {3}";
+                comandoLocais += " and loc_id = {3}";
             }
 
             // Daily or monthly summaries grouped by management account are also limited to the
@@ -88,13 +88,13 @@ namespace MelbeTro.Application
             {
                 if (fluxoCaixaApresentacao == 2 && fluxoCaixaOrganizacao == 3)
                 {
-                    escopoAro += " and loc_id = {3}";
+                    comandoLocais += " and loc_id = {3}";
                 }
             }
 
             if (fluxoCaixaPeriodo == 4 && fluxoCaixaApresentacao == 1 && fluxoCaixaOrganizacao == 3)
             {
-                escopoAro += " and loc_id = {3}";
+                comandoLocais += " and loc_id = {3}";
             }
 
             // Weekly, fortnightly and monthly reports are always limited to the location. So in
@@ -102,12 +102,12 @@ namespace MelbeTro.Application
             // resultado[0].
             if (fluxoCaixaPeriodo == 2 || fluxoCaixaPeriodo == 3 || fluxoCaixaPeriodo == 4)
             {
-                escopoAro += " and loc_id = {3}";
+                comandoLocais += " and loc_id = {3}";
             }
 
             if (fluxoCaixaPeriodo == 4 && fluxoCaixaApresentacao == 2 && fluxoCaixaOrganizacao == 1)
             {
-                escopoAro += " and loc_id = {3}";
+                comandoLocais += " and loc_id = {3}";
             }
 
 
@@ -176,7 +176,7 @@ namespace MelbeTro.Application
 
             // One FluxoCaixaDTO per location. Its lists (listaFluxoItens, listaFluxoCategoria,
             // listaFluxoSaldos) are filled in place by the branches below.
-            var resultado = localRepo.ComandoSql(escopoAro, paramentros).ToList();
+            var resultado = localRepo.ComandoSql(comandoLocais, paramentros).ToList();
 
             if (fluxoCaixaPeriodo == 1)
             {
@@ -185,7 +185,7 @@ namespace MelbeTro.Application
                     if (fluxoCaixaApresentacao == 2)
                     {
                         // The daily summary by location replaces the location rows entirely with
-                        // the rows of its own query. So nothing from escopoAro survives in this
+                        // the rows of its own query. So nothing from comandoLocais survives in this
                         // mode, and the location filter above does not apply to it.
                         resultado = new List<FluxoCaixaDTO>();
 
