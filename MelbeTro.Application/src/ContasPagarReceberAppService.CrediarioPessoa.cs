@@ -36,8 +36,7 @@ namespace MelbeTro.Application
             // filter has no practical upper bound on the inclusion date.
             if (!dataFinal.HasValue)
             {
-                DateTime dt = DateTime.MaxValue;
-                dataFinal = dt;
+                dataFinal = DateTime.MaxValue;
             }
             parametros.Add(dataFinal);
 

@@ -155,10 +155,7 @@ namespace MelbeTro.Application
 
             var rows = (List<Dictionary<string, object>>)repository.QueryDinamica(comandoSql);
 
-            decimal total = Convert.ToDecimal(rows.First()["valortotal"].ToString());
-
-
-            return total;
+            return Convert.ToDecimal(rows.First()["valortotal"].ToString());
         }
 
         public IQueryable<ParcelaDTO> ListarPagamentoRecebimento(int codigoEmpresa, long codigoLocal, int tipoMovimentacao, DateTime? dataInicial, DateTime? dataFinal, string statusParcela, string filtro, string filtroSinal)

@@ -288,7 +288,7 @@ namespace MelbeTro.Application
                             long? mccId = codigoMovimentacaoVistaAVista;
                             StatusCheque staCheCod = StatusCheque.NaoProcessado;
                             string chqRgIE = (string)recCheque["chq_rgieemissor"];
-                            Cheque _cheque = new Cheque((long)codigoLocal, (string)banId, (long?)mccId, (long)pesId, (string)chqAgencia, (string)chqNumero, (DateTime)chqDataEmissao, (DateTime?)chqBomPara, (decimal)chqValor, (string)chqCodigoCompensacao, (string)chqC1, (string)chqC2, (string)chqC3, (string)chqSerie, (string)chqContaCorrente, (string)chqNomeEmissor, (string)chqCPFCNPJEmissor, (string)chqRgIE, (string)chqTelefoneUsuario, (int?)chqClienteDesde, (string)chqNfe, (StatusCheque)staCheCod, (string)chqCmc7);
+                            Cheque _cheque = new Cheque(codigoLocal, banId, mccId, pesId, chqAgencia, chqNumero, chqDataEmissao, (DateTime?)chqBomPara, chqValor, chqCodigoCompensacao, chqC1, chqC2, chqC3, chqSerie, chqContaCorrente, chqNomeEmissor, chqCPFCNPJEmissor, chqRgIE, chqTelefoneUsuario, chqClienteDesde, chqNfe, staCheCod, chqCmc7);
                             _appCheque.IncluirSemRegistroDeEntrada(_cheque);
                         }
                     }

@@ -155,15 +155,15 @@ namespace MelbeTro.Application
                             // For prefix, suffix and contains, quotes from the earlier step are
                             // removed and the value is rewrapped with % wildcards. For example,
                             // 'abc' becomes 'abc%'.
-                            valorFiltro = $"'{((string)valorFiltro).Replace("'", "")}" + "%'";
+                            valorFiltro = $"'{valorFiltro.Replace("'", "")}" + "%'";
                             break;
                         case CondicaoFiltroCampoAdicional.TerminaCom:
                             CondicaoDoCampoAdicional = " ilike ";
-                            valorFiltro = $"'%{((string)valorFiltro).Replace("'", "")}" + "'";
+                            valorFiltro = $"'%{valorFiltro.Replace("'", "")}" + "'";
                             break;
                         case CondicaoFiltroCampoAdicional.ContemEmAlgumaParte:
                             CondicaoDoCampoAdicional = " ilike ";                            
-                            valorFiltro = $"'%{((string)valorFiltro).Replace("'", "")}" + "%'";
+                            valorFiltro = $"'%{valorFiltro.Replace("'", "")}" + "%'";
                             break;
                     }
                     
