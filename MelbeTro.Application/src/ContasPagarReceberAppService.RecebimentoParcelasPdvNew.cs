@@ -111,7 +111,7 @@ namespace MelbeTro.Application
                         long? nfeId = (long?)movimento.ntf_id;
                         string codigoBarras = null;
 
-                        // Adicionado temporariamente, Para gerar o Codigo de Controle de Terminal caso o recebimento tenha o Debito ou crédito como meio de pagamento
+                        // Para gerar o Codigo de Controle de Terminal caso o recebimento tenha o Debito ou crédito como meio de pagamento
                         if (fpgId != null)
                         {
                             FormaPagamento formaPagamento = fpgRep.BuscarPorId((long)fpgId);

@@ -561,7 +561,6 @@ namespace MelbeTro.Application
             }
 
 
-            //Ajuste para problemas de Datas.
 
 
             if (fluxoCaixaApresentacao == (int)Domain.Enuns.FluxoCaixaFormaApresentacao.Analitico && fluxoCaixaOrganizacao == (int)Domain.Enuns.FluxoCaixaOrganizacao.PorLocal)
