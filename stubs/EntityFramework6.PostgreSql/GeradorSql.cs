@@ -786,18 +786,18 @@ namespace EntityFramework6.PostgreSql
             var primitivo = tipo.EdmType as PrimitiveType;
             if (primitivo == null)
                 throw new NotSupportedException("Tipo não suportado: " + tipo);
-            var loja = primitivo.NamespaceName == "Edm" ? ManifestoPadrao.GetStoreType(tipo) : tipo;
-            string nome = loja.EdmType.Name;
+            var tipoBanco = primitivo.NamespaceName == "Edm" ? ManifestoPadrao.GetStoreType(tipo) : tipo;
+            string nome = tipoBanco.EdmType.Name;
             if (!comFacetas)
                 return nome;
             if (nome == "varchar" || nome == "bpchar")
             {
-                int? tamanho = PostgreSqlProviderManifest.Faceta(loja, "MaxLength");
+                int? tamanho = PostgreSqlProviderManifest.Faceta(tipoBanco, "MaxLength");
                 return tamanho.HasValue && tamanho.Value < 10485760 ? nome + "(" + tamanho.Value + ")" : nome;
             }
             if (nome == "numeric")
             {
-                int? precisao = PostgreSqlProviderManifest.Faceta(loja, "Precision"), escala = PostgreSqlProviderManifest.Faceta(loja, "Scale");
+                int? precisao = PostgreSqlProviderManifest.Faceta(tipoBanco, "Precision"), escala = PostgreSqlProviderManifest.Faceta(tipoBanco, "Scale");
                 return precisao.HasValue ? nome + "(" + precisao.Value + "," + (escala ?? 0) + ")" : nome;
             }
             return nome;
