@@ -33,11 +33,11 @@ namespace MelbeTro.Domain.Services.AssinaturaXml
 
             // The enveloped transform removes the Signature element from its own digest. C14N then
             // normalizes the remaining XML.
-            var c14 = new XmlDsigEnvelopedSignatureTransform();
-            reference.AddTransform(c14);
-
-            var env = new XmlDsigC14NTransform();
+            var env = new XmlDsigEnvelopedSignatureTransform();
             reference.AddTransform(env);
+
+            var c14 = new XmlDsigC14NTransform();
+            reference.AddTransform(c14);
 
             signedXml.AddReference(reference);
 
