@@ -353,7 +353,7 @@ namespace MelbeTroApi
         {
             return Activator.CreateInstance(tipo, BindingFlags.Public | BindingFlags.Instance | BindingFlags.OptionalParamBinding,
                 null, tipo.GetConstructors().OrderBy(c => c.GetParameters().Length).First().GetParameters()
-                    .Select(p => p.ParameterType == typeof(IBancoEmissorFactory) ? (object)BancosEmissoresPix : Type.Missing).ToArray(), null);
+                    .Select(p => p.ParameterType == typeof(IBancoEmissorFactory) ? BancosEmissoresPix : Type.Missing).ToArray(), null);
         }
 
         /// <summary>
