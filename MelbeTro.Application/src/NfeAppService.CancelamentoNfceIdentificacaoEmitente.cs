@@ -222,7 +222,7 @@ namespace MelbeTro.Application
                             // this local and id, this dereference throws.
                             var tipoOperacao = repositoryTipoOperacao.BuscarPorId(auxOperacaoFiscal.tip_id);
                             naturezaOperacao = auxOperacaoFiscal.ope_descricao;
-                            indicadorPresenca = (int)indicadorPresencaDb;
+                            indicadorPresenca = indicadorPresencaDb;
                             finalidadeNfe = (FinalidadeNfe)Convert.ToInt32(tipoOperacao.tip_finalidadenfe);
                         }
 
@@ -324,7 +324,7 @@ namespace MelbeTro.Application
             }
 
             ide.tpImp = TipoImpressao.tiRetrato;
-            ide.cMunFG = (long)logradouroCidade.cid_ibge.Value;
+            ide.cMunFG = logradouroCidade.cid_ibge.Value;
             ide.tpEmis = configuracaoServico.tpEmis;
             ide.tpAmb = configuracaoServico.tpAmb;
             ide.finNFe = finalidadeNfe;
@@ -412,7 +412,7 @@ namespace MelbeTro.Application
             ide.dhEmi = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz");
             ide.tpNF = (TipoNFe)notaFiscal.ntf_tipooperacao;
             ide.idDest = DestinoOperacao.doInterna;
-            ide.cMunFG = (long)logradouroCidade.cid_ibge.Value;
+            ide.cMunFG = logradouroCidade.cid_ibge.Value;
             ide.tpImp = TipoImpressao.tiNFCe;
             ide.tpEmis = configuracaoServico.tpEmis;
             ide.cDV = 0;

@@ -55,7 +55,7 @@ namespace MelbeTro.Application
             destinatario.enderDest = new enderDest()
             {
                 CEP = notaFiscal.ntf_cepdest.CodigoCep,
-                cMun = (long)notaFiscal.ntf_codigoibgemundest,
+                cMun = notaFiscal.ntf_codigoibgemundest,
                 cPais = 1058,
                 nro = string.IsNullOrEmpty(notaFiscal.ntf_numeroenderecodest) ? "SN" : notaFiscal.ntf_numeroenderecodest,
                 UF = notaFiscal.ntf_ufdest,

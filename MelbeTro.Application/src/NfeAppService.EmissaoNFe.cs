@@ -322,15 +322,15 @@ namespace MelbeTro.Application
                 }
 
                 //  Calcula Detalhado Tributos Federal, Estadual, Municipal NCM e NBS
-                var valorTributosAprox = string.Format((IFormatProvider)CultureInfo.GetCultureInfo("pt-BR"), "{0:N}", _totalTributoFederal);
-                var valorTributosAproxEstadual = string.Format((IFormatProvider)CultureInfo.GetCultureInfo("pt-BR"), "{0:N}", _totalTributoEstadual);
+                var valorTributosAprox = string.Format(CultureInfo.GetCultureInfo("pt-BR"), "{0:N}", _totalTributoFederal);
+                var valorTributosAproxEstadual = string.Format(CultureInfo.GetCultureInfo("pt-BR"), "{0:N}", _totalTributoEstadual);
 
                 // The municipal amount is printed only when it is above zero. The federal and
                 // state amounts are always printed, even when they are zero.
                 if (_totalTributoMunicipal > 0)
                 {
                     var valorTributosAproxMunicipal =
-                        string.Format((IFormatProvider)CultureInfo.GetCultureInfo("pt-BR"), "{0:N}", _totalTributoMunicipal);
+                        string.Format(CultureInfo.GetCultureInfo("pt-BR"), "{0:N}", _totalTributoMunicipal);
 
                     exigenciasMensagemTributo = $"Valor Aproximado dos Tributos R$: {valorTributosAprox} Tributo Federal, R$: {valorTributosAproxEstadual} Tributo Estadual e R$: {valorTributosAproxMunicipal} Tributo Municipal Fonte: IBPT/empresometro.com.br    {_chavexml} |";
                 }

@@ -424,7 +424,7 @@ namespace MelbeTro.Application
 
                     // IBPT amounts count only for items whose CFOP is above 5000, which means
                     // outgoing operations. Incoming CFOPs below that are skipped.
-                    if (int.Parse(itens.nfi_cfop.CodigoCfop) > (int)5000)
+                    if (int.Parse(itens.nfi_cfop.CodigoCfop) > 5000)
                     {
                         if (valorAproximadoTrib > decimal.Zero)
                         {

@@ -49,10 +49,10 @@ namespace MelbeTro.Application
                     // false and nothing is reversed.
                     if (notaF.ntf_modelo == "55")
                     {
-                        envCancelamento = (retEnvEvento)moduleNFe.Cancelar((long)notaF.loc_id, notaF.ntf_chavenfe, (string)notaFiscal.justificativa, int.Parse(notaF.ntf_modelo));
+                        envCancelamento = (retEnvEvento)moduleNFe.Cancelar(notaF.loc_id, notaF.ntf_chavenfe, (string)notaFiscal.justificativa, int.Parse(notaF.ntf_modelo));
                     } else if (notaF.ntf_modelo == "65")
                     {
-                        envCancelamento = (retEnvEvento)moduleNFe.CancelarNfce((long)notaF.loc_id, notaF.ntf_chavenfe, notaF.ntf_protocolonfe, (string)notaFiscal.justificativa);
+                        envCancelamento = (retEnvEvento)moduleNFe.CancelarNfce(notaF.loc_id, notaF.ntf_chavenfe, notaF.ntf_protocolonfe, (string)notaFiscal.justificativa);
                     }
 
                     resultado = envCancelamento;

@@ -51,7 +51,7 @@ namespace MelbeTro.Application
                                 long nfi_numeroitem = item.nfi_numeroitem;
                                 if(nfi_numeroitem == (long?)camposAlterarLista.valorCampoComplementar)
                                 {
-                                    idEntidadeAlterar = (long) item.nfi_id;
+                                    idEntidadeAlterar = item.nfi_id;
                                     break;
                                 }
                             }

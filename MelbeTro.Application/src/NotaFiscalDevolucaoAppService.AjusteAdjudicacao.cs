@@ -49,13 +49,13 @@ namespace MelbeTro.Application
 
             LogradouroCidadeDTO logcid = logApp.BuscarLogradouroCidade(locFilial.lcd_id, 0);
 
-            logradouro = logcid.log_logradouro as string;
-            bairro = logcid.bai_nome as string;
+            logradouro = logcid.log_logradouro;
+            bairro = logcid.bai_nome;
             municipio = logcid.cid_descricao;
             int cidcodmunicipio = (int)logcid.cid_ibge;
-            UF = logcid.est_sigla as string;
-            strCEP = logcid.cep_cep as string;
-            string pais = (string)logcid.pse_nome;
+            UF = logcid.est_sigla;
+            strCEP = logcid.cep_cep;
+            string pais = logcid.pse_nome;
             int paiscod = int.Parse(logcid.pse_codigobacen);
 
             NotaFiscal nf = null;

@@ -100,7 +100,7 @@ namespace MelbeTro.Application
 
             // The address city always comes from the postal-code record, whether it was found or
             // just inserted.
-            _endereco.cid_id = (long)_cep.cid_id;
+            _endereco.cid_id = _cep.cid_id;
             _endereco.bairro = (string)dadosNota.dadosFornecedor.endereco.ntf_bairroemitente;
             _endereco.logradouro = (string)dadosNota.dadosFornecedor.endereco.ntf_logradouroemitente;
             _endereco.pais = null;

@@ -181,7 +181,7 @@ namespace MelbeTro.Application
             {
                 notaFiscal_.pef_cpf = nfe.NFe.infNFe.dest.CPF;
             }
-            notaFiscal_.ser_id = (long)nfe.NFe.infNFe.ide.serie;
+            notaFiscal_.ser_id = nfe.NFe.infNFe.ide.serie;
             // The sale link is always 0 for an imported entry invoice.
             notaFiscal_.ven_id = 0;
             // Status 1 is recorded only for protocol codes 100 and 150. Every other protocol

@@ -127,7 +127,7 @@ namespace MelbeTro.Application
                                                  (ModalidadeFrete)_notaFiscalSaida.ntf_modalidadefrete,
                                                  _notaFiscalSaida.ntf_infcomplementar,
                                                  "", //mandar em branco mesmo.
-                                                 (int)numeracaoSerie,
+                                                 numeracaoSerie,
                                                  "55",
                                                  FinalidadeNfe.NFeNormal,
                                                  _notaFiscalSaida.ntf_protocolonfe,

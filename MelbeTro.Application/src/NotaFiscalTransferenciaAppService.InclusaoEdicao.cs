@@ -193,7 +193,7 @@ namespace MelbeTro.Application
                         }
                         // The receiving branch is notified only after all items have left stock,
                         // and only for an invoice issued with status 1.
-                        notaFiscalTransferenciaAppService.GerarNotificacaoNotaTransferencia((long)notaFiscal.loc_id, (long)notaFiscalTransferenciaAtual.loc_id);
+                        notaFiscalTransferenciaAppService.GerarNotificacaoNotaTransferencia(notaFiscal.loc_id, notaFiscalTransferenciaAtual.loc_id);
                     }
                     unitOfWork.Commit();
 

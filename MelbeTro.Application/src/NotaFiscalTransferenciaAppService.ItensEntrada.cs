@@ -301,8 +301,8 @@ namespace MelbeTro.Application
                 // The result of the last-purchase cost calculation is not kept here.
                 estoqueAppService.calcularCustoUltimaCompra(
                                                  local.emp_id,
-                                                 (decimal)qtde,
-                                                 (decimal)valorUnitario,
+                                                 qtde,
+                                                 valorUnitario,
                                                  valorIpi,
                                                  valorIcmsSt,
                                                  valorIcms,
@@ -321,8 +321,8 @@ namespace MelbeTro.Application
                 // Average cost for this product and grade at the destination location, passed
                 // later as the stock entry's average cost.
                 decimal custoMedio = estoqueAppService.CalcularCustoMedio(local.emp_id,
-                                            (decimal)qtde,
-                                            (decimal)valorUnitario,
+                                            qtde,
+                                            valorUnitario,
                                             pro_id,
                                             valorIpi,
                                             valorIcmsSt,
@@ -340,8 +340,8 @@ namespace MelbeTro.Application
                 #region Bloco Custo sem ICMS.
                 // Cost without ICMS is passed to the stock entry as cmvFinal.
                 decimal cmvFinal = estoqueAppService.calcularCustoSemICMS(local.emp_id,
-                                                                           (decimal)qtde,
-                                                                           (decimal)valorUnitario,
+                                                                           qtde,
+                                                                           valorUnitario,
                                                                            pro_id,
                                                                            valorIpi,
                                                                            valorIcmsSt,
@@ -359,8 +359,8 @@ namespace MelbeTro.Application
                 #region Bloco Custo com ICMS.
                 // Cost with ICMS is passed to the stock entry as cmvMedia.
                 decimal cmvMedia = estoqueAppService.calcularCustoComICMS(local.emp_id,
-                                                           (decimal)qtde,
-                                                           (decimal)valorUnitario,
+                                                           qtde,
+                                                           valorUnitario,
                                                            pro_id,
                                                            valorIpi,
                                                            valorIcmsSt,
@@ -384,12 +384,12 @@ namespace MelbeTro.Application
                 // so it is identified by the invoice number only.
                 ProdutoEstoque produtoEstoque = estoqueAppService.IncluirRegistroEntrada(locId,
                                                                                          pro_id,
-                                                                                         (decimal)qtde,
+                                                                                         qtde,
                                                                                          null,
                                                                                          null,
                                                                                          notaFiscal.ntf_numero,
                                                                                          "", // Sem chave da nf entrada
-                                                                                         (decimal)valorUnitario,
+                                                                                         valorUnitario,
                                                                                          custoMedio,
                                                                                          cmvFinal,
                                                                                          cmvMedia,
