@@ -75,15 +75,13 @@ namespace MelbeTro.Application
             var notaFiscalService = new ServicosNFe(ConfiguracaoServicoNFe(codigoLocal, 65, false));
             var listNFe = new List<NFe>();
 
-            var xml = conteudoXmlNfce;
-
             // The signature is checked on the raw string before parsing, so a file whose signature
             // does not match is never sent to the tax authority.
             var assinaturaValida = FuncoesXml.ValidarAssinaturaXml(conteudoXmlNfce);
             if (!assinaturaValida)
                 throw new Exception("A assinatura digital do arquivo XML da NFC-e não é valida!");
 
-            var nfe = FuncoesXml.XmlStringParaClasse<NFe>(xml);
+            var nfe = FuncoesXml.XmlStringParaClasse<NFe>(conteudoXmlNfce);
 
             // Only mod 55 (NFe) is rejected here; any other model value gets past this check and
             // is sent for authorisation.

@@ -41,7 +41,6 @@ namespace MelbeTro.Application
         /// </summary>
         private string ValidarMensagemNota(List<RetornoErroNfeCategoriaDTO> json)
         {
-            var jsSerializer = new JavaScriptSerializer();
             string retorno = "";
             foreach (var dadosErros in json[0].listaErroNfe)
             {
@@ -460,7 +459,6 @@ namespace MelbeTro.Application
         /// </summary>
         public object EmitirNFePdv(long codigoLocal, byte[] conteudoXmlNfe)
         {
-            var repository = new PessoaJuridicaRepository(new MelbeTroContext());
             ServicosNFe servico = new ServicosNFe(ConfiguracaoServicoNFe(codigoLocal, 55));
 
             List<NFe> LISTANFCE = new List<NFe>();

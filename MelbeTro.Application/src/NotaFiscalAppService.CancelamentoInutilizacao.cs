@@ -173,7 +173,7 @@ namespace MelbeTro.Application
 
             // Line breaks are replaced with "|" before the correction text is sent. For example,
             // "a\nb" becomes "a|b".
-            textoCorrecao = textoCorrecao.ToString().Replace("\n", "|");
+            textoCorrecao = textoCorrecao.Replace("\n", "|");
 
             return moduleNFe.EmitirCartaCorrecao((long)notaFiscal.loc_id, (string)notaFiscal.ntf_chavenfe, textoCorrecao);
         }

@@ -49,7 +49,6 @@ namespace MelbeTro.Application
                         where notafiscal.loc_id = {0} and notafiscal.pes_id = {1} and cast(notafiscal.ntf_dataemissao as date) between {2} and {3}";
 
             RepositoryBase<ListaNotasFiscaisClienteCrmDTO> repo = new RepositoryBase<ListaNotasFiscaisClienteCrmDTO>(new MelbeTroContext());
-            List<ListaNotasFiscaisClienteCrmDTO> retorno = new List<ListaNotasFiscaisClienteCrmDTO>();
 
             return repo.ComandoSql(query, parametros).ToList();
         }
@@ -58,7 +57,6 @@ namespace MelbeTro.Application
             DateTime? dataFinal = null)
         {
             RepositoryBase<ListaItensNotasClienteCrmDTO> repo = new RepositoryBase<ListaItensNotasClienteCrmDTO>(new MelbeTroContext());
-            List<ListaItensNotasClienteCrmDTO> retorno = new List<ListaItensNotasClienteCrmDTO>();
             ClienteRepository clienteRepository = new ClienteRepository(new MelbeTroContext());
             Cliente cliente = clienteRepository.BuscarPorId(codigoCliente);
 
@@ -183,8 +181,7 @@ namespace MelbeTro.Application
                             where NotaFiscalItem.pro_id = {0} and NotaFiscal.ntf_tiponota = " + tiponota.ToString() + @" and NotaFiscal.loc_id = " + codigoLocal.ToString() +
                            @" group by NotaFiscalItem.pro_id, NotaFiscal.ntf_id, NotaFiscal.ntf_numero, NotaFiscal.ntf_dataemissao  order by NotaFiscal.ntf_dataemissao desc limit 1";
 
-            List<DadosUltimaCompraVendaCRMDTO> retorno = new List<DadosUltimaCompraVendaCRMDTO>();
-            retorno = repo.ComandoSql(query, parametros).ToList();
+            List<DadosUltimaCompraVendaCRMDTO> retorno = repo.ComandoSql(query, parametros).ToList();
 
             if (retorno.Count > 0)
                 return retorno.First();
@@ -231,8 +228,6 @@ namespace MelbeTro.Application
 
             query = query + @" group by NotaFiscal.loc_id, NotaFiscal.ven_id, Pessoa.pes_nome) select pes_nome, (totalVenda - totalDevolucao) as valorVendaLiquida from vendedorVendaLiquida";
 
-            List<RetornaVendasVendedorDTO> retorno = new List<RetornaVendasVendedorDTO>();
-
             return repo.ComandoSql(query, parametros).ToList();
         }
 
@@ -246,8 +241,6 @@ namespace MelbeTro.Application
                            Inner Join NotaFiscal on (NotaFiscal.ntf_id = NotaFiscalItem.ntf_id)
                            inner Join ListaPrecoItem on(ListaPrecoItem.pro_id = NotaFiscalItem.pro_id and coalesce(NotaFiscalItem.prg_id,0) = COALESCE(ListaPrecoItem.prg_id,0))
                            where NotaFiscalItem.ntf_id = " + idNotaFiscal.ToString() + " and NotaFiscal.loc_id = " + codigoLocal.ToString() + " and ListaPrecoItem.ltp_id = " + codigoListaPreco.ToString();
-
-            List<ListaItensNotaEtiquetaDTO> retorno = new List<ListaItensNotaEtiquetaDTO>();
 
             return repo.ComandoSql(query).ToList();
         }
@@ -267,8 +260,6 @@ namespace MelbeTro.Application
             left join modalidadegrade on (modalidadegrade.mgp_id = produto_modalidadegrade.mgp_id)
             where NotaFiscalItem.ntf_id = " + idNotaFiscal.ToString() + " and NotaFiscal.loc_id = " + codigoLocal.ToString() + " and ListaPrecoItem.ltp_id = " + codigoListaPreco.ToString() + @" group by NotaFiscalItem.pro_id, Produto.pro_ean, Produto.pro_codigo, Produto.pro_codigoetiqueta, Produto.pro_descricao, Produto.pro_referencia,
                ListaPrecoItem.lpi_valorvenda, NotaFiscalItem.nfi_qtde, NotaFiscalItem.prg_id,produtograde.prg_ean";
-
-            List<ListaItensNotaEtqDTO> retorno = new List<ListaItensNotaEtqDTO>();
 
             return repo.ComandoSql(query).ToList();
         }

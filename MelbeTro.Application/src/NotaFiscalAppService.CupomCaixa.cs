@@ -124,8 +124,7 @@ namespace MelbeTro.Application
         public NotaFiscal GetNotaFiscal(long localId, long notaId)
         {
             // Both store and id must match, so another store's invoice is not returned.
-            var retornoNota = new RepositoryBase<NotaFiscal>(_contexto).Buscar(n => n.loc_id == localId && n.ntf_id == notaId);
-            return retornoNota;
+            return new RepositoryBase<NotaFiscal>(_contexto).Buscar(n => n.loc_id == localId && n.ntf_id == notaId);
         }
 
     }

@@ -655,8 +655,7 @@ namespace MelbeTro.Application
 
                     // ToArray works on the already-closed stream, which is why it comes after
                     // Close.
-                    var arrayFinalTodas = memoryStream.ToArray();
-                    return arrayFinalTodas;
+                    return memoryStream.ToArray();
                 }
 
                 return null;

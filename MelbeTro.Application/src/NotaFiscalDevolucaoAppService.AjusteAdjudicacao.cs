@@ -27,7 +27,7 @@ namespace MelbeTro.Application
             LocalConfigNFe conL = new LocalConfigNFeRepository(new MelbeTroContext()).Buscar(cn => cn.loc_id == codigoLocal);
 
             string strCEP = "";
-            string cnpj = "", razao = "", logradouro = "", numero = "", complemento = "", bairro = "", numeroestabelecimento = "", UF = "", municipio = "";
+            string cnpj = "", razao = "", logradouro = "", complemento = "", bairro = "", numeroestabelecimento = "", UF = "", municipio = "";
             string telefone = "";
             Email eMail = new Email("");
             InscricaoEstadual ie;

@@ -138,7 +138,7 @@ namespace MelbeTro.Application
             byte[] data = System.Convert.FromBase64String(notaFiscal);
 
             //converte o arquivo em String
-            var xml = System.Text.Encoding.UTF8.GetString(data).ToString();
+            var xml = System.Text.Encoding.UTF8.GetString(data);
 
             return RetornaNfe(xml, codigoLocal);
         }
