@@ -56,7 +56,7 @@ namespace MelbeTro.Application
             var local = localRepositorio.BuscarPorId(notaFiscal.loc_id);
             // The cast of ser_id throws if the note has no series; the same applies to odc_id
             // below.
-            var serieFiscalRepositorio = serieRepositorio.BuscarPorId((int)notaFiscal.ser_id);
+            var serieFiscal = serieRepositorio.BuscarPorId((int)notaFiscal.ser_id);
             var buscaLogradouroCidade = _logradouroCidadeService.BuscarLogradouroCidade(local.lcd_id, 0);
             //identificacao
             var identificacao = new Domain.Entities.NFe.Informacoes.Identificacao.ide
@@ -73,7 +73,7 @@ namespace MelbeTro.Application
             identificacao.mod = configuracaoServico.ModeloDocumento;
 
 
-            identificacao.serie = serieFiscalRepositorio.ser_numero;
+            identificacao.serie = serieFiscal.ser_numero;
             identificacao.nNF = notaFiscal.ntf_numero;
             // The emission date is converted to local time and formatted with its UTC offset, for
             // example 2000-01-31T14:05:00-03:00.
@@ -228,12 +228,12 @@ namespace MelbeTro.Application
 
             det.prod = prod;
 
+            decimal valorbc = 0;
             decimal valoricms = 0;
-            decimal valorst = 0;
-            decimal valoricmsst = 0;
+            decimal valorbcst = 0;
             decimal valoripi = 0;
-            decimal valoriss = 0;
-            decimal vlacrescimo = 0;
+            decimal valoricmsst = 0;
+            decimal valorbcipi = 0;
             // When the item has no ICMS row, only IPI values are taken, and the IPI base is later
             // used as the IPI group's vBC. When an ICMS row exists, IPI stays 0, so no IPI group
             // is emitted.
@@ -242,16 +242,16 @@ namespace MelbeTro.Application
                 if (itemNotaIpi != null)
                 {
                     valoripi = !string.IsNullOrEmpty(itemNotaIpi.npi_valoripi.ToString()) ? (decimal)itemNotaIpi.npi_valoripi : 0;
-                    vlacrescimo = !string.IsNullOrEmpty(itemNotaIpi.npi_valorbcipi.ToString()) ? (decimal)itemNotaIpi.npi_valorbcipi : 0;
+                    valorbcipi = !string.IsNullOrEmpty(itemNotaIpi.npi_valorbcipi.ToString()) ? (decimal)itemNotaIpi.npi_valorbcipi : 0;
                 }
 
             }
             else
             {
-                valoricms = !string.IsNullOrEmpty(itemNotaIcms.nig_valorbc.ToString()) ? (decimal)itemNotaIcms.nig_valorbc : 0; //Faixa: ICMS + Valor da Operação de Origem - Valor do ICMS desonerado
-                valorst = !string.IsNullOrEmpty(itemNotaIcms.nig_valoricms.ToString()) ? (decimal)itemNotaIcms.nig_valoricms : 0; //Faixa: Tag vProd + Valor da Operação de Origem - Valor do ICMS desonerado
-                valoricmsst = !string.IsNullOrEmpty(itemNotaIcms.nig_valorbcst.ToString()) ? (decimal)itemNotaIcms.nig_valorbcst : 0; //Valor da BC do ICMS ST cobrado anteriormente  (v2.0)
-                valoriss = !string.IsNullOrEmpty(itemNotaIcms.nig_valoricmsst.ToString()) ? (decimal)itemNotaIcms.nig_valoricmsst : 0; // Valor do ICMS ST cobrado anteriormente por ST (v2.0)
+                valorbc = !string.IsNullOrEmpty(itemNotaIcms.nig_valorbc.ToString()) ? (decimal)itemNotaIcms.nig_valorbc : 0; //Faixa: ICMS + Valor da Operação de Origem - Valor do ICMS desonerado
+                valoricms = !string.IsNullOrEmpty(itemNotaIcms.nig_valoricms.ToString()) ? (decimal)itemNotaIcms.nig_valoricms : 0; //Faixa: Tag vProd + Valor da Operação de Origem - Valor do ICMS desonerado
+                valorbcst = !string.IsNullOrEmpty(itemNotaIcms.nig_valorbcst.ToString()) ? (decimal)itemNotaIcms.nig_valorbcst : 0; //Valor da BC do ICMS ST cobrado anteriormente  (v2.0)
+                valoricmsst = !string.IsNullOrEmpty(itemNotaIcms.nig_valoricmsst.ToString()) ? (decimal)itemNotaIcms.nig_valoricmsst : 0; // Valor do ICMS ST cobrado anteriormente por ST (v2.0)
             }
             var _imposto = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.imposto();
 
@@ -262,11 +262,11 @@ namespace MelbeTro.Application
             // tax differences are complemented. For example, ST 30 and IPI 12 give vNF 42.
             if (empresaDoLocal.emp_regimetributario == (int)Domain.Enuns.CRT.RegimeNormal)
             {
-                _icmsTot.vBC = valoricms;
-                _icmsTot.vICMS = valorst;
-                _icmsTot.vBCST = valoricmsst;
-                _icmsTot.vST = valoriss;
-                _icmsTot.vNF = valoriss + valoripi;
+                _icmsTot.vBC = valorbc;
+                _icmsTot.vICMS = valoricms;
+                _icmsTot.vBCST = valorbcst;
+                _icmsTot.vST = valoricmsst;
+                _icmsTot.vNF = valoricmsst + valoripi;
                 _icmsTot.vProd = 0;
                 _icmsTot.vIPI = valoripi;
                 _icmsTot.vIPIDevol = 0;
@@ -288,10 +288,10 @@ namespace MelbeTro.Application
                     pRedBC = 0,
                     pRedBCST = 0,
                 };
-                icmsNormal.vBC = valoricms;
-                icmsNormal.vBCST = valoricmsst;
-                icmsNormal.vICMS = valorst;
-                icmsNormal.vICMSST = valoriss;
+                icmsNormal.vBC = valorbc;
+                icmsNormal.vBCST = valorbcst;
+                icmsNormal.vICMS = valoricms;
+                icmsNormal.vICMSST = valoricmsst;
                 _icmsSN = icmsNormal;
             }
             else
@@ -302,18 +302,18 @@ namespace MelbeTro.Application
                 decimal? vlacredito = 0;
                 if (itemNotaIcmsSimples != null)
                 {
-                    valoricms = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valorbcicms.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valorbcicms : 0; //Faixa: ICMS + Valor da Operação de Origem - Valor do ICMS desonerado
-                    valoricmsst = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valorbcst.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valorbcst : 0; //Faixa: Tag vProd + Valor da Operação de Origem - Valor do ICMS desonerado
-                    valoricmsst = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valorbcst.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valorbcst : 0; //Valor da BC do ICMS ST cobrado anteriormente  (v2.0)  
-                    valoriss = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valoricmsst.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valoricmsst : 0; // Valor do ICMS ST cobrado anteriormente por ST (v2.0)
-                    valorst = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valoricms.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valoricms : 0;
+                    valorbc = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valorbcicms.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valorbcicms : 0; //Faixa: ICMS + Valor da Operação de Origem - Valor do ICMS desonerado
+                    valorbcst = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valorbcst.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valorbcst : 0; //Faixa: Tag vProd + Valor da Operação de Origem - Valor do ICMS desonerado
+                    valorbcst = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valorbcst.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valorbcst : 0; //Valor da BC do ICMS ST cobrado anteriormente  (v2.0)  
+                    valoricmsst = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valoricmsst.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valoricmsst : 0; // Valor do ICMS ST cobrado anteriormente por ST (v2.0)
+                    valoricms = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valoricms.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valoricms : 0;
                     vlacredito = !string.IsNullOrEmpty(itemNotaIcmsSimples.nis_valorcreditoicmssn.ToString()) ? (decimal)itemNotaIcmsSimples.nis_valorcreditoicmssn : 0;
                 }
-                _icmsTot.vBC = valoricms;
-                _icmsTot.vBCST = valoricmsst;
-                _icmsTot.vICMS = valorst;
-                _icmsTot.vNF = valoripi + valoriss;
-                _icmsTot.vST = valoriss;
+                _icmsTot.vBC = valorbc;
+                _icmsTot.vBCST = valorbcst;
+                _icmsTot.vICMS = valoricms;
+                _icmsTot.vNF = valoripi + valoricmsst;
+                _icmsTot.vST = valoricmsst;
                 _icmsTot.vProd = 0;
                 _icmsTot.vIPI = valoripi;
                 _icmsTot.vIPIDevol = 0;
@@ -328,19 +328,19 @@ namespace MelbeTro.Application
                     orig = Domain.Enuns.OrigemMercadoria.Nacional, //Nacional
                     CSOSN = Domain.Enuns.Csosnicms.Csosn900,
                     modBC = Domain.Enuns.ModalidadeBaseCalculo.ValorOperacao,
-                    vBC = valoricms,
+                    vBC = valorbc,
                     pRedBC = 0,
                     pICMS = 0,
                     modBCST = Domain.Enuns.ModalidadeBaseCalculoST.ValorOperacao,
                     pICMSST = 0,
                     pRedBCST = 0,
-                    vBCST = valoricmsst,
-                    vICMSST = valoriss,
+                    vBCST = valorbcst,
+                    vICMSST = valoricmsst,
                     pCredSN = 0,
                     vCredICMSSN = vlacredito,
                     pMVAST = 0,
                 };
-                icmsSTSN.vICMS = valorst;
+                icmsSTSN.vICMS = valoricms;
                 _icmsSN = icmsSTSN;
             }
 
@@ -357,7 +357,7 @@ namespace MelbeTro.Application
                 _ipi = new Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Federal.IPITrib
                 {
                     CST = CSTIPI.Outras, //CST tributado pelo IPI
-                    vBC = vlacrescimo,
+                    vBC = valorbcipi,
                     pIPI = 0,
                     vIPI = valoripi,
                 };

@@ -182,7 +182,7 @@ namespace MelbeTro.Application
 			sql += " AND NotaFiscal.ntf_id = " + codigoNotaFiscal;
 
 			var repositoryItens = new RepositoryBase<NotaFiscalItemDTO>(new Data.Context.MelbeTroContext());
-			var sql2 = "select NotaFiscalItem.nfi_id, NotaFiscalItem.ntf_id, NotaFiscalItem.pre_id, NotaFiscalItem.cet_id as cet_codigo,"
+			var sqlItens = "select NotaFiscalItem.nfi_id, NotaFiscalItem.ntf_id, NotaFiscalItem.pre_id, NotaFiscalItem.cet_id as cet_codigo,"
 			+ "NotaFiscalItem.nfi_numeroitem, NotaFiscalItem.nfi_ean, NotaFiscalItem.nfi_ncm, "
 			+ " NotaFiscalItem.nfi_extipi, NotaFiscalItem.nfi_cfop, NotaFiscalItem.nfi_unidademedida, "
 			+ "NotaFiscalItem.nfi_qtde, NotaFiscalItem.nfi_valorunitario, NotaFiscalItem.nfi_valorfrete, "
@@ -207,7 +207,7 @@ namespace MelbeTro.Application
 			+ "where NotaFiscalItem.ntf_id = " + codigoNotaFiscal;
 
 			var repositoryFormaPgto = new RepositoryBase<NotaFiscalFormaPgtoDTO>(new Data.Context.MelbeTroContext());
-			var sql3 = "select NotaFiscalFormaPgto.nfp_id, NotaFiscalFormaPgto.ntf_id, NotaFiscalFormaPgto.fpg_id,"
+			var sqlFormaPgto = "select NotaFiscalFormaPgto.nfp_id, NotaFiscalFormaPgto.ntf_id, NotaFiscalFormaPgto.fpg_id,"
 			+ " FormaPagamento.fpg_descricao, NotaFiscalFormaPgto.cpg_id, CondicaoPagamento.cpg_descricao,"
 			+ "NotaFiscalFormaPgto.nfp_valor,FormaPagamento.fpg_tipopagamento, FormaPagamento.fpg_quitacaoantecipacao "
 			+ " from NotaFiscalFormaPgto "
@@ -223,7 +223,7 @@ namespace MelbeTro.Application
 
 			if (_notaFiscalDTO != null)
 			{
-				foreach (var i in repositoryItens.ComandoSql(sql2))
+				foreach (var i in repositoryItens.ComandoSql(sqlItens))
 				{
 					if (i.nfi_valordesconto.HasValue)
 					{
@@ -265,7 +265,7 @@ namespace MelbeTro.Application
 					_notaFiscalDTO.ItensNf.Add(i);
 				}
 				var parcelaRepository = new RepositoryBase<ParcelaNotaDTO>(new MelbeTroContext());
-				foreach (var j in repositoryFormaPgto.ComandoSql(sql3))
+				foreach (var j in repositoryFormaPgto.ComandoSql(sqlFormaPgto))
 				{
 					var contaPagarReceberRepository = new ContaPagarReceberRepository(new MelbeTroContext());
 					var parcelaRepository2 = new ParcelaRepository(new MelbeTroContext());

@@ -325,7 +325,7 @@ namespace MelbeTro.Application
                 List<object> listaParametros = new List<object>();
                 listaParametros.Add(_nfi_id);
                 listaParametros.Add(item.pre_id);
-                var _sql2 = " delete from NfItemCofins where nfi_id = {0};                                    " +
+                var _sqlItem = " delete from NfItemCofins where nfi_id = {0};                                    " +
                             " delete from NfItemCofinsST where nfi_id = {0};" +
                             " delete from NfItemComissao where nfi_id = {0};" +
                             " delete from NfItemDifal where nfi_id = {0};" +
@@ -345,7 +345,7 @@ namespace MelbeTro.Application
                             " delete from NfItemRetencaoTributo where nfi_id = {0};" +
                             " delete from NotaFiscalItem where nfi_id = {0};" +
                             " delete from ProdutoEstoque where pre_id = {1};";
-                repNotaFiscal.ExecutarSql(_sql2, listaParametros);
+                repNotaFiscal.ExecutarSql(_sqlItem, listaParametros);
             }
 
 

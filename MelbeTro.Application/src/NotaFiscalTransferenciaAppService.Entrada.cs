@@ -217,9 +217,9 @@ namespace MelbeTro.Application
             localNotaFiscal.emp_regimetributario = empresa.emp_regimetributario;
             localNotaFiscal.emp_enquadramentofiscal = empresa.emp_enquadramentofiscal;
 
-            // local1 is the receiving branch (codigoLocal). Its address gives the destination
+            // localRecebedor is the receiving branch (codigoLocal). Its address gives the destination
             // state, while the contributor state stays the sender's.
-            var local1 = _localAppService.BuscarLocal(codigoLocal);
+            var localRecebedor = _localAppService.BuscarLocal(codigoLocal);
             localNotaFiscal.est_sigla = logradouroCidade.est_sigla;
 
             dynNotaFiscal.dadosContribuinte = localNotaFiscal;
@@ -231,7 +231,7 @@ namespace MelbeTro.Application
             destino.loc_id = local.loc_id;
 
             dynamic enderecoDestino = new ExpandoObject();
-            var logradouroDestino = _logradouroCidadeAppService.BuscarLogradouroCidade(local1.lcd_id, 0);
+            var logradouroDestino = _logradouroCidadeAppService.BuscarLogradouroCidade(localRecebedor.lcd_id, 0);
 
             enderecoDestino.est_sigla = logradouroDestino.est_sigla;
 

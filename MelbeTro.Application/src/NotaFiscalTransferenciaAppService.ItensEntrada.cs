@@ -400,13 +400,13 @@ namespace MelbeTro.Application
 
                 // The line is reloaded through the item repository before the stock entry id is
                 // set, so the edit goes through the same context that saves it.
-                NotaFiscalItem nfItem1 = notaFiscalItemRepository.BuscarPorId(nfItem.nfi_id);
+                NotaFiscalItem nfItemGravado = notaFiscalItemRepository.BuscarPorId(nfItem.nfi_id);
 
                 // Linking the line to its stock entry requires the entry to exist first, which is
                 // why this step comes last.
-                nfItem1.SetPre_Id(produtoEstoque.pre_id);
+                nfItemGravado.SetPre_Id(produtoEstoque.pre_id);
 
-                notaFiscalItemRepository.Editar(nfItem1);
+                notaFiscalItemRepository.Editar(nfItemGravado);
                 notaFiscalItemRepository.Commit();
 
                 #endregion
