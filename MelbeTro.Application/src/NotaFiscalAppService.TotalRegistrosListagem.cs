@@ -268,7 +268,6 @@ namespace MelbeTro.Application
 				foreach (var j in repositoryFormaPgto.ComandoSql(sqlFormaPgto))
 				{
 					var contaPagarReceberRepository = new ContaPagarReceberRepository(new MelbeTroContext());
-					var parcelaRepository2 = new ParcelaRepository(new MelbeTroContext());
 					// The receivable is looked up by invoice and not by payment row. Every payment
 					// method therefore receives the full installment list of that receivable, and
 					// the lookup repeats per row.
