@@ -605,7 +605,7 @@ namespace MelbeTro.Application
             var nota = repo.Buscar(n => n.loc_id == localId && n.ntf_id == notaFiscalId);
             if (nota != null)
             {
-                nota.SetNtf_status(2);
+                nota.SetNtf_status((int)StatusNFe.Cancelada);
                 repo.Editar(nota);
                 repo.Commit();
 

@@ -607,7 +607,7 @@ namespace MelbeTro.Application
             xmlNfeRepository.Incluir(xmlNfe);
 
             //  Enviar Automaticamente XML NFe
-            if (notaFiscal.ntf_status == 1 && !string.IsNullOrEmpty(notaFiscal.ntf_emaildest.Endereco))
+            if (notaFiscal.ntf_status == (int)StatusNFe.Autorizada && !string.IsNullOrEmpty(notaFiscal.ntf_emaildest.Endereco))
             {
                 EnviarEmailNFe(empresa, notaFiscal, nPro.NFe.infNFe.total.ICMSTot.vNF, xmlDistribuicao);
             }

@@ -545,13 +545,13 @@ namespace MelbeTro.Application
             {
                 case 100:
                 case 150:
-                    notaFiscal.SetNtf_status(1);
+                    notaFiscal.SetNtf_status((int)StatusNFe.Autorizada);
                     break;
                 case 110:
-                    notaFiscal.SetNtf_status(3);
+                    notaFiscal.SetNtf_status((int)StatusNFe.Denegada);
                     break;
                 default:
-                    notaFiscal.SetNtf_status(4);
+                    notaFiscal.SetNtf_status((int)StatusNFe.Rejeitada);
                     break;
             }
 

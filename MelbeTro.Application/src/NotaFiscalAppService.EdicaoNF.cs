@@ -65,7 +65,7 @@ namespace MelbeTro.Application
                         throw new Exception("Nota Fiscal não pertence ao local de acesso!");
                     // Either status 1 or authority code 100 counts as approved. Approved invoices
                     // are never edited here.
-                    if (notaFiscalModel.ntf_status == 1 || notaFiscalModel.ntf_cstat == 100)
+                    if (notaFiscalModel.ntf_status == (int)Domain.Enuns.StatusNFe.Autorizada || notaFiscalModel.ntf_cstat == 100)
                         throw new Exception("Nota Fiscal já aprovada!");
                     //Ajusta dados do Destinatario
                     try

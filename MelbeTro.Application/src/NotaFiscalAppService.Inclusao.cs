@@ -325,7 +325,7 @@ namespace MelbeTro.Application
                     }
                     else
                     {
-                        nota.SetNtf_status(1);
+                        nota.SetNtf_status((int)StatusNFe.Autorizada);
                         nota.SetNtf_numero(nota.ntf_id);
 
                         var chaveAcesso = "99" + nota.ntf_numero.ToString().PadLeft(42, '0');

@@ -188,11 +188,11 @@ namespace MelbeTro.Application
             // status is stored as 0.
             if (nfe.protNFe.infProt.cStat == 100 || nfe.protNFe.infProt.cStat == 150)
             {
-                notaFiscal_.ntf_status = 1;
+                notaFiscal_.ntf_status = (int)StatusNFe.Autorizada;
             }
             else
             {
-                notaFiscal_.ntf_status = 0;
+                notaFiscal_.ntf_status = (int)StatusNFe.EmDigitacao;
             }
             notaFiscal_.dataautorizacao = nfe.protNFe.infProt.dhRecbto;
             // The raw XML is kept on the DTO alongside the mapped fields.

@@ -64,7 +64,7 @@ namespace MelbeTro.Application
                     notaFiscal.SetNtf_tipoEmissao(configLocal.lcn_tipoemissao);
                     // Status is reset to 0 before issuing; only a status of 1 after issuing
                     // triggers the stock exits and the notification below.
-                    notaFiscal.SetNtf_status(0);
+                    notaFiscal.SetNtf_status((int)StatusNFe.EmDigitacao);
                     notaFiscal.SetNtf_dataEmissao((DateTime)notaFiscalTransferencia.ntf_dataemissao);
                     string serie = string.Empty;
                     // A new number is drawn only when the series changes; keeping the same series
@@ -172,7 +172,7 @@ namespace MelbeTro.Application
                     // emission stored, not the copy edited above.
                     repNotaFiscal = new NotaFiscalRepository(unitOfWork.contexto);
                     notaFiscal = repNotaFiscal.BuscarPorId(notaFiscal.ntf_id);
-                    if (notaFiscal.ntf_status == 1)
+                    if (notaFiscal.ntf_status == (int)StatusNFe.Autorizada)
                     {
                         var repNotaFiscalItemRepository = new NotaFiscalItemRepository(unitOfWork.contexto);
                         foreach (var item in itens)
