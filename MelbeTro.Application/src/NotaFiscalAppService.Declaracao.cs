@@ -1,8 +1,0 @@
-using MelbeTro.Domain.Interfaces.Application;
-
-namespace MelbeTro.Application
-{
-    public partial class NotaFiscalAppService : EntidadeDownloadAppService, INotaFiscalAppService
-    {
-    }
-}
