@@ -10,7 +10,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         /// <summary>
         /// Controle de acesso ao repositório de MovimentoCaixa
         /// </summary>
-        // (_repositorioMovimentoCaixa é declarado em MovimentoCaixaAppService.6.cs)
+        // (_repositorioMovimentoCaixa é declarado em MovimentoCaixaAppService.Repositorio.cs)
 
         /// <summary>
         /// The payment types (fpg_tipopagamento) whose money enters this till: 1, 2, 16, 17, 18 and 20.
