@@ -37,7 +37,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             movimento.mvx_valormovimento = dtoMovimento.acf_valor;
             movimento.notaFiscalId = null;
             movimento.parcelaId = null;
-            movimento.fpg_id = (long)dtoMovimento.fpg_id;
+            movimento.fpg_id = dtoMovimento.fpg_id;
             movimento.cpg_id = dtoMovimento.cpg_id;
             movimento.ntf_id = null;
             movimento.prc_id = null;
@@ -105,7 +105,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     cheq.ClienteId = (long)cheque.ClienteId;
                     // Every cheque is tied to the cash entry created above, so Incluir must run
                     // before this loop and must return an object exposing Id.
-                    cheq.MovimentoCaixaId = ((dynamic)retorno).Id;
+                    cheq.MovimentoCaixaId = retorno.Id;
                     cheq.mcc_id = null;
                     servCheque.IncluirChequePdv(cheq, true);
                 }

@@ -47,7 +47,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                            left join Cliente on(Cliente.pes_id = ac.pes_id)
                            WHERE strftime('%Y-%m-%d', ac.acf_datalancamento) between '" + TextoHelper.SafeSqlLiteral(dataInicial) + "' and '" + TextoHelper.SafeSqlLiteral(dataFinal) + "'" +
                            @"
-                           and ac.acf_valepresente = " + (int)valePresente;
+                           and ac.acf_valepresente = " + valePresente;
 
             if (!string.IsNullOrEmpty(filtro))
             {

@@ -60,8 +60,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 parametros.parametros = listaParametros;
             }
 
-            string versao = JsonConvert.SerializeObject(parametros);
-            return versao;
+            return JsonConvert.SerializeObject(parametros);
         }
 
         #endregion public string ImprimirCarneValePresente(string codigoValePresente)

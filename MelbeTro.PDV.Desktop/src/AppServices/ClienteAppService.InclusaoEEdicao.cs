@@ -138,8 +138,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     RepositorioBase<ClienteCampoAdicional> _repoClienteCampoAdicional = new RepositorioBase<ClienteCampoAdicional>(new BancoDados());
                     RepositorioBase<CampoAdicional> _repoCampoAdicional = new RepositorioBase<CampoAdicional>(new BancoDados());            
 
-                    var jsonRecebido = dadosCliente;
-                    var dadosCamposAdicionais = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(jsonRecebido);
+                    var dadosCamposAdicionais = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(dadosCliente);
                     foreach (var campo in dadosCamposAdicionais)
                     {
                         var campoAd = _repoCampoAdicional.Buscar(c => c.cac_model.ToLower() == campo.Key.ToLower());

@@ -92,9 +92,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             // The rows come back as a query over the summary DTO. Its property names must match
             // the column aliases above.
-            var dadosResumoMovimentacaoCaixa = repositorioMovimentoCaixa.ComandoSql(comandoSql);
-
-            return dadosResumoMovimentacaoCaixa;
+            return repositorioMovimentoCaixa.ComandoSql(comandoSql);
 
         }
 

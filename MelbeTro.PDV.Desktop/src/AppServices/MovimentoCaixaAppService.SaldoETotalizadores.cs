@@ -237,8 +237,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             RepositorioBase<FormaPagamentoMovimentoCaixaDTO> _iMovCaixa = new RepositorioBase<FormaPagamentoMovimentoCaixaDTO>(new BancoDados());
 
-            var listAux = _iMovCaixa.ComandoSql(Sql);
-            List<FormaPagamentoMovimentoCaixaDTO> listFormaPagamentoMovimentoCaixa = listAux.ToList();
+            List<FormaPagamentoMovimentoCaixaDTO> listFormaPagamentoMovimentoCaixa = _iMovCaixa.ComandoSql(Sql).ToList();
             // When the till has no entries yet, the cash payment method is added with a zero
             // value, so the result holds at least that row whenever RetornoFormaPagamentoDinheiro
             // finds one.

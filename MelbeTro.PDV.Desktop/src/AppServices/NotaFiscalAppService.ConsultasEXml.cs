@@ -28,8 +28,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 foreach (var item in contigencia)
                 {
                     // Id.Value throws if a stored invoice has no Id.
-                    long iden = item.Id.Value;
-                    if (!VerificarTempoEmissaoCupom((int)iden))
+                    if (!VerificarTempoEmissaoCupom(item.Id.Value))
                     {
                         semSucesso.Add(item);
                     }

@@ -60,7 +60,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             linhasItens.Add(new LinhaImpressaoSpooler());
 
             linhasItens.Add(new LinhaImpressaoSpooler("COMPROVANTE DE RECEBIMENTO"));
-            linhasItens.Add(new LinhaImpressaoSpooler("Cliente: " + (dynamic)dadosPagamento["cliente"]["pes_nome"], null, System.Drawing.StringFormatFlags.DisplayFormatControl));
+            linhasItens.Add(new LinhaImpressaoSpooler("Cliente: " + dadosPagamento["cliente"]["pes_nome"], null, System.Drawing.StringFormatFlags.DisplayFormatControl));
 
             // CPF takes precedence; CNPJ is printed only when the CPF is empty, and neither is
             // printed when both are empty.
@@ -162,7 +162,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             }
 
             linhasItens.Add(new LinhaImpressaoSpooler("Forma de Pagamento:", null, StringFormatFlags.DisplayFormatControl, null, false));
-            var dadosFormaPagto = (dynamic)dadosPagamento["formaPagamento"];
+            var dadosFormaPagto = dadosPagamento["formaPagamento"];
             linhasItens.Add(new LinhaImpressaoSpooler(dadosFormaPagto["fpg_descricao"], null, System.Drawing.StringFormatFlags.DirectionRightToLeft));
 
             if (dadosPagamento["condicaoPagamento"] != null)

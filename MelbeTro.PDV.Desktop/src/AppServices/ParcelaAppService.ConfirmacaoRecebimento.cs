@@ -101,7 +101,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 if(((IDictionary<string, object>)dadosPagamento).ContainsKey("recebimentoCartao") && dadosPagamento["recebimentoCartao"] != null)
                 {
                     var recebimentoCartaoAppService = new RecebimentoCartaoAppService();
-                    recebimentoCartao = recebimentoCartaoAppService.Incluir(dadosPagamento["recebimentoCartao"], (long)formapagamento.fpg_id, cpg_id, null, integraPagto);
+                    recebimentoCartao = recebimentoCartaoAppService.Incluir(dadosPagamento["recebimentoCartao"], formapagamento.fpg_id, cpg_id, null, integraPagto);
                 }
                 
                 decimal valorPago = (decimal)dadosPagamento["valorPago"];
@@ -137,7 +137,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     // against the installment balance.
                     decimal valorRecebido = par.valorPago;
 
-                    observacao += registraObservacao((int)formapagamento.fpg_tipopagamento, par.cpr_numerodocumento, par.prc_numeroparcela);
+                    observacao += registraObservacao(formapagamento.fpg_tipopagamento, par.cpr_numerodocumento, par.prc_numeroparcela);
 
                     // The amount due: the open balance plus interest and fine, less the discount.
                     decimal valorDevido = CheckValue.CheckDecimal(par.valorOriginal, 0) - CheckValue.CheckDecimal(par.valorQuitado, 0) + CheckValue.CheckDecimal(par.valorJuros, 0) + CheckValue.CheckDecimal(par.valorMulta, 0) - CheckValue.CheckDecimal(par.valorDesconto, 0);

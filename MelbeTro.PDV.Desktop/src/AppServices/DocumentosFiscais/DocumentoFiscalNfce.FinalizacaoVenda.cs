@@ -1039,8 +1039,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         // nested call's result. Any state already set on
                         // the fields (series, number, totals, payment card data) is carried into
                         // the nested call.
-                        string retornoReenvio = FinalizaVenda(true, dadosFormaPagamento, cpfCnpj, nomeCliente, vendedorId, idEstrangeiro, idCliente, observacao, true, emailEnvioNota, ignorarDadosClienteDfe, dadosCliente, emitirNfeTipo2);
-                        return retornoReenvio;
+                        return FinalizaVenda(true, dadosFormaPagamento, cpfCnpj, nomeCliente, vendedorId, idEstrangeiro, idCliente, observacao, true, emailEnvioNota, ignorarDadosClienteDfe, dadosCliente, emitirNfeTipo2);
                     }
 
                     var statusRetorno = _enviNFe.protNFe?.Count > 0

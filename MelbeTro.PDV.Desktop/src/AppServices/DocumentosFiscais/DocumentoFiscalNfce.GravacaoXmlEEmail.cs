@@ -28,7 +28,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         {
             // The result has one IBSCBS group for a line: the state IBS, municipal IBS and CBS
             // parts all come from one precomputed RetornoIBSCBS.
-            var ibsCbs = new IBSCBS
+            return new IBSCBS
             {
                 CST = EnumHelper.ParseXmlEnum<CSTIBSCBS>(_cst),
                 cClassTrib = _cClassTrib,
@@ -59,8 +59,6 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     },
                 }
             };
-
-            return ibsCbs;
         }
 
         #endregion IBSCBS

@@ -313,9 +313,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 {
                     var json = new JavaScriptSerializer();
 
-                    var nota = json.Deserialize<NotaDTO>(response.Item2);
-
-                    return nota;
+                    return json.Deserialize<NotaDTO>(response.Item2);
 
                 }
                 else

@@ -326,14 +326,13 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         // base, rate or value become 0.
                         case "01":
                         case ("02"):
-                            var melbeTroPis = new PISAliq
+                            tipoPis = new PISAliq
                             {
                                 CST = CSTPIS.pis50,
                                 vBC = pis.nps_valorbcpis ?? 0,
                                 pPIS = pis.nps_percpis ?? 0,
                                 vPIS = pis.nps_valorpis ?? 0
                             };
-                            tipoPis = melbeTroPis;
                             break;
                         case ("04"):
                         case ("05"):
@@ -467,14 +466,13 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                             }
                             // All codes in this group go out as PISOutr. Null base, rate and value
                             // become 0.
-                            var melbeTroPisOutr = new PISOutr
+                            tipoPis = new PISOutr
                             {
                                 CST = cstPis,
                                 vBC = pis.nps_valorbcpis ?? 0,
                                 pPIS = pis.nps_percpis ?? 0,
                                 vPIS = pis.nps_valorpis ?? 0
                             };
-                            tipoPis = melbeTroPisOutr;
                             break;
                     }
 
@@ -487,14 +485,13 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         case ("02"):
                             // Codes "01" and "02" are sent as COFINSAliq with CST cofins50,
                             // mirroring the PIS mapping above. Missing numbers become 0.
-                            var melbeTroCofins = new COFINSAliq
+                            tipoCofins = new COFINSAliq
                             {
                                 CST = CSTCOFINS.cofins50,
                                 vBC = cofins.nco_valorbccofins ?? 0,
                                 pCOFINS = cofins.nco_perccofins ?? 0,
                                 vCOFINS = cofins.nco_valorcofins ?? 0
                             };
-                            tipoCofins = melbeTroCofins;
                             break;
                         case ("04"):
                         case ("05"):
@@ -630,14 +627,13 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                             }
                             // All codes in this group go out as COFINSOutr, with null amounts sent
                             // as 0.
-                            var melbeTroCofinsOutr = new COFINSOutr
+                            tipoCofins = new COFINSOutr
                             {
                                 CST = cstCofins,
                                 vBC = cofins.nco_valorbccofins ?? 0,
                                 pCOFINS = cofins.nco_perccofins ?? 0,
                                 vCOFINS = cofins.nco_valorcofins ?? 0
                             };
-                            tipoCofins = melbeTroCofinsOutr;
                             break;
                     }
                 }

@@ -132,7 +132,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     // The stored file is replaced with the zipped document plus its protocol, and
                     // the offline flag is cleared so it is not picked up again as pending.
                     xmlbd.xml_contingenciaoffline = false;
-                    xmlbd.xml_arquivo = (byte[])xmlCompactado;
+                    xmlbd.xml_arquivo = xmlCompactado;
 
                     xmlRepository.Editar(xmlbd);
 
