@@ -47,15 +47,15 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                 if (formaPgto.fpg_tipointegracao == (int)TipoIntegracaoPagamentoEnum.Payer)
                 {
-                    PayerResponse retorernoPayer = new JavaScriptSerializer().Deserialize<PayerResponse>(integraPgto.imp_json);
+                    PayerResponse retornoPayer = new JavaScriptSerializer().Deserialize<PayerResponse>(integraPgto.imp_json);
 
                     viaLoja.Add(new LinhaImpressaoSpooler("COMPROVANTE DE PAGAMENTO - Via Loja"));
-                    foreach (var item in TextoHelper.QuebrarLinha(retorernoPayer.customerTextReceipt, "\n"))
+                    foreach (var item in TextoHelper.QuebrarLinha(retornoPayer.customerTextReceipt, "\n"))
                     {
                         viaLoja.Add(new LinhaImpressaoSpooler(item.Value));
                     }
                     viaCliente.Add(new LinhaImpressaoSpooler("COMPROVANTE DE PAGAMENTO - Via Cliente"));
-                    foreach (var item in TextoHelper.QuebrarLinha(retorernoPayer.shopTextReceipt, "\n"))
+                    foreach (var item in TextoHelper.QuebrarLinha(retornoPayer.shopTextReceipt, "\n"))
                     {
                         viaCliente.Add(new LinhaImpressaoSpooler(item.Value));
                     }

@@ -27,31 +27,31 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     // The tax number is appended to the query string without encoding, so it is
                     // expected to contain only URL-safe characters.
                     var url = Program.ApiMelbeTro + "Cliente/ListaCliente?cpfCnpj=" + cpfCnpj;
-                    Tuple<HttpStatusCode, string> request2 = request.Get(url, true);
-                    if (request2.Item1 == HttpStatusCode.OK)
+                    Tuple<HttpStatusCode, string> resposta = request.Get(url, true);
+                    if (resposta.Item1 == HttpStatusCode.OK)
                     {
                         // The body is read as a dynamic JSON object, so every field below is bound
                         // at runtime; a missing key or a value that cannot convert to the DTO
                         // property's type throws and ends in the catch.
-                        dynamic rel = JsonConvert.DeserializeObject<dynamic>(request2.Item2);
+                        dynamic retornoApi = JsonConvert.DeserializeObject<dynamic>(resposta.Item2);
                         ClientePdvDTO clienteRetorno = new ClientePdvDTO()
                         {
                             camposAdicionais = null,
-                            cli_id = rel["cli_id"],
-                            cli_codigo = rel["cli_codigo"],
-                            cli_dataalteracao = rel["cli_dataalteracao"],
-                            cli_naoprotestar = rel["cli_naoprotestar"],
-                            cli_observacao = rel["cli_observacao"],
-                            cli_regimetributariofiscal = rel["cli_regimetributariofiscal"],
-                            cli_validadelimitecred = rel["cli_validadelimitecred"],
-                            cli_valorlimitecredito = rel["cli_valorlimitecredito"],
-                            cli_vendasomenteavista = rel["cli_vendasomenteavista"],
-                            ecv_id = rel["ecv_id"]
+                            cli_id = retornoApi["cli_id"],
+                            cli_codigo = retornoApi["cli_codigo"],
+                            cli_dataalteracao = retornoApi["cli_dataalteracao"],
+                            cli_naoprotestar = retornoApi["cli_naoprotestar"],
+                            cli_observacao = retornoApi["cli_observacao"],
+                            cli_regimetributariofiscal = retornoApi["cli_regimetributariofiscal"],
+                            cli_validadelimitecred = retornoApi["cli_validadelimitecred"],
+                            cli_valorlimitecredito = retornoApi["cli_valorlimitecredito"],
+                            cli_vendasomenteavista = retornoApi["cli_vendasomenteavista"],
+                            ecv_id = retornoApi["ecv_id"]
                         };
                         List<ClienteEnderecoDTO> enderecos = new List<ClienteEnderecoDTO>();
                         // The enderecos array is expected to be present; if the key is absent,
                         // iterating it throws and the whole lookup returns null.
-                        foreach (var item in rel["enderecos"])
+                        foreach (var item in retornoApi["enderecos"])
                         {
                             ClienteEnderecoDTO endNovo = new ClienteEnderecoDTO()
                             {
@@ -72,42 +72,42 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         }
                         clienteRetorno.endereco = enderecos;
 
-                        clienteRetorno.pef_apelido = rel["pef_apelido"];
-                        clienteRetorno.pef_cpf = rel["pef_cpf"];
-                        clienteRetorno.pef_datanascimento = rel["pef_datanascimento"];
-                        clienteRetorno.pef_nomemae = rel["pef_nomemae"];
-                        clienteRetorno.pef_nomepai = rel["pef_nomepai"];
-                        clienteRetorno.pef_produtorrural = rel["pef_produtorrural"];
-                        clienteRetorno.pef_renda = rel["pef_renda"];
-                        clienteRetorno.pef_rg = rel["pef_rg"];
-                        clienteRetorno.pef_rgdataexpedicao = rel["pef_rgdataexpedicao"];
-                        clienteRetorno.pef_rgorgaoexpedidor = rel["pef_rgorgaoexpedidor"];
-                        clienteRetorno.pef_rguf = rel["pef_rguf"];
-                        clienteRetorno.pef_sexo = rel["pef_sexo"];
+                        clienteRetorno.pef_apelido = retornoApi["pef_apelido"];
+                        clienteRetorno.pef_cpf = retornoApi["pef_cpf"];
+                        clienteRetorno.pef_datanascimento = retornoApi["pef_datanascimento"];
+                        clienteRetorno.pef_nomemae = retornoApi["pef_nomemae"];
+                        clienteRetorno.pef_nomepai = retornoApi["pef_nomepai"];
+                        clienteRetorno.pef_produtorrural = retornoApi["pef_produtorrural"];
+                        clienteRetorno.pef_renda = retornoApi["pef_renda"];
+                        clienteRetorno.pef_rg = retornoApi["pef_rg"];
+                        clienteRetorno.pef_rgdataexpedicao = retornoApi["pef_rgdataexpedicao"];
+                        clienteRetorno.pef_rgorgaoexpedidor = retornoApi["pef_rgorgaoexpedidor"];
+                        clienteRetorno.pef_rguf = retornoApi["pef_rguf"];
+                        clienteRetorno.pef_sexo = retornoApi["pef_sexo"];
 
-                        clienteRetorno.pej_cnpj = rel["pej_cnpj"];
-                        clienteRetorno.pej_datafundacao = rel["pej_datafundacao"];
-                        clienteRetorno.pej_emailpessoacontato = rel["pej_emailpessoacontato"];
-                        clienteRetorno.pej_inscricaoestadual = rel["pej_inscricaoestadual"];
-                        clienteRetorno.pej_inscricaomunicipal = rel["pej_inscricaomunicipal"];
-                        clienteRetorno.pej_nomefantasia = rel["pej_nomefantasia"];
-                        clienteRetorno.pej_pessoacontato = rel["pej_pessoacontato"];
+                        clienteRetorno.pej_cnpj = retornoApi["pej_cnpj"];
+                        clienteRetorno.pej_datafundacao = retornoApi["pej_datafundacao"];
+                        clienteRetorno.pej_emailpessoacontato = retornoApi["pej_emailpessoacontato"];
+                        clienteRetorno.pej_inscricaoestadual = retornoApi["pej_inscricaoestadual"];
+                        clienteRetorno.pej_inscricaomunicipal = retornoApi["pej_inscricaomunicipal"];
+                        clienteRetorno.pej_nomefantasia = retornoApi["pej_nomefantasia"];
+                        clienteRetorno.pej_pessoacontato = retornoApi["pej_pessoacontato"];
 
-                        clienteRetorno.pes_fisicajuridica = rel["pes_fisicajuridica"];
+                        clienteRetorno.pes_fisicajuridica = retornoApi["pes_fisicajuridica"];
                         // A pes_id of 0 from the service is stored as null, which marks the record
                         // as not yet having a person; any other value is copied as is.
-                        clienteRetorno.pes_id = rel["pes_id"] == 0 ? null : rel["pes_id"];
-                        clienteRetorno.pes_idestrangeiro = rel["pes_idestrangeiro"];
-                        clienteRetorno.pes_nome = rel["pes_nome"];
+                        clienteRetorno.pes_id = retornoApi["pes_id"] == 0 ? null : retornoApi["pes_id"];
+                        clienteRetorno.pes_idestrangeiro = retornoApi["pes_idestrangeiro"];
+                        clienteRetorno.pes_nome = retornoApi["pes_nome"];
 
                         // The top-level phone number and principal flag are copied alongside the
                         // full phone list built below.
-                        clienteRetorno.psc_numero = rel["psc_numero"];
-                        clienteRetorno.psc_principal = rel["psc_principal"];
+                        clienteRetorno.psc_numero = retornoApi["psc_numero"];
+                        clienteRetorno.psc_principal = retornoApi["psc_principal"];
                         List<ClienteTelefoneDTO> telefone = new List<ClienteTelefoneDTO>();
                         // Each phone in the telefones array is mapped; the same absent-key rule as
                         // for addresses applies.
-                        foreach (var item in rel["telefones"])
+                        foreach (var item in retornoApi["telefones"])
                         {
                             ClienteTelefoneDTO telNovo = new ClienteTelefoneDTO()
                             {
@@ -126,10 +126,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         var clienteJson = JsonConvert.SerializeObject(clienteRetorno);
                         // The save mode follows pes_id: a null id (including one that came back as
                         // 0) calls Incluir with false, any other id with true.
-                        bool alt = clienteRetorno.pes_id == null ? false : true;
+                        bool salvarApenasLocal = clienteRetorno.pes_id == null ? false : true;
                         // The local save runs before the return, so if Incluir throws, the catch
                         // below discards the already-mapped customer and the caller gets null.
-                        this.Incluir(clienteJson, alt);
+                        this.Incluir(clienteJson, salvarApenasLocal);
 
                         return clienteRetorno;
                     }

@@ -33,21 +33,21 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     // The response is parsed as a dynamic JSON object, so each indexer returns a
                     // JSON token that is converted at runtime to the DTO property type; a value
                     // that cannot convert throws and ends in null.
-                    dynamic resultadoInsert = JsonConvert.DeserializeObject(response.Item2);
+                    dynamic retornoApi = JsonConvert.DeserializeObject(response.Item2);
 
                     var cliente = new ClientePdvDTO()
                     {
                         camposAdicionais = null,
-                        cli_id = resultadoInsert["cli_id"],
-                        cli_dataalteracao = resultadoInsert["cli_dataalteracao"],
-                        cli_naoprotestar = resultadoInsert["cli_naoprotestar"],
-                        cli_observacao = resultadoInsert["cli_observacao"],
-                        cli_regimetributariofiscal = resultadoInsert["cli_regimetributariofiscal"],
-                        cli_validadelimitecred = resultadoInsert["cli_validadelimitecred"],
-                        cli_valorlimitecredito = resultadoInsert["cli_valorlimitecredito"],
-                        cli_vendasomenteavista = resultadoInsert["cli_vendasomenteavista"],
-                        ecv_id = resultadoInsert["ecv_id"],
-                        emp_id = resultadoInsert["emp_id"],
+                        cli_id = retornoApi["cli_id"],
+                        cli_dataalteracao = retornoApi["cli_dataalteracao"],
+                        cli_naoprotestar = retornoApi["cli_naoprotestar"],
+                        cli_observacao = retornoApi["cli_observacao"],
+                        cli_regimetributariofiscal = retornoApi["cli_regimetributariofiscal"],
+                        cli_validadelimitecred = retornoApi["cli_validadelimitecred"],
+                        cli_valorlimitecredito = retornoApi["cli_valorlimitecredito"],
+                        cli_vendasomenteavista = retornoApi["cli_vendasomenteavista"],
+                        ecv_id = retornoApi["ecv_id"],
+                        emp_id = retornoApi["emp_id"],
                     };
 
                     var enderecos = new List<ClienteEnderecoDTO>();
@@ -55,7 +55,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     // Assumes the payload always carries an "enderecos" array; if it is missing or
                     // null, the foreach throws and the outer catch turns the whole lookup into
                     // null rather than a customer without addresses.
-                    foreach (dynamic enderecoJson in resultadoInsert["enderecos"])
+                    foreach (dynamic enderecoJson in retornoApi["enderecos"])
                     {
                         var endereco = new ClienteEnderecoDTO();
 
@@ -79,41 +79,41 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                     cliente.endereco = enderecos;
 
-                    cliente.pef_apelido = resultadoInsert["pef_apelido"];
-                    cliente.pef_cpf = resultadoInsert["pef_cpf"];
-                    cliente.pef_datanascimento = resultadoInsert["pef_datanascimento"];
-                    cliente.pef_nomemae = resultadoInsert["pef_nomemae"];
-                    cliente.pef_nomepai = resultadoInsert["pef_nomepai"];
-                    cliente.pef_produtorrural = resultadoInsert["pef_produtorrural"];
-                    cliente.pef_renda = resultadoInsert["pef_renda"];
-                    cliente.pef_rg = resultadoInsert["pef_rg"];
-                    cliente.pef_rgdataexpedicao = resultadoInsert["pef_rgdataexpedicao"];
-                    cliente.pef_rgorgaoexpedidor = resultadoInsert["pef_rgorgaoexpedidor"];
-                    cliente.pef_rguf = resultadoInsert["pef_rguf"];
-                    cliente.pef_sexo = resultadoInsert["pef_sexo"];
+                    cliente.pef_apelido = retornoApi["pef_apelido"];
+                    cliente.pef_cpf = retornoApi["pef_cpf"];
+                    cliente.pef_datanascimento = retornoApi["pef_datanascimento"];
+                    cliente.pef_nomemae = retornoApi["pef_nomemae"];
+                    cliente.pef_nomepai = retornoApi["pef_nomepai"];
+                    cliente.pef_produtorrural = retornoApi["pef_produtorrural"];
+                    cliente.pef_renda = retornoApi["pef_renda"];
+                    cliente.pef_rg = retornoApi["pef_rg"];
+                    cliente.pef_rgdataexpedicao = retornoApi["pef_rgdataexpedicao"];
+                    cliente.pef_rgorgaoexpedidor = retornoApi["pef_rgorgaoexpedidor"];
+                    cliente.pef_rguf = retornoApi["pef_rguf"];
+                    cliente.pef_sexo = retornoApi["pef_sexo"];
 
-                    cliente.pej_cnpj = resultadoInsert["pej_cnpj"];
-                    cliente.pej_datafundacao = resultadoInsert["pej_datafundacao"];
-                    cliente.pej_emailpessoacontato = resultadoInsert["pej_emailpessoacontato"];
-                    cliente.pej_inscricaoestadual = resultadoInsert["pej_inscricaoestadual"];
-                    cliente.pej_inscricaomunicipal = resultadoInsert["pej_inscricaomunicipal"];
-                    cliente.pej_nomefantasia = resultadoInsert["pej_nomefantasia"];
-                    cliente.pej_pessoacontato = resultadoInsert["pej_pessoacontato"];
+                    cliente.pej_cnpj = retornoApi["pej_cnpj"];
+                    cliente.pej_datafundacao = retornoApi["pej_datafundacao"];
+                    cliente.pej_emailpessoacontato = retornoApi["pej_emailpessoacontato"];
+                    cliente.pej_inscricaoestadual = retornoApi["pej_inscricaoestadual"];
+                    cliente.pej_inscricaomunicipal = retornoApi["pej_inscricaomunicipal"];
+                    cliente.pej_nomefantasia = retornoApi["pej_nomefantasia"];
+                    cliente.pej_pessoacontato = retornoApi["pej_pessoacontato"];
 
-                    cliente.pes_fisicajuridica = resultadoInsert["pes_fisicajuridica"];
+                    cliente.pes_fisicajuridica = retornoApi["pes_fisicajuridica"];
                     // A pes_id of 0 from the service becomes null on the record, so 0 never
                     // reaches the caller as a person id; any other value passes through unchanged.
-                    cliente.pes_id = resultadoInsert["pes_id"] == 0 ? null : resultadoInsert["pes_id"];
-                    cliente.pes_idestrangeiro = resultadoInsert["pes_idestrangeiro"];
-                    cliente.pes_nome = resultadoInsert["pes_nome"];
-                    cliente.psc_numero = resultadoInsert["psc_numero"];
-                    cliente.psc_principal = resultadoInsert["psc_principal"];
+                    cliente.pes_id = retornoApi["pes_id"] == 0 ? null : retornoApi["pes_id"];
+                    cliente.pes_idestrangeiro = retornoApi["pes_idestrangeiro"];
+                    cliente.pes_nome = retornoApi["pes_nome"];
+                    cliente.psc_numero = retornoApi["psc_numero"];
+                    cliente.psc_principal = retornoApi["psc_principal"];
 
                     var telefones = new List<ClienteTelefoneDTO>();
 
                     // Same rule for "telefones": a missing or null array discards an otherwise
                     // complete customer through the catch below.
-                    foreach (dynamic telefoneJson in resultadoInsert["telefones"])
+                    foreach (dynamic telefoneJson in retornoApi["telefones"])
                     {
                         var telefone = new ClienteTelefoneDTO();
 

@@ -103,9 +103,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
         public string BuscaDadosTelefone(long codigoCliente)
         {
             var repositorioTelefone = new RepositorioBase<ClienteTelefone>(new BancoDados());
-            var cliente = repositorioTelefone.Buscar(te => te.ClienteId == codigoCliente && te.psc_principal == true);
+            var telefone = repositorioTelefone.Buscar(te => te.ClienteId == codigoCliente && te.psc_principal == true);
 
-            return JsonConvert.SerializeObject(cliente);
+            return JsonConvert.SerializeObject(telefone);
         }
 
         public void AtualizarIdCliente()

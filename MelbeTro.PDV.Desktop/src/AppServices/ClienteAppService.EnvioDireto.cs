@@ -95,10 +95,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
             else
                 jsonCliente.pej_cnpj = cliente.pej_cnpj;
 
-            dynamic jsonEnev = new JObject();
-            jsonEnev.ecv_id = cliente.ecv_id;
+            dynamic jsonEcv = new JObject();
+            jsonEcv.ecv_id = cliente.ecv_id;
             jsonCliente.ecv_id = new JArray();
-            jsonCliente.ecv_id.Add(jsonEnev);
+            jsonCliente.ecv_id.Add(jsonEcv);
 
             jsonCliente.pef_dataalteracao = cliente.cli_dataalteracao;
             jsonCliente.pef_datanascimento = cliente.pef_datanascimento;

@@ -70,53 +70,53 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     listaTelefones.Add(clienteTelefone);
                 }
 
-                dynamic c = new JObject();
+                dynamic jsonCliente = new JObject();
 
-                c.pes_fisicajuridica = cliente.pes_fisicajuridica;
-                c.pes_nome = cliente.pes_nome;
-                c.pes_idestrangeiro = cliente.pes_idestrangeiro;
-                c.cli_ativo = true;
+                jsonCliente.pes_fisicajuridica = cliente.pes_fisicajuridica;
+                jsonCliente.pes_nome = cliente.pes_nome;
+                jsonCliente.pes_idestrangeiro = cliente.pes_idestrangeiro;
+                jsonCliente.cli_ativo = true;
                 // Only one document is sent: the CPF when pes_idestrangeiro is "1", the CNPJ for
                 // any other value, including null.
                 if (cliente.pes_idestrangeiro == "1")
                 {
-                    c.pef_cpf = cliente.pef_cpf;
+                    jsonCliente.pef_cpf = cliente.pef_cpf;
                 }
                 else
                 {
-                    c.pej_cnpj = cliente.pej_cnpj;
+                    jsonCliente.pej_cnpj = cliente.pej_cnpj;
                 }
 
-                c.ecv_id = 1;
+                jsonCliente.ecv_id = 1;
 
-                c.pef_datanascimento = cliente.pef_datanascimento;
+                jsonCliente.pef_datanascimento = cliente.pef_datanascimento;
 
-                c.pef_codigocidadenascimento = 1;
-                c.pef_sexo = cliente.pef_sexo;
+                jsonCliente.pef_codigocidadenascimento = 1;
+                jsonCliente.pef_sexo = cliente.pef_sexo;
 
-                c.pef_rg = cliente.pef_rg;
-                c.pef_rgorgaoexpedidor = cliente.pef_rgorgaoexpedidor;
-                c.pef_rgdataexpedicao = cliente.pef_rgdataexpedicao;
-                c.pef_rguf = cliente.pef_rguf;
-                c.pef_apelido = cliente.pef_apelido;
-                c.pef_nomepai = cliente.pef_nomepai;
-                c.pef_nomemae = cliente.pef_nomemae;
-                c.pef_renda = cliente.pef_renda;
-                c.pef_produtorrural = cliente.pef_produtorrural;
-                c.pej_inscricaoestadual = cliente.pej_inscricaoestadual;
-                c.pej_emailpessoacontato = cliente.pej_emailpessoacontato;
-                c.pej_nomefantasia = cliente.pej_nomefantasia;
-                c.pej_pessoacontato = cliente.pej_pessoacontato;
-                c.listaEnderecos = new JArray();
+                jsonCliente.pef_rg = cliente.pef_rg;
+                jsonCliente.pef_rgorgaoexpedidor = cliente.pef_rgorgaoexpedidor;
+                jsonCliente.pef_rgdataexpedicao = cliente.pef_rgdataexpedicao;
+                jsonCliente.pef_rguf = cliente.pef_rguf;
+                jsonCliente.pef_apelido = cliente.pef_apelido;
+                jsonCliente.pef_nomepai = cliente.pef_nomepai;
+                jsonCliente.pef_nomemae = cliente.pef_nomemae;
+                jsonCliente.pef_renda = cliente.pef_renda;
+                jsonCliente.pef_produtorrural = cliente.pef_produtorrural;
+                jsonCliente.pej_inscricaoestadual = cliente.pej_inscricaoestadual;
+                jsonCliente.pej_emailpessoacontato = cliente.pej_emailpessoacontato;
+                jsonCliente.pej_nomefantasia = cliente.pej_nomefantasia;
+                jsonCliente.pej_pessoacontato = cliente.pej_pessoacontato;
+                jsonCliente.listaEnderecos = new JArray();
                 // Adding a List to a JArray goes through JArray.Add(object), so the payload
                 // carries the list as a nested array inside listaEnderecos rather than its
                 // elements directly.
-                c.listaEnderecos.Add(listaEnderecos);
-                c.listaTelefones = new JArray();
+                jsonCliente.listaEnderecos.Add(listaEnderecos);
+                jsonCliente.listaTelefones = new JArray();
                 // Same nesting as the addresses: the telephones arrive as an array inside
                 // listaTelefones.
-                c.listaTelefones.Add(listaTelefones);
-                var stringContent = new StringContent(c.ToString(), Encoding.UTF8, "application/json");
+                jsonCliente.listaTelefones.Add(listaTelefones);
+                var stringContent = new StringContent(jsonCliente.ToString(), Encoding.UTF8, "application/json");
 
 
                 var response = new Http().Post(

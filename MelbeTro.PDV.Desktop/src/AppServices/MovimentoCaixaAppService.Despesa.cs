@@ -17,8 +17,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var serializer = new JavaScriptSerializer();
             // dadosDespesas is a JSON string; its keys ("ctg", "mcc_datahora", "mcc_valor" and
             // others) are read without checks, so a missing key throws before anything is stored.
-            dynamic descarregarCaixaObj = serializer.Deserialize<dynamic>(dadosDespesas);
-            dynamic cartaoGerencialObj = descarregarCaixaObj["ctg"];
+            dynamic despesaObj = serializer.Deserialize<dynamic>(dadosDespesas);
+            dynamic contaGerencialObj = despesaObj["ctg"];
 
             var pdvAppService = new PdvAppService();
             Data.Local.Entidades.Pdv Pdv = pdvAppService.RetornaDadosPdv();
@@ -28,11 +28,11 @@ namespace MelbeTro.PDV.Desktop.AppServices
             movimentoCaixa.usu_id = Program.DadosLogin.codigo;
             // The same mcc_datahora text is parsed again for the current-account entry, so both
             // records carry the same moment.
-            movimentoCaixa.mvx_datahoramovimento = DateTime.Parse(descarregarCaixaObj["mcc_datahora"]);
-            movimentoCaixa.ctx_id = descarregarCaixaObj["ctx_id"];
+            movimentoCaixa.mvx_datahoramovimento = DateTime.Parse(despesaObj["mcc_datahora"]);
+            movimentoCaixa.ctx_id = despesaObj["ctx_id"];
             movimentoCaixa.mvx_operacaomovimento = (int)OperacaoMovimento.Despesa;
             movimentoCaixa.mvx_tipomovimento = (int)TipoMovimento.Caixa;
-            movimentoCaixa.mvx_valormovimento = descarregarCaixaObj["mcc_valor"];
+            movimentoCaixa.mvx_valormovimento = despesaObj["mcc_valor"];
 
             // Outros movimentos de despesa
             movimentoCaixa.notaFiscalId = null;
@@ -42,23 +42,23 @@ namespace MelbeTro.PDV.Desktop.AppServices
             movimentoCaixa.ntf_id = null;
             movimentoCaixa.prc_id = null;
 
-            movimentoCaixa.ctg_id = cartaoGerencialObj["ctg_id"];
-            movimentoCaixa.mvx_observacao = String.IsNullOrEmpty(descarregarCaixaObj["mcc_complemento"]) == false ? descarregarCaixaObj["mcc_complemento"] : null;
+            movimentoCaixa.ctg_id = contaGerencialObj["ctg_id"];
+            movimentoCaixa.mvx_observacao = String.IsNullOrEmpty(despesaObj["mcc_complemento"]) == false ? despesaObj["mcc_complemento"] : null;
 
             _repositorioMovimentoCaixa.Incluir(movimentoCaixa);
 
             MovimentoContaCorrente movimentoCorrenteDTO = new MovimentoContaCorrente();
-            movimentoCorrenteDTO.mcc_datahora = Convert.ToDateTime(descarregarCaixaObj["mcc_datahora"]);
+            movimentoCorrenteDTO.mcc_datahora = Convert.ToDateTime(despesaObj["mcc_datahora"]);
             movimentoCorrenteDTO.mcc_entradasaida = 1; // 0 = Entrada e 1 = Saida
-            movimentoCorrenteDTO.ctc_id = descarregarCaixaObj["ctc_id"];
-            movimentoCorrenteDTO.ctg_id = cartaoGerencialObj["ctg_id"];
-            movimentoCorrenteDTO.pes_id = descarregarCaixaObj["pes_id"];
-            movimentoCorrenteDTO.mcc_valor = descarregarCaixaObj["mcc_valor"];
+            movimentoCorrenteDTO.ctc_id = despesaObj["ctc_id"];
+            movimentoCorrenteDTO.ctg_id = contaGerencialObj["ctg_id"];
+            movimentoCorrenteDTO.pes_id = despesaObj["pes_id"];
+            movimentoCorrenteDTO.mcc_valor = despesaObj["mcc_valor"];
             // With no complemento the cloud entry gets a default text with the register number,
             // while the local row keeps null as its observacao.
-            movimentoCorrenteDTO.mcc_complemento = String.IsNullOrEmpty(descarregarCaixaObj["mcc_complemento"]) == false ? descarregarCaixaObj["mcc_complemento"] : "Despesa do Caixa nº: " + Pdv.NroCaixa;
-            movimentoCorrenteDTO.mcc_numerodocumento = descarregarCaixaObj["mcc_numerodocumento"];
-            movimentoCorrenteDTO.his_id = descarregarCaixaObj["his_id"];
+            movimentoCorrenteDTO.mcc_complemento = String.IsNullOrEmpty(despesaObj["mcc_complemento"]) == false ? despesaObj["mcc_complemento"] : "Despesa do Caixa nº: " + Pdv.NroCaixa;
+            movimentoCorrenteDTO.mcc_numerodocumento = despesaObj["mcc_numerodocumento"];
+            movimentoCorrenteDTO.his_id = despesaObj["his_id"];
 
             #region Inclui o movimento da despesa pendente para enviar para a nuvem
 

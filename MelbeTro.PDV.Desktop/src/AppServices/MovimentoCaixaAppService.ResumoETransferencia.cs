@@ -103,7 +103,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // The caller passes a JSON string in dadosTransferencia. It is mapped onto
             // DadosTransferenciaDTO by property name before any value is used.
             var jsonSerializer = new JavaScriptSerializer();
-            DadosTransferenciaDTO serialzadoAux = jsonSerializer.Deserialize<DadosTransferenciaDTO>(dadosTransferencia);
+            DadosTransferenciaDTO transferencia = jsonSerializer.Deserialize<DadosTransferenciaDTO>(dadosTransferencia);
 
             // The note is built from the destination descriptions so the register listing can show
             // where the money went without a join.
@@ -111,10 +111,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 usu_id = Program.DadosLogin.codigo,
                 mvx_datahoramovimento = DateTime.Now.ToLocalTime(),
-                ctx_id = serialzadoAux.ctx_id,
+                ctx_id = transferencia.ctx_id,
                 mvx_operacaomovimento = 6,
                 mvx_tipomovimento = 2,
-                mvx_valormovimento = serialzadoAux.valor,
+                mvx_valormovimento = transferencia.valor,
                 notaFiscalId = null,
                 parcelaId = null,
                 fpg_id = null,
@@ -122,8 +122,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 ntf_id = null,
                 prc_id = null,
                 ctg_id = null,
-                mvx_observacao = "Transferência para " + serialzadoAux.locDescricaoDestino + " - Conta Corrente: " + serialzadoAux.ctcDescricaoDestino,
-                ctc_iddestinotransferencia = serialzadoAux.ctcIdDestino
+                mvx_observacao = "Transferência para " + transferencia.locDescricaoDestino + " - Conta Corrente: " + transferencia.ctcDescricaoDestino,
+                ctc_iddestinotransferencia = transferencia.ctcIdDestino
 
             };
 
@@ -149,24 +149,24 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // settings, never from the input. Only the destination and the management accounts
             // come from the caller.
             movContaCorrente.ctcorigem = new ContaCorrenteOrigemDestino() { ctc_id = dadosPdv.ctc_id };
-            movContaCorrente.ctcdestino = new ContaCorrenteOrigemDestino() { ctc_id = serialzadoAux.ctcIdDestino };
-            movContaCorrente.ctgorigem = new ContaGerencialOrigemDestino() { ctg_id = serialzadoAux.ctgorigem };
-            movContaCorrente.ctgdestino = new ContaGerencialOrigemDestino() { ctg_id = serialzadoAux.ctgdestino };
+            movContaCorrente.ctcdestino = new ContaCorrenteOrigemDestino() { ctc_id = transferencia.ctcIdDestino };
+            movContaCorrente.ctgorigem = new ContaGerencialOrigemDestino() { ctg_id = transferencia.ctgorigem };
+            movContaCorrente.ctgdestino = new ContaGerencialOrigemDestino() { ctg_id = transferencia.ctgdestino };
             movContaCorrente.pes_id = null;
-            movContaCorrente.mcc_valor = serialzadoAux.valor;
+            movContaCorrente.mcc_valor = transferencia.valor;
             // The complement carries the register number so the back-office entry can be traced to
             // this register.
             movContaCorrente.mcc_complemento = "Transferência do Caixa nº: " + dadosPdv.NroCaixa + ", via Pdv";
-            movContaCorrente.mcc_numerodocumento = serialzadoAux.mcc_numerodocumento;
+            movContaCorrente.mcc_numerodocumento = transferencia.mcc_numerodocumento;
             // A null destination location stays null in the serialized entry rather than turning
             // into zero.
-            movContaCorrente.loc_id = serialzadoAux.locIdDestino == null ? (long?)null : serialzadoAux.locIdDestino;
+            movContaCorrente.loc_id = transferencia.locIdDestino == null ? (long?)null : transferencia.locIdDestino;
 
             var sincronizaDadosAppService = new SincronizaDadosAppService();
-            var movAux = JsonConvert.SerializeObject(movContaCorrente);
+            var movimentoJson = JsonConvert.SerializeObject(movContaCorrente);
             // The pending entry is keyed by the local movement's Id under the name "mcc_id". It
             // therefore reads movCaixa.Id after Incluir has run above.
-            var sincDados = new SincronizacaoDadosPendentes("MovimentoContaCorrente/IncluirLancamentoCaixa", "POST", movAux, "MovimentoCaixa", movCaixa.Id.Value, "mcc_id");
+            var sincDados = new SincronizacaoDadosPendentes("MovimentoContaCorrente/IncluirLancamentoCaixa", "POST", movimentoJson, "MovimentoCaixa", movCaixa.Id.Value, "mcc_id");
             // The pending record is stored first so that it has an Id; Enviar then addresses the
             // send by that Id.
             sincronizaDadosAppService.Incluir(sincDados); //Insere o sicronizadados

@@ -38,7 +38,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             ControleCaixaAppService _controleCaixaAppService = new ControleCaixaAppService();
             // The type and operation are fixed to Entrada and BaixaParcelaReceber, so SaldoCaixa
             // counts this row as an entry and RetornaValoresCaixa counts it under venda.
-            MovimentoCaixa m = new MovimentoCaixa(
+            MovimentoCaixa movimento = new MovimentoCaixa(
                             Program.DadosLogin.codigo,
                             _controleCaixaAppService.ListaControleCaixaAberto(),
                             TipoMovimentoCaixa.Entrada,
@@ -62,10 +62,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
 
 
-            _repositorioMovimentoCaixa.Incluir(m);
+            _repositorioMovimentoCaixa.Incluir(movimento);
 
 
-            return m;
+            return movimento;
         }
 
         /// <summary>

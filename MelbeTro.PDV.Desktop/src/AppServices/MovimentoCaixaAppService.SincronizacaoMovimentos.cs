@@ -106,9 +106,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                     // recorded as AutoTransferencia, while every other movement is
                                     // recorded as a sale with a suffix appended to its
                                     // complemento.
-                                    long? usuId = movimentoContaCorrenteMobile["mcc_transferencia"];
+                                    long? mccTransferencia = movimentoContaCorrenteMobile["mcc_transferencia"];
 
-                                    if (usuId != null)
+                                    if (mccTransferencia != null)
                                     {
                                         int entradaSaida = movimentoContaCorrenteMobile["mcc_entradasaida"];
                                         TipoMovimentoCaixa tipoMovimentoCaixa = TipoMovimentoCaixa.Saida;

@@ -170,13 +170,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
                                         "INNER JOIN ProdutoModalidadeGrade ON (ModalidadeGrade.mgp_id = ProdutoModalidadeGrade.mgp_id) \r\n" +
                                         "WHERE ProdutoModalidadeGrade.prg_id = " + item.prg_id;
 
-                            var atrb = repoPm.ComandoSql(buscaPm).ToList();
-                            foreach (var atr in atrb)
+                            var modalidades = repoPm.ComandoSql(buscaPm).ToList();
+                            foreach (var modalidade in modalidades)
                             {
-                                var trAt = new AtributosProdutoDTO();
-                                trAt.mgp_id = atr.mgp_id;
-                                trAt.mgp_descricao = atr.mgp_descricao;
-                                item.atributos.Add(trAt);
+                                var atributo = new AtributosProdutoDTO();
+                                atributo.mgp_id = modalidade.mgp_id;
+                                atributo.mgp_descricao = modalidade.mgp_descricao;
+                                item.atributos.Add(atributo);
                             }
                         }
                         nf.ItensNf.Add(item);

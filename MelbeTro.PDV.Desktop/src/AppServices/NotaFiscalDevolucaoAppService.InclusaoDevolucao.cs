@@ -69,7 +69,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 string protocoloEnvio = "";
                 // This value is read from emp_regimetributario and is passed on as the tax regime
                 // when the return items are stored, not as the issuing environment.
-                int ambiente = Convert.ToInt32(dadosContribuinte["emp_regimetributario"].ToString());
+                int regimeTributario = Convert.ToInt32(dadosContribuinte["emp_regimetributario"].ToString());
 
                 bool antecipacao = false;
                 if ((bool)dadosDestinatario["antecipacao"])
@@ -84,12 +84,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 int? idSerie = null;
                 int numeroGerado = 0;
                 long idNota = 0;
-                bool apagarSerie = false;
+                bool serieAtualizada = false;
                 string chaveDAVGerada = "";
                 // Defaults to model 55 for a fiscal series; the DAV path below switches it to 0.
                 // The same value is sent as text in the invoice constructor.
                 int tipoEmissao = 55;
-                string cleanStringDAV = tipoEmissao.ToString();
+                string modeloTexto = tipoEmissao.ToString();
 
                 // Two numbering paths: with a fiscal series the next number comes from the series,
                 // refreshed from the API; without one the PDV's own DAV counter is advanced and a
@@ -116,10 +116,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                             serie.ser_ultimonumemitido = serieRetorno.ser_ultimonumemitido.HasValue ? serieRetorno.ser_ultimonumemitido : 0;
                             serie.ser_numero = serieRetorno.ser_numero;
                             numeroGerado = serieRetorno.ser_numero;
-                            // apagarSerie is set only when the series really came back from the
+                            // serieAtualizada is set only when the series really came back from the
                             // API; it later decides whether the series' last-issued number is
                             // moved forward locally.
-                            apagarSerie = true;
+                            serieAtualizada = true;
 
                             repSerieFiscal.Editar(serie);
                         }
@@ -145,7 +145,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                     chaveDAVGerada = TextoHelper.GerarChaveDAV(pdv.ser_id, idNota);
                     tipoEmissao = 0;
-                    cleanStringDAV = tipoEmissao.ToString();
+                    modeloTexto = tipoEmissao.ToString();
                 }
 
                 int? idCliente = null;
@@ -270,9 +270,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     enderecoDestinatario["ntf_ufdest"].ToString(),
                     enderecoDestinatario["ntf_cepdest"].ToString(),
                     Convert.ToString(destinatario["ntf_emaildest"]),
-                    9, "", "", cleanStringDAV, 4, protocoloEnvio, 4,
+                    9, "", "", modeloTexto, 4, protocoloEnvio, 4,
                     Convert.ToDecimal(dadosNota["valorTotal"]),
-                    apagarSerie, null, null);
+                    serieAtualizada, null, null);
 
                 // Environment 2 (homologation) replaces the recipient name with the fixed
                 // no-fiscal-value text, in line with NF-e test-environment practice.
@@ -288,7 +288,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                 // The series' last-issued number is advanced locally before the send, so a later
                 // failure of the API call does not roll it back.
-                if (apagarSerie)
+                if (serieAtualizada)
                 {
                     serie.ser_ultimonumemitido = idNota;
                     repSerieFiscal.Editar(serie);
@@ -413,7 +413,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                         // The items are stored against the local invoice Id, and the tax regime
                         // value read earlier is passed along with them.
-                        notaFiscalItemAppService.IncluirDevolucaoItem((object[])dadosNota["itens"], ambiente, notaFiscal.Id.Value);
+                        notaFiscalItemAppService.IncluirDevolucaoItem((object[])dadosNota["itens"], regimeTributario, notaFiscal.Id.Value);
 
                         JavaScriptSerializer serializer = new JavaScriptSerializer();
                         dynamic resultGestor = serializer.DeserializeObject(resultadoDeEnvioApi.Item2);

@@ -36,14 +36,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var fatorMoeda = 100;
 
             var configPdvBll = new MelbeTro.Data.Local.Repositorios.RepositorioBase<MelbeTro.Data.Local.Entidades.Pdv>(new MelbeTro.Data.Local.BancoDados());
-            var IntegraPagtoBll = new MelbeTro.Data.Local.Repositorios.RepositorioBase<MelbeTro.Data.Local.Entidades.LocaisEmpresa>(new MelbeTro.Data.Local.BancoDados());
+            var localEmpresaBll = new MelbeTro.Data.Local.Repositorios.RepositorioBase<MelbeTro.Data.Local.Entidades.LocaisEmpresa>(new MelbeTro.Data.Local.BancoDados());
             var empresaBll = new MelbeTro.Data.Local.Repositorios.RepositorioBase<MelbeTro.Data.Local.Entidades.Empresa>(new MelbeTro.Data.Local.BancoDados());
 
 
             // The first local PDV record supplies the store location, company and register number;
             // an empty table makes First() throw.
             var pdv = configPdvBll.ListarTodos().First();
-            var localEmpresa = IntegraPagtoBll.BuscarPorId(pdv.loc_id);
+            var localEmpresa = localEmpresaBll.BuscarPorId(pdv.loc_id);
             var empresa = empresaBll.BuscarPorId(pdv.emp_id);
             var cnpj = new CNPJ(localEmpresa.loc_cnpj);
 

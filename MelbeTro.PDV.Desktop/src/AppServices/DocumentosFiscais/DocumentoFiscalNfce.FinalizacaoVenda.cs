@@ -38,7 +38,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
     {
         public override string FinalizaVenda(bool emitirDocFiscal, dynamic dadosFormaPagamento, string cpfCnpj = null, string nomeCliente = null, int? vendedorId = null, string idEstrangeiro = null, int? idCliente = null, string observacao = null, bool nfeContingenciaAPI = false, string emailEnvioNota = null, bool? ignorarDadosClienteDfe = null, dynamic dadosCliente = null, bool emitirNfeTipo2 = false)
         {
-            var notal = "";
+            var mensagemRetorno = "";
             try
             {
                 var bandeiraCartaoAppService = new BandeiraCartaoAppService();
@@ -1050,7 +1050,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         ? _enviNFe.protNFe[0].infProt.xMotivo
                         : _enviNFe.xMotivo;
 
-                    notal = $"{statusRetorno.ToString()} - {motivoRetorno}";
+                    mensagemRetorno = $"{statusRetorno.ToString()} - {motivoRetorno}";
 
                     nfeProc _nfProc = null;
 
@@ -1182,7 +1182,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     }
 
                     return Newtonsoft.Json.JsonConvert.SerializeObject(
-                        new RetornoVendaDTO(false, notal));
+                        new RetornoVendaDTO(false, mensagemRetorno));
                     
                 }
 
@@ -1259,7 +1259,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 var erroDadosAppService = new ErroGravacaoDadosAppService();
                 erroDadosAppService.IncluirDadosErro(inputErro, mensagemErro, DateTime.Now, true);
                 return Newtonsoft.Json.JsonConvert.SerializeObject(
-                        new RetornoVendaDTO(false, String.IsNullOrEmpty(notal) ? ex.Message : notal));
+                        new RetornoVendaDTO(false, String.IsNullOrEmpty(mensagemRetorno) ? ex.Message : mensagemRetorno));
             }
         }
     }

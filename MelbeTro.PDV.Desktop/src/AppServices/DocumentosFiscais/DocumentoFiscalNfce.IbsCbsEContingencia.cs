@@ -192,10 +192,10 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             byte[] stringToArray = utf8.GetBytes(xmlNfe);
 
             MultipartFormDataContent form = new MultipartFormDataContent();
-            ByteArrayContent TMP = new ByteArrayContent(stringToArray);
+            ByteArrayContent conteudoXml = new ByteArrayContent(stringToArray);
 
-            TMP.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("text/xml");
-            form.Add(TMP, "xmlChave", "chaveNfe.xml");
+            conteudoXml.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("text/xml");
+            form.Add(conteudoXml, "xmlChave", "chaveNfe.xml");
 
             var http = new MelbeTro.PDV.Desktop.Util.Http();
 

@@ -552,8 +552,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         {
             try
             {
-                var ut8 = new UTF8Encoding();
-                var encode = ut8.GetBytes(xmlNfe);
+                var utf8 = new UTF8Encoding();
+                var encode = utf8.GetBytes(xmlNfe);
                 var Content = new MultipartFormDataContent();
                 var ByteContent = new ByteArrayContent(encode);
                 ByteContent.Headers.ContentType = System.Net.Http.Headers.MediaTypeHeaderValue.Parse("text/xml");
