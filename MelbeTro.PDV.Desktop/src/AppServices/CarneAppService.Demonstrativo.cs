@@ -137,7 +137,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     // Only payment forms of type 5 get the installment schedule, and the statement
                     // is printed inside this branch, so one statement goes out per matching
                     // payment form and none if no form has type 5.
-                    if (formaPagamento.fpg_tipopagamento == 5)
+                    if (formaPagamento.fpg_tipopagamento == (int)FormaPagamento.tipopagamento.CreditoLoja)
                     {
                         lsDocsCarne.Add(new LinhaImpressaoSpooler($"Forma de Pagamento: {notaFiscalFormaPgto.fpg_descricao}", null, StringFormatFlags.DisplayFormatControl));
                         lsDocsCarne.Add(new LinhaImpressaoSpooler($"Cond. de Pagamento: {notaFiscalFormaPgto.cpg_descricao}", null, StringFormatFlags.DisplayFormatControl));

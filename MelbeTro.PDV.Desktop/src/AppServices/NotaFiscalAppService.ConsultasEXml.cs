@@ -23,7 +23,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         {
             if (Internet.Conectado() && Program.connectionApi)
             {
-                var contigencia = new RepositorioBase<NotaFiscal>(new BancoDados()).Consultar(n => n.ntf_status == 5).ToList();
+                var contigencia = new RepositorioBase<NotaFiscal>(new BancoDados()).Consultar(n => n.ntf_status == (int)StatusNotaFiscalPdv.Contingencia).ToList();
                 var semSucesso = new List<NotaFiscal>();
                 foreach (var item in contigencia)
                 {

@@ -59,7 +59,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         var notaFiscal = repNotaFiscal.Buscar(x => x.ntf_chavenfe == chave);
                         // Status 2 is written before any reversal runs. If a later step throws,
                         // the catch reports that the invoice is cancelled but the reversal is incomplete.
-                        notaFiscal.ntf_status = 2;
+                        notaFiscal.ntf_status = (int)StatusNotaFiscalPdv.Cancelada;
                         repNotaFiscal.Editar(notaFiscal);
                         notaCancelada = true;
 

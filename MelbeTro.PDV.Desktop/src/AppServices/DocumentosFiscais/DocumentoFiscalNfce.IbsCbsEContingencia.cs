@@ -336,7 +336,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
             // Only invoices still in status 5 are converted; any other status returns the same
             // success text without touching the record, so calling this twice is harmless.
-            if (notaFiscal.ntf_status == 5)
+            if (notaFiscal.ntf_status == (int)StatusNotaFiscalPdv.Contingencia)
             {
                 var repositorioXmlNfce = new RepositorioBase<XmlNfe>(new BancoDados());
                 var xmlNfe = repositorioXmlNfce.Buscar(x => x.xml_chave == chave);
@@ -389,7 +389,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 notaFiscal.ntf_chavenfe = 99.ToString() + notaFiscal.ntf_numero.ToString().PadLeft(42, '0');
                 notaFiscal.ntf_modelo = "00";
                 notaFiscal.ntf_protocolonfe = null;
-                notaFiscal.ntf_status = 1;
+                notaFiscal.ntf_status = (int)StatusNotaFiscalPdv.Autorizada;
                 
                 repositorioNotaFiscal.Editar(notaFiscal);
                 
@@ -434,7 +434,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
 
             // Only status 5 is resent. A null invoice falls through here without error because of
             // the null-conditional access.
-            if (notaFiscal?.ntf_status == 5)
+            if (notaFiscal?.ntf_status == (int)StatusNotaFiscalPdv.Contingencia)
             {
                 var repositorioXmlNfce = new RepositorioBase<XmlNfe>(new BancoDados());
                 var xmlNfce = repositorioXmlNfce.Buscar(x => x.xml_chave == chave);
@@ -534,7 +534,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                             xmlNfce.xml_compactado = true;
                             repositorioXmlNfce.Editar(xmlNfce);
 
-                            notaFiscal.ntf_status = 1;
+                            notaFiscal.ntf_status = (int)StatusNotaFiscalPdv.Autorizada;
                             notaFiscal.ntf_protocolonfe = retorno.protNFe[0].infProt.nProt;
                             repositorioNotaFiscal.Editar(notaFiscal);
 

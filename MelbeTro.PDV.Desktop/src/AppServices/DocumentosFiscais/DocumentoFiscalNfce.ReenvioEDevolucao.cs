@@ -140,7 +140,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     nf.ntf_protocolonfe = retorno.protNFe[0].infProt.nProt;
                     // Status 1 marks the invoice as authorized, the same value checked at the top
                     // of this method.
-                    nf.ntf_status = 1;
+                    nf.ntf_status = (int)StatusNotaFiscalPdv.Autorizada;
                     repository.Editar(nf);
 
                     // Se a nota foi emitida em contingencia offline (não conectado a internet), então temos que atualizar o protocolo dela
@@ -284,7 +284,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 if (retorno.protNFe[0].infProt.cStat == 100 || retorno.protNFe[0].infProt.cStat == 150 || retorno.protNFe[0].infProt.cStat == 120)
                 {
 
-                    notaFiscal.ntf_status = 1;
+                    notaFiscal.ntf_status = (int)StatusNotaFiscalPdv.Autorizada;
                     notaFiscal.ntf_protocolonfe = retorno.protNFe[0].infProt.nProt;
                     notaFiscalRepo.Editar(notaFiscal);
 
