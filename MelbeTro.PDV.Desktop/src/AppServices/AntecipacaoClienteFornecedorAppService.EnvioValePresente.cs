@@ -11,7 +11,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
     /// </summary>
     public partial class AntecipacaoClienteFornecedorAppService
     {
-        #region Ajuste para usar outra chamada ao imprimir vale presente
+        #region Envio do vale presente para sincronização
         /// <summary>
         /// Builds a voucher payload from the DTO, queues it as a pending POST sync tied to the
         /// local record Id through the acf_id key, sends that entry, then flushes every other
