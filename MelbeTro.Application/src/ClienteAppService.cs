@@ -1244,10 +1244,10 @@ namespace MelbeTro.Application
                     pessoaTelefoneDTO.psc_principal = item.psc_principal;
                     pessoaTelefoneDTO.psc_ramal = item.psc_ramal;
                     pessoaTelefoneDTO.tpt_id = item.tpt_id;
-                    var temp = repositoryTipoTelefone.BuscarPorId(item.tpt_id);
-                    pessoaTelefoneDTO.tpt_descricao = temp.tpt_descricao;
-                    pessoaTelefoneDTO.tpt_icone = temp.tpt_icone;
-                    pessoaTelefoneDTO.tpt_iconecor = temp.tpt_iconecor;
+                    var tipoTelefone = repositoryTipoTelefone.BuscarPorId(item.tpt_id);
+                    pessoaTelefoneDTO.tpt_descricao = tipoTelefone.tpt_descricao;
+                    pessoaTelefoneDTO.tpt_icone = tipoTelefone.tpt_icone;
+                    pessoaTelefoneDTO.tpt_iconecor = tipoTelefone.tpt_iconecor;
                     pessoaTelefoneDTO.psc_whatsapp = item.psc_whatsapp;
 
                     clienteDto.Telefones.Add(pessoaTelefoneDTO);
@@ -1282,8 +1282,8 @@ namespace MelbeTro.Application
                     retencaoClienteFornecedor.rcf_definicaomercadoria = item.rcf_definicaomercadoria;
                     retencaoClienteFornecedor.rcf_percentuaretencao = item.rcf_percentuaretencao;
                     retencaoClienteFornecedor.tar_id = item.tar_id;
-                    var temp = repositoryTabelaRetencao.BuscarPorId(item.tar_id);
-                    retencaoClienteFornecedor.tar_descricao = temp.tar_descricao;
+                    var tabelaRetencao = repositoryTabelaRetencao.BuscarPorId(item.tar_id);
+                    retencaoClienteFornecedor.tar_descricao = tabelaRetencao.tar_descricao;
                     retencaoClienteFornecedor.rcf_id = item.rcf_id;
                     clienteDto.retencaoClienteFornecedor.Add(retencaoClienteFornecedor);
                 }
@@ -1385,10 +1385,10 @@ namespace MelbeTro.Application
                     pessoaOutroContatoDTO.out_descricao = item.out_descricao;
                     pessoaOutroContatoDTO.out_id = item.out_id;
                     pessoaOutroContatoDTO.toc_id = item.toc_id;
-                    var temp = repositoryTipoOutroContato.BuscarPorId(item.toc_id);
-                    pessoaOutroContatoDTO.toc_descricao = temp.toc_descricao;
-                    pessoaOutroContatoDTO.toc_icone = temp.toc_icone;
-                    pessoaOutroContatoDTO.toc_iconecor = temp.toc_iconecor;
+                    var tipoOutroContato = repositoryTipoOutroContato.BuscarPorId(item.toc_id);
+                    pessoaOutroContatoDTO.toc_descricao = tipoOutroContato.toc_descricao;
+                    pessoaOutroContatoDTO.toc_icone = tipoOutroContato.toc_icone;
+                    pessoaOutroContatoDTO.toc_iconecor = tipoOutroContato.toc_iconecor;
 
                     clienteDto.outrosContatos.Add(pessoaOutroContatoDTO);
                 }
@@ -1521,10 +1521,10 @@ namespace MelbeTro.Application
                 pessoaTelefoneDTO.psc_principal = item.psc_principal;
                 pessoaTelefoneDTO.psc_ramal = item.psc_ramal;
                 pessoaTelefoneDTO.tpt_id = item.tpt_id;
-                var temp = repositoryTipoTelefone.BuscarPorId(item.tpt_id);
-                pessoaTelefoneDTO.tpt_descricao = temp.tpt_descricao;
-                pessoaTelefoneDTO.tpt_icone = temp.tpt_icone;
-                pessoaTelefoneDTO.tpt_iconecor = temp.tpt_iconecor;
+                var tipoTelefone = repositoryTipoTelefone.BuscarPorId(item.tpt_id);
+                pessoaTelefoneDTO.tpt_descricao = tipoTelefone.tpt_descricao;
+                pessoaTelefoneDTO.tpt_icone = tipoTelefone.tpt_icone;
+                pessoaTelefoneDTO.tpt_iconecor = tipoTelefone.tpt_iconecor;
 
                 cpnj.Telefones.Add(pessoaTelefoneDTO);
             }
@@ -1641,10 +1641,10 @@ namespace MelbeTro.Application
                 pessoaOutroContatoDTO.out_descricao = item.out_descricao;
                 pessoaOutroContatoDTO.out_id = item.out_id;
                 pessoaOutroContatoDTO.toc_id = item.toc_id;
-                var temp = repositoryTipoOutroContato.BuscarPorId(item.toc_id);
-                pessoaOutroContatoDTO.toc_descricao = temp.toc_descricao;
-                pessoaOutroContatoDTO.toc_icone = temp.toc_icone;
-                pessoaOutroContatoDTO.toc_iconecor = temp.toc_iconecor;
+                var tipoOutroContato = repositoryTipoOutroContato.BuscarPorId(item.toc_id);
+                pessoaOutroContatoDTO.toc_descricao = tipoOutroContato.toc_descricao;
+                pessoaOutroContatoDTO.toc_icone = tipoOutroContato.toc_icone;
+                pessoaOutroContatoDTO.toc_iconecor = tipoOutroContato.toc_iconecor;
 
                 cpnj.outrosContatos.Add(pessoaOutroContatoDTO);
             }
@@ -1659,8 +1659,8 @@ namespace MelbeTro.Application
                 retencaoClienteFornecedor.rcf_definicaomercadoria = item.rcf_definicaomercadoria;
                 retencaoClienteFornecedor.rcf_percentuaretencao = item.rcf_percentuaretencao;
                 retencaoClienteFornecedor.tar_id = item.tar_id;
-                var temp = repositoryTabelaRetencao.BuscarPorId(item.tar_id);
-                retencaoClienteFornecedor.tar_descricao = temp.tar_descricao;
+                var tabelaRetencao = repositoryTabelaRetencao.BuscarPorId(item.tar_id);
+                retencaoClienteFornecedor.tar_descricao = tabelaRetencao.tar_descricao;
                 cpnj.retencaoClienteFornecedor.Add(retencaoClienteFornecedor);
             }
 

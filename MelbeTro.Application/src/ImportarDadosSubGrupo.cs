@@ -12,10 +12,10 @@ namespace MelbeTro.Application
 
         public bool Importar(int empresa, long local, string dados)
         {
-            var temp = dados.Split(',');
+            var partes = dados.Split(',');
             // Input is expected as a data URL, "prefix,base64"; only the part after the first
-            // comma is decoded. Without a comma, temp[1] throws.
-            DataTable tabela = ExcelHelper.PlanilhaParaDataTable(Convert.FromBase64String(temp[1]));
+            // comma is decoded. Without a comma, partes[1] throws.
+            DataTable tabela = ExcelHelper.PlanilhaParaDataTable(Convert.FromBase64String(partes[1]));
             var repSubgrupo = new SubgrupoRepository(new MelbeTroContext());
             foreach (DataRow dr in tabela.Rows)
             {

@@ -163,46 +163,46 @@ namespace MelbeTro.Application
             //filtro da combobox status
             if (!string.IsNullOrEmpty(status))
             {
-                string aux = null;
+                string valores = null;
                 foreach (string s in status.Split(','))
                 {
                     if (!string.IsNullOrEmpty(s))
                     {
                         // Only the digits of each item reach the SQL, because these values are
                         // concatenated into the IN list rather than passed as parameters. An input
-                        // made only of commas leaves aux null, and Substring then throws.
-                        aux += s.RetornaNumeros() + ",";
+                        // made only of commas leaves valores null, and Substring then throws.
+                        valores += s.RetornaNumeros() + ",";
                     }
                 }
-                sql += $" and NotaFiscal.ntf_status in({aux.Substring(0, aux.Length - 1)})";
+                sql += $" and NotaFiscal.ntf_status in({valores.Substring(0, valores.Length - 1)})";
             }
 
             //filtro da combobox finalidade
             if (!string.IsNullOrEmpty(finalidade))
             {
-                string aux = null;
+                string valores = null;
                 foreach (string s in finalidade.Split(','))
                 {
                     if (!string.IsNullOrEmpty(s))
                     {
-                        aux += s.RetornaNumeros() + ",";
+                        valores += s.RetornaNumeros() + ",";
                     }
                 }
-                sql += $" and NotaFiscal.ntf_finalidade in({aux.Substring(0, aux.Length - 1)})";
+                sql += $" and NotaFiscal.ntf_finalidade in({valores.Substring(0, valores.Length - 1)})";
             }
 
             //filtro da combobox tiponota
             if (!string.IsNullOrEmpty(tipoNota))
             {
-                string aux = null;
+                string valores = null;
                 foreach (string s in tipoNota.Split(','))
                 {
                     if (!string.IsNullOrEmpty(s))
                     {
-                        aux += s.RetornaNumeros() + ",";
+                        valores += s.RetornaNumeros() + ",";
                     }
                 }
-                sql += $" and NotaFiscal.ntf_tiponota in({aux.Substring(0, aux.Length - 1)})";
+                sql += $" and NotaFiscal.ntf_tiponota in({valores.Substring(0, valores.Length - 1)})";
             }
 
             //filtra campos específicos por estratégia
@@ -228,29 +228,29 @@ namespace MelbeTro.Application
             }
             if (!string.IsNullOrEmpty(modeloNota))
             {
-                string aux = null;
+                string valores = null;
                 foreach (string s in modeloNota.Split(','))
                 {
                     if (!string.IsNullOrEmpty(s))
                     {
                         // The model values are quoted because ntf_modelo is compared as text. An
                         // item with no digits becomes '' and matches only an empty model.
-                        aux += "'" + s.RetornaNumeros() + "',";
+                        valores += "'" + s.RetornaNumeros() + "',";
                     }
                 }
-                sql += $" and NotaFiscal.ntf_modelo in({aux.Substring(0, aux.Length - 1)})";
+                sql += $" and NotaFiscal.ntf_modelo in({valores.Substring(0, valores.Length - 1)})";
             }
             if (!string.IsNullOrEmpty(produtos))
             {
-                string aux = null;
+                string valores = null;
                 foreach (string s in produtos.Split(','))
                 {
                     if (!string.IsNullOrEmpty(s))
                     {
-                        aux += "'" + s.RetornaNumeros() + "',";
+                        valores += "'" + s.RetornaNumeros() + "',";
                     }
                 }
-                sql += $" and exists (select 1 from NotaFiscalItem where Notafiscal.ntf_id = NotaFiscalItem.ntf_id and NotaFiscalItem.pro_id in ({aux.Substring(0, aux.Length - 1)}))";
+                sql += $" and exists (select 1 from NotaFiscalItem where Notafiscal.ntf_id = NotaFiscalItem.ntf_id and NotaFiscalItem.pro_id in ({valores.Substring(0, valores.Length - 1)}))";
             }
 
             if (!string.IsNullOrEmpty(filtro)) //busca do texto informado em campos específicos

@@ -29,19 +29,19 @@ namespace MelbeTro.Application.Reports
             // The query results are enumerated here, and each row is copied into a new return DTO.
             foreach (var item in vendaCondicionalItem)
             {
-                RetornoVendaCondicionalItemRptDTO temp = new RetornoVendaCondicionalItemRptDTO();
+                RetornoVendaCondicionalItemRptDTO linhaRelatorio = new RetornoVendaCondicionalItemRptDTO();
 
                 // Each field maps one column of the VendaCondicionalItem row onto the report
                 // field.
-                temp.codigo_Condicional = item.vnc_id;
-                temp.codigo_Produto = item.pro_id;
-                temp.codigo_Produto_Grade = item.prg_id;
-                temp.sequencia_Item = item.vci_sequencia;
-                temp.quantidade_Item = item.vci_quantidade;
-                temp.valor_Unitario_Item = item.vci_valorun;
-                temp.quantidade_Item_Devolvido = item.vci_devolvido;
+                linhaRelatorio.codigo_Condicional = item.vnc_id;
+                linhaRelatorio.codigo_Produto = item.pro_id;
+                linhaRelatorio.codigo_Produto_Grade = item.prg_id;
+                linhaRelatorio.sequencia_Item = item.vci_sequencia;
+                linhaRelatorio.quantidade_Item = item.vci_quantidade;
+                linhaRelatorio.valor_Unitario_Item = item.vci_valorun;
+                linhaRelatorio.quantidade_Item_Devolvido = item.vci_devolvido;
 
-                listaTemp.Add(temp);
+                listaTemp.Add(linhaRelatorio);
             }
             //verificando Linhas da lista
             int numLinhaArquivo = listaTemp.Count();
