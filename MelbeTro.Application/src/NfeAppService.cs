@@ -65,17 +65,17 @@ namespace MelbeTro.Application
 
         public ConfiguracaoServico ConfiguracaoServicoNFe(long localId, int modeloDocumento = 55, bool enviarParaAmbienteNacional = false)
         {
-            RepositoryBase<Local> _localRepositoryTeste = new RepositoryBase<Local>(_contexto);
+            RepositoryBase<Local> _localBaseRepository = new RepositoryBase<Local>(_contexto);
 
 
             // A distribution centre emits under the non-distribution-centre branch of the same
             // company with the same CNPJ, so its configuration is read from that branch.
-            if (_localRepositoryTeste.BuscarPorId(localId).loc_centrodistribuicao)
+            if (_localBaseRepository.BuscarPorId(localId).loc_centrodistribuicao)
             {
-                long codEmpresa = _localRepositoryTeste.BuscarPorId(localId).emp_id;
-                string cnpj = _localRepositoryTeste.BuscarPorId(localId).loc_cnpj.Numero;
+                long codEmpresa = _localBaseRepository.BuscarPorId(localId).emp_id;
+                string cnpj = _localBaseRepository.BuscarPorId(localId).loc_cnpj.Numero;
 
-                var LocalMatriz = _localRepositoryTeste.Buscar(c => c.emp_id == codEmpresa && c.loc_cnpj.Numero.Equals(cnpj) && !c.loc_centrodistribuicao);
+                var LocalMatriz = _localBaseRepository.Buscar(c => c.emp_id == codEmpresa && c.loc_cnpj.Numero.Equals(cnpj) && !c.loc_centrodistribuicao);
 
                 localId = LocalMatriz.loc_id;
             }
@@ -178,9 +178,8 @@ namespace MelbeTro.Application
 
             var config = ConfiguracaoServicoNFe(localId, modeloDocumento);
             var agente = new ServicosNFe(config);
-            var retorno = agente.NfeStatusServico().Retorno;
 
-            return retorno;
+            return agente.NfeStatusServico().Retorno;
         }
 
         public bool DownloadNFe(long localId, string chaveNfe)
@@ -441,25 +440,22 @@ namespace MelbeTro.Application
 
 
 
-            RepositoryBase<Local> _localRepositoryTeste = new RepositoryBase<Local>(new MelbeTroContext());
+            RepositoryBase<Local> _localBaseRepository = new RepositoryBase<Local>(new MelbeTroContext());
 
 
             // A distribution centre is resolved to the non-distribution-centre branch with the
             // same company and CNPJ before its environment is read.
-            if (_localRepositoryTeste.BuscarPorId(localId).loc_centrodistribuicao)
+            if (_localBaseRepository.BuscarPorId(localId).loc_centrodistribuicao)
             {
-                string cnpj = _localRepositoryTeste.BuscarPorId(localId).loc_cnpj.Numero;
+                string cnpj = _localBaseRepository.BuscarPorId(localId).loc_cnpj.Numero;
 
-                long localTeste = _localRepositoryTeste.Buscar(c => c.emp_id == codigoEmpresa && c.loc_cnpj.Numero.Equals(cnpj) && !c.loc_centrodistribuicao).loc_id;
-
-                localId = localTeste;
+                localId = _localBaseRepository.Buscar(c => c.emp_id == codigoEmpresa && c.loc_cnpj.Numero.Equals(cnpj) && !c.loc_centrodistribuicao).loc_id;
             }
 
 
             LocalConfigNfeAppService _localConfigNfeAppService = new LocalConfigNfeAppService();
-            int ambiente = _localConfigNfeAppService.RetornaConfiguracaoNfe(localId).lcn_ambienteemissao;
 
-            return ambiente;
+            return _localConfigNfeAppService.RetornaConfiguracaoNfe(localId).lcn_ambienteemissao;
         }
 
         public List<retInutNFe> InutilizarNumeracao(long localId, long usuarioId, List<InutilizacaoNFeDTO> dadosInutilizacao)
@@ -487,20 +483,18 @@ namespace MelbeTro.Application
                 var config = ConfiguracaoServicoNFe(localId, (int)modeloDocumento);
                 var agente = new ServicosNFe(config);
 
-                RepositoryBase<Local> _localRepositoryTeste = new RepositoryBase<Local>(new MelbeTroContext());
+                RepositoryBase<Local> _localBaseRepository = new RepositoryBase<Local>(new MelbeTroContext());
 
-                Local localTeste = _localRepositoryTeste.BuscarPorId(localId);
+                Local localAtual = _localBaseRepository.BuscarPorId(localId);
 
 
                 // The branch id is replaced here for a distribution centre, and the new id is used
                 // both for the records saved and for every later request in the batch.
-                if (localTeste.loc_centrodistribuicao)
+                if (localAtual.loc_centrodistribuicao)
                 {
-                    string cnpj = _localRepositoryTeste.BuscarPorId(localId).loc_cnpj.Numero;
+                    string cnpj = _localBaseRepository.BuscarPorId(localId).loc_cnpj.Numero;
 
-                    long localTest = _localRepositoryTeste.Buscar(c => c.emp_id == localTeste.emp_id && c.loc_cnpj.Numero.Equals(cnpj) && !c.loc_centrodistribuicao).loc_id;
-
-                    localId = localTest;
+                    localId = _localBaseRepository.Buscar(c => c.emp_id == localAtual.emp_id && c.loc_cnpj.Numero.Equals(cnpj) && !c.loc_centrodistribuicao).loc_id;
                 }
 
                 data = DateTime.Now;
