@@ -145,9 +145,8 @@ namespace MelbeTro.Application
                 sql += ") order by Pessoa.pes_nome asc";
                 // ComandoSql receives the placeholders and the campos list separately. The list
                 // order therefore has to match the {n} indexes used in the SQL.
-                var buscaPessoa = repository.ComandoSql(sql, campos).ToList();
 
-                return buscaPessoa;
+                return repository.ComandoSql(sql, campos).ToList();
             });
 
         }
@@ -217,9 +216,8 @@ namespace MelbeTro.Application
 
                 // This closes the OR group before ordering.
                 sql += ")  order by Produto.pro_descricao asc";
-                var buscaProduto = repository.ComandoSql(sql, campos).ToList();
 
-                return buscaProduto;
+                return repository.ComandoSql(sql, campos).ToList();
             });
         }
 
@@ -297,9 +295,8 @@ namespace MelbeTro.Application
                 // This closes the OR group. This query adds no ORDER BY, so row order is whatever
                 // the database returns.
                 sql += ")";
-                var buscaNotaFiscal = repository.ComandoSql(sql, campos).ToList();
 
-                return buscaNotaFiscal;
+                return repository.ComandoSql(sql, campos).ToList();
             });
 
         }
@@ -368,9 +365,8 @@ namespace MelbeTro.Application
                 }
                 // This closes the OR group, then orders by customer name.
                 sql += ") order by Pessoa.pes_nome asc";
-                var buscaPedido = repository.ComandoSql(sql, campos).ToList();
 
-                return buscaPedido;
+                return repository.ComandoSql(sql, campos).ToList();
             });
 
         }
@@ -433,9 +429,8 @@ namespace MelbeTro.Application
                 }
                 // This closes the OR group. No ORDER BY is added.
                 sql += ")";
-                var buscaOrcamentos= repository.ComandoSql(sql, campos).ToList();
 
-                return buscaOrcamentos;
+                return repository.ComandoSql(sql, campos).ToList();
             });
 
         }
@@ -506,9 +501,8 @@ namespace MelbeTro.Application
                 }
                 // This closes the OR group, then orders by customer name.
                 sql += ") order by Pessoa.pes_nome asc";
-                var buscaVendaCondicional = repository.ComandoSql(sql, campos).ToList();
 
-                return buscaVendaCondicional;
+                return repository.ComandoSql(sql, campos).ToList();
             });
 
         }
@@ -580,9 +574,7 @@ namespace MelbeTro.Application
 						 bpar.ban_logo,bmov.ban_logo,MovimentoContaCorrente.mcc_id, Parcela.prc_status, MovimentoContaCorrente.mcc_datahora";
 
 
-                var buscaContasAPagar = repository.ComandoSql(sql, campos).ToList();
-
-                return buscaContasAPagar;
+                return repository.ComandoSql(sql, campos).ToList();
             });
         }
 
@@ -645,9 +637,8 @@ namespace MelbeTro.Application
 						 ccp.ctc_descricao,  Pessoa.pes_id, Pessoa.pes_nome, Parcela.prc_numeroparcela, Parcela.prc_valor, Parcela.prc_dataprevisao, Parcela.prc_datavencimento,
 						 ContaPagarReceber.cpr_numerodocumento, ContaPagarReceber.cpr_numeroparcelas,ContaPagarReceber.cpr_pagarreceber, 
 						 bpar.ban_logo,bmov.ban_logo,MovimentoContaCorrente.mcc_id, Parcela.prc_status, MovimentoContaCorrente.mcc_datahora";
-                var buscaContasAReceber = repository.ComandoSql(sql, campos).ToList();
 
-                return buscaContasAReceber;
+                return repository.ComandoSql(sql, campos).ToList();
 
             });
 
@@ -676,9 +667,8 @@ namespace MelbeTro.Application
                 // A null state is passed as "", so the origin-state join then matches only rows
                 // whose origin is empty.
                 var campos = new List<object>() { codigoEmpresa, ufLocal ?? "", "%" + pesquisa + "%" };
-                var buscaicms = repository.ComandoSql(sql, campos).ToList();
 
-                return buscaicms;
+                return repository.ComandoSql(sql, campos).ToList();
             });
         }
 
@@ -744,9 +734,8 @@ namespace MelbeTro.Application
                 }
                 // If the text has no spaces, the whole text is a single word, and the query needs
                 // it to match somewhere in that combined string.
-                var buscapiscofins = repository.ComandoSql(sql, campos).ToList();
 
-                return buscapiscofins;
+                return repository.ComandoSql(sql, campos).ToList();
             });
         }
 

@@ -549,8 +549,7 @@ namespace MelbeTro.Application
 
             // DefaultIfEmpty().First() returns null when no row matches, which is how the caller
             // knows this part is missing.
-            var z = repositorio.ComandoSql(query, parametros).DefaultIfEmpty().First();
-            return z;
+            return repositorio.ComandoSql(query, parametros).DefaultIfEmpty().First();
         }
 
         /// <summary>
@@ -581,8 +580,7 @@ namespace MelbeTro.Application
                                    GROUP BY Comissao.ven_id, Pessoa.pes_nome, Comissao.com_percentualcomissao, Comissao.com_tipoavistaaprazo ORDER BY Pessoa.pes_nome ASC";
 
 
-            var z = repositorio.ComandoSql(query, parametros).DefaultIfEmpty().First();
-            return z;
+            return repositorio.ComandoSql(query, parametros).DefaultIfEmpty().First();
         }
 
 
@@ -640,8 +638,7 @@ namespace MelbeTro.Application
                         ORDER BY pes_nome ASC";
 
 
-            var z = repositorio.ComandoSql(query, parametros).DefaultIfEmpty().First();
-            return z;
+            return repositorio.ComandoSql(query, parametros).DefaultIfEmpty().First();
         }
 
         /// <summary>
@@ -668,8 +665,7 @@ namespace MelbeTro.Application
                                     GROUP BY Comissao.ven_id, Pessoa.pes_nome, Vendedor.ven_perccomissaoavista ORDER BY Pessoa.pes_nome ASC";
 
 
-            var z = repositorio.ComandoSql(query, parametros).DefaultIfEmpty().First();
-            return z;
+            return repositorio.ComandoSql(query, parametros).DefaultIfEmpty().First();
         }
 
 
@@ -697,8 +693,7 @@ namespace MelbeTro.Application
                              and Comissao.com_tipoavistaaprazo = 0 and NotaFiscal.ntf_tiponota = 0 and NotaFiscal.ntf_tipooperacao = 1
                              and NotaFiscal.ntf_status in (1) and Comissao.com_ignorarcomissao = false                            
                              ORDER BY NotaFiscal.ntf_id ASC";
-            var z =  repositorio.ComandoSql(query, parametros);
-            return z.ToList().AsQueryable();
+            return repositorio.ComandoSql(query, parametros).ToList().AsQueryable();
         }
 
         /// <summary>
@@ -748,8 +743,7 @@ namespace MelbeTro.Application
                                 and Comissao.com_ignorarcomissao = false
 		                    GROUP BY NotaFiscal.ntf_id,NotaFiscal.ntf_numero,SerieFiscal.ser_serie,NotaFiscal.ntf_dataemissao,RecebimentoCartao.rcc_parcelarecebimento,Comissao.com_percentualcomissao,
 		                    Comissao.com_bccomissao,Comissao.com_valorcomissao";
-            var z = repositorio.ComandoSql(query, parametros);
-            return z.ToList().AsQueryable();
+            return repositorio.ComandoSql(query, parametros).ToList().AsQueryable();
         }
 
         /// <summary>
@@ -778,8 +772,7 @@ namespace MelbeTro.Application
                              and Comissao.ven_id = {3}
                              and Comissao.com_ignorarcomissao = false
                              ORDER BY NotaFiscal.ntf_id ASC";
-            var z = repositorio.ComandoSql(query, parametros);
-            return z.ToList().AsQueryable();
+            return repositorio.ComandoSql(query, parametros).ToList().AsQueryable();
         }
     }
 }

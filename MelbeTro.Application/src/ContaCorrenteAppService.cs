@@ -658,9 +658,8 @@ namespace MelbeTro.Application
         {
             MelbeTroContext ctx = new MelbeTroContext();
             ContaCorrenteRepository repContaCorrente = new ContaCorrenteRepository(ctx);
-            var contacorrente = repContaCorrente.Buscar(c => c.emp_id == codigoEmpresa && c.ctc_id == codigoContaCorrente);
 
-            return contacorrente;
+            return repContaCorrente.Buscar(c => c.emp_id == codigoEmpresa && c.ctc_id == codigoContaCorrente);
         }
 
         public IEnumerable<ContaCorrente> BuscarContaCorrente(string descricaoContaCorrente)

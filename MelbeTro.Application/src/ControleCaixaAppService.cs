@@ -79,8 +79,7 @@ namespace MelbeTro.Application
                     controleCaixaRepository.Editar(controleCaixaBanco);
                     controleCaixaRepository.Salvar();
                     uow.Commit();
-                    var result = controleCaixaBanco;
-                    return result;
+                    return controleCaixaBanco;
                 }
                 catch (Exception ex)
                 {

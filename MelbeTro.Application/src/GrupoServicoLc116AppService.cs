@@ -15,8 +15,7 @@ namespace MelbeTro.Application
             MelbeTroContext _Context = new MelbeTroContext();
             GrupoServicoLc116Repository _GrupoServicoLc116Repository = new GrupoServicoLc116Repository(_Context);
 
-            var grupoServico = _GrupoServicoLc116Repository.ListarTodos();
-            return grupoServico;
+            return _GrupoServicoLc116Repository.ListarTodos();
         }
     }
 }

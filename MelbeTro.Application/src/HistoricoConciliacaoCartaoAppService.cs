@@ -23,9 +23,7 @@ namespace MelbeTro.Application
 
             var queryString = @"select HistoricoConciliacaoCartao.* from HistoricoConciliacaoCartao inner join BandeiraCartaoEmpresa on (BandeiraCartaoEmpresa.bce_id = HistoricoConciliacaoCartao.bce_id) where BandeiraCartaoEmpresa.loc_id = {0} and HistoricoConciliacaoCartao.bce_id = {1}";
 
-            var retorno = source.ComandoSql(queryString, parametros).DefaultIfEmpty(null).FirstOrDefault();
-
-            return retorno;
+            return source.ComandoSql(queryString, parametros).DefaultIfEmpty(null).FirstOrDefault();
         }
 
         public HistoricoConciliacaoCartao Incluir(long codigoLocal, HistoricoConciliacaoCartao dados)
@@ -64,9 +62,7 @@ namespace MelbeTro.Application
                 queryString += " and BandeiraCartaoEmpresa.bce_ativo = true";
             }
 
-            var retorno = source.ComandoSql(queryString, parametros);
-
-            return retorno;
+            return source.ComandoSql(queryString, parametros);
         }
 
         public IQueryable<HistoricoConciliacaoCartaoDTO> Listar(long codigoLocal, string filtro = null, string ordem = null, int? pagina = null, int? nroRegistros = null, bool apenasAtivos = true)
@@ -103,9 +99,7 @@ namespace MelbeTro.Application
                 }
             }
 
-            var retorno = source.ComandoSql(queryString, parametros);
-
-            return retorno;
+            return source.ComandoSql(queryString, parametros);
         }
 
         public IQueryable<RecebimentoCartaoDTO> ListarRecebimentosConciliados(long codigoLocal, long historicoConciliacaoId)
@@ -123,9 +117,7 @@ namespace MelbeTro.Application
                             inner join recebimentocartao_historico on (recebimentocartao_historico.rcc_id = RecebimentoCartao.rcc_id and recebimentocartao_historico.hcc_id = {1})
                             where RecebimentoCartao.loc_id = {0} and RecebimentoCartao.rcc_conciliado = true";
 
-            var retorno = source.ComandoSql(queryString, parametros);
-
-            return retorno;
+            return source.ComandoSql(queryString, parametros);
         }
 
         public int TotalRegistros(long codigoLocal, string filtro = null)

@@ -393,9 +393,8 @@ namespace MelbeTro.Application
             // back, so only properties whose names match between the entity and the DTO survive.
             // When nothing was found, json holds "null" and the result is null rather than an
             // exception.
-            var result = serializer.Deserialize<IbptDTO>(json);
 
-            return result;
+            return serializer.Deserialize<IbptDTO>(json);
         }
 
         /// <summary>

@@ -286,9 +286,9 @@ where Produto.emp_id = {0} and ProdutoEstoque.loc_id = " + codigoLocal + " and "
 
             // The period and product filters in sql are reused by the per-product query below so
             // that both queries see the same rows.
-            var teste = rp.ComandoSql(retorno, l).ToList();
+            var produtosInventariados = rp.ComandoSql(retorno, l).ToList();
 
-            foreach (ProdutoDTO prodEstoqueDTO in teste)
+            foreach (ProdutoDTO prodEstoqueDTO in produtosInventariados)
             {
 
 
@@ -1097,9 +1097,7 @@ SELECT " + inventarioId + @" AS inv_id, Produto.pro_id, null AS prg_id, coalesce
  from ProdutoEstoque inner join Produto on (Produto.pro_id = ProdutoEstoque.pro_id AND Produto.emp_id = " + codigoEmpresa + ") left join unidademedida on (unidademedida.ump_id = produto.ump_id) where Produto.pro_id = " + codigoProduto + " and loc_id = " + codigoLocal + " and pre_tiporegistro <> " + (int)TipoRegistroEstoque.ControleEstoque + " ";
             sql = sql + @" order by pre_dataposicao desc";
 
-            MelbeTro.Domain.DTO.ListaProdutoEstoqueDTO dto1 = r.ComandoSql(sql).DefaultIfEmpty(null).FirstOrDefault();
-             
-            return dto1;
+            return r.ComandoSql(sql).DefaultIfEmpty(null).FirstOrDefault();
             #endregion
         }
     }

@@ -27,9 +27,8 @@ namespace MelbeTro.Application
         public LocalPlano BuscarPorId(long localPlanoId)
         {
             LocalPlanoRepository localPlanoRepository = new LocalPlanoRepository(new MelbeTroContext());
-            LocalPlano localPlano = localPlanoRepository.BuscarPorId(localPlanoId);
 
-            return localPlano;
+            return localPlanoRepository.BuscarPorId(localPlanoId);
         }
 
         /// <summary>

@@ -193,9 +193,7 @@ namespace MelbeTro.Application
                             where MovimentoContaCorrente.mcc_id = {0} and MovimentoContaCorrente.mcc_naomovimentacaixa = false";
 
 
-            var lista = repositorio.ComandoSql(sql, parametros);
-
-            return lista;
+            return repositorio.ComandoSql(sql, parametros);
         }
 
         /// <summary>
@@ -822,9 +820,8 @@ namespace MelbeTro.Application
             sql += " order by movimentocontacorrente.mcc_id desc";
 
             repositorio.ComandoSql(sql, parametros);
-            var lista = repositorio.ComandoSql(sql, parametros);
             
-            return lista;
+            return repositorio.ComandoSql(sql, parametros);
         }
 
         /// <summary>
@@ -840,9 +837,8 @@ namespace MelbeTro.Application
             parametros.Add(dataInicial);
 
             string sql = "select movimentocontacorrente.* from movimentocontacorrente where loc_id = {0} and ctc_id = {1} and cast(mcc_datahora as date)>= {2} and mcc_naomovimentacaixa = false";
-            var query = repositorio.ComandoSql(sql, parametros);
             
-            return query;
+            return repositorio.ComandoSql(sql, parametros);
         }
 
         /// <summary>

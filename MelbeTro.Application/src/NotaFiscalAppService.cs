@@ -339,8 +339,7 @@ namespace MelbeTro.Application
                                     left join FormaPagamento on(FormaPagamento.fpg_id = NotaFiscalFormaPgto.fpg_id) 
                                     left join CondicaoPagamento on(CondicaoPagamento.cpg_id = NotaFiscalFormaPgto.cpg_id) 
                                     where NotaFiscalFormaPgto.ntf_id = {notaFiscal.ntf_id}";
-                var temp = repositorioFormas.ComandoSql(sqlFormas);
-                notaFiscal.formasPgto = temp.ToList();
+                notaFiscal.formasPgto = repositorioFormas.ComandoSql(sqlFormas).ToList();
 
                 listaNotaFiscal.Add(notaFiscal);
             }

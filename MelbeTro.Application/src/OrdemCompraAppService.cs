@@ -273,8 +273,7 @@ namespace MelbeTro.Application
 
             query += " ORDER BY OrdemCompra.orc_datainclusao DESC ";
 
-            IQueryable<ListaOrdemCompraDTO> lista = repositorio.ComandoSql(query, listaParametros);
-            return lista;
+            return repositorio.ComandoSql(query, listaParametros);
         }
 
         public bool GerarEntradaOrdemCompra(int codigoEmpresa, long codigoLocal, API.ReceberOrdemCompra ordemCompra)
@@ -841,9 +840,7 @@ namespace MelbeTro.Application
                             AND OrdemCompraItem.pro_id = {0}
                             and cast(OrdemCompraPai.orc_datainclusao as date)  between {1} and {2})";
 
-            var listaRetorno = repositorio.ComandoSql(query, listaParametros).ToList();
-
-            return listaRetorno;
+            return repositorio.ComandoSql(query, listaParametros).ToList();
         }
 
         public override RetornoSincroDTO DownloadDados(int codigoEmpresa, long codigoLocal, DateTime? dataSincro = null,

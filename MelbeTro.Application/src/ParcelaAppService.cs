@@ -93,9 +93,7 @@ namespace MelbeTro.Application
                                     where Local.emp_id = {0} and Local.loc_id = ContaPagarReceber.loc_id and ContaPagarReceber.pes_id = {2}
                                     and ContaPagarReceber.cpr_pagarreceber = 1 and ContaPagarReceber.cpr_estornado = false and parcela.prc_estornado = false";
 
-            var dados = contexto.ComandoSql(sqlBusca, parametros);
-
-            return dados;
+            return contexto.ComandoSql(sqlBusca, parametros);
         }
 
         /// <summary>
@@ -180,9 +178,7 @@ namespace MelbeTro.Application
                 sqlBusca += ")";
             }
 
-            var dados = contexto.ComandoSql(sqlBusca, parametros);
-
-            return dados;
+            return contexto.ComandoSql(sqlBusca, parametros);
         }
 
         /// <summary>
@@ -216,9 +212,7 @@ namespace MelbeTro.Application
             }
             sqlBusca += " order by Parcela.prc_datavencimento asc";
 
-            var dados = contexto.ComandoSql(sqlBusca, parametros);
-
-            return dados;
+            return contexto.ComandoSql(sqlBusca, parametros);
         }
 
         /// <summary>
@@ -274,9 +268,7 @@ namespace MelbeTro.Application
             
             sqlBusca += " order by pessoa.pes_nome, Parcela.prc_datavencimento asc";
 
-            var dados = contexto.ComandoSql(sqlBusca, parametros);
-
-            return dados;
+            return contexto.ComandoSql(sqlBusca, parametros);
         }
 
         /// <summary>
@@ -306,9 +298,7 @@ namespace MelbeTro.Application
                                 where prc_status in ( " + (int)StatusParcela.PagamentoParcial + "," + (int)StatusParcela.ParcelaAberta + ") and prc_estornado = false and prc_datavencimento <= now() " +
                                 "and ContaPagarReceber.pes_id = {0} order by prc_datavencimento";
 
-            var dados = contexto.ComandoSql(sqlBusca, parametros);
-
-            return dados;
+            return contexto.ComandoSql(sqlBusca, parametros);
         }
 
         /// <summary>
@@ -335,9 +325,7 @@ namespace MelbeTro.Application
                                     inner join Pessoa on (ContaPagarReceber.pes_id = Pessoa.pes_id)
                                     where ContaPagarReceber.cpr_pagarreceber = {2} and Local.emp_id = {0} and Parcela.prc_codigobarras = {1}";
 
-            var dados = contexto.ComandoSql(sqlBusca, parametros);
-
-            return dados;
+            return contexto.ComandoSql(sqlBusca, parametros);
         }
 
         /// <summary>
@@ -431,9 +419,7 @@ namespace MelbeTro.Application
                             AND CAST(recebimentocartao.rcc_datalancamento AS DATE) BETWEEN {2} AND {3}  
                             ) as x";
 
-            var dados = contexto.ComandoSql(sqlBusca, parametros);
-
-            return dados;
+            return contexto.ComandoSql(sqlBusca, parametros);
         }
 
         /// <summary>
@@ -483,9 +469,7 @@ namespace MelbeTro.Application
                             where Local.emp_id = {0} and ContaPagarReceber.loc_id = {1} and ContaPagarReceber.cpr_estornado = false and Parcela.prc_estornado = false
                             and cast(Parcela.prc_datavencimento as date) < {2} and ContaPagarReceber.pes_id = {3}";
 
-            var dados = contexto.ComandoSql(sqlBusca, parametros);
-
-            return dados;
+            return contexto.ComandoSql(sqlBusca, parametros);
         }
 
         /// <summary>

@@ -44,8 +44,7 @@ namespace MelbeTro.Application
         public Pdv BuscarPorRegistro(long codigoLocal, string registro)
         {
             var dao = new PdvRepository(new MelbeTroContext());
-            var result = dao.Buscar(p => p.loc_id == codigoLocal && p.pdv_registro == registro);
-            return result;
+            return dao.Buscar(p => p.loc_id == codigoLocal && p.pdv_registro == registro);
         }
 
         /// <summary>

@@ -437,8 +437,7 @@ namespace MelbeTro.Application
                          group by pedido.ped_datainclusao, pedido.loc_id";
                   
             List<object> parametrosSql = new List<object>() { dataInicial, dataFinal, codigoLocal };
-            var result = repo.ComandoSql(sql, parametrosSql);
-            return result;
+            return repo.ComandoSql(sql, parametrosSql);
         }
 
 
@@ -1034,8 +1033,7 @@ namespace MelbeTro.Application
                             where pedido.loc_id = {0} and pedido.cli_id = {1} and cast(pedido.ped_datainclusao as date) between {2} and {3}";
 
             var repo = new RepositoryBase<ListarPedidosAbertosCrmDTO>(new MelbeTroContext());
-            var result = repo.ComandoSql(sql, parametrosSql).ToList();
-            return result;
+            return repo.ComandoSql(sql, parametrosSql).ToList();
         }
 
     }

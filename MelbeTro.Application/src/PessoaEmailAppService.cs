@@ -21,8 +21,7 @@ namespace MelbeTro.Application
         public Domain.Entities.PessoaEmail Buscar(long idPessoaEmail)
         {
             var repositorioPessoaEmail = new PessoaEmailRepository(new MelbeTroContext());
-            var pessoaEmail = repositorioPessoaEmail.BuscarPorId(idPessoaEmail);
-            return pessoaEmail;
+            return repositorioPessoaEmail.BuscarPorId(idPessoaEmail);
         }
 
         public Domain.Entities.PessoaEmail Incluir(long codigoPessoa, Domain.ValueObjects.Email emailPessoa, bool enviarNfe,

@@ -25,8 +25,7 @@ namespace MelbeTro.Application
             // Each method opens its own context instead of using _contexto. Entities returned here
             // belong to a context that no other method shares.
             var repositorio = new PessoaEnderecoRepository(new MelbeTroContext());
-            var Endereco = repositorio.BuscarPorId(idPessoa);
-            return Endereco;
+            return repositorio.BuscarPorId(idPessoa);
         }
         public PessoaEndereco Incluir(int idTipoEndereco, long idPessoa, int idLogradouroCidade, string complementoEndereco, string localReferencia, bool enderecoAtivo, bool enderecoPrincipal, string numeroEndereco, string latitudeEndereco, string longitudeEndereco)
         {

@@ -95,9 +95,7 @@ namespace MelbeTro.Application
 
          var servico = new PlanoRepository(new MelbeTroContext());
 
-         var plano = servico.BuscarPorId(codigoPlano);
-
-         return plano;
+         return servico.BuscarPorId(codigoPlano);
 
       }
 

@@ -110,9 +110,8 @@ namespace MelbeTro.Application
             }
 
             // The result is a query built from raw SQL; it runs when enumerated, not here.
-            var retHttp = repo.ComandoSql(sql, parametros);
 
-            return retHttp;
+            return repo.ComandoSql(sql, parametros);
         }
 
     }

@@ -26,9 +26,8 @@ namespace MelbeTro.Application
         public PropostaNegociacaoProspect BuscarPorId(Guid idPropostaNegociacaoProspect)
         {
             var repositorio = new MongoDbRepository<PropostaNegociacaoProspect>();
-            var propostaEncontrada = repositorio.RetornarPorId(idPropostaNegociacaoProspect);
 
-            return propostaEncontrada;
+            return repositorio.RetornarPorId(idPropostaNegociacaoProspect);
         }
 
         public PropostaNegociacaoProspect Incluir(dynamic dadosPropostaNegociacaoProspect)

@@ -94,17 +94,15 @@ namespace MelbeTro.Application
             // description matches every sector in the location.
             var sql = @"select* from SetorEstoque inner join ArmazemEstoque on(SetorEstoque.aes_id = ArmazemEstoque.aes_id) where ArmazemEstoque.loc_id = {0} and SetorEstoque.ses_descricao like {1}";
 
-            var registros = setorEstoqueRepository.ComandoSql(sql, parametros);
-            return registros;
+            return setorEstoqueRepository.ComandoSql(sql, parametros);
         }
 
         public IQueryable<Domain.Entities.SetorEstoque> ListarAtivos(long codigoLocal, long aes_id)
         {
             var setorEstoqueRepository = new SetorEstoqueRepository(new MelbeTroContext());
             // codigoLocal is not used here; only aes_id and the active flag filter the results.
-            var registros = setorEstoqueRepository.Consultar(m => m.aes_id == aes_id && m.ses_ativo == true);
 
-            return registros;
+            return setorEstoqueRepository.Consultar(m => m.aes_id == aes_id && m.ses_ativo == true);
         }
         public IQueryable<Domain.DTO.SetorEstoqueDTO> ListarPorArmazem(long codigoLocal, long aes_id)
         {

@@ -432,8 +432,7 @@ namespace MelbeTro.Application
                 sqlInicial += filtrosApp.MontarCondicaoFiltrosAdicionais(filtroAdicional);
             }
 
-            var listaDeVendasCondicionais = _repositorio.ComandoSql(sqlInicial, parameters);
-            return listaDeVendasCondicionais;
+            return _repositorio.ComandoSql(sqlInicial, parameters);
         }
 
         public IQueryable<VendaCondicionalItemDTO> ListarItens(long codigoLocal, long vendaCondicionalId, bool listarTodos)
@@ -560,8 +559,7 @@ namespace MelbeTro.Application
                 parameters.Add(produtoId);
                 sqlInicial += " and exists (select VendaCondicionalItem.pro_id from VendaCondicionalItem where VendaCondicionalItem.vnc_id = VendaCondicional.vnc_id and VendaCondicionalItem.pro_id = {" + (parameters.Count - 1) + "})";
             }
-            var pedidos = _repositorio.ComandoSql(sqlInicial, parameters);
-            return pedidos;
+            return _repositorio.ComandoSql(sqlInicial, parameters);
         }
 
         public IEnumerable<VendaCondicionalEvolucaoDTO> ListarEvolucaoVendaCondicional(long codigoLocal, DateTime? dataInicial = null, DateTime? dataFinal = null)
@@ -669,8 +667,7 @@ namespace MelbeTro.Application
                                select cast(((Qtde_Venda_Realizada*100) / Qtde_Condicionais) as numeric(15,2)) as Percentual_Vendas_Condicionais, Qtde_Condicionais, Vlr_Total_Condicionais, Qtde_Condicionais_Abertos
                            from CRMVendaCondicional";
 
-            var consulta = _repositorio.ComandoSql(sql, parameters).FirstOrDefault();
-            return consulta;
+            return _repositorio.ComandoSql(sql, parameters).FirstOrDefault();
         }
 
         public byte[] Imprimir(string hash)
@@ -1298,8 +1295,7 @@ namespace MelbeTro.Application
                             AND VendaCondicionalItem.pro_id = {0} 
                             and cast(condicionalPai.vnc_datalancamento as date)  between {1} and {2})";
 
-            var consulta = _repositorio.ComandoSql(sql, parameters).ToList();
-            return consulta;
+            return _repositorio.ComandoSql(sql, parameters).ToList();
         }
 
         public List<ListaVendaCondicionalCrmDTO> RetornaDadosCondicionaisAberto(long local, long idCliente, DateTime? dataInicial = null, DateTime? dataFinal = null)
@@ -1336,8 +1332,7 @@ namespace MelbeTro.Application
                             where vendacondicional.loc_id = {0} and vendacondicional.cli_id = {1} and vendacondicional.vnc_situacao in(0, 1) 
                             and cast(vendacondicional.vnc_datalancamento as date)  between {2} and {3}";
 
-            var condicionais = _repositorio.ComandoSql(sql, parameters).ToList();
-            return condicionais;
+            return _repositorio.ComandoSql(sql, parameters).ToList();
         }
 
         public void EditarStatusCondicional(long codigoLocal, long idCondicional, MelbeTro.Domain.Enuns.SituacaoVendaCondicional situacaoCondicional)
