@@ -116,7 +116,7 @@ namespace MelbeTro.Application
             // and committed first, then each item of the list is inserted.
             var repository = new PessoaOcupacaoRepository(new MelbeTroContext());
 
-            if (listaOcupacao.Any(o => (o.cbo != null ? (int?)o.cbo.cbo_id : o.cbo_id) == null))
+            if (listaOcupacao.Any(o => (o.cbo != null ? o.cbo.cbo_id : o.cbo_id) == null))
             {
                 throw new InvalidOperationException("Ocupação sem CBO informado.");
             }

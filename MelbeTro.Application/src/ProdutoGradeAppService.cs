@@ -396,7 +396,7 @@ namespace MelbeTro.Application
                 else
                 {
                     var repNewStandard = new RepositoryBase<ListaPrecoItem>(new MelbeTroContext());
-                    valorvenda = (decimal?)repNewStandard.Buscar(li => li.prg_id == produtoGrade.prg_id && li.ListaPreco.ltp_principal == true && li.ListaPreco.ltp_ativa == true)?.lpi_valorvenda ?? 0;
+                    valorvenda = repNewStandard.Buscar(li => li.prg_id == produtoGrade.prg_id && li.ListaPreco.ltp_principal == true && li.ListaPreco.ltp_ativa == true)?.lpi_valorvenda ?? 0;
                 
                 }
 
