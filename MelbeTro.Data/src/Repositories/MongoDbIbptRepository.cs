@@ -43,15 +43,13 @@ namespace MelbeTro.Data.Repositories
         {
             // The filter runs on the server. The call blocks until the whole result list has
             // arrived. If nothing matches, the result is an empty list, not null.
-            var query = collection.Find(predicate).ToListAsync().Result;
-            return query;
+            return collection.Find(predicate).ToListAsync().Result;
         }
 
         public IList<TEntity> RetornarTodos()
         {
             // Loads every document in the collection into memory at once.
-            var taskListMongo = collection.AsQueryable().ToList();
-            return taskListMongo;
+            return collection.AsQueryable().ToList();
 
         }
     }

@@ -41,8 +41,7 @@ namespace MelbeTro.Data.Repositories
         {
             // Blocks until the full filtered list is loaded. With no match, it returns an empty
             // list.
-            var query = collection.Find(predicate).ToListAsync().Result;
-            return query;
+            return collection.Find(predicate).ToListAsync().Result;
         }
 
         /// <summary>
@@ -94,8 +93,7 @@ namespace MelbeTro.Data.Repositories
         public IList<TEntity> RetornarTodos()
         {
             // Reads the whole log collection into memory.
-            var taskListMongo = collection.AsQueryable().ToList();
-            return taskListMongo;
+            return collection.AsQueryable().ToList();
 
         }
     }

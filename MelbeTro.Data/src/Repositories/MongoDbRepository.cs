@@ -46,8 +46,7 @@ namespace MelbeTro.Data.Repositories
         {
             // Waits synchronously for the full result. With no match, it returns an empty list,
             // never null.
-            var query = collection.Find(predicate).ToListAsync().Result;
-            return query;
+            return collection.Find(predicate).ToListAsync().Result;
         }
 
         /// <summary>
@@ -116,8 +115,7 @@ namespace MelbeTro.Data.Repositories
         public IList<TEntity> RetornarTodos()
         {
             // Materialises the entire collection in memory.
-            var taskListMongo = collection.AsQueryable().ToList();
-            return taskListMongo;
+            return collection.AsQueryable().ToList();
 
         }
     }
