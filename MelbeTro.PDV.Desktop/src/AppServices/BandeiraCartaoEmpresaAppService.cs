@@ -58,8 +58,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 // matched against both the brand name and the acquirer name.
                 sql += $@" and  (BandeiraCartao.bnd_nome like '%{TextoHelper.SafeSqlLiteral(nomebandeira)}%' or BandeiraCartaoEmpresa.bce_nomecredenciadora like '%{TextoHelper.SafeSqlLiteral(nomebandeira)}%') ";
             }
-            var dados = repositorioBandeiraCartaoEmpresa.ComandoSql(sql).ToList();
-            return dados;
+            return repositorioBandeiraCartaoEmpresa.ComandoSql(sql).ToList();
         }
 
         public BandeiraCartaoEmpresa Incluir(string nomeCredenciadoraBandeira, string cnpjAdquirinteCredenciadora)

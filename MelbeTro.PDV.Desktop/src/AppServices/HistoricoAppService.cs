@@ -50,9 +50,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 total = _repositorio.Consultar<Historico>(h => (semFiltro || h.his_descricao.Contains(filtro)) && h.his_ativo == true).Count()
             };
 
-            string json = JsonConvert.SerializeObject(retorno);
-
-            return json;
+            return JsonConvert.SerializeObject(retorno);
 
         }
 

@@ -878,8 +878,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                             JOIN Produto on(ListaPrecoItem.pro_id = Produto.pro_id)
                             where ltp_id = {codigoListaPreco} and Produto.pro_ativo = 1";
             var _repositorio = new RepositorioBase<TotalRegistrosDTO>(new BancoDados());
-            var _total = _repositorio.ComandoSql(_sql).First().total;
-            return _total;
+            return _repositorio.ComandoSql(_sql).First().total;
         }
 
         /* Método que monta a lista de Lotes para o front

@@ -114,8 +114,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             if (jsonPdvExistencia.Item1 == HttpStatusCode.OK)
             {
                 // The body is expected to be a bare "true" or "false"; anything else throws.
-                var pdvExistente = Convert.ToBoolean(jsonPdvExistencia.Item2);
-                return pdvExistente;
+                return Convert.ToBoolean(jsonPdvExistencia.Item2);
             }
 
             MessageBox.Show(jsonPdvExistencia.Item2, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -167,9 +166,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
         public Data.Local.Entidades.Pdv RetornaDadosPdv()
         {
             var repositorioPdv = new Data.Local.Repositorios.RepositorioBase<Data.Local.Entidades.Pdv>(new Data.Local.BancoDados());
-            var pdv = repositorioPdv.ListarTodos().DefaultIfEmpty(null).FirstOrDefault();
 
-            return pdv;
+            return repositorioPdv.ListarTodos().DefaultIfEmpty(null).FirstOrDefault();
         }
 
         public Data.Local.Entidades.TefConfig RetornaDadosTef()
@@ -179,9 +177,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             var repositorioTefconfig = new Data.Local.Repositorios.RepositorioBase<Data.Local.Entidades.TefConfig>(new Data.Local.BancoDados());
             // Throws when no terminal is registered locally, because pdv is then null.
-            var tefConfig = repositorioTefconfig.Consultar<Data.Local.Entidades.TefConfig>(p => p.pdv_id == pdv.pdv_id).DefaultIfEmpty(null).FirstOrDefault();
 
-            return tefConfig;
+            return repositorioTefconfig.Consultar<Data.Local.Entidades.TefConfig>(p => p.pdv_id == pdv.pdv_id).DefaultIfEmpty(null).FirstOrDefault();
         }
 
         public string RetornaConfiguracaoPdvTef()
