@@ -200,7 +200,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             if (cf.situacaoCondicional.Count > 0)
             {
                 string condicionais = null;
-                var x = 1;
+                var posicao = 1;
                 foreach (SituacaoFiltro item in cf.situacaoCondicional)
                 {
                     int situacao = Convert.ToInt32(item.Key);
@@ -210,7 +210,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         condicionais = condicionais + situacao;
                     }
                     else
-                        if (x != cf.situacaoCondicional.Count)
+                        if (posicao != cf.situacaoCondicional.Count)
                     {
                         condicionais = condicionais + situacao + ", ";
                     }
@@ -219,7 +219,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         condicionais = condicionais + situacao;
                     }
 
-                    x += 1;
+                    posicao += 1;
                 }
 
                 sql += String.Format(" AND vc.vnc_situacao in({0})", condicionais);
