@@ -141,7 +141,7 @@ namespace MelbeTro.Application
                             itensOrigem.AddRange(notaFiscalItemRepository.Consultar(i => i.ntf_id == referencia.ntf_id_origem).ToList());
                     }
 
-                    bool regimeNormal = (int)notaFiscal.dadosContribuinte.emp_regimetributario == 3;
+                    bool regimeNormal = (int)notaFiscal.dadosContribuinte.emp_regimetributario == (int)RegimeTributarioFiscal.RegimeNormal;
                     decimal valorDevolvido = 0;
                     int numeroItem = 0;
                     foreach (dynamic item in notaFiscal.itensPdv)

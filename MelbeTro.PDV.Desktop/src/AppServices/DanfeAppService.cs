@@ -4,6 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using MelbeTro.Domain.Entities.NFe;
+using MelbeTro.Domain.Enuns;
 using MelbeTro.Helpers;
 using MelbeTro.PDV.Desktop.Util;
 
@@ -156,7 +157,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.centralizado, "EMITIDA EM CONTINGÊNCIA - Pendente de autorização"));
             else if (protocolo != null)
                 linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.centralizado, "Protocolo de autorização: " + protocolo.nProt + " " + protocolo.dhRecbto.ToString("dd/MM/yyyy HH:mm:ss")));
-            if ((int)ide.tpAmb == 2)
+            if (ide.tpAmb == TipoAmbiente.taHomologacao)
                 linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.centralizado, "EMITIDA EM AMBIENTE DE HOMOLOGAÇÃO - SEM VALOR FISCAL"));
             if (_nfeProc.NFe.infNFeSupl != null)
                 linhas.Add(new LinhaImpressaoSpooler(TipoConteudoImpressaoSpooler.centralizado, _nfeProc.NFe.infNFeSupl._qrCode));

@@ -89,7 +89,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
         protected void IniciaVenda(string cpfCnpj, string nomeCliente)
         {
             // O cabeçalho e o emitente vêm da loja deste PDV (Local, LocalConfigNFe); série, número, modelo e data, da venda.
-            var homologacao = configNfe?.lcn_ambienteemissao != 1;
+            var homologacao = configNfe?.lcn_ambienteemissao != (int)TipoAmbiente.taProducao;
             _ide = local == null ? new ide() : new ide
             {
                 cUF = EnumHelper.ToEnum<EstadoIBGE>(local.loc_uf), cNF = new Random().Next(100000000).ToString("D8"), natOp = "VENDA", tpNF = TipoNFe.tnSaida,
@@ -197,7 +197,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 if (dadosForma == null)
                     continue;
                 var tipoPagamento = Convert.ToInt32(Valor(dadosForma, "fpg_tipopagamento"));
-                decimal? trocoForma = tipoPagamento == 1 && trocoRestante > 0 ? trocoRestante : (decimal?)null;
+                decimal? trocoForma = tipoPagamento == (int)Domain.Enuns.FormaPagamento.Dinheiro && trocoRestante > 0 ? trocoRestante : (decimal?)null;
                 trocoRestante -= trocoForma ?? 0;
 
                 dynamic pagamento = new System.Dynamic.ExpandoObject();
