@@ -43,14 +43,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
             }
 
             // The total counts the active salespeople matching the same filter as the page.
-            var totalVendedoresAtivostotal = string.IsNullOrEmpty(filtro)
+            var totalVendedoresAtivos = string.IsNullOrEmpty(filtro)
                 ? _repositorioVendedor.Consultar<Vendedor>(v => v.ven_ativo == true, null).Count()
                 : _repositorioVendedor.Consultar<Vendedor>(v => v.ven_nome.Contains(filtro) && v.ven_ativo == true, null).Count();
 
             return JsonConvert.SerializeObject(new RetornoPaginacao<Vendedor>
             {
                 dados = vendedores,
-                total = totalVendedoresAtivostotal
+                total = totalVendedoresAtivos
             });
         }
 
