@@ -5,7 +5,7 @@ using MelbeTro.Domain.Enuns;
 using Newtonsoft.Json;
 using Xunit;
 
-namespace MelbeTro.Tests.Application2
+namespace MelbeTro.Tests.Application
 {
     public class PixPayloadTests
     {
