@@ -20,10 +20,10 @@ namespace MelbeTro.Tests.PDV
 
         public ApiErpLocal(HttpStatusCode status, string resposta)
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var porta = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            var ouvinte = new TcpListener(IPAddress.Loopback, 0);
+            ouvinte.Start();
+            var porta = ((IPEndPoint)ouvinte.LocalEndpoint).Port;
+            ouvinte.Stop();
             _listener.Prefixes.Add("http://localhost:" + porta + "/api/");
             _listener.Start();
             Task.Run(() =>

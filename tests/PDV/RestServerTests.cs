@@ -55,10 +55,10 @@ namespace MelbeTro.Tests.PDV
 
         private static int PortaLivre()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var porta = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            var ouvinte = new TcpListener(IPAddress.Loopback, 0);
+            ouvinte.Start();
+            var porta = ((IPEndPoint)ouvinte.LocalEndpoint).Port;
+            ouvinte.Stop();
             return porta;
         }
 

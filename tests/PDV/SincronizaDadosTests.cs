@@ -28,10 +28,10 @@ namespace MelbeTro.Tests.PDV
 
         public SincronizaDadosTests()
         {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var porta = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            var ouvinte = new TcpListener(IPAddress.Loopback, 0);
+            ouvinte.Start();
+            var porta = ((IPEndPoint)ouvinte.LocalEndpoint).Port;
+            ouvinte.Stop();
             _erp.Prefixes.Add("http://localhost:" + porta + "/api/");
             _erp.Start();
             Task.Run(() =>
