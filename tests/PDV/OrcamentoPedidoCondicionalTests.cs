@@ -24,8 +24,7 @@ namespace MelbeTro.Tests.PDV
         public OrcamentoPedidoCondicionalTests()
             : base(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2, NroCaixa = 3 })
         {
-            var bd = new BancoDados();
-            _cliente = new RepositorioBase<Cliente>(bd).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88, cli_id = 77 });
+            _cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88, cli_id = 77 });
         }
 
         private static SincronizacaoDadosPendentes UltimoEnvio()
