@@ -104,13 +104,13 @@ namespace MelbeTro.Tests.Sefaz
                     ide = new ide
                     {
                         cUF = EstadoIBGE.SP, cNF = "12345678", natOp = "VENDA", mod = ModeloDocumentoNFe.NFe, serie = 1, nNF = numero,
-                        dhEmi = emissao.ToString("yyyy-MM-ddTHH:mm:sszzz"), tpNF = (TipoNFe)1, idDest = (DestinoOperacao)1, cMunFG = 3550308,
-                        tpImp = (TipoImpressao)1, tpEmis = TipoEmissao.Normal, cDV = digito, tpAmb = TipoAmbiente.taHomologacao,
-                        finNFe = (FinalidadeNfe)1, indFinal = (ConsumidorFinal)1, indPres = PresencaComprador.Presencial,
+                        dhEmi = emissao.ToString("yyyy-MM-ddTHH:mm:sszzz"), tpNF = TipoNFe.tnSaida, idDest = DestinoOperacao.doInterna, cMunFG = 3550308,
+                        tpImp = TipoImpressao.tiRetrato, tpEmis = TipoEmissao.Normal, cDV = digito, tpAmb = TipoAmbiente.taHomologacao,
+                        finNFe = FinalidadeNfe.NFeNormal, indFinal = ConsumidorFinal.cfConsumidorFinal, indPres = PresencaComprador.Presencial,
                         procEmi = ProcessoEmissao.AplicativoContribuinte, verProc = "teste"
                     },
                     emit = new emit { CNPJ = Cnpj, xNome = "EMPRESA TESTE LTDA", IE = "111111111111", CRT = CRT.SimplesNacional },
-                    dest = cnpjDestinatario == null ? null : new dest { CNPJ = cnpjDestinatario, xNome = "CLIENTE TESTE LTDA", indIEDest = (indIEDest)9 },
+                    dest = cnpjDestinatario == null ? null : new dest { CNPJ = cnpjDestinatario, xNome = "CLIENTE TESTE LTDA", indIEDest = indIEDest.NaoContribuinte },
                     total = new total { ICMSTot = new ICMSTot { vProd = 10m, vNF = 10m } }
                 }
             };
