@@ -5,6 +5,7 @@ using MelbeTro.Application.EfdIcmsIpi;
 using MelbeTro.Data.Context;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal;
+using MelbeTro.Domain.Enuns;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -169,8 +170,8 @@ insert into nfitemipi (nfi_id, npi_cnpjprodutor, npi_cstipi, npi_codigoenquadram
             EmpresaComVendaEAjuste(9005);
             var apuracao = new ApuracaoIcmsAppService();
 
-            apuracao.BuscarIcms(9004, 1, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
-            apuracao.BuscarIcms(9005, 1, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
+            apuracao.BuscarIcms(9004, (int)TipoApuracaoIcms.Mensal, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
+            apuracao.BuscarIcms(9005, (int)TipoApuracaoIcms.Mensal, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
 
             using (var contexto = new MelbeTroContext())
                 Assert.Equal(new long[] { 9004, 9005 }, contexto.Set<ApuracaoIcms>().Where(a => a.loc_id == 9004 || a.loc_id == 9005).Select(a => a.loc_id).OrderBy(l => l).ToList());
@@ -249,7 +250,7 @@ insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi
 insert into nfitemicms (nfi_id, nig_origemmercadoria, nig_cst, nig_valorbc, nig_percicms, nig_valoricms, nig_valoricmsdiferimento)
   values ({0} * 10 + 3, 0, '00', 100, 18, 18, 0), ({0} * 10 + 4, 0, '20', 50, 18, 9, 0), ({0} * 10 + 5, 0, '10', 100, 18, 18, 0);", 9008);
 
-            var apuracao = new ApuracaoIcmsAppService().BuscarIcms(9008, 1, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
+            var apuracao = new ApuracaoIcmsAppService().BuscarIcms(9008, (int)TipoApuracaoIcms.Mensal, new DateTime(2024, 3, 1), new DateTime(2024, 3, 31));
 
             Assert.Equal(27m, Assert.Single(apuracao).icm_valortotalcreditos);
         }

@@ -110,7 +110,7 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ce
             using (var contexto = new MelbeTroContext())
             {
                 var conta = contexto.Set<Entidades.ContaPagarReceber>().Single(c => c.ntf_id == nota.ntf_id);
-                Assert.Equal(new[] { 2, 2 }, contexto.Set<Entidades.Parcela>().Where(p => p.cpr_id == conta.cpr_id).OrderBy(p => p.prc_numeroparcela).Select(p => p.prc_status).ToArray());
+                Assert.Equal(new[] { (int)MelbeTro.Domain.Enuns.StatusParcela.Liquidada, (int)MelbeTro.Domain.Enuns.StatusParcela.Liquidada }, contexto.Set<Entidades.Parcela>().Where(p => p.cpr_id == conta.cpr_id).OrderBy(p => p.prc_numeroparcela).Select(p => p.prc_status).ToArray());
             }
         }
 

@@ -64,7 +64,7 @@ insert into usuario_local (usu_id, loc_id) select 9316, 9316 where not exists (s
             Assert.Equal(9305, plano.pla_id);
             Assert.Equal(Validade, plano.lcp_validadeplano);
             using (var contexto = new MelbeTroContext())
-                Assert.Equal(1, contexto.Set<Entidades.LocalConfigNFe>().Single(c => c.loc_id == filial.loc_id).lcn_ambienteemissao);
+                Assert.Equal((int)MelbeTro.Domain.Enuns.TipoAmbiente.taProducao, contexto.Set<Entidades.LocalConfigNFe>().Single(c => c.loc_id == filial.loc_id).lcn_ambienteemissao);
         }
     }
 }

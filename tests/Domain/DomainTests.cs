@@ -1,4 +1,5 @@
 using System;
+using MelbeTro.Domain.Enuns;
 using MelbeTro.Domain.Services.Impostos;
 using MelbeTro.Domain.ValueObjects;
 using Xunit;
@@ -19,16 +20,16 @@ namespace MelbeTro.Tests.Dominio
         public void IcmsStUsaMvaAjustadoSoEmOperacaoInterestadualDoRegimeNormal()
         {
             // Interna: base 100 x 1,40 = 140; ST = 18% de 140 - ICMS próprio 18 = 7,20
-            Assert.Equal(new[] { 140.00m, 7.20m }, CalculoICMSST.CalcularST(100m, null, null, null, null, null, 18m, null, 40m, null, 18m, "SP", "SP", 3));
+            Assert.Equal(new[] { 140.00m, 7.20m }, CalculoICMSST.CalcularST(100m, null, null, null, null, null, 18m, null, 40m, null, 18m, "SP", "SP", (int)RegimeTributarioFiscal.RegimeNormal));
             // Interestadual (12% -> 18%): MVA ajustado ~50,24 -> base 150,24; ST = 27,04 - 12 = 15,04
-            Assert.Equal(new[] { 150.24m, 15.04m }, CalculoICMSST.CalcularST(100m, null, null, null, null, null, 12m, null, 40m, null, 18m, "SP", "MG", 3));
+            Assert.Equal(new[] { 150.24m, 15.04m }, CalculoICMSST.CalcularST(100m, null, null, null, null, null, 12m, null, 40m, null, 18m, "SP", "MG", (int)RegimeTributarioFiscal.RegimeNormal));
         }
 
         [Fact]
         public void IcmsStInterestadualReduzBaseComMvaAjustado()
         {
             // MVA ajustado ~50,24 -> 150,24 menos 10% de redução = 135,22; ST = 24,34 - 12 = 12,34
-            Assert.Equal(new[] { 135.22m, 12.34m }, CalculoICMSST.CalcularST(100m, null, null, null, null, null, 12m, 10m, 40m, null, 18m, "SP", "MG", 3));
+            Assert.Equal(new[] { 135.22m, 12.34m }, CalculoICMSST.CalcularST(100m, null, null, null, null, null, 12m, 10m, 40m, null, 18m, "SP", "MG", (int)RegimeTributarioFiscal.RegimeNormal));
         }
 
         [Fact]

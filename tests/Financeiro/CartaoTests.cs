@@ -79,7 +79,7 @@ insert into recebimentocartao (rcc_id, loc_id, bce_id, rcc_parcelarecebimento, f
                 Assert.True(contexto.Set<Entidades.RecebimentoCartao>().Single(r => r.rcc_id == 960890).rcc_conciliado);
                 var movimentos = contexto.Set<Entidades.MovimentoContaCorrente>().Where(m => m.ctc_id == 9608).OrderBy(m => m.mcc_id).ToList();
                 Assert.Equal(new[] { 200m, 7m }, movimentos.Select(m => m.mcc_valor));
-                Assert.Equal(new[] { 2, 1 }, movimentos.Select(m => m.mcc_entradasaida));
+                Assert.Equal(new[] { (int)MelbeTro.Domain.Enuns.TipoMovimentacaoFinanceira.Entrada, (int)MelbeTro.Domain.Enuns.TipoMovimentacaoFinanceira.Saida }, movimentos.Select(m => m.mcc_entradasaida));
             }
         }
 

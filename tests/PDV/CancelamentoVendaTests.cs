@@ -42,7 +42,7 @@ namespace MelbeTro.Tests.PDV
                 Assert.Equal("POST /api/nfe/CancelarNfLS {\"NotaFiscalId\":500}", erp.Recebidos.Single());
             }
 
-            Assert.Equal(2, new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(nota.Id).ntf_status);
+            Assert.Equal((int)eStatusNotaFiscal.Cancelada, new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(nota.Id).ntf_status);
             Assert.Equal(100m, new MovimentoCaixaAppService().SaldoCaixa());
             Assert.True(new RepositorioBase<ContaPagarReceber>(new BancoDados()).BuscarPorId(conta.Id).cpr_estornado);
             Assert.True(new RepositorioBase<Parcela>(new BancoDados()).BuscarPorId(parcela.Id).prc_estornado);
@@ -57,7 +57,7 @@ namespace MelbeTro.Tests.PDV
             using (new ApiErpLocal(HttpStatusCode.BadRequest, "prazo de cancelamento esgotado"))
                 Assert.DoesNotContain("OK|", new NotaFiscalAppService().CancelarNfLS(nota.Id.Value));
 
-            Assert.Equal(1, new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(nota.Id).ntf_status);
+            Assert.Equal((int)eStatusNotaFiscal.Autorizada, new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(nota.Id).ntf_status);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Web.Script.Serialization;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
+using MelbeTro.Data.Local.Enum;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop;
 using MelbeTro.Tests.DataLocal;
@@ -50,7 +51,7 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(idCaixa, movimento.ctx_id);
             Assert.Equal(3m, movimento.mvx_valorjuros);
             Assert.Equal(100m, movimento.mvx_valormovimento);
-            Assert.Equal(2, new RepositorioBase<Parcela>(new BancoDados()).BuscarPorId(parcela.Id).prc_status);
+            Assert.Equal((int)StatusParcela.Liquidada, new RepositorioBase<Parcela>(new BancoDados()).BuscarPorId(parcela.Id).prc_status);
         }
     }
 }

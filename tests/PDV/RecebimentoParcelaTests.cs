@@ -6,6 +6,7 @@ using System.Threading;
 using System.Web.Script.Serialization;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
+using MelbeTro.Data.Local.Enum;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop;
 using MelbeTro.PDV.Desktop.AppServices;
@@ -55,7 +56,7 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(43, new RepositorioBase<Pdv>(new BancoDados()).ListarTodos().Single().pdv_nroultimorecibo);
             var movimentos = new RepositorioBase<MovimentoCaixa>(new BancoDados()).Consultar(m => m.prc_id == 55).OrderBy(m => m.Id).ToList();
             Assert.Equal(recibos.Select(r => r.Id), movimentos.Select(m => m.ReciboId));
-            Assert.Equal(2, new RepositorioBase<Parcela>(new BancoDados()).BuscarPorId(parcela.Id).prc_status);
+            Assert.Equal((int)StatusParcela.Liquidada, new RepositorioBase<Parcela>(new BancoDados()).BuscarPorId(parcela.Id).prc_status);
 
             // O recibo vai ao ERP com o recebimento (fila de envio).
             var envio = new RepositorioBase<SincronizacaoDadosPendentes>(new BancoDados()).ListarTodos().OrderBy(s => s.Id).Last();

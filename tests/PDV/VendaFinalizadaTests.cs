@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using MelbeTro.Data.Local;
 using MelbeTro.Data.Local.Entidades;
+using MelbeTro.Data.Local.Enum;
 using MelbeTro.Data.Local.Repositorios;
 using MelbeTro.PDV.Desktop;
 using MelbeTro.PDV.Desktop.AppServices;
@@ -85,7 +86,7 @@ namespace MelbeTro.Tests.PDV
             using (new ApiErpLocal(HttpStatusCode.OK, "{\"retEvento\":[{\"infEvento\":{\"cStat\":135,\"xMotivo\":\"Evento registrado\",\"dhRegEvento\":\"2026-12-14T10:00:00\"}}]}"))
                 Assert.StartsWith("OK|", new DocumentoFiscalNfce().CancelarVenda(nota.ntf_chavenfe, "135260000000001", "venda lancada em duplicidade"));
 
-            Assert.Equal(2, new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(nota.Id).ntf_status);
+            Assert.Equal((int)eStatusNotaFiscal.Cancelada, new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(nota.Id).ntf_status);
             Assert.Equal(100m, new MovimentoCaixaAppService().SaldoCaixa());
             Assert.True(new RepositorioBase<Parcela>(new BancoDados()).ListarTodos().Single().prc_estornado);
             Assert.NotNull(new RepositorioBase<RecebimentoCartao>(new BancoDados()).BuscarPorId(cartaoDeOutraVenda.Id));
@@ -190,7 +191,7 @@ namespace MelbeTro.Tests.PDV
             using (new ApiErpLocal(HttpStatusCode.OK, "{\"ntf_id\":700,\"ntf_numero\":1,\"ntf_status\":1,\"ntf_chavenfe\":\"99000000000000000000000000000000000000000001\",\"ntf_infcomplementar\":\"\"}"))
                 Assert.Equal(cliente.Id, (int?)new NotaFiscalDevolucaoAppService().IncluirDevolucao(dados)?.ClienteId);
 
-            Assert.Equal(15.82m, new RepositorioBase<MovimentoCaixa>(new BancoDados()).Buscar(m => m.mvx_tipomovimento == 2 && m.ntf_id == 700).mvx_valormovimento);
+            Assert.Equal(15.82m, new RepositorioBase<MovimentoCaixa>(new BancoDados()).Buscar(m => m.mvx_tipomovimento == (int)TipoMovimentoCaixa.Saida && m.ntf_id == 700).mvx_valormovimento);
         }
 
         /// <summary>Devolvida uma de duas camisetas vendidas no crediário (uma parcela de 100), os 50, menos que a parcela, saem do caixa, e a venda oferece só a outra.</summary>
@@ -213,7 +214,7 @@ namespace MelbeTro.Tests.PDV
             using (new ApiErpLocal(HttpStatusCode.OK, "{\"ntf_id\":700,\"ntf_numero\":1,\"ntf_status\":1,\"ntf_chavenfe\":\"99000000000000000000000000000000000000000001\",\"ntf_infcomplementar\":\"\"}"))
                 Assert.NotNull(new NotaFiscalDevolucaoAppService().IncluirDevolucao(DadosDevolucao(new RepositorioBase<NotaFiscal>(new BancoDados()).BuscarPorId(idVenda).ntf_chavenfe, null, 88, 50m, item)));
 
-            Assert.Equal(50m, new RepositorioBase<MovimentoCaixa>(new BancoDados()).Buscar(m => m.mvx_tipomovimento == 2 && m.ntf_id == 700)?.mvx_valormovimento);
+            Assert.Equal(50m, new RepositorioBase<MovimentoCaixa>(new BancoDados()).Buscar(m => m.mvx_tipomovimento == (int)TipoMovimentoCaixa.Saida && m.ntf_id == 700)?.mvx_valormovimento);
             new BancoDados().ExecutaComando("update NotaFiscal set ntf_id = 600 where Id = " + idVenda);
             Assert.Equal(1m, (decimal)JObject.Parse(new NotaFiscalDevolucaoAppService().ListarNotaFiscalDevolucao(600))["ItensNf"].Single()["qtdeRestante"]);
         }
