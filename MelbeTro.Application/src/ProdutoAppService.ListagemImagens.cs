@@ -17,7 +17,7 @@ namespace MelbeTro.Application
   public partial class ProdutoAppService : EntidadeDownloadAppService, IProdutoAppService
   {
     /// <summary>
-    /// Images of a product of the company, main image first, as data URIs like ProdutoAppService.8 builds them.
+    /// Images of a product of the company, main image first, as data URIs like ProdutoAppService.Grades builds them.
     /// </summary>
     public List<ImagemProdutoDTO> ListarImagens(int codigoEmpresa, long codigoProduto)
     {
