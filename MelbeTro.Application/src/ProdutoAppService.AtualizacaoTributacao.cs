@@ -73,31 +73,31 @@ namespace MelbeTro.Application
                 icmsUfProduto.loc_id = (int)tributacaoProduto.loc_id;
                 icmsUfProdutoAppService.Incluir((long)tributacaoProduto.pro_id, icmsUfProduto);
 
-                dynamic icmsUfProdutoObj = new ExpandoObject();
-                icmsUfProdutoObj.cst_id = (string)tributacaoProduto.cst_id;
-                icmsUfProdutoObj.cso_id = (string)tributacaoProduto.cso_id;
-                icmsUfProdutoObj.iod_uforigem = (string)tributacaoProduto.iod_uforigem;
-                icmsUfProdutoObj.iod_ufdestino = (string)tributacaoProduto.iod_ufdestino;
+                dynamic icmsOrigemDestinoObj = new ExpandoObject();
+                icmsOrigemDestinoObj.cst_id = (string)tributacaoProduto.cst_id;
+                icmsOrigemDestinoObj.cso_id = (string)tributacaoProduto.cso_id;
+                icmsOrigemDestinoObj.iod_uforigem = (string)tributacaoProduto.iod_uforigem;
+                icmsOrigemDestinoObj.iod_ufdestino = (string)tributacaoProduto.iod_ufdestino;
                 // Missing rates are stored as 0, not left null.
-                icmsUfProdutoObj.iod_percicms = tributacaoProduto.iod_percicms == null ? 0 : (decimal?)tributacaoProduto.iod_percicms;
-                icmsUfProdutoObj.iod_percicmsreducaobc = tributacaoProduto.iod_percicmsreducaobc == null ? 0 : (decimal?)tributacaoProduto.iod_percicmsreducaobc;
-                icmsUfProdutoObj.iod_percdiferimentoicms = tributacaoProduto.iod_percdiferimentoicms == null ? 0 : (decimal?)tributacaoProduto.iod_percdiferimentoicms;
-                icmsUfProdutoObj.iod_observacao = (string)tributacaoProduto.iod_observacao;
+                icmsOrigemDestinoObj.iod_percicms = tributacaoProduto.iod_percicms == null ? 0 : (decimal?)tributacaoProduto.iod_percicms;
+                icmsOrigemDestinoObj.iod_percicmsreducaobc = tributacaoProduto.iod_percicmsreducaobc == null ? 0 : (decimal?)tributacaoProduto.iod_percicmsreducaobc;
+                icmsOrigemDestinoObj.iod_percdiferimentoicms = tributacaoProduto.iod_percdiferimentoicms == null ? 0 : (decimal?)tributacaoProduto.iod_percdiferimentoicms;
+                icmsOrigemDestinoObj.iod_observacao = (string)tributacaoProduto.iod_observacao;
                 var tributacaoIcmsOrigemDestino = new IcmsOrigemDestinoAppService(null);
                 // Looks up an existing rate row by rule and origin/destination states; a new one
                 // is added only when none matches.
                 var icmsOrigemDestino = tributacaoIcmsOrigemDestino.RetornaICMSOrigemDestino((long)tributacaoProduto.icm_id, (string)tributacaoProduto.iod_uforigem, (string)tributacaoProduto.iod_ufdestino);
 
                 if(icmsOrigemDestino == null)
-                    tributacaoIcmsOrigemDestino.Incluir((long)tributacaoProduto.icm_id, icmsUfProdutoObj);
+                    tributacaoIcmsOrigemDestino.Incluir((long)tributacaoProduto.icm_id, icmsOrigemDestinoObj);
                 else
                 {
-                    icmsUfProdutoObj.icm_id = tributacaoProduto.icm_id;
-                    icmsUfProdutoObj.iod_id = icmsOrigemDestino.iod_id;
+                    icmsOrigemDestinoObj.icm_id = tributacaoProduto.icm_id;
+                    icmsOrigemDestinoObj.iod_id = icmsOrigemDestino.iod_id;
                     // On edit, the stored observation replaces the incoming one, so iod_observacao
                     // from the payload is used only when a new row is inserted.
-                    icmsUfProdutoObj.iod_observacao = icmsOrigemDestino.iod_observacao;
-                    tributacaoIcmsOrigemDestino.Editar(icmsUfProdutoObj);
+                    icmsOrigemDestinoObj.iod_observacao = icmsOrigemDestino.iod_observacao;
+                    tributacaoIcmsOrigemDestino.Editar(icmsOrigemDestinoObj);
                 }
             }
 
@@ -108,24 +108,24 @@ namespace MelbeTro.Application
                 if ((decimal)tributacaoProduto.mva_percmva > 0)
                 {
 
-                    dynamic PisCofinsProduto = new ExpandoObject();
-                    PisCofinsProduto.ncm_id = (long)tributacaoProduto.ncm_id;
-                    PisCofinsProduto.mva_uforigem = (string)tributacaoProduto.mva_uforigem;
-                    PisCofinsProduto.mva_ufdestino = (string)tributacaoProduto.mva_ufdestino;
+                    dynamic mvaProduto = new ExpandoObject();
+                    mvaProduto.ncm_id = (long)tributacaoProduto.ncm_id;
+                    mvaProduto.mva_uforigem = (string)tributacaoProduto.mva_uforigem;
+                    mvaProduto.mva_ufdestino = (string)tributacaoProduto.mva_ufdestino;
                     // Incoming rates are multiplied by 100 before storing, e.g. 0.18 becomes 18. A
                     // null rate stays null.
-                    PisCofinsProduto.mva_percaliquotaicms = (decimal?)tributacaoProduto.mva_percaliquotaicms * 100;
-                    PisCofinsProduto.mva_percaliquotaicmsreducao = (decimal?)tributacaoProduto.mva_percaliquotaicmsreducao * 100;
-                    PisCofinsProduto.mva_percmva = (decimal?)tributacaoProduto.mva_percmva * 100;
-                    PisCofinsProduto.mva_ajustado = null;
-                    PisCofinsProduto.mva_simplesnacional = null;
-                    PisCofinsProduto.mva_formulabc = null;
-                    PisCofinsProduto.mva_formulast = null;
+                    mvaProduto.mva_percaliquotaicms = (decimal?)tributacaoProduto.mva_percaliquotaicms * 100;
+                    mvaProduto.mva_percaliquotaicmsreducao = (decimal?)tributacaoProduto.mva_percaliquotaicmsreducao * 100;
+                    mvaProduto.mva_percmva = (decimal?)tributacaoProduto.mva_percmva * 100;
+                    mvaProduto.mva_ajustado = null;
+                    mvaProduto.mva_simplesnacional = null;
+                    mvaProduto.mva_formulabc = null;
+                    mvaProduto.mva_formulast = null;
                     var mvaOrigemDestin = new MvaOrigemDestinoAppService();
                     // The existence check uses the same mva_ origin/destination states written
                     // into the entry. An existing markup entry is never updated.
                     if (mvaOrigemDestin.RetornaMvaOrigemDestino((long)tributacaoProduto.ncm_id, (string)tributacaoProduto.mva_uforigem, (string)tributacaoProduto.mva_ufdestino) == null)
-                        mvaOrigemDestin.Incluir(PisCofinsProduto);
+                        mvaOrigemDestin.Incluir(mvaProduto);
                 }
             }
         }

@@ -306,7 +306,7 @@ namespace MelbeTro.Application
             var produtoRepository = new ProdutoRepository(new MelbeTroContext());
             List<object> lstParametros = new List<object>();
 
-            string comandoAux = "";
+            string condicaoGrade = "";
             lstParametros.Add(ufDestino);
             lstParametros.Add(ufOrigem);
             lstParametros.Add(codigoEmpresa);
@@ -331,14 +331,14 @@ namespace MelbeTro.Application
             if (codigoProdutoGrade.HasValue)
             {
                 comandoSql += @" LEFT JOIN produtograde ON(produtograde.pro_id = produto.pro_id) ";
-                comandoAux = " AND produtograde.prg_id = {4}";
+                condicaoGrade = " AND produtograde.prg_id = {4}";
             }
 
 
             comandoSql += @" WHERE produto.emp_id = {2}
                       AND icmsorigemdestino.iod_ufdestino = {0}
                       AND icmsorigemdestino.iod_uforigem = {1}
-                      AND produto.pro_id = {3}" + comandoAux;
+                      AND produto.pro_id = {3}" + condicaoGrade;
 
             var listaRetorno = repository.ComandoSql(comandoSql, lstParametros).ToList();
 

@@ -147,8 +147,8 @@ namespace MelbeTro.Application
                         sqlCampoAdicional = " and campoadicional.cac_id = {0}  and cast(produtocampoadicional.pca_valor as float) {1} {2} ";
                         sqlCampoAdicional = String.Format(sqlCampoAdicional, (long)campoAdicional["cac_id"], operadorLogico, filtroCampo);
                     }
-                    var teste = string.Format(" and produto.pro_id = (select \r\n                                                             (select produtocampoadicional.pro_id\r\n                                                                from campoadicional \r\n                                                                left join produtocampoadicional on (produtocampoadicional.cac_id = campoadicional.cac_id)\r\n                                                                where produtocampoadicional.pro_id = produto.pro_id\r\n                                                                {0}\r\n                                                              )\r\n                                                            )", sqlCampoAdicional);
-                    SQL += teste;
+                    var condicaoProduto = string.Format(" and produto.pro_id = (select \r\n                                                             (select produtocampoadicional.pro_id\r\n                                                                from campoadicional \r\n                                                                left join produtocampoadicional on (produtocampoadicional.cac_id = campoadicional.cac_id)\r\n                                                                where produtocampoadicional.pro_id = produto.pro_id\r\n                                                                {0}\r\n                                                              )\r\n                                                            )", sqlCampoAdicional);
+                    SQL += condicaoProduto;
                 }
                 return SQL;
             }

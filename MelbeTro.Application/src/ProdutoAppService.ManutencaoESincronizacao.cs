@@ -95,9 +95,9 @@ namespace MelbeTro.Application
         {
             var repository = new ProdutoRepository(_contexto);
 
-            var paramentros = new List<object>();
-            paramentros.Add(codigoEmpresa);
-            var ultimo = repository.ComandoSql("Select Produto.* from Produto where emp_id = {0} order by pro_codigo desc limit 1", paramentros).DefaultIfEmpty(null).LastOrDefault();
+            var parametros = new List<object>();
+            parametros.Add(codigoEmpresa);
+            var ultimo = repository.ComandoSql("Select Produto.* from Produto where emp_id = {0} order by pro_codigo desc limit 1", parametros).DefaultIfEmpty(null).LastOrDefault();
             if (ultimo == null)
             {
                 return 1;
