@@ -41,7 +41,7 @@ namespace MelbeTro.Application
                     prod.SetUmp_Id(prd.ump.ump_id);
                     prod.SetCsv_Id(prd.csv_id);
                     prod.SetNcm_Id(prd.ncm_id);
-                    prod.SetPis_Id((long?)prd.pis_id);
+                    prod.SetPis_Id(prd.pis_id);
                     prod.SetPro_Ean(prd.pro_ean);
                     prod.SetPro_CodigoEtiqueta(prd.pro_codigoetiqueta);
                     prod.SetPro_Descricao(prd.pro_descricao);
@@ -98,8 +98,7 @@ namespace MelbeTro.Application
                                 lpiApp.Editar(listaItem.lpi_id, prd.lpi_valorvenda, listaItem.lpi_perccomissao, listaItem.lpi_naocalculacomissao);
                             else
                             {
-                                long ltp_id = listaPadrao.ltp_id;
-                                lpiApp.Incluir(ltp_id, prod.pro_id, null, prd.lpi_valorvenda, null, false);
+                                lpiApp.Incluir(listaPadrao.ltp_id, prod.pro_id, null, prd.lpi_valorvenda, null, false);
                             }
 
                         }
@@ -111,8 +110,7 @@ namespace MelbeTro.Application
                             _listaPrecoRepositorio.Inserir(listaPreco);
                             _listaPrecoRepositorio.Salvar();
 
-                            long ltp_id = listaPreco.ltp_id;
-                            lpiApp.Incluir(ltp_id, prod.pro_id, null, prd.lpi_valorvenda, null, false);
+                            lpiApp.Incluir(listaPreco.ltp_id, prod.pro_id, null, prd.lpi_valorvenda, null, false);
                         }
                     }
 
@@ -290,7 +288,7 @@ namespace MelbeTro.Application
 
                 icmsUfProdu.loc_id = (int)localId;
 
-                _icmsUfProduto.Incluir((long)produtoId, icmsUfProdu);
+                _icmsUfProduto.Incluir(produtoId, icmsUfProdu);
             }
 
 

@@ -300,9 +300,7 @@ namespace MelbeTro.Application
                 valorProdutoTransferencia = Convert.ToDecimal(custo.valorProdutoTransferencia);
             }
 
-            custo = new ValorProdutoTransferenciaDTO();
-            custo.valorProdutoTransferencia = valorProdutoTransferencia;
-            return custo.valorProdutoTransferencia;
+            return valorProdutoTransferencia;
         }
 
         public IEnumerable<ListaProdutoPrecoDTO> ListaProdutosTransferencia(int codigoEmpresa, string filtro)

@@ -35,8 +35,7 @@ namespace MelbeTro.Application
         public IQueryable<Produto> ListarTodosProdutosEmpresa(int codigoEmpresa)
         {
             var repositorioProd = new RepositoryBase<Produto>(new MelbeTroContext());
-            var query = repositorioProd.Consultar(prd => prd.emp_id == codigoEmpresa);
-            return query;
+            return repositorioProd.Consultar(prd => prd.emp_id == codigoEmpresa);
         }
 
         #region Downlooad Entidade
@@ -60,13 +59,11 @@ namespace MelbeTro.Application
 
             var dados = repositorio.ComandoSqlPaginacao(sql, parametros, pagina, nroRegistros, "+PRO_ID");
 
-            var retorno = new RetornoSincroDTO()
+            return new RetornoSincroDTO()
             {
                 dados = dados.dados,
                 total = dados.total
             };
-
-            return retorno;
         }
 
         #endregion
@@ -126,9 +123,7 @@ namespace MelbeTro.Application
                 return null;
             }
 
-            var eandisponivel = dados.LastOrDefault()["codigoean"];
-
-            return eandisponivel.ToString();
+            return dados.LastOrDefault()["codigoean"].ToString();
         }
 
         public Produto BuscarDados(int codigoEmpresa, long idProduto)
@@ -214,9 +209,7 @@ namespace MelbeTro.Application
 
             sql += " OFFSET " + ((pagina - 1) * numeroRegistros).ToString() + " ROWS FETCH NEXT " + numeroRegistros.ToString() + " ROWS ONLY";
 
-            var retorno = JsonConvert.SerializeObject(repository.ComandoSql(sql, parametros));
-
-            return retorno;
+            return JsonConvert.SerializeObject(repository.ComandoSql(sql, parametros));
         }
 
         public IQueryable<Produto> ListaProdutoFiltroNfEntrada(int codigoEmpresa, string filtro)

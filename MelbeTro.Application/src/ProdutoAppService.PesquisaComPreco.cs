@@ -104,10 +104,8 @@ namespace MelbeTro.Application
                 sqlComandoCompleto += @" order by produto.pro_descricao asc";
             }
 
-            var listaProdutos = repository.ComandoSqlPaginacao(sqlComandoCompleto,
+            return repository.ComandoSqlPaginacao(sqlComandoCompleto,
                    parametros, pagina, nroRegistros, ordem);
-
-            return listaProdutos;
         }
 
         /// <summary>
@@ -143,10 +141,8 @@ namespace MelbeTro.Application
                             where produto.pro_ativo = true and produtograde.prg_id in ("+ string.Join(",", listaIds) + ")";
             
 
-            var listaProdutos = repository.ComandoSql(sqlComandoCompleto,
+            return repository.ComandoSql(sqlComandoCompleto,
                    parametros);
-
-            return listaProdutos;
         }
 
         /// <summary>
@@ -182,10 +178,8 @@ namespace MelbeTro.Application
                 sqlComandoCompleto += @" order by produto.pro_descricao asc";
             }
 
-            var listaProdutos = repository.ComandoSqlPaginacao(sqlComandoCompleto,
+            return repository.ComandoSqlPaginacao(sqlComandoCompleto,
                    parametros, pagina, nroRegistros, ordem);
-
-            return listaProdutos;
         }
 
         
@@ -218,10 +212,8 @@ namespace MelbeTro.Application
                  OR Produto.pro_id = {2})";
           
 
-            var listaProdutos = repository.ComandoSql(sqlComandoCompleto,
+            return repository.ComandoSql(sqlComandoCompleto,
                    parametros);
-
-            return listaProdutos;
         }
 
 
