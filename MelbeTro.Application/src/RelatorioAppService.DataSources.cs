@@ -20,15 +20,15 @@ namespace MelbeTro.Application
             {
                 // A null id means a new source, which Incluir creates; otherwise the existing one
                 // is loaded by id, and a non-Guid id fails the cast.
-                DataSourceRelatorios dataSourceCongratulado = dataSource.id == null ? DataSourceAppService.Incluir(dataSource) : DataSourceAppService.BuscarPorId((Guid)dataSource.id);
+                DataSourceRelatorios dataSourceRelatorio = dataSource.id == null ? DataSourceAppService.Incluir(dataSource) : DataSourceAppService.BuscarPorId((Guid)dataSource.id);
                 // Convert.ToString turns a missing (null) field into an empty string, overwriting
                 // the stored value.
-                dataSourceCongratulado.Parametros = Convert.ToString(dataSource.parametros);
-                dataSourceCongratulado.Relacionamento = Convert.ToString(dataSource.relacionamento);
-                dataSourceCongratulado.Atributos = Convert.ToString(dataSource.atributos);
-                dataSourceCongratulado.ParametrosInternos = Convert.ToString(dataSource.parametrosInternos);
-                dataSourceCongratulado.AtributoPrincipal = Convert.ToString(dataSource.atributoPrincipal);
-                relatorio.DataSources.Add(dataSourceCongratulado);
+                dataSourceRelatorio.Parametros = Convert.ToString(dataSource.parametros);
+                dataSourceRelatorio.Relacionamento = Convert.ToString(dataSource.relacionamento);
+                dataSourceRelatorio.Atributos = Convert.ToString(dataSource.atributos);
+                dataSourceRelatorio.ParametrosInternos = Convert.ToString(dataSource.parametrosInternos);
+                dataSourceRelatorio.AtributoPrincipal = Convert.ToString(dataSource.atributoPrincipal);
+                relatorio.DataSources.Add(dataSourceRelatorio);
             }
             return relatorio;
         }
