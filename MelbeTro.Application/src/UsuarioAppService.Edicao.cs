@@ -17,32 +17,32 @@ namespace MelbeTro.Application
         {
             var repositoryUsuario = new UsuarioRepository(new MelbeTroContext());
             var email = new Email((string)dadosUsuario.usu_email.endereco);
-            Usuario novoUsuario;
-            novoUsuario = repositoryUsuario.BuscarPorId((long)dadosUsuario.usu_id);
+            Usuario usuario;
+            usuario = repositoryUsuario.BuscarPorId((long)dadosUsuario.usu_id);
 
             if (!string.IsNullOrEmpty((string)dadosUsuario.usu_senha))
             {
-                string str = Base64Helper.DecodeFrom64((string)dadosUsuario.usu_senha);
-                novoUsuario.SetUsu_Senha(CriptografiaHelper.Sha1(str));
+                string senha = Base64Helper.DecodeFrom64((string)dadosUsuario.usu_senha);
+                usuario.SetUsu_Senha(CriptografiaHelper.Sha1(senha));
             }
-            novoUsuario.SetUsu_Email(email);
-            novoUsuario.SetUsu_Nome((string)dadosUsuario.usu_nome);
-            novoUsuario.SetUsu_Ativo((bool)dadosUsuario.usu_ativo);
-            novoUsuario.SetUsu_Admin((bool)dadosUsuario.usu_admin);
-            novoUsuario.SetUsu_UsuarioPdv((bool)dadosUsuario.usu_usuariopdv);
+            usuario.SetUsu_Email(email);
+            usuario.SetUsu_Nome((string)dadosUsuario.usu_nome);
+            usuario.SetUsu_Ativo((bool)dadosUsuario.usu_ativo);
+            usuario.SetUsu_Admin((bool)dadosUsuario.usu_admin);
+            usuario.SetUsu_UsuarioPdv((bool)dadosUsuario.usu_usuariopdv);
 
-            repositoryUsuario.Editar(novoUsuario);
+            repositoryUsuario.Editar(usuario);
             repositoryUsuario.Commit();
             relacionaUsuarioLocais(dadosUsuario, codigoEmpresa);
             AdicionarHorariosAcesso(codigoEmpresa, dadosUsuario);
 
             var appPermissoes = new PermissaoUsuarioAppService();
 
-            List<PermissaoUsuario> permissoesUsuario = MontarListaPermissoesUsuario(codigoEmpresa, novoUsuario.usu_id, dadosUsuario);
+            List<PermissaoUsuario> permissoesUsuario = MontarListaPermissoesUsuario(codigoEmpresa, usuario.usu_id, dadosUsuario);
 
-            appPermissoes.AtribuirPermissoesParaUsuario(codigoEmpresa, novoUsuario.usu_id, permissoesUsuario);
+            appPermissoes.AtribuirPermissoesParaUsuario(codigoEmpresa, usuario.usu_id, permissoesUsuario);
 
-            return novoUsuario;
+            return usuario;
         }
     }
 }
