@@ -18,8 +18,7 @@ namespace MelbeTro.Application
         public Usuario RetornaUsuario(long usuarioId)
         {
             UsuarioRepository usuRep = new UsuarioRepository(new MelbeTroContext());
-            var usu = usuRep.BuscarPorId(usuarioId);
-            return usu;
+            return usuRep.BuscarPorId(usuarioId);
         }
         public IQueryable<ListaUsuarioDTO> ListarTodosEmpresa(int codigoEmpresa, string filtro = null)
         {
@@ -176,8 +175,7 @@ namespace MelbeTro.Application
         public PreferenciaUsuario RetornaPreferenciasUsuario(long localId, long usuarioId, int tipoDashboard)
         {
             var dao = new MongoDbRepository<PreferenciaUsuario>();
-            var pref = dao.BuscarPor(p => p.loc_id == localId && p.usu_id == usuarioId && p.pru_tipodashboard == (TipoDashboard)tipoDashboard).DefaultIfEmpty(null).FirstOrDefault();
-            return pref;
+            return dao.BuscarPor(p => p.loc_id == localId && p.usu_id == usuarioId && p.pru_tipodashboard == (TipoDashboard)tipoDashboard).DefaultIfEmpty(null).FirstOrDefault();
         }
         #region Sincronização - Download (Mesclagem padrão)
         public override RetornoSincroDTO DownloadDados(int codigoEmpresa, long codigoLocal, DateTime? dataSincro = null, int pagina = 0, int nroRegistros = 0)
