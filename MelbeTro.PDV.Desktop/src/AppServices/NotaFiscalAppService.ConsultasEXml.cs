@@ -281,32 +281,32 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
         /// <summary>
         /// Always returns true once the item is queued. A missing key makes Buscar return null, and
-        /// xmlCancela then throws before the return.
+        /// xmlDocumento then throws before the return.
         /// </summary>
         public bool EnviaXmlDocumento(string chave)
         {
-            var repoCancela = new RepositorioBase<XmlNfe>(new BancoDados());
-            var xmlCancela = repoCancela.Buscar(nf => nf.xml_chave == chave);
+            var repositorioXml = new RepositorioBase<XmlNfe>(new BancoDados());
+            var xmlDocumento = repositorioXml.Buscar(nf => nf.xml_chave == chave);
 
-            string xmlNotaCon = "";
+            string conteudoXml = "";
 
             // Comparing with == true sends both null and false to the UTF-8 branch.
-            if (xmlCancela.xml_compactado == true)
+            if (xmlDocumento.xml_compactado == true)
             {
-                xmlNotaCon = NFeHelper.Unzip(xmlCancela.xml_arquivo);
+                conteudoXml = NFeHelper.Unzip(xmlDocumento.xml_arquivo);
             }
             else
             {
-                xmlNotaCon = System.Text.Encoding.UTF8.GetString(xmlCancela.xml_arquivo);
+                conteudoXml = System.Text.Encoding.UTF8.GetString(xmlDocumento.xml_arquivo);
             }
 
 
-            MelbeTro.Domain.DTO.NFe.IncluirXmlNfeDTO copiCon = new MelbeTro.Domain.DTO.NFe.IncluirXmlNfeDTO();
+            MelbeTro.Domain.DTO.NFe.IncluirXmlNfeDTO envioXml = new MelbeTro.Domain.DTO.NFe.IncluirXmlNfeDTO();
 
-            copiCon.chaveNfe = chave;
-            copiCon.xmlDistribuicaoNfe = xmlNotaCon;
+            envioXml.chaveNfe = chave;
+            envioXml.xmlDistribuicaoNfe = conteudoXml;
 
-            EnviarApi(copiCon);
+            EnviarApi(envioXml);
 
             return true;
 
