@@ -116,7 +116,7 @@ namespace MelbeTro.Application
             }
             return new RetornoSincroDTO
             {
-                dados = (IQueryable)analiseCreditoRepository.ComandoSql(sql, parametros),
+                dados = analiseCreditoRepository.ComandoSql(sql, parametros),
                 total = 1
             };
         }

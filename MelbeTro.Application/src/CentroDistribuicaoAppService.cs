@@ -102,7 +102,7 @@ namespace MelbeTro.Application
             else
             {
                 codigoCidade = (int)dados.endereco.cid_id;
-                cidigoCep = (int)dados.endereco.cep_id;
+                cidigoCep = dados.endereco.cep_id;
                 siglaEstado = dados.endereco.est_sigla;
             }
 
@@ -225,7 +225,7 @@ namespace MelbeTro.Application
             else
             {
                 codigoCidade = (int)dados.endereco.cid_id;
-                cidigoCep = (int)dados.endereco.cep_id;
+                cidigoCep = dados.endereco.cep_id;
                 siglaEstado = dados.endereco.est_sigla;
             }
 

@@ -24,7 +24,7 @@ namespace MelbeTro.Application
             }
 
             var retorno = repCestNcm.ComandoSqlPaginacao(_sql, parametros, pagina, nroRegistros, "+cen_id");
-            return new RetornoSincroDTO() { dados = (IQueryable)retorno.dados, total = retorno.total };
+            return new RetornoSincroDTO() { dados = retorno.dados, total = retorno.total };
         }
     }
 }

@@ -34,7 +34,7 @@ namespace MelbeTro.Application
                 "where campoadicional.emp_id = " + codigoEmpresa.ToString());
             var retornoSincro = new RetornoSincroDTO
             {
-                dados = (IQueryable)clienteCampoAdicionais,
+                dados = clienteCampoAdicionais,
                 total = 1
             };
             return retornoSincro;

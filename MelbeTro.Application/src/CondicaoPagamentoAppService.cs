@@ -201,7 +201,7 @@ namespace MelbeTro.Application
 
                 foreach (var i in condicaoPagamento.parcelamento)
                 {
-                    Parcelamento obj = new Parcelamento(objeto.cpg_id, (int)i.pcl_numeroparcela, (int)i.pcl_numerodias, (decimal)i.pcl_percparcela);
+                    Parcelamento obj = new Parcelamento(objeto.cpg_id, i.pcl_numeroparcela, i.pcl_numerodias, i.pcl_percparcela);
                     parcelamentoRepository.Inserir(obj);
                 }
 

@@ -669,7 +669,7 @@ namespace MelbeTro.Application
             prms.Add('%' + descricaoContaCorrente + '%');
             string comandoSql = "SELECT distinct * from ContaCorrente WHERE ctc_descricao ilike {0}";
            
-            return (IEnumerable<ContaCorrente>)_rep.ComandoSql(comandoSql, prms);
+            return _rep.ComandoSql(comandoSql, prms);
         }
 
         public decimal ConsultarSaldo(long codigoLocal, long contaCorrente, DateTime? dataInicial, DateTime? dataFinal)

@@ -153,7 +153,7 @@ namespace MelbeTro.Application
 
             comandoSql += ") as X";
 
-            var rows = (List<Dictionary<string, object>>)repository.QueryDinamica(comandoSql);
+            var rows = repository.QueryDinamica(comandoSql);
 
             return Convert.ToDecimal(rows.First()["valortotal"].ToString());
         }
@@ -298,7 +298,7 @@ namespace MelbeTro.Application
 
             return new RetornoSincroDTO()
             {
-                dados = (IQueryable)dados.dados,
+                dados = dados.dados,
                 total = dados.total
             };
         }

@@ -60,7 +60,7 @@ namespace MelbeTro.Application
                                 var recebimentoCartaoParcelaRep = new RepositoryBase<RecebimentoCartaoParcela>(uow.contexto);
                                 // Interest, fine and discount may be null, but the installment
                                 // value itself is required.
-                                RecebimentoCartaoParcela recebimentoCartaoParcela = new RecebimentoCartaoParcela((long)recebimentoCartao.rcc_id, (long)parcela.prc_id, (decimal)parcela.rcp_valor, (decimal?)parcela.rcp_valorjuros, (decimal?)parcela.rcp_valormulta, (decimal?)parcela.rcp_valordesconto, null);
+                                RecebimentoCartaoParcela recebimentoCartaoParcela = new RecebimentoCartaoParcela(recebimentoCartao.rcc_id, (long)parcela.prc_id, (decimal)parcela.rcp_valor, (decimal?)parcela.rcp_valorjuros, (decimal?)parcela.rcp_valormulta, (decimal?)parcela.rcp_valordesconto, null);
                                 recebimentoCartaoParcelaRep.Inserir(recebimentoCartaoParcela);
                                 recebimentoCartaoParcelaRep.Salvar();
                             }

@@ -328,9 +328,9 @@ namespace MelbeTro.Application {
             RetornoSincroDTO retorno = new RetornoSincroDTO();
             EmpresaRepository _Repositorio = new EmpresaRepository(new MelbeTroContext());
             if (!dataSincro.HasValue) {
-                retorno.dados = (IQueryable<Empresa>)_Repositorio.Consultar(e => e.emp_id == codigoEmpresa);
+                retorno.dados = _Repositorio.Consultar(e => e.emp_id == codigoEmpresa);
             } else {
-                retorno.dados = (IQueryable<Empresa>)_Repositorio.Consultar(e => e.emp_id == codigoEmpresa && e.data_sincro > dataSincro);
+                retorno.dados = _Repositorio.Consultar(e => e.emp_id == codigoEmpresa && e.data_sincro > dataSincro);
             }
             retorno.total = 1;
             return retorno;

@@ -45,14 +45,14 @@ namespace MelbeTro.Application
                 // The existing role flags (cliente, fornecedor, vendedor and so on) are passed
                 // back unchanged so that editing an employee keeps the person's other roles.
                 pessoaAppService.Editar(pessoa.pes_id, codigoEmpresa, funcionario.pes_nome, FisicaJuridica.Fisica, true, DateTime.Today, pessoa.pes_cliente, pessoa.pes_fornecedor, pessoa.pes_vendedor, pessoa.pes_transportador, true, pessoa.pes_motorista, pessoa.pes_idestrangeiro, pessoa.pes_orgaopublico);
-                codigoPessoa = (long)pessoa.pes_id;
+                codigoPessoa = pessoa.pes_id;
             }
             else
             {
                 // A new person gets today's date for both of the date arguments, and the role
                 // flags other than the ones set to true here start as false.
                 pessoa = pessoaAppService.Incluir(codigoEmpresa, funcionario.pes_nome, FisicaJuridica.Fisica, DateTime.Today, true, DateTime.Today, false, false, false, false, true, false, "", false);
-                codigoPessoa = (long)pessoa.pes_id;
+                codigoPessoa = pessoa.pes_id;
             }
             //salvar pessoa física
             MelbeTro.Domain.ValueObjects.CPF cpf = new MelbeTro.Domain.ValueObjects.CPF(funcionario.pef_cpf);
@@ -226,12 +226,12 @@ namespace MelbeTro.Application
                 // This passes the requested pes_id (codigoPessoa). It equals pessoa.pes_id because
                 // the lookup matched on it.
                 pessoaAppService.Editar(codigoPessoa, codigoEmpresa, funcionario.pes_nome, FisicaJuridica.Fisica, true, DateTime.Today, pessoa.pes_cliente, pessoa.pes_fornecedor, pessoa.pes_vendedor, pessoa.pes_transportador, true, pessoa.pes_motorista, pessoa.pes_idestrangeiro, pessoa.pes_orgaopublico);
-                codigoPessoa = (long)pessoa.pes_id;
+                codigoPessoa = pessoa.pes_id;
             }
             else
             {
                 pessoa = pessoaAppService.Incluir(codigoEmpresa, funcionario.pes_nome, FisicaJuridica.Fisica, DateTime.Today, true, DateTime.Today, false, false, false, false, true, false, "", false);
-                codigoPessoa = (long)pessoa.pes_id;
+                codigoPessoa = pessoa.pes_id;
             }
             MelbeTro.Domain.ValueObjects.CPF cpf = new MelbeTro.Domain.ValueObjects.CPF(funcionario.pef_cpf);
             PessoaFisicaRepository pessoaFisicaRepository = new PessoaFisicaRepository(new MelbeTroContext());
@@ -260,7 +260,7 @@ namespace MelbeTro.Application
                     funcionario.pef_renda,
                     false
                 );
-                codigoPessoaFisica = (long)pessoaFisicaObjeto.pef_id;
+                codigoPessoaFisica = pessoaFisicaObjeto.pef_id;
             }
             else
             {
@@ -285,7 +285,7 @@ namespace MelbeTro.Application
                     false,
                     funcionario.pef_rg
                 );
-                codigoPessoaFisica = (long)pessoaFisicaObjeto.pef_id;
+                codigoPessoaFisica = pessoaFisicaObjeto.pef_id;
             }
             PessoaOcupacaoAppService pessoaOcupacaoAppService = new PessoaOcupacaoAppService();
             pessoaOcupacaoAppService.IncluirOcupacao(codigoPessoaFisica, funcionario.listaOcupacao);

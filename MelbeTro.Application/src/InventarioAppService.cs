@@ -785,19 +785,19 @@ SELECT " + inventarioId + @" AS inv_id, Produto.pro_id, null AS prg_id, coalesce
             if (marcaId != null)
             {
                 listaBase.Add(marcaId.Value);
-                sqlFiltro = sqlFiltro + " AND Produto.mar_id = {" + ((int)(listaBase.Count - 1)).ToString() + "}";
+                sqlFiltro = sqlFiltro + " AND Produto.mar_id = {" + (listaBase.Count - 1).ToString() + "}";
             }
 
             if (grupoProdutoId != null)
             {
                 listaBase.Add(grupoProdutoId.Value);
-                sqlFiltro = sqlFiltro + " AND Produto.gru_id = {" + ((int)(listaBase.Count - 1)).ToString() + "}";
+                sqlFiltro = sqlFiltro + " AND Produto.gru_id = {" + (listaBase.Count - 1).ToString() + "}";
             }
 
             if (subgrupoProdutoId != null)
             {
                 listaBase.Add(subgrupoProdutoId.Value);
-                sqlFiltro = sqlFiltro + " AND Produto.sgp_id = {" + ((int)(listaBase.Count - 1)).ToString() + "}";
+                sqlFiltro = sqlFiltro + " AND Produto.sgp_id = {" + (listaBase.Count - 1).ToString() + "}";
             }
 
             // NOT EXISTS makes loading repeatable: products or variants already in the count are
@@ -926,7 +926,7 @@ SELECT " + inventarioId + @" AS inv_id, Produto.pro_id, null AS prg_id, coalesce
                 inventarioItem.ivi_diferencaestoque = inventarioItem.ivi_estoqueatual - inventarioItem.ivi_estoqueanterior;
                 if (inventarioItem.ivi_dataposicao == null)
                 {
-                    inventarioItem.ivi_dataposicao = (DateTime)dataHora;
+                    inventarioItem.ivi_dataposicao = dataHora;
                 }
 
 

@@ -160,7 +160,7 @@ namespace MelbeTro.Application
             if (_cep == null)
             {
                 CepAppService cepApp = new CepAppService(null);
-                _cep = cepApp.Incluir((int)_cidade.cid_id, TextoHelper.RetornaNumeros(filial.endereco.cep_cep));
+                _cep = cepApp.Incluir(_cidade.cid_id, TextoHelper.RetornaNumeros(filial.endereco.cep_cep));
             }
 
 
@@ -342,7 +342,7 @@ namespace MelbeTro.Application
             if (_cep == null)
             {
                 CepAppService cepApp = new CepAppService(null);
-                _cep = cepApp.Incluir((int)_cidade.cid_id, TextoHelper.RetornaNumeros(filial.endereco.cep_cep));
+                _cep = cepApp.Incluir(_cidade.cid_id, TextoHelper.RetornaNumeros(filial.endereco.cep_cep));
             }
 
 

@@ -357,7 +357,7 @@ namespace MelbeTro.Application
 
             var retornoLocalDTO = new MelbeTro.Domain.DTO.PdvSincro.RetornoSincroDTO
             {
-                dados = (IQueryable)repLocalConfigNFeDTO.ComandoSql(cSql, parametros),
+                dados = repLocalConfigNFeDTO.ComandoSql(cSql, parametros),
                 total = 1
             };
 

@@ -218,17 +218,17 @@ namespace MelbeTro.Application
                             string chaveSchema = string.Empty;
                             if (compactada.StartsWith("<resNFe"))
                             {
-                                resNFe resumoNFe = (resNFe)FuncoesXml.XmlStringParaClasse<resNFe>(compactada);
+                                resNFe resumoNFe = FuncoesXml.XmlStringParaClasse<resNFe>(compactada);
                                 chaveSchema = resumoNFe.chNFe;
                             }
                             else if (compactada.StartsWith("<procEventoNFe"))
                             {
-                                procEventoNFe procEvento = (procEventoNFe)FuncoesXml.XmlStringParaClasse<procEventoNFe>(compactada);
+                                procEventoNFe procEvento = FuncoesXml.XmlStringParaClasse<procEventoNFe>(compactada);
                                 chaveSchema = procEvento.retEvento.infEvento.chNFe;
                             }
                             else if (compactada.StartsWith("<resEvento"))
                             {
-                                resEvento resumoEvento = (resEvento)FuncoesXml.XmlStringParaClasse<resEvento>(compactada);
+                                resEvento resumoEvento = FuncoesXml.XmlStringParaClasse<resEvento>(compactada);
                                 chaveSchema = resumoEvento.chNFe;
                             }
                             else if (compactada.StartsWith("<nfeProc"))
@@ -375,17 +375,17 @@ namespace MelbeTro.Application
                                 , localConfig.lcn_ambienteemissao
                                 , registro
                                 , schema);
-                            if (((RepositoryBase<NfeDestinada>)nfeDestinadaRepository).Buscar(n => n.nfd_chavenfe == nfeDest.nfd_chavenfe) == null)
+                            if (nfeDestinadaRepository.Buscar(n => n.nfd_chavenfe == nfeDest.nfd_chavenfe) == null)
                             {
                                 // The in-memory list skips a key that shows up twice in the same
                                 // batch, so only its first summary is inserted.
                                 string chavePortoLista = lsChaveNfeDest.Where(campo => campo == nfeDest.nfd_chavenfe).DefaultIfEmpty().First();
                                 if (string.IsNullOrEmpty(chavePortoLista))
-                                    ((RepositoryBase<NfeDestinada>)nfeDestinadaRepository).Inserir(nfeDest);
+                                    nfeDestinadaRepository.Inserir(nfeDest);
                                 // Each insert is committed at once, so the database check above
                                 // also sees keys inserted earlier in this run.
                                 lsChaveNfeDest.Add(nfeDest.nfd_chavenfe);
-                                ((RepositoryBase<NfeDestinada>)nfeDestinadaRepository).Commit();
+                                nfeDestinadaRepository.Commit();
                             }
                         }
                         if (registro.schema.Split('_')[0].ToUpper() == "PROCEVENTONFE")

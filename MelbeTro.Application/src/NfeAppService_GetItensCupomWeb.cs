@@ -451,7 +451,7 @@ namespace MelbeTro.Application
                                 CST = Csticms.Cst60,
                                 orig = (OrigemMercadoria)dadosIcms.nig_origemmercadoria,
                                 vBCSTRet = (decimal?)dadosIcms.nig_valorbcicmsstretido.Value,
-                                vICMSSTRet = (decimal)dadosIcms.nig_valoricmsstretido.Value,
+                                vICMSSTRet = dadosIcms.nig_valoricmsstretido.Value,
                                 pST = dadosIcms.nig_aliquotaicmsstretido.Value,
                                 pFCPSTRet = dadosFcp.nif_pfcpret,
                                 vBCFCPSTRet = dadosFcp.nif_vbcfcpret,

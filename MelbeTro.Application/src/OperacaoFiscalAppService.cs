@@ -254,7 +254,7 @@ namespace MelbeTro.Application
             long? pis_id = operacaoFiscal.pis == null ? (long?)null : (long?)operacaoFiscal.pis.pis_id;
             long? icm_id = operacaoFiscal.icm == null ? (long?)null : (long?)operacaoFiscal.icm.icm_id;
 
-            OperacaoFiscal opfis = new OperacaoFiscal((long)codigoLocal, (int)operacaoFiscal.tip_id, (int)operacaoFiscal.ctg_id, (string)operacaoFiscal.ope_descricao, (bool)operacaoFiscal.ope_ativo,
+            OperacaoFiscal opfis = new OperacaoFiscal(codigoLocal, (int)operacaoFiscal.tip_id, (int)operacaoFiscal.ctg_id, (string)operacaoFiscal.ope_descricao, (bool)operacaoFiscal.ope_ativo,
                                         (bool)operacaoFiscal.ope_calculaicms, (bool)operacaoFiscal.ope_calculaissqn, (bool)operacaoFiscal.ope_calculapiscofins, (bool)operacaoFiscal.ope_calculaipi,
                                         (bool)operacaoFiscal.ope_calculaicmsst, indicadorpresenca, (bool)operacaoFiscal.ope_alteracontagerencial, (bool)operacaoFiscal.ope_calculacomissao,
                                         pis_id, tipoprecoutilizar, icm_id, false);

@@ -573,7 +573,7 @@ namespace MelbeTro.Application
 
                 // pega a empresa e local da lista
                 var reLocal = new LocalRepository(new MelbeTroContext());
-                var local = reLocal.BuscarPorId((long)lista[0].loc_id.Value);
+                var local = reLocal.BuscarPorId(lista[0].loc_id.Value);
                 var reEmpresa = new EmpresaRepository(new MelbeTroContext());
                 var empresa = reEmpresa.BuscarPorId(local.emp_id);
                 var reLog = new LogradouroCidadeRepository(new MelbeTroContext());

@@ -145,7 +145,7 @@ namespace MelbeTro.Application
                     {
                         if (item.valorFixo != null)
                         {
-                            sql = sql.Replace("_" + item.nome, FormataValorSql((object)item.valorFixo));
+                            sql = sql.Replace("_" + item.nome, FormataValorSql(item.valorFixo));
                             continue;
                         }
                         sql = sql.Replace("_" + item.nome, "'" + EscapaAspas(Convert.ToString(model)) + "'");

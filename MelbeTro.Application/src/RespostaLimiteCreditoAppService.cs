@@ -89,7 +89,7 @@ namespace MelbeTro.Application
              
             var retorno = new RetornoSincroDTO()
             {
-                dados = (IQueryable)repos.ComandoSql(sql, p),
+                dados = repos.ComandoSql(sql, p),
                 total = 1
             };
 

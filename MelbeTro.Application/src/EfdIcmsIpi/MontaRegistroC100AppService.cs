@@ -231,7 +231,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
                         // The document value adds per item: unit price times quantity, plus
                         // freight, other costs, insurance and ICMS ST, minus discount, plus the
                         // item's IPI. For example, 10 × 3 + 5 + 2 + 1 − 4 + 6 + 0 = 40.
-                        valorNota = valorNota + ((decimal)notaItem.nfi_valorunitario * notaItem.nfi_qtde + valorFrete + valorOutros + (decimal)valorSeguro - (decimal)valorDesconto + (decimal)valorIcmsSt + valorIpi);
+                        valorNota = valorNota + ((decimal)notaItem.nfi_valorunitario * notaItem.nfi_qtde + valorFrete + valorOutros + valorSeguro - valorDesconto + valorIcmsSt + valorIpi);
                         // When the purpose is 3, discount, freight, insurance and other costs
                         // still enter the document value but stay out of the header totals.
                         if (nota.ntf_finalidade != 3)

@@ -149,13 +149,13 @@ namespace MelbeTro.Domain.Entities
         /// </summary>
         public void SetRpj_linha(int linha)
         {
-            Guard.ParaValorPositivoMaiorZero((long)linha, "O campo linha do relatorio deve ser informado e maior que ZERO!");
+            Guard.ParaValorPositivoMaiorZero(linha, "O campo linha do relatorio deve ser informado e maior que ZERO!");
             rpj_linha = linha;
         }
 
         public void SetRpj_coluna(int coluna)
         {
-            Guard.ParaValorPositivoMaiorZero((long)coluna, "O campo coluna do relatorio deve ser informado e maior que ZERO!");
+            Guard.ParaValorPositivoMaiorZero(coluna, "O campo coluna do relatorio deve ser informado e maior que ZERO!");
             rpj_coluna = coluna;
         }
 

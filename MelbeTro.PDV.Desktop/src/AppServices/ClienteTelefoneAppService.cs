@@ -37,7 +37,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // The current phones are read before any change, so the cleanup at the end works on
             // that earlier state.
             var clienteTelefone = repositorio.Consultar<ClienteTelefone>(x => x.ClienteId == codigoCliente);
-            var idsRecebidos = dados.Select(x => (int)x.Id).ToList();
+            var idsRecebidos = dados.Select(x => x.Id).ToList();
             foreach (ClienteTelefoneDTO item in dados)
             {
                 var clienteTelefoneEncontrado = item.psc_id == null ? null : repositorio.Buscar(x => x.psc_id == item.psc_id);
@@ -127,7 +127,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 , "POST"
                 , dadosJson
                 , ""
-                , (long)entidade.Id.Value
+                , entidade.Id.Value
                 , "Id"
                 );
 

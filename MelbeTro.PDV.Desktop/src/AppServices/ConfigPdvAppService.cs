@@ -28,7 +28,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             }
             return new ConfigPdvDTO()
             {
-                TipoPdv = (int)configPdv.TipoPdv,
+                TipoPdv = configPdv.TipoPdv,
                 UtilizaPreVenda = configPdv.UtilizaPreVenda,
                 PortaPreVenda = configPdv.PortaPreVenda,
                 PortaBalanca = configPdv.PortaBalanca,

@@ -35,7 +35,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // type. prc_id fills both parcelaId and prc_id.
             MovimentoCaixa movimentoCaixa = new MovimentoCaixa
             {
-                usu_id = (long)Program.DadosLogin.codigo,
+                usu_id = Program.DadosLogin.codigo,
                 mvx_datahoramovimento = (DateTime)dadosMovimento.mvx_datahoramovimento,
                 ctx_id = (long)dadosMovimento.ctx_id,
                 mvx_operacaomovimento = (int)dadosMovimento.mvx_operacaomovimento,

@@ -22,7 +22,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 List<NotaFiscalItem> lstItens = new List<NotaFiscalItem>();
                 foreach (dynamic item in dadosItens)
                 {
-                    var notaFiscalItem = new NotaFiscalItem((long)notaFiscalId,
+                    var notaFiscalItem = new NotaFiscalItem(notaFiscalId,
                         (long)item.pro_id,
                         (long?)item.prg_id,
                         (long)item.icm_id,

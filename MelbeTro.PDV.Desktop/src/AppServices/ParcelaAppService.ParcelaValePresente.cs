@@ -65,7 +65,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         MovimentoCaixa moviCaixaMain = new MovimentoCaixa();
                         moviCaixaMain.usu_id = Program.DadosLogin.codigo;
                         moviCaixaMain.mvx_datahoramovimento = (DateTime)item.prc_datavencimento;
-                        moviCaixaMain.ctx_id = (long)controleCaixa.ctx_id;
+                        moviCaixaMain.ctx_id = controleCaixa.ctx_id;
                         moviCaixaMain.mvx_operacaomovimento = 1;
                         moviCaixaMain.mvx_tipomovimento = 0;
                         moviCaixaMain.mvx_valormovimento = Convert.ToDecimal(item.prc_valor);

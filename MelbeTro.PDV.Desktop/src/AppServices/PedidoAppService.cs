@@ -326,7 +326,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var sincronizaDadosAppService = new SincronizaDadosAppService();
 
                 dynamic objeto = new System.Dynamic.ExpandoObject();
-                objeto.ped_id = (long)pedido.ped_id;
+                objeto.ped_id = pedido.ped_id;
 
                 string dados = JsonConvert.SerializeObject(objeto);
 

@@ -420,14 +420,14 @@ namespace MelbeTro.PDV.Desktop.AppServices
             HttpWebResponse httpWebResponse3 = (HttpWebResponse)httpWebRequest3.GetResponse();
             Stream responseStream3 = httpWebResponse3.GetResponseStream();
             MemoryStream memoryStream = new MemoryStream();
-            responseStream3.CopyTo((Stream)memoryStream);
+            responseStream3.CopyTo(memoryStream);
             new StreamReader(httpWebResponse3.GetResponseStream(), Encoding.Default);
             memoryStream.Flush();
             // The copy leaves the position at the end, so it is rewound before ZipFile reads from
             // the start.
             memoryStream.Position = 0L;
 
-            ZipFile zipFile = ZipFile.Read((Stream)memoryStream);
+            ZipFile zipFile = ZipFile.Read(memoryStream);
             foreach (ZipEntry entrada in zipFile)
             {
                 // Entries whose path resolves outside the images folder are skipped rather than

@@ -260,7 +260,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // Queued with the local Id as the record key, which must already have a value; on
             // insert that relies on Incluir having assigned it. The entry is stored before the
             // send is attempted, so it stays queued for later if the send fails.
-            var sincronizacao = new Data.Local.Entidades.SincronizacaoDadosPendentes(chave.ToString(), "POST", dto, "TefConfig", (long)dados.Id.Value, "tef_id", null, false, false, 0, 0);
+            var sincronizacao = new Data.Local.Entidades.SincronizacaoDadosPendentes(chave.ToString(), "POST", dto, "TefConfig", dados.Id.Value, "tef_id", null, false, false, 0, 0);
             sincronizaDadosAppService.Incluir(sincronizacao);
             sincronizaDadosAppService.Enviar(sincronizacao.Id);
         }

@@ -142,7 +142,7 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                 }
                 else
                 {
-                    _prod.cEAN = (string)(String.IsNullOrEmpty((string)dadosItem["ean"]) ? p.pro_ean : ((string)dadosItem["ean"]));
+                    _prod.cEAN = (String.IsNullOrEmpty((string)dadosItem["ean"]) ? p.pro_ean : ((string)dadosItem["ean"]));
                     _prod.cEANTrib = (String.IsNullOrEmpty((string)dadosItem["ean"]) ? p.pro_ean : ((string)dadosItem["ean"]));
                 }
                 if (!string.IsNullOrEmpty(_prod.CEST))
