@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using System.Runtime.Serialization;
 using MelbeTro.Helpers;
 
@@ -76,7 +75,7 @@ namespace MelbeTro.Domain.Entities
             // The blank check runs on the raw input, before the plate is rebuilt.
             Guard.ParaNullOuEmBrancoMensagemPadrao(placa, "placa do veículo");
             // The stored plate keeps only the letters and digits of the input, in their original order.
-            placa = new string(placa.Where(char.IsLetterOrDigit).ToArray());
+            placa = TextoHelper.RetornaLetrasNumeros(placa);
             // The length check against 7 sees the rebuilt value, not the raw input.
             Guard.ValidarTamanhoString("placa do veículo", placa, 7);
             trv_placa = placa;
