@@ -318,23 +318,6 @@ namespace MelbeTro.Application
                         pessoaFisicaRepository.Inserir(tempPessoaFisica);
                         pessoaFisicaRepository.Commit();
                     }
-                    else
-                    {
-                        var pessoaExistente = pessoaRepository.Buscar(p => p.pes_id == tempPessoaFisica.pes_id);
-                        if (pessoaExistente.emp_id != codigoEmpresa)
-                        {
-                            pessoaExistente = new Pessoa(codigoEmpresa, item.pea_nome, FisicaJuridica.Fisica, DateTime.Today,
-                                    DateTime.Today, true, false,
-                                    false, false, false, false, false, null, false, false, false);
-
-                            pessoaRepository.Inserir(pessoaExistente);
-                            pessoaRepository.Commit();
-
-                            tempPessoaFisica = new PessoaFisica(pessoaExistente.pes_id, null, null, null, DateTime.Today, null, cpf, null, null, null, null, null, null, null, null, false);
-                            pessoaFisicaRepository.Inserir(tempPessoaFisica);
-                            pessoaFisicaRepository.Commit();
-                        }
-                    }
 
                     if (item.pea_id != null)
                     {
@@ -621,24 +604,6 @@ namespace MelbeTro.Application
                             pessoaFisicaRepository.Inserir(tempPessoaFisica);
                             pessoaFisicaRepository.Commit();
                         }
-                        else
-                        {
-                            var pessoaExistente = pessoaRepository.Buscar(p => p.pes_id == tempPessoaFisica.pes_id);
-                            if(pessoaExistente.emp_id != codigoEmpresa)
-                            {
-                                pessoaExistente = new Pessoa(codigoEmpresa, item.pea_nome, FisicaJuridica.Fisica, DateTime.Today,
-                                    DateTime.Today, true, false,
-                                    false, false, false, false, false, null, false, false, false);
-
-                                pessoaRepository.Inserir(pessoaExistente);
-                                pessoaRepository.Commit();
-
-                                tempPessoaFisica = new PessoaFisica(pessoaExistente.pes_id, null, null, null, DateTime.Today, null, cpf, null, null, null, null, null, null, null, null, false);
-                                pessoaFisicaRepository.Inserir(tempPessoaFisica);
-                                pessoaFisicaRepository.Commit();
-                            }
-                            
-                        }
 
                         if (item.pea_id != null)
                         {
@@ -673,9 +638,7 @@ namespace MelbeTro.Application
                             }
                             else
                             {
-                                PessoaFisica pessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.Pessoa.emp_id == codigoEmpresa && pf.pef_cpf.Numero == cpf.Numero);
-
-                                var pessoaAutorizada = pessoaAutorizadaRepository.Buscar(p => p.pef_id == pessoaFisica.pef_id && p.cli_id == clientes.cli_id);
+                                var pessoaAutorizada = pessoaAutorizadaRepository.Buscar(p => p.pef_id == tempPessoaFisica.pef_id && p.cli_id == clientes.cli_id);
                                 if (pessoaAutorizada != null)
                                 {
                                     pessoaAutorizada.SetCli_id(clientes.cli_id);
