@@ -853,8 +853,8 @@ namespace MelbeTro.Application
             long codigoPessoa = 0;
             FuncionarioRepository funcionarioRepository = new FuncionarioRepository(new MelbeTroContext());
             FuncionarioDTO retorno = new FuncionarioDTO();
-            MelbeTro.Domain.Entities.Funcionario funcionario = funcionarioRepository.Buscar(f => f.fun_id == codigoFuncionario);
-            if (funcionario != null && new PessoaRepository(new MelbeTroContext()).Buscar(p => p.emp_id == codigoEmpresa && p.pes_id == funcionario.pes_id) != null)
+            MelbeTro.Domain.Entities.Funcionario funcionario = funcionarioRepository.Buscar(f => f.fun_id == codigoFuncionario && f.Pessoa.emp_id == codigoEmpresa);
+            if (funcionario != null)
             {
                 codigoPessoa = funcionario.pes_id;
                 retorno.fun_id = funcionario.fun_id;
