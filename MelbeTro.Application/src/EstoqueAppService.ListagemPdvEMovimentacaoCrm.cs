@@ -145,8 +145,6 @@ namespace MelbeTro.Application
 
             var repositorioImg = new MongoDbRepository<ProdutoImagem>();
 
-            long codLocalAnterior = codigoLocal;
-
             foreach (var item in lp)
             {
                 var dto = new ListaProdutoEstoqueDTO();
@@ -154,19 +152,12 @@ namespace MelbeTro.Application
                 dto.pro_codigo = item.pro_codigo;
                 dto.pro_descricao = item.pro_descricao;
 
-                // Location fields are copied for every row. codLocalAnterior tracks the location
-                // of the previous row, starting from codigoLocal.
+                // Location fields are copied for every row.
                 dto.possuiGrade = item.possuiGrade;
                 dto.loc_descricao = item.loc_descricao;
                 dto.loc_codigo = item.loc_codigo;
                 dto.loc_id = item.loc_id;
-                dto.pro_codigo = item.pro_codigo;
                 dto.pro_ean = item.pro_ean;
-
-                if (item.loc_id != codLocalAnterior)
-                {
-                    codLocalAnterior = item.loc_id;
-                }
 
                 // Each output row holds at most one grade. Grades of the same product are not
                 // merged into one dto.
