@@ -377,10 +377,6 @@ namespace MelbeTro.Application
 
                     foreach (Parcela item in listaParcelas)
                     {
-                        if (item.prc_status == (int)StatusParcela.Liquidada || item.prc_status == (int)StatusParcela.PagamentoParcial)
-                        {
-                            throw new Exception("Uma parcela ou mais já foi paga dessa conta, não é possivel estornar");
-                        }
                         MovimentoContaCorrente movimentoCC = repositoryMovimentoContaCorrente.Buscar(mvc => mvc.prc_id == item.prc_id && mvc.mcc_estornado == false);
                         if (movimentoCC != null)
                             listaMovimento.Add(movimentoCC);
