@@ -171,25 +171,18 @@ namespace MelbeTro.Application
                     cidade = cidadeAppService.Incluir(estado.est_id, endereco.cid_descricao, codigoIBGE, endereco.cep_cep);
                 }
                 codigoCidade = cidade.cid_id;
-                var cepSoNumeros = Helpers.TextoHelper.RetornaNumeros(endereco.cep_cep);
-                cep = cepRepository.Buscar(c => c.cep_cep.CodigoCep.Equals(cepSoNumeros));
-                if (cep == null)
-                {
-                    CepAppService cepAppService = new CepAppService();
-                    cep = cepAppService.Incluir(codigoCidade, endereco.cep_cep);
-                }
             }
             else
             {
                 codigoCidade = (int)endereco.cid_id;
                 siglaEstado = endereco.uf;
-                var cepSoNumeros = Helpers.TextoHelper.RetornaNumeros(endereco.cep_cep);
-                cep = cepRepository.Buscar(c => c.cep_cep.CodigoCep.Equals(cepSoNumeros));
-                if (cep == null)
-                {
-                    CepAppService cepAppService = new CepAppService();
-                    cep = cepAppService.Incluir(codigoCidade, endereco.cep_cep);
-                }
+            }
+            var cepSoNumeros = Helpers.TextoHelper.RetornaNumeros(endereco.cep_cep);
+            cep = cepRepository.Buscar(c => c.cep_cep.CodigoCep.Equals(cepSoNumeros));
+            if (cep == null)
+            {
+                CepAppService cepAppService = new CepAppService();
+                cep = cepAppService.Incluir(codigoCidade, endereco.cep_cep);
             }
             var logradouroRepository = new LogradouroRepository(new MelbeTroContext());
             var descricaoLogradouro = endereco.logradouro;
