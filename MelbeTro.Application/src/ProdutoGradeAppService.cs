@@ -253,15 +253,17 @@ namespace MelbeTro.Application
                 var repLista = new RepositoryBase<ListaPrecoItem>(this._contexto);
                 grade.prg_valorvenda = grade.prg_valorvenda.HasValue ? grade.prg_valorvenda : 0;
 
-                var item = listaPadrao == null ? null : repLista.Buscar(li => li.ltp_id == listaPadrao.ltp_id && li.prg_id == grad.prg_id);
-
-                if (item == null && listaPadrao != null)
+                if (listaPadrao != null)
                 {
-                    serviceItensPreco.Incluir(listaPadrao.ltp_id, grad.pro_id, grad.prg_id, (decimal)grade.prg_valorvenda, null, false);
-                }
-                else if (item != null)
-                {
-                    serviceItensPreco.Editar(item.lpi_id, (decimal)grade.prg_valorvenda, item.lpi_perccomissao, item.lpi_naocalculacomissao);
+                    var item = repLista.Buscar(li => li.ltp_id == listaPadrao.ltp_id && li.prg_id == grad.prg_id);
+                    if (item == null)
+                    {
+                        serviceItensPreco.Incluir(listaPadrao.ltp_id, grad.pro_id, grad.prg_id, (decimal)grade.prg_valorvenda, null, false);
+                    }
+                    else
+                    {
+                        serviceItensPreco.Editar(item.lpi_id, (decimal)grade.prg_valorvenda, item.lpi_perccomissao, item.lpi_naocalculacomissao);
+                    }
                 }
 
                 var repImagens = new MongoDbRepository<ProdutoImagem>();
@@ -313,14 +315,17 @@ namespace MelbeTro.Application
                     var serviceItensPreco = new ListaPrecoItemAppService(uow.contexto);
                     var repItens = new RepositoryBase<ListaPrecoItem>(uow.contexto);
 
-                    var item = listaPadrao == null ? null : repItens.Buscar(li => li.ltp_id == listaPadrao.ltp_id && li.prg_id == grad.prg_id);
-                    if (item == null && listaPadrao != null)
+                    if (listaPadrao != null)
                     {
-                        serviceItensPreco.Incluir(listaPadrao.ltp_id, grad.pro_id, grad.prg_id, valorVenda, null, false);
-                    }
-                    else if (item != null)
-                    {
-                        serviceItensPreco.Editar(item.lpi_id, valorVenda, item.lpi_perccomissao, item.lpi_naocalculacomissao);
+                        var item = repItens.Buscar(li => li.ltp_id == listaPadrao.ltp_id && li.prg_id == grad.prg_id);
+                        if (item == null)
+                        {
+                            serviceItensPreco.Incluir(listaPadrao.ltp_id, grad.pro_id, grad.prg_id, valorVenda, null, false);
+                        }
+                        else
+                        {
+                            serviceItensPreco.Editar(item.lpi_id, valorVenda, item.lpi_perccomissao, item.lpi_naocalculacomissao);
+                        }
                     }
 
                     var repProdutoImagem = new MongoDbRepository<ProdutoImagem>();
