@@ -246,7 +246,6 @@ namespace MelbeTro.Application
                         repNotaFiscal.Commit();
 
                         codigoNfe = nf.ntf_id;
-                        long codigoPessoa = Convert.ToInt64(nf.pes_id);
 
                     }
 
