@@ -41,16 +41,14 @@ namespace MelbeTro.Application
             if (piscofins.cpc_entradacstcofinspj != null)
                 oTributacaoPisCofins.SetCpc_EntradaCstCofinsPJ((string)piscofins.cpc_entradacstcofinspj.cpc_id);
 
-            {
-                oTributacaoPisCofins.SetPis_EntradaPercPisPF((decimal?)piscofins.pis_entradapercpispf);
-                oTributacaoPisCofins.SetPis_EntradaPercRedBCPisPF((decimal?)piscofins.pis_entradapercredbcpispf);
-                oTributacaoPisCofins.SetPis_EntradaPercPisPJ((decimal?)piscofins.pis_entradapercpispj);
-                oTributacaoPisCofins.SetPis_EntradaPercRedBCPisPJ((decimal?)piscofins.pis_entradapercredbcpispj);
-                oTributacaoPisCofins.SetPis_EntradaPercCofinsPF((decimal?)piscofins.pis_entradaperccofinspf);
-                oTributacaoPisCofins.SetPis_EntradaPercRedBCCofinsPF((decimal?)piscofins.pis_entradapercredbccofinspf);
-                oTributacaoPisCofins.SetPis_EntradaPercCofinsPJ((decimal?)piscofins.pis_entradaperccofinspj);
-                oTributacaoPisCofins.SetPis_EntrdaPercRedBCCofinsPJ((decimal?)piscofins.pis_entradapercredbccofinspj);
-            }
+            oTributacaoPisCofins.SetPis_EntradaPercPisPF((decimal?)piscofins.pis_entradapercpispf);
+            oTributacaoPisCofins.SetPis_EntradaPercRedBCPisPF((decimal?)piscofins.pis_entradapercredbcpispf);
+            oTributacaoPisCofins.SetPis_EntradaPercPisPJ((decimal?)piscofins.pis_entradapercpispj);
+            oTributacaoPisCofins.SetPis_EntradaPercRedBCPisPJ((decimal?)piscofins.pis_entradapercredbcpispj);
+            oTributacaoPisCofins.SetPis_EntradaPercCofinsPF((decimal?)piscofins.pis_entradaperccofinspf);
+            oTributacaoPisCofins.SetPis_EntradaPercRedBCCofinsPF((decimal?)piscofins.pis_entradapercredbccofinspf);
+            oTributacaoPisCofins.SetPis_EntradaPercCofinsPJ((decimal?)piscofins.pis_entradaperccofinspj);
+            oTributacaoPisCofins.SetPis_EntrdaPercRedBCCofinsPJ((decimal?)piscofins.pis_entradapercredbccofinspj);
 
             oTributacaoPisCofins.SetPis_Ativo((bool)piscofins.pis_ativo);
 
