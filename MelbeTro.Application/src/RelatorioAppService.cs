@@ -84,10 +84,7 @@ namespace MelbeTro.Application
                     var sqlJoinAjustadoAlias = sqlJoin;
                     sqlJoinAjustadoAlias = sqlJoinAjustadoAlias.Replace("from " + entidadesInstrucaoSQL[i].Keys.First(), "from " + entidadesInstrucaoSQL[i].Keys.First() + " as " + entidadesInstrucaoSQL[i].Values.First());
                     sqlJoinAjustadoAlias = sqlJoinAjustadoAlias.Replace("join " + entidadesInstrucaoSQL[i].Keys.First(), "join " + entidadesInstrucaoSQL[i].Keys.First() + " as " + entidadesInstrucaoSQL[i].Values.First());
-                    if (sqlJoinAjustadoAlias.IndexOf(entidadesInstrucaoSQL[i].Keys.First() + ".") > -1)
-                    {
-                        sqlJoinAjustadoAlias = sqlJoinAjustadoAlias.Replace(entidadesInstrucaoSQL[i].Keys.First() + ".", entidadesInstrucaoSQL[i].Values.First() + ".");
-                    };
+                    sqlJoinAjustadoAlias = sqlJoinAjustadoAlias.Replace(entidadesInstrucaoSQL[i].Keys.First() + ".", entidadesInstrucaoSQL[i].Values.First() + ".");
 
                     sqlSelect = sqlSelect.Replace("#CompletarJoinWhere_" + i.ToString(), sqlJoinAjustadoAlias);
 
