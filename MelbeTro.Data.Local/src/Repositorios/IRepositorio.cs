@@ -19,5 +19,6 @@ namespace MelbeTro.Data.Local.Repositorios
         IQueryable<T> ConsultarComPaginacao(int pagina, int nroRegistros, Expression<Func<T, bool>> filtro, Expression<Func<T, object>> ordem);
         IQueryable<T> ListarTodosComPaginacao(int pagina, int nroRegistros, Expression<Func<T, object>> ordem);
         int TotalRegistros();
+        int TotalRegistros(Expression<Func<T, bool>> filtro);
     }
 }

@@ -115,6 +115,19 @@ namespace MelbeTro.Data.Local.Repositorios
             return Conexao.Table<T>().Count();
         }
 
+        public int TotalRegistros(Expression<Func<T, bool>> filtro)
+        {
+            try
+            {
+                return Conexao.Table<T>().Where(filtro).Count();
+            }
+            catch (NotSupportedException)
+            {
+                // Como em Consulta: o filtro que o sqlite-net não traduz é aplicado em memória.
+                return Conexao.Table<T>().ToList().Count(filtro.Compile());
+            }
+        }
+
         private IQueryable<T> Consulta(Expression<Func<T, bool>> filtro, Expression<Func<T, object>> ordem, int? pular, int? quantidade)
         {
             try

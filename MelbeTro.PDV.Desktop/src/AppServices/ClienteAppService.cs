@@ -72,7 +72,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
         {
             var _repositorioCliente = new RepositorioBase<Cliente>(new BancoDados());
             IQueryable<Data.Local.Entidades.Cliente> clientes;
-            var totalRegistros = _repositorioCliente.TotalRegistros();
+            int totalRegistros;
             if (!string.IsNullOrEmpty(filtro))
             {
                 string filtroCpfCnpj = TextoHelper.RetornaLetrasNumeros(filtro);
@@ -84,11 +84,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
                   || c.pef_rg.Contains(filtroCpfCnpj)
                   || c.pes_idestrangeiro.Contains(filtro);
                 clientes = _repositorioCliente.ConsultarComPaginacao<Cliente>(pagina, nroRegistros, condicao, c => c.pes_nome);
-                totalRegistros = _repositorioCliente.Consultar<Cliente>(condicao).Count();
+                totalRegistros = _repositorioCliente.TotalRegistros(condicao);
             }
             else
             {
                 clientes = _repositorioCliente.ListarTodosComPaginacao(pagina, nroRegistros, c => c.pes_nome);
+                totalRegistros = _repositorioCliente.TotalRegistros();
             }
             return JsonConvert.SerializeObject(new RetornoPaginacao<Cliente>
             {
@@ -112,12 +113,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
                   || c.pef_rg.Contains(filtroCpfRG)
                   || c.pes_idestrangeiro.Contains(filtro)) && c.pes_fisicajuridica == 1;
                 clientes = _repositorioCliente.ConsultarComPaginacao<Cliente>(pagina, nroRegistros, condicao, c => c.pes_nome);
-                totalRegistros = _repositorioCliente.Consultar<Cliente>(condicao).Count();
+                totalRegistros = _repositorioCliente.TotalRegistros(condicao);
             }
             else
             {
                 clientes = _repositorioCliente.ConsultarComPaginacao<Cliente>(pagina, nroRegistros, c => c.pes_fisicajuridica == 1, c => c.pes_nome);
-                totalRegistros = _repositorioCliente.Consultar<Cliente>(c => c.pes_fisicajuridica == 1).Count();
+                totalRegistros = _repositorioCliente.TotalRegistros(c => c.pes_fisicajuridica == 1);
             }
             return JsonConvert.SerializeObject(new RetornoPaginacao<Cliente>
             {

@@ -45,9 +45,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
             RetornoPaginacao<ContaGerencial> resultado = new RetornoPaginacao<ContaGerencial>();
             resultado.dados = contasGerenciaisPaginadas;
             // The total counts the active accounts that match the filter, when one is given.
-            resultado.total = (string.IsNullOrEmpty(filtro)
-                ? repositorioContaGerencial.Consultar<ContaGerencial>(c => c.ctg_ativo == true)
-                : repositorioContaGerencial.Consultar<ContaGerencial>(c => c.ctg_descricao.Contains(filtro) && c.ctg_ativo == true)).Count();
+            resultado.total = string.IsNullOrEmpty(filtro)
+                ? repositorioContaGerencial.TotalRegistros(c => c.ctg_ativo == true)
+                : repositorioContaGerencial.TotalRegistros(c => c.ctg_descricao.Contains(filtro) && c.ctg_ativo == true);
 
 
             return JsonConvert.SerializeObject(resultado);

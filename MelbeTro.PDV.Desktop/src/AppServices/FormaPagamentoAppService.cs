@@ -104,7 +104,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             return JsonConvert.SerializeObject(new RetornoPaginacao<FormaPagamento>
             {
                 dados = formaPagamentoLista,
-                total = _repositorioFormaPagamento.Consultar<FormaPagamento>(c => (c.loc_id == loc_id || c.loc_id == null) && c.fpg_ativo == true && tipos_pagamento.Contains(c.fpg_tipopagamento) && c.fpg_descricao.Contains(filtro), null).Count()
+                total = _repositorioFormaPagamento.TotalRegistros(c => (c.loc_id == loc_id || c.loc_id == null) && c.fpg_ativo == true && tipos_pagamento.Contains(c.fpg_tipopagamento) && c.fpg_descricao.Contains(filtro))
             });
         }
 
@@ -202,7 +202,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             // total counts the methods that the same store, type and filtro conditions allow.
             var semFiltro = string.IsNullOrEmpty(filtro);
-            retorno.total = _repositorioFormaPagamento.Consultar<FormaPagamento>(c => (c.loc_id == loc_id || c.loc_id == null) && (semFiltro || c.fpg_descricao.Contains(filtro)) && c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false && (listarValePresente || c.fpg_tipopagamento != (Int32)FormaPagamento.TiposFormaPagamento.Ciashop) && (listarCreditoLoja || (c.fpg_tipopagamento != (Int32)FormaPagamento.TiposFormaPagamento.CreditoLoja && c.fpg_tipopagamento != (Int32)FormaPagamento.TiposFormaPagamento.LinxPayCreditoLoja)), null).Count();
+            retorno.total = _repositorioFormaPagamento.TotalRegistros(c => (c.loc_id == loc_id || c.loc_id == null) && (semFiltro || c.fpg_descricao.Contains(filtro)) && c.fpg_ativo == true && c.fpg_quitacaoantecipacao == false && (listarValePresente || c.fpg_tipopagamento != (Int32)FormaPagamento.TiposFormaPagamento.Ciashop) && (listarCreditoLoja || (c.fpg_tipopagamento != (Int32)FormaPagamento.TiposFormaPagamento.CreditoLoja && c.fpg_tipopagamento != (Int32)FormaPagamento.TiposFormaPagamento.LinxPayCreditoLoja)));
 
             return JsonConvert.SerializeObject(retorno);
         }

@@ -37,7 +37,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 );
                 retorno.dados = SubGrupoProdutoLista;
                 // total counts the active groups that match the filter, the rows paging can reach.
-                retorno.total = _repositorioGrupo.Consultar(v => v.gru_nome.Contains(filtro) && v.gru_ativo == true).Count();
+                retorno.total = _repositorioGrupo.TotalRegistros(v => v.gru_nome.Contains(filtro) && v.gru_ativo == true);
             }
             else
             {
@@ -46,7 +46,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 v => v.gru_nome
                 );
                 retorno.dados = SubGrupoProdutoLista;
-                retorno.total = _repositorioGrupo.Consultar(v => v.gru_ativo == true).Count();
+                retorno.total = _repositorioGrupo.TotalRegistros(v => v.gru_ativo == true);
             }
 
             return JsonConvert.SerializeObject(retorno);

@@ -47,7 +47,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var retorno = new RetornoPaginacao<Historico>()
             {
                 dados = lstHistorico,
-                total = _repositorio.Consultar<Historico>(h => (semFiltro || h.his_descricao.Contains(filtro)) && h.his_ativo == true).Count()
+                total = _repositorio.TotalRegistros(h => (semFiltro || h.his_descricao.Contains(filtro)) && h.his_ativo == true)
             };
 
             return JsonConvert.SerializeObject(retorno);

@@ -44,7 +44,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 lstVendedores = repImpressoras.ConsultarComPaginacao<Vendedor>(pagina, nroRegistros, v => v.imp_descricao.Contains(filtro), v => v.imp_descricao);
                 retorno.dados = lstVendedores;
-                retorno.total = repImpressoras.Consultar(v => v.imp_descricao.Contains(filtro)).Count();
+                retorno.total = repImpressoras.TotalRegistros(v => v.imp_descricao.Contains(filtro));
             }
             else
             {

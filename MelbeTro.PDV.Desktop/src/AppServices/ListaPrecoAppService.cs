@@ -34,7 +34,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             {
                 lista = repositorioListaPreco.ConsultarComPaginacao<Vendedor>(pagina, nroRegistros, v => v.ltp_nome.Contains(filtro), c => c.ltp_nome);
                 retorno.dados = lista;
-                retorno.total = repositorioListaPreco.ListarTodos().Count(v => v.ltp_nome.Contains(filtro));
+                retorno.total = repositorioListaPreco.TotalRegistros(v => v.ltp_nome.Contains(filtro));
             }
             else
             {

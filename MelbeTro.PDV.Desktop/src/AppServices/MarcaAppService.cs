@@ -39,13 +39,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 dados = repositorioMarcas.ConsultarComPaginacao<Vendedor>(pagina, nroRegistros, v => v.mar_nome.Contains(filtro) && v.mar_ativa == true, v => v.mar_nome);
                 responseDTO.dados = dados;
                 // The total counts the active brands that match the filter, the pageable rows.
-                responseDTO.total = repositorioMarcas.Consultar(v => v.mar_nome.Contains(filtro) && v.mar_ativa == true).Count();
+                responseDTO.total = repositorioMarcas.TotalRegistros(v => v.mar_nome.Contains(filtro) && v.mar_ativa == true);
             }
             else
             {
                 dados = repositorioMarcas.ConsultarComPaginacao<Vendedor>(pagina, nroRegistros, v => v.mar_ativa == true, v => v.mar_nome);
                 responseDTO.dados = dados;
-                responseDTO.total = repositorioMarcas.Consultar(v => v.mar_ativa == true).Count();
+                responseDTO.total = repositorioMarcas.TotalRegistros(v => v.mar_ativa == true);
             }
 
 

@@ -44,8 +44,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             // The total counts the active salespeople matching the same filter as the page.
             var totalVendedoresAtivos = string.IsNullOrEmpty(filtro)
-                ? _repositorioVendedor.Consultar<Vendedor>(v => v.ven_ativo == true, null).Count()
-                : _repositorioVendedor.Consultar<Vendedor>(v => v.ven_nome.Contains(filtro) && v.ven_ativo == true, null).Count();
+                ? _repositorioVendedor.TotalRegistros(v => v.ven_ativo == true)
+                : _repositorioVendedor.TotalRegistros(v => v.ven_nome.Contains(filtro) && v.ven_ativo == true);
 
             return JsonConvert.SerializeObject(new RetornoPaginacao<Vendedor>
             {
