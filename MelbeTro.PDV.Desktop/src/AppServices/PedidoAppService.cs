@@ -165,9 +165,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 {
                     sql += "and ";
                 }
-                // When dataFinal is set, this opens a BETWEEN whose second bound comes from the
-                // dataFinal block below. Otherwise only a lower bound is applied.
-                sql += String.Format(dadosCliente["dataFinal"] != null ? " pedido.ped_datainclusao BETWEEN '{0}'" : " pedido.ped_datainclusao >= '{0}'", dataInicialFormatada);
+                sql += String.Format(" pedido.ped_datainclusao >= '{0}'", dataInicialFormatada);
             }
 
             if (dadosCliente["dataFinal"] != null)
@@ -178,9 +176,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 {
                     sql += "and ";
                 }
-                // When dataInicial was set, "and " is added first, which supplies the BETWEEN's
-                // "and" before the end date.
-                sql += String.Format(dadosCliente["dataInicial"] != null ? " '{0}'" : " pedido.ped_datainclusao <= '{0}'", dataFinalFormatada);
+                sql += String.Format(" pedido.ped_datainclusao <= '{0}'", dataFinalFormatada);
             }
 
             if (dadosCliente["cli_id"] != null)
