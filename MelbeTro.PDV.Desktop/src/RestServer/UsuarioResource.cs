@@ -114,7 +114,7 @@ namespace MelbeTro.PDV.Desktop.RestServer
 
             var usuarios = repositorioUsuario.Consultar<IQueryable<Usuario>>(u => u.usu_ativo == true, null);
 
-            var usuariosJson = JArray.Parse(JsonConvert.SerializeObject(usuarios));
+            var usuariosJson = JArray.FromObject(usuarios);
             foreach (var item in usuariosJson.OfType<JObject>())
                 item.Remove("usu_senha");
 
