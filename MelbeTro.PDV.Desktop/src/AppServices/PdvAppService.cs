@@ -18,6 +18,16 @@ namespace MelbeTro.PDV.Desktop.AppServices
             new RepositorioBase<Data.Local.Entidades.Pdv>(new BancoDados());
 
 
+        /// <summary>
+        /// The higher of the server's and the local last document number, so a terminal that issued
+        /// documents offline does not reuse a number. A null local value takes the server's; a null
+        /// server value keeps the local one.
+        /// </summary>
+        internal static long? NumeroMaisAlto(long? servidor, long? local)
+        {
+            return local == null || servidor > local ? servidor : local;
+        }
+
         public string ListaDadosPdv(long codigoLocal)
         {
             var pdvLocal = _repositorioPdv.Buscar(p => p.loc_id == codigoLocal);
@@ -49,12 +59,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     {
                         dynamic pdv = JObject.Parse(retorno.Item2);
 
-                        long? nroUltimaDav = pdvLocal.pdv_nroultimadav == null || (long?)pdv.pdv_nroultimadav > pdvLocal.pdv_nroultimadav
-                            ? (long?)pdv.pdv_nroultimadav
-                            : pdvLocal.pdv_nroultimadav;
-                        long? nroUltimoRecibo = pdvLocal.pdv_nroultimorecibo == null || (long?)pdv.pdv_nroultimorecibo > pdvLocal.pdv_nroultimorecibo
-                            ? (long?)pdv.pdv_nroultimorecibo
-                            : pdvLocal.pdv_nroultimorecibo;
+                        long? nroUltimaDav = NumeroMaisAlto((long?)pdv.pdv_nroultimadav, pdvLocal.pdv_nroultimadav);
+                        long? nroUltimoRecibo = NumeroMaisAlto((long?)pdv.pdv_nroultimorecibo, pdvLocal.pdv_nroultimorecibo);
 
                         if ((bool)pdv.pdv_ativado)
                         {

@@ -139,16 +139,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
                 if ((bool)json.pdv_ativado)
                 {
-                    // Keeps the higher of the server's and the local last document number, so a
-                    // terminal that issued documents offline does not reuse a number. A null local
-                    // value takes the server's; a null server value keeps the local one.
-                    var dav = pdv.pdv_nroultimadav == null || (long?)json.pdv_nroultimadav > pdv.pdv_nroultimadav ? (long?)json.pdv_nroultimadav : pdv.pdv_nroultimadav;
+                    var dav = PdvAppService.NumeroMaisAlto((long?)json.pdv_nroultimadav, pdv.pdv_nroultimadav);
 
                     // The activation time is refreshed on every successful check, not only the
                     // first.
                     pdv.AtivadoEm = DateTime.Now;
                     pdv.pdv_nroultimadav = dav;
-                    pdv.pdv_nroultimorecibo = pdv.pdv_nroultimorecibo == null || (long?)json.pdv_nroultimorecibo > pdv.pdv_nroultimorecibo ? (long?)json.pdv_nroultimorecibo : pdv.pdv_nroultimorecibo;
+                    pdv.pdv_nroultimorecibo = PdvAppService.NumeroMaisAlto((long?)json.pdv_nroultimorecibo, pdv.pdv_nroultimorecibo);
                     pdv.ser_idnfe = (long?)json.ser_idnfe;
                     repositorioPdv.Editar(pdv);
 
