@@ -318,8 +318,8 @@ insert into nfectereferenciada (dfr_id, dfr_chave, ntf_id, dfr_tipo) values ({0}
         public void ContagensEmDoisDiasDaoUmK200EUmH010PorProduto()
         {
             EmpresaComVendaEAjuste(9017);
-            EmpresaTeste.Produto(9017, 90172, "LAPIS");
-            EmpresaTeste.Sql("update local set loc_tipocontribuinte = 2 where loc_id = {0}; update produto set pro_kitcomposicao = false where pro_id = {1};", 9017, 90172);
+            Cadastros.CadastrosTeste.Produto(9017, 90172, "LAPIS");
+            EmpresaTeste.Sql("update local set loc_tipocontribuinte = 2 where loc_id = {0};", 9017);
             var estoque = new EstoqueAppService();
             estoque.IncluirRegistroInventario(9017, 9017, 7m, null, null, 2m, 2m, 2m, 2m, new DateTime(2024, 3, 30, 18, 0, 0), "Inventario");
             estoque.IncluirRegistroInventario(9017, 90172, 3m, null, null, 1m, 1m, 1m, 1m, new DateTime(2024, 3, 30, 18, 0, 0), "Inventario");

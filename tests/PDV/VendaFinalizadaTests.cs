@@ -46,12 +46,12 @@ namespace MelbeTro.Tests.PDV
             base.Dispose();
         }
 
-        private static DocumentoFiscalNfce VendaDeUmaCamiseta()
+        private static DocumentoFiscalNfce VendaDeUmaCamiseta(decimal quantidade = 1m)
         {
             var venda = new DocumentoFiscalNfce();
             venda.AdicionaItem(new Dictionary<string, object>
             {
-                { "nItem", 1 }, { "pro_id", 10L }, { "ean", "" }, { "quantidade", 1m }, { "valorUnitario", 50m }, { "vlrDesconto", 0m }, { "vlrFrete", 0m }, { "vlrOutro", 0m }
+                { "nItem", 1 }, { "pro_id", 10L }, { "ean", "" }, { "quantidade", quantidade }, { "valorUnitario", 50m }, { "vlrDesconto", 0m }, { "vlrFrete", 0m }, { "vlrOutro", 0m }
             });
             return venda;
         }
@@ -201,8 +201,7 @@ namespace MelbeTro.Tests.PDV
             new ControleCaixaAppService().AbrirCaixa(100m);
             var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88, cli_id = 77, pef_cpf = "52998224725" });
             new RepositorioBase<FormaPagamento>(new BancoDados()).Incluir(new FormaPagamento { fpg_id = 5, fpg_descricao = "CREDIARIO", fpg_ativo = true, fpg_tipopagamento = 5 });
-            var venda = new DocumentoFiscalNfce();
-            venda.AdicionaItem(new Dictionary<string, object> { { "nItem", 1 }, { "pro_id", 10L }, { "ean", "" }, { "quantidade", 2m }, { "valorUnitario", 50m }, { "vlrDesconto", 0m }, { "vlrFrete", 0m }, { "vlrOutro", 0m } });
+            var venda = VendaDeUmaCamiseta(2m);
             var crediario = "{\"valorPago\":100,\"formaPagamento\":{\"fpg_id\":5,\"fpg_descricao\":\"CREDIARIO\",\"fpg_tipopagamento\":5,\"fpg_tipointegracao\":null}," +
                 "\"parcelas\":[{\"prc_numeroparcela\":1,\"prc_valor\":100,\"prc_datavencimento\":\"" + DateTime.Today.AddDays(30).ToString("yyyy-MM-dd") + "\"}]}";
             venda.AplicarFormaPagamento(crediario);
