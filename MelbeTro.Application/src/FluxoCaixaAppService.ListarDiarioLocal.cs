@@ -628,7 +628,6 @@ namespace MelbeTro.Application
                     parametrosS.Add(codigoEmpresa);
                     parametrosS.Add(codigoLocal);
                     parametrosS.AddRange(paramentros.Skip(4));
-                    if (ultimoDiaSemana > dataFinal) parametrosS[8] = ultimoDiaSemana;
 
                     if (fluxoCaixaOrganizacao == 1)
                     {
