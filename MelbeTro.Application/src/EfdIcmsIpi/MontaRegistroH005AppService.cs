@@ -12,6 +12,15 @@ namespace MelbeTro.Application.EfdIcmsIpi
 {
     public class MontaRegistroH005AppService
     {
+        /// <summary>
+        /// Of each product and grade, the latest stock position, kept only when its quantity is
+        /// positive (H005/H010 and K200 list the same positions).
+        /// </summary>
+        internal static List<ProdutoEstoque> UltimaPosicaoPositiva(IEnumerable<ProdutoEstoque> posicoes)
+        {
+            return posicoes.GroupBy(i => new { i.pro_id, i.prg_id }).Select(g => g.OrderByDescending(i => i.pre_dataposicao).First()).Where(i => i.pre_qtde > 0).ToList();
+        }
+
         public static List<RegistroH005DTO> MontaRegistroH005(List<RegistroH005DTO> listaRegistroH005, int motivoInventario, DateTime dataInventario, string contaContabil, long codigoLocal, int custoInventario,
             List<Registro0190> listaRegistro0190, List<Registro0200> listaRegistro0200)
         {
@@ -30,11 +39,10 @@ namespace MelbeTro.Application.EfdIcmsIpi
             // Both bounds are strict, so a position stamped exactly at midnight of the previous
             // day is left out. Positions later that day and on the inventory day itself are
             // included; of each product and grade only the latest, with positive quantity.
-            List<ProdutoEstoque> listaProdutoEstoque = produtoEstoqueRepository.Consultar(i => i.loc_id == codigoLocal
+            List<ProdutoEstoque> listaProdutoEstoque = UltimaPosicaoPositiva(produtoEstoqueRepository.Consultar(i => i.loc_id == codigoLocal
                                                                                             && i.pre_dataposicao > startDate
                                                                                             && i.pre_dataposicao < endDate
-                                                                                            && i.pre_tiporegistro == 2).ToList()
-                .GroupBy(i => new { i.pro_id, i.prg_id }).Select(g => g.OrderByDescending(i => i.pre_dataposicao).First()).Where(i => i.pre_qtde > 0).ToList();
+                                                                                            && i.pre_tiporegistro == 2));
             Decimal vlrInventario = 0;
             foreach (ProdutoEstoque produtoEstoque in listaProdutoEstoque)
             {

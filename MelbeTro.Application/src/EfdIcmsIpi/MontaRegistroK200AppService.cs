@@ -34,8 +34,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
             // Only the latest record type 2 position of each product and grade in the window is
             // listed, and only with positive quantity; zero or negative stock yields no K200 or
             // 0200 record.
-            foreach (var produto in produtoEstoqueRepository.Consultar(i => i.loc_id == codigoLocal && i.pre_dataposicao > startDate && i.pre_dataposicao < endDate && i.pre_tiporegistro == 2).ToList()
-                .GroupBy(i => new { i.pro_id, i.prg_id }).Select(g => g.OrderByDescending(i => i.pre_dataposicao).First()).Where(i => i.pre_qtde > 0).ToList())
+            foreach (var produto in MontaRegistroH005AppService.UltimaPosicaoPositiva(produtoEstoqueRepository.Consultar(i => i.loc_id == codigoLocal && i.pre_dataposicao > startDate && i.pre_dataposicao < endDate && i.pre_tiporegistro == 2)))
             {
                 var produtoResumo = produtoRepository.BuscarPorId(produto.pro_id);
 
