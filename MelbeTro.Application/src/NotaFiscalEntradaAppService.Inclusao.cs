@@ -634,7 +634,7 @@ namespace MelbeTro.Application
                 dynamic contaG = new System.Dynamic.ExpandoObject();
                 // Only the account id is carried over. A null ctc_id stays null here, unlike the
                 // direct casts used in the cash-outflow calls.
-                contaG.ctc_id = notaFiscal.ctc_id == null ? null : notaFiscal.ctc_id;
+                contaG.ctc_id = notaFiscal.ctc_id;
 
                 dynamic pag = new System.Dynamic.ExpandoObject();
                 pag.pes_id = fornecedorSalvo.pes_id;
