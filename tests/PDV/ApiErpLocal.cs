@@ -20,10 +20,7 @@ namespace MelbeTro.Tests.PDV
 
         public ApiErpLocal(HttpStatusCode status, string resposta)
         {
-            var ouvinte = new TcpListener(IPAddress.Loopback, 0);
-            ouvinte.Start();
-            var porta = ((IPEndPoint)ouvinte.LocalEndpoint).Port;
-            ouvinte.Stop();
+            var porta = RestServerTests.PortaLivre();
             _listener.Prefixes.Add("http://localhost:" + porta + "/api/");
             _listener.Start();
             Task.Run(() =>

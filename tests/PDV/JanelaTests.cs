@@ -29,10 +29,7 @@ namespace MelbeTro.Tests.PDV
 
         public JanelaTests()
         {
-            var ouvinte = new TcpListener(IPAddress.Loopback, 0);
-            ouvinte.Start();
-            _porta = ((IPEndPoint)ouvinte.LocalEndpoint).Port;
-            ouvinte.Stop();
+            _porta = RestServerTests.PortaLivre();
             var bd = new BancoDados();
             new RepositorioBase<Pdv>(bd).Incluir(new Pdv { pdv_id = 4, emp_id = 1, loc_id = 2 });
             new RepositorioBase<ConfigPdv>(bd).Incluir(new ConfigPdv { UtilizaPreVenda = true, PortaPreVenda = _porta });

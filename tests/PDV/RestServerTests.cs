@@ -53,7 +53,7 @@ namespace MelbeTro.Tests.PDV
             base.Dispose();
         }
 
-        private static int PortaLivre()
+        internal static int PortaLivre()
         {
             var ouvinte = new TcpListener(IPAddress.Loopback, 0);
             ouvinte.Start();

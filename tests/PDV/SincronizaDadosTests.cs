@@ -28,10 +28,7 @@ namespace MelbeTro.Tests.PDV
 
         public SincronizaDadosTests()
         {
-            var ouvinte = new TcpListener(IPAddress.Loopback, 0);
-            ouvinte.Start();
-            var porta = ((IPEndPoint)ouvinte.LocalEndpoint).Port;
-            ouvinte.Stop();
+            var porta = RestServerTests.PortaLivre();
             _erp.Prefixes.Add("http://localhost:" + porta + "/api/");
             _erp.Start();
             Task.Run(() =>
