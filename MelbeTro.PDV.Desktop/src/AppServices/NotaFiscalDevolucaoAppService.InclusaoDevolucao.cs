@@ -88,8 +88,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 string chaveDAVGerada = "";
                 // Defaults to model 55 for a fiscal series; the DAV path below switches it to 0.
                 // The same value is sent as text in the invoice constructor.
-                int tipoEmissao = 55;
-                string modeloTexto = tipoEmissao.ToString();
+                int modelo = 55;
+                string modeloTexto = modelo.ToString();
 
                 // Two numbering paths: with a fiscal series the next number comes from the series,
                 // refreshed from the API; without one the PDV's own DAV counter is advanced and a
@@ -144,8 +144,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     repPdv.Editar(pdv);
 
                     chaveDAVGerada = TextoHelper.GerarChaveDAV(pdv.ser_id, idNota);
-                    tipoEmissao = 0;
-                    modeloTexto = tipoEmissao.ToString();
+                    modelo = 0;
+                    modeloTexto = modelo.ToString();
                 }
 
                 int? idCliente = null;
