@@ -77,7 +77,7 @@ namespace MelbeTro.Application
                 dataPagamentoRecebimento = dadosParcelas.dataPagamentoRecebimento;
 
                 int totalParcelas = 0;
-                int parcelasProcessadas = 0;
+                var parcelasProcessadas = new System.Collections.Generic.List<dynamic>();
                 decimal valorRecebido = 0;
                 foreach (var recParcelas in dadosParcelas.parcelas)
                 {
@@ -89,7 +89,7 @@ namespace MelbeTro.Application
                     {
                         break;
                     }
-                    parcelasProcessadas += 1;
+                    parcelasProcessadas.Add(recParcelas);
 
                     string documentoMovimentacao = "Recebimento Parcela Nº: ";
                     documentoMovimentacao += recParcelas.cpr_numerodocumento + "/" + recParcelas.prc_numeroparcela;
@@ -203,14 +203,8 @@ namespace MelbeTro.Application
                             _iRecebimentoCartao.Inserir(_recebimentoCartao);
                             _iRecebimentoCartao.Commit();
 
-                            int indiceParcela = 0;
-                            foreach (var pf in dadosParcelas.parcelas)
+                            foreach (var pf in parcelasProcessadas)
                             {
-                                if (indiceParcela >= parcelasProcessadas)
-                                {
-                                    break;
-                                }
-                                indiceParcela += 1;
                                 decimal valorJuros = pf.valorJuros;
                                 decimal _TotalValorPagar = pf.valorPago - valorJuros;
 
@@ -301,14 +295,8 @@ namespace MelbeTro.Application
                     _appcc.removerSaldoContaCorrente((long)dadosParcelas.ctc_id, dataPagamentoRecebimento);
                 }
                 // verifica se a parcela foi totalmente paga, e atualiza o staus da mesma
-                int indiceStatus = 0;
-                foreach (var p in dadosParcelas.parcelas)
+                foreach (var p in parcelasProcessadas)
                 {
-                    if (indiceStatus >= parcelasProcessadas)
-                    {
-                        break;
-                    }
-                    indiceStatus += 1;
                     var par = _iParcela.BuscarPorId((long)p.prc_id);
                     // A separate context is used for this query, so it reads what was already
                     // committed. Settlements that are still pending are not included in the
