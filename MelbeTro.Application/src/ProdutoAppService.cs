@@ -161,6 +161,17 @@ namespace MelbeTro.Application
                 sql = sql + funcoes.MontarCondicaoFiltrosAdicionais(filtroAdicional);
             }
 
+            if (produtoAtivo != null && produtoAtivo != null && produtoAtivo != 2)
+            {
+                bool valorAtivo = false;
+                if (produtoAtivo == 1)
+                {
+                    valorAtivo = true;
+                }
+
+                sql = sql + " and produto.pro_ativo = " + valorAtivo.ToString();
+            }
+
             if (precoMinimo != null || precoMaximo != null)
             {
                 sql = "SELECT * FROM (" + sql + ") q WHERE ";
@@ -180,17 +191,6 @@ namespace MelbeTro.Application
                         NumberDecimalSeparator = ".",
                     });
                 }
-            }
-
-            if (produtoAtivo != null && produtoAtivo != null && produtoAtivo != 2)
-            {
-                bool valorAtivo = false;
-                if (produtoAtivo == 1)
-                {
-                    valorAtivo = true;
-                }
-
-                sql = sql + " and " + (precoMinimo != null || precoMaximo != null ? "q." : "produto.") + "pro_ativo = " + valorAtivo.ToString();
             }
 
             if (!string.IsNullOrEmpty(ordem))
