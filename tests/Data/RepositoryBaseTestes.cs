@@ -31,6 +31,22 @@ namespace MelbeTro.Tests.Data
         }
 
         [Fact]
+        public void CategoriaComNomeComumEhGravada()
+        {
+            long id;
+            using (var contexto = new MelbeTroContext())
+            {
+                var categoria = new Categoria(1, "Camisetas", true);
+                var repositorio = new RepositoryBase<Categoria>(contexto);
+                repositorio.Inserir(categoria);
+                repositorio.Salvar();
+                id = categoria.cat_id;
+            }
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal("Camisetas", new RepositoryBase<Categoria>(contexto).BuscarPorId(id).cat_descricao);
+        }
+
+        [Fact]
         public void ConsultarPaginacaoFiltraOrdenaEPagina()
         {
             using (var contexto = new MelbeTroContext())

@@ -15,9 +15,8 @@ namespace MelbeTro.Data.EntityConfig
 
             HasKey(c => c.cat_id);
 
-            // The description is required and holds at most 5 characters, so longer text does not
-            // fit.
-            Property(c => c.cat_descricao).IsRequired().HasMaxLength(5);
+            // The description is required and holds up to 80 characters.
+            Property(c => c.cat_descricao).IsRequired().HasMaxLength(80);
             // The integration code may be null and holds up to 100 characters.
             Property(c => c.codigo_integracao).HasMaxLength(100);
 
