@@ -23,9 +23,9 @@ namespace MelbeTro.Application
             idPisCofins = (long)piscofins.pis_id;
             oTributacaoPisCofins = tributacaoPisCofinsRepository.BuscarPorId(idPisCofins);
             oTributacaoPisCofins.SetEmp_Id(codigoEmpresa);
-            oTributacaoPisCofins.SetNat_Id((int?)piscofins.nat_id);
             oTributacaoPisCofins.SetPis_Descricao((string)piscofins.pis_descricao);
             oTributacaoPisCofins.SetCpc_SaidaCstPis((string)piscofins.cpc_saidacstpis.cpc_id);
+            oTributacaoPisCofins.SetNat_Id((int?)piscofins.nat_id);
             oTributacaoPisCofins.SetCpc_SaidaCstCofins((string)piscofins.cpc_saidacstcofins.cpc_id);
             oTributacaoPisCofins.SetPis_SaidaPercPis((decimal?)piscofins.pis_saidapercpis);
             oTributacaoPisCofins.SetPis_SaidaPercRedBCPis((decimal?)piscofins.pis_saidapercredbcpis);

@@ -104,6 +104,14 @@ insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, ope_id, ntf_ser
         }
 
         [Fact]
+        public void RegraDePisCofinsComCstQuePedeNaturezaRecusaNaturezaZero()
+        {
+            var erro = Assert.Throws<ArgumentException>(() => new TributacaoPisCofinsAppService().Incluir(9313, JObject.Parse(@"{ pis_descricao: 'ALIQUOTA ZERO', nat_id: [0], pis_ativo: true,
+                cpc_saidacstpis: { cpc_id: '04' }, cpc_saidacstcofins: { cpc_id: '04' } }")));
+            Assert.Contains("natureza da receita", erro.Message);
+        }
+
+        [Fact]
         public void TabelaDeAjustesSemFiltroTrazSoOsDaUfDoLocal()
         {
             EmpresaTeste.Sql(@"

@@ -121,11 +121,10 @@ namespace MelbeTro.Domain.Entities
 			// must run before the rate setters. Moving a rate setter above its CST setter would
 			// make it see a null CST and skip validation.
 			SetEmp_Id(idEmpresa);
-			// At this point cpc_saidacstpis is still null, so the switch in SetNat_Id matches no
-			// case and the nature id is stored without its guard.
-			SetNat_Id(idNaturezaReceita);
 			SetPis_Descricao(descricao);
 			SetCpc_SaidaCstPis(cstsaidapis);
+			// SetNat_Id switches on cpc_saidacstpis, so it runs after the output PIS CST is set.
+			SetNat_Id(idNaturezaReceita);
 			SetCpc_EntradaCstPisPF(cstentradapispf);
 			SetCpc_EntradaCstPisPJ(cstentradapispj);
 			SetCpc_SaidaCstCofins(cstsaidacofins);
