@@ -40,13 +40,11 @@ namespace MelbeTro.Application
             return aliq;
         }
 
-        public AliquotaSimplesNacionalDTO Listar(int mes, int ano)
+        public AliquotaSimplesNacionalDTO Listar(int codigoEmpresa, int mes, int ano)
         {
             AliquotaSimplesNacionalRepository repository = new AliquotaSimplesNacionalRepository(new MelbeTroContext());
             AliquotaSimplesNacionalDTO retorno = new AliquotaSimplesNacionalDTO();
-            // The filter has no company condition, so the first row for this month and year is
-            // used whatever company stored it.
-            AliquotaSimplesNacional aliq = repository.Buscar(a => a.asn_mes == mes && a.asn_ano == ano);
+            AliquotaSimplesNacional aliq = repository.Buscar(a => a.asn_mes == mes && a.asn_ano == ano && a.emp_id == codigoEmpresa);
             if (aliq == null)
             {
                 // With no stored rate, the bracket table is looked up at an accumulated revenue of

@@ -239,13 +239,14 @@ namespace MelbeTro.Application
             return true;
         }
 
-        public IEnumerable<CondicaoPagamento> BuscarCondicaoPagamento(string descricaoPagamento)
+        public IEnumerable<CondicaoPagamento> BuscarCondicaoPagamento(int codigoEmpresa, string descricaoPagamento)
         {
             RepositoryBase<CondicaoPagamento> repoBuscarCondicaoPagamento = new RepositoryBase<CondicaoPagamento>(new MelbeTroContext());
             List<object> param = new List<object>();
             param.Add("%" + descricaoPagamento + "%");
+            param.Add(codigoEmpresa);
 
-            string query = @" SELECT distinct * from CondicaoPagamento WHERE cpg_descricao ilike {0}";
+            string query = @" SELECT distinct * from CondicaoPagamento WHERE cpg_descricao ilike {0} and emp_id = {1}";
 
             return repoBuscarCondicaoPagamento.ComandoSql(query, param);
         }

@@ -68,15 +68,16 @@ namespace MelbeTro.Application
             return true;
         }
 
-        public IEnumerable<Historico> BuscarHistorico(string nomeHistorico)
+        public IEnumerable<Historico> BuscarHistorico(int codigoEmpresa, string nomeHistorico)
         {
             var rps = new RepositoryBase<Historico>(new MelbeTroContext());
 
             List<object> parametros = new List<object>();
 
             parametros.Add("%" + nomeHistorico + "%");
+            parametros.Add(codigoEmpresa);
 
-            var queryString = @" SELECT * from Historico WHERE his_descricao ilike {0}";
+            var queryString = @" SELECT * from Historico WHERE his_descricao ilike {0} and emp_id = {1}";
 
             return rps.ComandoSql(queryString, parametros);
         }

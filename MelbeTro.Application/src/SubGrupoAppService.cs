@@ -73,14 +73,16 @@ namespace MelbeTro.Application
 
             return true;
         }
-        public IQueryable<Subgrupo> BuscarSubGrupo(string nomeSubGrupo)
+        public IQueryable<Subgrupo> BuscarSubGrupo(int codigoEmpresa, string nomeSubGrupo)
         {
             List<object> param = new List<object>();
             param.Add("%" + nomeSubGrupo + "%");
+            param.Add(codigoEmpresa);
 
             RepositoryBase<Subgrupo> data = new RepositoryBase<Subgrupo>(new MelbeTroContext());
             string comandoSql = "SELECT DISTINCT * FROM SUBGRUPO " +
-                                "WHERE sgp_nome ilike {0} ";
+                                "WHERE sgp_nome ilike {0} " +
+                                "AND gru_id in (SELECT gru_id FROM GRUPO WHERE emp_id = {1}) ";
 
             return data.ComandoSql(comandoSql, param);
         }

@@ -130,5 +130,14 @@ insert into tabelaajuste53 (taj_id, taj_uf, taj_codigoajuste, taj_descricao, taj
             // 931501 é a regra MOVEIS da empresa 9315.
             Assert.DoesNotContain(new TributacaoIcmsAppService().Listar(9313, "931501").ToList(), r => r.icm_id == 931501);
         }
+
+        [Fact]
+        public void AliquotaSimplesNacionalDoMesEhADaPropriaEmpresa()
+        {
+            var servico = new AliquotaSimplesNacionalAppService();
+            servico.Incluir(9313, new AliquotaSimplesNacional { asn_mes = 1, asn_ano = 2001, asn_percaliquota = 4m });
+            servico.Incluir(9315, new AliquotaSimplesNacional { asn_mes = 1, asn_ano = 2001, asn_percaliquota = 6m });
+            Assert.Equal(6m, servico.Listar(9315, 1, 2001).asn_percaliquota);
+        }
     }
 }

@@ -15,7 +15,7 @@ namespace MelbeTro.Domain.Interfaces.Application
 
         Entities.AliquotaSimplesNacional Incluir(int codigoEmpresa, DTO.API.AliquotaSimplesNacional aliquota);
         Entities.AliquotaSimplesNacional Editar(int codigoEmpresa, DTO.API.AliquotaSimplesNacional aliquota);
-        AliquotaSimplesNacionalDTO Listar(int mes, int ano);
+        AliquotaSimplesNacionalDTO Listar(int codigoEmpresa, int mes, int ano);
         Entities.AliquotaSimplesNacional Buscar(int mes, int ano, int codigoEmpresa);
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace MelbeTro.Domain.Interfaces.Application
         CondicaoPagamento Incluir(int codigoEmpresa, API.CondicaoPagamento condicaoPagamento);
         CondicaoPagamento Editar(int codigoEmpresa, API.CondicaoPagamento condicaoPagamento);
         bool Excluir(long codigoCondicaoPagamento);
-        IEnumerable<CondicaoPagamento> BuscarCondicaoPagamento(string descricaoPagamento);
+        IEnumerable<CondicaoPagamento> BuscarCondicaoPagamento(int codigoEmpresa, string descricaoPagamento);
         /// <summary>
         /// Inactivation is separate from deletion, so a term can be retired while records that
         /// point to it keep it.

@@ -40,8 +40,8 @@ namespace MelbeTro.Domain.Interfaces.Application
         bool Excluir(long codigoHistorico);
 
         /// <summary>
-        /// Searches by name with no company scope.
+        /// Searches the company's histories by name.
         /// </summary>
-        IEnumerable<Historico> BuscarHistorico(string nomeHistorico);
+        IEnumerable<Historico> BuscarHistorico(int codigoEmpresa, string nomeHistorico);
     }
 }

@@ -23,8 +23,8 @@ namespace MelbeTro.Domain.Interfaces.Application
         bool Excluir(long codigoSubGrupo);
 
         /// <summary>
-        /// Name search with no company scope.
+        /// Name search among the company's subgroups (the company is on the group).
         /// </summary>
-        IQueryable<Subgrupo> BuscarSubGrupo(string nomeSubgrupo);
+        IQueryable<Subgrupo> BuscarSubGrupo(int codigoEmpresa, string nomeSubgrupo);
     }
 }
