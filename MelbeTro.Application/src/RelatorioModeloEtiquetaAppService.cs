@@ -28,6 +28,27 @@ namespace MelbeTro.Application
             RelatorioModeloEtiqueta modeloEtiqueta = _repository.RetornarPorId((Guid)dadosModeloEtiqueta.id);
             if (modeloEtiqueta != null)
             {
+                if (modeloEtiqueta.emp_id.GetValueOrDefault() == 0 && modeloEtiqueta.loc_id.GetValueOrDefault() == 0)
+                {
+                    throw new Exception("Você não pode alterar um modelo padrão do sistema.");
+                }
+
+                if (modeloEtiqueta.emp_id > 0)
+                {
+                    if (modeloEtiqueta.emp_id != (int)dadosModeloEtiqueta.emp_id)
+                    {
+                        throw new Exception("Você não tem permissão para alterar este modelo.");
+                    }
+                }
+
+                if (modeloEtiqueta.loc_id > 0)
+                {
+                    if (modeloEtiqueta.loc_id != (long)dadosModeloEtiqueta.loc_id)
+                    {
+                        throw new Exception("Você não tem permissão para alterar este modelo.");
+                    }
+                }
+
                 modeloEtiqueta.Nome = dadosModeloEtiqueta.nome;
                 modeloEtiqueta.QuantidadeColuna = dadosModeloEtiqueta.quantidadeColuna;
                 modeloEtiqueta.JsonRelatorio = Convert.ToString(dadosModeloEtiqueta.jsonRelatorio);
@@ -62,7 +83,7 @@ namespace MelbeTro.Application
 
             if (modeloEtiqueta != null)
             {
-                if (modeloEtiqueta.emp_id == 0 && modeloEtiqueta.loc_id == 0)
+                if (modeloEtiqueta.emp_id.GetValueOrDefault() == 0 && modeloEtiqueta.loc_id.GetValueOrDefault() == 0)
                 {
                     throw new Exception("Você não pode excluir um modelo padrão do sistema.");
                 }
