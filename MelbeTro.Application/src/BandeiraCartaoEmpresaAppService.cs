@@ -292,7 +292,7 @@ namespace MelbeTro.Application
 
         }
 
-        public int TotalRegistros(long codigoLocal, string filtro = null)
+        public int TotalRegistros(long codigoLocal, string filtro = null, bool apenasAtivos = true)
         {
             var db = new RepositoryBase<NroRegistrosDTO>(new MelbeTroContext());
             List<object> queryParams = new List<object>();
@@ -305,12 +305,15 @@ namespace MelbeTro.Application
                             inner join Banco on (Banco.ban_id = ContaCorrente.ban_id)
                             where BandeiraCartaoEmpresa.loc_id = {0}";
 
+            if (apenasAtivos)
+            {
+                sqlCommand += " and BandeiraCartaoEmpresa.bce_ativo = true";
+            }
+
             if (!string.IsNullOrEmpty(filtro))
             {
                 // This must build the same parameters and WHERE text as the filtered Listar, so
-                // that the count agrees with the listed rows. The count does not apply the
-                // active-only condition, so it can exceed what Listar returns when apenasAtivos is
-                // true.
+                // that the count agrees with the listed rows.
                 queryParams.Add(!string.IsNullOrEmpty(filtro.RetornaNumeros()) ? filtro.RetornaNumeros() + "%" : "");
                 queryParams.Add("%" + filtro + "%");
 

@@ -98,5 +98,18 @@ insert into recebimentocartao (rcc_id, loc_id, bce_id, rcc_parcelarecebimento, f
             Assert.True(servico.Excluir(9608, taxa.tbf_id));
             Assert.Null(servico.Buscar(9608, taxa.tbf_id));
         }
+
+        [Fact]
+        public void TotalDeBandeirasDoLocalContaSoAsAtivasQueOListarTraz()
+        {
+            EmpresaTeste.Sql(@"
+insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto) values ('001', '9', 'BANCO DO BRASIL', true) on conflict do nothing;
+update contacorrente set ban_id = '001' where ctc_id = 9608;
+insert into bandeiracartaoempresa (bce_id, loc_id, bnd_id, ctc_id, bce_cnpjcredenciadora, bce_nrodiasrecebimentodebito, bce_taxapadraodebito, bce_nrodiasrecebimentocredito, bce_taxapadraocredito, bce_ativo)
+  values (960802, 9608, 9608, 9608, '01425787000104', 1, 1.5, 30, 3.5, false) on conflict do nothing;");
+
+            var servico = new BandeiraCartaoEmpresaAppService();
+            Assert.Equal(new[] { 1, 1 }, new[] { servico.Listar(9608, filtro: null).Count(), servico.TotalRegistros(9608) });
+        }
     }
 }

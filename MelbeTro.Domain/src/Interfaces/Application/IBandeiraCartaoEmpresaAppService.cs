@@ -19,9 +19,9 @@ namespace MelbeTro.Domain.Interfaces.Application
         IQueryable<BandeiraCartaoEmpresaDTO> Listar(long codigoLocal, string filtro = null, string ordem = null, int? pagina = null, int? nroRegistros = null, bool apenasAtivos = true);
         IQueryable<ListarBandeiraCartaoEmpresaDTO> ListarAtivos(long codigoLocal);
         /// <summary>
-        /// Unlike Listar, this has no apenasAtivos, so counts may not match filtered pages.
+        /// Takes the same filtro and apenasAtivos as the paged Listar, so the count matches its rows.
         /// </summary>
-        int TotalRegistros(long codigoLocal, string filtro = null);
+        int TotalRegistros(long codigoLocal, string filtro = null, bool apenasAtivos = true);
         BandeiraCartaoEmpresa Buscar(long codigoLocal, long codigoBandeiraCartaoEmpresa);
         BandeiraCartaoEmpresa BuscarByNome(long codigoLocal, string nomeBandeira);
         /// <summary>
