@@ -21,6 +21,12 @@ namespace MelbeTro.Application
         public IQueryable<BoletoConvenio> Listar(string nomeBoletoConvenio = null)
         {
             var repBoletoConvenio = new BoletoConvenioRepository(new MelbeTroContext());
+
+            if (!string.IsNullOrEmpty(nomeBoletoConvenio))
+            {
+                return repBoletoConvenio.Consultar(b => b.cvn_descricao.ToUpper().Contains(nomeBoletoConvenio.ToUpper()));
+            }
+
             return repBoletoConvenio.ListarTodos();
         }
     }
