@@ -131,13 +131,22 @@ insert into tabelaajuste53 (taj_id, taj_uf, taj_codigoajuste, taj_descricao, taj
             Assert.DoesNotContain(new TributacaoIcmsAppService().Listar(9313, "931501").ToList(), r => r.icm_id == 931501);
         }
 
+        /// <summary>A alíquota do Simples do mês e as buscas por nome de histórico, subgrupo e condição de pagamento ficam na empresa que pede.</summary>
         [Fact]
-        public void AliquotaSimplesNacionalDoMesEhADaPropriaEmpresa()
+        public void ConsultasTrazemSoOsCadastrosDaPropriaEmpresa()
         {
             var servico = new AliquotaSimplesNacionalAppService();
             servico.Incluir(9313, new AliquotaSimplesNacional { asn_mes = 1, asn_ano = 2001, asn_percaliquota = 4m });
             servico.Incluir(9315, new AliquotaSimplesNacional { asn_mes = 1, asn_ano = 2001, asn_percaliquota = 6m });
             Assert.Equal(6m, servico.Listar(9315, 1, 2001).asn_percaliquota);
+
+            new HistoricoAppService().Incluir(9315, "ALUGUEL 9315", 1, true);
+            new SubGrupoAppService().Incluir(9315, new GrupoProdutoAppService().Incluir(9315, "MOVEIS 9315", true).gru_id, "MESAS 9315", true);
+            EmpresaTeste.Sql("insert into condicaopagamento (cpg_id, emp_id, cpg_descricao, cpg_ativo, cpg_codigo) values (931501, 9315, 'PRAZO 9315', true, 1) on conflict do nothing;");
+            Assert.Single(new HistoricoAppService().BuscarHistorico(9315, "9315"));
+            Assert.Empty(new HistoricoAppService().BuscarHistorico(9313, "9315"));
+            Assert.Empty(new SubGrupoAppService().BuscarSubGrupo(9313, "9315"));
+            Assert.Empty(new CondicaoPagamentoAppService().BuscarCondicaoPagamento(9313, "9315"));
         }
     }
 }

@@ -104,6 +104,14 @@ insert into instrucaoboleto (isp_id, ban_id, isp_codigo, isp_descricao) values (
             }
         }
 
+        [Fact]
+        public void ConveniosListadosPeloNomeSaoSoOsQueOContem()
+        {
+            EmpresaTeste.Sql("insert into boletoconvenio (cvn_id, ban_id, cvn_descricao, cvn_formato, cvn_ativo) values (9609, '001', 'CONVENIO SETE DIGITOS', '7', true), (9619, '041', 'CONVENIO BANRISUL', '7', true) on conflict do nothing;");
+
+            Assert.Equal(new[] { 9619 }, new BoletoConvenioAppService().Listar("banrisul").Select(c => c.cvn_id).ToArray());
+        }
+
         private static string Linha(int tamanho, params Tuple<int, string>[] campos)
         {
             var linha = new StringBuilder(new string(' ', tamanho));
