@@ -389,7 +389,7 @@ namespace MelbeTro.Application
             prms.Add(codigoLocal);
             string comandoSql = @"select ContaCorrente.ctc_id, ContaCorrente.ctc_descricao, ContaCorrente.ctc_numeroconta, ContaCorrente.ctc_numeroagencia, 
                          ContaCorrente.ctc_ativo, banco.ban_id, banco.ban_descricao,ContaCorrente.ctc_gerenteconta, ContaCorrente.ctc_limitecredito, ContaCorrente.ctc_fonegerente,
-                         (coalesce((select coalesce(SaldosContaCorrente.scc_saldo,0) from SaldosContaCorrente where ContaCorrente.ctc_id = SaldosContaCorrente.ctc_id order by SaldosContaCorrente.scc_datahora desc),0) + 
+                         (coalesce((select coalesce(SaldosContaCorrente.scc_saldo,0) from SaldosContaCorrente where ContaCorrente.ctc_id = SaldosContaCorrente.ctc_id order by SaldosContaCorrente.scc_datahora desc limit 1),0) + 
                             ((select coalesce(sum(MovimentoContaCorrente.mcc_valor),0) from MovimentoContaCorrente where MovimentoContaCorrente.mcc_entradasaida = " + (int)CreditoDebito.Credito+ " and MovimentoContaCorrente.ctc_id = contaCorrente.ctc_id  and MovimentoContaCorrente.mcc_naomovimentacaixa = false" +
                             " and MovimentoContaCorrente.mcc_dataHora >= (select SaldosContaCorrente.scc_datahora from SaldosContaCorrente where ContaCorrente.ctc_id = SaldosContaCorrente.ctc_id " +
                             "order by SaldosContaCorrente.scc_datahora desc limit 1)) -" +

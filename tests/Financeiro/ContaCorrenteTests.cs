@@ -45,6 +45,16 @@ insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, mcc_datahora, mcc_va
         }
 
         [Fact]
+        public void ListagemDeContaComDoisFechamentosUsaOUltimo()
+        {
+            EmpresaTeste.Sql(@"
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9632, 9602, 9602, 1, 'DOIS FECHAMENTOS', true, {0}, '') on conflict do nothing;
+insert into saldoscontacorrente (scc_id, ctc_id, scc_datahora, scc_saldo) values (9632, 9632, {1}, 40), (9642, 9632, {0}, 100) on conflict do nothing;", DateTime.Today.AddDays(-1), DateTime.Today.AddDays(-2));
+
+            Assert.Equal(100m, new ContaCorrenteAppService().ListarContaCorrente(9602, 9602).ToList().Single(c => c.ctc_id == 9632).saldo);
+        }
+
+        [Fact]
         public void MovimentacaoSemDataFinalListaOsLancamentosAteHojeEFiltraPeloValor()
         {
             var app = new MovimentoContaCorrenteAppService();
