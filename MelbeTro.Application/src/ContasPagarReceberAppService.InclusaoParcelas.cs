@@ -113,12 +113,12 @@ namespace MelbeTro.Application
                         if (parcelas.contaCorrente.ctc_id != null)
                         {
                             // The row is reloaded by id so the status change is made on the
-                            // tracked entity. It is persisted by the next Salvar call in a branch.
-                            // If no branch runs, it is persisted by the Salvar of a later
-                            // instalment, if there is one.
+                            // tracked entity, and it is saved here, so it is persisted even when
+                            // no branch below books anything.
                             var prc = _repositorioParcela.BuscarPorId(parcela.prc_id);
                             prc.SetPrc_Status(StatusParcela.Liquidada);
                             _repositorioParcela.Editar(prc);
+                            _repositorioParcela.Salvar();
 
                             long? formaPagamentoId = null;
                             long? condicaoPagamentoId = null;

@@ -125,11 +125,11 @@ namespace MelbeTro.Application
                             {
                                 //Consultar o status da primeira parcela
                                 Parcela parcelaSql = parcelaRepository.BuscarPorId(parcela.prc_id);
-                                // Editar is not followed by a Commit here. Any later Commit on the
-                                // shared context, from the card or bank movement insert, also
-                                // saves this status change.
+                                // The paid status is committed here, so it is stored even when no
+                                // card or bank movement is inserted below.
                                 parcelaSql.SetPrc_Status(StatusParcela.Liquidada);
                                 parcelaRepository.Editar(parcelaSql);
+                                parcelaRepository.Commit();
                                 long? idFormaPagamento = null;
                                 long? idCondicaoPagamento = null;
                                 // The nested formaPagamento object takes precedence over the flat
@@ -163,8 +163,8 @@ namespace MelbeTro.Application
                                     formaPagamento = formaPagamentoRepository.BuscarPorId((long)idFormaPagamento);
                                     // Payment types 4 and 3 are logged as a card receipt; every
                                     // other type becomes a bank account credit below. If
-                                    // recebimentoCartao is absent, a card payment leaves no record
-                                    // at all.
+                                    // recebimentoCartao is absent, a card payment writes no
+                                    // receipt.
                                     if (formaPagamento.fpg_tipopagamento == 4 || formaPagamento.fpg_tipopagamento == 3)//Credito ou debito
                                     {
                                         RecebimentoCartaoRepository recebimentoCartaoRepository = new RecebimentoCartaoRepository(context);

@@ -79,6 +79,23 @@ insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteb
         }
 
         [Fact]
+        public void ParcelaUnicaVencendoHojeSemFormaDePagamentoFicaPaga()
+        {
+            var conta = JObject.FromObject(new
+            {
+                pessoa = new { pes_id = 960701 }, contaGerencial = new { ctg_id = 9607 }, contaCorrente = new { ctc_id = 9607 }, ntf_id = (long?)null, nfp_id = (long?)null,
+                cpr_numerodocumento = "VENDA2", cpr_numeroparcelas = (int?)null, cpr_pagarreceber = (int)PagarReceber.Receber, cpr_observacao = "", prc_periodicidade = (int?)null,
+                cpr_intervalodias = 30, cpr_dataprimeiropagamento = DateTime.Today, cpr_descricao = "VENDA", cpr_datainclusao = DateTime.Now, pessoaAutorizadaId = (long?)null,
+                parcelas = new[] { new { prc_numeroparcela = 1, prc_valor = 80m, prc_datavencimento = DateTime.Today, fpg_id = (long?)null } }
+            });
+            var app = new ContasPagarReceberAppService();
+
+            foreach (var cpr in new[] { app.IncluirParcelas(9607, conta), app.IncluirParcelasPdvWeb(9607, conta) })
+                using (var contexto = new MelbeTroContext())
+                    Assert.Equal((int)StatusParcela.Liquidada, contexto.Set<Entidades.Parcela>().Single(p => p.cpr_id == cpr.cpr_id).prc_status);
+        }
+
+        [Fact]
         public void PagamentoEfetuadoEEstornadoDeixaOSaldoComoEstava()
         {
             EmpresaTeste.Sql(@"
