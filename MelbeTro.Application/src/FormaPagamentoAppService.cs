@@ -155,10 +155,11 @@ namespace MelbeTro.Application
             {
                 // The text filter is matched anywhere in the method's description or the account's
                 // description, ignoring case (ilike). It also matches the id formed by the digits
-                // in the text. For example, "Pix 12" also matches fpg_id = 12.
+                // in the text when they fit an int. For example, "Pix 12" also matches fpg_id = 12.
                 parametros.Add("%" + filtro + "%");
+                int.TryParse(TextoHelper.RetornaNumeros(filtro), out int idFiltro);
 
-                select += " and (FormaPagamento.fpg_descricao ilike {0} or FormaPagamento.fpg_id = " + Convert.ToInt32(TextoHelper.RetornaNumeros(filtro)) + "  or ContaCorrente.ctc_descricao ilike {0} )";
+                select += " and (FormaPagamento.fpg_descricao ilike {0} or FormaPagamento.fpg_id = " + idFiltro + "  or ContaCorrente.ctc_descricao ilike {0} )";
             }
 
             return DTORepository.ComandoSql(select, parametros);
@@ -189,8 +190,9 @@ namespace MelbeTro.Application
             {
                 // The filter is {1} here because {0} is already the company id.
                 parametros.Add("%" + filtro + "%");
+                int.TryParse(TextoHelper.RetornaNumeros(filtro), out int idFiltro);
 
-                select += " and (FormaPagamento.fpg_descricao ilike {1} or FormaPagamento.fpg_id = " + Convert.ToInt32(TextoHelper.RetornaNumeros(filtro)) + "  or ContaCorrente.ctc_descricao ilike {1} )";
+                select += " and (FormaPagamento.fpg_descricao ilike {1} or FormaPagamento.fpg_id = " + idFiltro + "  or ContaCorrente.ctc_descricao ilike {1} )";
             }
 
             return DTORepository.ComandoSql(select, parametros);
@@ -474,7 +476,8 @@ namespace MelbeTro.Application
             if (!string.IsNullOrEmpty(filtro))
             {
                 parametros.Add("%" + filtro + "%");
-                select += " and (FormaPagamento.fpg_descricao ilike {0} or FormaPagamento.fpg_id = " + Convert.ToInt32(TextoHelper.RetornaNumeros(filtro)) + "  or ContaCorrente.ctc_descricao ilike {0} )";
+                int.TryParse(TextoHelper.RetornaNumeros(filtro), out int idFiltro);
+                select += " and (FormaPagamento.fpg_descricao ilike {0} or FormaPagamento.fpg_id = " + idFiltro + "  or ContaCorrente.ctc_descricao ilike {0} )";
             }
             return DTORepository.ComandoSql(select, parametros);
         }
