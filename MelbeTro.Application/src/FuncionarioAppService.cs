@@ -58,9 +58,26 @@ namespace MelbeTro.Application
             MelbeTro.Domain.ValueObjects.CPF cpf = new MelbeTro.Domain.ValueObjects.CPF(funcionario.pef_cpf);
             PessoaFisicaRepository pessoaFisicaRepository = new PessoaFisicaRepository(new MelbeTroContext());
             PessoaFisicaAppService pessoaFisicaAppService = new PessoaFisicaAppService();
-            // This looks up the PessoaFisica row that belongs to the person. Unlike Incluir, this
-            // method has no branch that creates the row.
-            long codigoPessoaFisica = pessoaFisicaRepository.Buscar(pf => pf.pes_id == codigoPessoa).pef_id;
+            // This looks up the PessoaFisica row that belongs to the person. As in Incluir, the row
+            // is created when the person has none, such as a person just created above.
+            long codigoPessoaFisica = (pessoaFisicaRepository.Buscar(pf => pf.pes_id == codigoPessoa) ?? pessoaFisicaAppService.Incluir(
+                codigoPessoa,
+                funcionario.ecv_id,
+                funcionario.pef_datanascimento,
+                funcionario.pef_codigocidadenascimento,
+                funcionario.pef_dataalteracao,
+                funcionario.pef_sexo,
+                cpf,
+                funcionario.pef_rgorgaoexpedidor,
+                funcionario.pef_rgdataexpedicao,
+                funcionario.pef_rguf,
+                funcionario.pef_apelido,
+                funcionario.pef_nomepai,
+                funcionario.pef_nomemae,
+                funcionario.pef_renda,
+                false,
+                funcionario.pef_rg
+            )).pef_id;
             pessoaFisicaAppService.Editar(
                 codigoPessoaFisica,
                 codigoPessoa,
@@ -207,7 +224,7 @@ namespace MelbeTro.Application
             return funcionario;
         }
         /// <summary>
-        /// Creates an employee from the API DTO. Unlike Editar, this method also creates the
+        /// Creates an employee from the API DTO. Like Editar, this method also creates the
         /// PessoaFisica row when the person has none.
         /// </summary>
         public MelbeTro.Domain.Entities.Funcionario Incluir(int codigoEmpresa, MelbeTro.Domain.DTO.API.Funcionario funcionario)
