@@ -325,8 +325,9 @@ namespace MelbeTro.Application
             if (!string.IsNullOrEmpty(filtro))
             {
                 prms.Add('%' + filtro + '%');
+                int.TryParse(filtro.RetornaNumeros(), out int idFiltro);
                 comandoSql += @" and (contaCorrente.ctc_descricao ilike {3} or contaCorrente.ctc_numeroconta ilike {3} or contaCorrente.ctc_numeroagencia 
-                          ilike {3} or contaCorrente.ctc_id = " + Convert.ToInt32(filtro.RetornaNumeros()) + ")";
+                          ilike {3} or contaCorrente.ctc_id = " + idFiltro + ")";
             }
             comandoSql += @" group by contaCorrente.loc_id, contaCorrente.ctc_id, contaCorrente.ctc_descricao, contaCorrente.ctc_numeroconta,ContaCorrente.ctc_digitoverificadoragencia,ContaCorrente.ctc_digitoverificadorconta, contaCorrente.ctc_numeroagencia,contaCorrente.ctc_cepagencia,ContaCorrente.ctc_gerenteconta, ContaCorrente.ctc_fonegerente, 
                       contaCorrente.ctc_observacoes,contaCorrente.ctc_ativo,ContaCorrente.ctc_limitecredito, banco.ban_id, banco.ban_descricao,ContaCorrente.tcc_id,TipoContaCorrente.tcc_descricao,TipoContaCorrente.tcc_tipoconta,ContaCorrente.ctc_emailgerente,
@@ -351,7 +352,8 @@ namespace MelbeTro.Application
             if (!string.IsNullOrEmpty(filtro))
             {
                 prms.Add('%' + filtro + '%');
-                comandoSql += @" and (contaCorrente.ctc_descricao ilike {2} or contaCorrente.ctc_numeroconta ilike {2} or contaCorrente.ctc_numeroagencia ilike {2} or contaCorrente.ctc_id = " + Convert.ToInt32(filtro.RetornaNumeros()) + ")";
+                int.TryParse(filtro.RetornaNumeros(), out int idFiltro);
+                comandoSql += @" and (contaCorrente.ctc_descricao ilike {2} or contaCorrente.ctc_numeroconta ilike {2} or contaCorrente.ctc_numeroagencia ilike {2} or contaCorrente.ctc_id = " + idFiltro + ")";
             }
             return _reploc.ComandoSql(comandoSql, prms);
 
@@ -375,7 +377,8 @@ namespace MelbeTro.Application
             if (!string.IsNullOrEmpty(filtro))
             {
                 prms.Add('%' + filtro + '%');
-                comandoSql += @" and (contaCorrente.ctc_descricao ilike {3} or contaCorrente.ctc_numeroconta ilike {3} or contaCorrente.ctc_numeroagencia ilike {3} or contaCorrente.ctc_id = " + Convert.ToInt32(filtro.RetornaNumeros()) + ")";
+                int.TryParse(filtro.RetornaNumeros(), out int idFiltro);
+                comandoSql += @" and (contaCorrente.ctc_descricao ilike {3} or contaCorrente.ctc_numeroconta ilike {3} or contaCorrente.ctc_numeroagencia ilike {3} or contaCorrente.ctc_id = " + idFiltro + ")";
             }
             return _reploc.ComandoSql(comandoSql, prms);
 
@@ -768,7 +771,8 @@ namespace MelbeTro.Application
             if (!string.IsNullOrEmpty(filtro))
             {
                 prms.Add('%' + filtro + '%');
-                comandoSql += @" and (contaCorrente.ctc_descricao ilike {3} or contaCorrente.ctc_numeroconta ilike {3} or contaCorrente.ctc_numeroagencia ilike {3} or contaCorrente.ctc_id = " + Convert.ToInt32(filtro.RetornaNumeros()) + ")";
+                int.TryParse(filtro.RetornaNumeros(), out int idFiltro);
+                comandoSql += @" and (contaCorrente.ctc_descricao ilike {3} or contaCorrente.ctc_numeroconta ilike {3} or contaCorrente.ctc_numeroagencia ilike {3} or contaCorrente.ctc_id = " + idFiltro + ")";
             }
             return _reploc.ComandoSql(comandoSql, prms);
 

@@ -55,6 +55,15 @@ insert into saldoscontacorrente (scc_id, ctc_id, scc_datahora, scc_saldo) values
         }
 
         [Fact]
+        public void ContaBuscadaPeloNumeroLongoEhListada()
+        {
+            EmpresaTeste.Sql(@"
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_numeroconta, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9652, 9602, 9602, 1, 'POUPANCA', '12345678901-2', true, {0}, '') on conflict do nothing;", DateTime.Today);
+
+            Assert.Equal(9652, new ContaCorrenteAppService().ListarAtivos(9602, 9602, "12345678901-2").Single().ctc_id);
+        }
+
+        [Fact]
         public void MovimentacaoSemDataFinalListaOsLancamentosAteHojeEFiltraPeloValor()
         {
             var app = new MovimentoContaCorrenteAppService();
