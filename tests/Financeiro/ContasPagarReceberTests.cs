@@ -28,19 +28,25 @@ insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteb
   values (9607, 9607, 'DINHEIRO', true, false, 1, false, false, 0, false, false, 1) on conflict do nothing;", DateTime.Today);
         }
 
+        /// <summary>A conta como a tela a envia: da pessoa 960701, na conta gerencial e no caixa 9607, com as parcelas dadas.</summary>
+        private static JObject Conta(string documento, PagarReceber pagarReceber, string descricao, object parcelas)
+        {
+            return JObject.FromObject(new
+            {
+                pessoa = new { pes_id = 960701 }, contaGerencial = new { ctg_id = 9607 }, contaCorrente = new { ctc_id = 9607 }, ntf_id = (long?)null, nfp_id = (long?)null,
+                cpr_numerodocumento = documento, cpr_numeroparcelas = (int?)null, cpr_pagarreceber = (int)pagarReceber, cpr_observacao = "", prc_periodicidade = (int?)null,
+                cpr_intervalodias = 30, cpr_dataprimeiropagamento = DateTime.Today, cpr_descricao = descricao, cpr_datainclusao = DateTime.Now, pessoaAutorizadaId = (long?)null,
+                parcelas
+            });
+        }
+
         [Fact]
         public void PrimeiraParcelaVencendoHojeSaiDaContaEAsOutrasFicamAbertas()
         {
-            var conta = JObject.FromObject(new
+            var conta = Conta("NF123", PagarReceber.Pagar, "COMPRA", new[]
             {
-                pessoa = new { pes_id = 960701 }, contaGerencial = new { ctg_id = 9607 }, contaCorrente = new { ctc_id = 9607 }, ntf_id = (long?)null, nfp_id = (long?)null,
-                cpr_numerodocumento = "NF123", cpr_numeroparcelas = (int?)null, cpr_pagarreceber = (int)PagarReceber.Pagar, cpr_observacao = "", prc_periodicidade = (int?)null,
-                cpr_intervalodias = 30, cpr_dataprimeiropagamento = DateTime.Today, cpr_descricao = "COMPRA", cpr_datainclusao = DateTime.Now, pessoaAutorizadaId = (long?)null,
-                parcelas = new[]
-                {
-                    new { prc_numeroparcela = 1, prc_valor = 50m, prc_datavencimento = DateTime.Today, fpg_id = (long?)9607 },
-                    new { prc_numeroparcela = 2, prc_valor = 50m, prc_datavencimento = DateTime.Today.AddDays(30), fpg_id = (long?)null }
-                }
+                new { prc_numeroparcela = 1, prc_valor = 50m, prc_datavencimento = DateTime.Today, fpg_id = (long?)9607 },
+                new { prc_numeroparcela = 2, prc_valor = 50m, prc_datavencimento = DateTime.Today.AddDays(30), fpg_id = (long?)null }
             });
 
             var cpr = new ContasPagarReceberAppService().IncluirParcelas(9607, conta);
@@ -61,13 +67,7 @@ insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteb
         [Fact]
         public void ContaAReceberComPrimeiraParcelaPagaNaCriacaoEntraNoCaixa()
         {
-            var conta = JObject.FromObject(new
-            {
-                pessoa = new { pes_id = 960701 }, contaGerencial = new { ctg_id = 9607 }, contaCorrente = new { ctc_id = 9607 }, ntf_id = (long?)null, nfp_id = (long?)null,
-                cpr_numerodocumento = "VENDA1", cpr_numeroparcelas = (int?)null, cpr_pagarreceber = (int)PagarReceber.Receber, cpr_observacao = "", prc_periodicidade = (int?)null,
-                cpr_intervalodias = 30, cpr_dataprimeiropagamento = DateTime.Today, cpr_descricao = "VENDA", cpr_datainclusao = DateTime.Now, pessoaAutorizadaId = (long?)null,
-                parcelas = new[] { new { prc_numeroparcela = 1, prc_valor = 150m, prc_datavencimento = DateTime.Today, fpg_id = (long?)9607 } }
-            });
+            var conta = Conta("VENDA1", PagarReceber.Receber, "VENDA", new[] { new { prc_numeroparcela = 1, prc_valor = 150m, prc_datavencimento = DateTime.Today, fpg_id = (long?)9607 } });
 
             var cpr = new ContasPagarReceberAppService().IncluirParcelas(9607, conta);
 
@@ -81,13 +81,7 @@ insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteb
         [Fact]
         public void ParcelaUnicaVencendoHojeSemFormaDePagamentoFicaPaga()
         {
-            var conta = JObject.FromObject(new
-            {
-                pessoa = new { pes_id = 960701 }, contaGerencial = new { ctg_id = 9607 }, contaCorrente = new { ctc_id = 9607 }, ntf_id = (long?)null, nfp_id = (long?)null,
-                cpr_numerodocumento = "VENDA2", cpr_numeroparcelas = (int?)null, cpr_pagarreceber = (int)PagarReceber.Receber, cpr_observacao = "", prc_periodicidade = (int?)null,
-                cpr_intervalodias = 30, cpr_dataprimeiropagamento = DateTime.Today, cpr_descricao = "VENDA", cpr_datainclusao = DateTime.Now, pessoaAutorizadaId = (long?)null,
-                parcelas = new[] { new { prc_numeroparcela = 1, prc_valor = 80m, prc_datavencimento = DateTime.Today, fpg_id = (long?)null } }
-            });
+            var conta = Conta("VENDA2", PagarReceber.Receber, "VENDA", new[] { new { prc_numeroparcela = 1, prc_valor = 80m, prc_datavencimento = DateTime.Today, fpg_id = (long?)null } });
             var app = new ContasPagarReceberAppService();
 
             foreach (var cpr in new[] { app.IncluirParcelas(9607, conta), app.IncluirParcelasPdvWeb(9607, conta) })
