@@ -61,6 +61,8 @@ insert into notafiscal (ntf_id, ntf_nroinutilizadosefaz, loc_id, ope_id, ntf_ser
             var paraRj = new TributacaoIcmsAppService().ListarTributacaoIcmsOrigemDestinoProduto(931301, "SP", "RJ").Single(t => t.icm_id == tributacao.icm_id);
             Assert.Equal(new object[] { "20", 12m, 10m, tributacao.icm_id }, new object[] { paraRj.cst_id, paraRj.iod_percicms, paraRj.iod_percicmsreducaobc, paraRj.classeProduto });
             Assert.Equal("MOVEIS", new TributacaoIcmsAppService().BuscarTributacaoPorCodigoDoProduto(9313, 931301).icm_descricao);
+            // A transferência de SP para RJ usa a regra de origem SP e destino RJ.
+            Assert.Equal("20", new ProdutoAppService().BuscarDadosProdutoTransferencia(9313, 931301, "RJ", "SP", 1, 3, 2, 9313, 1).cst_id);
         }
 
         [Fact]
