@@ -213,11 +213,6 @@ namespace MelbeTro.Application
                     MongoDbRepository<ProdutoImagem> repositoryMongo = new MongoDbRepository<ProdutoImagem>();
                     IList<ProdutoImagem> listaImagemProduto = repositoryMongo.BuscarPor(i => i.pro_id == prod.pro_id);
 
-                    foreach (ProdutoImagem imagem in listaImagemProduto)
-                    {
-                        repositoryMongo.Excluir(imagem);
-                    }
-
                     EstoqueAppService estoqueAppService = new EstoqueAppService(unidade.contexto);
                     
                     if (prd.estoque != null)
@@ -239,6 +234,10 @@ namespace MelbeTro.Application
 
                     new ProdutoAppService(unidade.contexto).SalvarDadosCamposAdicionaisProduto(codigoEmpresa, prod.pro_id, prd);
                     unidade.Commit();
+                    foreach (ProdutoImagem imagem in listaImagemProduto)
+                    {
+                        repositoryMongo.Excluir(imagem);
+                    }
                     IncluirImagens(codigoEmpresa, prod.pro_id, null, prd.imagens);
                     return prd;
                 }
