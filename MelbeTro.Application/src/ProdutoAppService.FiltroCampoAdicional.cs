@@ -50,8 +50,7 @@ namespace MelbeTro.Application
                                 else
                                 {
                                     filtroCampo = ((string)campoAdicional["filtro"]).Replace(",", string.Empty);
-                                    filtroCampo = filtroCampo.Replace(".", string.Empty);
-                                    filtroCampo = new string(filtroCampo.Where(c => char.IsDigit(c) || c == '-').ToArray());
+                                    filtroCampo = new string(filtroCampo.Where(c => char.IsDigit(c) || c == '-' || c == '.').ToArray());
                                 }
                                 break;
                             }
