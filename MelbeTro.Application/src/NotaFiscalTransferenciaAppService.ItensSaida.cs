@@ -171,8 +171,8 @@ namespace MelbeTro.Application
                 decimal valorbaseicms = decimal.Zero;
                 decimal valoricms = decimal.Zero;
                 // Looks up the ICMS rule for this item's ICMS group and origin/destination state
-                // pair. The regime-3 branch below reads icmsOrigemDestino without a null check, so a
-                // missing pair fails there even though this block skips it.
+                // pair. Without a rule, the regime-3 record below gets no CST and NfItemIcms
+                // refuses it.
                 IcmsOrigemDestino icmsOrigemDestino = icmsOrigemDestinoRepository.Buscar(
                         ic => ic.icm_id == notaFiscalItem.icm_id
                         && ic.iod_ufdestino == ufDestino
@@ -193,7 +193,7 @@ namespace MelbeTro.Application
                 }
                 // Regime 3 takes the CST path; the regime 1 or fiscal classification 2 check below
                 // takes the CSOSN path.
-                if ((int)notaFiscalTransferencia.dadosContribuinte.emp_regimetributario == 3)
+                if ((int)notaFiscalTransferencia.dadosContribuinte.emp_regimetributario == 3 && icmsOrigemDestino != null)
                 {
                     // Tax substitution applies only to these CSTs, and it needs an MVA row for the
                     // product's NCM and state pair; mva_ajustado.Value throws when it has no
@@ -283,10 +283,10 @@ namespace MelbeTro.Application
                     NfItemIcms icms = new NfItemIcms(
                         notaFiscalItem.nfi_id,
                         (OrigemMercadoria)int.Parse(produto.orm_id),
-                        icmsOrigemDestino.cst_id,
+                        icmsOrigemDestino?.cst_id,
                         ModalidadeBaseCalculo.ValorOperacao,
                         valoricms,
-                        icmsOrigemDestino.iod_percicms,
+                        icmsOrigemDestino?.iod_percicms,
                         valorbaseicms,
                         ModalidadeBaseCalculoST.ValorOperacao,
                         iod_percmva,
@@ -294,11 +294,11 @@ namespace MelbeTro.Application
                         iod_percicmsstretido,
                         decimal.Zero,
                         iod_percaliquotafcpufdest,
-                        icmsOrigemDestino.iod_percicmsreducaobc,
+                        icmsOrigemDestino?.iod_percicmsreducaobc,
                         decimal.Zero,
                         MotivoDesoneracao.NaoDefinido,
                         valorbaseicms,
-                        icmsOrigemDestino.iod_percdiferimentoicms,
+                        icmsOrigemDestino?.iod_percdiferimentoicms,
                         decimal.Zero,
                         decimal.Zero,
                         decimal.Zero,

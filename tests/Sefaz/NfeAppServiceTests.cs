@@ -348,22 +348,40 @@ insert into correlacaocfop (crr_id, cfop_entrada, cfop_saida, crr_tiponota) valu
             }
         }
 
-        [Fact]
-        public void TransferenciaIncluidaNumeradaPelaSerieEAutorizada()
+        /// <summary>
+        /// A transferência do local 9201 para o 9202, em SP, de três cadernos do ICMS <paramref name="icms"/>, com o regime dado
+        /// ao remetente.
+        /// </summary>
+        private static JObject Transferencia(int regime = 1, int icms = 9201)
         {
             CadastrosDaNota(9220);
             LocalDoRegimeNormal();
             EmpresaTeste.Sql("update produto set ncm_id = 9201 where pro_id = 9201;");
-            var corpo = JObject.Parse(@"{ ntf_dataemissao: '" + DateTime.Now.ToString("s") + @"', serieFiscal: { ser_id: 9201, ser_numero: 1 }, transporte: { ntf_modalidadefrete: 9 },
-                dadosContribuinte: { loc_id: 9201, est_sigla: 'SP', emp_regimetributario: 1, emp_enquadramentofiscal: 1 },
+            return JObject.Parse(@"{ ntf_dataemissao: '" + DateTime.Now.ToString("s") + @"', serieFiscal: { ser_id: 9201, ser_numero: 1 }, transporte: { ntf_modalidadefrete: 9 },
+                dadosContribuinte: { loc_id: 9201, est_sigla: 'SP', emp_regimetributario: " + regime + @", emp_enquadramentofiscal: 1 },
                 dadosDestinatario: { loc_id: { loc_id: 9202, loc_cnpj: { numero: '92019201000159' }, loc_descricao: 'PAPELARIA SE', loc_numeroestabelecimento: '100', loc_telefone: '1133334444',
                     loc_inscricaoestadual: { numeroInscricaoEstadual: '110042490114' }, loc_email: { endereco: null }, endereco: { pse_codigobacen: '1058', pse_nome: 'BRASIL', est_sigla: 'SP',
                     log_logradouro: 'PRACA DA SE', bai_nome: 'CENTRO', cid_ibge: 3550308, cid_descricao: 'SAO PAULO', cep_cep: '01009201' } } },
-                listaItemNotaFiscal: [ { pro_id: 9201, icm_id: { icm_id: 9201 }, ump_id: 'UN', nfi_qtde: 3, nfi_valorunitario: 10, nfi_cfop: '5152' } ] }");
+                listaItemNotaFiscal: [ { pro_id: 9201, icm_id: { icm_id: " + icms + @" }, ump_id: 'UN', nfi_qtde: 3, nfi_valorunitario: 10, nfi_cfop: '5152' } ] }");
+        }
 
-            var nota = new NotaFiscalTransferenciaAppService().Incluir(corpo, Local);
+        [Fact]
+        public void TransferenciaIncluidaNumeradaPelaSerieEAutorizada()
+        {
+            var nota = new NotaFiscalTransferenciaAppService().Incluir(Transferencia(), Local);
 
             Assert.Equal(new object[] { 9221L, (int)StatusNFe.Autorizada }, new object[] { nota.ntf_numero, nota.ntf_status });
+        }
+
+        [Fact]
+        public void TransferenciaDoRegimeNormalComIcmsSemRegraRecusadaPorFaltarOCst()
+        {
+            var corpo = Transferencia(3, 9202);
+            EmpresaTeste.Sql("insert into tributacaoicms (icm_id, emp_id, icm_descricao, icm_ativo) values (9202, 9201, 'SEM REGRA', true) on conflict do nothing;");
+
+            var erro = Assert.Throws<ArgumentException>(() => new NotaFiscalTransferenciaAppService().Incluir(corpo, Local));
+
+            Assert.Equal("O CST ICMS não foi informado!", erro.Message);
         }
 
         [Fact]
