@@ -986,8 +986,8 @@ namespace MelbeTro.Application
                             {
                                 if (empresaDados.emp_regimetributario == 3)
                                 {
-                                    ICMS40 icms40 = new ICMS40();
-                                    icms40 = (ICMS40)item.imposto.ICMS.TipoICMS;
+                                    ICMSBasico icms40 = new ICMS40();
+                                    icms40 = item.imposto.ICMS.TipoICMS;
                                     if (icms40.CST != Csticms.Cst40 || icms40.CST != Csticms.Cst41)
                                     {
                                         RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
@@ -1000,8 +1000,8 @@ namespace MelbeTro.Application
                                 }
                                 else
                                 {
-                                    ICMSSN102 icmssn102 = new ICMSSN102();
-                                    icmssn102 = (ICMSSN102)item.imposto.ICMS.TipoICMS;
+                                    ICMSSimplesNacional icmssn102 = new ICMSSN102();
+                                    icmssn102 = (ICMSSimplesNacional)item.imposto.ICMS.TipoICMS;
                                     if (icmssn102.CSOSN != Csosnicms.Csosn103 || (int)icmssn102.CSOSN != 300 || (int)icmssn102.CSOSN != 400)
                                     {
                                         RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
