@@ -418,7 +418,7 @@ namespace MelbeTro.Application
             ide.cDV = 0;
             ide.tpAmb = configuracaoServico.tpAmb;
             ide.finNFe = FinalidadeNfe.NFeNormal;
-            ide.indFinal = ConsumidorFinal.cfNao;
+            ide.indFinal = ConsumidorFinal.cfConsumidorFinal;
             ide.indPres = PresencaComprador.Presencial;
             ide.indIntermed = IndicadorIntermediador.indSemIntermediador;
             ide.procEmi = global::MelbeTro.Domain.Enuns.ProcessoEmissao.AplicativoContribuinte;

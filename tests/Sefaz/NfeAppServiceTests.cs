@@ -100,9 +100,9 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0},
 
         /// <summary>
         /// Monta, assina e envia a nota do pedido por NfeAppService: a NF-e por EmitirNota, como NotaFiscalAppService faz, e
-        /// a NFC-e por EmitirNfcePdvWeb, a do PDV web.
+        /// a NFC-e por EmitirNfcePdvWeb, a do PDV web, ou, com <paramref name="pdvWeb"/> falso, também por EmitirNota.
         /// </summary>
-        private static retEnviNFe Emitir(long numero, string modelo = "55")
+        private static retEnviNFe Emitir(long numero, string modelo = "55", bool pdvWeb = true)
         {
             NotaDoPedido(numero, modelo);
             using (var contexto = new MelbeTroContext())
@@ -110,7 +110,7 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0},
                 var nota = new NotaFiscalRepository(contexto).BuscarPorId(numero);
                 var itens = contexto.Set<NotaFiscalItem>().Where(i => i.ntf_id == numero).ToList();
                 var formas = contexto.Set<NotaFiscalFormaPgto>().Where(f => f.ntf_id == numero).ToList();
-                return modelo == "65" ? new NfeAppService(contexto).EmitirNfcePdvWeb(nota, itens, formas, new List<NfeCteReferenciada>())
+                return modelo == "65" && pdvWeb ? new NfeAppService(contexto).EmitirNfcePdvWeb(nota, itens, formas, new List<NfeCteReferenciada>())
                     : new NfeAppService(contexto).EmitirNota(nota, itens, formas, new List<NfeCteReferenciada>());
             }
         }
@@ -148,6 +148,14 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0},
             Assert.Equal((int)StatusNFe.Autorizada, Nota(9206).ntf_status);
             string xml = new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == protocolo.chNFe).Single().xmlDistribuicaoNfe;
             Assert.Contains("/nfce/SP/qrcode?p=" + protocolo.chNFe + "|3|2", xml);
+        }
+
+        [Fact]
+        public void NfcePorEmitirNotaParaConsumidorFinal()
+        {
+            string chave = Emitir(9207, "65", pdvWeb: false).protNFe.Single().infProt.chNFe;
+
+            Assert.Contains("<indFinal>1</indFinal>", NFeHelper.Unzip(new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == chave).Single().xmlDistribuicao));
         }
 
         [Fact]
