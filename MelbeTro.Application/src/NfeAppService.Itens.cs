@@ -1419,7 +1419,8 @@ namespace MelbeTro.Application
                     }
                 }
 
-                // Service items must have an ISSQN row with nfs_valorbc and nfs_valorissqn set.
+                // Service items must have an ISSQN row with nfs_valorbc, nfs_percissqn and
+                // nfs_valorissqn set.
                 // The municipality codes and the country code must be numeric text, or the parsing
                 // throws.
                 if (produto.pro_servico)
@@ -1449,7 +1450,7 @@ namespace MelbeTro.Application
                         IndicadorIss = (IndicadorISS)ISSQN.nfs_exigibilidadeissqn,
                         indIncentivo = (indIncentivo)ISSQN.nfs_incentivofiscal,
                         nProcesso = ISSQN.nfs_numeroprocesso,
-                        vAliq = ISSQN.nfs_valorissqn.Value,
+                        vAliq = ISSQN.nfs_percissqn.Value,
                         vBC = ISSQN.nfs_valorbc.Value,
                         vDeducao = ISSQN.nfs_valordeducao,
                         vDescCond = ISSQN.nfs_descontocondicionado,

@@ -1166,7 +1166,7 @@ namespace MelbeTro.Application
                         IndicadorIss = (IndicadorISS)dadosIssqn.nfs_exigibilidadeissqn.Value,
                         indIncentivo = (indIncentivo)dadosIssqn.nfs_incentivofiscal.Value,
                         nProcesso = dadosIssqn.nfs_numeroprocesso,
-                        vAliq = dadosIssqn.nfs_valorissqn.Value,
+                        vAliq = dadosIssqn.nfs_percissqn.Value,
                         vBC = dadosIssqn.nfs_valorbc.Value,
                         vDeducao = dadosIssqn.nfs_valordeducao,
                         vDescCond = dadosIssqn.nfs_descontocondicionado,

@@ -100,11 +100,14 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0},
 
         /// <summary>
         /// Monta, assina e envia a nota do pedido por NfeAppService: a NF-e por EmitirNota, como NotaFiscalAppService faz, e
-        /// a NFC-e por EmitirNfcePdvWeb, a do PDV web, ou, com <paramref name="pdvWeb"/> falso, também por EmitirNota.
+        /// a NFC-e por EmitirNfcePdvWeb, a do PDV web, ou, com <paramref name="pdvWeb"/> falso, também por EmitirNota; o SQL
+        /// <paramref name="ajuste"/> muda a nota antes do envio.
         /// </summary>
-        private static retEnviNFe Emitir(long numero, string modelo = "55", bool pdvWeb = true)
+        private static retEnviNFe Emitir(long numero, string modelo = "55", bool pdvWeb = true, string ajuste = null)
         {
             NotaDoPedido(numero, modelo);
+            if (ajuste != null)
+                EmpresaTeste.Sql(ajuste);
             using (var contexto = new MelbeTroContext())
             {
                 var nota = new NotaFiscalRepository(contexto).BuscarPorId(numero);
@@ -156,6 +159,19 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0},
             string chave = Emitir(9207, "65", pdvWeb: false).protNFe.Single().infProt.chNFe;
 
             Assert.Contains("<indFinal>1</indFinal>", NFeHelper.Unzip(new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == chave).Single().xmlDistribuicao));
+        }
+
+        [Fact]
+        public void ServicoComIssqnLevaAAliquotaNaNota()
+        {
+            string chave = Emitir(9211, ajuste: @"
+insert into produto (pro_id, emp_id, orm_id, ump_id, pro_codigo, pro_descricao, pro_produto, pro_servico, pro_materiaprima, pro_usabalanca, pro_ativo, pro_usagrade, pro_eaninvalido, pro_fabricacaopropria, pro_naocontrolaestoque, pro_kitcomposicao)
+  values (9202, 9201, '0', 'UN', 502, 'ENCADERNACAO', false, true, false, false, true, false, false, false, true, false) on conflict do nothing;
+update notafiscalitem set pro_id = 9202 where nfi_id = 9211;
+insert into nfitemissqn (nfi_id, nfs_valorbc, nfs_percissqn, nfs_valorissqn, nfs_codigomunicipiofatogerador, nfs_codigolistaservico, nfs_codigoservico, nfs_codigomunicipioincidencia, nfs_codigopais, nfs_exigibilidadeissqn, nfs_incentivofiscal)
+  values (9211, 50, 5, 2.5, '3550308', '13.05', '1305', '3550308', '1058', 1, 1);").protNFe.Single().infProt.chNFe;
+
+            Assert.Contains("<vAliq>5.0000</vAliq><vISSQN>2.50</vISSQN>", NFeHelper.Unzip(new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == chave).Single().xmlDistribuicao));
         }
 
         [Fact]
