@@ -290,6 +290,9 @@ namespace MelbeTro.Application
 
                     if (notaFiscal.ntf_docfiscal == true)
                     {
+                        // The series row stays locked until this invoice commits, so an invoice of the same series
+                        // made meanwhile waits here and then reads the number this one took.
+                        serieRepository.ExecutarSql("SELECT ser_id FROM SerieFiscal WHERE ser_id = {0} FOR NO KEY UPDATE", new List<object> { notaFiscal.ser_id });
                         SerieFiscal serie = serieRepository.BuscarPorId((long)notaFiscal.ser_id);
                         codigoNota = ((long)serie.ser_ultimonumemitido) + 1;
                         modelonfe = serie.mdf_id;

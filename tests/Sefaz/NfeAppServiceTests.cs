@@ -408,23 +408,45 @@ insert into correlacaocfop (crr_id, cfop_entrada, cfop_saida, crr_tiponota) valu
             Assert.Equal("O CST ICMS não foi informado!", erro.Message);
         }
 
-        [Fact]
-        public void NotaIncluidaPelaRotaComIpiAutorizada()
+        /// <summary>O corpo da rota NotaFiscal/Incluir: dois cadernos a 25,00 na série 1 para a cliente 9201, sem frete, pagos em "outros".</summary>
+        private static JObject CorpoDaNota()
         {
-            CadastrosDaNota(9230);
-            var corpo = JObject.Parse(@"{ ope_id: 9201, ser_id: 9201, ntf_docfiscal: true, ntf_dataemissao: '" + DateTime.Now.ToString("s") + @"', ntf_indicadorpresenca: 1, ntf_consumidorfinal: 1,
+            return JObject.Parse(@"{ ope_id: 9201, ser_id: 9201, ntf_docfiscal: true, ntf_dataemissao: '" + DateTime.Now.ToString("s") + @"', ntf_indicadorpresenca: 1, ntf_consumidorfinal: 1,
                 notaFiscalDestinatario: { pes_id: 9201, pes_fisicajuridica: 1, ntf_nomedest: 'ANA SOUZA', ntf_cnpjcpfdest: '92019201992', ntf_logradourodest: 'RUA DIREITA',
                     ntf_numeroenderecodest: '50', ntf_bairrodest: 'CENTRO', ntf_cepdest: { cep: '01009201' }, ntf_ufdest: 'SP' },
                 notaFiscalTransportadora: { ntf_modalidadefrete: 9, ntf_dhsaient: '" + DateTime.Now.ToString("s") + @"' },
                 notaFiscalItem: [ { pro_id: 9201, nfi_numeroitem: 1, nfi_qtde: 2, nfi_valorunitario: 25, nfi_cfop: { cfop: '5102' }, icm_id: 9201, nfi_ncm: { ncm: '48202000' } } ],
                 notaFiscalFaturamento: [ { fpg_id: 9202, nfp_valor: 55 } ] }");
+        }
 
-            var nota = new NotaFiscalAppService().IncluirNF(9201, Local, corpo.ToObject<MelbeTro.Domain.DTO.API.NotaFiscal>());
+        [Fact]
+        public void NotaIncluidaPelaRotaComIpiAutorizada()
+        {
+            CadastrosDaNota(9230);
+
+            var nota = new NotaFiscalAppService().IncluirNF(9201, Local, CorpoDaNota().ToObject<MelbeTro.Domain.DTO.API.NotaFiscal>());
 
             Assert.Equal(new object[] { 9231L, (int)StatusNFe.Autorizada }, new object[] { nota.ntf_numero, Nota(nota.ntf_id).ntf_status });
             string xml = NFeHelper.Unzip(new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == nota.ntf_chavenfe).Single().xmlDistribuicao);
             Assert.Contains("<IPITrib><CST>50</CST><vBC>50.00</vBC><pIPI>10.0000</pIPI><vIPI>5.00</vIPI></IPITrib>", xml);
             Assert.Contains("<vNF>55.00</vNF>", xml);
+        }
+
+        [Fact]
+        public void NotaIncluidaEnquantoOutraNumeraASerieLevaONumeroSeguinte()
+        {
+            CadastrosDaNota(9260);
+            using (var contexto = new MelbeTroContext())
+            using (var outraNota = contexto.Database.BeginTransaction())
+            {
+                // Outra nota da série 1 toma o número 9261 e só faz o commit depois que esta começou a ser incluída.
+                contexto.Database.ExecuteSqlCommand("update seriefiscal set ser_ultimonumemitido = 9261 where ser_id = 9201");
+                var inclusao = System.Threading.Tasks.Task.Run(() => new NotaFiscalAppService().IncluirNF(9201, Local, CorpoDaNota().ToObject<MelbeTro.Domain.DTO.API.NotaFiscal>()));
+                System.Threading.Thread.Sleep(2000);
+                outraNota.Commit();
+
+                Assert.Equal(9262L, inclusao.Result.ntf_numero);
+            }
         }
 
         [Fact]
