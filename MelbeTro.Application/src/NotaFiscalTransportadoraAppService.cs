@@ -100,9 +100,9 @@ namespace MelbeTro.Application
                     NfTransporteRepository.Inserir(NfTransporte);
                     NfTransporteRepository.Salvar();
                 }
-                // Volumes hang off the carrier row just written, so sending a volume count without
-                // a carrier id throws on NfTransporte.nft_id. Missing weights are stored as 0.
-                if (dadosTransportadora.nvl_qtdevolumes != null)
+                // Volumes hang off the carrier row just written, so a volume count sent without a
+                // carrier id is not stored. Missing weights are stored as 0.
+                if (dadosTransportadora.nvl_qtdevolumes != null && NfTransporte != null)
                 {
                     decimal nvl_pesoliquido = dadosTransportadora.nvl_pesoliquido == null ? 0 : (decimal)dadosTransportadora.nvl_pesoliquido;
                     decimal nvl_pesobruto = dadosTransportadora.nvl_pesobruto == null ? 0 : (decimal)dadosTransportadora.nvl_pesobruto;

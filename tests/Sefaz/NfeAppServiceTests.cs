@@ -450,6 +450,19 @@ insert into correlacaocfop (crr_id, cfop_entrada, cfop_saida, crr_tiponota) valu
         }
 
         [Fact]
+        public void NotaComVolumesSemTransportadorIncluidaEAutorizada()
+        {
+            CadastrosDaNota(9270);
+            var corpo = CorpoDaNota();
+            corpo["notaFiscalTransportadora"]["ntf_modalidadefrete"] = 1;
+            corpo["notaFiscalTransportadora"]["nvl_qtdevolumes"] = 2;
+
+            var nota = new NotaFiscalAppService().IncluirNF(9201, Local, corpo.ToObject<MelbeTro.Domain.DTO.API.NotaFiscal>());
+
+            Assert.Equal((int)StatusNFe.Autorizada, Nota(nota.ntf_id).ntf_status);
+        }
+
+        [Fact]
         public void XmlDaNotaExportado()
         {
             Emitir(9208);
