@@ -420,7 +420,7 @@ namespace MelbeTro.Application
                     {
                         var ICMS51 = ((ICMS51)item.imposto.ICMS.TipoICMS);
                         itensNota.nig_cst = ICMS51.CST.ToString();
-                        itensNota.nig_modalidadebc = (int)ICMS51.modBC.Value;
+                        itensNota.nig_modalidadebc = (int?)ICMS51.modBC;
                         itensNota.nig_origemmercadoria = (int)ICMS51.orig;
                         itensNota.nig_percicmsdiferimento = ICMS51.pDif;
                         itensNota.nig_percicms = ICMS51.pICMS;
@@ -466,8 +466,8 @@ namespace MelbeTro.Application
                     {
                         var ICMS90 = (ICMS90)item.imposto.ICMS.TipoICMS;
                         itensNota.nig_cst = ICMS90.CST.ToString();
-                        itensNota.nig_modalidadebc = (int)ICMS90.modBC.Value;
-                        itensNota.nig_modalidadebcst = (int)ICMS90.modBCST.Value;
+                        itensNota.nig_modalidadebc = (int?)ICMS90.modBC;
+                        itensNota.nig_modalidadebcst = (int?)ICMS90.modBCST;
                         itensNota.nig_motivodesoneracao = (int?)ICMS90.motDesICMS;
                         itensNota.nig_origemmercadoria = (int)ICMS90.orig;
                         itensNota.nig_percicms = ICMS90.pICMS;
@@ -539,8 +539,8 @@ namespace MelbeTro.Application
                     {
                         var ICMSSN900 = ((ICMSSN900)item.imposto.ICMS.TipoICMS);
                         itensNota.nis_csosn = ICMSSN900.CSOSN.ToString();
-                        itensNota.nis_modalidadebc = (int)ICMSSN900.modBC.Value;
-                        itensNota.nis_modalidadebcst = (int)ICMSSN900.modBCST.Value;
+                        itensNota.nis_modalidadebc = (int?)ICMSSN900.modBC;
+                        itensNota.nis_modalidadebcst = (int?)ICMSSN900.modBCST;
                         itensNota.nis_origemmercadoria = (int)ICMSSN900.orig;
                         itensNota.nis_perccreditosn = ICMSSN900.pCredSN;
                         itensNota.nis_percicms = ICMSSN900.pICMS;

@@ -463,6 +463,25 @@ insert into correlacaocfop (crr_id, cfop_entrada, cfop_saida, crr_tiponota) valu
         }
 
         [Fact]
+        public void NfeDoFornecedorComIcms90SemStLida()
+        {
+            string chave = "35261293093093000127550010000092801000092801";
+            string xml = "<nfeProc versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><NFe><infNFe versao=\"4.00\" Id=\"NFe" + chave + "\"><ide><mod>55</mod><serie>1</serie><nNF>9280</nNF>"
+                + "<dhEmi>" + DateTime.Now.ToString("s") + "</dhEmi><tpNF>1</tpNF><idDest>1</idDest><tpEmis>1</tpEmis><tpAmb>2</tpAmb><finNFe>1</finNFe></ide>"
+                + "<emit><CNPJ>93093093000127</CNPJ><xNome>TORREFACAO LTDA</xNome><enderEmit><cMun>3550308</cMun><UF>SP</UF><cPais>1058</cPais></enderEmit></emit>"
+                + "<dest><CNPJ>" + Cnpj + "</CNPJ><xNome>PAPELARIA SE LTDA</xNome><enderDest><cMun>3550308</cMun><UF>SP</UF><cPais>1058</cPais></enderDest></dest>"
+                + "<det nItem=\"1\"><prod><cProd>1</cProd><xProd>CADERNO</xProd><NCM>48202000</NCM><CFOP>5102</CFOP><uCom>UN</uCom><qCom>2</qCom><vUnCom>25</vUnCom><vProd>50</vProd></prod>"
+                + "<imposto><ICMS><ICMS90><orig>0</orig><CST>90</CST><modBC>3</modBC><vBC>50</vBC><pICMS>18</pICMS><vICMS>9</vICMS></ICMS90></ICMS>"
+                + "<PIS><PISNT><CST>07</CST></PISNT></PIS><COFINS><COFINSNT><CST>07</CST></COFINSNT></COFINS></imposto></det>"
+                + "<total><ICMSTot><vProd>50</vProd><vNF>50</vNF></ICMSTot></total><transp><modFrete>9</modFrete></transp></infNFe></NFe>"
+                + "<protNFe versao=\"4.00\"><infProt><chNFe>" + chave + "</chNFe><nProt>135260000092801</nProt><cStat>100</cStat></infProt></protNFe></nfeProc>";
+
+            var nota = new NotaFiscalEntradaAppService().ValidarNfe(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(xml)), Local);
+
+            Assert.Equal(new int?[] { 3, null }, new[] { nota.ItensNf.Single().nig_modalidadebc, nota.ItensNf.Single().nig_modalidadebcst });
+        }
+
+        [Fact]
         public void XmlDaNotaExportado()
         {
             Emitir(9208);
