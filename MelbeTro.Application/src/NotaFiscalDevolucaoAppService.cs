@@ -193,9 +193,9 @@ namespace MelbeTro.Application
         }
 
         /// <summary>
-        /// Only invoices of this local and person with status 1 and a finalidade other than 4 are
-        /// listed, and only while their total item quantity is above what returned invoices
-        /// referencing their access key hold.
+        /// Only invoices of this local and person, of the given operation type and fiscal-document
+        /// flag, with status 1 and a finalidade other than 4 are listed, and only while their total
+        /// item quantity is above what returned invoices referencing their access key hold.
         /// </summary>
         public IQueryable<NotaFiscalDTO> ListarDevolucao(long codigoLocal, long codigoCliente, int tipoOperacao, bool docFiscal, string filtro = null, string listaNfeSelecionada = null)
         {
@@ -221,6 +221,7 @@ namespace MelbeTro.Application
                  left join PessoaFisica on(PessoaFisica.pes_id = NotaFiscal.pes_id)
                  left join PessoaJuridica on(PessoaJuridica.pes_id = NotaFiscal.pes_id)
                  WHERE NotaFiscal.loc_id = {{0}} AND NotaFiscal.pes_id = {{1}} AND NotaFiscal.ntf_status = 1 AND NotaFiscal.ntf_finalidade <>  4 
+                 AND NotaFiscal.ntf_tipooperacao = {{2}} AND NotaFiscal.ntf_docfiscal = {{3}}
                  AND (select sum(notafiscalitem.nfi_qtde) from NotaFiscalItem 
                  where NotaFiscal.ntf_id = NotaFiscalItem.ntf_id) > coalesce((select sum(notafiscalitem.nfi_qtde) from NotaFiscalItem
                  left join NfeCteReferenciada on (NfeCteReferenciada.ntf_id = NotaFiscalItem.ntf_id)

@@ -160,5 +160,16 @@ insert into notafiscalitem (nfi_id, ntf_id, pro_id, icm_id, nfi_numeroitem, nfi_
             // The sale's item now counts the 3 units as returned.
             Assert.Equal(3m, new NotaFiscalDevolucaoAppService().ListarItemDevolucao(9501, 9501).Single().qtdeDevolvida);
         }
+
+        [Fact]
+        public void ListaDeNotasADevolverTrazSoAsDoTipoEDocumentoPedidos()
+        {
+            EmpresaTeste.Sql("update notafiscal set ntf_finalidade = 1 where ntf_id = 9501;");
+            var servico = new NotaFiscalDevolucaoAppService();
+
+            // The sale 9501 is an outgoing (1) fiscal note: asked for incoming notes or non-fiscal ones, it is not listed.
+            Assert.Equal(new[] { 1, 0, 0 }, new[] { servico.ListarDevolucao(9501, 950101, 1, true).Count(), servico.ListarDevolucao(9501, 950101, 0, true).Count(),
+                servico.ListarDevolucao(9501, 950101, 1, false).Count() });
+        }
     }
 }
