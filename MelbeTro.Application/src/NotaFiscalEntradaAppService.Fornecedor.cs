@@ -275,9 +275,8 @@ namespace MelbeTro.Application
             }
             else
             {
-                // Clearing pes_id makes the insert create a new person even when a non-supplier
-                // match was found in this company.
-                objDTOPessoa.pes_id = null;
+                // A non-supplier match found in this company keeps its pes_id, so the insert makes
+                // that person a supplier instead of creating a second one.
                 _pessoa = _fornecedorAppService.Incluir(codigoEmpresa, objDTOPessoa);
             }
             

@@ -97,6 +97,18 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ce
         }
 
         [Fact]
+        public void NotaDeEntradaDeUmaPessoaAindaNaoFornecedoraUsaAMesmaPessoa()
+        {
+            EmpresaTeste.Sql("update pessoa set pes_fornecedor = false where pes_id = 930901;");
+            CadastrosTeste.Produto(9309, 930906, "FILTRO");
+
+            var nota = NotaDeEntrada(1237, null, new List<DuplicataEntrada>(), 8m, Item("7891000000042", 1, 8m, 930906));
+
+            using (var contexto = new MelbeTroContext())
+                Assert.Equal(new long?[] { 930901, 1 }, new long?[] { nota.pes_id, contexto.Set<Entidades.PessoaJuridica>().Count(p => p.pej_cnpj.Numero == "93093093000127" && p.Pessoa.emp_id == 9309) });
+        }
+
+        [Fact]
         public void NotaDeEntradaComDuplicatasGeraAContaAPagar()
         {
             CadastrosTeste.Produto(9309, 930905, "COADOR");
