@@ -46,8 +46,8 @@ namespace MelbeTro.Application
             var configBanco = ConfiguracaoServico(codigoEmpresa, cob.IdFormaPagamento);
             // pegar o código do banco do cliente que contem o pix...(configbanco)..
             var estrategiaBanco = _bancoEmissorFactory.CriarBancoEmissorPix(configBanco.CodigoBanco);
-            // The factory returns one shared instance per bank code, so Configure must run before
-            // every call to load this company's settings into it.
+            // The factory returns this request's own copy of the bank's strategy, and Configurar
+            // loads this company's settings into it.
             estrategiaBanco.Configurar(configBanco);
 
             var retornoCobrancaPix = await estrategiaBanco.GerarPixAsync(cob).ConfigureAwait(false);

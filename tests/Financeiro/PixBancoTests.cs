@@ -27,10 +27,8 @@ namespace MelbeTro.Tests.Financeiro
     [Collection("BancoDados")]
     public class PixBancoTests
     {
-        [Fact]
-        public void CobrancaGeradaNoBancoEConsultadaDepoisDePagaFicaConcluida()
+        public PixBancoTests()
         {
-            var urlBase = new BancoServicoConfig("041", TipoAmbiente.taHomologacao).GetPix().BaseUrl;
             EmpresaTeste.Criar(9651);
             EmpresaTeste.Sql(@"
 insert into banco (ban_id, ban_digitoverificador, ban_descricao, ban_emiteboleto) values ('041', '8', 'BANRISUL', true) on conflict do nothing;
@@ -42,6 +40,12 @@ insert into integracaobanco (int_id, ctc_id, int_clienteid, int_clientesecret, i
 insert into formapagamento (fpg_id, emp_id, ctc_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
   values (9651, 9651, 9651, 'PIX', true, false, {2}, false, false, 0, false, false, 51) on conflict do nothing;",
                     DateTime.Today, (int)IntegracaoBancoTipo.WEBSERVICE, (int)MelbeTro.Domain.Enuns.FormaPagamento.Pix, SefazFixture.CriarPfx("CN=EMPRESA TESTE PIX"));
+        }
+
+        [Fact]
+        public void CobrancaGeradaNoBancoEConsultadaDepoisDePagaFicaConcluida()
+        {
+            var urlBase = new BancoServicoConfig("041", TipoAmbiente.taHomologacao).GetPix().BaseUrl;
 
             using (var banco = new ServidorPixBanco(urlBase, new Dictionary<string, string> { { "cliente9651", "segredo" } }))
             {
@@ -56,6 +60,25 @@ insert into formapagamento (fpg_id, emp_id, ctc_id, fpg_descricao, fpg_ativo, fp
                 var consultada = new PixAppService(null, fabrica).ConsultarPix(9651, gerada.pxc_id).Result;
                 Assert.Equal((int)StatusPixCobranca.Concluida, consultada.pxc_statuspix);
                 Assert.Equal((string)pagamento["endToEndId"], consultada.pxc_pixendtoendid);
+            }
+        }
+
+        [Fact]
+        public void CobrancaVaiComAsCredenciaisDaSuaEmpresaMesmoQueOutraConfigureOMesmoBanco()
+        {
+            var urlBase = new BancoServicoConfig("041", TipoAmbiente.taHomologacao).GetPix().BaseUrl;
+            using (var banco = new ServidorPixBanco(urlBase, new Dictionary<string, string> { { "cliente9651", "segredo" } }))
+            {
+                banco.Iniciar();
+                var fabrica = new BancoEmissorFactory(new IServicoPixStrategy[] { new BanrisulPixService(new OAuth2Service(new OAuthTokenCache()), new BacenPixProvider()) });
+                var daOutraEmpresa = new PixAppService().ConfiguracaoServico(9651, 9651);
+                daOutraEmpresa.ConfiguraOAuth("cliente9652", "outro", "cob.write");
+
+                var daEmpresa = fabrica.CriarBancoEmissorPix("041");
+                daEmpresa.Configurar(new PixAppService().ConfiguracaoServico(9651, 9651));
+                fabrica.CriarBancoEmissorPix("041").Configurar(daOutraEmpresa);
+
+                Assert.Equal("ATIVA", daEmpresa.GerarPixAsync(new CobrancaPixCommand { Valor = 10m, Descricao = "Pedido 52", IdFormaPagamento = 9651 }).Result.status);
             }
         }
     }

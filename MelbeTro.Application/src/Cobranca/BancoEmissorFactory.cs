@@ -2,12 +2,13 @@ using MelbeTro.Domain.Interfaces.Application.Cobranca;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace MelbeTro.Application.Cobranca
 {
     /// <summary>
-    /// Picks the Pix strategy by bank code. Each strategy instance is created once and reused for
-    /// every request.
+    /// Picks the Pix strategy by bank code. Each strategy instance is created once, and every
+    /// request gets its own copy of it.
     /// </summary>
     public class BancoEmissorFactory : IBancoEmissorFactory
     {
@@ -24,7 +25,9 @@ namespace MelbeTro.Application.Cobranca
         {
             if (_estrategias.TryGetValue(codigoBanco, out var estrategia))
             {
-                return estrategia;
+                // A shallow copy, so Configurar on it cannot change the settings of another
+                // company's request in progress; the copies share the token service and provider.
+                return (IServicoPixStrategy)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(estrategia, null);
             }
 
             // An unknown code throws NotImplementedException; null is never returned.
