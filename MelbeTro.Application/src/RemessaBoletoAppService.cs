@@ -177,9 +177,9 @@ namespace MelbeTro.Application
                     var boletoCarteira = repBoletoCarteira.Buscar(bc => bc.crt_id == definicaoBoleto.crt_id);
 
                     var repRemessa = new RemessaBoletoRepository(new MelbeTroContext());
-                    // Any earlier remittance of this bank is looked up only to continue its
-                    // sequence number.
-                    var remessaBanco = repRemessa.Buscar(rb => rb.ban_id == boletos.ban_id);
+                    // The latest remittance of this bank (highest sequence) is looked up only to
+                    // continue its sequence number.
+                    var remessaBanco = repRemessa.ListarTodos().Where(rb => rb.ban_id == boletos.ban_id).OrderByDescending(rb => rb.rem_sequencia).FirstOrDefault();
 
                     var parcela = new ParcelaRepository(new MelbeTroContext()).Buscar(prc => prc.bol_id == codigoBoleto);
 
@@ -557,7 +557,7 @@ namespace MelbeTro.Application
                     var boletoCarteira = repBoletoCarteira.Buscar(bc => bc.crt_id == definicaoBoleto.crt_id);
 
                     var repRemessa = new RemessaBoletoRepository(new MelbeTroContext());
-                    var remessaBanco = repRemessa.Buscar(rb => rb.ban_id == boletos.ban_id);
+                    var remessaBanco = repRemessa.Buscar(rb => rb.rem_id == remessa.rem_id);
 
                     #endregion
 
@@ -688,12 +688,12 @@ namespace MelbeTro.Application
                         if (remessaBanco != null)
                         {
                             // The stored sequence is reused without adding one, so the rebuilt
-                            // file carries the number of the remittance found for this bank.
+                            // file carries the number of the remittance being downloaded.
                             _geraRemessas.numeroArquivoRemessa = (remessaBanco.rem_sequencia);
                         }
                         else
                         {
-                            // With no stored remittance of this bank, the sequence falls back to
+                            // With no stored remittance of that id, the sequence falls back to
                             // 1.
                             _geraRemessas.numeroArquivoRemessa = (_geraRemessas.numeroArquivoRemessa += 1);
                         }

@@ -79,6 +79,8 @@ insert into instrucaoboleto (isp_id, ban_id, isp_codigo, isp_descricao) values (
         [Fact]
         public void RemessaCnab400TemOCabecalhoEUmDetalhePorBoleto()
         {
+            EmpresaTeste.Sql("insert into remessaboleto (rem_id, loc_id, ban_id, usu_id, rem_sequencia, rem_datageracao, rem_padraoarquivoremessa, rem_valortotal, rem_qtdeboletos) values (9610, 9609, '001', 9609, 7, {0}, {1}, 150, 1) on conflict do nothing;",
+                DateTime.Today, (int)PadraoArquivoRemessa.CNAB_400);
             var dados = JArray.FromObject(new[] { new { bol_id = 960901, pes_id = 960901, cpr_id = 9609, isp_codigo = "01" } });
 
             var arquivo = Encoding.ASCII.GetString(new RemessaBoletoAppService().GerarRemessa(9609, 9609, dados).ToArray());
@@ -101,6 +103,7 @@ insert into instrucaoboleto (isp_id, ban_id, isp_codigo, isp_descricao) values (
                 var remessa = contexto.Set<Entidades.RemessaBoleto>().Single(r => r.rem_id == ligacao.rem_id);
                 Assert.Equal(150m, remessa.rem_valortotal);
                 Assert.Equal(1, remessa.rem_qtdeboletos);
+                Assert.Equal(8, remessa.rem_sequencia);
             }
         }
 
