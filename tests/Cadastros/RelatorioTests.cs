@@ -72,6 +72,14 @@ insert into pessoaendereco (pee_id, pes_id, lcd_id, tpe_id, pee_ativo, pee_ender
         }
 
         [Fact]
+        public void RelatorioDaLojaDeEmpresaSemMatrizTrazALoja()
+        {
+            EmpresaTeste.Sql("update local set loc_matriz = false where loc_id = 9312;");
+
+            Assert.Equal(9312L, new EmpresaLocalRptAppService().Listar(9312, 9312).Single().codigo_Filial);
+        }
+
+        [Fact]
         public void RelatorioDeVendedoresFiltraPeloNome()
         {
             EmpresaTeste.Pessoa(9311, 931102, "ANA VENDEDORA");

@@ -34,9 +34,9 @@ namespace MelbeTro.Application.Reports
                                 left join Pais on(Pais.pse_id = Estado.pse_id)
                                 where Local.emp_id = " + codigoEmpresa.ToString() + " and Local.loc_matriz = true";
 
-            // First throws when the company has no Local with loc_matriz true, so the report fails
-            // before the branch is read rather than returning the blank row.
-            var enderecoEmpresa = repEmpresaEndereco.ComandoSql(strSelectEmpresa).First();
+            // A company with no Local with loc_matriz true gets an empty head office, so its
+            // company columns stay blank in the branch rows.
+            var enderecoEmpresa = repEmpresaEndereco.ComandoSql(strSelectEmpresa).FirstOrDefault() ?? new EmpresaEnderecoRptDTO();
 
             RepositoryBase<LocalEnderecoRptDTO> repLocalEndereco = new RepositoryBase<LocalEnderecoRptDTO>(new MelbeTroContext());
 
