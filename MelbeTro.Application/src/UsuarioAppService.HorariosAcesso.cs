@@ -52,11 +52,10 @@ namespace MelbeTro.Application
                 foreach (UsuarioAcesso _purgeAcess in _usuario.UsuariosAcessos.ToList())
                 {
                     // The entry is fetched again through the repository by uac_id and deleted on
-                    // the same context, and each deletion is committed on its own before the next
-                    // one starts.
+                    // the same context; the deletions are saved by the final commit, together with
+                    // the new entries.
                     var _acess = usuarioAcessoRepo.BuscarPorId(_purgeAcess.uac_id);
                     new UsuarioAcessoRepository(contexto).Deletar(_acess);
-                    usuarioAcessoRepo.Commit();
                 }
 
             }
@@ -269,9 +268,8 @@ namespace MelbeTro.Application
                 #endregion
             }
 
-            // One commit saves all new entries added across the weekday blocks; the deletions were
-            // already committed one by one inside the loop above, so a failure here leaves the
-            // user with no access hours at all.
+            // One commit saves the deletions above and all new entries added across the weekday
+            // blocks, so a failure before it leaves the old access hours in place.
             usuarioRepository.Commit();
         }
    

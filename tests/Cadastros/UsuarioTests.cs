@@ -54,5 +54,20 @@ namespace MelbeTro.Tests.Cadastros
 
             Assert.False(new UsuarioAppService().VerificarAcesso(usuario.usu_id, 9304, MelbeTro.Domain.Enuns.VerificarAcesso.Local));
         }
+
+        [Fact]
+        public void HorarioNovoSemBloqueadoNaoApagaOsHorariosGravados()
+        {
+            var dia = new[] { "dom", "seg", "ter", "qua", "qui", "sex", "sab" }[(int)DateTime.Today.DayOfWeek];
+            var dados = JObject.Parse(@"{ usu_email: { endereco: 'ana.9304@loja.com.br' }, usu_nome: 'ANA', usu_ativo: true, usu_hashalterasenha: null,
+                usu_admin: false, usu_usuariopdv: true, listaFiliais: [ { loc_id: 9304 } ], listaPermissoesPaginas: [],
+                listaDefinicaoHorario: { " + dia + @": [ { horaInicial: null, horaFinal: null, bloqueado: true } ] } }");
+            var usuario = new UsuarioAppService().Incluir(9304, dados);
+
+            var edicao = JObject.Parse(@"{ usu_id: " + usuario.usu_id + @", listaDefinicaoHorario: { " + dia + @": [ { horaInicial: null, horaFinal: null } ] } }");
+            Assert.ThrowsAny<Exception>(() => new UsuarioAppService().AdicionarHorariosAcesso(9304, edicao));
+
+            Assert.False(new UsuarioAppService().VerificarAcesso(usuario.usu_id, 9304, MelbeTro.Domain.Enuns.VerificarAcesso.Local));
+        }
     }
 }
