@@ -66,6 +66,19 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(0, new RepositorioBase<SincronizacaoDadosPendentes>(new BancoDados()).TotalRegistros());
             Assert.Equal(321, new RepositorioBase<Cliente>(new BancoDados()).BuscarPorId(cliente.Id).cli_id);
         }
+
+        /// <summary>O cliente ainda não enviado, enviado direto ao ERP, guarda o código que o ERP devolveu e não fica para o próximo envio.</summary>
+        [Fact]
+        public void ClienteEnviadoDiretoGuardaOCodigoDoErp()
+        {
+            new RepositorioBase<Pdv>(new BancoDados()).Incluir(new Pdv { pdv_id = 1, emp_id = 1 });
+            var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_idestrangeiro = "1", pef_cpf = "52998224725" });
+
+            new ClienteAppService().EnviarClientesMelbetro();
+
+            Assert.StartsWith("POST /api/cliente/Incluir ", _recebido);
+            Assert.Equal(321, new RepositorioBase<Cliente>(new BancoDados()).BuscarPorId(cliente.Id).cli_id);
+        }
     }
 }
 

@@ -18,7 +18,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var cliente = this._repositorioCliente.BuscarPorId(codigoCliente);
             // cli_id is resolved at runtime on the dynamic argument; a missing member throws
             // rather than returning false.
-            cliente.Id = dados.cli_id;
+            cliente.cli_id = dados.cli_id;
+            this._repositorioCliente.Editar(cliente);
             return true;
         }
     }
