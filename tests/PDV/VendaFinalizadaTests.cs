@@ -123,6 +123,28 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(1, (int)formas["total"]);
         }
 
+        /// <summary>Os itens que a NF-e de devolução leva (GetItens) de uma venda de 1,5 camiseta: a quantidade e os valores com a fração.</summary>
+        [Fact]
+        public void ItensDaNfeLevamAQuantidadeFracionada()
+        {
+            new ControleCaixaAppService().AbrirCaixa(0m);
+            var venda = VendaDeUmaCamiseta(1.5m);
+            var dinheiro = "{\"valorPago\":75,\"formaPagamento\":{\"fpg_id\":1,\"fpg_descricao\":\"DINHEIRO\",\"fpg_tipopagamento\":1,\"fpg_tipointegracao\":null}}";
+            venda.AplicarFormaPagamento(dinheiro);
+            var idVenda = (int)JObject.Parse(venda.FinalizaVenda(false, "[" + dinheiro + "]"))["idNotaFiscal"];
+
+            var documento = new ItensDaNfe();
+            var prod = documento.Itens(idVenda).Single().prod;
+
+            Assert.Equal(new[] { 1.5m, 1.5m, 75m, 75m, 75m }, new[] { prod.qCom, prod.qTrib, prod.vProd, documento.Total.vProd, documento.Total.vNF });
+        }
+
+        private class ItensDaNfe : DocumentoFiscalNfce
+        {
+            public List<MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.det> Itens(int idNotaFiscal) => GetItens(idNotaFiscal);
+            public MelbeTro.Domain.Entities.NFe.Informacoes.Total.ICMSTot Total => _icmsTot;
+        }
+
         [Fact]
         public void VendaComDescontoEntraNosMaisVendidosPeloValorLiquido()
         {

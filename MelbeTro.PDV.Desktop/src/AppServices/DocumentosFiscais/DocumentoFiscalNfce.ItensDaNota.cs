@@ -97,19 +97,19 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     }
                 }
 
-                // The (int) cast truncates fractional quantities. Both quantities and every
-                // product value below use the truncated number, so a quantity of 2.5 becomes 2.
-                prod.qCom = (int)nfItem.nfi_qtde;
-                prod.qTrib = (int)nfItem.nfi_qtde;
+                // Both quantities, and every product value below, take the stored quantity with its
+                // fraction, so a quantity of 2.5 stays 2.5.
+                prod.qCom = nfItem.nfi_qtde;
+                prod.qTrib = nfItem.nfi_qtde;
                 prod.uCom = nfItem.nfi_unidademedida;
                 prod.uTrib = nfItem.nfi_unidademedida;
                 prod.vDesc = nfItem.nfi_valordesconto;
                 prod.vFrete = nfItem.nfi_valorfrete;
                 prod.vOutro = nfItem.nfi_valoroutros;
-                // vProd is unit price times the truncated quantity. For example, 3 units at 10.00
-                // gives 30.00, and 2.5 units at 4.00 gives 8.00. The totals below repeat this same
+                // vProd is unit price times the quantity. For example, 3 units at 10.00 gives
+                // 30.00, and 2.5 units at 4.00 gives 10.00. The totals below repeat this same
                 // calculation, so a change here must be matched there.
-                prod.vProd = nfItem.nfi_valorunitario * (int)nfItem.nfi_qtde;
+                prod.vProd = nfItem.nfi_valorunitario * nfItem.nfi_qtde;
                 prod.vSeg = nfItem.nfi_valorseguro;
                 prod.vUnCom = nfItem.nfi_valorunitario;
                 prod.vUnTrib = nfItem.nfi_valorunitario;
@@ -137,8 +137,8 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     _icmsTot.vIPI += 0;
                     // In this branch vNF adds the item value minus its discount. For example,
                     // 30.00 with a 2.00 discount adds 28.00.
-                    _icmsTot.vNF += nfItem.nfi_valorunitario * (int)nfItem.nfi_qtde - (nfItem.nfi_valordesconto ?? 0);
-                    _icmsTot.vProd += nfItem.nfi_valorunitario * (int)nfItem.nfi_qtde;
+                    _icmsTot.vNF += nfItem.nfi_valorunitario * nfItem.nfi_qtde - (nfItem.nfi_valordesconto ?? 0);
+                    _icmsTot.vProd += nfItem.nfi_valorunitario * nfItem.nfi_qtde;
                     // A CST not listed here leaves tipoIcms null, and the item goes out with an
                     // empty ICMS group. Its amounts have already been added to the totals above.
                     switch (icmsItem.nig_cst)
@@ -232,9 +232,9 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     _icmsTot.vICMSUFRemet += 0;
                     _icmsTot.vII += 0;
                     _icmsTot.vIPI += 0;
-                    _icmsTot.vProd += nfItem.nfi_valorunitario * (int)nfItem.nfi_qtde;
+                    _icmsTot.vProd += nfItem.nfi_valorunitario * nfItem.nfi_qtde;
                     // As in the other branch, vNF adds the item value minus its discount.
-                    _icmsTot.vNF += nfItem.nfi_valorunitario * (int)nfItem.nfi_qtde - (nfItem.nfi_valordesconto ?? 0);
+                    _icmsTot.vNF += nfItem.nfi_valorunitario * nfItem.nfi_qtde - (nfItem.nfi_valordesconto ?? 0);
                     // A CSOSN not listed here leaves tipoIcms null, in the same way as the CST
                     // switch above.
                     switch (icmsItem.nis_csosn)
