@@ -98,6 +98,19 @@ namespace MelbeTro.Tests.PDV
             }
         }
 
+        /// <summary>A transferência do caixa para uma conta sem movimento no caixa do PDV ainda sobe ao ERP.</summary>
+        [Fact]
+        public void TransferenciaSemMovimentoNoCaixaSobeAoErp()
+        {
+            using (var erp = new ApiErpLocal(HttpStatusCode.OK, "{}"))
+            {
+                new MovimentoCaixaAppService().Transferir("{\"valor\":40,\"ctcIdDestino\":5}", false);
+
+                Assert.Equal(40m, (decimal)JObject.Parse(erp.Recebidos.Single(r => r.Contains("IncluirLancamentoCaixa")).Split(new[] { ' ' }, 3)[2])["mcc_valor"]);
+            }
+            Assert.Equal(0, new RepositorioBase<MovimentoCaixa>(new BancoDados()).TotalRegistros());
+        }
+
         /// <summary>
         /// O texto (pdftotext) do comprovante que a impressora padrão (cups-pdf) gravou em ~/PDF desde o momento dado e
         /// que traz o texto dado; null se nenhum aparece em 30 s.

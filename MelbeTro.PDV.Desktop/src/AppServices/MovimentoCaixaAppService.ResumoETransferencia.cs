@@ -165,8 +165,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
             var sincronizaDadosAppService = new SincronizaDadosAppService();
             var movimentoJson = JsonConvert.SerializeObject(movContaCorrente);
             // The pending entry is keyed by the local movement's Id under the name "mcc_id". It
-            // therefore reads movCaixa.Id after Incluir has run above.
-            var sincDados = new SincronizacaoDadosPendentes("MovimentoContaCorrente/IncluirLancamentoCaixa", "POST", movimentoJson, "MovimentoCaixa", movCaixa.Id.Value, "mcc_id");
+            // therefore reads movCaixa.Id after Incluir has run above; with no local movement the
+            // key is 0, which links nothing when the entry is sent.
+            var sincDados = new SincronizacaoDadosPendentes("MovimentoContaCorrente/IncluirLancamentoCaixa", "POST", movimentoJson, "MovimentoCaixa", movCaixa.Id ?? 0, "mcc_id");
             // The pending record is stored first so that it has an Id; Enviar then addresses the
             // send by that Id.
             sincronizaDadosAppService.Incluir(sincDados); //Insere o sicronizadados
