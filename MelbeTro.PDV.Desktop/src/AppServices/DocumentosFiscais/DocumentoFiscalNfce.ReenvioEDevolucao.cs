@@ -54,15 +54,15 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
             XmlNfe xmlbd = xmlRepository.Buscar(x => x.xml_chave == chave);
             
             string xmlStr = "";
-            // Stored files are either zipped or plain bytes; plain bytes are read as ASCII, so any
-            // non-ASCII characters come back as '?'.
+            // Stored files are either zipped or plain bytes; plain bytes are read as UTF-8, as
+            // every other reader of the stored XML does, so accented characters stay intact.
             if (xmlbd.xml_compactado.HasValue && xmlbd.xml_compactado.Value)
             {
                 xmlStr = NFeHelper.Unzip(xmlbd.xml_arquivo);
             }
             else
             {
-                xmlStr = System.Text.ASCIIEncoding.ASCII.GetString(xmlbd.xml_arquivo);
+                xmlStr = System.Text.Encoding.UTF8.GetString(xmlbd.xml_arquivo);
             }
 
             NFe nfe = FuncoesXml.XmlStringParaClasse<NFe>(xmlStr);
