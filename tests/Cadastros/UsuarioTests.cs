@@ -43,14 +43,21 @@ namespace MelbeTro.Tests.Cadastros
             Assert.True(logado.usu_ativo);
         }
 
+        private static string Hoje => new[] { "dom", "seg", "ter", "qua", "qui", "sex", "sab" }[(int)DateTime.Today.DayOfWeek];
+
+        /// <summary>Um usuário da filial 9304 com o dia de hoje bloqueado.</summary>
+        private static MelbeTro.Domain.Entities.Usuario BloqueadoHoje(string nome)
+        {
+            var dados = JObject.Parse(@"{ usu_email: { endereco: '" + nome.ToLower() + @".9304@loja.com.br' }, usu_nome: '" + nome + @"', usu_ativo: true, usu_hashalterasenha: null,
+                usu_admin: false, usu_usuariopdv: true, listaFiliais: [ { loc_id: 9304 } ], listaPermissoesPaginas: [],
+                listaDefinicaoHorario: { " + Hoje + @": [ { horaInicial: null, horaFinal: null, bloqueado: true } ] } }");
+            return new UsuarioAppService().Incluir(9304, dados);
+        }
+
         [Fact]
         public void DiaBloqueadoNaEmpresaDoLocalImpedeOAcesso()
         {
-            var dia = new[] { "dom", "seg", "ter", "qua", "qui", "sex", "sab" }[(int)DateTime.Today.DayOfWeek];
-            var dados = JObject.Parse(@"{ usu_email: { endereco: 'joao.9304@loja.com.br' }, usu_nome: 'JOAO', usu_ativo: true, usu_hashalterasenha: null,
-                usu_admin: false, usu_usuariopdv: true, listaFiliais: [ { loc_id: 9304 } ], listaPermissoesPaginas: [],
-                listaDefinicaoHorario: { " + dia + @": [ { horaInicial: null, horaFinal: null, bloqueado: true } ] } }");
-            var usuario = new UsuarioAppService().Incluir(9304, dados);
+            var usuario = BloqueadoHoje("JOAO");
 
             Assert.False(new UsuarioAppService().VerificarAcesso(usuario.usu_id, 9304, MelbeTro.Domain.Enuns.VerificarAcesso.Local));
         }
@@ -58,13 +65,9 @@ namespace MelbeTro.Tests.Cadastros
         [Fact]
         public void HorarioNovoSemBloqueadoNaoApagaOsHorariosGravados()
         {
-            var dia = new[] { "dom", "seg", "ter", "qua", "qui", "sex", "sab" }[(int)DateTime.Today.DayOfWeek];
-            var dados = JObject.Parse(@"{ usu_email: { endereco: 'ana.9304@loja.com.br' }, usu_nome: 'ANA', usu_ativo: true, usu_hashalterasenha: null,
-                usu_admin: false, usu_usuariopdv: true, listaFiliais: [ { loc_id: 9304 } ], listaPermissoesPaginas: [],
-                listaDefinicaoHorario: { " + dia + @": [ { horaInicial: null, horaFinal: null, bloqueado: true } ] } }");
-            var usuario = new UsuarioAppService().Incluir(9304, dados);
+            var usuario = BloqueadoHoje("ANA");
 
-            var edicao = JObject.Parse(@"{ usu_id: " + usuario.usu_id + @", listaDefinicaoHorario: { " + dia + @": [ { horaInicial: null, horaFinal: null } ] } }");
+            var edicao = JObject.Parse(@"{ usu_id: " + usuario.usu_id + @", listaDefinicaoHorario: { " + Hoje + @": [ { horaInicial: null, horaFinal: null } ] } }");
             Assert.ThrowsAny<Exception>(() => new UsuarioAppService().AdicionarHorariosAcesso(9304, edicao));
 
             Assert.False(new UsuarioAppService().VerificarAcesso(usuario.usu_id, 9304, MelbeTro.Domain.Enuns.VerificarAcesso.Local));

@@ -27,6 +27,9 @@ namespace MelbeTro.Tests.Financeiro
     [Collection("BancoDados")]
     public class PixBancoTests
     {
+        private readonly string urlBase = new BancoServicoConfig("041", TipoAmbiente.taHomologacao).GetPix().BaseUrl;
+        private readonly BancoEmissorFactory fabrica = new BancoEmissorFactory(new IServicoPixStrategy[] { new BanrisulPixService(new OAuth2Service(new OAuthTokenCache()), new BacenPixProvider()) });
+
         public PixBancoTests()
         {
             EmpresaTeste.Criar(9651);
@@ -45,12 +48,9 @@ insert into formapagamento (fpg_id, emp_id, ctc_id, fpg_descricao, fpg_ativo, fp
         [Fact]
         public void CobrancaGeradaNoBancoEConsultadaDepoisDePagaFicaConcluida()
         {
-            var urlBase = new BancoServicoConfig("041", TipoAmbiente.taHomologacao).GetPix().BaseUrl;
-
             using (var banco = new ServidorPixBanco(urlBase, new Dictionary<string, string> { { "cliente9651", "segredo" } }))
             {
                 banco.Iniciar();
-                var fabrica = new BancoEmissorFactory(new IServicoPixStrategy[] { new BanrisulPixService(new OAuth2Service(new OAuthTokenCache()), new BacenPixProvider()) });
 
                 var gerada = new PixAppService(null, fabrica).GerarPix(9651, 9651, new CobrancaPixCommand { Valor = 25.5m, Descricao = "Pedido 51", IdFormaPagamento = 9651 }).Result;
                 Assert.Equal((int)StatusPixCobranca.Ativa, gerada.pxc_statuspix);
@@ -66,11 +66,9 @@ insert into formapagamento (fpg_id, emp_id, ctc_id, fpg_descricao, fpg_ativo, fp
         [Fact]
         public void CobrancaVaiComAsCredenciaisDaSuaEmpresaMesmoQueOutraConfigureOMesmoBanco()
         {
-            var urlBase = new BancoServicoConfig("041", TipoAmbiente.taHomologacao).GetPix().BaseUrl;
             using (var banco = new ServidorPixBanco(urlBase, new Dictionary<string, string> { { "cliente9651", "segredo" } }))
             {
                 banco.Iniciar();
-                var fabrica = new BancoEmissorFactory(new IServicoPixStrategy[] { new BanrisulPixService(new OAuth2Service(new OAuthTokenCache()), new BacenPixProvider()) });
                 var daOutraEmpresa = new PixAppService().ConfiguracaoServico(9651, 9651);
                 daOutraEmpresa.ConfiguraOAuth("cliente9652", "outro", "cob.write");
 
