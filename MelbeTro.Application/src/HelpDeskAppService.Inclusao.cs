@@ -36,9 +36,6 @@ namespace MelbeTro.Application
             }
 
             var enumAppService = new EnumAppService();
-            // Accents are stripped before the classification lookup, so the name must match the
-            // key in its unaccented form.
-            dadosHelpDesk.TypeName = TextoHelper.RemoverAcentos((string)dadosHelpDesk.TypeName);
             
             // The dynamic casts throw at runtime if a member holds an incompatible value, so the
             // payload shape is a precondition here.

@@ -81,6 +81,8 @@ namespace MelbeTro.Tests.Externos
             {
                 emp_id = 9401, loc_id = 9401, usu_id = 9401, descricao = "A NFC-e não sai", ambiente = "Produção", anexos = new List<AnexoChamadoDTO>()
             });
+            using (var contexto = new MelbeTro.Data.Context.MelbeTroContext())
+                Assert.Equal((int)ClassificacaoHelpDesk.Duvida, contexto.Set<MelbeTro.Domain.Entities.HelpDesk>().Single(h => h.loc_id == 9401).hlp_classificacao);
             servico.AdicionarComentario(SistemaHelpDesk.OctaDesk, JObject.FromObject(new { hlp_numeroticket = long.Parse(aberto.numeroProtocolo), hlp_novoComentario = "Segue o erro" }), 9401, 9401);
 
             var chamado = Assert.Single(servico.ListaChamadosUsuarioLogado(9401, DateTime.Today, null, null, codigoUsuario: 9401));
