@@ -183,9 +183,9 @@ namespace MelbeTro.Application
             //  Caso não possua, apenas inclui as alterações
 
             var emails = repositorioPessoaEmail.Consultar(em => em.pes_id == codPessoa);
-            // The old addresses are deleted and committed before any new one is built, so if
-            // building or saving a new address fails, the contact keeps only the addresses already
-            // inserted, possibly none.
+            // The old addresses are deleted by the same commit that saves the new ones, so if
+            // building or saving a new address fails, nothing is changed and the contact keeps its
+            // old addresses.
             if (emails.Count() > 0)
             {
                 //  Deleta os emails da pessoa
@@ -193,8 +193,6 @@ namespace MelbeTro.Application
                 {
                     repositorioPessoaEmail.Deletar(email);
                 }
-
-                repositorioPessoaEmail.Commit();
             }
 
             //  Inclui os emails enviados
@@ -203,8 +201,8 @@ namespace MelbeTro.Application
                 var valueObEmail = new Domain.ValueObjects.Email(item.pem_email);
                 var emailPessoa = new Domain.Entities.PessoaEmail(codPessoa, valueObEmail, item.pem_enviarnfe, item.pem_enviarboleto, item.pem_enviarpromocao, item.pem_enviarcartacobranca, item.pem_enviarvencparcela, item.pem_emailprincipal,item.pem_ativo);
                 repositorioPessoaEmail.Inserir(emailPessoa);
-                repositorioPessoaEmail.Commit();
             }
+            repositorioPessoaEmail.Commit();
 
         }
 

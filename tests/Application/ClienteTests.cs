@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using MelbeTro.Application;
 using MelbeTro.Data.Context;
 using MelbeTro.Data.Repositories;
 using MelbeTro.Domain.Entities;
 using Xunit;
+using Api = MelbeTro.Domain.DTO.API;
 
 namespace MelbeTro.Tests.Application
 {
@@ -56,6 +59,19 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
 
             Assert.True(servico.Buscar(semLimite.cli_id).cli_vendasomenteavista);
             Assert.False(servico.Buscar(comLimite.cli_id).cli_vendasomenteavista);
+        }
+
+        [Fact]
+        public void EmailInvalidoNaTrocaDosEmailsMantemOsEmailsAnteriores()
+        {
+            var cliente = new ClienteAppService().Incluir(9801, new Api.Cliente { pes_nome = "ANA SOUZA", pes_fisicajuridica = 1, pef_cpf = "12345678909",
+                listaEmails = new List<Api.PessoaEmail> { new Api.PessoaEmail { pem_email = "ana@teste.com.br", pem_ativo = true } } });
+            var emails = new PessoaEmailAppService();
+
+            Assert.Throws<ArgumentException>(() => emails.IncluirEmail(cliente.pes_id, new List<Api.PessoaEmail> {
+                new Api.PessoaEmail { pem_email = "ana.souza@teste.com.br", pem_ativo = true }, new Api.PessoaEmail { pem_email = "ana.teste.com.br", pem_ativo = true } }));
+
+            Assert.Equal(new[] { "ana@teste.com.br" }, emails.ListaEmail(cliente.pes_id).Select(e => e.pem_email));
         }
     }
 }
