@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using MelbeTro.Application;
 using MelbeTro.Application.EfdIcmsIpi;
 using MelbeTro.Data.Context;
+using MelbeTro.Domain.DTO.SPED;
 using MelbeTro.Domain.Entities;
 using MelbeTro.Domain.Entities.SPED.SpedFiscal;
 using MelbeTro.Domain.Enuns;
@@ -331,6 +333,29 @@ insert into nfectereferenciada (dfr_id, dfr_chave, ntf_id, dfr_tipo) values ({0}
             Assert.Equal(new[] { "|H010|9017|UN|4|2|8,00|0|||||", "|H010|90172|UN|3|1|3,00|0|||||" }, linhas.Where(l => l.StartsWith("|H010|")).OrderBy(l => l));
             Assert.Contains("|H005|31032024|11,00|01|", linhas);
             ContagensCertas(linhas);
+        }
+
+        /// <summary>
+        /// The March sale paid in two receivables, of one and of two instalments: each C140 title holds its own C141
+        /// instalments.
+        /// </summary>
+        [Fact]
+        public void CadaTituloDaNotaTrazSuasParcelasNoC141()
+        {
+            EmpresaComVendaEAjuste(9018);
+            EmpresaTeste.Sql(@"
+insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
+  values ({0}, {0}, 'CARTEIRA', true, false, 1, true, false, 1, false, false, 1);
+insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0}, {0} * 10 + 1, {0}, 27.50);
+insert into contapagarreceber (cpr_id, loc_id, pes_id, ntf_id, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values
+  ({0} * 10 + 1, {0}, {0}, {0} * 10 + 1, 1, 1, '2024-03-15', false), ({0} * 10 + 2, {0}, {0}, {0} * 10 + 1, 2, 1, '2024-03-15', false);
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values
+  ({0} * 10 + 1, {0} * 10 + 1, 1, 7.50, '2024-04-15', 0, false), ({0} * 10 + 2, {0} * 10 + 2, 1, 10, '2024-04-15', 0, false), ({0} * 10 + 3, {0} * 10 + 2, 2, 10, '2024-05-15', 0, false);", 9018);
+
+            var titulos = MontaRegistroC140AppService.MontaRegistroC140(new List<RegistroC140DTO>(), 90181, 1).OrderBy(t => t.regC140.QtdParc).ToList();
+
+            Assert.Equal(new[] { 7.50m }, titulos[0].regC141.Select(p => p.VlParc));
+            Assert.Equal(new[] { 1, 2 }, titulos[1].regC141.OrderBy(p => p.NumParc).Select(p => p.NumParc));
         }
 
         /// <summary>

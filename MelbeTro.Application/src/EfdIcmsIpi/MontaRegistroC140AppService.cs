@@ -38,8 +38,7 @@ namespace MelbeTro.Application.EfdIcmsIpi
                 ContaPagarReceberRepository contaPagarReceberRepository = new ContaPagarReceberRepository(uow.contexto);
                 List<ContaPagarReceber> listaContaPagarReceber = contaPagarReceberRepository.Consultar(pr => pr.ntf_id == codigoNotaFiscal).ToList<ContaPagarReceber>();
 
-                // Instalment entries gather here across all receivables, but this list is never
-                // attached to a title DTO or returned, so they do not reach the output.
+                // Each receivable's instalment entries go to its own title DTO.
                 List<RegistroC141> listaRegistroC141 = new List<RegistroC141>();
                 foreach (var contaPagarReceber in listaContaPagarReceber)
                 {
@@ -56,10 +55,11 @@ namespace MelbeTro.Application.EfdIcmsIpi
                     // reports that total twice.
                     objeto.VlTit = valorTotalParcelas;
 
-                    listaRegistroC141 = MontaRegistroC141AppService.MontaRegistroC141(listaRegistroC141,contaPagarReceber.cpr_id);
+                    listaRegistroC141 = MontaRegistroC141AppService.MontaRegistroC141(new List<RegistroC141>(),contaPagarReceber.cpr_id);
 
                     RegistroC140DTO registroC140DTO = new RegistroC140DTO();
                     registroC140DTO.regC140 = objeto;
+                    registroC140DTO.regC141 = listaRegistroC141;
 
                     listaRegistroC140.Add(registroC140DTO);
                 }
