@@ -183,6 +183,21 @@ namespace MelbeTro.Tests.PDV
             }
         }
 
+        /// <summary>Com o ERP fora do ar, listar as parcelas do cliente não deixa o banco travado.</summary>
+        [Fact]
+        public void ParcelasListadasComOErpForaDoArNaoTravamOBanco()
+        {
+            var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { cli_id = 5, pes_id = 9, pes_nome = "ANA SOUZA" });
+
+            using (new ApiErpLocal(HttpStatusCode.OK, "[]"))
+            {
+                Program.ApiMelbeTro = "http://localhost:" + RestServerTests.PortaLivre() + "/api/";
+                Assert.Empty(JArray.Parse(new ParcelaAppService().ListarParcelas(cliente.Id.ToString())));
+            }
+
+            Task.Run(() => new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "BIA" })).Wait();
+        }
+
         /// <summary>As contas a receber baixadas ficam ligadas ao seu cliente e, a da venda, à sua nota, nenhuma no lugar de outra.</summary>
         [Fact]
         public void ContasBaixadasLigamSeAoClienteEANota()

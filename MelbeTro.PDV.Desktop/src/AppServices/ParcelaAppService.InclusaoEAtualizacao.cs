@@ -147,6 +147,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 {
                     var bancoDados = new BancoDados();
                     bancoDados.BeginTransaction();
+                    try
+                    {
                     DateTime? ultimaSincroParcelas = cliente.ultimaSincronizacaoParcelas;
 
                     if (ultimaSincroParcelas == null)
@@ -177,6 +179,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
                         bancoDados.ExecutaComando("UPDATE ContaPagarReceber SET ClienteId = (SELECT Cliente.Id FROM Cliente WHERE Cliente.pes_id = ContaPagarReceber.pes_id) WHERE ClienteId IS NULL");
                     }
                     bancoDados.Commit();
+                    }
+                    catch (Exception)
+                    {
+                        bancoDados.Rollback();
+                        throw;
+                    }
                 }
 
                 return true;

@@ -24,6 +24,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 {
                     var bancoDados = new BancoDados();
                     bancoDados.BeginTransaction();
+                    try
+                    {
 
                     var dataSincronizacao = cliente.ultimaSincronizacaoParcelas;
                     if (!dataSincronizacao.HasValue)
@@ -59,6 +61,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     }
 
                     bancoDados.Commit();
+                    }
+                    catch (Exception)
+                    {
+                        bancoDados.Rollback();
+                        throw;
+                    }
                 }
 
                 return true;
