@@ -54,9 +54,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
 
             var consultarCancelamento = new JavaScriptSerializer().Deserialize<PayerResponse>(response.Item2);
 
-            // Unlike ConsultarPagamento, there is no null check here. A response without
-            // statusTransaction throws.
-            if (consultarCancelamento.statusTransaction.ToUpper().Equals("APPROVED"))
+            if (consultarCancelamento.statusTransaction != null && consultarCancelamento.statusTransaction.ToUpper().Equals("APPROVED"))
             {
                 var cancelarPagamento = CancelarPagamento(consultarCancelamento);
                 consultarCancelamento.Id = cancelarPagamento.Id;
@@ -87,7 +85,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // Polls every 1.5 seconds while the status is PENDING, with no limit on the number of
             // polls. Each poll goes through ConsultarPagamento, so an APPROVED result is stored
             // before this method returns.
-            while (consultar.statusTransaction.ToUpper().Equals("PENDING"))
+            while (consultar.statusTransaction != null && consultar.statusTransaction.ToUpper().Equals("PENDING"))
             {
                 System.Threading.Thread.Sleep(1500);
                 consultar = ConsultarPagamento();
