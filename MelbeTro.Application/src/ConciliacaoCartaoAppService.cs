@@ -166,12 +166,13 @@ namespace MelbeTro.Application
         public bool EfetuarConciliacao(dynamic conciliacao, long idUsuario, long codigoLocal)
         {
 
+            var unitOfWork = new MelbeTro.Data.UoW.UnitOfWork();
             try
             {
-                var contexto = new MelbeTro.Data.Context.MelbeTroContext();
+                var contexto = unitOfWork.contexto;
                 HistoricoConciliacaoCartaoRepository repHistorico = new HistoricoConciliacaoCartaoRepository(contexto);
                 RecebimentoCartaoRepository reRecebimentoCartao = new RecebimentoCartaoRepository(contexto);
-                var moviimentoContaCorrenteAP = new MovimentoContaCorrenteAppService(null);
+                var moviimentoContaCorrenteAP = new MovimentoContaCorrenteAppService(contexto);
                 for (int i = 0; conciliacao.listaMovimentacao.Count > i; i++)
                 {
                     var bandeira = conciliacao.listaMovimentacao[i];
@@ -236,11 +237,13 @@ namespace MelbeTro.Application
 
                 }
 
+                unitOfWork.Commit();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                return false;
+                unitOfWork.Rollback();
+                throw;
             }
         }
 

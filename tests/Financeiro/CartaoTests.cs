@@ -84,6 +84,29 @@ insert into recebimentocartao (rcc_id, loc_id, bce_id, rcc_parcelarecebimento, f
         }
 
         [Fact]
+        public void ConciliacaoComRecebimentoQueNaoExisteMaisNaoGravaNadaEDizPorque()
+        {
+            EmpresaTeste.Sql(@"insert into recebimentocartao (rcc_id, loc_id, bce_id, rcc_parcelarecebimento, fpg_id, rcc_valor, rcc_previsaorecebimento, rcc_datalancamento, rcc_conciliado)
+  values (960891, 9608, 9608, 1, 9608, 50, {0}, {0}, false) on conflict do nothing;", DateTime.Today);
+            Func<long, object> bandeira = rcc_id => new
+            {
+                bce_id = 9608L, ctc_id = 9608L, hcc_totalbrutodebito = 50m, hcc_taxadebito = 0m, hcc_totalliquidodebito = 50m,
+                hcc_totalbrutocredito = 0m, hcc_taxacredito = 0m, hcc_totalliquidocredito = 0m,
+                conciliacaoCartaoDetalhamento = new[] { new { marcado = true, rcc_id } }
+            };
+            // O segundo recebimento foi excluído (nota cancelada) depois de listado.
+            var conciliacao = JObject.FromObject(new { observacao = "LOTE 2", ctg_id = 960801L, ctg_id_taxas = 960802L, listaMovimentacao = new[] { bandeira(960891), bandeira(960898) } });
+
+            Assert.IsType<NullReferenceException>(Record.Exception(() => new ConciliacaoCartaoAppService().EfetuarConciliacao(conciliacao, 9608, 9608)));
+
+            using (var contexto = new MelbeTroContext())
+            {
+                Assert.False(contexto.Set<Entidades.RecebimentoCartao>().Single(r => r.rcc_id == 960891).rcc_conciliado);
+                Assert.False(contexto.Set<Entidades.MovimentoContaCorrente>().Any(m => m.ctc_id == 9608 && m.mcc_valor == 50m));
+            }
+        }
+
+        [Fact]
         public void RecebimentoEhBuscadoPeloSeuId()
         {
             Assert.Equal(200m, new RecebimentoCartaoAppService().Buscar(9608, 960890).rcc_valor);
