@@ -159,7 +159,7 @@ namespace MelbeTro.Application
                 }
                 else
                 {
-                    saldoAnterior = 0;
+                    continue;
                 }
             }
             return saldoAnterior;

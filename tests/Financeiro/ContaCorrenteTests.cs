@@ -55,6 +55,14 @@ insert into saldoscontacorrente (scc_id, ctc_id, scc_datahora, scc_saldo) values
         }
 
         [Fact]
+        public void SaldoAnteriorDeDuasContasSomaOFechamentoDaQueTemMesmoQueAOutraNaoTenha()
+        {
+            EmpresaTeste.Sql(@"insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9662, 9602, 9602, 1, 'SEM FECHAMENTO', true, {0}, '') on conflict do nothing;", DateTime.Today);
+
+            Assert.Equal(100m, new ContaCorrenteAppService().BuscarSaldoAnteriorContaCorrente(9602, 9602, DateTime.Today, "9602,9662"));
+        }
+
+        [Fact]
         public void ContaBuscadaPeloNumeroLongoEhListada()
         {
             EmpresaTeste.Sql(@"
