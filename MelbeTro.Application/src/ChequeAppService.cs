@@ -423,7 +423,7 @@ namespace MelbeTro.Application
                                             when OcorrenciaCheque.och_status = 5 then 'Trocado com o Cliente'
                                             when OcorrenciaCheque.och_status = 6 then 'Devolvido pelo Banco'
                                             when OcorrenciaCheque.och_status = 7 then 'Em Custódia' else 'Outros' end 
-                                        from OcorrenciaCheque where OcorrenciaCheque.chq_id = Cheque.chq_id order by och_data desc limit 1
+                                        from OcorrenciaCheque where OcorrenciaCheque.chq_id = max(Cheque.chq_id) order by och_data desc limit 1
                                         ) as StatusCheques,
                                             count(*) as Qtde_Cheques
                                     from Cheque
@@ -431,10 +431,10 @@ namespace MelbeTro.Application
                                     inner join Pessoa on (Cheque.pes_id = Pessoa.pes_id) 
                                     where Local.emp_id = {0} and Cheque.loc_id = {1}
                                     and Pessoa.pes_id = {2} and cast(Cheque.chq_dataemissao as date) between {3} and {4}
-                                    group by  Pessoa.pes_id, Cheque.chq_id";
+                                    group by  Pessoa.pes_id";
 
-            // The query groups by cheque, so it returns one row per cheque for the person; only
-            // the last row is returned, and null when no cheque matches.
+            // The query groups by person, so it returns one row: the number of the person's cheques
+            // and the status of the latest one; null when no cheque matches.
             return repo.ComandoSql(sql, parametros).LastOrDefault();
         }
 

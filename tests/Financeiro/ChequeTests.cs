@@ -77,6 +77,19 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_at
         }
 
         [Fact]
+        public void ResumoDoCrmContaTodosOsChequesDaPessoa()
+        {
+            EmpresaTeste.Pessoa(9605, 960502, "JOAO CHEQUE");
+            var cheques = new List<API.Cheque> { Cheque("000104"), Cheque("000105") };
+            cheques.ForEach(c => c.pes_id = 960502);
+            Assert.True(new ChequeAppService().IncluirCheques(cheques, 9605, 9605));
+
+            var resumo = new ChequeAppService().RetornaDadosChequeCRM(9605, 9605, 960502);
+            Assert.Equal(2, resumo.Qtde_Cheques);
+            Assert.Equal("Aguardando Depósito", resumo.StatusCheques);
+        }
+
+        [Fact]
         public void ContaDeOutraEmpresaRecusaOCheque()
         {
             var erro = Assert.ThrowsAny<Exception>(() => new ChequeAppService().IncluirCheques(new List<API.Cheque> { Cheque("000102") }, 9605, 9615));
