@@ -106,8 +106,8 @@ namespace MelbeTro.Application
 
         /// <summary>
         /// Records an occurrence and, when its movement differs from the cheque's current one,
-        /// moves the cheque amount between accounts before setting the cheque status to the
-        /// occurrence status.
+        /// moves the cheque amount between accounts and makes the occurrence's movement the
+        /// cheque's current one before setting the cheque status to the occurrence status.
         /// </summary>
         public OcorrenciaCheque Incluir(long codigoLocal, OcorrenciaCheque dados, long contaCorrenteId)
         {
@@ -222,7 +222,7 @@ namespace MelbeTro.Application
                     );
 
                     // A settled (Quitado) cheque only gets the exit; the incoming movement is
-                    // built but never saved, and the occurrence then points to the exit.
+                    // built but never saved, and the occurrence and the cheque then point to the exit.
                     if (dados.och_status != (int)StatusCheque.Quitado)
                     {
                         repMovimento.Inserir(movimentoTransferencia);
@@ -236,6 +236,7 @@ namespace MelbeTro.Application
                     }
 
                     dados.SetMcc_Id(dados.och_status != (int)StatusCheque.Quitado ? movimentoTransferencia.mcc_id : movimentoEntrada.mcc_id);
+                    cheque.SetMcc_Id(dados.mcc_id);
                 }
 
                 // The store is always taken from the argument, whatever loc_id came in dados.
@@ -276,6 +277,12 @@ namespace MelbeTro.Application
                 string statusDe = EnumHelper.retornaDescricao((StatusCheque)cheque.chq_status);
 
                 cheque.SetChq_Status(statusCheque);
+
+                // A reversed transfer takes the cheque back to the account it came from, so its
+                // current movement goes back to the transfer's exit from that account.
+                var movimento = new MovimentoContaCorrenteRepository(new MelbeTroContext()).BuscarPorId(idMovimentoContaCorrente);
+                if (cheque.mcc_id == idMovimentoContaCorrente && movimento.mcc_transferencia != null)
+                    cheque.SetMcc_Id(movimento.mcc_transferencia);
 
                 repCheque.Editar(cheque);
                 repCheque.Commit();

@@ -73,6 +73,10 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_at
                 var caixa = contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.mcc_id == banco.mcc_transferencia);
                 Assert.Equal(9605, caixa.ctc_id);
                 Assert.Equal((int)TipoMovimentacaoFinanceira.Saida, caixa.mcc_entradasaida);
+
+                // Devolvido pelo banco e levado de volta ao caixa: sai do banco, onde o cheque está agora.
+                new OcorrenciaChequeAppService().Incluir(9605, new Entidades.OcorrenciaCheque(cheque, null, null, 9605, DateTime.Now, "DEVOLVIDO", StatusCheque.Devolvido), 9605);
+                Assert.Equal(1, contexto.Set<Entidades.MovimentoContaCorrente>().Count(m => m.ctc_id == 9625 && m.mcc_entradasaida == (int)TipoMovimentacaoFinanceira.Saida));
             }
         }
 
@@ -87,6 +91,23 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_at
             var resumo = new ChequeAppService().RetornaDadosChequeCRM(9605, 9605, 960502);
             Assert.Equal(2, resumo.Qtde_Cheques);
             Assert.Equal("Aguardando Depósito", resumo.StatusCheques);
+        }
+
+        [Fact]
+        public void DepositoEstornadoDeixaOChequeNoCaixaDeOndeSaiONovoDeposito()
+        {
+            EmpresaTeste.Sql("insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9635, 9605, 9605, 2, 'BANCO 2', true, {0}, '') on conflict do nothing;", DateTime.Today);
+            Assert.True(new ChequeAppService().IncluirCheques(new List<API.Cheque> { Cheque("000106") }, 9605, 9605));
+            using (var contexto = new MelbeTroContext())
+            {
+                var cheque = contexto.Set<Entidades.Cheque>().Single(c => c.chq_numero == "000106");
+                Func<Entidades.OcorrenciaCheque> deposito = () => new OcorrenciaChequeAppService().Incluir(9605, new Entidades.OcorrenciaCheque(cheque.chq_id, null, null, 9605, DateTime.Now, "DEPOSITO", StatusCheque.AguardandoDeposito), 9635);
+                new MovimentoContaCorrenteAppService().EstornarLancamento(deposito().mcc_id.Value);
+
+                var entrada = deposito().mcc_id;
+                var saida = contexto.Set<Entidades.MovimentoContaCorrente>().Single(m => m.mcc_transferencia == entrada);
+                Assert.Equal(9605, saida.ctc_id);
+            }
         }
 
         [Fact]
