@@ -24,8 +24,9 @@ namespace MelbeTro.Application
         /// <summary>
         /// Builds, signs and sends a single-item complementary NF-e for a debit or credit
         /// operation. It then writes the returned key, protocol and status onto notaFiscal, commits
-        /// it, and stores the processed XML by key. The value returned is the raw batch return,
-        /// even when the protocol came from the follow-up query.
+        /// it, and stores the processed XML by key; with no protocol yet it commits only the key, the
+        /// batch status and Emitindo. The value returned is the raw batch return, even when the
+        /// protocol came from the follow-up query.
         /// </summary>
         public object EmitirNotaDebitoCredito(NotaFiscal notaFiscal, NotaFiscalItem itensNota)
         {
@@ -444,7 +445,7 @@ namespace MelbeTro.Application
             nfeProc nfe = null;
 
             // An asynchronous batch can come back without a protocol. In that case the protocol is
-            // fetched by access key, so nfe.protNFe is always filled from one of the two paths.
+            // fetched by access key, which has none either while the batch is still being processed.
             if (retornoNFeStr.protNFe.Count > 0)
             {
 
@@ -468,6 +469,17 @@ namespace MelbeTro.Application
                     versao = retornoNfeConsulta.Retorno.versao
                 };
 
+            }
+            // With no protocol yet, the note keeps its own key and the batch status and stays
+            // Emitindo, with no XML stored, so it can be queried again.
+            if (nfe.protNFe == null)
+            {
+                notaFiscal.SetNtf_chaveNfe(nNfe.infNFe.Id.Substring(3));
+                notaFiscal.SetNtf_cstat(retornoNFeStr.cStat);
+                notaFiscal.SetNtf_status((int)StatusNFe.Emitindo);
+                notaFiscalRepositorio.Editar(notaFiscal);
+                notaFiscalRepositorio.Commit();
+                return retornoNFeStr;
             }
             // Key and protocol are stored whatever the status, so a rejected or still-processing
             // note keeps the values needed to query it again.

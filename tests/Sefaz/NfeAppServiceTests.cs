@@ -313,6 +313,20 @@ insert into seriefiscal (ser_id, mdf_id, loc_id, ser_serie, ser_emitentedocument
             Assert.Equal((int)StatusNFe.Cancelada, Nota(nota.ntf_id).ntf_status);
         }
 
+        [Fact]
+        public void NotaDeAjusteSemProtocoloNoLoteNemNaConsultaFicaEmitindoComAChave()
+        {
+            // The SEFAZ takes the batch and rejects the note later (its number was disabled), so the key query finds no protocol.
+            LocalDoRegimeNormal();
+            EmpresaTeste.Sql("update seriefiscal set ser_ultimonumemitido = 9290 where ser_id = 9203;");
+            new NfeAppService().InutilizarNumeracao(9202, 9201, new List<MelbeTro.Domain.DTO.NFe.InutilizacaoNFeDTO> { new MelbeTro.Domain.DTO.NFe.InutilizacaoNFeDTO { ser_id = 9203, numeroInicial = 9291, numeroFinal = 9291 } });
+
+            var nota = NotaDeAjuste();
+
+            Assert.Equal(new object[] { 103, (int)StatusNFe.Emitindo }, new object[] { nota.ntf_cstat, nota.ntf_status });
+            Assert.StartsWith("35" + DateTime.Now.ToString("yyMM") + Cnpj + "55003000009291", nota.ntf_chavenfe);
+        }
+
         /// <summary>
         /// A supplier's NF-e taken in from its XML at the local 9202 (Regime Normal) by NotaFiscalEntrada/Incluir: an item of
         /// CST 00, with neither ST nor relief, paid from the till.
