@@ -551,11 +551,11 @@ namespace MelbeTro.Application
             // rule.
             if (!string.IsNullOrEmpty(inscricaoSuframa))
             {
-                if (ufDestinatario != "AC" || ufDestinatario != "AM" || ufDestinatario != "RO" || ufDestinatario != "RR")
+                if (ufDestinatario != "AC" && ufDestinatario != "AM" && ufDestinatario != "RO" && ufDestinatario != "RR")
                 {
                     if (ufDestinatario == "AP")
                     {
-                        if (codigoIBGE != 1600303 || codigoIBGE != 1600600)
+                        if (codigoIBGE != 1600303 && codigoIBGE != 1600600)
                         {
                             RetornoErroNfeDTO erro = new RetornoErroNfeDTO();
                             erro.crn_codigo = 251;

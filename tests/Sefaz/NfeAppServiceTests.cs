@@ -143,6 +143,22 @@ insert into notafiscalformapgto (nfp_id, ntf_id, fpg_id, nfp_valor) values ({0},
         }
 
         [Fact]
+        public void NotaParaDestinatarioDaSuframaEmUfOuMunicipioDaSuframaSemOErro251()
+        {
+            Emitir(9212);
+            string xml = NFeHelper.Unzip(new MongoDbRepository<XmlNfe>().BuscarPor(x => x.chaveNfe == Nota(9212).ntf_chavenfe).Single().xmlDistribuicao);
+            var nfe = FuncoesXml.XmlStringParaClasse<nfeProc>(xml).NFe;
+            nfe.infNFe.dest.ISUF = "200100002";
+
+            foreach (var (uf, municipio) in new[] { ("AM", 1302603L), ("AP", 1600303L) })
+            {
+                nfe.infNFe.dest.enderDest.UF = uf;
+                nfe.infNFe.dest.enderDest.cMun = municipio;
+                Assert.DoesNotContain(new NfeValidacaoAppService().validaNfe(nfe).SelectMany(c => c.listaErroNfe), e => e.crn_codigo == 251);
+            }
+        }
+
+        [Fact]
         public void NfceDoPdvWebAutorizadaComQrCodeEGuardada()
         {
             var protocolo = Emitir(9206, "65").protNFe.Single().infProt;
