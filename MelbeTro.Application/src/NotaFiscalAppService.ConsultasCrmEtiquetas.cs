@@ -75,10 +75,9 @@ namespace MelbeTro.Application
 
             parametros.Add(dataFinal);
 
-            // This statement yields one row per item. nfi_valortotalitem is a subquery correlated
-            // on ntf_id, so it sums quantity times unit price over every item of the same invoice.
-            string query = @"Select notafiscalitem.nfi_valordesconto, notafiscalitem.nfi_valorfrete, notafiscalitem.nfi_id,(select sum(notafiscalitem.nfi_qtde * notafiscalitem.nfi_valorunitario) from notafiscalitem
-                            where notafiscalitem.ntf_id = notafiscal.ntf_id)as nfi_valortotalitem, notafiscalitem.ntf_id, produto.pro_descricao
+            // This statement yields one row per item. nfi_valortotalitem is that item's quantity
+            // times its unit price.
+            string query = @"Select notafiscalitem.nfi_valordesconto, notafiscalitem.nfi_valorfrete, notafiscalitem.nfi_id,(notafiscalitem.nfi_qtde * notafiscalitem.nfi_valorunitario)as nfi_valortotalitem, notafiscalitem.ntf_id, produto.pro_descricao
                             from notafiscalitem 
                             inner join notafiscal on(notafiscal.ntf_id = notafiscalitem.ntf_id)
                             inner join produto on(produto.pro_id = notafiscalitem.pro_id)

@@ -542,6 +542,23 @@ insert into correlacaocfop (crr_id, cfop_entrada, cfop_saida, crr_tiponota) valu
         }
 
         [Fact]
+        public void ItensDaNotaDaClienteNoCrmComOValorDeCadaItem()
+        {
+            NotaDoPedido(9213, "55");
+            EmpresaTeste.Pessoa(9201, 9201, "ANA SOUZA");
+            EmpresaTeste.Sql(@"
+insert into cliente (cli_id, pes_id, cli_codigo, cli_naoprotestar, cli_ativo, cli_datainclusao, cli_dataalteracao, cli_vendasomenteavista, cli_clientecontribuinteicms, cli_prospect)
+  values (9201, 9201, 9201, false, true, {0}, {0}, false, false, false) on conflict do nothing;
+update notafiscal set pes_id = 9201 where ntf_id = 9213;
+insert into notafiscalitem (nfi_id, ntf_id, pro_id, nfi_numeroitem, nfi_ncm, nfi_cfop, nfi_unidademedida, nfi_qtde, nfi_valorunitario, nfi_compoevalornota,
+  nfi_valordesconto, nfi_valoroutros, nfi_valorfrete, nfi_valorseguro) values (921302, 9213, 9201, 2, '48202000', '5102', 'UN', 1, 10, true, 0, 0, 0, 0);", DateTime.Now);
+
+            var itens = new NotaFiscalAppService().ListaItensNotasClienteCRM(Local, 9201, DateTime.Today, DateTime.Today).Where(i => i.ntf_id == 9213);
+
+            Assert.Equal(new[] { 50m, 10m }, itens.OrderBy(i => i.nfi_id).Select(i => i.nfi_valortotalitem));
+        }
+
+        [Fact]
         public void StatusDoServico()
         {
             var retorno = (retConsStatServ)new NfeAppService().StatusServico(Local);
