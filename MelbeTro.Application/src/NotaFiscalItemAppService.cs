@@ -2370,7 +2370,7 @@ namespace MelbeTro.Application
                 Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMS90 _icmsNormal = (Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMS90)item.imposto.ICMS.TipoICMS;
 
                 _dadosImposto.nig_cst = "90";
-                _dadosImposto.nig_modalidadebc = (int)_icmsNormal.modBC;
+                _dadosImposto.nig_modalidadebc = (_icmsNormal.modBC != null) ? ((int?)_icmsNormal.modBC) : null;
                 _dadosImposto.nig_modalidadebcst = (_icmsNormal.modBCST != null) ? ((int?)_icmsNormal.modBCST) : null;
                 _dadosImposto.nig_motivodesoneracao = ((int?)_icmsNormal.motDesICMS);
                 _dadosImposto.nig_origemmercadoria = (int)_icmsNormal.orig;
@@ -2460,8 +2460,8 @@ namespace MelbeTro.Application
                 Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSN900 _icms = (Domain.Entities.NFe.Informacoes.Detalhe.Tributacao.Estadual.ICMSSN900)item.imposto.ICMS.TipoICMS;
 
                 _dadosImposto.nis_csosn = _icms.CSOSN.ToString().Substring(5);
-                _dadosImposto.nis_modalidadebc = (int)_icms.modBC;
-                _dadosImposto.nis_modalidadebcst = (int)_icms.modBCST;
+                _dadosImposto.nis_modalidadebc = (_icms.modBC != null) ? ((int?)_icms.modBC) : null;
+                _dadosImposto.nis_modalidadebcst = (_icms.modBCST != null) ? ((int?)_icms.modBCST) : null;
                 _dadosImposto.nis_origemmercadoria = (int)_icms.orig;
                 _dadosImposto.nis_perccreditosn = _icms.pCredSN;
                 _dadosImposto.nis_percicms = _icms.pICMS;

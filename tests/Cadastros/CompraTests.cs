@@ -126,9 +126,13 @@ insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ce
             }
         }
 
-        [Fact]
-        public void NotaDeEntradaDoXmlGeraAContaAPagarComOPagamento()
+        /// <summary>Of a Simples Nacional supplier, an item of CSOSN 900, and of a Regime Normal one, an item of ICMS 90; neither with the own-ICMS or the ST group.</summary>
+        [Theory]
+        [InlineData(1236, 1, "<ICMSSN900><orig>0</orig><CSOSN>900</CSOSN></ICMSSN900>")]
+        [InlineData(1238, 3, "<ICMS90><orig>0</orig><CST>90</CST></ICMS90>")]
+        public void NotaDeEntradaDoXmlGeraAContaAPagarComOPagamento(long numero, int crt, string icms)
         {
+            CadastrosTeste.Produto(9309, 930907, "CAFE EM GRAOS");
             EmpresaTeste.Sql(@"insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteboleto, fpg_tipopagamento, fpg_principal, fpg_imprimecarne, fpg_tipoavistaaprazo, fpg_padraosistema, fpg_quitacaoantecipacao, fpg_codigo)
   values (930901, 9309, 'BOLETO', true, false, 5, false, false, 1, false, false, 2) on conflict do nothing;
 insert into modelodocfiscal (mdf_id, mdf_descricao, mdf_ativa) values ('55', 'NF-e', true) on conflict do nothing;
@@ -138,20 +142,26 @@ insert into tipooperacao (tip_id, tip_descricao, tip_ativo, tip_finalidadenfe, t
 insert into operacaofiscal (ope_id, loc_id, tip_id, ctg_id, ope_descricao, ope_ativo, ope_calculaicms, ope_calculaissqn, ope_calculapiscofins, ope_calculaipi, ope_calculaicmsst,
   ope_indicadorpresenca, ope_alteracontagerencial, ope_calculacomissao, ope_tipoprecoutilizar, ope_calcularetencao, ope_notaimportacao, ope_notaprodutorrural, ope_codigo)
   values (930901, 9309, 930901, 930901, 'COMPRA', true, false, false, false, false, false, 1, false, false, 1, false, false, false, 1) on conflict do nothing;");
-            string xml = "<nfeProc versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><NFe><infNFe versao=\"4.00\" Id=\"NFe" + Chave(1236) + "\"><ide><idDest>1</idDest><cMunFG>3550308</cMunFG><tpEmis>1</tpEmis><tpAmb>2</tpAmb>"
-                + "</ide><emit><enderEmit><cPais>1058</cPais></enderEmit></emit></infNFe></NFe><protNFe versao=\"4.00\"><infProt><nProt>135260000012346</nProt></infProt></protNFe></nfeProc>";
+            string xml = "<nfeProc versao=\"4.00\" xmlns=\"http://www.portalfiscal.inf.br/nfe\"><NFe><infNFe versao=\"4.00\" Id=\"NFe" + Chave(numero) + "\"><ide><idDest>1</idDest><cMunFG>3550308</cMunFG><tpEmis>1</tpEmis><tpAmb>2</tpAmb>"
+                + "</ide><emit><enderEmit><cPais>1058</cPais></enderEmit><CRT>" + crt + "</CRT></emit>"
+                + "<det nItem=\"1\"><prod><cProd>7</cProd><xProd>CAFE EM GRAOS</xProd><NCM>09012100</NCM><CFOP>5102</CFOP><uCom>UN</uCom><qCom>2</qCom><vUnCom>25</vUnCom><vProd>50</vProd></prod>"
+                + "<imposto><ICMS>" + icms + "</ICMS><PIS><PISNT><CST>07</CST></PISNT></PIS><COFINS><COFINSNT><CST>07</CST></COFINSNT></COFINS></imposto></det></infNFe></NFe><protNFe versao=\"4.00\"><infProt><nProt>135260000012346</nProt></infProt></protNFe></nfeProc>";
 
             var nota = new NotaFiscalEntradaAppService().IncluirNotaEntrada(9309, 9309, new NotaFiscalEntradaXML
             {
-                xml = xml, ntf_chavenfe = Chave(1236), ntf_numero = 1236, mdf_id = "55", ope_id = 930901, ntf_dataemissao = DateTime.Today, ntf_datainclusao = DateTime.Today, ntf_modalidadefrete = 9,
+                xml = xml, ntf_chavenfe = Chave(numero), ntf_numero = numero, mdf_id = "55", ope_id = 930901, ntf_dataemissao = DateTime.Today, ntf_datainclusao = DateTime.Today, ntf_modalidadefrete = 9,
                 dadosRemetente = new NotaFiscalEntradaXML.RemetenteDTO { cnpjcpf = "93093093000127", pes_nome = "TORREFACAO LTDA", cep_cep = "01393001", est_sigla = "SP" },
-                dadosItens = new List<NotaFiscalEntradaXML.ItensNotaEntradaDTO>(),
+                dadosItens = new List<NotaFiscalEntradaXML.ItensNotaEntradaDTO> { new NotaFiscalEntradaXML.ItensNotaEntradaDTO { nItem = 1, xNcm = "09012100", nfi_cfop = "1102", xValorTotalProduto = 50m,
+                    dadosItensSistema = new List<NotaFiscalEntradaXML.ItensSistemaDTO> { new NotaFiscalEntradaXML.ItensSistemaDTO { pro_id = 930907, nfi_qtde = 2, nfi_custoinformado = 25m } } } },
                 dadosFaturamento = new List<NotaFiscalEntradaXML.FaturamentoNotaEntradaDTO> { new NotaFiscalEntradaXML.FaturamentoNotaEntradaDTO { fpg_id = 930901, nfp_valor = 50m,
                     parcelas = new List<NotaFiscalEntradaXML.Parcelas> { new NotaFiscalEntradaXML.Parcelas { prc_numeroparcela = 1, prc_valor = 50m, prc_datavencimento = DateTime.Today.AddDays(30) } } } }
             });
 
             using (var contexto = new MelbeTroContext())
+            {
                 Assert.Equal(contexto.Set<Entidades.NotaFiscalFormaPgto>().Single(f => f.ntf_id == nota.ntf_id).nfp_id, contexto.Set<Entidades.ContaPagarReceber>().Single(c => c.ntf_id == nota.ntf_id).nfp_id);
+                Assert.Single(contexto.Set<Entidades.NotaFiscalItem>().Where(i => i.ntf_id == nota.ntf_id));
+            }
         }
 
         [Fact]
