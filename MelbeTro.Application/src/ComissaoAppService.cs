@@ -48,11 +48,12 @@ namespace MelbeTro.Application
             if (!string.IsNullOrEmpty(filtro))
             {
                 decimal? valor = null;
-                // The filter is treated as a number only when its digits add up to more than zero;
-                // only then are the rate comparisons added.
-                if (Convert.ToInt64(Helpers.TextoHelper.RetornaNumeros(filtro)) > 0)
+                // The filter is treated as a number only when its digits add up to more than zero
+                // and the whole text reads as a decimal (a name with digits does not); only then
+                // are the rate comparisons added.
+                if (Convert.ToInt64(Helpers.TextoHelper.RetornaNumeros(filtro)) > 0 && decimal.TryParse(filtro, out decimal numero))
                 {
-                    valor = Convert.ToDecimal(filtro);
+                    valor = numero;
                 }
                 // The name match is passed as parameter {2} with wildcards on both sides, so it
                 // matches any part of the name with ilike.

@@ -45,6 +45,12 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
         }
 
         [Fact]
+        public void FiltroComLetrasEDigitosBuscaPeloNomeEPeloCodigoDoVendedor()
+        {
+            Assert.Equal(9611, new ComissaoAppService().ListaComissao(9611, 9611, "vendedor 9611").ToList().Single().ven_id);
+        }
+
+        [Fact]
         public void RecalculoDoPeriodoPagaComissaoSobreCadaContaAReceberDaVenda()
         {
             EmpresaTeste.Sql(@"
