@@ -166,6 +166,14 @@ namespace MelbeTro.Application
                             #endregion
 
                             Cep cepVo = cepRepo.Buscar(c => c.cep_cep.CodigoCep.Equals(pen_cep));
+                            if (cepVo == null)
+                            {
+                                erro.linha = linha;
+                                erro.campo = "T";
+                                erro.mensagem = "CEP não encontrado: " + pen_cep;
+                                erro.possuiErro = true;
+                                throw new Exception(erro.mensagem);
+                            }
 
                             LogradouroCidade lcdVo = lcdRepo.Buscar(l => l.cep_id == cepVo.cep_id);
 

@@ -83,6 +83,18 @@ insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_
             }
         }
 
+        [Fact]
+        public void PlanilhaDeFuncionariosComCepQueNaoHaApontaLinhaEColuna()
+        {
+            // Colunas: A CPF, B nome, T CEP (até AK).
+            var linha = Enumerable.Repeat("", 37).ToArray();
+            linha[0] = "93149314208"; linha[1] = "ANA FUNCIONARIA"; linha[19] = "99999999";
+
+            var resultado = new ImportarDadosEntidadeAppService().Importar(9314, 9314, "Funcionario", Planilha(linha));
+            Assert.True(resultado.possuiErro);
+            Assert.Equal(new object[] { 4, "T" }, new object[] { resultado.linha, resultado.campo });
+        }
+
         /// <summary>Na cultura pt-BR do servidor da API, preço, custo, quantidade e limite de crédito são lidos como digitados, em texto ou em célula numérica.</summary>
         [Fact]
         public void NumerosDaPlanilhaLidosDoMesmoModoEmTodaColuna()
