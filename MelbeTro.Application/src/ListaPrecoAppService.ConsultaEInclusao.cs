@@ -28,10 +28,11 @@ namespace MelbeTro.Application
             parametros.Add(codigoLocal);
             parametros.Add(codigoCliente);
             parametros.Add(codigoVendedor);
-            // Convert.ToDateTime on a null value returns DateTime.MinValue, so a missing date
-            // becomes the minimum date rather than dropping the date filter.
+            // Convert.ToDateTime on a null value returns DateTime.MinValue, so a missing start
+            // date becomes the minimum date, and a missing end date the maximum one: a missing
+            // bound leaves that side of the range open.
             parametros.Add(Convert.ToDateTime(dataInicial));
-            parametros.Add(Convert.ToDateTime(dataFinal));
+            parametros.Add(dataFinal ?? DateTime.MaxValue.Date);
             // This is always added, even without a filter, so index 6 exists. A null filtro gives
             // "%%".
             parametros.Add('%' + filtro + '%');

@@ -59,7 +59,7 @@ insert into listaprecoitem (lpi_id, ltp_id, pro_id, lpi_valorvenda, lpi_naocalcu
         [Fact]
         public void ListaBuscadaPeloNomeComDatasEListaPadrao()
         {
-            EmpresaTeste.Sql("insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_consideradescontopgto) values (930303, 9303, 'PROMOCAO 01/01/2025 A 31/12/2025', false, true, false) on conflict do nothing;");
+            EmpresaTeste.Sql("insert into listapreco (ltp_id, emp_id, ltp_nome, ltp_principal, ltp_ativa, ltp_consideradescontopgto, ltp_datainicial, ltp_datafinal) values (930303, 9303, 'PROMOCAO 01/01/2025 A 31/12/2025', false, true, false, '2025-01-01', '2025-12-31') on conflict do nothing;");
             var servico = new ListaPrecoAppService();
             Assert.Equal(930303, servico.ListarListaPreco(9303, 9303, null, null, null, null, 1, 10, "+ltp_nome", "PROMOCAO 01/01/2025 A 31/12/2025").dados.Single().ltp_id);
             Assert.Equal(930301, servico.VerificarListaPadrao(9303, 9303).ToList().Single().ltp_id);
