@@ -138,13 +138,18 @@ namespace MelbeTro.Application
  " ";
             if (codigoVendedor.HasValue)
                 query += @" left join listapreco_vendedor on(ListaPreco.ltp_id = listapreco_vendedor.ltp_id and listapreco_vendedor.ven_id = {3}) ";
-            // The WHERE clause, including the company filter {0} and the validity-date window, is
-            // only added when a product is given; without a product the query has no WHERE at all.
+            // The WHERE clause, including the company filter {0}, the validity-date window and the
+            // store, customer and seller filters, is only added when a product is given; without a
+            // product the query has no WHERE at all. A store keeps its own and the company-wide
+            // lists; a customer or seller keeps the lists linked to them and those linked to none.
             if (codigoProduto.HasValue)
                 query += " WHERE Produto.emp_id = {0} AND Produto.pro_ativo = true" +
  " AND now() between coalesce(ListaPreco.ltp_datainicial,'1900-01-01') " +
  " and coalesce(ListaPreco.ltp_datafinal,'2500-12-31')" +
- " AND (Produto.pro_codigo::text = {5} OR Produto.pro_ean = {5} OR Produto.pro_codigoetiqueta = {5} OR Produto.pro_id = {4}) ";
+ " AND (Produto.pro_codigo::text = {5} OR Produto.pro_ean = {5} OR Produto.pro_codigoetiqueta = {5} OR Produto.pro_id = {4}) " +
+ (codigoLocal.HasValue ? " AND (ListaPreco.loc_id = {1} OR ListaPreco.loc_id is null)" : "") +
+ (codigoCliente.HasValue ? " AND (listapreco_cliente.cli_id is not null OR not exists(select 1 from listapreco_cliente lc where lc.ltp_id = ListaPreco.ltp_id))" : "") +
+ (codigoVendedor.HasValue ? " AND (listapreco_vendedor.ven_id is not null OR not exists(select 1 from listapreco_vendedor lv where lv.ltp_id = ListaPreco.ltp_id))" : "");
             
             return repo.ComandoSql(query, parametros);
         }
