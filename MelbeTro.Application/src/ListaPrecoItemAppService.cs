@@ -132,7 +132,7 @@ namespace MelbeTro.Application
  " ListaPreco.ltp_datainicial, ListaPreco.ltp_datafinal " +
  " FROM ListaPrecoItem" +
 	 "\t inner join Produto on(ListaPrecoItem.pro_id = Produto.pro_id) " +
-  "  left join ListaPreco on(ListaPreco.emp_id = Produto.emp_id and ListaPrecoItem.ltp_id = ListaPreco.ltp_id and ListaPreco.ltp_ativa = true)";
+  "  inner join ListaPreco on(ListaPreco.emp_id = Produto.emp_id and ListaPrecoItem.ltp_id = ListaPreco.ltp_id and ListaPreco.ltp_ativa = true)";
             if (codigoCliente.HasValue)
                 query += " left join listapreco_cliente on(listapreco_cliente.ltp_id = ListaPreco.ltp_id and listapreco_cliente.cli_id = {2}) " +
  " ";

@@ -45,7 +45,7 @@ insert into listaprecoitem (lpi_id, ltp_id, pro_id, lpi_valorvenda, lpi_naocalcu
         [Fact]
         public void PrecoDoProdutoConsultadoParaOCliente()
         {
-            // Listas de outro cliente, de outro vendedor e de outro local da empresa ficam de fora; a do cliente e a padrão, não.
+            // Listas de outro cliente, de outro vendedor, de outro local da empresa e a inativa ficam de fora; a do cliente e a padrão, não.
             EmpresaTeste.Pessoa(9303, 930301, "CLIENTE A");
             EmpresaTeste.Pessoa(9303, 930302, "CLIENTE B");
             EmpresaTeste.Sql(@"
@@ -55,15 +55,16 @@ insert into vendedor (ven_id, pes_id, loc_id, ven_externo, ven_consideradesconto
 insert into local (loc_id, emp_id, loc_cnpj, loc_cpf, lcd_id, loc_email, loc_substitutotributario, loc_ativo, loc_cpfresponsavel, loc_datainclusao, loc_matriz, loc_incentivofiscalissqn, loc_centrodistribuicao, loc_tipoemissao, ""loc_ModoCoexistencia"")
   values (930399, 9303, '11222333000262', '', 9303, 'filial@teste.com.br', false, true, '', {0}, false, false, false, 1, false) on conflict do nothing;
 insert into listapreco (ltp_id, emp_id, loc_id, ltp_nome, ltp_principal, ltp_ativa, ltp_consideradescontopgto) values
-  (930304, 9303, null, 'CLIENTE A', false, true, false), (930305, 9303, null, 'CLIENTE B', false, true, false), (930306, 9303, null, 'VENDEDOR B', false, true, false), (930307, 9303, 930399, 'FILIAL', false, true, false) on conflict do nothing;
+  (930304, 9303, null, 'CLIENTE A', false, true, false), (930305, 9303, null, 'CLIENTE B', false, true, false), (930306, 9303, null, 'VENDEDOR B', false, true, false), (930307, 9303, 930399, 'FILIAL', false, true, false),
+  (930308, 9303, null, 'INATIVA', false, false, false) on conflict do nothing;
 insert into listapreco_cliente (ltp_id, cli_id) values (930304, 930301), (930305, 930302) on conflict do nothing;
 insert into listapreco_vendedor (ltp_id, ven_id) values (930306, 930302) on conflict do nothing;
 insert into listaprecoitem (lpi_id, ltp_id, pro_id, lpi_valorvenda, lpi_naocalculacomissao) values
-  (930304, 930304, 930301, 18, false), (930305, 930305, 930301, 17, false), (930306, 930306, 930301, 16, false), (930307, 930307, 930301, 15, false) on conflict do nothing;", System.DateTime.Now);
+  (930304, 930304, 930301, 18, false), (930305, 930305, 930301, 17, false), (930306, 930306, 930301, 16, false), (930307, 930307, 930301, 15, false), (930308, 930308, 930301, 14, false) on conflict do nothing;", System.DateTime.Now);
 
             var precos = new ListaPrecoItemAppService().ListarListaPrecoItem(9303, 9303, 930301, 930301, 930301).ToList();
             Assert.Equal(20m, precos.Single(p => p.ltp_id == 930301).lpi_valorvenda);
-            Assert.Equal(new long[] { 930304 }, precos.Select(p => p.ltp_id).Where(l => l >= 930304 && l <= 930307).ToArray());
+            Assert.Equal(new long[] { 930304 }, precos.Select(p => p.ltp_id).Where(l => l >= 930304 && l <= 930308).ToArray());
         }
 
         [Fact]
