@@ -195,11 +195,12 @@ namespace MelbeTro.Application
             }
 
             LogradouroCidadeRepository repLogradouroCidade = new LogradouroCidadeRepository(new MelbeTroContext());
-            LogradouroCidade logradouroCidade = repLogradouroCidade.Buscar(lc => lc.cep_id == _cep.cep_id && lc.bai_id == _bairro.bai_id && lc.log_id == logradouro.log_id);
+            long? codigoBairro = _bairro?.bai_id;
+            LogradouroCidade logradouroCidade = repLogradouroCidade.Buscar(lc => lc.cep_id == _cep.cep_id && lc.bai_id == codigoBairro && lc.log_id == logradouro.log_id);
             if (logradouroCidade == null)
             {
                 LogradouroCidadeAppService logradouroCidadeApp = new LogradouroCidadeAppService(null);
-                logradouroCidade = logradouroCidadeApp.Incluir(_cep.cep_id, logradouro.log_id, _cidade.cid_id, _bairro.bai_id);
+                logradouroCidade = logradouroCidadeApp.Incluir(_cep.cep_id, logradouro.log_id, _cidade.cid_id, codigoBairro);
 
             }
 
@@ -377,11 +378,12 @@ namespace MelbeTro.Application
             }
 
             LogradouroCidadeRepository repLogradouroCidade = new LogradouroCidadeRepository(new MelbeTroContext());
-            LogradouroCidade logradouroCidade = repLogradouroCidade.Buscar(lc => lc.cep_id == _cep.cep_id && lc.bai_id == _bairro.bai_id && lc.log_id == logradouro.log_id);
+            long? codigoBairro = _bairro?.bai_id;
+            LogradouroCidade logradouroCidade = repLogradouroCidade.Buscar(lc => lc.cep_id == _cep.cep_id && lc.bai_id == codigoBairro && lc.log_id == logradouro.log_id);
             if (logradouroCidade == null)
             {
                 LogradouroCidadeAppService logradouroCidadeApp = new LogradouroCidadeAppService(null);
-                logradouroCidade = logradouroCidadeApp.Incluir(_cep.cep_id, logradouro.log_id, _cidade.cid_id, _bairro.bai_id);
+                logradouroCidade = logradouroCidadeApp.Incluir(_cep.cep_id, logradouro.log_id, _cidade.cid_id, codigoBairro);
 
             }
 
@@ -592,7 +594,7 @@ namespace MelbeTro.Application
 
             List<object> parametros = new List<object>();
             parametros.Add(codigoEmpresa);
-            string sql = @"SELECT Local.loc_id, Local.loc_codigo, Local.loc_descricao, Local.loc_cnpj, Local.loc_inscricaoestadual, Local.loc_inscricaomunicipal, Cidade.cid_descricao as loc_cidade, Estado.est_sigla as loc_uf, Cep.cep_cep as loc_cep, Bairro.bai_nome as loc_bairro, Logradouro.log_logradouro as loc_logradouro, Local.loc_complemento, Local.loc_pontoreferencia, Local.loc_numeroestabelecimento, Local.loc_telefone, Local.loc_email, Local.loc_substitutotributario, Local.loc_numeroidentregistroempresa, Local.loc_cnaeprincipal, Local.loc_numeroinscrsubsttributario, Local.loc_matriz, Local.loc_percaliquotaissqn, Local.loc_exigibilidadeissqn, Local.loc_incentivofiscalissqn, Cidade.cid_ibge as loc_cidibge, Local.loc_tipocontribuinte, Local.loc_senhagerencial, Local.loc_nomefantasia, Local.loc_logo,Local.loc_razaosocial, parametroslocal.par_tipotef as loc_tipotef FROM Local  left JOIN parametroslocal ON (parametroslocal.loc_id = Local.loc_id)  INNER JOIN LogradouroCidade ON (LogradouroCidade.lcd_id = Local.lcd_id)  INNER JOIN Cidade ON (Cidade.cid_id = LogradouroCidade.cid_id)  INNER JOIN Estado ON (Estado.est_id = Cidade.est_id)  INNER JOIN Cep ON (Cep.cep_id = LogradouroCidade.cep_id)  INNER JOIN Bairro ON (Bairro.bai_id = LogradouroCidade.bai_id)  INNER JOIN Logradouro ON (Logradouro.log_id = LogradouroCidade.log_id)  WHERE Local.emp_id = {0}";
+            string sql = @"SELECT Local.loc_id, Local.loc_codigo, Local.loc_descricao, Local.loc_cnpj, Local.loc_inscricaoestadual, Local.loc_inscricaomunicipal, Cidade.cid_descricao as loc_cidade, Estado.est_sigla as loc_uf, Cep.cep_cep as loc_cep, Bairro.bai_nome as loc_bairro, Logradouro.log_logradouro as loc_logradouro, Local.loc_complemento, Local.loc_pontoreferencia, Local.loc_numeroestabelecimento, Local.loc_telefone, Local.loc_email, Local.loc_substitutotributario, Local.loc_numeroidentregistroempresa, Local.loc_cnaeprincipal, Local.loc_numeroinscrsubsttributario, Local.loc_matriz, Local.loc_percaliquotaissqn, Local.loc_exigibilidadeissqn, Local.loc_incentivofiscalissqn, Cidade.cid_ibge as loc_cidibge, Local.loc_tipocontribuinte, Local.loc_senhagerencial, Local.loc_nomefantasia, Local.loc_logo,Local.loc_razaosocial, parametroslocal.par_tipotef as loc_tipotef FROM Local  left JOIN parametroslocal ON (parametroslocal.loc_id = Local.loc_id)  INNER JOIN LogradouroCidade ON (LogradouroCidade.lcd_id = Local.lcd_id)  INNER JOIN Cidade ON (Cidade.cid_id = LogradouroCidade.cid_id)  INNER JOIN Estado ON (Estado.est_id = Cidade.est_id)  INNER JOIN Cep ON (Cep.cep_id = LogradouroCidade.cep_id)  LEFT JOIN Bairro ON (Bairro.bai_id = LogradouroCidade.bai_id)  INNER JOIN Logradouro ON (Logradouro.log_id = LogradouroCidade.log_id)  WHERE Local.emp_id = {0}";
 
 
             if (dataSincro != null)

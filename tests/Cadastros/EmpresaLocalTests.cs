@@ -66,5 +66,21 @@ insert into usuario_local (usu_id, loc_id) select 9316, 9316 where not exists (s
             using (var contexto = new MelbeTroContext())
                 Assert.Equal((int)MelbeTro.Domain.Enuns.TipoAmbiente.taProducao, contexto.Set<Entidades.LocalConfigNFe>().Single(c => c.loc_id == filial.loc_id).lcn_ambienteemissao);
         }
+
+        [Fact]
+        public void FilialSemBairroIncluidaEEditada()
+        {
+            var dados = NovaFilial();
+            dados.loc_cnpj = new CNPJ("11222333009480");
+            dados.endereco.bai_nome = "";
+            var filial = new LocalAppService().Incluir(9305, dados);
+
+            dados.loc_id = filial.loc_id;
+            dados.loc_descricao = "LOJA NORTE";
+            Assert.Equal("LOJA NORTE", new LocalAppService().Editar(9305, dados).loc_descricao);
+            Assert.Equal(filial.lcd_id, new LocalAppService().BuscarLocal(filial.loc_id).lcd_id);
+            // E vai aos PDVs, como as filiais com bairro.
+            Assert.Contains(filial.loc_id, new LocalAppService().DownloadDados(9305, filial.loc_id).dados.Cast<MelbeTro.Domain.DTO.PdvSincro.LocalPdvDTO>().Select(l => l.loc_id));
+        }
     }
 }
