@@ -280,9 +280,8 @@ namespace MelbeTro.Application
 
                 // A reversed transfer takes the cheque back to the account it came from, so its
                 // current movement goes back to the transfer's exit from that account.
-                var movimento = new MovimentoContaCorrenteRepository(new MelbeTroContext()).BuscarPorId(idMovimentoContaCorrente);
-                if (cheque.mcc_id == idMovimentoContaCorrente && movimento.mcc_transferencia != null)
-                    cheque.SetMcc_Id(movimento.mcc_transferencia);
+                if (cheque.mcc_id == idMovimentoContaCorrente)
+                    cheque.SetMcc_Id(new MovimentoContaCorrenteRepository(new MelbeTroContext()).BuscarPorId(idMovimentoContaCorrente).mcc_transferencia ?? cheque.mcc_id);
 
                 repCheque.Editar(cheque);
                 repCheque.Commit();
