@@ -101,7 +101,7 @@ namespace MelbeTro.Application
                 }
             }
 
-            if (((long?)tributacaoProduto.ncm_id).HasValue)
+            if (!String.IsNullOrEmpty((string)tributacaoProduto.ncm_id))
             {
                 // mva_percmva is cast to a non-nullable decimal, so it must be present whenever
                 // ncm_id is.
