@@ -525,11 +525,11 @@ namespace MelbeTro.Application
                 // 'Quitada'. The other labels compare the due date with today's date.
                 var sql = @"select distinct parcela.prc_id, ContaGerencial.ctg_id, ContaGerencial.ctg_descricao,ContaGerencial.ctg_descricaoResumida,ccp.ctc_id,
                                                     ccp.ctc_descricao,  Pessoa.pes_id, Pessoa.pes_nome, Parcela.prc_numeroparcela,
-                                                	Parcela.prc_valor, coalesce(sum(MovimentoContaCorrente.mcc_valor),0) as Valor_Quitado, 
-                                                	(Parcela.prc_valor-coalesce(sum(MovimentoContaCorrente.mcc_valor),0)) as Saldo,
+                                                	Parcela.prc_valor, coalesce(sum(sum(MovimentoContaCorrente.mcc_valor)) over (partition by parcela.prc_id),0) as Valor_Quitado, 
+                                                	(Parcela.prc_valor-coalesce(sum(sum(MovimentoContaCorrente.mcc_valor)) over (partition by parcela.prc_id),0)) as Saldo,
                                                 	Parcela.prc_dataprevisao, Parcela.prc_datavencimento, ContaPagarReceber.cpr_numerodocumento, ContaPagarReceber.cpr_numeroparcelas, ContaPagarReceber.cpr_pagarreceber,
                                                 	bpar.ban_logo as ban_logo_parcela, bmov.ban_logo as ban_logo_pagamento, MovimentoContaCorrente.mcc_id, MovimentoContaCorrente.mcc_datahora, Parcela.prc_status,
-                                                	CASE WHEN ((Parcela.prc_valor-coalesce(sum(MovimentoContaCorrente.mcc_valor),0)) = 0) THEN 'Quitada' 
+                                                	CASE WHEN ((Parcela.prc_valor-coalesce(sum(sum(MovimentoContaCorrente.mcc_valor)) over (partition by parcela.prc_id),0)) = 0) THEN 'Quitada' 
 		                                                WHEN (to_char(Parcela.prc_datavencimento, 'YYYY/MM/DD') < to_char(now(), 'YYYY/MM/DD')) THEN 'Atrasada'
 		                                                WHEN (to_char(Parcela.prc_datavencimento, 'YYYY/MM/DD') > to_char(now(), 'YYYY/MM/DD')) THEN 'A Pagar'
 		                                                WHEN (to_char(Parcela.prc_datavencimento, 'DD/MM/YYYY') = to_char(now(), 'DD/MM/YYYY')) THEN 'Pagar Hoje'
@@ -567,7 +567,8 @@ namespace MelbeTro.Application
                 }
                 // This closes the OR group and groups for the SUM. Because mcc_id and mcc_datahora
                 // are grouping keys, an instalment with several movements comes back as one row
-                // per movement. Each row's sum then covers only that movement.
+                // per movement. The sums above run over all rows of the instalment, so each row
+                // carries what the whole instalment has been paid.
                 sql += @") group by parcela.prc_id, ContaGerencial.ctg_id, ContaGerencial.ctg_descricao,ContaGerencial.ctg_descricaoResumida,ccp.ctc_id,
 						 ccp.ctc_descricao,  Pessoa.pes_id, Pessoa.pes_nome, Parcela.prc_numeroparcela, Parcela.prc_valor, Parcela.prc_dataprevisao, Parcela.prc_datavencimento,
 						 ContaPagarReceber.cpr_numerodocumento, ContaPagarReceber.cpr_numeroparcelas,ContaPagarReceber.cpr_pagarreceber, 
@@ -592,11 +593,11 @@ namespace MelbeTro.Application
                 else campos.Add(!string.IsNullOrEmpty(TextoHelper.RetornaNumeros(pesquisa)) ? TextoHelper.RetornaNumeros(pesquisa) : "");
                 var sql = @"select distinct parcela.prc_id, ContaGerencial.ctg_id, ContaGerencial.ctg_descricao,ContaGerencial.ctg_descricaoResumida,ccp.ctc_id,
                                                     ccp.ctc_descricao,  Pessoa.pes_id, Pessoa.pes_nome, Parcela.prc_numeroparcela,
-                                                	Parcela.prc_valor, coalesce(sum(MovimentoContaCorrente.mcc_valor),0) as Valor_Quitado, 
-                                                	(Parcela.prc_valor-coalesce(sum(MovimentoContaCorrente.mcc_valor),0)) as Saldo,
+                                                	Parcela.prc_valor, coalesce(sum(sum(MovimentoContaCorrente.mcc_valor)) over (partition by parcela.prc_id),0) as Valor_Quitado, 
+                                                	(Parcela.prc_valor-coalesce(sum(sum(MovimentoContaCorrente.mcc_valor)) over (partition by parcela.prc_id),0)) as Saldo,
                                                 	Parcela.prc_dataprevisao, Parcela.prc_datavencimento, ContaPagarReceber.cpr_numerodocumento, ContaPagarReceber.cpr_numeroparcelas, ContaPagarReceber.cpr_pagarreceber,
                                                 	bpar.ban_logo as ban_logo_parcela, bmov.ban_logo as ban_logo_pagamento, MovimentoContaCorrente.mcc_id, MovimentoContaCorrente.mcc_datahora, Parcela.prc_status,
-                                                	CASE WHEN ((Parcela.prc_valor-coalesce(sum(MovimentoContaCorrente.mcc_valor),0)) = 0) THEN 'Recebido' 
+                                                	CASE WHEN ((Parcela.prc_valor-coalesce(sum(sum(MovimentoContaCorrente.mcc_valor)) over (partition by parcela.prc_id),0)) = 0) THEN 'Recebido' 
 		                                                WHEN (to_char(Parcela.prc_datavencimento, 'YYYY/MM/DD') < to_char(now(), 'YYYY/MM/DD')) THEN 'Atrasado'
 		                                                WHEN (to_char(Parcela.prc_datavencimento, 'YYYY/MM/DD') > to_char(now(), 'YYYY/MM/DD')) THEN 'A Receber'
 		                                                WHEN (to_char(Parcela.prc_datavencimento, 'DD/MM/YYYY') = to_char(now(), 'DD/MM/YYYY')) THEN 'Receber Hoje'

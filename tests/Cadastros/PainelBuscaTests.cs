@@ -59,6 +59,31 @@ namespace MelbeTro.Tests.Cadastros
             Assert.Empty((IEnumerable<object>)busca["notafiscal"]);
         }
 
+        /// <summary>Uma parcela a receber e uma a pagar, de 100 cada, pagas em dois movimentos: cada linha mostra a parcela paga por inteiro.</summary>
+        [Fact]
+        public void BuscaGlobalMostraParcelaPagaEmDoisMovimentosComoQuitada()
+        {
+            EmpresaTeste.Pessoa(9310, 931002, "DORA DEVEDORA");
+            EmpresaTeste.Sql(@"
+insert into tipocontacorrente (tcc_id, tcc_descricao, tcc_tipoconta) values (1, 'CAIXA', 1) on conflict do nothing;
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9310, 9310, 9310, 1, 'CAIXA', true, {0}, '') on conflict do nothing;
+insert into categoriacontagerencial (ctc_id, emp_id, ctc_descricao, ctc_receitadespesa, ctc_ativa) values (9310, 9310, 'GERAL', 1, true) on conflict do nothing;
+insert into contagerencial (ctg_id, emp_id, ctc_id, ctg_descricao, ctg_ativo) values (9310, 9310, 9310, 'GERAL', true) on conflict do nothing;
+insert into contapagarreceber (cpr_id, loc_id, pes_id, ctg_id, ctc_id, cpr_numerodocumento, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values
+  (931001, 9310, 931002, 9310, 9310, 'R1', 1, 1, {0}, false), (931002, 9310, 931002, 9310, 9310, 'P1', 1, 0, {0}, false) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_dataprevisao, prc_status, prc_estornado) values
+  (931001, 931001, 1, 100, {0}, {0}, 2, false), (931002, 931002, 1, 100, {0}, {0}, 2, false) on conflict do nothing;
+insert into movimentocontacorrente (mcc_id, ctc_id, loc_id, prc_id, mcc_datahora, mcc_valor, mcc_entradasaida, mcc_conciliado, mcc_estornado, mcc_naomovimentacaixa) values
+  (931001, 9310, 9310, 931001, {0}, 60, 2, false, false, false), (931002, 9310, 9310, 931001, {0}, 40, 2, false, false, false),
+  (931003, 9310, 9310, 931002, {0}, 30, 1, false, false, false), (931004, 9310, 9310, 931002, {0}, 70, 1, false, false, false) on conflict do nothing;", DateTime.Today);
+
+            var busca = (IDictionary<string, object>)new BuscaGlobalAppService().Buscar(9310, 9310, "contasareceber", "dora");
+
+            foreach (var (lista, status) in new[] { ("contasareceber", "Recebido"), ("contasapagar", "Quitada") })
+                Assert.Equal(new[] { (100m, 0m, status), (100m, 0m, status) },
+                    ((IEnumerable<MelbeTro.Domain.DTO.BuscaGlobal.ParcelaDTO>)busca[lista]).Select(p => (p.valor_quitado.Value, p.saldo.Value, p.statusConta)));
+        }
+
         [Fact]
         public void BuscaGlobalComLetrasEDigitosAchaOProduto()
         {
