@@ -34,13 +34,14 @@ namespace MelbeTro.Application
             // amount in valorPago. The amount already spread is counted with discount and interest
             // included, so the loop stops before an installment is processed once that running sum
             // reaches valorPago. The installment that crosses the limit is still recorded in full.
+            var unitOfWork = new MelbeTro.Data.UoW.UnitOfWork();
             try
             {
                 // Every repository here shares one context, so each Commit also saves whatever the
-                // other repositories have pending on that context. Each Commit runs on its own, so
-                // a failure partway through leaves the earlier movements, card receipts and
-                // cheques already saved.
-                MelbeTro.Data.Context.MelbeTroContext contextoGeral = new Data.Context.MelbeTroContext();
+                // other repositories have pending on that context. The context is the unit of
+                // work's, so the movements, card receipts and cheques are committed together
+                // before the statuses are updated, and a failure partway through rolls them back.
+                MelbeTro.Data.Context.MelbeTroContext contextoGeral = unitOfWork.contexto;
                 ContaCorrenteAppService _appcc = new ContaCorrenteAppService(contextoGeral);
                 var _iContasPagarReceber = new Data.Repositories.ContaPagarReceberRepository(contextoGeral);
                 var _iMovimentoContaCorrente = new Data.Repositories.MovimentoContaCorrenteRepository(contextoGeral);
@@ -253,8 +254,8 @@ namespace MelbeTro.Application
                     // verifica se é recebimento tipo cheque, caso seja cria/insert nas tabelas cheque
                     if (dadosParcelas.formaPagamento != null && (int)dadosParcelas.formaPagamento.fpg_tipopagamento == 2)
                     {
-                        // Built with a null context, so cheques are saved outside contextoGeral.
-                        ChequeAppService _appCheque = new ChequeAppService(null);
+                        // Built on contextoGeral, so cheques are saved in the same unit of work.
+                        ChequeAppService _appCheque = new ChequeAppService(contextoGeral);
                         foreach (var recCheque in dadosParcelas.cheques)
                         {
                             string banId = (string)recCheque["ban_id"];
@@ -294,6 +295,7 @@ namespace MelbeTro.Application
                 {
                     _appcc.removerSaldoContaCorrente((long)dadosParcelas.ctc_id, dataPagamentoRecebimento);
                 }
+                unitOfWork.Commit();
                 // verifica se a parcela foi totalmente paga, e atualiza o staus da mesma
                 foreach (var p in parcelasProcessadas)
                 {
@@ -323,6 +325,7 @@ namespace MelbeTro.Application
             }
             catch (Exception _ex)
             {
+                unitOfWork.Rollback();
                 // Rethrowing with throw _ex resets the stack trace to this point.
                 throw _ex;
             }

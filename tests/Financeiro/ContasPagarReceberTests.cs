@@ -114,6 +114,27 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
             Assert.Equal(0m, new ContaCorrenteAppService().ConsultarSaldo(9607, 9617, null, null));
         }
 
+        /// <summary>Recebimento em cheque cujo cheque vem sem data de emissão: o erro sobe e o movimento já lançado no caixa não fica.</summary>
+        [Fact]
+        public void RecebimentoComChequeInvalidoNaoDeixaOMovimento()
+        {
+            EmpresaTeste.Sql(@"
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9627, 9607, 9607, 1, 'CAIXA 4', true, {0}, '') on conflict do nothing;
+insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numerodocumento, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values (9627, 9607, 960701, 'NF9627', 1, 1, {0}, false) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (962701, 9627, 1, 150, {0}, 0, false) on conflict do nothing;", DateTime.Today);
+            var pagamento = JObject.FromObject(new
+            {
+                valorPago = 150m, valorAReceber = 150m, valorAPagar = (decimal?)null, dataPagamentoRecebimento = DateTime.Now, ctc_id = 9627, ctg_id = 9607, fpg_id = 9607, cpg_id = (long?)null,
+                formaPagamento = new { fpg_tipopagamento = 2 },
+                parcelas = new[] { new { cpr_id = 9627, prc_id = 962701, cpr_numerodocumento = "NF9627", prc_numeroparcela = 1, valorPago = 150m, valorDesconto = 0m, valorJuros = 0m } },
+                cheques = new[] { new { ban_id = "001", chq_numero = "000001", chq_dataemissao = "", chq_valor = 150m, pes_id = 960701 } }
+            });
+
+            Assert.IsType<FormatException>(Record.Exception(() => new ContasPagarReceberAppService().EfetuarPagamentoRecebimento(9607, pagamento)));
+            using (var contexto = new MelbeTroContext())
+                Assert.False(contexto.Set<Entidades.MovimentoContaCorrente>().Any(m => m.prc_id == 962701));
+        }
+
         [Fact]
         public void EstornoDoUnicoPagamentoParcialReabreAParcela()
         {
