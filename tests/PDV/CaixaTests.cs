@@ -115,7 +115,7 @@ namespace MelbeTro.Tests.PDV
         /// O texto (pdftotext) do comprovante que a impressora padrão (cups-pdf) gravou em ~/PDF desde o momento dado e
         /// que traz o texto dado; null se nenhum aparece em 30 s.
         /// </summary>
-        private static string Impresso(DateTime desde, string contendo)
+        internal static string Impresso(DateTime desde, string contendo)
         {
             var pasta = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             for (var limite = DateTime.Now.AddSeconds(30); DateTime.Now < limite; Thread.Sleep(500))

@@ -53,5 +53,19 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(100m, movimento.mvx_valormovimento);
             Assert.Equal((int)StatusParcela.Liquidada, new RepositorioBase<Parcela>(new BancoDados()).BuscarPorId(parcela.Id).prc_status);
         }
+
+        /// <summary>A parcela paga pelo Payer: o texto do estabelecimento sai na via da loja e o do cliente na via do cliente.</summary>
+        [Fact]
+        public void ComprovantesDoPayerSaemCadaUmNaSuaVia()
+        {
+            var desde = DateTime.Now.AddSeconds(-1);
+
+            new ParcelaAppService().ImprimirComprovantePagamento(new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(
+                "{ formaPagamento: { fpg_id: 7, fpg_descricao: 'PAYER', fpg_tipointegracao: 7 }, condicaoPagamento: null, cliente: { pes_nome: 'ANA SOUZA', pef_cpf: '', pej_cnpj: '' }," +
+                " valorPago: 100, valorDesconto: 0, valorTotalJuros: 0, valorTotalMulta: 0, parcelas: [], integrapgto: { shopTextReceipt: 'ESTABELECIMENTO C', customerTextReceipt: 'PORTADOR C' } }"));
+
+            Assert.Contains("Via Loja", CaixaTests.Impresso(desde, "ESTABELECIMENTO C"));
+            Assert.Contains("Via Cliente", CaixaTests.Impresso(desde, "PORTADOR C"));
+        }
     }
 }

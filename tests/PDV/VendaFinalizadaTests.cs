@@ -240,6 +240,27 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(1m, (decimal)JObject.Parse(new NotaFiscalDevolucaoAppService().ListarNotaFiscalDevolucao(600))["ItensNf"].Single()["qtdeRestante"]);
         }
 
+        /// <summary>Os comprovantes do Payer, da venda e do pagamento: o texto do estabelecimento sai na via da loja e o do cliente na via do cliente.</summary>
+        [Fact]
+        public void ComprovantesDoPayerSaemCadaUmNaSuaVia()
+        {
+            new RepositorioBase<FormaPagamento>(new BancoDados()).Incluir(new FormaPagamento { fpg_id = 3, fpg_descricao = "PAYER", fpg_ativo = true, fpg_tipopagamento = 3, fpg_tipointegracao = 3 });
+            var pagamentos = new[] { "A", "B" }.Select(via => new RepositorioBase<IntegraPagto>(new BancoDados()).Incluir(new IntegraPagto
+                { imp_json = "{\"shopTextReceipt\":\"ESTABELECIMENTO " + via + "\",\"customerTextReceipt\":\"PORTADOR " + via + "\"}" })).ToList();
+            for (var i = 0; i < 2; i++)
+                new RepositorioBase<NotaFiscalFormaPgto>(new BancoDados()).Incluir(new NotaFiscalFormaPgto { NotaFiscalId = i + 1, fpg_id = 3, IntegraPagtoId = pagamentos[i].Id, nfp_valor = 50m });
+            var desde = DateTime.Now.AddSeconds(-1);
+
+            new CarneAppService().ImprissaoComprovanteIntegracaoPagamentos(1);
+            new CarneAppService().ImprissaoComprovanteIntegracaoPagamentosByIntegracaoPagto(pagamentos[1].Id.Value);
+
+            foreach (var via in new[] { "A", "B" })
+            {
+                Assert.Contains("Via Loja", CaixaTests.Impresso(desde, "ESTABELECIMENTO " + via));
+                Assert.Contains("Via Cliente", CaixaTests.Impresso(desde, "PORTADOR " + via));
+            }
+        }
+
         [Fact]
         public void VendaNoCartaoPeloTefGuardaORecebimentoDoCartao()
         {

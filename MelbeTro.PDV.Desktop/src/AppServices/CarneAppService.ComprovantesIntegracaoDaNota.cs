@@ -50,12 +50,12 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     PayerResponse retornoPayer = new JavaScriptSerializer().Deserialize<PayerResponse>(integraPgto.imp_json);
 
                     viaLoja.Add(new LinhaImpressaoSpooler("COMPROVANTE DE PAGAMENTO - Via Loja"));
-                    foreach (var item in TextoHelper.QuebrarLinha(retornoPayer.customerTextReceipt, "\n"))
+                    foreach (var item in TextoHelper.QuebrarLinha(retornoPayer.shopTextReceipt, "\n"))
                     {
                         viaLoja.Add(new LinhaImpressaoSpooler(item.Value));
                     }
                     viaCliente.Add(new LinhaImpressaoSpooler("COMPROVANTE DE PAGAMENTO - Via Cliente"));
-                    foreach (var item in TextoHelper.QuebrarLinha(retornoPayer.shopTextReceipt, "\n"))
+                    foreach (var item in TextoHelper.QuebrarLinha(retornoPayer.customerTextReceipt, "\n"))
                     {
                         viaCliente.Add(new LinhaImpressaoSpooler(item.Value));
                     }

@@ -362,14 +362,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
             // matches no branch prints nothing.
             if (formaPgto.fpg_tipointegracao == (int)MelbeTro.PDV.Desktop.Enums.TipoIntegracaoPagamento.PayerQrcode)
             {
-                // The Payer QR response has separate texts for each copy. The customer text goes
-                // under the store heading and the shop text under the customer heading, as set
-                // here.
+                // The Payer QR response has separate texts for each copy: the shop text goes
+                // under the store heading and the customer text under the customer heading.
                 PayerResponse retornoPayer = new JavaScriptSerializer().Deserialize<PayerResponse>(integraPagto.imp_json);
 
                 itensImpressaoLoja.Add(new LinhaImpressaoSpooler("COMPROVANTE DE PAGAMENTO - Via Loja"));
                 // Splits on "\n" so each receipt line prints as its own spooler line.
-                var linhas = TextoHelper.QuebrarLinha(retornoPayer.customerTextReceipt, "\n");
+                var linhas = TextoHelper.QuebrarLinha(retornoPayer.shopTextReceipt, "\n");
 
                 foreach (var item in linhas)
                 {
@@ -377,7 +376,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 }
 
                 itensImpressaoShop.Add(new LinhaImpressaoSpooler("COMPROVANTE DE PAGAMENTO - Via Cliente"));
-                var linhasShop = TextoHelper.QuebrarLinha(retornoPayer.shopTextReceipt, "\n");
+                var linhasShop = TextoHelper.QuebrarLinha(retornoPayer.customerTextReceipt, "\n");
 
                 foreach (var item in linhasShop)
                 {

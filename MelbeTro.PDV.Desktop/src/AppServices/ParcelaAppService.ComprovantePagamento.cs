@@ -237,13 +237,13 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var integraPagto = dadosPagamento["integrapgto"];
 
                 comprovanteTEFLoja.Add(new LinhaImpressaoSpooler("COMPROVANTE DE PAGAMENTO - Via Loja"));
-                foreach (KeyValuePair<int, string> linha in TextoHelper.QuebrarLinha((string)integraPagto["customerTextReceipt"]))
+                foreach (KeyValuePair<int, string> linha in TextoHelper.QuebrarLinha((string)integraPagto["shopTextReceipt"]))
                 {
                     comprovanteTEFLoja.Add(new LinhaImpressaoSpooler(linha.Value));
                 }
 
                 comprovanteTEFCliente.Add(new LinhaImpressaoSpooler("COMPROVANTE DE PAGAMENTO - Via Cliente"));
-                foreach (KeyValuePair<int, string> linha in TextoHelper.QuebrarLinha((string)integraPagto["shopTextReceipt"]))
+                foreach (KeyValuePair<int, string> linha in TextoHelper.QuebrarLinha((string)integraPagto["customerTextReceipt"]))
                 {
                     comprovanteTEFCliente.Add(new LinhaImpressaoSpooler(linha.Value));
                 }
