@@ -215,6 +215,7 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(new[] { "10", "20" }, contas.Select(c => c.cpr_numerodocumento));
             Assert.All(contas, c => Assert.Equal(cliente.Id, c.ClienteId));
             Assert.Equal(nota.Id, contas[0].NotaFiscalId);
+            Assert.Equal(0, new ContaPagarReceberAppService().AtualizaIdNotaContaPagarReceber(null, 8));
         }
 
         [Fact]

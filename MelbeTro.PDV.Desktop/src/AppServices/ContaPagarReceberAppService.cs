@@ -156,15 +156,15 @@ namespace MelbeTro.PDV.Desktop.AppServices {
 
         /// <summary>
         /// Looks the account up by local Id when one is given and nonzero, and otherwise by cpr_id.
-        /// It returns the linked local invoice Id, or 0 when the account has no ntf_id or the
-        /// invoice is not stored locally.
+        /// It returns the linked local invoice Id, or 0 when the account is not found, has no ntf_id
+        /// or the invoice is not stored locally.
         /// </summary>
         public int AtualizaIdNotaContaPagarReceber(int? idContaPagarReceber, long cpr_id) {
             var contaPagarReceber = (idContaPagarReceber != null && idContaPagarReceber != 0) ? repositorio.BuscarPorId(idContaPagarReceber) : repositorio.Buscar(cpr => cpr.cpr_id == cpr_id);
             var repositorioNota = new RepositorioBase<NotaFiscal>(new BancoDados());
             int idNota = 0;
 
-            if (contaPagarReceber.ntf_id != null) {
+            if (contaPagarReceber?.ntf_id != null) {
                 var nota = repositorioNota.Buscar(nf => nf.ntf_id == contaPagarReceber.ntf_id);
                 if (nota != null) {
                     contaPagarReceber.NotaFiscalId = nota.Id;
