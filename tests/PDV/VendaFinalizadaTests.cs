@@ -143,6 +143,25 @@ namespace MelbeTro.Tests.PDV
         {
             public List<MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.det> Itens(int idNotaFiscal) => GetItens(idNotaFiscal);
             public MelbeTro.Domain.Entities.NFe.Informacoes.Total.ICMSTot Total => _icmsTot;
+            public MelbeTro.Domain.Entities.NFe.Informacoes.Detalhe.prod Item => _prod;
+        }
+
+        /// <summary>A camiseta com CEST pelo seu NCM, de escala não relevante e com o CNPJ do fabricante: o item leva o indicador de escala e o CNPJ.</summary>
+        [Fact]
+        public void ItemDeEscalaNaoRelevanteLevaOCnpjDoFabricante()
+        {
+            var produto = new RepositorioBase<Produto>(new BancoDados()).BuscarPorId(10);
+            produto.pro_escalanaorelevante = true;
+            produto.pro_cnpjfabricante = "11222333000181";
+            new RepositorioBase<Produto>(new BancoDados()).Editar(produto);
+            new RepositorioBase<CestNcm>(new BancoDados()).Incluir(new CestNcm { cen_id = 1, cen_ncm = "61091000", cet_id = "2806300" });
+            var venda = new ItensDaNfe();
+
+            Assert.True(venda.AdicionaItem(new Dictionary<string, object>
+            {
+                { "nItem", 1 }, { "pro_id", 10L }, { "ean", "" }, { "quantidade", 1m }, { "valorUnitario", 50m }, { "vlrDesconto", 0m }, { "vlrFrete", 0m }, { "vlrOutro", 0m }
+            }).Sucesso);
+            Assert.Equal(new object[] { "2806300", MelbeTro.Domain.Enuns.indEscala.S, "11222333000181" }, new object[] { venda.Item.CEST, venda.Item.indEscala, venda.Item.CNPJFab });
         }
 
         [Fact]

@@ -145,20 +145,6 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                     _prod.cEAN = (String.IsNullOrEmpty((string)dadosItem["ean"]) ? p.pro_ean : ((string)dadosItem["ean"]));
                     _prod.cEANTrib = (String.IsNullOrEmpty((string)dadosItem["ean"]) ? p.pro_ean : ((string)dadosItem["ean"]));
                 }
-                if (!string.IsNullOrEmpty(_prod.CEST))
-                {
-                    if (p.pro_escalanaorelevante != null)
-                    {
-                        if ((bool)p.pro_escalanaorelevante)
-                        {
-                            if (!string.IsNullOrEmpty(p.pro_cnpjfabricante))
-                            {
-                                _prod.indEscala = indEscala.S;
-                                _prod.CNPJFab = p.pro_cnpjfabricante;
-                            }
-                        }
-                    }
-                }
                 // An empty barcode is never sent; "SEM GTIN" is written in its place.
                 if (string.IsNullOrEmpty(_prod.cEAN))
                 {
@@ -203,6 +189,20 @@ namespace MelbeTro.PDV.Desktop.AppServices.DocumentosFiscais
                         {
                             _prod.CEST = cestCst.cet_id;
                             break;
+                        }
+                    }
+                }
+                if (!string.IsNullOrEmpty(_prod.CEST))
+                {
+                    if (p.pro_escalanaorelevante != null)
+                    {
+                        if ((bool)p.pro_escalanaorelevante)
+                        {
+                            if (!string.IsNullOrEmpty(p.pro_cnpjfabricante))
+                            {
+                                _prod.indEscala = indEscala.S;
+                                _prod.CNPJFab = p.pro_cnpjfabricante;
+                            }
                         }
                     }
                 }
