@@ -34,7 +34,7 @@ namespace MelbeTro.Tests.PDV
         public void DownloadSubstituiATabelaEDaOImpostoAproximado()
         {
             using (var erp = new ApiErpLocal(HttpStatusCode.OK,
-                "[{\"codigo\":\"61091000\",\"ex\":\"\",\"nacionalfederal\":13.45,\"estadual\":18.00,\"municipal\":0,\"chave\":\"W7L3\"}," +
+                "[{\"codigo\":\"61091000\",\"ex\":\"\",\"nacionalfederal\":13.45,\"importadosfederal\":17.28,\"estadual\":18.00,\"municipal\":0,\"chave\":\"W7L3\"}," +
                 " {\"codigo\":\"61159500\",\"ex\":\"\",\"nacionalfederal\":13.45,\"estadual\":18.00,\"municipal\":0,\"chave\":\"W7L3\"}]"))
             {
                 Assert.True(new IbptAppService().AtualizarDadosTabela());
@@ -47,6 +47,7 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(27m, imposto.valorIbptEstadual);
             Assert.Equal(47.18m, imposto.valorIbptTotal);
             Assert.Equal("W7L3", imposto.chaveIbpt);
+            Assert.Equal(25.92m, new IbptAppService().retornaValorAproximadoTributos("61091000", null, 1, 150m).valorIbptFederal);
         }
 
         [Fact]

@@ -14,5 +14,6 @@ namespace MelbeTro.Data.Local.Entidades
         public string ex { get; set; }
         public decimal municipal { get; set; }
         public decimal nacionalfederal { get; set; }
+        public decimal importadosfederal { get; set; }
     }
 }

@@ -84,8 +84,8 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var ibpt = new IbptDTO();
                 if (obj != null)
                 {
-                    // Both branches use the national federal rate, so the origin of the goods does
-                    // not change the result yet.
+                    // Foreign origins (1, 2, 6 and 7) take the imported federal rate; every other
+                    // origin takes the national one.
                     if (origemMercadoria == (int)IbptGeralPorMercadoria.Estrangeira_AdquiridaMercadoInterno ||
                         origemMercadoria == (int)IbptGeralPorMercadoria.Estrangeira_AdquiridaBrasileiro ||
                         origemMercadoria == (int)IbptGeralPorMercadoria.Estrangeira_ImporAddicao ||
@@ -93,7 +93,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     {
                         // Rates are percentages: a base of 150.00 at 13.45 gives 20.175, which is
                         // rounded to two places.
-                        ibpt.valorIbptFederal = ValorHelper.Arredondar(baseCalculo * obj.nacionalfederal / 100, 2);
+                        ibpt.valorIbptFederal = ValorHelper.Arredondar(baseCalculo * obj.importadosfederal / 100, 2);
                     }
                     else
                     {
