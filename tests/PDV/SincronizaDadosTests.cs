@@ -67,6 +67,23 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(321, new RepositorioBase<Cliente>(new BancoDados()).BuscarPorId(cliente.Id).cli_id);
         }
 
+        /// <summary>Na passagem da fila, a nota já enviada pela sua contingência, e removida, é pulada sem derrubar o envio.</summary>
+        [Fact]
+        public void NotaJaEnviadaPelaContingenciaEhPuladaNaPassagemDaFila()
+        {
+            var fila = new RepositorioBase<SincronizacaoDadosPendentes>(new BancoDados());
+            var incluidaAntes = DateTime.Now.AddMinutes(-10);
+            fila.Incluir(new SincronizacaoDadosPendentes("NotaFiscal/Contingencia", "POST", "{}", "NotaFiscalContingencia", 7) { datainclusao = incluidaAntes });
+            fila.Incluir(new SincronizacaoDadosPendentes("NotaFiscal/Incluir", "POST", "{\"dadosDestinatario\":{\"pes_id\":{\"pes_id\":1}}}", "NotaFiscal", 7) { datainclusao = incluidaAntes });
+
+            using (var erp = new ApiErpLocal(HttpStatusCode.OK, "{\"ntf_id\":70,\"contaPagarReceber\":[],\"recebimentosCartao\":[]}"))
+            {
+                Assert.Equal("Dados sincronizados com Sucesso!", new SincronizaDadosAppService().Enviar());
+                Assert.Equal(2, erp.Recebidos.Count);
+            }
+            Assert.Equal(0, fila.TotalRegistros());
+        }
+
         /// <summary>O cliente ainda não enviado, enviado direto ao ERP, guarda o código que o ERP devolveu e não fica para o próximo envio.</summary>
         [Fact]
         public void ClienteEnviadoDiretoGuardaOCodigoDoErp()

@@ -942,8 +942,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                             // The queue row is re-read from the database instead of trusting the
                             // copy in the list, because a nested Enviar call (contingency or
                             // invoice pairing) may already have claimed or sent it; statusEnvio 1
-                            // means the row is currently being sent and is skipped.
-                            if (_repositorioSincronizacaoDadosPendentes.BuscarPorId(item.Id).statusEnvio != 1)
+                            // means the row is currently being sent and is skipped, as is a row
+                            // already sent and removed.
+                            if ((_repositorioSincronizacaoDadosPendentes.BuscarPorId(item.Id)?.statusEnvio ?? 1) != 1)
                             {
                                 // The row is marked as being sent and saved before any HTTP call,
                                 // so a concurrent or reentrant pass sees it as claimed. If the
