@@ -71,6 +71,26 @@ namespace MelbeTro.Tests.PDV
             Assert.Equal(43, new RepositorioBase<Pdv>(new BancoDados()).ListarTodos().Single().pdv_nroultimorecibo);
         }
 
+        /// <summary>Uma parcela do pagamento que não está no PDV desfaz o recebimento todo: nada fica gravado para a nova tentativa.</summary>
+        [Fact]
+        public void RecebimentoComParcelaQueNaoEstaNoPdvNaoGravaNada()
+        {
+            new ControleCaixaAppService().AbrirCaixa(0m);
+            var cliente = new RepositorioBase<Cliente>(new BancoDados()).Incluir(new Cliente { pes_nome = "ANA SOUZA", pes_id = 88 });
+            var parcela = new RepositorioBase<Parcela>(new BancoDados()).Incluir(new Parcela { prc_id = 55, prc_valor = 100m, prc_numeroparcela = 1, prc_datavencimento = DateTime.Today });
+            var pagamento = new JavaScriptSerializer().Deserialize<Dictionary<string, object>>(
+                "{ formaPagamento: { fpg_id: 1 }, condicaoPagamento: null, cliente: { Id: " + cliente.Id + " }, imprimirComprovantes: false, valorPago: 200, parcelas: [" +
+                " { parcelaId: " + parcela.Id + ", prc_id: 55, valorOriginal: 100, valorQuitado: 0, valorPago: 100, prc_numeroparcela: 1, prc_datavencimento: '" + DateTime.Today.ToString("yyyy-MM-dd") + "', cpr_numerodocumento: 'V-1' }," +
+                " { parcelaId: 999, prc_id: 999, valorOriginal: 100, valorQuitado: 0, valorPago: 100, prc_numeroparcela: 2, prc_datavencimento: '" + DateTime.Today.AddDays(30).ToString("yyyy-MM-dd") + "', cpr_numerodocumento: 'V-1' } ] }");
+
+            Assert.False(new ParcelaAppService().ConfirmarRecebimentoParcela(pagamento));
+
+            Assert.Empty(new RepositorioBase<Recibo>(new BancoDados()).ListarTodos());
+            Assert.Empty(new RepositorioBase<MovimentoCaixa>(new BancoDados()).Consultar(m => m.prc_id == 55).ToList());
+            Assert.Null(new RepositorioBase<Parcela>(new BancoDados()).BuscarPorId(parcela.Id).prc_valorquitadoparcial);
+            Assert.Equal(41, new RepositorioBase<Pdv>(new BancoDados()).ListarTodos().Single().pdv_nroultimorecibo);
+        }
+
         [Fact]
         public void CartaoRecusadoPeloTefNaoPagaAParcela()
         {

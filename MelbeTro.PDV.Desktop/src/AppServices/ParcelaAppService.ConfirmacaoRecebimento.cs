@@ -18,6 +18,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
     {
         public bool ConfirmarRecebimentoParcela(dynamic dadosPagamento)
         {
+            // The receipt, cash movements and installment balances are written in one transaction:
+            // the repositories created below on this thread share it.
+            var bancoDados = new MelbeTro.Data.Local.BancoDados();
+            bancoDados.BeginTransaction();
             try
             {
                 MovimentoCaixaAppService movimentoCaixaAppService = new MovimentoCaixaAppService();
@@ -27,6 +31,7 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 var repCliente = new RepositorioBase<Cliente>(new MelbeTro.Data.Local.BancoDados());
                 var repFormaPagamento = new RepositorioBase<FormaPagamento>(new MelbeTro.Data.Local.BancoDados());
                 var repRecebimentoCartao = new RepositorioBase<RecebimentoCartaoParcela>(new MelbeTro.Data.Local.BancoDados());
+                var repParcela = new RepositorioBase<MelbeTro.Data.Local.Entidades.Parcela>(new MelbeTro.Data.Local.BancoDados());
 
                 ControleDocumentoEletronico controleDocumentoEletronico = null;
                 Recibo recibo = null;
@@ -101,7 +106,11 @@ namespace MelbeTro.PDV.Desktop.AppServices
                 if(((IDictionary<string, object>)dadosPagamento).ContainsKey("recebimentoCartao") && dadosPagamento["recebimentoCartao"] != null)
                 {
                     var recebimentoCartaoAppService = new RecebimentoCartaoAppService();
+                    // Stored outside the transaction: a new acquirer or brand is sent to the ERP at
+                    // once, and its answer is written on connections of their own, which would wait on it.
+                    bancoDados.Commit();
                     recebimentoCartao = recebimentoCartaoAppService.Incluir(dadosPagamento["recebimentoCartao"], formapagamento.fpg_id, cpg_id, null, integraPagto);
+                    bancoDados.BeginTransaction();
                 }
                 
                 decimal valorPago = (decimal)dadosPagamento["valorPago"];
@@ -245,10 +254,10 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     // The installment is looked up by its local key first and then by prc_id, so
                     // either identifier in the request can locate it; if neither matches, the null
                     // parcela throws and the whole call returns false.
-                    var parcela = _repositorioParcela.BuscarPorId(par.parcelaId);
+                    var parcela = repParcela.BuscarPorId(par.parcelaId);
                     if (parcela == null)
                     {
-                        parcela = _repositorioParcela.Buscar(p => p.prc_id == par.prc_id);
+                        parcela = repParcela.Buscar(p => p.prc_id == par.prc_id);
                     }
                     parcela.prc_status = par.prc_status;
                     if (parcela.prc_valorquitadoparcial == null)
@@ -258,8 +267,9 @@ namespace MelbeTro.PDV.Desktop.AppServices
                     // The paid amount accumulates only the principal portion, not interest or
                     // fine, matching the balance check above.
                     parcela.prc_valorquitadoparcial += valorRecebido;
-                    _repositorioParcela.Editar(parcela);
+                    repParcela.Editar(parcela);
                 }
+                bancoDados.Commit();
 
                 // For these integrated types an IntegraPagto carrying the full payment is created
                 // when the request brought none, so fiscal emission and the electronic-payment
@@ -294,9 +304,11 @@ namespace MelbeTro.PDV.Desktop.AppServices
             }
             catch (Exception ex)
             {
-                // On any failure the full request payload is saved with the error details so the
-                // payment data is kept, and the caller receives false instead of an exception.
-                // Records already written earlier in the try are not undone here.
+                // On any failure the records written before the commit are rolled back, the full
+                // request payload is saved with the error details so the payment data is kept, and
+                // the caller receives false instead of an exception. The fiscal document and the
+                // uploads after the commit are not undone here.
+                bancoDados.Rollback();
                 string dadosPagementoJson = JsonConvert.SerializeObject(dadosPagamento);
 
                 var erroDetalhado = "Metodo :  ParcelaAppService => ConfirmarRecebimentoParcela" +
