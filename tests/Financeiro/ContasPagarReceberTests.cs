@@ -89,19 +89,29 @@ insert into formapagamento (fpg_id, emp_id, fpg_descricao, fpg_ativo, fpg_emiteb
                     Assert.Equal((int)StatusParcela.Liquidada, contexto.Set<Entidades.Parcela>().Single(p => p.cpr_id == cpr.cpr_id).prc_status);
         }
 
+        /// <summary>
+        /// A parcela de 150 a receber da conta dada (caixa, conta e documento NF com o mesmo código, parcela código * 100 + 1)
+        /// e o seu recebimento como a tela o envia, na forma do tipo dado, com os cheques dados.
+        /// </summary>
+        private static JObject RecebimentoDe150(int codigo, int tipoPagamento, object cheques = null)
+        {
+            EmpresaTeste.Sql(@"
+insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values ({1}, 9607, 9607, 1, 'CAIXA ' || {1}, true, {0}, '') on conflict do nothing;
+insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numerodocumento, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values ({1}, 9607, 960701, 'NF' || {1}, 1, 1, {0}, false) on conflict do nothing;
+insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values ({1} * 100 + 1, {1}, 1, 150, {0}, 0, false) on conflict do nothing;", DateTime.Today, codigo);
+            return JObject.FromObject(new
+            {
+                valorPago = 150m, valorAReceber = 150m, valorAPagar = (decimal?)null, dataPagamentoRecebimento = DateTime.Now, ctc_id = codigo, ctg_id = 9607, fpg_id = 9607, cpg_id = (long?)null,
+                formaPagamento = new { fpg_tipopagamento = tipoPagamento },
+                parcelas = new[] { new { cpr_id = codigo, prc_id = codigo * 100 + 1, cpr_numerodocumento = "NF" + codigo, prc_numeroparcela = 1, valorPago = 150m, valorDesconto = 0m, valorJuros = 0m } },
+                cheques
+            });
+        }
+
         [Fact]
         public void PagamentoEfetuadoEEstornadoDeixaOSaldoComoEstava()
         {
-            EmpresaTeste.Sql(@"
-insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9617, 9607, 9607, 1, 'CAIXA 2', true, {0}, '') on conflict do nothing;
-insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numerodocumento, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values (9617, 9607, 960701, 'NF9617', 1, 1, {0}, false) on conflict do nothing;
-insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (961701, 9617, 1, 150, {0}, 0, false) on conflict do nothing;", DateTime.Today);
-            var pagamento = JObject.FromObject(new
-            {
-                valorPago = 150m, valorAReceber = 150m, valorAPagar = (decimal?)null, dataPagamentoRecebimento = DateTime.Now, ctc_id = 9617, ctg_id = 9607, fpg_id = 9607, cpg_id = (long?)null,
-                formaPagamento = new { fpg_tipopagamento = 1 },
-                parcelas = new[] { new { cpr_id = 9617, prc_id = 961701, cpr_numerodocumento = "NF9617", prc_numeroparcela = 1, valorPago = 150m, valorDesconto = 0m, valorJuros = 0m } }
-            });
+            var pagamento = RecebimentoDe150(9617, 1);
             IContasPagarReceberAppService servico = new ContasPagarReceberAppService();
 
             Assert.True(servico.EfetuarPagamentoRecebimento(9607, pagamento));
@@ -118,17 +128,7 @@ insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavenci
         [Fact]
         public void RecebimentoComChequeInvalidoNaoDeixaOMovimento()
         {
-            EmpresaTeste.Sql(@"
-insert into contacorrente (ctc_id, emp_id, loc_id, tcc_id, ctc_descricao, ctc_ativo, ctc_dataultimofechamento, ctc_cepagencia) values (9627, 9607, 9607, 1, 'CAIXA 4', true, {0}, '') on conflict do nothing;
-insert into contapagarreceber (cpr_id, loc_id, pes_id, cpr_numerodocumento, cpr_numeroparcelas, cpr_pagarreceber, cpr_datainclusao, cpr_estornado) values (9627, 9607, 960701, 'NF9627', 1, 1, {0}, false) on conflict do nothing;
-insert into parcela (prc_id, cpr_id, prc_numeroparcela, prc_valor, prc_datavencimento, prc_status, prc_estornado) values (962701, 9627, 1, 150, {0}, 0, false) on conflict do nothing;", DateTime.Today);
-            var pagamento = JObject.FromObject(new
-            {
-                valorPago = 150m, valorAReceber = 150m, valorAPagar = (decimal?)null, dataPagamentoRecebimento = DateTime.Now, ctc_id = 9627, ctg_id = 9607, fpg_id = 9607, cpg_id = (long?)null,
-                formaPagamento = new { fpg_tipopagamento = 2 },
-                parcelas = new[] { new { cpr_id = 9627, prc_id = 962701, cpr_numerodocumento = "NF9627", prc_numeroparcela = 1, valorPago = 150m, valorDesconto = 0m, valorJuros = 0m } },
-                cheques = new[] { new { ban_id = "001", chq_numero = "000001", chq_dataemissao = "", chq_valor = 150m, pes_id = 960701 } }
-            });
+            var pagamento = RecebimentoDe150(9627, 2, new[] { new { ban_id = "001", chq_numero = "000001", chq_dataemissao = "", chq_valor = 150m, pes_id = 960701 } });
 
             Assert.IsType<FormatException>(Record.Exception(() => new ContasPagarReceberAppService().EfetuarPagamentoRecebimento(9607, pagamento)));
             using (var contexto = new MelbeTroContext())
